@@ -1,0 +1,67 @@
+using System;
+
+namespace DRData
+{
+
+	/// <summary>
+	/// <see cref="DRData.ELeaderSkillType">THE LEADER SKILL TYPE:AttackTimeExtension(ExtendExtraTime)</see> 
+	/// </summary>
+	public class DRDataLeaderSkillAttackTimeExtension : DRDataLeaderSkill
+	{
+		#region DRDataLeaderSkillAttackTimeExtension
+		public DRDataLeaderSkillAttackTimeExtension ( long id ) : base( id )
+		{
+		}
+		#endregion
+		
+		#region DRDataLeaderSkillAttackTimeExtension properties
+		public float Amount { get; protected set; }
+		#endregion
+		
+
+		#region DRDataLeaderSkill overrides
+		/// <summary>
+		/// It is called from the base constructor through the virtual dispatch. The base columns
+		/// are read first, then the extra time. On a missing row or an exception, Amount stays 0.
+		/// </summary>
+		public override void InitializeFromDB()
+		{
+			base.InitializeFromDB();
+			
+			
+			DRDatabaseManager DRDBMgr = DRDatabaseManager.Instance;
+			
+			try 
+			{
+				CommandStatementBuilder.Length = 0;
+				CommandStatementBuilder.Append("SELECT correction_extra_time ");
+				CommandStatementBuilder.Append("FROM unit_leader_skills WHERE id = ");
+				CommandStatementBuilder.Append(ID);
+				
+				using ( var LdrDataBaseReader = DRDBMgr.ExecuteQuery( CommandStatementBuilder.ToString() ) )
+				{
+					if( LdrDataBaseReader.HasRows ) 
+					{
+						int colIndex = 0;
+						LdrDataBaseReader.Read();
+						
+						// The integer column goes through DBIntegerToFloat, the same conversion
+						// the other float amounts use.
+						this.Amount		= DRUtility.Data.DBIntegerToFloat(LdrDataBaseReader.GetInt32(colIndex)); colIndex++;
+					}
+					else
+					{
+						
+						// Leader skill data was not found, continue.
+					}
+				}
+			} 
+			catch ( Exception e )
+			{
+			}
+		}
+
+		#endregion
+		
+	}
+}

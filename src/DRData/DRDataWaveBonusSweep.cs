@@ -1,0 +1,12 @@
+using Mono.Data.Sqlite;
+using DRUtility;
+
+namespace DRData
+{
+    // 入手イベントを行うウェーブのデータ
+    public class DRDataWaveBonusSweep : DRDataWaveSpecial
+    {
+        // コンストラクタ
+        public DRDataWaveBonusSweep( long id ) : base( id ) { }
+    }
+}

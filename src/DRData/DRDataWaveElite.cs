@@ -1,0 +1,12 @@
+using Mono.Data.Sqlite;
+using DRUtility;
+
+namespace DRData
+{
+    // エリートモンスター出現イベントを行うウェーブのデータ
+    public class DRDataWaveElite : DRDataWaveBasic
+    {
+        // コンストラクタ
+        public DRDataWaveElite( long id ) : base( id ) { }
+    }
+}

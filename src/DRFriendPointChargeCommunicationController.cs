@@ -1,0 +1,35 @@
+using System.Collections;
+using UnityEngine;
+
+public class DRFriendPointChargeCommunicationController : DRUIMonoBehaviour
+{
+	private const float EffectWait = 0.3f;
+
+	[SerializeField]
+	private DRFriendPointChargeObserver refObserver;
+
+	private void OnStartFriendPointChargeCommunication()
+	{
+		DRPutUserFriendPointChargeNetworkCtrl dRPutUserFriendPointChargeNetworkCtrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutUserFriendPointCharge) as DRPutUserFriendPointChargeNetworkCtrl;
+		DRNetworkEventDefault dRNetworkEventDefault = new DRNetworkEventDefault();
+		dRNetworkEventDefault.OnSuccess = OnSuccess;
+		// Record the pre-charge total before the request, because the label computes from it.
+		refObserver.Content.PreCommunication(DRData.DRDataManager.Instance.EconomyManager.FriendPoints);
+		dRPutUserFriendPointChargeNetworkCtrl.Init(dRNetworkEventDefault);
+		Log("StartCommunication FP = " + DRData.DRDataManager.Instance.EconomyManager.FriendPoints);
+	}
+
+	private void OnSuccess()
+	{
+		Log("OnSuccess FP = " + DRData.DRDataManager.Instance.EconomyManager.FriendPoints);
+		BroadcastMessage(base.gameObject, "OnSuccessFriendPointChargeCommunication", SendMessageOptions.DontRequireReceiver);
+		StartCoroutine(StartEffectCoroutine());
+	}
+
+	private IEnumerator StartEffectCoroutine()
+	{
+		// Short pause before the effect starts after the success broadcast.
+		yield return new WaitForSeconds(EffectWait);
+		BroadcastMessage(base.gameObject, "OnStartFriendPointChargeEffect", refObserver.Content, SendMessageOptions.DontRequireReceiver);
+	}
+}

@@ -1,0 +1,84 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// ガチャトップシーンの交換所のタブボタンの矢印表示の位置を設定するクラス
+/// </summary>
+public class DRGachaTopExchangeTabButtonArrowPositionSetter : MonoBehaviour
+{
+	#region SerializeField
+
+	/// <summary>
+	/// 矢印オブジェクト参照
+	/// </summary>
+	[SerializeField]
+	private Transform refArrowObject;
+
+	/// <summary>
+	/// There must be one entry per tab type; Set fails if no entry matches.
+	/// </summary>
+	[SerializeField]
+	private List<ArrowData> arrowDataList;
+
+	#endregion
+
+	/// <summary>
+	/// シーン開始完了時、初期化する
+	/// </summary>
+	private void OnStartScene()
+	{
+		// Places the arrow for the stored tab when the scene starts.
+		this.Set(DRTemporaryGameData.GachaTopData.CurrentFragmentSoulTabType);
+	}
+
+	/// <summary>
+	/// 交換所のタブタイプが更新されたら
+	/// </summary>
+	/// <param name="type">タブタイプ</param>
+	private void OnModifiedExchangeTabType(DRData.EExchangeType type)
+	{
+		this.Set(type);
+	}
+
+	private void Set(DRData.EExchangeType type)
+	{
+		// Find returns null if there is no entry for this type, and the next access then throws.
+		ArrowData data = this.arrowDataList.Find((ArrowData a) => a.Type == type);
+		Vector3 pos = this.refArrowObject.localPosition;
+		// Only x follows the button; the arrow keeps its own y and z.
+		pos.x = data.SyncObject.localPosition.x;
+		this.refArrowObject.localPosition = pos;
+	}
+
+	/// <summary>
+	/// 矢印とボタンのポジションを同期するデータ構造
+	/// </summary>
+	[System.Serializable]
+	public class ArrowData
+	{
+		/// <summary>
+		/// The tab type that this entry maps to a button.
+		/// </summary>
+		[SerializeField]
+		private DRData.EExchangeType type;
+
+		[SerializeField]
+		private Transform refSyncObject;
+
+		public DRData.EExchangeType Type
+		{
+			get
+			{
+				return this.type;
+			}
+		}
+
+		public Transform SyncObject
+		{
+			get
+			{
+				return this.refSyncObject;
+			}
+		}
+	}
+}

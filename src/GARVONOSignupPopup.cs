@@ -1,0 +1,64 @@
+using UnityEngine;
+
+/// <summary>
+/// Sign-up form. The confirm fields are passed on unchecked, so any matching of password and email
+/// is left to the SDK.
+/// </summary>
+public class GARVONOSignupPopup : DRPopUpWindowBase {
+	public bool IsDataSend { get; protected set; }
+	public bool IsSupportOpen { get; protected set; }
+	public UIInput userNameInput;
+	public UIInput passwordInput;
+	public UIInput confirmPasswordInput;
+	public UIInput emailInput;
+	public UIInput confirmEmailInput;
+	
+	void Start () {
+		IsDataSend = false;
+		IsSupportOpen = false;
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		if(IsPushingAndroidBackButton()) {
+			this.OnCloseButtonClick();
+		}
+	}
+
+	public string GetUserMailAddress() {
+		string inString = userNameInput.value;
+		return inString;
+	}
+	
+	public string GetPassword() {
+		string inString = passwordInput.value;
+		return inString;
+	}
+
+	public string GetConfirmPassword() {
+		string inString = confirmPasswordInput.value;
+		return inString;
+	}
+
+	public string GetEmail() {
+		string inString = emailInput.value;
+		return inString;
+	}
+
+	public string GetConfirmEmail() {
+		string inString = confirmEmailInput.value;
+		return inString;
+	}
+
+	public void OnSignupButtonClick() {
+		// The controller is reached through the login button object, so the signup flow depends on
+		// that button existing in the scene.
+		GameObject SDKInstance = GameObject.Find ("JALMEVIOLoginButton");
+		SDKInstance.GetComponent<GARVONOViewController> ().OnPressSignupCallback (this.GetComponent<GARVONOSignupPopup> ());
+	}
+	
+	public void OnCloseButtonClick() {
+		IsDataSend = false;
+		ClosePopUpWindow ();
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing yet to UIInput.
+/// </summary>
+public class UIInputSaved : UIInput {
+	
+}

@@ -1,0 +1,48 @@
+using UnityEngine;
+
+/// <summary>
+///  サーバへのHTTPリクエストで使用するユーザーエージェントの文字列を組み立てる
+/// </summary>
+public class UserAgent : ScriptableObject {
+	
+	// constructor
+	public UserAgent ()
+	{}
+	
+	/// <summary>
+	///  ユーザーエージェントを生成する
+	/// </summary>
+	/// <returns>ユーザーエージェント文字列</returns>
+	static public string GetUserAgent()
+	{
+		string appName = string.Empty;
+		string appVersion = string.Empty;
+		if(!SysGame.IsCreate)
+		{
+			Preferences pre = new Preferences();
+			pre.Init();
+
+			appName = pre.GAME_NAME;
+			appVersion = pre.VERSION;
+		}
+		else
+		{
+			appName = SysGame.Config.GAME_NAME;
+			appVersion = SysGame.Config.VERSION;
+		}
+			
+		string osName = SystemInfo.operatingSystem;
+		string deviceName = SystemInfo.deviceModel;
+		string deviceId = "DB1";
+		
+		string infoNames = string.Empty;
+		
+		// PCでもエミュレータでもAndroidで返す
+		infoNames = "Android";
+
+		string setteiFormat = "{0}/{1} ({2}; {3}; {4}; {5})";
+		string userAgent = string.Format(setteiFormat, appName, appVersion, infoNames, osName, deviceName, deviceId);
+		
+		return userAgent;
+	}
+}

@@ -1,0 +1,18 @@
+using System.Collections;
+using System.Collections.Generic;
+using WebApi;
+
+namespace WebApi
+{
+	public class GetManifest : HttpResponse
+	{
+		public const RequestMethod method = RequestMethod.GET;
+
+		public Dictionary<string, object> manifests;
+	
+		public GetManifest(IDictionary dic) : base(dic)
+		{
+			manifests = (Dictionary<string, object>)Helper.Cast<Dictionary<string, object>>(dic, "data");
+		}
+	}
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using BridaFen.Anjin;
+using BridaFen.Anjin.Restful;
+
+namespace WebApi
+{
+	/// <summary>
+	/// Returns the updated parties as one string.
+	/// </summary>
+	public class PostUserPartyFeedback : HttpResponse
+	{
+		public const RequestMethod method = RequestMethod.POST;
+		public string user_parties;
+		public PostUserPartyFeedback(IDictionary dic) : base(dic)
+		{
+			const bool must = true;
+			IDictionary data = Helper.Cast<IDictionary>(dic, "data");
+			Helper.Parse(data, "user_parties", out user_parties, must);
+		}
+	}
+}

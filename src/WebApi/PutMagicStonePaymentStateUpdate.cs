@@ -1,0 +1,29 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using BridaFen.Anjin;
+using BridaFen.Anjin.Restful;
+
+namespace WebApi
+{
+	/// <summary>
+	/// Moves the purchase transaction to its next state.
+	/// </summary>
+	public class PutMagicStonePaymentStateUpdate : HttpResponse
+	{
+		public const RequestMethod method = RequestMethod.PUT;
+		public int transaction_id;
+		public int[] next_status_candidates;
+
+		public PutMagicStonePaymentStateUpdate(IDictionary dic) : base(dic)
+		{
+			const bool must = true;
+
+			IDictionary data = Helper.Cast<IDictionary>(dic, "data");
+
+			Helper.Parse(data, "transaction_id", out transaction_id, must);
+			// Allowed next states after this update.
+			next_status_candidates = Helper.ParseArrayStruct<int>(data, "next_status_candidates");
+		}
+	}
+}
