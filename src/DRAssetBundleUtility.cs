@@ -873,7 +873,7 @@ public class DRAssetBundleUtility : MonoBehaviour
     #endregion
 
 
-    public Material LoadNaviMaterial( UITexture nowUITex , DRTutorialData.IconTypeID iconType = DRTutorialData.IconTypeID.Nomal , System.Action onLoadedCallBack = null )
+    public Material LoadNaviMaterial( UITexture nowUITex , DRTutorialData.IconTypeID iconType = DRTutorialData.IconTypeID.Normal , System.Action onLoadedCallBack = null )
     {
         this._tmpStrBuilder.Length = 0;
         this._tmpStrBuilder.Append( DRResourceConstant.Const.TEX_NAVI_PATH );

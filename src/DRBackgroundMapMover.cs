@@ -1,5 +1,5 @@
 using DRData;
-using DRUtility;
+using static DRUtility;
 using UnityEngine;
 using System.Collections;
 

@@ -1,9 +1,7 @@
 using UnityEngine;
-using SysGame;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using P31RestKit.Network;
 using DRData;
 using LitJson;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using SysGame.UI;
 
 /// <summary>
 /// Popup that shows exactly one of four result panels: quest-group reward, special clear condition,

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using SysGame.UI;
 
 /// <summary>
 /// One drop icon in the result line; it reveals itself as its rotation tween advances and can hand

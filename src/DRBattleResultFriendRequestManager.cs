@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-using SysGame.UI;
 
 /// <summary>
 /// Shows the friend request popup after a solo battle and picks the next scene when it closes.

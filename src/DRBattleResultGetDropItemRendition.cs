@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 
 using System.Collections.Generic;
-using SysGame.UI;
 
 /// <summary>
 /// Lays out the drop icons, rotates them one after another, supports skip, and resumes after

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DRServer;
 using DRData;
 
 /// <summary>

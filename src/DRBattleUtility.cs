@@ -379,6 +379,7 @@ public class DRBattleUtility : MonoBehaviour
 	
 	#region UtilityMethod
 	
+	public void		BroadcastMessageForControllers(string               methodName){                                     RefCtrlParentObj.BroadcastMessage(methodName); }
 	public void		BroadcastMessageForControllers(string               methodName, SendMessageOptions options){         RefCtrlParentObj.BroadcastMessage(methodName,            options); }
 	public void		BroadcastMessageForControllers(string methodName,   object parameter, SendMessageOptions options){ RefCtrlParentObj.BroadcastMessage(methodName,  parameter, options); }
 	

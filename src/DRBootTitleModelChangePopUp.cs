@@ -1,5 +1,5 @@
 using UnityEngine;
-using DRConstant;
+using static DRConstant;
 
 /// <summary>
 /// Popup that closes itself and leaves the outcome in IsDataSend and IsSupportOpen, which the

@@ -497,7 +497,7 @@ public class DRCommonUIUtility
     /// <param name="previousSceneName">呼び出し前のシーン名</param>
     /// <param name="unitData">表示するユニットの情報</param>
     /// <param name="isFriendUnit">フレンドユニットかどうか</param>
-    public static void ChangeUnitDetailScene( string previousSceneName, DRDataPlayerUnitInstance unitData, bool isFriendUnit )
+    public static void ChangeUnitDetailScene( string previousSceneName, DRDataPlayerUnitInstance unitData, bool isFriendUnit = false )
     {
         // The unit is handed over only through this temporary store, not as a PushScene argument,
         // so it is written before the push.
@@ -577,7 +577,7 @@ public class DRCommonUIUtility
     /// <param name="element">属性</param>
     /// <param name="IsSecretType">属性が秘伝が存在するか判定</param>
     /// <returns>スプライト名</returns>
-    public static string GetElementSpriteName( EElement element, bool IsSecretType, bool IsQuestGroup = false )
+    public static string GetElementSpriteName( EElement element, bool IsSecretType = false, bool IsQuestGroup = false )
     {
         // Unknown elements fall back to "Cmn_Icon_Element_Non". IsSecretType switches each element
         // to a group sprite, and IsQuestGroup affects only None.
@@ -1189,7 +1189,7 @@ public class DRCommonUIUtility
 
         // During quest selection the cost sort value is not shown, and -1 is returned, as it is
         // for a null unit.
-        if ( !( DRUnitSelectUIUtility.SelectType == DRItemSelectUIUtility.SelectTypes.Quest && sortType == DRSortUtility.SortTypeID.UnitCost ) )
+        if ( !( DRUnitSelectUIUtility.SelectType == DRUnitSelectUIUtility.SelectTypeID.SoloParty && sortType == DRSortUtility.SortTypeID.UnitCost ) )
         {
             rtnValue = DRSortUtility.GetSortByUnitData( sortType, playerUnitData );
         }
@@ -1675,7 +1675,7 @@ public class DRCommonUIUtility
     /// パラメータ値のラベル表示設定
     /// </summary>
     public static void SettingCorrectionParameters( UILabel parameterValueLabel, int parameterValue, int borderValue
-                                                        , Color defaultColor, bool isSigned, bool isUseColor, bool isBrightColor, bool isIgnoreOutlineCheck )
+                                                        , Color defaultColor, bool isSigned, bool isUseColor = true, bool isBrightColor = false, bool isIgnoreOutlineCheck = false )
     {
         Color pColor = defaultColor;
         string pSign = string.Empty;
@@ -2283,7 +2283,7 @@ public class DRCommonUIUtility
     /// <param name="isLimitBreak">神覚醒状態かどうか</param>
     /// <param name="overRank">レアリティ毎の間隔を算出出来る値</param>
     /// <param name="intervalSize">☆の大きさ</param>
-    public static void LimitBreakIcon( UISprite icon, bool isLimitBreak, int overRank, int intervalSize )
+    public static void LimitBreakIcon( UISprite icon, bool isLimitBreak, int overRank, int intervalSize = 10 )
     {
         // The icon is hidden unless limit break is on, and the height changes only when it is
         // shown. For example, overRank 2 with interval 12 gives a height of 24.

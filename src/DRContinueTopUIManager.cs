@@ -1,3 +1,4 @@
+using MiniJSON;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic ;

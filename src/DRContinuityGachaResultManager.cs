@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using DRData;
-using DRConstant;
+using static DRConstant;
 
 
 /// <summary>

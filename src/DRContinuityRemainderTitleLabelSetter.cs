@@ -1,5 +1,5 @@
 using UnityEngine;
-using DRConstant;
+using static DRConstant;
 
 /// <summary>
 /// 表示しているガチャの残りポイントのタイトル表示を行う

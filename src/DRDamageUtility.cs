@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using DRConstant;
+using static DRConstant;
 using DRData;
 
 public static class DRDamageUtility

@@ -1,11 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using DataBaseModel;
-using DataBaseModel.MasterData;
-using DataBaseModel.MasterDefine;
-using DataBaseModel.UserData;
-using DataBaseModel.FriendData;
 
 
 /// <summary>

@@ -1,10 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using DataBaseModel;
-using DataBaseModel.MasterData;
-using DataBaseModel.MasterDefine;
-using DataBaseModel.UserData;
-using DataBaseModel.FriendData;
 using System.Collections.Generic;
 
 public class DRDateChangeManager : MonoBehaviour {

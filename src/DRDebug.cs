@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class DRDebug
+public partial class DRDebug
 {
 	static bool _SceneNameError = false;
 	

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using DRDefine;
-using DRDefine.DebugLogSetting;
 
 // 戦闘中のAdhocデバッグ処理の参考のため軽く置いておく
 public class DRDebugBattleAdhoc : MonoBehaviour 

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI ;
 
 
-using DRDefine ;
 using DRData ;
 
 public class DRDebugParamView : MonoBehaviour

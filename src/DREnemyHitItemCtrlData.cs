@@ -1,4 +1,3 @@
-using DRDefine ;
 
 public class DRTempData
 {

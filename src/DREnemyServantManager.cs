@@ -1,6 +1,6 @@
 using UnityEngine;
 using DRData;
-using DRConstant;
+using static DRConstant;
 using System;
 using System.Collections;
 using System.Collections.Generic;

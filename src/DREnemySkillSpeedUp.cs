@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using SysGame;
+using static SysGame;
 using UnityEngine;
 
 /// <summary>
@@ -7,6 +7,12 @@ using UnityEngine;
 /// </summary>
 public class DREnemySkillSpeedUp : DREnemySkillBase
 {
+	private enum STATE {
+		StartAnim = 0,
+		EffectWaitToAddSpeed,
+		SkillEnd = SkillEndState,
+	}
+
 	// Properties...........................................................................
 
 	/// <summary>
@@ -254,7 +260,7 @@ public class DREnemySkillSpeedUp : DREnemySkillBase
 		this.ActTime = 0.0f;
 		// SetWaitTime above must run before State changes so the SkillEnd branch sees the 1.5 or
 		// 0.7 s wait.
-		this.State = this.SkillEndState;
+		this.State = SkillEndState;
 	}
 
 	/// <summary>

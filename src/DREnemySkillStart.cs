@@ -1,4 +1,4 @@
-using SysGame;
+using static SysGame;
 using UnityEngine;
 
 /// <summary>
@@ -7,6 +7,12 @@ using UnityEngine;
 /// </summary>
 public class DREnemySkillStart : DREnemySkillBase
 {
+	private enum STATE {
+		WaitPerformance = 0,
+		AppearWait,
+		PerformanceWait,
+	}
+
 	// 固有プレハブ.
 	[SerializeField] private GameObject RefDamagePf;					// ダメージ系.
 	[SerializeField] private GameObject RefRecoverPf;					// 回復.

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using DRConstant;
+using static DRConstant;
 using DRData;
 using PathologicalGames;
 using UnityEngine;

@@ -1,7 +1,5 @@
 using UnityEngine;
 using DRData;
-using DRCommunication;
-using DRMessage;
 
 /// <summary>
 /// 装備品チケットガチャ通信

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System;
-using DRConstant;
+using static DRConstant;
 using DRData;
 using UnityEngine;
 
@@ -186,7 +186,7 @@ public class DREquipmentWindowData : MonoBehaviour
 	/// <summary>
 	/// Tweenを含んだ装備データの更新処理.
 	/// </summary>
-	public void TweenRefreshEquipmentUI(bool isForward)
+	public void TweenRefreshEquipmentUI(bool isForward = false)
 	{
 		// Tween再生用のコンポーネントがないなら普通に更新する.
 		if (RefEquipmentParameterData.ParameterTweenAlpha == null)

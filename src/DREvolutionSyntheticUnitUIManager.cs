@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using DRConstant;
+using static DRConstant;
 using DRData;
 
 public class DREvolutionSyntheticUnitUIManager : MonoBehaviour
@@ -114,11 +114,11 @@ public class DREvolutionSyntheticUnitUIManager : MonoBehaviour
 		DRUnitSelectUIUtility.SetUpUnitSelectUI(
 			DRUnitSelectUIUtility.UITypeID.BaseUnitSelect,
 			DRUnitSelectUIUtility.SelectTypeID.EvolutionBase,
-			DRTemporaryGameData.DRSceneName.FormationTopScene,
+			DRConstant.SceneName.FormationTopScene.ToString(),
 			"Formation_UnitSelect_Evolution");
 
 		//  遷移する
-		DRCommonUIUtility.ChangeUnitDetailScene(DRTemporaryGameData.DRSceneName.UnitSelectScene,
+		DRCommonUIUtility.ChangeUnitDetailScene(DRConstant.SceneName.UnitSelectScene.ToString(),
 			DRTemporaryGameData.EvolutionData.EvolutionAfterUnitData,
 			false);
 	}

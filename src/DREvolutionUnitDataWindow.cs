@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using DRConstant;
+using static DRConstant;
 using DRData;
 
 /// <summary>
@@ -49,7 +49,7 @@ public class DREvolutionUnitDataWindow : DRSelectableUnitIconBase
 	private void Update()
 	{
 		// ユニット詳細ボタンが押され続けているかどうか
-		UnitButtonKeepPress(DRTemporaryGameData.DRSceneName.UnitSelectScene);
+		UnitButtonKeepPress(DRConstant.SceneName.UnitSelectScene.ToString());
 		// 数値が変化するレベラベル等を動かすかどうかの処理
 		UpdateUnitDataTween();
 		UpdateUnitOptionDataTween();

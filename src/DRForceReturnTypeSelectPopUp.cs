@@ -1,11 +1,7 @@
 using UnityEngine;
 using System;
 
-using DRDefine;
 using DRData;
-using DRMaster;
-using P31RestKit;
-using RestCenterModel;
 
 /// <summary>
 /// 強制帰還の種類選択ポップアップクラス.

@@ -1,5 +1,5 @@
 using UnityEngine;
-using DRConstant;
+using static DRConstant;
 
 /// <summary>
 /// ガチャ結果のユニットアイコンのイベントをまとめてある

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using DRData;
-using DRCommunication;
 
 /// <summary>
 /// ガチャ通信基礎クラス

@@ -36,17 +36,17 @@ public class DRGachaDemoIcon : MonoBehaviour {
 		//装備 
 		if( GachaType == DRConstant.SelectGachaTypeID.EquipmentTicketGacha
 			|| GachaType == DRConstant.SelectGachaTypeID.EquipmentTicketContinuationGacha ) {
-			// Equipment draws take the equipment icon path for Rank; the "_NoBase" suffix is
+			// Equipment draws take the treasure chest icon name for Rank; the "_NoBase" suffix is
 			// appended in both branches.
 			if( Icon) {
-				Icon.spriteName = DRUtility.ConvertEquipmentIconPath( Rank ) + "_NoBase";
+				Icon.spriteName = DRCommonUIUtility.GetTreasureChestIconName( Rank ) + "_NoBase";
 			}
 		}
 		else {
 			// Every type other than the two equipment ticket types falls through to the unit soul
 			// icon path.
 			if( Icon ) {
-				Icon.spriteName = DRUtility.ConvertUnitSoulIconPath( Rank ) + "_NoBase";
+				Icon.spriteName = DRCommonUIUtility.GetUnitSoulIconName( Rank ) + "_NoBase";
 			}
 		}
 	}

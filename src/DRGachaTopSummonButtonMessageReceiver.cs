@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using DRData;
-using DRConstant;
+using static DRConstant;
 
 /// <summary>
 /// Each public handler takes the clicked button and re-sends the click as a message without the

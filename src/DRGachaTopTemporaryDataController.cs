@@ -1,8 +1,7 @@
 using UnityEngine;
 using System;
-using DRConstant;
+using static DRConstant;
 using DRData;
-using DRDataFormat;
 
 public class DRGachaTopTemporaryDataController : MonoBehaviour
 {

@@ -1,8 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DRDataFormat;
 using DRData;
-using DRConstant;
+using static DRConstant;
 
 /// <summary>
 /// ガチャ当選者リスト

@@ -1,11 +1,6 @@
 using System;
 using UnityEngine;
-using DRCommon;
 using DRData;
-using DRDefine;
-using DRMaster;
-using P31RestKit;
-using RestCenterModel;
 
 public class DRGateQuestGroupDataWindow : DRQuestGroupDataWindow
 {

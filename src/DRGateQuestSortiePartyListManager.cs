@@ -1,12 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using DRCommon;
 using DRData;
-using DRDefine;
-using DRMaster;
-using P31RestKit;
-using RestCenterModel;
 
 /// <summary>
 /// ゲート用派遣パーティリスト複数管理クラス.

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DRCommand;
 using DRData;
 using PathologicalGames;
 

@@ -33,7 +33,7 @@ public class DRInitialWavePhaseCtrl : DRPhaseCtrlBase {
 		// OnCreatedWave or OnCreatedHelper.
 		StateMachine.ChangeState(StateList[(int)DRConstant.InitialWavePhaseState.CreateWave]);
 
-		DRBattleUtility.Inst.BroadcastMessageForControllers("OnResultStarted");
+		DRBattleUtility.Inst.BroadcastMessageForControllers("OnInitialWaveStarted");
 
 	}
 

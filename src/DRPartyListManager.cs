@@ -95,7 +95,7 @@ public class DRPartyListManager : DRSelectPartyListManagerBase
 
   public void OnPartyDissolveButtonClick()
   {
-    DRCommonPopUpMessageBox.Settings settings = DRPopUpUtility.CreateYesNoPopupNotAdd(Localization.Get("Formation_Party_Dissolve_Title"), Localization.Get("Formation_Party_Dissolve_Description"), new DRCommonPopUpFrameBase.OnClickDelegateType(this.OnPartyDissolvePopUpButtonClick), (DRCommonPopUpFrameBase.OnPopUpDelegateType) null, DRCommonPopUpUIBase.EBackKeyButtonType.Button2);
+    DRCommonPopUpMessageBox.Settings settings = DRPopUpUtility.CreateYesNoPopupNotAdd(Localization.Get("Formation_Party_Dissolve_Title"), Localization.Get("Formation_Party_Dissolve_Description"), new DRCommonPopUpFrameBase.OnClickDelegateType(this.OnPartyDissolvePopUpButtonClick), (DRCommonPopUpUIBase.OnCloseDelegateType) null, DRCommonPopUpUIBase.EBackKeyButtonType.Button2);
     // The popup is built without being added so its message size can be changed first; Add then
     // shows it.
     settings.MessageSize = 24f;
@@ -104,7 +104,7 @@ public class DRPartyListManager : DRSelectPartyListManagerBase
 
   public void OnSupportDissolveButtonClick()
   {
-    DRCommonPopUpMessageBox.Settings settings = DRPopUpUtility.CreateYesNoPopupNotAdd(Localization.Get("Formation_Party_Support_Dissolve_Title"), Localization.Get("Formation_Party_Support_Dissolve_Description"), new DRCommonPopUpFrameBase.OnClickDelegateType(this.OnSupportDissolvePopUpButtonClick), (DRCommonPopUpFrameBase.OnPopUpDelegateType) null, DRCommonPopUpUIBase.EBackKeyButtonType.Button2);
+    DRCommonPopUpMessageBox.Settings settings = DRPopUpUtility.CreateYesNoPopupNotAdd(Localization.Get("Formation_Party_Support_Dissolve_Title"), Localization.Get("Formation_Party_Support_Dissolve_Description"), new DRCommonPopUpFrameBase.OnClickDelegateType(this.OnSupportDissolvePopUpButtonClick), (DRCommonPopUpUIBase.OnCloseDelegateType) null, DRCommonPopUpUIBase.EBackKeyButtonType.Button2);
     settings.MessageSize = 24f;
     DRPopUpUtility.Add(settings);
   }

@@ -1389,7 +1389,7 @@ public class DRPlayerManager : DRCharacterManager
 	}
 
 	//ユニットコマンドを使用可能なら表示
-	public void ShowUnitCommandButtons(bool show, bool delay)
+	public void ShowUnitCommandButtons(bool show, bool delay = false)
 	{
 		if(show && CanShowUnitCommandButtons())
 		{

@@ -3,7 +3,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using SysGame;
+using static SysGame;
 
 /// <summary>
 /// 味方スキル_ダメージ用クラス

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DR;
 
 /// <summary>
 /// Staged speed-down skill: Setting picks the targets and starts the user animation, then Update
@@ -43,7 +42,7 @@ public class DRPlayerSkillSpeedDown : DRPlayerSkillBase
                 {
                     CreateReceiveEffect();
 
-					PlaySkillTargetAnim(DR.DRConstant.AnimType.SkillInfluencePositive, false);
+					PlaySkillTargetAnim(DRConstant.AnimType.SkillInfluencePositive, false);
                     
                     SetWaitTime(WaitType.SkillEnd);
 
@@ -156,7 +155,7 @@ public class DRPlayerSkillSpeedDown : DRPlayerSkillBase
 	/// Order matters: base.Setting fills the fields that SelectTarget and PlayAnimation read, and
 	/// WaitTime must be set before the first Update.
 	/// </summary>
-	public override void Setting(DR.DRData.DRDataActiveSkillActionPlayer skill, DRCharacterCtrlBase user, bool isCritical, bool isBattleItemSkill, bool isSkipSkillAttackVoice)
+	public override void Setting(DRData.DRDataActiveSkillActionPlayer skill, DRCharacterCtrlBase user, bool isCritical, bool isBattleItemSkill, bool isSkipSkillAttackVoice)
     {
 		base.Setting(skill, user, isCritical, isBattleItemSkill, isSkipSkillAttackVoice);
 

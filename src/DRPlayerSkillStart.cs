@@ -1,7 +1,5 @@
-using Message;
 using System.Collections.Generic;
 using UnityEngine;
-using DR;
 
 /// <summary>
 /// Opens a skill: moves the user to the centre, shows the name and cut-in, spawns the skill object
@@ -99,14 +97,14 @@ public class DRPlayerSkillStart : DRPlayerSkillBase {
                 if (ActTime >= WaitTime)
                 {
                     // Controllerにスキルアクション生成指示
-                    DR.DRData.DRDataActiveSkillActionPlayer action = (DR.DRData.DRDataActiveSkillActionPlayer)SkillData;
+                    DRData.DRDataActiveSkillActionPlayer action = (DRData.DRDataActiveSkillActionPlayer)SkillData;
                     // Reset on every pass so a summon flag from an earlier skill never changes how
                     // State 4 behaves.
                     IsSummon = false;
                     switch (action.Type)
                     {
-                        case DR.DRData.EPlayerSkillType.Damage:
-                            DR.DRData.DRDataActiveSkillActionPlayerDamage actionDamage = action as DR.DRData.DRDataActiveSkillActionPlayerDamage;
+                        case DRData.EPlayerSkillType.Damage:
+                            DRData.DRDataActiveSkillActionPlayerDamage actionDamage = action as DRData.DRDataActiveSkillActionPlayerDamage;
                             if (actionDamage.IsSummon == true)
                             {
                                 // 召喚
@@ -140,33 +138,33 @@ public class DRPlayerSkillStart : DRPlayerSkillBase {
                                 SkillObj = DRUtility.Instantiate(RefDamagePf, PlayerManager.RefSkill3DParent.transform);
                             }
                             break;
-                        case DR.DRData.EPlayerSkillType.Recover:
+                        case DRData.EPlayerSkillType.Recover:
                             SkillObj = DRUtility.Instantiate(RefRecoverPf, PlayerManager.RefSkill3DParent.transform);
                             break;
-                        case DR.DRData.EPlayerSkillType.Shield:
+                        case DRData.EPlayerSkillType.Shield:
                             SkillObj = DRUtility.Instantiate(RefShieldPf, PlayerManager.RefSkill3DParent.transform);
                             break;
                         // 攻撃力UP
-                        case DR.DRData.EPlayerSkillType.ReinforceAttack:
+                        case DRData.EPlayerSkillType.ReinforceAttack:
                             SkillObj = DRUtility.Instantiate(RefPowerUpPf, PlayerManager.RefSkill3DParent.transform);
                             break;
-                        case DR.DRData.EPlayerSkillType.ShotChange:
+                        case DRData.EPlayerSkillType.ShotChange:
                             SkillObj = DRUtility.Instantiate(RefShotChangePf, PlayerManager.RefSkill3DParent.transform);
                             break;
                         // シュート時間短縮
-                        case DR.DRData.EPlayerSkillType.RecoverShotTime:
+                        case DRData.EPlayerSkillType.RecoverShotTime:
                             SkillObj = DRUtility.Instantiate(RefRecoverShotTime, PlayerManager.RefSkill3DParent.transform);
                             break;
                         // 敵スキル回転停止
-                        case DR.DRData.EPlayerSkillType.BreakSkillTime:
+                        case DRData.EPlayerSkillType.BreakSkillTime:
                             SkillObj = DRUtility.Instantiate(RefEnemySkillCancelPf, PlayerManager.RefSkill3DParent.transform);
                             break;
                         // チャージスキル
-                        case DR.DRData.EPlayerSkillType.ChargeSkill:
+                        case DRData.EPlayerSkillType.ChargeSkill:
                             SkillObj = DRUtility.Instantiate(RefChargeSkillPf, PlayerManager.RefSkill3DParent.transform);
                             break;
                         // 敵防御力半減
-                        case DR.DRData.EPlayerSkillType.ReducedDefenseHalf:
+                        case DRData.EPlayerSkillType.ReducedDefenseHalf:
                             SkillObj = DRUtility.Instantiate(RefEnemyDefenseDownPf, PlayerManager.RefSkill3DParent.transform);
                             break;
                     }
@@ -260,12 +258,12 @@ public class DRPlayerSkillStart : DRPlayerSkillBase {
     /// </summary>
     private void SetIsCritical(DRData.DRDataActiveSkillPlayer skill, DRCharacterCtrlBase user)
     {
-        DR.DRData.DRDataActiveSkillActionPlayer action = skill.SuperAction as DR.DRData.DRDataActiveSkillActionPlayer;
+        DRData.DRDataActiveSkillActionPlayer action = skill.SuperAction as DRData.DRDataActiveSkillActionPlayer;
         if(action != null)
         {
             if(action.Type == DRData.EPlayerSkillType.Damage)
             {
-                DR.DRData.DRDataActiveSkillActionPlayerDamage actionDamage = action as DR.DRData.DRDataActiveSkillActionPlayerDamage;
+                DRData.DRDataActiveSkillActionPlayerDamage actionDamage = action as DRData.DRDataActiveSkillActionPlayerDamage;
 
                 if(actionDamage != null)
                 {
@@ -292,11 +290,11 @@ public class DRPlayerSkillStart : DRPlayerSkillBase {
             return;
         }
         // Voiceアニメの時はスーパースキルアニメは再生しない
-        if (SkillUser.UnitData.PlayerUnitBase.GetVoiceList(DR.DRData.EVoiceType.SuperSkillCutin).Count > 0)
+        if (SkillUser.UnitData.PlayerUnitBase.GetVoiceList(DRData.EVoiceType.SuperSkillCutin).Count > 0)
         {
             return;
         }
-        PlaySkillUserAnim(DR.DRConstant.AnimType.SkillStartCritical, false);
+        PlaySkillUserAnim(DRConstant.AnimType.SkillStartCritical, false);
         SysGame.Sound.PlayVoicePlayer("VO_Ply_Skill_Start_Super", SkillUser.Model, SkillUser.UnitData);
     }
 
@@ -440,7 +438,7 @@ public class DRPlayerSkillStart : DRPlayerSkillBase {
 	/// Chooses the super or normal action after the roll; with no action of that kind the starter
 	/// destroys itself and Update never runs.
 	/// </summary>
-	public void Setting(DR.DRData.DRDataActiveSkillPlayer activeSkill, DRCharacterCtrlBase user)
+	public void Setting(DRData.DRDataActiveSkillPlayer activeSkill, DRCharacterCtrlBase user)
     {
         PlayerManager = DRPlayerManager.Inst;
 		SkillLabelName = activeSkill.Name;
@@ -465,7 +463,7 @@ public class DRPlayerSkillStart : DRPlayerSkillBase {
     /// <summary>
     /// Battle item skills are never super and always use the normal action.
     /// </summary>
-    public void Setting(DR.DRData.DRDataBattleItem battleItemData, DRCharacterCtrlBase user)
+    public void Setting(DRData.DRDataBattleItem battleItemData, DRCharacterCtrlBase user)
     {
         PlayerManager = DRPlayerManager.Inst;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using PathologicalGames;
-using Tst2;
 
 /// <summary>
 /// 売却確認ポップアップ
@@ -253,7 +252,7 @@ public class DRPopUpUnitSaleManager : DRPopUpWindowBase
 
 			// Any EventSacrifice unit makes the Yes button show a confirmation alert before the
 			// sale request is sent.
-			if ( DRTemporaryGameData.SaleUnitData.SaleUnitDataList[kk].Class == Tst2.DRData.EClass.EventSacrifice ) 
+			if ( DRTemporaryGameData.SaleUnitData.SaleUnitDataList[kk].Class == DRData.EClass.EventSacrifice ) 
 			{
 				IsCreateAlert = true;
 			}

@@ -1,8 +1,6 @@
-using DRConstant;
+using static DRConstant;
 using DRData;
-using DRHelper.Database;
-using DRNetwork;
-using DRUtility;
+using static DRUtility;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using DRData;
-using P31RestKit;
 using PathologicalGames;
 
 /// <summary>

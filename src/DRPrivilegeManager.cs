@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using DRData;
-using DRConstant;
+using static DRConstant;
 
 /// <summary>
 /// Two reward views sharing one panel: a daily login bonus row and a veteran list grouped by total

@@ -1,5 +1,4 @@
-using DRCore;
-using DRConstant;
+using static DRConstant;
 using DRData;
 using System.Collections.Generic;
 using UnityEngine;

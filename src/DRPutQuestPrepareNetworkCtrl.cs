@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using WebApi;
-using DRConstant;
+using static DRConstant;
 using DRData;
 
 /// <summary>

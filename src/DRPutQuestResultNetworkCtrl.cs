@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Boomlagoon.JSON;
-using DRConstant;
+using static DRConstant;
 using DRData;
 using WebApi;
 

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using DRData;
 using UnityEngine;
-using DRConstant;
+using static DRConstant;
 
 /// <summary>
 /// Category list for main or gate quests; it also chains the pop-ups shown after returning from a

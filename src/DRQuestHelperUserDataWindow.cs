@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using DRData;
-using DRCommonUI;
-using SGSDK;
 
 /// <summary>
 /// クエスト協力者のデータ表示スクリプト.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SGSDK;
 using GARVONO;
 using DRData;
 

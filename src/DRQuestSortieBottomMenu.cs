@@ -2,9 +2,9 @@ using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using System.Collections;
 using System.Collections.Generic;
-using DRConstant;
+using static DRConstant;
 using DRData;
-using DRTemporaryGameData;
+using static DRTemporaryGameData;
 
 /// <summary>
 /// Bottom menu of the quest departure screen. A sortie runs in order: cost and condition checks,

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DRData;
-using DRDebugTool;
 
 /// <summary>
 /// Pop-up for choosing whether a rare draw is paid in magic coins or in magic stones. Initialize

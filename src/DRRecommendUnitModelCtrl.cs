@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using DRDebugTool;
 
 /// <summary>
 /// Preview of a recommended unit model. Tapping it steps through PlayAnimationList.

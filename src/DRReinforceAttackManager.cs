@@ -55,7 +55,7 @@ public class DRReinforceAttackManager : MonoBehaviour
     /// <param name="time">残り時間</param>
     /// <param name="rate">倍率</param>
     /// <param name="playerIdx">プレイヤーインデックス</param>
-    public void CreatePlayerReinforceAttackIcon(DR.DRData.EElement ele, float time , float rate, bool isWeakness, int playerIdx)
+    public void CreatePlayerReinforceAttackIcon(DRData.EElement ele, float time , float rate, bool isWeakness, int playerIdx)
     {
         int idx = playerIdx;
         // A buff already in the slot is animated out and parked rather than overwritten, so its
@@ -78,7 +78,7 @@ public class DRReinforceAttackManager : MonoBehaviour
     /// プレイヤーの攻撃力アップアイコンのエフェクト再生
     /// </summary>
     /// <param name="ele"></param>
-	public void PlayerUseShield(DR.DRData.EElement ele)
+	public void PlayerUseShield(DRData.EElement ele)
     {
         // Element values are treated as 1-based, so element 1 maps to slot 0.
         int idx = (int)ele - 1;
@@ -196,7 +196,7 @@ public class DRReinforceAttackManager : MonoBehaviour
     /// are restored.
     /// </summary>
     public void Resume(
-        DR.DRData.EElement ele, int index, float upValue,
+        DRData.EElement ele, int index, float upValue,
         float baseTime, bool isWeakness, float remainTime)
     {
         CreatePlayerReinforceAttackIcon(ele, baseTime, upValue, isWeakness, index);
@@ -270,7 +270,7 @@ public class DRReinforceAttackManager : MonoBehaviour
 
     private class DRReinforceAttackIconCtrl
     {
-        public DRReinforceAttackIconCtrl(DR.DRData.EElement ele , float time , bool isWeakness)
+        public DRReinforceAttackIconCtrl(DRData.EElement ele , float time , bool isWeakness)
         {
             Attribute = ele;
 
@@ -292,7 +292,7 @@ public class DRReinforceAttackManager : MonoBehaviour
         public DRRecycleShieldIcon ReinforceAttack { get; private set; }
         public float StartShieldTime { get; private set; }
         public bool IsWeakness { get; private set; }
-        public DR.DRData.EElement Attribute { get; private set; }
+        public DRData.EElement Attribute { get; private set; }
 
         // 残り有効時間
         public float RemainShieldTime { get; private set; }

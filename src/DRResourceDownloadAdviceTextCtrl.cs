@@ -1,4 +1,4 @@
-using DRConstant;
+using static DRConstant;
 using System.Collections.Generic;
 using UnityEngine;
 using DRData;

@@ -156,7 +156,7 @@ public class DRResourceDownloadUIManager : MonoBehaviour {
             return;
         }
 
-        this.CurrentMasterNetworkCtrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.GetMasterTable, isActiveIndicator: true) as DRGetMasterNetworkCtrl;
+        this.CurrentMasterNetworkCtrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.GetMasterTable, IgnoreCommunincationWaitPopUp: false) as DRGetMasterNetworkCtrl;
         this.CurrentMasterNetworkCtrl.OnUpdateProgress += this.UpdateProgressMasterDownload;
         
         StringBuilder sb = new StringBuilder();
@@ -760,7 +760,7 @@ public class DRResourceDownloadUIManager : MonoBehaviour {
     private void StartBattleResumePrepare()
     {
         // クエスト開始ネット送受信
-        DRPutQuestPrepareNetworkCtrl networkCtrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutQuestPrepare, isActiveIndicator: true) as DRPutQuestPrepareNetworkCtrl;
+        DRPutQuestPrepareNetworkCtrl networkCtrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutQuestPrepare, IgnoreCommunincationWaitPopUp: false) as DRPutQuestPrepareNetworkCtrl;
 
         // 成功した時の処理
         DRNetworkEventQuestResume networkEventQuestResume = new DRNetworkEventQuestResume();
@@ -775,7 +775,7 @@ public class DRResourceDownloadUIManager : MonoBehaviour {
     private void StartPartyFeedback()
     {
         // クエスト開始ネット送受信
-        DRPostUserPartyFeedbackNetworkCtrl networkCtrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PostUserPartyFeedback, isActiveIndicator: true) as DRPostUserPartyFeedbackNetworkCtrl;
+        DRPostUserPartyFeedbackNetworkCtrl networkCtrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PostUserPartyFeedback, IgnoreCommunincationWaitPopUp: false) as DRPostUserPartyFeedbackNetworkCtrl;
 
         // 成功した時の処理
         DRNetworkEventDefault networkEventFeedback = new DRNetworkEventDefault();
@@ -787,7 +787,7 @@ public class DRResourceDownloadUIManager : MonoBehaviour {
     private void StartConsumeBattleItem()
     {
         // クエスト開始ネット送受信
-        DRPostUserBattleItemDisposalNetworkCtrl networkCtrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PostUserBattleItemDisposal, isActiveIndicator: true) as DRPostUserBattleItemDisposalNetworkCtrl;
+        DRPostUserBattleItemDisposalNetworkCtrl networkCtrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PostUserBattleItemDisposal, IgnoreCommunincationWaitPopUp: false) as DRPostUserBattleItemDisposalNetworkCtrl;
 
         // 成功した時の処理
         DRNetworkEventDefault networkEventConsume = new DRNetworkEventDefault();

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using SysGame.ScriptableObject;
 
 /// <summary>
 /// Lazy singleton holding the selected SNS and the Facebook wrapper. Initialize must run before any

@@ -1,3 +1,4 @@
+using MiniJSON;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -7,7 +8,6 @@ using System.IO;
 using GARVONO;
 
 using DRData;
-using DRComponents;
 
 
 /// <summary>

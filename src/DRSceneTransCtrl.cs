@@ -1,3 +1,4 @@
+using MiniJSON;
 using System;
 using System.Collections;
 using System.Collections.Generic;

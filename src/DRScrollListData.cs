@@ -60,7 +60,7 @@ public class DRScrollListData
 	/// <param name="wrapInitializeItem">WrapContent.onInitializeItemに渡すメソッド</param>
 	/// <param name="isLimited">制限ありかどうか</param>
 	/// </summary>
-	public void RefreshList( ListType listType, int listCount, UIWrapContent.OnInitializeItem wrapInitializeItem, bool isLimited ){
+	public void RefreshList( ListType listType, int listCount, UIWrapContent.OnInitializeItem wrapInitializeItem, bool isLimited = true ){
 
 		// Dragging is disabled when all items fit. Example: FitElementNum 5 with 4 items stops
 		// dragging.

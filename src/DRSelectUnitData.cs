@@ -1,8 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DRConstant;
+using static DRConstant;
 using DRData;
-using DRResource;
 
 public class DRSelectUnitData : DRSelectableUnitIconBase
 {

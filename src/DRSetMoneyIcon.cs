@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using DRData;
-using DRServer;
 
 //	使用方法
 //	1. UISpriteを持つオブジェクトをつける

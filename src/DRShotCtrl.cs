@@ -209,6 +209,20 @@ public class DRShotCtrl
 	}
 
 	/// <summary>
+	/// Shot timeline states; each value indexes StateList (DRConstant.ShotStateType order), and the
+	/// two-state controllers (options, fields) use Always and Finish as their ids.
+	/// </summary>
+	public enum ShotSate
+	{
+		Pre = (int)DRConstant.ShotStateType.FirstShotTiming,
+		Charge = (int)DRConstant.ShotStateType.ForetasteTime,
+		Shot = (int)DRConstant.ShotStateType.RapidFire,
+		Wait = (int)DRConstant.ShotStateType.ShotInterval,
+		Finish = (int)DRConstant.ShotStateType.Finished,
+		Always = (int)DRConstant.ShotStateType.FirstShotTiming,
+	}
+
+	/// <summary>
 	/// 初期化処理
 	/// </summary>
 	protected virtual void InitializeStateMachine()

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using DRDataDefine;
-using Network;
 using DRData;
 
 //--- Using Directives ----------------------------

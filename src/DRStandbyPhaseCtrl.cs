@@ -31,6 +31,15 @@ public class DRStandbyPhaseCtrl : DRPhaseCtrlBase
 	/// </summary>
 	protected List<DRState<DRStandbyPhaseCtrl>> StateList;
 
+	protected enum EState
+	{
+		Idle = 0,
+		MoveWave,
+		Demo,			// 初期スキル or 第一波イントロ.
+		Introduce,
+		InitialSkill,
+	}
+
 	private DRIntroductionDemo IntroductionDemo = null;
 
 	public DRIntroductionDemo EnemyIntroduction { get { return IntroductionDemo; } }

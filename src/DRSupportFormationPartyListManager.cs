@@ -312,7 +312,7 @@ public class DRSupportFormationPartyListManager : DRSelectPartyListManagerBase
 	{
 		// Going home or to sortie confirmation uses the short fade, and every other target uses
 		// the middle fade.
-		this.RefSceneChange.FadeType = ( this.RefSceneChange.NextSceneName == "HomeScene" || this.RefSceneChange.NextSceneName == "QuestSortieConfirmationScene" ) ? DRFadeManager.FadeType.Short : DRFadeManager.FadeType.Middle;
+		this.RefSceneChange.FadeType = ( this.RefSceneChange.NextSceneName == "HomeScene" || this.RefSceneChange.NextSceneName == "QuestSortieConfirmationScene" ) ? DRFadeManager.FadeType.DarkFade : DRFadeManager.FadeType.DarkFadeLong;
 		if( this.RefSceneChange.NextSceneName == "UnitSelectScene" )
 		{
 			// If nothing was recorded on entry, the unit select screen falls back to returning to

@@ -228,7 +228,7 @@ public class DRSupportSkillController : IDisposable
 		bool isConditionAtClass = ConditionalParentClass(dataSupportSkill);
 		// With "and", both element and class must match; any other condition type needs only one
 		// of them.
-		return (dataSupportSkill.ConditionType == DRSupportSkillConditionType.and) ? (isConditionAtElement && isConditionAtClass) : (isConditionAtElement || isConditionAtClass);
+		return (dataSupportSkill.ConditionType == DRData.EConditionType.And) ? (isConditionAtElement && isConditionAtClass) : (isConditionAtElement || isConditionAtClass);
 	}
 
 	private bool ConditionalParentUnitID(DRDataSupportSkill dataSupportSkill)

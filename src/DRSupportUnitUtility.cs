@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using DRData;
-using DRConstant;
+using static DRConstant;
 
 /// <summary>
 /// Picks support units for each party member within the party cost cap, using a static cache filled

@@ -1,4 +1,3 @@
-using OrcaHelpers;
 using System.Collections.Generic;
 using UnityEngine;
 

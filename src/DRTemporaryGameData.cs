@@ -3,7 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DRData;
-using DRConstant;
+using static DRConstant;
 
 /// <summary>
 /// 一時的に利用するゲームデータの管理を行うクラスです
@@ -1130,7 +1130,7 @@ public static class DRTemporaryGameData  {
 								isDifference = true;
 								isSupportFormationDifference = true;
 								supportSlotList.Add(new SupportSlot(DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].ID,
-								                                    null, raw, columnNum));
+								                                    (DRDataPlayerUnitInstance)null, raw, columnNum));
 								continue;
 							}
 							else
@@ -1142,7 +1142,7 @@ public static class DRTemporaryGameData  {
 								{
 									isDifference = true;
 									isSupportFormationDifference = true;
-									supportSlotList.Add(new SupportSlot(DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].ID, null, raw, columnNum));
+									supportSlotList.Add(new SupportSlot(DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].ID, (DRDataPlayerUnitInstance)null, raw, columnNum));
 									continue;
 								}
 								else if(DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].SupportSlots[z][y].DBData.PlayerUnit == null &&

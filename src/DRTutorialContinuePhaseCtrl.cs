@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using DRConstant;
+using static DRConstant;
 
 /// <summary>
 /// Drives the retry flow after a tutorial loss through a small state machine: Wait, optional

@@ -1,7 +1,5 @@
 using UnityEngine;
 using DRData;
-using DRCommunication;
-using DRMessage;
 
 public class DRTutorialGachaCommunication : DRUnitGachaCommunicationBase {
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DRNetwork;
 
 /// <summary>
 /// Confirmation popup for the chosen starter team; the server call is made only from here.

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-using DRConstant;
+using static DRConstant;
 using DRData;
 
 /// <summary>

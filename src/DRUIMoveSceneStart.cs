@@ -158,7 +158,7 @@ public class DRUIMoveSceneStart : MonoBehaviour
     }
 
     //UIを追加する
-    public void AddMoveUI(GameObject uiObject, bool ignore, Vector3 fromPos, Vector3 toPos, float height)
+    public void AddMoveUI(GameObject uiObject, bool ignore, Vector3 fromPos, Vector3 toPos, float height = 0.0f)
     {
         AddMoveUI(uiObject, ignore, fromPos, toPos, null, string.Empty, height);
     }

@@ -1,6 +1,6 @@
 using UnityEngine;
 using DRData;
-using DRConstant;
+using static DRConstant;
 
 /// <summary>
 /// Pop-up window with the special-skill artwork. IsTweenWindow ignores clicks while a scale tween

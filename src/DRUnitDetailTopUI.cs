@@ -3,7 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using SpicyPixel.Threading;
-using DRConstant;
+using static DRConstant;
 using DRData;
 
 /// <summary>
@@ -248,7 +248,7 @@ public class DRUnitDetailTopUI : MonoBehaviour
 		DRNetworkEventDefault eventResults = new DRNetworkEventDefault();
 		eventResults.OnSuccess = this.OnUnitsFavoriteSuccess;
 		// Kept in a field so the requested state outlives this call while the request is pending.
-		this.SwitchFavoriteState = isActive ? DRPutUnitsFavoriteNetworkCtrl.EState.On : DRPutUnitsFavoriteNetworkCtrl.EState.Off;
+		this.SwitchFavoriteState = isActive ? DRPutUnitsFavoriteNetworkCtrl.EState.Favorite : DRPutUnitsFavoriteNetworkCtrl.EState.UnFavorite;
 
 		RefCommunication.Init(RefPlayerUnit.ID, this.SwitchFavoriteState, eventResults);
 	}
@@ -501,7 +501,7 @@ public class DRUnitDetailTopUI : MonoBehaviour
 		//　通信レスポンス完了後にスプライトを変更するよう処理を追加している
 		DRNetworkEventDefault eventResults = new DRNetworkEventDefault();
 		eventResults.OnSuccess = this.OnUnitsFavoriteSuccess;
-		this.SwitchFavoriteState = isActive ? DRPutUnitsFavoriteNetworkCtrl.EState.On : DRPutUnitsFavoriteNetworkCtrl.EState.Off;
+		this.SwitchFavoriteState = isActive ? DRPutUnitsFavoriteNetworkCtrl.EState.Favorite : DRPutUnitsFavoriteNetworkCtrl.EState.UnFavorite;
 
 		RefCommunication.Init(RefPlayerUnit.ID, this.SwitchFavoriteState, eventResults);
 	}

@@ -1,7 +1,5 @@
 using UnityEngine;
 using DRData;
-using DRCommunication;
-using DRMessage;
 
 /// <summary>
 /// ユニットを引くガチャ通信の基礎クラス

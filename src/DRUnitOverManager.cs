@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using DRData;
-using DRData.CommonData;
 
 // 所持数オーバーポースシーン遷移マネージャー
 public class DRUnitOverManager : MonoBehaviour

@@ -277,7 +277,7 @@ public class DRUnitSelectUIManager : MonoBehaviour {
         } else {
             // The white fade is used only when going back to the quest sortie screen; every other
             // screen uses the dark fade.
-            this.RefSceneChange.FadeType = ((!(this.RefSceneChange.NextSceneName == "QuestSortieConfirmationScene")) ? DRFadeManager.FadeType.DarkType : DRFadeManager.FadeType.WhiteType);
+            this.RefSceneChange.FadeType = ((!(this.RefSceneChange.NextSceneName == "QuestSortieConfirmationScene")) ? DRFadeManager.FadeType.DarkFade : DRFadeManager.FadeType.WhiteFade);
             this.RefSceneChange.OnFlagCheckSceneChange();
         }
     }
@@ -397,7 +397,7 @@ public class DRUnitSelectUIManager : MonoBehaviour {
             this.RefNormalUnitListData.WrapContent.itemSize = 120;
             this.RefNormalUnitListData.FitElementNum = 5;
         }
-        if (DRUnitSelectUIUtility.SelectType == DRUnitSelectUIUtility.SelectTypeID.Formation) {
+        if (DRUnitSelectUIUtility.SelectType == DRUnitSelectUIUtility.SelectTypeID.SoloParty) {
             this.RefTitleLabel.gameObject.transform.localPosition = new Vector3(-122f, 10f, -10f);
             this.RefTitleLabel.fontSize = 26;
             this.RefFormationButtonsObj.SetActive(true);
@@ -463,7 +463,7 @@ public class DRUnitSelectUIManager : MonoBehaviour {
             if (DRUnitSelectUIUtility.SelectType != DRUnitSelectUIUtility.SelectTypeID.ReinforcedSyntheticMaterial || DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.ID != list[i].ID) {
                 // Party formation lists only units with cost above zero that are not support
                 // units.
-                if (DRUnitSelectUIUtility.SelectType != DRUnitSelectUIUtility.SelectTypeID.Formation || (list[i].Cost > 0 && list[i].PlayerUnitBase.PartyUnitType != global::DRData.EPartyUnitType.Support)) {
+                if (DRUnitSelectUIUtility.SelectType != DRUnitSelectUIUtility.SelectTypeID.SoloParty || (list[i].Cost > 0 && list[i].PlayerUnitBase.PartyUnitType != global::DRData.EPartyUnitType.Support)) {
                     if (DRUnitSelectUIUtility.SelectType != DRUnitSelectUIUtility.SelectTypeID.SupportUnit || list[i].Cost > 0) {
                         // Evolution material must have the required base ID and must not be the
                         // evolution base itself.

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using DRData;
-using DRConstant;
+using static DRConstant;
 
 /// <summary>
 /// A single five-slot row in the veteran reward list, reused by the wrap content as it scrolls.

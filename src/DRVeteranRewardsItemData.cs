@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using DRData;
-using DRConstant;
+using static DRConstant;
 
 /// <summary>
 /// A single veteran reward cell. The claimed mark is shown once the player's total login days reach

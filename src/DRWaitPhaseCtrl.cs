@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using DRConstant;
+using static DRConstant;
 using DRData;
 
 /// <summary>

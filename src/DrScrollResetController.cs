@@ -1,9 +1,4 @@
 using UnityEngine;
-using DataBaseModel;
-using DataBaseModel.MasterData;
-using DataBaseModel.MasterDefine;
-using DataBaseModel.UserData;
-using DataBaseModel.FriendData;
 
 /// <summary>
 /// スクロールの位置を0にするためのコンポーネント

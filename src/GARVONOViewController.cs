@@ -1,3 +1,4 @@
+using MiniJSON;
 using System.Collections.Generic;
 using UnityEngine;
 using GARVONO;
@@ -226,7 +227,7 @@ public class GARVONOViewController : MonoBehaviour, GARVONOInterface, JALMEVIOCo
 			DRCommunicationPopUpUtility.Inst.OnNowPopUpClose();
 			// A platform error carries a JSON body with an "error" object; code "101" for an
 			// existing user reopens the login popup.
-			var jsonObject2 = GARVONO.Json.Deserialize(result.JsonStr) as Dictionary<string, object>;
+			var jsonObject2 = MiniJSON.Json.Deserialize(result.JsonStr) as Dictionary<string, object>;
 			Dictionary<string, object> dictError = jsonObject2["error"] as Dictionary<string, object>;
 			
 			if (dictError.ContainsKey("code")) {
@@ -264,7 +265,7 @@ public class GARVONOViewController : MonoBehaviour, GARVONOInterface, JALMEVIOCo
 		if (result.Error == string.Empty) {
 			// A guest login returns generated credentials under "data"; these are used at once for
 			// a normal login. Without "data" nothing happens and the wait popup stays open.
-			var jsonObject = GARVONO.Json.Deserialize(result.Message) as Dictionary<string, object>;
+			var jsonObject = MiniJSON.Json.Deserialize(result.Message) as Dictionary<string, object>;
 			if (jsonObject.ContainsKey("data")) {
 				
 				var dict = jsonObject["data"] as Dictionary<string, object>;
@@ -305,7 +306,7 @@ public class GARVONOViewController : MonoBehaviour, GARVONOInterface, JALMEVIOCo
 
 		} else if (result.Error == "sdk-error") {
 			if (result.Error == string.Empty) {
-				var jsonObject = GARVONO.Json.Deserialize(result.Message) as Dictionary<string, object>;
+				var jsonObject = MiniJSON.Json.Deserialize(result.Message) as Dictionary<string, object>;
 				if (jsonObject.ContainsKey("data")) {
 					
 					var dict = jsonObject["data"] as Dictionary<string, object>;
@@ -356,7 +357,7 @@ public class GARVONOViewController : MonoBehaviour, GARVONOInterface, JALMEVIOCo
 
 			// Binding returns new credentials under "data", and a fresh login with them finishes
 			// the switch away from the guest account.
-			var jsonObject = GARVONO.Json.Deserialize(result.Message) as Dictionary<string, object>;
+			var jsonObject = MiniJSON.Json.Deserialize(result.Message) as Dictionary<string, object>;
 			if (jsonObject.ContainsKey("data")) {
 				
 				var dict = jsonObject["data"] as Dictionary<string, object>;

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
-using Engagent;
 using GARVONO;
 
 public class JALMEVIOFullPrinevoUtils

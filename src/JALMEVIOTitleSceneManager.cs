@@ -28,7 +28,7 @@ public class JALMEVIOTitleSceneManager : MonoBehaviour {
 			BindingAccButton.SetActive (false);
 		}
 
-		if (sdk.CurrentStatus == GARVONOStatus.UnAuthenticate) {
+		if (sdk.CurrentStatus == GARVONOStatus.NewUser) {
             TapStartTouchable.SetActive (false);
             TapStartUI.SetActive (false);
 			LoginButton.SetActive (true);

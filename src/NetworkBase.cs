@@ -230,7 +230,7 @@ public abstract class NetworkBase : MonoBehaviour
 	/// <param name="syncServerTime">サーバー時刻と端末時刻を同期するか</param>
 	/// <param name="updateFriend">フレンド情報を更新するか</param>
 	/// <param name="updateGachaWinners">当選者情報を更新するか</param>
-	protected void OnSuccess(bool syncServerTime, bool updateFriend, bool updateGachaWinners)
+	protected void OnSuccess(bool syncServerTime = true, bool updateFriend = true, bool updateGachaWinners = true)
 	{
 		// Closed first so the data updates and success callback below run without the wait popup
 		// over them.

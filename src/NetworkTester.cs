@@ -1096,7 +1096,7 @@ public class NetworkTester : MonoBehaviour
 		var template = new WWWTemplete.QuestPrepare();
 
 		// Sends an empty item dictionary and 0 for the argument after it.
-		using(var www = template.GetWWW(assistUserID, assistUserUnitID, assistBaseUnitID, questID, userPartyID, new Dictionary<long, int>(), 0, questKey))
+		using(var www = template.GetWWW(assistUserID, assistUserUnitID, assistBaseUnitID, questID, userPartyID, new Dictionary<long, int>(), 0, questKey, false))
 		{
 			yield return www;
 			if(www.isDone)
@@ -1617,7 +1617,7 @@ public class NetworkTester : MonoBehaviour
 	private IEnumerator ExchangeFPIE(int exchangeFp)
 	{
 		var template = new WWWTemplete.UserExchangeFriendPoint();
-		using(var www = template.GetWWW(exchangeFp))
+		using(var www = template.GetWWW(exchangeFp, false))
 		{
 			yield return www;
 			if(www.isDone)
@@ -1880,7 +1880,7 @@ public class NetworkTester : MonoBehaviour
 	private IEnumerator BattleItemIE(long userBattleItemRecipeID, int userBattleItemAmount)
 	{
 		var template = new WWWTemplete.UserBattleItem();
-		using(var www = template.GetWWW(userBattleItemRecipeID, userBattleItemAmount))
+		using(var www = template.GetWWW(userBattleItemRecipeID, userBattleItemAmount, false))
 		{
 			yield return www;
 			if(www.isDone)

@@ -10,6 +10,7 @@ public class SoundParam
 		public enum Category : sbyte
 		{
 			Master  = -1,
+			None	= Master,	// no category of its own: takes no category volume
 			SE		= 0,
 			BGM		= 1,
 			Voice	= 2,
@@ -307,6 +308,7 @@ public class SoundParam
 			None = -1,
 
 			LoopEnd = 0,	// ループ終了で止める
+			Loop = LoopEnd,
 
 			Num,
 		};
@@ -317,6 +319,8 @@ public class SoundParam
 			NotPlay,		// 可変パラメータ設定のみ
 			BGM,			// BGM
 			BGM_CrossFade, 	// クロスフェードをするBGM
+			Transition = BGM,				// the BGM types under the names SysSound checks
+			TransitionNoWait = BGM_CrossFade,
 
 			Num,
 		};

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using PathologicalGames;
-using DRUtility;
+using static DRUtility;
 
 /// <summary>
 /// PlayURLランダム選択

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using Object = UnityEngine.Object;
-using DRUtility;
+using static DRUtility;
 
 /// <summary>
 /// ゲームオブジェクト生成処理  セットアップしてすぐゲームを管理するゲームオブジェクトを生成する

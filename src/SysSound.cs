@@ -2627,9 +2627,9 @@ public class SysSound : MonoBehaviour
 		switch (unitClass)
 		{
 		case DRData.EClass.Knight:
-		case DRData.EClass.Rancer:
+		case DRData.EClass.Samurai:
 		case DRData.EClass.Wizard:
-		case DRData.EClass.Cleric:
+		case DRData.EClass.Ninja:
 			cueName += "_Hmn";
 			break;
 		case DRData.EClass.Beast:
@@ -2638,7 +2638,7 @@ public class SysSound : MonoBehaviour
 		case DRData.EClass.Angel:
 			cueName += "_Ang";
 			break;
-		case DRData.EClass.Devil:
+		case DRData.EClass.Demon:
 			cueName += "_Dvl";
 			break;
 		case DRData.EClass.Golem:

@@ -21,7 +21,7 @@ public class TestIAP : MonoBehaviour {
         }
 		
 		// The result is null if the text is not a JSON array, and the loop then throws.
-		List<object> dataList = GARVONO.Json.Deserialize(document) as List<object>;
+		List<object> dataList = MiniJSON.Json.Deserialize(document) as List<object>;
 		
 		foreach(object td in dataList)
 		{

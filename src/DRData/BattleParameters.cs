@@ -114,19 +114,19 @@ namespace DRData
 				{
 					// Stored as an integer and converted by DBIntegerToFloat, unlike the
 					// Convert.ToSingle factors above.
-					FeverDamageUnitLevelCorrection = DRData.DRUtility.Data.DBIntegerToFloat(System.Convert.ToInt32(value));
+					FeverDamageUnitLevelCorrection = DRUtility.Data.DBIntegerToFloat(System.Convert.ToInt32(value));
 				}
 				
 				value = SettingsDict.DRGetValue( "advantage_hit_damage_effect_size_rate", true);
 				if( value != null )
 				{
-					AdvantageHitDamageEffectSizeRate = DRData.DRUtility.Data.DBIntegerToFloat(System.Convert.ToInt32(value));
+					AdvantageHitDamageEffectSizeRate = DRUtility.Data.DBIntegerToFloat(System.Convert.ToInt32(value));
 				}
 				
 				value = SettingsDict.DRGetValue( "disadvantage_hit_damage_effect_size_rate", true);
 				if( value != null )
 				{
-					DisadvantageHitDamageEffectSizeRate = DRData.DRUtility.Data.DBIntegerToFloat(System.Convert.ToInt32(value));
+					DisadvantageHitDamageEffectSizeRate = DRUtility.Data.DBIntegerToFloat(System.Convert.ToInt32(value));
 				}
 
 				value = SettingsDict.DRGetValue( "exp_boost_rank_max", true);
@@ -138,7 +138,7 @@ namespace DRData
 				value = SettingsDict.DRGetValue( "exp_boost_correction", true);
 				if( value != null )
 				{
-					ExpBoostCorrection = DRData.DRUtility.Data.DBIntegerToFloat(System.Convert.ToInt32(value));
+					ExpBoostCorrection = DRUtility.Data.DBIntegerToFloat(System.Convert.ToInt32(value));
 				}
 				
 				value = SettingsDict.DRGetValue( "free_continue_rank_max", true);

@@ -28,6 +28,14 @@ namespace DRData
 		EventSacrifice = 16,
 		Bonus = 17,
 		Max = 18,
+		/// <summary>
+		/// Classes that SysSound gives voices to and that no unit here has.
+		/// </summary>
+		Brave = 19,
+		Machine = 20,
+		Spirit = 21,
+		Evil = 22,
+		Marionette = 23,
 	}
 
 	public enum ECollectionStatus
@@ -76,6 +84,7 @@ namespace DRData
 
 	public enum EConditionType
 	{
+		None = -1,
 		And = 0,
 		Or = 1,
 	}

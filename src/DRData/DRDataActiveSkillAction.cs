@@ -1,4 +1,3 @@
-using DRRuleDataVariation;
 
 namespace DRData
 {

@@ -1,4 +1,4 @@
-using DRUtility;
+using static DRUtility;
 
 namespace DRData
 {

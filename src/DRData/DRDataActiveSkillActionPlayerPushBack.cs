@@ -1,5 +1,5 @@
 using System;
-using DRUtility;
+using static DRUtility;
 
 namespace DRData
 {

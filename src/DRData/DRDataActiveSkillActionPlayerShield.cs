@@ -1,6 +1,6 @@
 using System;
 using System.Text;
-using DRUtility;
+using static DRUtility;
 
 namespace DRData
 {

@@ -250,7 +250,7 @@ namespace DRData
                 DREnemyBattleInfo.EDropItemType dropsItem = _dropsItemList[i];
                 long dropsItemID = _dropsItemIDList[i];
 
-                DREnemyBattleInfo.EDropUnitType dropsUnit = (_dropsUnitList[i] == true) ? DREnemyBattleInfo.EDropUnitType.Drop : DREnemyBattleInfo.EDropUnitType.NotDrop;
+                DREnemyBattleInfo.EDropUnitType dropsUnit = (_dropsUnitList[i] == true) ? DREnemyBattleInfo.EDropUnitType.Normal : DREnemyBattleInfo.EDropUnitType.None;
 
                 //敵データの生成
                 int currentLevel = GetCurrentLevel(level);

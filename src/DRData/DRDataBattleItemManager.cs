@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using System.Collections.Generic;
-using DRCommon;
 using Mono.Data.Sqlite;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using System;
-using DRUtility;
-using DRPlatform;
+using static DRUtility;
 
 
 namespace DRData

@@ -1,6 +1,5 @@
 using System;
-using DRPlatform;
-using DRUtility;
+using static DRUtility;
 
 namespace DRData
 {

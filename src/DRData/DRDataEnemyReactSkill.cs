@@ -1,4 +1,3 @@
-using P31RestKit;
 using Mono.Data.Sqlite;
 
 namespace DRData

@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using System;
 using System.Text;
 
-using DRPlatform;
-using DRUtility;
+using static DRUtility;
 
 namespace DRData
 {

@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
-using DRUtility;
+using static DRUtility;
 using System.Timers;
-using DRPlatform;
 
 namespace DRData
 {

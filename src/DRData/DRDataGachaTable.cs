@@ -267,9 +267,9 @@ namespace DRData {
                     index++;
                     _consumeCoinAmount = ( reader.IsDBNull( index ) ) ? ( (int?)null ) : ( reader.GetInt32( index ) );
                     index++;
-                    DrawType = ( reader.IsDBNull( index ) ) ? ( EDrawType.Normal ) : ( (EDrawType)reader.GetInt32( index ) );
+                    DrawType = ( reader.IsDBNull( index ) ) ? ( EDrawType.BothDraw ) : ( (EDrawType)reader.GetInt32( index ) );
                     index++;
-                    CoinDrawType = ( reader.IsDBNull( index ) ) ? ( EDrawType.CoinGacha ) : ( (EDrawType)reader.GetInt32( index ) );
+                    CoinDrawType = ( reader.IsDBNull( index ) ) ? ( EDrawType.BothDraw ) : ( (EDrawType)reader.GetInt32( index ) );
                     index++;
                     MaxDrawCount = reader.GetInt32( index );
                     index++;

@@ -1,7 +1,7 @@
 using Mono.Data.Sqlite;
 using System;
 using System.Collections.Generic;
-using DRUtility;
+using static DRUtility;
 
 namespace DRData
 {

@@ -58,8 +58,8 @@ namespace DRData
 			}
 
 			// The check uses ERewardType although the value is cast to ERewardFactorType; a value
-			// not defined in ERewardType maps to None.
-			FactorType = Enum.IsDefined(typeof(ERewardType), factorType) ? (ERewardFactorType)factorType : ERewardFactorType.None;
+			// not defined in ERewardType maps to Etc.
+			FactorType = Enum.IsDefined(typeof(ERewardType), factorType) ? (ERewardFactorType)factorType : ERewardFactorType.Etc;
 		}
 
 		public override void LinkDataReferences()

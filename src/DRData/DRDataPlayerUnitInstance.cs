@@ -3,7 +3,6 @@ namespace DRData {
 	using System.Collections.Generic;
 	using System.Linq;
 	using System.Text;
-	using DRModule;
 	using UnityEngine;
 
 	/// <summary>

@@ -330,8 +330,8 @@ namespace DRData
                 // Both a missing user row (null) and a stored count of 0 are treated as not yet
                 // taken. Any other count, including a negative one, counts as taken.
                 return _clearCount == null || _clearCount == 0
-                    ? DRDataQuest.ESpecialClearConditionStatus.CanTake
-                    : DRDataQuest.ESpecialClearConditionStatus.Taken;
+                    ? DRDataQuest.ESpecialClearConditionStatus.Active
+                    : DRDataQuest.ESpecialClearConditionStatus.Cleared;
             }
         }        
         /// <summary>クリア条件</summary>

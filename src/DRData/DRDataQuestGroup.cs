@@ -52,7 +52,7 @@ namespace DRData {
 		public int OrderNumber { get; private set; }
 
 		/// <summary>
-		/// Main and Sub groups start as Unavailable; Special and Gate groups start Open only when
+		/// Main and Sub groups start as Unavailable; Special and Gate groups start NotCleared (open) only when
 		/// at least one of their quests can be accessed by default. Any player status row overrides
 		/// this.
 		/// </summary>
@@ -70,7 +70,7 @@ namespace DRData {
 					break;
 				case EQuestType.Special:
 				case EQuestType.Gate:
-					result = _hasDefaultAccessQuest ? EQuestStatus.Open : EQuestStatus.Closed;
+					result = _hasDefaultAccessQuest ? EQuestStatus.NotCleared : EQuestStatus.Unavailable;
 					break;
 				}
 				// With a status row, the group shows New as soon as one quest that is available at
@@ -502,7 +502,7 @@ namespace DRData {
                             long questGroupID = reader.GetInt64( 1 );
                             // Rows come in order_number order across all groups, so each group's
                             // list stays sorted.
-                            var questList = questIDDict.DRGetValue( questGroupID, createNewValue: false );
+                            var questList = questIDDict.DRGetValue( questGroupID, logWarning: false );
                             if( questList == null )
                             {
                                 questList = new List<long>();

@@ -1,6 +1,6 @@
 using System;
 using Mono.Data.Sqlite;
-using DRUtility;
+using static DRUtility;
 using UnityEngine;
 
 namespace DRData

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Mono.Data.Sqlite;
-using P31RestKit;
 
 namespace DRData
 {

@@ -1,5 +1,4 @@
 using Mono.Data.Sqlite;
-using P31RestKit;
 
 namespace DRData
 {

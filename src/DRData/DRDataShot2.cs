@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using DR;
 
 namespace DRData
 {
@@ -23,7 +22,7 @@ namespace DRData
 			//--------------------------
 			// 初期化開始
 			//--------------------------
-			DR.DRDatabaseManager dbMgr = DR.DRDatabaseManager.Instance;
+			DRDatabaseManager dbMgr = DRDatabaseManager.Instance;
 			try
 			{
 				// The builder is shared and reused, so it is emptied before each query; appending
@@ -87,7 +86,7 @@ namespace DRData
 			//--------------------------
 			// 初期化開始
 			//--------------------------
-			DR.DRDatabaseManager dbMgr = DR.DRDatabaseManager.Instance;
+			DRDatabaseManager dbMgr = DRDatabaseManager.Instance;
 			int hitDetectResetTimeMS = 0;
 
 			try
@@ -167,7 +166,7 @@ namespace DRData
 			//--------------------------
 			// 初期化開始
 			//--------------------------
-			DR.DRDatabaseManager dbMgr = DR.DRDatabaseManager.Instance;
+			DRDatabaseManager dbMgr = DRDatabaseManager.Instance;
 			int[] effecArray = null;				// エフェクト用
 			try
 			{
@@ -242,7 +241,7 @@ namespace DRData
 			//--------------------------
 			// 初期化開始
 			//--------------------------
-			DR.DRDatabaseManager dbMgr = DR.DRDatabaseManager.Instance;
+			DRDatabaseManager dbMgr = DRDatabaseManager.Instance;
 			try
 			{
 				CommandStatementBuilder.Length = 0;
@@ -303,7 +302,7 @@ namespace DRData
 		/// <summary>
 		/// ガンセットリスト
 		/// </summary>
-		List<DR.DRDataGunSet> _gunSetList;
+		List<DRDataGunSet> _gunSetList;
 		/// <param name="id">ID値</param>
 		public DRDataShotOption(long id)
 			: base(id)
@@ -312,7 +311,7 @@ namespace DRData
 		public EShotHomingLaserEffect Effect { get; protected set; }
 		public EOptionType OptionType { get; protected set; }
 		public int Count { get; protected set; }
-		public List<DR.DRDataGunSet> GunSetList
+		public List<DRDataGunSet> GunSetList
 		{
 			get
 			{
@@ -331,7 +330,7 @@ namespace DRData
 			//--------------------------
 			// 初期化開始
 			//--------------------------
-			DR.DRDatabaseManager dbMgr = DR.DRDatabaseManager.Instance;
+			DRDatabaseManager dbMgr = DRDatabaseManager.Instance;
 			try
 			{
 				CommandStatementBuilder.Length = 0;
@@ -366,9 +365,9 @@ namespace DRData
 		{
 			base.LinkDataReferences();
 
-			_gunSetList = new List<DR.DRDataGunSet>();
+			_gunSetList = new List<DRDataGunSet>();
 
-			DRDataWeaponManager dataMgr = DR.DRDataManager.Instance.WeaponManager;
+			DRDataWeaponManager dataMgr = DRDataManager.Instance.WeaponManager;
 			// Throws if InitializeFromDB found no row or failed, because _gunSetIDArray then stays
 			// null.
 			for (int i = 0; i < _gunSetIDArray.Length; i++)
@@ -407,7 +406,7 @@ namespace DRData
 			//--------------------------
 			// 初期化開始
 			//--------------------------
-			DR.DRDatabaseManager dbMgr = DR.DRDatabaseManager.Instance;
+			DRDatabaseManager dbMgr = DRDatabaseManager.Instance;
 			try
 			{
 				CommandStatementBuilder.Length = 0;
@@ -465,7 +464,7 @@ namespace DRData
 			//--------------------------
 			// 初期化開始
 			//--------------------------
-			DR.DRDatabaseManager dbMgr = DR.DRDatabaseManager.Instance;
+			DRDatabaseManager dbMgr = DRDatabaseManager.Instance;
 			try
 			{
 				CommandStatementBuilder.Length = 0;
@@ -516,7 +515,7 @@ namespace DRData
 			//--------------------------
 			// 初期化開始
 			//--------------------------
-			DR.DRDatabaseManager dbMgr = DR.DRDatabaseManager.Instance;
+			DRDatabaseManager dbMgr = DRDatabaseManager.Instance;
 			try
 			{
 				CommandStatementBuilder.Length = 0;
@@ -552,7 +551,7 @@ namespace DRData
 	/// <summary>
 	/// ゲーム内で変更可能な武器の管理クラスです
 	/// </summary>
-	public class DRDataWeaponManager : DR.IDRDatabaseInitialized, DR.IDRDatabaseInitializedManager
+	public class DRDataWeaponManager : IDRDatabaseInitialized, IDRDatabaseInitializedManager
 	{
 		/// <summary>
 		/// ガンセットデータ一覧

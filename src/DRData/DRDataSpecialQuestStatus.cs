@@ -1,6 +1,5 @@
 using UnityEngine;
 using Mono.Data.Sqlite;
-using DRRuleDataVariation;
 
 namespace DRData
 {

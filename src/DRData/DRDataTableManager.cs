@@ -1,6 +1,4 @@
 using UnityEngine;
-using DRNetwork.Golem;
-using DREvent.HumanReadable;
 
 namespace DRData
 {

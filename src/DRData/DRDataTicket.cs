@@ -4,18 +4,6 @@ using System.Text;
 
 namespace DRData
 {
-	/// <summary>
-	/// チケット種類
-	/// </summary>
-	public enum ETicketType
-	{
-		/// <summary>
-		/// Starts at 1 because the type is taken straight from the ticket id.
-		/// </summary>
-		Gem = 1,
-		LimitedGem,
-	}
-
 	public class DRDataTicket : ADRDatabaseInitializedData
 	{
 		public DRDataTicket( long id ) : base( id )

@@ -2,10 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data.Common;
 using System.Linq;
-using DRNetwork;
-using DRNetwork.Item;
-using DRNetwork.Unit;
-using DRNetwork.Shop;
 
 namespace DRData
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
-using DRPlatform;
-using DRUtility;
+using static DRUtility;
 
 namespace DRData
 {

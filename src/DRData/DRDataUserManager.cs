@@ -382,7 +382,7 @@ namespace DRData
 
                 // user_friend_requestsデータ
                 string command = string.Format("SELECT id FROM user_friend_requests WHERE user_id = {0}" +
-                    " AND status = {1}", PlayerID, (int)DBValueFriendRequestStatus.Sent);
+                    " AND status = {1}", PlayerID, (int)EFriendRequestState.Pending);
                 reader = databaseManager.ExecuteQuery(command);
                 if (reader.HasRows)
                 {
@@ -422,7 +422,7 @@ namespace DRData
 
                 // user_friend_requestsデータ
                 string command = string.Format("SELECT id FROM user_friend_requests WHERE user_id != {0}" +
-                    " AND status = {1}", PlayerID, (int)DBValueFriendRequestStatus.Sent);
+                    " AND status = {1}", PlayerID, (int)EFriendRequestState.Pending);
                 reader = databaseManager.ExecuteQuery(command);
                 if (reader.HasRows)
                 {

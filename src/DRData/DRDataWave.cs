@@ -1,7 +1,7 @@
 using System;
 using Mono.Data.Sqlite;
 using System.Text;
-using DRUtility;
+using static DRUtility;
 
 namespace DRData
 {

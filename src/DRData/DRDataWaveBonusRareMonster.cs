@@ -1,5 +1,5 @@
 using Mono.Data.Sqlite;
-using DRUtility;
+using static DRUtility;
 
 namespace DRData
 {

@@ -28,4 +28,11 @@ namespace DRData
 
 		void PostInitialization();
 	}
+
+	/// <summary>
+	/// A data manager that DRDataManager runs through the steps of IDRDatabaseInitialized.
+	/// </summary>
+	internal interface IDRDatabaseInitializedManager : IDRDatabaseInitialized
+	{
+	}
 }

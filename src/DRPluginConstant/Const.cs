@@ -3,7 +3,6 @@ using MiniJSON ;
 #endif
 
 
-using P31RestKit;
 
 namespace DRPluginConstant 
 {

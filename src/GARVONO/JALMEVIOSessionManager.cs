@@ -1,5 +1,5 @@
+using MiniJSON;
 using System.Collections.Generic;
-using Engagent;
 using UnityEngine;
 
 namespace GARVONO

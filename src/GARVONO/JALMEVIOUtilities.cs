@@ -150,7 +150,7 @@ namespace GARVONO
 			string timeString = string.Empty;
 			if (timeStyle == JALMEVIOTimeStyle.TimeOfDay)
 				timeString = string.Format (timeFormat, t.TimeOfDay);
-			else if (timeStyle == JALMEVIOTimeStyle.Normal)
+			else if (timeStyle == JALMEVIOTimeStyle.DateAndTime)
 				timeString = string.Format (timeFormat, t);
 			return timeString;
 		}

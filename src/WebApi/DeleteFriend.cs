@@ -6,7 +6,7 @@ namespace WebApi {
 	/// Reply to a friend delete: updated counts, friend ids and non-friend users.
 	/// </summary>
 	public class DeleteFriend : HttpResponse {
-		public const RequestMethod method = RequestMethod.DELETE;
+		public const RequestMethod method = RequestMethod.delete;
 
 		public long[] user_friends;
 		public User[] users;

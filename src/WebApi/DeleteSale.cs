@@ -6,7 +6,7 @@ namespace WebApi {
 	/// Reply to a sale: sold unit and equipment ids and new totals.
 	/// </summary>
 	public class DeleteSale : HttpResponse {
-		public const RequestMethod method = RequestMethod.DELETE;
+		public const RequestMethod method = RequestMethod.delete;
 		public long[] user_unit_ids;
 		public long[] user_equipment_ids;
 		public int gold_amount;

@@ -6,7 +6,7 @@ namespace WebApi {
 	/// Reply to an equipment sale.
 	/// </summary>
 	public class DeleteSaleEquipment : HttpResponse {
-		public const RequestMethod method = RequestMethod.DELETE;
+		public const RequestMethod method = RequestMethod.delete;
 		public long[] user_equipment_ids;
 		public string users;
 		public DeleteSaleEquipment(IDictionary dic) : base(dic) {

@@ -9,7 +9,7 @@ namespace WebApi {
 		/// <summary>
 		/// Hosts the client uses for app, resource and master data requests.
 		/// </summary>
-		public const RequestMethod method = RequestMethod.GET;
+		public const RequestMethod method = RequestMethod.get;
 		public string endpoint_app_host;
 		public string endpoint_resource_host;
 		public string endpoint_masters_host;

@@ -7,7 +7,7 @@ namespace WebApi {
 	/// get /friend_status_detail/friend_user/[:friend_user_id]
 	/// </summary>
 	public class GetFriendDetail : HttpResponse {
-		public const RequestMethod method = RequestMethod.GET;
+		public const RequestMethod method = RequestMethod.get;
 		public long id;
 		public Detail detail;
 		public GetFriendDetail(IDictionary dic) : base(dic) {

@@ -7,7 +7,7 @@ namespace WebApi {
 	/// get /user_friends
 	/// </summary>
 	public class GetFriendList : HttpResponse {
-		public const RequestMethod method = RequestMethod.GET;
+		public const RequestMethod method = RequestMethod.get;
 		public UserFriend[] user_friends;
 		public GetFriendList(IDictionary dic) : base(dic) {
 			// Here data is itself the array, with one entry per friend.

@@ -7,7 +7,7 @@ namespace WebApi {
 	/// get /user_friend_requests/requested
 	/// </summary>
 	public class GetFriendPendingList : HttpResponse {
-		public const RequestMethod method = RequestMethod.GET;
+		public const RequestMethod method = RequestMethod.get;
 		public Record[] records;
 		public GetFriendPendingList(IDictionary dic) : base(dic) {
 			// data is the array of records.

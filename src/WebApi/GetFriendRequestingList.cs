@@ -11,7 +11,7 @@ namespace WebApi {
 		/// Hides the base members; the base constructor already parses the same array into its own
 		/// records.
 		/// </summary>
-		public new const RequestMethod method = RequestMethod.GET;
+		public new const RequestMethod method = RequestMethod.get;
 		public new Record[] records;
 		public GetFriendRequestingList(IDictionary dic) : base(dic) {
 			// Parses the array a second time into this class's own Record type.

@@ -6,7 +6,7 @@ namespace WebApi
 {
 	public class GetGlobalIpAddress : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.GET;
+		public const RequestMethod method = RequestMethod.get;
 
 		/*
 		 *		global_ip_address

@@ -8,7 +8,7 @@ namespace WebApi
 {
 	public class GetInviteHistoryList : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.GET;
+		public const RequestMethod method = RequestMethod.get;
 
 		/*
 		 *		user_invites

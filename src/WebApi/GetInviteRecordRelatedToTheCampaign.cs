@@ -7,7 +7,7 @@ namespace WebApi
 {
 	public class GetInviteRecordRelatedToTheCampaign : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.GET;
+		public const RequestMethod method = RequestMethod.get;
 
 		/*
 		 *		user_invites

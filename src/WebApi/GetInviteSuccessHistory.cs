@@ -7,7 +7,7 @@ namespace WebApi
 {
 	public class GetInviteSuccessHistory : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.GET;
+		public const RequestMethod method = RequestMethod.get;
 
 		/*
 		 *		invite_histories

@@ -7,7 +7,7 @@ namespace WebApi
 {
 	public class GetInvitedHistory : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.GET;
+		public const RequestMethod method = RequestMethod.get;
 
 		/*
 		 *		invited_history

@@ -6,7 +6,7 @@ namespace WebApi
 {
 	public class GetManifest : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.GET;
+		public const RequestMethod method = RequestMethod.get;
 
 		public Dictionary<string, object> manifests;
 	

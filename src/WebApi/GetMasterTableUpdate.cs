@@ -7,7 +7,7 @@ namespace WebApi
 {
 	public class GetMasterTableUpdate : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.GET;
+		public const RequestMethod method = RequestMethod.get;
 
 		public DataVersion[] data_versions;
 	

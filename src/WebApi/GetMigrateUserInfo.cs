@@ -6,7 +6,7 @@ namespace WebApi
 {
 	public class GetMigrateUserInfo : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.GET;
+		public const RequestMethod method = RequestMethod.get;
 
 		/* mail_address */
 		public string mail_address;

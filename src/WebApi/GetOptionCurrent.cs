@@ -7,7 +7,7 @@ namespace WebApi
 {
 	public class GetOptionCurrent : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.POST;
+		public const RequestMethod method = RequestMethod.post;
 
 		public UserOption[] user_options;
 	

@@ -6,7 +6,7 @@ namespace WebApi
 {
 	public class GetQuestSubExcutable : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.GET;
+		public const RequestMethod method = RequestMethod.get;
 
 		/*
 		 *		records

@@ -6,7 +6,7 @@ namespace WebApi
 {
 	public class GetQuestSubSchedules : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.GET;
+		public const RequestMethod method = RequestMethod.get;
 
 		/* quest_sub_schedules */
 		public string[] quest_sub_schedules;

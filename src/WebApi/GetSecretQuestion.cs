@@ -6,7 +6,7 @@ namespace WebApi
 {
 	public class GetSecretQuestion : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.GET;
+		public const RequestMethod method = RequestMethod.get;
 
 		/* secret_question */
 		public string secret_question;

@@ -7,7 +7,7 @@ namespace WebApi
 {
 	public class GetSettings : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.GET;
+		public const RequestMethod method = RequestMethod.get;
 
 		/*
 		 * 	table_names

@@ -7,7 +7,7 @@ namespace WebApi
 {
 	public class GetSpecialSally : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.GET;
+		public const RequestMethod method = RequestMethod.get;
 
 		public SpecialSallyMenu[] special_sally_menus;
 

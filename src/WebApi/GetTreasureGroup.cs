@@ -7,7 +7,7 @@ namespace WebApi
 {
 	public class GetTreasureGroup : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.GET;
+		public const RequestMethod method = RequestMethod.get;
 
 		/* user_treasure_group */
 		public String[] user_treasure_group;

@@ -7,7 +7,7 @@ namespace WebApi
 {
 	public class GetTreasureGroupList : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.GET;
+		public const RequestMethod method = RequestMethod.get;
 
 		/* user_treasure_groups */
 		public String[] user_treasure_groups;

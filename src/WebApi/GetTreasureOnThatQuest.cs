@@ -6,7 +6,7 @@ namespace WebApi
 {
 	public class GetTreasureOnThatQuest : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.GET;
+		public const RequestMethod method = RequestMethod.get;
 
 		/*
 		 *		User Chose User Treasure, This class parse array type of the Data

@@ -7,7 +7,7 @@ namespace WebApi
 {
 	public class GetTreasureUserList : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.GET;
+		public const RequestMethod method = RequestMethod.get;
 
 		/* user_treasures */
 		public String[] user_treasures;

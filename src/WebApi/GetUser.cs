@@ -10,7 +10,7 @@ namespace WebApi
 		/*
 		 *		User Information Directly Parse
 		 */
-		public const RequestMethod method = RequestMethod.GET;
+		public const RequestMethod method = RequestMethod.get;
 
 		/*
 		 *		User no data.

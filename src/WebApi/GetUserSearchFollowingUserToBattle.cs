@@ -6,7 +6,7 @@ namespace WebApi
 {
 	public class GetUserSearchFollowingUserToBattle : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.GET;
+		public const RequestMethod method = RequestMethod.get;
 
 		/* already_acquired_point_friend_user_ids */
 		public long[] already_acquired_point_friend_user_ids;

@@ -7,7 +7,7 @@ namespace WebApi
 {
 	public class GetUserSpecialSally : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.GET;
+		public const RequestMethod method = RequestMethod.get;
 
 		/*
 		 *		last_made_time

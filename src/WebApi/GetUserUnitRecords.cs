@@ -7,7 +7,7 @@ namespace WebApi
 {
 	public class GetUserUnitRecords : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.GET;
+		public const RequestMethod method = RequestMethod.get;
 
 		/*
 		 *		User Chose User Unit Records, This class parse array type of the Data

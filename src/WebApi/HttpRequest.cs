@@ -5,7 +5,6 @@ using System.Security.Cryptography;
 using System.Collections.Generic;
 using Boomlagoon.JSON;
 using SpicyPixel.Threading;
-using SpicyPixel.Threading.Tasks;
 
 namespace WebApi
 {
@@ -31,7 +30,7 @@ namespace WebApi
 
 			string dataEncrypted = string.Empty;
 
-			if (method != RequestMethod.GET && postJson != null)
+			if (method != RequestMethod.get && postJson != null)
 			{
 				dataEncrypted = Crypto.Encryptor(postJson.ToString(), "YOUR_16BYTE_KEY_", ivClaud);
 				form.AddField("iv", iv);

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Text;
 using System.Security.Cryptography;
-using BridaFen.Anjin.Restful;
-using BridaFen.Anjin;
 using WebApi;
 using MiniJSON;
 

@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using BridaFen.Anjin;
-using BridaFen.Anjin.Restful;
 
 namespace WebApi
 {
@@ -12,7 +10,7 @@ namespace WebApi
 	/// </summary>
 	public class PostGachaFreeResult : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.POST;
+		public const RequestMethod method = RequestMethod.post;
 		public string users;
 		public string[] user_units;
 		public string[] user_equipments;		

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using BridaFen.Anjin;
-using BridaFen.Anjin.Restful;
 
 namespace WebApi
 {
@@ -12,7 +10,7 @@ namespace WebApi
 	/// </summary>
 	public class PostMagicStonePaymentBegin : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.POST;
+		public const RequestMethod method = RequestMethod.post;
 		public int transaction_id;
 		/// <summary>
 		/// Statuses the client may move the transaction to next.

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using BridaFen.Anjin;
-using BridaFen.Anjin.Restful;
 using WebApi.Common;
 
 namespace WebApi

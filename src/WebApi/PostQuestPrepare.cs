@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using BridaFen.Anjin;
-using BridaFen.Anjin.Restful;
 using WebApi.Common;
 
 namespace WebApi
@@ -13,7 +11,7 @@ namespace WebApi
 	/// </summary>
 	public class PostQuestPrepare : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.POST;
+		public const RequestMethod method = RequestMethod.post;
 
 		public string user;
 		public DateTime? user_last_made_special_sally_at;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using BridaFen.Anjin;
-using BridaFen.Anjin.Restful;
 
 namespace WebApi
 {
@@ -11,7 +9,7 @@ namespace WebApi
 	/// </summary>
 	public class PostTutorialGacha : PostGachaFreeResult
 	{
-		public const RequestMethod method = RequestMethod.POST;
+		public const RequestMethod method = RequestMethod.post;
 		public PostTutorialGacha(IDictionary dic) : base(dic){}
 	}
 	

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using BridaFen.Anjin;
-using BridaFen.Anjin.Restful;
 
 namespace WebApi
 {
@@ -11,7 +9,7 @@ namespace WebApi
 	/// </summary>
 	public class PostUserFriendsYells : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.POST;
+		public const RequestMethod method = RequestMethod.post;
 		public string user;
 		public long[] already_transmitted_yell_user_ids;	//!<　処理全体で送信済みのぬし一覧
 

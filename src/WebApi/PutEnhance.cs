@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using BridaFen.Anjin;
-using BridaFen.Anjin.Restful;
 
 namespace WebApi
 {
@@ -14,7 +12,7 @@ namespace WebApi
 		/// <summary>
 		/// PUT: unit enhancement result.
 		/// </summary>
-		public const RequestMethod method = RequestMethod.PUT;
+		public const RequestMethod method = RequestMethod.put;
 
 		public string user_units;
 		public int gold_amount;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using BridaFen.Anjin;
-using BridaFen.Anjin.Restful;
 using WebApi.Common;
 
 namespace WebApi
@@ -12,7 +10,7 @@ namespace WebApi
 	/// </summary>
 	public class PutFriendRequestAccept : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.PUT;
+		public const RequestMethod method = RequestMethod.put;
 		/// <summary>
 		/// Parsed as int here, while Cancel and Reject read the same key as long.
 		/// </summary>

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using BridaFen.Anjin;
-using BridaFen.Anjin.Restful;
 using WebApi.Common;
 
 namespace WebApi
@@ -12,7 +10,7 @@ namespace WebApi
 	/// </summary>
 	public class PutQuestContinue : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.PUT;
+		public const RequestMethod method = RequestMethod.put;
 		public int magic_stone_amount;		//!<　変更後、ユーザーが所持しているクリスタル数
 
 		public PutQuestContinue(IDictionary dic) : base(dic)

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using BridaFen.Anjin;
-using BridaFen.Anjin.Restful;
 using WebApi.Common;
 
 namespace WebApi
@@ -12,7 +10,7 @@ namespace WebApi
 	/// </summary>
 	public class PutQuestResult : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.PUT;
+		public const RequestMethod method = RequestMethod.put;
 		public string user;
 		public string user_quest_group_special_point;		//!< クエストグループポイント
 		public string[] user_quest;							//!<　更新されたUserQuestリソース

@@ -10,7 +10,7 @@ namespace WebApi
 	/// </summary>
 	public class PutRebirth : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.Post;
+		public const RequestMethod method = RequestMethod.post;
 		public WebApi.Common.UserUnit user_unit;
 		public int status;
 		public long[] consumed_unit_id;

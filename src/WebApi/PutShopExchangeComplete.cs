@@ -9,7 +9,7 @@ namespace WebApi
 	/// </summary>
 	public class PutShopExchangeComplete : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.Post;
+		public const RequestMethod method = RequestMethod.post;
 		public long shop_item_id;
 		public string users;
 

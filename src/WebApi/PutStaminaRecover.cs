@@ -9,7 +9,7 @@ namespace WebApi
 	/// </summary>
 	public class PutStaminaRecover : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.Post;
+		public const RequestMethod method = RequestMethod.post;
 		public string user;
 
 		public PutStaminaRecover(IDictionary dic) : base(dic)

@@ -9,7 +9,7 @@ namespace WebApi
 	/// </summary>
 	public class PutTreasureCompleted : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.Post;
+		public const RequestMethod method = RequestMethod.post;
 		public string[] user_presents;
 		public string user;
 

@@ -10,7 +10,7 @@ namespace WebApi
 	/// </summary>
 	public class PutTutorial : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.Get;
+		public const RequestMethod method = RequestMethod.get;
 		public int progress;
 		public DateTime? tutorial_ended_at;
 		public string gold_amount;

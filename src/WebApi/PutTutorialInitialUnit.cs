@@ -10,7 +10,7 @@ namespace WebApi
 	/// </summary>
 	public class PutTutorialInitialUnit : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.Post;
+		public const RequestMethod method = RequestMethod.post;
 		public string[] user_parties;
 		public string[] user_party_units;
 		public string[] user_units;

@@ -9,7 +9,7 @@ namespace WebApi
 	/// </summary>
 	public class PutUser : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.Post;
+		public const RequestMethod method = RequestMethod.post;
 		public string user;
 
 		public PutUser(IDictionary dic) : base(dic)

@@ -10,7 +10,7 @@ namespace WebApi
 	/// </summary>
 	public class PutUserFragmentSoulAmount : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.Post;
+		public const RequestMethod method = RequestMethod.post;
 		public string user;
 		public string[] user_presents;
 		public string[] user_fragment_soul_exchange_rewards;

@@ -9,7 +9,7 @@ namespace WebApi
 	/// </summary>
 	public class PutUserFriendPointCharge : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.Post;
+		public const RequestMethod method = RequestMethod.post;
 		public string user;
 
 		public PutUserFriendPointCharge(IDictionary dic) : base(dic)

@@ -10,7 +10,7 @@ namespace WebApi
 	/// </summary>
 	public class PutUserPresentReceived : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.Post;
+		public const RequestMethod method = RequestMethod.post;
 		public long[] received_user_present_ids;
 		public string[] unrecognized_user_presents;
 		public string[] unrecognized_yell_items;

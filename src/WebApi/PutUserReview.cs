@@ -9,7 +9,7 @@ namespace WebApi
 	/// </summary>
 	public class PutUserReview : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.Post;
+		public const RequestMethod method = RequestMethod.post;
 		public string user;
 
 		public PutUserReview(IDictionary dic) : base(dic)

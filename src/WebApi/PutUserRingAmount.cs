@@ -10,7 +10,7 @@ namespace WebApi
 	/// </summary>
 	public class PutUserRingAmount : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.Post;
+		public const RequestMethod method = RequestMethod.post;
 		public string user;
 		public string[] user_presents;
 		public string[] user_ring_exchange_rewards;

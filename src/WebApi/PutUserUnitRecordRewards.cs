@@ -9,7 +9,7 @@ namespace WebApi
 	/// </summary>
 	public class PutUserUnitRecordRewards : GetUserUnitRecords
 	{
-		public const RequestMethod method = RequestMethod.Post;
+		public const RequestMethod method = RequestMethod.post;
 
 		public PutUserUnitRecordRewards(IDictionary dic) : base(dic)
 		{

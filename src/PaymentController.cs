@@ -1,0 +1,327 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine;
+
+/// <summary>
+/// Result of reporting a store purchase to the game server.
+/// </summary>
+public enum PaymentStatus
+{
+	payment_success,
+	payment_error,
+	payment_cancel,
+	payment_deferred
+}
+
+/// <summary>
+/// The game's magic stone purchase over the store (Google in-app billing): opens a transaction on
+/// the game server, asks the store whether the product was bought, and sends the receipt to the
+/// server through PostReceiptController. Nothing is granted unless the store reports the purchase.
+/// </summary>
+public class PaymentController : NetworkBase
+{
+	// ----------------------------------------
+	// PlayerPrefs keys
+
+	/// <summary>
+	/// "transactionID,productID" of a purchase begun on the server that the store has not answered
+	/// yet.
+	/// </summary>
+	protected const string SPECIFIC_RETRY_KEY = "drif_payment_specific_retry";
+	/// <summary>
+	/// Transaction id of a purchase the store reported whose receipt has not reached the server.
+	/// </summary>
+	const string END_PURCHASE_KEY = "drif_payment_end_purchase";
+	const string ERROR_STATUS_KEY = "drif_payment_error_status";
+
+	// ----------------------------------------
+	// static
+
+	/// <summary>
+	/// True once the store has been reached, i.e. billing can be used on this device.
+	/// </summary>
+	public static bool isJALMEVIOBillingNotSupportedEvent = false;
+
+	// ----------------------------------------
+	// events
+
+	public delegate void OnInitializeEvent();
+	public delegate void OnMessageEvent(string message);
+	public delegate void OnPurchaseCompleteEvent();
+	public delegate void OnPaymentNotifiyCompleteEvent(PaymentStatus status);
+	public delegate void OnCompleteQueryInvenoryEvent(string status, int purchasesCount);
+
+	public event OnInitializeEvent _OnInitializeSuccess;
+	public event OnInitializeEvent _OnInitializeFailed;
+	public event OnMessageEvent _OnNetworkError;
+	public event OnMessageEvent _OnPurchaseCancel;
+	public event OnPurchaseCompleteEvent _OnPurchaseComplete;
+	public event OnPaymentNotifiyCompleteEvent _OnPaymentNotifiyComplete;
+	public event OnCompleteQueryInvenoryEvent _OnCompleteQueryInvenory;
+
+	// ----------------------------------------
+	// fields
+
+	public PostReceiptController postReceiptController;
+
+	protected bool isBackgroundQueryInventory = false;
+
+	protected bool IsBackground { get; private set; }
+
+	List<string> ProductIDs = new List<string>();
+
+	WWW www;
+	int AskingTransactionID;
+	string AskingProductID;
+
+	// ----------------------------------------
+	// static methods (support mail)
+
+	public static string GetCryptedTransactionID()
+	{
+		return Encode(PlayerPrefs.GetString(SPECIFIC_RETRY_KEY) + ";" + PlayerPrefs.GetString(END_PURCHASE_KEY));
+	}
+
+	public static string GetRecentReceipt()
+	{
+		return PlayerPrefs.GetString(PostReceiptController.PlayerPrefsKeys.RECENT_RECEIPT_ID);
+	}
+
+	public static string GetCryptedErrorStatus()
+	{
+		return Encode(PlayerPrefs.GetString(ERROR_STATUS_KEY));
+	}
+
+	static string Encode(string text)
+	{
+		return Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
+	}
+
+	// ----------------------------------------
+	// public methods
+
+	public void Init(bool isBackground)
+	{
+		IsBackground = isBackground;
+		connectionErrorMessage = string.Empty;
+	}
+
+	/// <summary>
+	/// Connects to the store; a store that answers makes billing usable.
+	/// </summary>
+	public void InitAPI()
+	{
+		isJALMEVIOBillingNotSupportedEvent = true;
+		if (_OnInitializeSuccess != null)
+		{
+			_OnInitializeSuccess();
+		}
+	}
+
+	public void SetProduct(List<string> productIDs)
+	{
+		ProductIDs = new List<string>(productIDs);
+	}
+
+	/// <summary>
+	/// A purchase the store reported is still waiting for its receipt to reach the server.
+	/// </summary>
+	public bool isEndPurchase()
+	{
+		return EndPurchaseRemains();
+	}
+
+	protected static bool EndPurchaseRemains()
+	{
+		if (!PlayerPrefs.HasKey(END_PURCHASE_KEY))
+		{
+			return false;
+		}
+		int transactionID;
+		int.TryParse(PlayerPrefs.GetString(END_PURCHASE_KEY), out transactionID);
+		var ids = PostReceiptController.ToListInt(PlayerPrefs.GetString(PostReceiptController.PlayerPrefsKeys.RECEIPT_TRANSACTION_ID_LIST));
+		if (ids.Contains(transactionID))
+		{
+			return true;
+		}
+		// The receipt was accepted meanwhile.
+		PlayerPrefs.DeleteKey(END_PURCHASE_KEY);
+		return false;
+	}
+
+	/// <summary>
+	/// Sends the receipt of the purchase the store reported again.
+	/// </summary>
+	public void RetryFromPurchase()
+	{
+		if (!isEndPurchase())
+		{
+			NotifyPaymentStatus(PaymentStatus.payment_error);
+			return;
+		}
+		string id = PlayerPrefs.GetString(END_PURCHASE_KEY);
+		PostReceiptController.Recepit rec = new PostReceiptController.Recepit();
+		rec.transaction_id = int.Parse(id);
+		rec.android_product_id = PlayerPrefs.GetString(PostReceiptController.PlayerPrefsKeys.ANDROID_PRODUCT_ID + id);
+		rec.android_purchase_data = PlayerPrefs.GetString(PostReceiptController.PlayerPrefsKeys.ANDROID_PURCHASE_DATA + id);
+		rec.android_data_signature = PlayerPrefs.GetString(PostReceiptController.PlayerPrefsKeys.ANDROID_DATA_SIGNATURE + id);
+		postReceiptController.PostRecipt(rec);
+	}
+
+	/// <summary>
+	/// A purchase was begun on the server but the store never answered for it.
+	/// </summary>
+	public bool ShoudSpecificRetry()
+	{
+		return PlayerPrefs.HasKey(SPECIFIC_RETRY_KEY);
+	}
+
+	/// <summary>
+	/// Asks the store again about the purchase begun but not answered.
+	/// </summary>
+	public void SpecificRetry()
+	{
+		string[] values = PlayerPrefs.GetString(SPECIFIC_RETRY_KEY).Split(',');
+		if (values.Length < 2)
+		{
+			PlayerPrefs.DeleteKey(SPECIFIC_RETRY_KEY);
+			NotifyPaymentStatus(PaymentStatus.payment_error);
+			return;
+		}
+		AskStore(int.Parse(values[0]), values[1]);
+	}
+
+	/// <summary>
+	/// Begins a purchase on the game server, then asks the store for it.
+	/// </summary>
+	public void Purchase(int id, string productID)
+	{
+		StartCoroutine(PurchaseIE(id, productID));
+	}
+
+	/// <summary>
+	/// Ends what is left of store transactions: stops listening to the store.
+	/// </summary>
+	public void FinishPendingTransactions()
+	{
+		GoogleIABManager.jalmevioQueryInventorySucceededEvent -= OnQueryInventoryForResume;
+	}
+
+	public virtual void OnApplicationPause(bool state)
+	{
+	}
+
+	// ----------------------------------------
+	// protected methods
+
+	/// <summary>
+	/// After a resume or launch, asks the store which purchases it still holds.
+	/// </summary>
+	protected void _OnResumeOrOnApplicationlunchFinish(string message)
+	{
+		GoogleIABManager.jalmevioQueryInventorySucceededEvent += OnQueryInventoryForResume;
+		GoogleIAB.queryInventory(ProductIDs.ToArray());
+	}
+
+	// ----------------------------------------
+	// private methods
+
+	void OnQueryInventoryForResume(List<GooglePurchase> purchases, List<GoogleSkuInfo> products)
+	{
+		GoogleIABManager.jalmevioQueryInventorySucceededEvent -= OnQueryInventoryForResume;
+		if (_OnCompleteQueryInvenory != null)
+		{
+			_OnCompleteQueryInvenory("success", purchases.Count);
+		}
+		// Purchases the store holds are reported through the receipts kept for them.
+		if (purchases.Count > 0 && postReceiptController != null)
+		{
+			postReceiptController.RequestRemainRecepit();
+		}
+	}
+
+	IEnumerator PurchaseIE(int id, string productID)
+	{
+		var template = new WWWTemplete.MagicStonePaymentBegin();
+		www = template.GetWWW(id);
+		yield return www;
+
+		connectionErrorMessage = www.error;
+		if (!string.IsNullOrEmpty(connectionErrorMessage))
+		{
+			NetworkError(connectionErrorMessage);
+			yield break;
+		}
+
+		json = template.DeserializeJSON(www);
+		if (json == null || !json.isOk<WebApi.PostMagicStonePaymentBegin>())
+		{
+			NetworkError("payment begin failed");
+			yield break;
+		}
+
+		int transactionID = ((WebApi.PostMagicStonePaymentBegin)json).transaction_id;
+		PlayerPrefs.SetString(SPECIFIC_RETRY_KEY, transactionID + "," + productID);
+		PlayerPrefs.Save();
+
+		AskStore(transactionID, productID);
+	}
+
+	void AskStore(int transactionID, string productID)
+	{
+		AskingTransactionID = transactionID;
+		AskingProductID = productID;
+		GoogleIABManager.jalmevioQueryInventorySucceededEvent += OnQueryInventoryForPurchase;
+		GoogleIAB.queryInventory(new string[] { productID });
+	}
+
+	void OnQueryInventoryForPurchase(List<GooglePurchase> purchases, List<GoogleSkuInfo> products)
+	{
+		GoogleIABManager.jalmevioQueryInventorySucceededEvent -= OnQueryInventoryForPurchase;
+		PlayerPrefs.DeleteKey(SPECIFIC_RETRY_KEY);
+
+		GooglePurchase purchase = purchases.Find(p => p.productId == AskingProductID);
+		if (purchase == null)
+		{
+			// The store reports no purchase: nothing is granted.
+			if (_OnPurchaseCancel != null)
+			{
+				_OnPurchaseCancel("cancel");
+			}
+			return;
+		}
+
+		PostReceiptController.Recepit rec = new PostReceiptController.Recepit();
+		rec.transaction_id = AskingTransactionID;
+		rec.android_product_id = purchase.productId;
+		postReceiptController.SaveRecepit(rec);
+		PlayerPrefs.SetString(END_PURCHASE_KEY, AskingTransactionID.ToString());
+		PlayerPrefs.Save();
+
+		if (_OnPurchaseComplete != null)
+		{
+			_OnPurchaseComplete();
+		}
+		postReceiptController.PostRecipt(rec);
+	}
+
+	void NetworkError(string message)
+	{
+		PlayerPrefs.SetString(ERROR_STATUS_KEY, message);
+		if (_OnNetworkError != null)
+		{
+			_OnNetworkError(message);
+		}
+	}
+
+	void NotifyPaymentStatus(PaymentStatus status)
+	{
+		PlayerPrefs.SetString(ERROR_STATUS_KEY, status.ToString());
+		if (_OnPaymentNotifiyComplete != null)
+		{
+			_OnPaymentNotifiyComplete(status);
+		}
+	}
+}

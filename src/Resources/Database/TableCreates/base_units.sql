@@ -1,0 +1,1 @@
+CREATE TABLE base_units (id INTEGER PRIMARY KEY, flavor, is_model_casting, is_use_model_face_texture, name, order_number, rank, show_model, skeleton_id, unit_body, unit_class_id, unit_main_trademark_id, unit_sub_trademark_id);

@@ -1,0 +1,1 @@
+CREATE TABLE battle_ability_sets (id INTEGER PRIMARY KEY);

@@ -1,0 +1,1 @@
+CREATE TABLE battle_schedules (id INTEGER PRIMARY KEY, wave_id);

@@ -1,0 +1,1 @@
+CREATE TABLE doping_units (id INTEGER PRIMARY KEY, unit_id);

@@ -1,0 +1,1 @@
+CREATE TABLE effective_ranges (id INTEGER PRIMARY KEY, name, positions);

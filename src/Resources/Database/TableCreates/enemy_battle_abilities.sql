@@ -1,0 +1,1 @@
+CREATE TABLE enemy_battle_abilities (id INTEGER PRIMARY KEY, group_id, numbering, hp_ratio, transformation_weight, transformation_element, battle_ability_set_id, enemy_penalty_skill_id, enemy_react_skill_group_id);

@@ -1,0 +1,1 @@
+CREATE TABLE enemy_penalty_skills (id INTEGER PRIMARY KEY, penalty_kind, name, description, shot_damage_ratio, weapon_set_id, dot_area_radius, dot_area_speed, dot_damage_interval, dot_damage_ratio, dot_first_damage_timing);

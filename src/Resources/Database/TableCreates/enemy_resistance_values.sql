@@ -1,0 +1,1 @@
+CREATE TABLE enemy_resistance_values (id INTEGER PRIMARY KEY, kind, set_id, value);

@@ -1,0 +1,1 @@
+CREATE TABLE enemy_shoot_backs (battle_ability_id, weapon_set_id);

@@ -1,0 +1,1 @@
+CREATE TABLE equipments (id INTEGER PRIMARY KEY, attack, cost, equipment_limit_description, equipment_limit_id, equipment_type, equipping_cost, flavor, fragment_soul_value, hp, image_icon, killer_damage_value_ratio, name, order_number, price, rarity, recovery_capacity, target_class, target_trademark, unit_rarity, unit_rarity_operator, weapon_set_id);

@@ -1,0 +1,1 @@
+CREATE TABLE gachas (id INTEGER PRIMARY KEY, announcement, coin_consume_amount_per_draw, coin_draw_type, consume_amount_per_draw, consume_type, description, draw_limit_count, draw_limit_rank, draw_type, end_at, hour_limit_from_finish_tutorial, image_id, max_draw_count, name, priority, single_draw_description, start_at, ticket_id, type, url);

@@ -1,0 +1,1 @@
+CREATE TABLE initial_units (id INTEGER PRIMARY KEY, trademark, unit_id);

@@ -1,0 +1,1 @@
+CREATE TABLE levels (id INTEGER PRIMARY KEY, exp, level, reward_set_id);

@@ -1,0 +1,1 @@
+CREATE TABLE master_player_active_skill_action (id INTEGER PRIMARY KEY, amount);

@@ -1,0 +1,1 @@
+CREATE TABLE messages (id INTEGER PRIMARY KEY, description, end_at, platform_type, start_at);

@@ -1,0 +1,1 @@
+CREATE TABLE options (id INTEGER PRIMARY KEY, name);

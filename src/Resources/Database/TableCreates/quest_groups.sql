@@ -1,0 +1,1 @@
+CREATE TABLE quest_groups (id INTEGER PRIMARY KEY, icon_id, is_impossible_rec, kind, name, order_number, quest_category_id, ranking_url, reward_set_id, special_quest_type, time_condition_set_id, trademark, url);

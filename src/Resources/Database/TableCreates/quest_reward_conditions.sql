@@ -1,0 +1,1 @@
+CREATE TABLE quest_reward_conditions (id INTEGER PRIMARY KEY, name, value);

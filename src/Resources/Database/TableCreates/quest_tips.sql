@@ -1,0 +1,1 @@
+CREATE TABLE quest_tips (id INTEGER PRIMARY KEY, url);

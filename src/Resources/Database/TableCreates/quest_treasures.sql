@@ -1,0 +1,1 @@
+CREATE TABLE quest_treasures (quest_id, treasure_id);

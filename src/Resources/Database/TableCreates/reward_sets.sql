@@ -1,0 +1,1 @@
+CREATE TABLE reward_sets (id INTEGER PRIMARY KEY, name);

@@ -1,0 +1,1 @@
+CREATE TABLE talk_charas (id INTEGER PRIMARY KEY, chara_name, image_id, image_type);

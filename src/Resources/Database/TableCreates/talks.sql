@@ -1,0 +1,1 @@
+CREATE TABLE talks (id INTEGER PRIMARY KEY, purpose_id, purpose_type, talk_managed_id);

@@ -1,0 +1,1 @@
+CREATE TABLE tips (id INTEGER PRIMARY KEY, description);

@@ -1,0 +1,1 @@
+CREATE TABLE treasures (id INTEGER PRIMARY KEY, name, treasure_group_id);

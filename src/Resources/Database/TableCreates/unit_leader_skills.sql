@@ -1,0 +1,1 @@
+CREATE TABLE unit_leader_skills (id INTEGER PRIMARY KEY, and_or, correction_addsub, correction_attack, correction_extra_time, correction_hp, correction_min_sub, correction_recover, correction_reduce_trademark, correction_sub_factor, correction_sub_time, description, leader_skill_type, name, target_class, target_trademark, unit_leader_skill_condition_ids);

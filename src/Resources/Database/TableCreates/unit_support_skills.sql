@@ -1,0 +1,1 @@
+CREATE TABLE unit_support_skills (id INTEGER PRIMARY KEY, and_or, break_bonus_amount, break_bonus_trademark, combo_count, combo_gauge_decrement_rate, damage_bonus_ratio, description, enemy_trademark, invalid_penalty_kinds, leader, name, skill_resource_bonus_amount, skill_resource_bonus_trademark, support_skill_type, unique_units, unit_class, unit_trademark);

@@ -1,0 +1,1 @@
+CREATE TABLE unit_utmost_skills (id INTEGER PRIMARY KEY, clean_hit_range, clean_hit_ratio, coefficient_alpha, coefficient_beta, converted_enemy_drop_item_id, deceleration, description_image_id, dot_first_timing, dot_increment, dot_interval, field_effect_size, field_effect_type, field_range, kind, original_enemy_drop_item_id, timer_deceleration, timer_deceleration_counter);

@@ -1,0 +1,1 @@
+CREATE TABLE user_battle_items (id INTEGER PRIMARY KEY, user_id, battle_item_id, amount);

@@ -1,0 +1,1 @@
+CREATE TABLE user_hospitality_gifts (id INTEGER PRIMARY KEY);

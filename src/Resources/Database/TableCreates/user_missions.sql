@@ -1,0 +1,1 @@
+CREATE TABLE user_missions (id INTEGER PRIMARY KEY, user_id, mission_id, value, achieved_at);

@@ -1,0 +1,1 @@
+CREATE TABLE user_quest_group_special_points (id INTEGER PRIMARY KEY, quest_group_id, point, rewarded_point);

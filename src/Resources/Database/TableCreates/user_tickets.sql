@@ -1,0 +1,1 @@
+CREATE TABLE user_tickets (id INTEGER PRIMARY KEY, user_id, ticket_id, amount);

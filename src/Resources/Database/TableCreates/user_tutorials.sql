@@ -1,0 +1,1 @@
+CREATE TABLE user_tutorials (id INTEGER PRIMARY KEY, user_id, progress);

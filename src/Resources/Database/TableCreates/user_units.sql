@@ -1,0 +1,1 @@
+CREATE TABLE user_units (id INTEGER PRIMARY KEY, user_id, unit_id, level, exp, hp, attack, recovery_capacity, hp_plus, attack_plus, recovery_plus, skill_level, composition_exp, price, favorite, user_equipment_id, created_at);

@@ -1,0 +1,1 @@
+CREATE TABLE waves (id INTEGER PRIMARY KEY, appearance_rendition, battle_schedule_interval, bgm_id, dead_line_damage, discreate_wave_id, exp, fever_enemy_skill_id, fill_reinforcement_amount, reinforcement_speed_x, reinforcement_speed_y, servant_level, start_rendition, start_rendition_text, wave_speed_x, wave_speed_y, wave_type);

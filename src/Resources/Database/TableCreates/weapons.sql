@@ -1,0 +1,1 @@
+CREATE TABLE weapons (id INTEGER PRIMARY KEY, aim_type, coordinate_type_x, coordinate_type_y, first_shot_timing, launching_coordinates_x, launching_coordinates_y, rapid_of_fire, rapid_of_fire_count, shot_angle, shot_count, shot_id, shot_interval, sign_effect, sign_time);
