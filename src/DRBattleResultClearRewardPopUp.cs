@@ -35,7 +35,7 @@ public class DRBattleResultClearRewardPopUp : DRPopUpWindowBase {
 		// Only the first reward is shown, so the list must hold at least one entry or this
 		// indexing throws.
 		RefQuestGroupClearData.RewardNameLabel.text = DRCommonUIUtility.GetRewardDataName(rewardDataList[0]);
-		RefQuestGroupClearData.ClearMessageLabel.text = string.Format(SysGame.Localization.Get("Result_Group_Bonus_P1_Info01"), questGroupData.Name);
+		RefQuestGroupClearData.ClearMessageLabel.text = string.Format(Localization.Get("Result_Group_Bonus_P1_Info01"), questGroupData.Name);
 		DRUtility.AsyncLoadAssetBundle(DRConstant.DetailedAssetBundleType.TexItem, rewardDataList[0], RefQuestGroupClearData.RewardItemIconTexture);
 
 		// A ticket reward resets the saved ticket-get check value to 0.

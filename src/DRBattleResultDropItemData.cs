@@ -28,7 +28,7 @@ public class DRBattleResultDropItemData : MonoBehaviour {
 	private bool IsPlaySE = false;
 	private bool IsLastItem = false;
 	private DRBattleResultGetDropItemRendition GetDropItemRendition = null;
-	private DRPutQuestResultNetworkData.DropInfo DropItemData = null;
+	private DRPutQuestResultNetworkData.DropInfo DropItemData;
 	public RotateTypeID RotateType { get; private set; }
 
 	/// <summary>
@@ -74,7 +74,7 @@ public class DRBattleResultDropItemData : MonoBehaviour {
 			case DRPutQuestResultNetworkData.EDropType.Item:
 				DRUtility.AsyncLoadAssetBundle( DRConstant.DetailedAssetBundleType.TexItem, dropItemData.Item, this.RefIconTexture );
 				// Items have no rarity of their own, so they always get the SSR chest icon.
-				this.RefSoulIconSprite.spriteName = DRCommonUIUtility.GetTreasureChestIconName(DRData.DREquipmentRarity.SSR);
+				this.RefSoulIconSprite.spriteName = DRCommonUIUtility.GetTreasureChestIconName((int)DRData.ERarity.SSR);
 			break;
 		}
 		// The chest or soul sprite shows first; the real icon is only turned on once the rotation

@@ -32,7 +32,7 @@ public class DRBattleResultGetDropItemRendition : MonoBehaviour {
 
 	private bool IsPauseItemRotate = false;
 	private bool IsSkipRotate = false;
-	private DRPutQuestResultNetworkData.DropInfo NewDropItemData = null;
+	private DRPutQuestResultNetworkData.DropInfo NewDropItemData;
 	private List<DRPutQuestResultNetworkData.DropInfo> DropItemList = new List<DRPutQuestResultNetworkData.DropInfo>();
 	private List<DRBattleResultDropItemData> RotateDropItemDataList = new List<DRBattleResultDropItemData>();
 	/// <summary>

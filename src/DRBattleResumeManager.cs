@@ -992,7 +992,7 @@ public static class DRBattleResumeManager
 		DREnemyManager em = DREnemyManager.Inst;
 		DRShieldSkillManager ss = DRShieldSkillManager.Inst;
 		DRDefenseDownSkillManager dd = DRDefenseDownSkillManager.Inst;
-		DREnemyBlackCurtainEffect blackCurtainEffComp = DREnemyManager.Inst.BlackCurtainEffectComp;
+		DREnemySkillBlackCurtainEffect blackCurtainEffComp = DREnemyManager.Inst.BlackCurtainEffectComp;
 		
 		int edCount = 0;	//シールド数
 		int elmCount = 0;	//EnemyLesser数

@@ -105,7 +105,7 @@ public class DRBattleStopwatchManager : MonoBehaviour
     private void SetupStopwatchPosition ()
     {
         // Any capture mode other than None places the stopwatch lower (425 versus 450).
-        if ( DRTemporaryGameData.BattleStatusData.VideoCapturingType != DRConstant.VideoCapturingType.None )
+        if ( DRTemporaryGameData.BattleStatusData.VideoCapturingType != DRTemporaryGameData.BattleStatusData.CapturingType.NoCapturing )
 		{
 			RefBattleStopwatchCtrl.transform.localPosition = new Vector3 (0, StopwatchCapturingHeight, 0);
 		} else {

@@ -134,7 +134,7 @@ public class DRBootTitleModelChangeButton : MonoBehaviour
                 string title = "【フルボッコ ヒーローズX】お問い合わせ";
                 // Player inputs go into the mail body as typed; the whole body is percent-encoded
                 // below so line breaks survive in the mailto link.
-                string body = "■メールアドレス " + address + "\n\n■秘密の質問 " + secretquestion + "\n\n■質問の答え " + secretAnswer + "\n\n\n\n--以下の情報はシステムで利用するのでそのまま送信してください--\n" + WebApi.UserAgent.GetUserAgent() + "\n" + this.GetDeviceName();
+                string body = "■メールアドレス " + address + "\n\n■秘密の質問 " + secretquestion + "\n\n■質問の答え " + secretAnswer + "\n\n\n\n--以下の情報はシステムで利用するのでそのまま送信してください--\n" + UserAgent.GetUserAgent() + "\n" + this.GetDeviceName();
                 string strMail = "mailto:" + toAddress + "" +
                                           "?subject=" + System.Uri.EscapeDataString(title) +
                                           "&body=" + System.Uri.EscapeDataString(body);

@@ -106,8 +106,8 @@ public class DRComboUIController : MonoBehaviour
         // 演出オブジェクトを取得し、座標を設定、アニメーション再生スタート
         DRRecycleEffect effectCtrl =
                 DRObjectRecycleManager.Inst.GetComboShotEffect(maxEffect ?
-                                             DRObjectRecycleManager.ComboShotEffectID.Max : 
-                                             DRObjectRecycleManager.ComboShotEffectID.Normal);
+                                             DRObjectRecycleManager.ComboShotEffectID.ChargeMaxEffect : 
+                                             DRObjectRecycleManager.ComboShotEffectID.ChargeEffect);
 
         // The effect runs on the PlayerUnit time group, so it uses that group's time scale.
         effectCtrl.Setup( DRTime.Group.PlayerUnit,

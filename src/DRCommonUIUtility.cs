@@ -23,6 +23,33 @@ public class DRCommonUIUtility
     }
 
     /// <summary>
+    /// 演出(提案)設定の保存値
+    /// </summary>
+    public enum EIsCreateBattleEffectData
+    {
+        Disable = 0,
+        Enable = 1,
+    }
+
+    /// <summary>
+    /// キャプチャ設定の保存値
+    /// </summary>
+    public enum EIsLobiVideoSetting
+    {
+        Disable = 0,
+        Enable = 1,
+    }
+
+    /// <summary>
+    /// プッシュ通知設定の送信値
+    /// </summary>
+    public enum EIsPushNoticeData
+    {
+        Disable = 0,
+        Enable = 1,
+    }
+
+    /// <summary>
     /// 汎用カウント停止チェックの種類
     /// </summary>
     public enum CountStopCheckType

@@ -216,13 +216,13 @@ public class DRContinueUIManager : MonoBehaviour
 				e_onSucceeded.OnSuccess = OnQuestResultSuccess;
 
 				ctrl.Init(questId,
-				          gold: DRPlayerManager.Inst.RefMoney,
-				          exp: null,
-				          specialClearConditionId: DRBattleUtility.Inst.SpecialClearConditionManager.GetSucceedSpecialClearConditionIDs(),
-				          resultType: resultType,
-				          battleDropDataList: DRPlayerManager.Inst.GetBattleDrop.GetBattleDropList,
-				          itemList: DRBattleItemManager.Inst.GetInformationOfUsedItems(),
-				          onSucceeded: e_onSucceeded);
+				          goldAmount: DRPlayerManager.Inst.RefMoney,
+				          clearRecord: null,
+				          achievementIDs: DRBattleUtility.Inst.SpecialClearConditionManager.GetSucceedSpecialClearConditionIDs(),
+				          result: resultType,
+				          dropInfoList: DRPlayerManager.Inst.GetBattleDrop.GetBattleDropList,
+				          usedItems: DRBattleItemManager.Inst.GetInformationOfUsedItems(),
+				          eventData: e_onSucceeded);
 			}
 			else
 			{
@@ -232,13 +232,13 @@ public class DRContinueUIManager : MonoBehaviour
 				e_onSucceeded.OnSuccess = OnGateQuestResultSuccess;
 
 				ctrl.Init(questId,
-				          gold: DRPlayerManager.Inst.RefMoney,
-				          exp: null,
-				          specialClearConditionId: DRBattleUtility.Inst.SpecialClearConditionManager.GetSucceedSpecialClearConditionIDs(),
-				          resultType: resultType,
-				          battleDropDataList: DRPlayerManager.Inst.GetBattleDrop.GetBattleDropList,
-				          itemList: DRBattleItemManager.Inst.GetInformationOfUsedItems(),
-				          onSucceeded: e_onSucceeded);
+				          goldAmount: DRPlayerManager.Inst.RefMoney,
+				          clearRecord: null,
+				          achievementIDs: DRBattleUtility.Inst.SpecialClearConditionManager.GetSucceedSpecialClearConditionIDs(),
+				          result: resultType,
+				          dropInfoList: DRPlayerManager.Inst.GetBattleDrop.GetBattleDropList,
+				          usedItems: DRBattleItemManager.Inst.GetInformationOfUsedItems(),
+				          eventData: e_onSucceeded);
 			}
 		}
 	}

@@ -122,7 +122,7 @@ public class DRDataMigration : MonoBehaviour {
           "■秘密の質問 " + question + "\n\n" +
           "■質問の答え " + answer + "\n\n\n\n" +
           "--以下の情報はシステムで利用するのでそのまま送信してください--\n" +
-          WebApi.UserAgent.GetUserAgent();
+          UserAgent.GetUserAgent();
 
         // Subject and body are escaped one at a time. Otherwise '&', '?', spaces or newlines in
         // the player's text would split the mailto query. For example, "\n" becomes "%0A" and "&"

@@ -91,6 +91,22 @@ public class DRDatabaseManager
         }
         return reader;
     }
+    /// <summary>
+    /// values are bound to @p0, @p1 ... in the statement.
+    /// </summary>
+    public SqliteDataReader ExecuteQuery(string commandStatement, params object[] values)
+    {
+        SqliteDataReader reader = null;
+        using (SqliteCommand command = new SqliteCommand(commandStatement, _dbConnectionMemory))
+        {
+            for (int i = 0; i < values.Length; i++)
+            {
+                command.Parameters.AddWithValue("@p" + i, values[i]);
+            }
+            reader = ExecuteQuery(command);
+        }
+        return reader;
+    }
     public object ExecuteScalar(string commandStatement)
     {
         object retVal = null;

@@ -247,7 +247,7 @@ public class DRDefenseDownSkillManager : MonoBehaviour
 
 		// This uses the player time channel, so the countdown follows that channel's scaling or
 		// pausing, not raw frame time.
-		float delta = DRTime.deltaTime[(int)DRTime.DeltaTimeType.Player];
+		float delta = DRTime.deltaTime[(int)DRTime.Group.PlayerUnit];
 
 		for (int loop = 0; loop < IconList.Count; loop++)
 		{

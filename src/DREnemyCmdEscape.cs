@@ -143,7 +143,7 @@ public class DREnemyCmdEscape : DREnemyCmdBase
 				 DRPlayerManager.Inst.PauseActiveTime ) { return; }
 
 			// スキル中で.
-			if( EnemyManager.SkillTimeStopMode != DRConstant.SkillTimeStopMode.Normal ) { return; }
+			if( EnemyManager.SkillTimeStopMode != DRConstant.EnemySkillTimeStopMode.None ) { return; }
 
 			// 特殊行動中
 			if( EnemyCtrl.IsSpecialActionEnemy && !EnemyCtrl.IsCanSpecialAction) { return; }

@@ -32,7 +32,7 @@ public class DREnemyCmdWalk : DREnemyCmdBase
         if (!CanMovePosition) return;
 
         // Movement freezes while a skill stops time or active time is paused.
-        if (EnemyManager.SkillTimeStopMode != DRConstant.SkillTimeStopMode.None) return;
+        if (EnemyManager.SkillTimeStopMode != DRConstant.EnemySkillTimeStopMode.None) return;
         if (PlayerManager.PauseActiveTime && PhaseManager.NowPhase == DRConstant.PhaseType.Active) return;
 
         // A counter skill advances with Unity's frame time, while everything else uses the

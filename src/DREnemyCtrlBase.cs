@@ -1773,7 +1773,7 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
     /// <param name="damage">ダメージ</param>
     /// <param name="isBattleItemSkill">バトルアイテムのスキルか判定</param>
     /// <param name="dieAnimType">死亡アニメーション</param>
-	public void TakeDamageSkill(int damage, bool isBattleItemSkill, DRConstant.AnimType dieAnimType = DRConstant.AnimType.Natual )
+	public void TakeDamageSkill(int damage, bool isBattleItemSkill = false, DRConstant.AnimType dieAnimType = DRConstant.AnimType.Natual )
     {
         if (this.IsDying || IsInvincible)
         {
@@ -2263,7 +2263,7 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
                 this.ShotCtrl.Add(shot);
            }
 
-            DRRecycleEffect BreakCurseEffect = DRObjectRecycleManager.Inst.GetCurseEffect(DRObjectRecycleManager.CurseEffectID.EnemyPenaltyShieldOfferenceBreak);
+            DRRecycleEffect BreakCurseEffect = DRObjectRecycleManager.Inst.GetCurseEffect((int)CreateEffectType.ShootBack);
             BreakCurseEffect.Setup(DRTime.Group.EnemyShot, DRBattleUtility.Inst.RefShotEffectTrans, DRBattleUtility.Inst.RefShotEffectTrans.position);
             BreakCurseEffect.MyTransform.localPosition = CollisionPosition;
             BreakCurseEffect.EffectColor = DRConstant.PenaltyCurseShootbackEffectColor;
@@ -3206,7 +3206,7 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
     {
         IsDamageSkillTargetColor = true;
 
-        if (level == DRData.EDamageLevel.Ineffective)
+        if (level == DRData.EDamageLevel.None)
         {
             SetMeshRenderVertexColor(new Color(0.2f, 0.2f, 0.2f, 1));
             yield break;

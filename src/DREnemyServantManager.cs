@@ -573,8 +573,8 @@ public class DREnemyServantManager : MonoBehaviour {
 		}
 
 		this.MoveType = (DREnemyCmdServantMove.ServantMoveType)servantData.Behavior;
-		// Spawn movement is always summoned by magic, whatever the enemy class.
-		if (this.MoveType == DREnemyCmdServantMove.ServantMoveType.Spawn) {
+		// Mole (spawn) movement, Behavior 1, is always summoned by magic, whatever the enemy class.
+		if (this.ServantData.IsMoleBehavior) {
 			this.AppearType = DREnemyCmdServantMove.ServantAppearType.Magic;
 		} else {
 			// 降臨クラス

@@ -246,7 +246,7 @@ public class DREnemySkillDamage : DREnemySkillBase
 		}else{
 
 			//被ダメージのアニメーション表示
-			PlaySkillTargetAnim( DRConstant.AnimType.SkillInfluenceDamage );
+			PlaySkillTargetAnim( DRConstant.AnimType.SkillInfluenceDamage, true );
 		}
 
 		// ダメージSE

@@ -236,8 +236,8 @@ public class DREnemySkillEnhancementCancel : DREnemySkillBase
 				continue;
 			}
 
-			int elementIndex = (int)player.UnitData.Element - (int)DRData.EElement.Normal;
-			int classIndex = (int)player.UnitData.Class - (int)DRData.EClass.Attacker;
+			int elementIndex = (int)player.UnitData.Element - (int)DRData.EElement.Fire;
+			int classIndex = (int)player.UnitData.Class - (int)DRData.EClass.Knight;
 			if( (int)SkillEnhancementCancelData.ReinforceAttackCancelConditionType == (int)DRConstant.EnemySkillTargetElementClassConditionType.AND )
 			{
 				if( SkillEnhancementCancelData.ReinforceAttackCancelTargetElementFlags[elementIndex] && SkillEnhancementCancelData.ReinforceAttackCancelTargetClassFlags[classIndex] )

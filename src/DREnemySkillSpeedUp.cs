@@ -243,7 +243,7 @@ public class DREnemySkillSpeedUp : DREnemySkillBase
 			this.CreateReceiveEffect();
 
 			// アニメーション再生.
-			this.PlaySkillTargetAnim(DRConstant.AnimType.SkillInfluencePositive);
+			this.PlaySkillTargetAnim(DRConstant.AnimType.SkillInfluencePositive, false);
 
 			// 次に現れるお邪魔キャラクターのスピードを速くします.
 			this.SetAddSpeed();

@@ -99,7 +99,7 @@ public class DREnemySpecialShot : DREnemyShotBase
 			_effect.Despawn();
 			_effect = null;
 
-			SysGame.Sound.Stop( _seID, SysSound.FadeTimeType.Medium );
+			SysGame.Sound.Stop( _seID, SysSound.FadeTimeType.Middle );
 		}
 
 		DestroyHpGauge();
@@ -226,7 +226,7 @@ public class DREnemySpecialShot : DREnemyShotBase
 	//---------------------------------------------------
 	// ダメージを受けた.
 	//---------------------------------------------------
-	public void TakeDamage( DRPlayerShotBase playerShot, int damage, bool? isMinimumDamage, DRConstant.AttributeRelativeMeritsType advantage, bool isCleanHit, bool isDamageAmplifyEnable, bool destroyShot, bool isBattleItemSkill , bool ignoreDisplayDamage )
+	public void TakeDamage( DRPlayerShotBase playerShot, int damage, bool? isMinimumDamage, DRConstant.AttributeRelativeMeritsType advantage, bool isCleanHit, bool isDamageAmplifyEnable, bool destroyShot = false, bool isBattleItemSkill = false, bool ignoreDisplayDamage = false )
 	{
 		// Dying or non-colliding shots ignore damage, so a shot cannot break twice.
 		if ( IsDying || !IsCollision ) return;

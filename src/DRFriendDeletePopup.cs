@@ -116,9 +116,9 @@ public class DRFriendDeletePopup : DRUserDataWindowBase
             return false;
         }
 
-        // Escape is ignored for a high-priority popup while a system popup is open, so back closes
+        // Escape is ignored for a system-level popup while a system popup is open, so back closes
         // the system popup instead of this one.
-        if( ( Settings.PriorityLevel == DRPopUpUIManager.EPriorityLevel.High ) && DRPopUpUIManager.Inst.IsCreatedSystemPopUp() ) {
+        if( ( Settings.PriorityLevel == DRCommonPopUpUIBase.EPriorityLevel.System ) && DRPopUpUIManager.Inst.IsCreatedSystemPopUp() ) {
             return false;
         }
 

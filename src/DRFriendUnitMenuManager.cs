@@ -233,7 +233,7 @@ public class DRFriendUnitMenuManager : MonoBehaviour
 		var comm = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutFriendFavorite) as DRPutFriendFavoriteNetworkCtrl;
 		// The request toggles the current state: a favourite is released, and a non-favourite is
 		// registered.
-		DRPutFriendFavoriteNetworkCtrl.EState state = ( FriendData.Favorite ) ? DRPutFriendFavoriteNetworkCtrl.EState.Disable : DRPutFriendFavoriteNetworkCtrl.EState.Enable;
+		DRPutFriendFavoriteNetworkCtrl.EState state = ( FriendData.Favorite ) ? DRPutFriendFavoriteNetworkCtrl.EState.UnFavorite : DRPutFriendFavoriteNetworkCtrl.EState.Favorite;
 
 		var networkEvent = new DRNetworkEventDefault();
 		networkEvent.OnSuccess = this.OnSuccess;

@@ -98,7 +98,7 @@ public class DRGachaTopGachaCommunicationController
 		//所持チケット取得
 		long itemId = (int)((DRData.DRRewardTicket)data.CostPerDraw).Ticket.Type;
 		// Owned tickets of the type that this gacha costs per draw.
-		DRData.DRDataTicket model = DRData.DRDataManager.Instance.EconomyManager.GetTicketOwned(itemId, false);
+		DRData.DRDataTicketOwned model = DRData.DRDataManager.Instance.EconomyManager.GetTicketOwned(itemId, false);
 
 		//所持枚数から最大何連できるか計算
 		int possibleDrawCnt = model.Amount / data.CostPerDraw.Amount;

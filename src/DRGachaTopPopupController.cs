@@ -102,7 +102,7 @@ public class DRGachaTopPopupController : DRUIMonoBehaviour
 			// The choice popup appears only when both costs exist and coins allow a single draw
 			// (SingleDraw or Both).
 			if( gachaData.CostPerDraw != null && gachaData.CoinCostPerDraw != null &&
-			    ( gachaData.CoinDrawType == DRData.EDrawType.SingleDraw || gachaData.CoinDrawType == DRData.EDrawType.Both ) )
+			    ( gachaData.CoinDrawType == DRData.EDrawType.SingleDraw || gachaData.CoinDrawType == DRData.EDrawType.BothDraw ) )
 			{
 				// 魔法石/魔法石で１連召喚をする時に必要な消費数を取得.
 				data.EconomyManager.CalculateGachaConsumptionAmount(gachaData.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, 1, out missingMasterData, out oneConsumeMagicStones, out isInitialCost, out isDailyOrFromRepresentativeUnitCost);
@@ -173,7 +173,7 @@ public class DRGachaTopPopupController : DRUIMonoBehaviour
 		bool isDailyOrFromRepresentativeUnitCost = false;
 		// Same test as the single draw, but coins must allow MultipleDraw or Both.
 		if( gachaData.CostPerDraw != null && gachaData.CoinCostPerDraw != null &&		// 今選択されているのがチケットガチャじゃないかを判定([0]確定戻り値無い のルールに合わせて分岐する).
-		    ( gachaData.CoinDrawType == DRData.EDrawType.MultipleDraw || gachaData.CoinDrawType == DRData.EDrawType.Both ) )
+		    ( gachaData.CoinDrawType == DRData.EDrawType.MultipleDraw || gachaData.CoinDrawType == DRData.EDrawType.BothDraw ) )
 		{
 			// 魔法石/魔法石で１０連召喚をする時に必要な消費数を取得.
 			data.EconomyManager.CalculateGachaConsumptionAmount(gachaData.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, drawCount, out missingMasterData, out someDrawConsumeMagicStones, out isInitialCost, out isDailyOrFromRepresentativeUnitCost);
@@ -404,7 +404,7 @@ public class DRGachaTopPopupController : DRUIMonoBehaviour
 		// バックキーが有効か無効か切り替え
 		DRCommonPopUpUIBase.EBackKeyButtonType backKey 
 			= (DRData.DRDataManager.Instance.MiscManager.Tutorial.IsFinishedTutorial)
-				? DRCommonPopUpUIBase.EBackKeyButtonType.Cancel : DRCommonPopUpUIBase.EBackKeyButtonType.None;
+				? DRCommonPopUpUIBase.EBackKeyButtonType.Button2 : DRCommonPopUpUIBase.EBackKeyButtonType.None;
 
 		var settings = DRPopUpUtility.CreateYesNoPopupNotAdd(title, message, onClickDelegate, null, backKey);
 		// Delegates are added before Add so they are in place when the popup is registered.

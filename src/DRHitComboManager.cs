@@ -494,8 +494,8 @@ public class DRHitComboManager : MonoBehaviour
 		}
         Effect = DRObjectRecycleManager.Inst.GetComboShotEffect(
                     grade == DRData.EComboShotType.SSS ?
-                                             DRObjectRecycleManager.ComboShotEffectID.Max : 
-                                             DRObjectRecycleManager.ComboShotEffectID.Normal);
+                                             DRObjectRecycleManager.ComboShotEffectID.ChargeMaxEffect : 
+                                             DRObjectRecycleManager.ComboShotEffectID.ChargeEffect);
 
         Effect.Setup( DRTime.Group.Other,
                               _myTransform,

@@ -25,7 +25,7 @@ public class DRHitComboUtility
         HitComboCount = 0;
     }
 
-    public static void CountUpHitCombo(float gaugeValue)
+    public static void CountUpHitCombo(float gaugeValue = 1f)
     {
         ++HitComboCount;
         CalculateHitGaugeValue(gaugeValue);
@@ -76,7 +76,7 @@ public class DRHitComboUtility
     /// The support skill is taken from the first source found: the shot's owner, then the skill
     /// user, and then, only during fever, the active player.
     /// </summary>
-    public static void SetComboBonus(DRPlayerShotBase causeShot, DRPlayerCtrl causeSkillUser, DRData.EElement targetElement, bool isFever)
+    public static void SetComboBonus(DRPlayerShotBase causeShot, DRPlayerCtrl causeSkillUser, DRData.EElement targetElement, bool isFever = false)
     {
         DRSupportSkillController supportSkillCtrl = null;
 

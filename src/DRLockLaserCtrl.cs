@@ -67,7 +67,7 @@ public class DRLockLaserCtrl : DRShotCtrl
 		for(int i = 0; i < _lockLaserTargetSets.Count; i++)
 		{
 			// This destroys the components only; the "LockLaserSet" GameObjects stay in the scene.
-			Destroy(_lockLaserTargetSets[i]);
+			UnityEngine.Object.Destroy(_lockLaserTargetSets[i]);
 		}
 
 		_currentLockLaserTargetSetCtrl = null;

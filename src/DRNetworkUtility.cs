@@ -63,7 +63,7 @@ public static class DRNetworkUtility {
 
 				//user_equipments, user_unit_records, user_units, users の順で update でなければならない
 				if(!string.IsNullOrEmpty(equipment))
-					equipmentManager.ReplaceUserEquipments(equipment, isUpdateDatabase: false);
+					equipmentManager.ReplaceUserEquipments(equipment, isMine: false);
 				// Units are replaced before the user record to keep the required table order;
 				// equipment is skipped when empty but unit and user are always replaced.
 				unitManager.ReplaceOtherPlayerUnitRecord(unit);
@@ -584,7 +584,7 @@ public static class DRNetworkUtility {
 				manager.EquipmentManager.ReplaceUserEquipmentRecord(item);
 			}
 			foreach(string item in api_result.user_equipments) {
-				manager.EquipmentManager.ReplaceUserEquipments(item, isUpdateDatabase: true);
+				manager.EquipmentManager.ReplaceUserEquipments(item, isMine: true);
 			}
 			if(!string.IsNullOrEmpty(api_result.user_treasure))
 				manager.EconomyManager.ReplaceData("user_treasures", api_result.user_treasure);
@@ -595,7 +595,7 @@ public static class DRNetworkUtility {
 			if((api_result.new_user_parties != null && api_result.new_user_parties.Length > 0) ||
 				(api_result.new_user_party_units != null && api_result.new_user_party_units.Length > 0) ||
 				(api_result.new_user_support_slot_units != null && api_result.new_user_support_slot_units.Length > 0))
-				manager.UnitManager.UpdateParties(api_result.new_user_parties, api_result.new_user_party_units, api_result.new_user_support_slot_units, isUserAllPartyResponse: false);
+				manager.UnitManager.UpdateParties(api_result.new_user_parties, api_result.new_user_party_units, api_result.new_user_support_slot_units, isClearTable: false);
 			foreach(string item in api_result.user_tickets) {
 				manager.EconomyManager.ReplaceData("user_tickets", item);
 			}

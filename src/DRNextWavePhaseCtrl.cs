@@ -61,7 +61,7 @@ public class DRNextWavePhaseCtrl : DRPhaseCtrlBase {
 		InitializeStateMachine();
 		StateMachine.ChangeState(StateList[(int)DRConstant.NextWavePhaseState.CheckCanNext]);
 
-		if (DRPhaseManager.Inst.QuestData.RoutineType == DRConstant.RoutineType.Normal) {
+		if (DRPhaseManager.Inst.QuestData.RoutineType == DRData.EQuestRoutineType.Normal) {
 			foreach (DRPlayerCtrl playerCtrl in DRPlayerManager.Inst.RefPlayerCtrls) {
 				playerCtrl.FadeInFaceIconColor();
 			}

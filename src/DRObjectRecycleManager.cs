@@ -1259,8 +1259,8 @@ public class DRObjectRecycleManager : MonoBehaviour
             return;
         }
 
-        // Attack fields use slots 0 to 3 and every other field type uses slots 4 to 7.
-        if (data.FieldType == DRData.EFieldType.Attack)
+        // Invalid fields use slots 0 to 3 and Imbibe fields use slots 4 to 7, as in DRPlayerFieldShot.
+        if (data.Effect == DRData.EShotFieldEffect.Invalid)
         {
             if (RefShotFieldEffectData[0].ReserveCount < CountNum)
             {

@@ -272,6 +272,6 @@ public class DROptionManager : MonoBehaviour
 
     DRPostVideoUploadInfoNetworkCtrl com = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PostVideoUploadInfo, true) as DRPostVideoUploadInfoNetworkCtrl;
     // long.Parse throws if the saved quest id is missing or not numeric.
-    com.Init(long.Parse(questID), isShareYouTube, isShareNicoVideo, isShareTwitter, isShareFacebook);
+    com.Init(long.Parse(questID), isShareYouTube, isShareNicoVideo, isShareTwitter, isShareFacebook, null);
   }
 }

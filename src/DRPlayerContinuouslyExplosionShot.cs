@@ -412,7 +412,7 @@ public class DRPlayerContinuouslyExplosionShot : DRPlayerShotBase
                          0.1f,
 		                 attribute, isCleanHit, isDamageAmplify,
                          DRPlayerShotBase.GetDeathAnimation(enemy.EnemyUnitData.Size),
-                         hitCancellationEnable: true);
+                         true);
 
 		//敵のスキルタイマーをスキップする
 		if (IsNormalShot == true)
@@ -515,7 +515,7 @@ public class DRPlayerContinuouslyExplosionShot : DRPlayerShotBase
 		this.ShotRadius = this.ShotExplosiveData.CollisionSizeExplosion;
 		this.CollisionOffset = new Vector3(0 ,0, this.ShotExplosiveData.CollisionOffset);
 
-        SysGame.Sound.Stop(SEID, SysSound.FadeTimeType.MID);
+        SysGame.Sound.Stop(SEID, SysSound.FadeTimeType.Middle);
         SysGame.Sound.PlaySE("SE_Btl_Shot_Devil_ContinuouslyExp", this.gameObject);
 		
 		this.ShakeCamera();

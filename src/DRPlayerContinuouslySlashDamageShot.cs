@@ -310,7 +310,7 @@ public class DRPlayerContinuouslySlashDamageShot : DRPlayerShotBase
                                      0.1f,
 		                             attribute, this._isCleanHit, isDamageAmplify,
                                      DRPlayerShotBase.GetDeathAnimation(this._enemyTarget.EnemyUnitData.Size),
-                                     hitCancellationEnable: true);
+                                     true);
 		
 		//敵のスキルタイマーをスキップする
 		if (IsNormalShot == true)

@@ -130,7 +130,7 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
 		
 		// Also stops the looping sound if the object is destroyed before the end sequence reaches
 		// its own stop.
-		SysGame.Sound.Stop (SEID, SysSound.FadeTimeType.FadeOutMin);
+		SysGame.Sound.Stop (SEID, SysSound.FadeTimeType.Short);
 	}
 
 	protected override void Update ()
@@ -213,7 +213,7 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
 					_endEffect.MyTransform.parent = DRBattleUtility.Inst.RefShotEffectTrans;
 					_endEffect.Play (false);
 
-					SysGame.Sound.Stop (SEID, SysSound.FadeTimeType.FadeOutMin);
+					SysGame.Sound.Stop (SEID, SysSound.FadeTimeType.Short);
 				}
 			
 				// 自分を削除

@@ -72,7 +72,7 @@ public class DRPlayerFaceIconCtrl : MonoBehaviour
 			RefSelectableEffectTween.enabled = false;
 			SetFallGaugeEffectSpriteAlpha(RefSelectableEffectTween.to, RefSelectableEffectTween.to);
 		}
-		if (DRPhaseManager.Inst.QuestData.RoutineType == EQuestRoutineType.Technical)
+		if (DRPhaseManager.Inst.QuestData.RoutineType == DRData.EQuestRoutineType.Technical)
 		{
 			// Six portrait slots are assumed; the texture and sprite lists must have at least six
 			// entries.

@@ -288,7 +288,7 @@ public class DRPlayerFeverMoveCmd : DRPlayerCmdBase
 	
 	private bool DamageEnemy(DREnemyCtrlBase enemy)
 	{
-		enemy.TakeDamage(null, GetDamageValue(enemy));
+		enemy.TakeDamage(null, GetDamageValue(enemy), null, 0.1f, DRConstant.AttributeRelativeMeritsType.None, false, false);
 		return true; // エフェクトを発生させて良い。
 	}
 

@@ -262,13 +262,12 @@ public class DRPlayerHomingLaserShot : DRPlayerShotBase {
 		// 弾に設定されたダメージ量を与える
 		enemy.TakeDamage(	this,
 		                 	lastDamage,
-		                 	destroyBullet	:	true,
-		                 	isWeaknessDamage: isWeaknessDamage,
-							bulletHitWait	:	0.1f,
-							relativeValue	:	relativeValue,
+		                 	isMinimumDamage	: isWeaknessDamage,
+							comboGauge		:	0.1f,
+							advantage		:	relativeValue,
 							isCleanHit		:	isCleanHit,
-							isDamageAmplify	:	isEnableDamageAmplify,
-							animationName	:	GetDeathAnimation(enemy.EnemyUnitData.Size)
+							isDamageAmplifyEnable	:	isEnableDamageAmplify,
+							dieAnimType		:	GetDeathAnimation(enemy.EnemyUnitData.Size)
 		);
 
 		// Only normal shots slow the enemy's skill timer.
@@ -337,7 +336,7 @@ public class DRPlayerHomingLaserShot : DRPlayerShotBase {
 		);  // ダメージを計算した結果
 
 		// 弾に設定されたダメージ量を与える
-		barrier.TakeDamage( this, lastDamage, weaknessPerformed : false );
+		barrier.TakeDamage( this, lastDamage, false );
 	}
 
 	/// <summary>
@@ -412,10 +411,10 @@ public class DRPlayerHomingLaserShot : DRPlayerShotBase {
 		SPShot.TakeDamage(
 			this,
 			lastDamage,
-			weaknessFlag	: targetWeaknessFlag,
-			relativeValue	: relativeValue,
+			isMinimumDamage	: targetWeaknessFlag,
+			advantage		: relativeValue,
 			isCleanHit		: isCleanHit,
-			isDamageAmplify	: isEnableDamageAmplify
+			isDamageAmplifyEnable	: isEnableDamageAmplify
 		);
 	}
 

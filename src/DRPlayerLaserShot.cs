@@ -366,7 +366,7 @@ public class DRPlayerLaserShot : DRPlayerShotBase
         bool isCritical = false;
         // Unlike enemies, special shots take damage at once and do not go through the delay queue.
         DRDamageUtility.PlayerShotDamageEnemySpecialShot(
-            out outputDamage, out isCritical,
+            ref outputDamage, ref isCritical,
             damage, element, resistanceKind, isDefenseIgnoring, Ctrl, specialShot,
             minDamage, leaderSkillEffect, isCleanHit, isDamageAmplifyEnable);
 
@@ -431,7 +431,7 @@ public class DRPlayerLaserShot : DRPlayerShotBase
         int outputDamage = 0;
         bool isCritical = false;
         DRDamageUtility.PlayerShotDamageEnemySpecialShot(
-            out outputDamage, out isCritical,
+            ref outputDamage, ref isCritical,
             damage, element, resistanceKind, isDefenseIgnoring, Ctrl, specialShot,
             minDamage, leaderSkillEffect, isCleanHit, isDamageAmplifyEnable);
 
@@ -668,7 +668,7 @@ public class DRPlayerLaserShot : DRPlayerShotBase
             int outputDamage = 0;
             bool isCritical = false;
             DRDamageUtility.PlayerShotDamage(
-                out outputDamage, out isCritical,
+                ref outputDamage, ref isCritical,
                 ShotLaserData.Damage, ShotLaserData.Element, ShotLaserData.DamageResistanceKind,
                 ShotLaserData.IsDefenseIgnoring, Ctrl, info.Enemy, ShotLaserData.MinimumDamage, leaderSkillEffect, info.IsCleanHit,
                 info.IsDamageAmplifyEnable);

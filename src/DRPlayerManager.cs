@@ -1295,7 +1295,7 @@ public class DRPlayerManager : DRCharacterManager
 
 		foreach(DRPlayerCtrl ctrl in RefPlayerCtrls)
 		{
-			if(ctrl.ActiveTimeRecoverState == DRPlayerCtrl.EActiveTimerRecoverState.Finished)
+			if(ctrl.ActiveTimeRecoverState == DRPlayerCtrl.EActiveTimerRecoverState.Stop)
 			{
 				isRecovering = true;
 				break;

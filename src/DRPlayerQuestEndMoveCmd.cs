@@ -56,7 +56,7 @@ public class DRPlayerQuestEndMoveCmd : DRPlayerCmdBase
     /// whole 0..TurnEndTime span and the turn over the last part of it.
     /// </summary>
     public void Init(float turnStartTime, float turnEndTime, float animStartTime,
-                     Vector3 from, Vector3 to, float rotationY, Action callWhenFinished)
+                     Vector3 from, Vector3 to, float rotationY, Action callWhenFinished = null)
     {
         From = from;
         To = to;

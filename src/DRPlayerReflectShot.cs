@@ -116,7 +116,7 @@ public class DRPlayerReflectShot : DRPlayerShotBase
 			case State.DestroyState:
 				// The delay uses PlayerShot group time, so it slows or pauses along with that
 				// group.
-				DestroyTime += DRTime.deltaTime(DRTime.Group.PlayerShot);
+				DestroyTime += DRTime.deltaTime[(int)DRTime.Group.PlayerShot];
 				if (DestroyTime < 0.2f)
 				{
 					return;
@@ -361,7 +361,7 @@ public class DRPlayerReflectShot : DRPlayerShotBase
 	/// <param name="Speed">移動速度.</param>
 	private void UpdateMove(float Speed)
 	{
-		var d = DRTime.deltaTime(DRTime.Group.PlayerShot);
+		var d = DRTime.deltaTime[(int)DRTime.Group.PlayerShot];
 		// PrevPos must hold the start of the most recent step, because CheckLimitPosX measures the
 		// overshoot against it.
 		PrevPos = MyTransform.localPosition;

@@ -198,7 +198,7 @@ public abstract class DRPlayerShotBase : DRShotBase
 		// timer at 0.6, this returns true and keeps 0.1. A target seen for the first time is hit
 		// at once.
 		if (data != null) {
-			data.HitIntervalTimer += DRTime.deltaTime(DRTime.Group.PlayerShot);
+			data.HitIntervalTimer += DRTime.deltaTime[(int)DRTime.Group.PlayerShot];
 			if (data.HitIntervalTimer >= interval) {
 				data.HitIntervalTimer -= interval;
 				return true;

@@ -34,7 +34,7 @@ public class DRPlayerSkillChargeSkill : DRPlayerSkillRecoverBase
 				if(ChargeSkillData.IsIncludeOneself == false && player == SkillUser)
 					continue;
 
-				if(true == DRSkillBase.IsTargetStatus(player, ChargeSkillData.ConditionType, ChargeSkillData.TargetClassFlags, ChargeSkillData.TargetElementFlags))
+				if(true == IsTargetStatus(player, ChargeSkillData.ConditionType, ChargeSkillData.TargetClassFlags, ChargeSkillData.TargetElementFlags))
 				{
 					TargetList.Add(player);
 				}
@@ -47,7 +47,7 @@ public class DRPlayerSkillChargeSkill : DRPlayerSkillRecoverBase
 		DRRecycleEffect sendEffect =
 			DRObjectRecycleManager.Inst.GetSkillEffect(IsCritical
 				? DRObjectRecycleManager.SkillEffectID.ChargeSkillSendCritical
-				: DRObjectRecycleManager.SkillEffectID.ChargeSkillSend);
+				: DRObjectRecycleManager.SkillEffectID.ChargeSkillSendNormal);
 
 		sendEffect.Setup(DRTime.Group.PlayerUnit, SkillUser.MyTransform, SkillUser.MyTransform.position, DRConstant.PlayerSkillEffectRotation);
 		sendEffect.Play(false);

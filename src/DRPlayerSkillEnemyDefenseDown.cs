@@ -232,7 +232,7 @@ public class DRPlayerSkillEnemyDefenseDown : DRPlayerSkillBase
 
 	private void CreateSendEffect()
 	{
-		DRRecycleEffect effect = DRObjectRecycleManager.Inst.GetSkillEffect(IsCritical == true ? DRObjectRecycleManager.SkillEffectID.EnemyDefenseDownSend_C : DRObjectRecycleManager.SkillEffectID.EnemyDefenseDownSend);
+		DRRecycleEffect effect = DRObjectRecycleManager.Inst.GetSkillEffect(IsCritical == true ? DRObjectRecycleManager.SkillEffectID.EnemyDefenseDownSendCritical : DRObjectRecycleManager.SkillEffectID.EnemyDefenseDownSendNormal);
 		effect.Setup(DRTime.Group.PlayerUnit, SkillUser.MyTransform, SkillUser.MyTransform.position, DRConstant.PlayerSkillEffectRotation);
 
 		effect.Play();
@@ -287,7 +287,7 @@ public class DRPlayerSkillEnemyDefenseDown : DRPlayerSkillBase
 
 			EnemyCtrl.TakeDamageSkill(TakeValue, IsBattleItemSkill, GetDieAnimType(EnemyCtrl.EnemyUnitData.Size));
 
-			DamageTargetList[i].AnimCtrl.PlayMostPriorityAnim(DRConstant.AnimType.SkillInfluenceDamage, isPassNoStopAnim: true);
+			DamageTargetList[i].AnimCtrl.PlayMostPriorityAnim(DRConstant.AnimType.SkillInfluenceDamage);
 		}
 	}
 	private DRConstant.AnimType GetDieAnimType(DRData.EUnitSize size = DRData.EUnitSize.S)

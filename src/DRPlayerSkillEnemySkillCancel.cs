@@ -216,7 +216,7 @@ public class DRPlayerSkillEnemySkillCancel : DRPlayerSkillBase
 
 	private void CreateSendEffect()
 	{
-		DRRecycleEffect effect = DRObjectRecycleManager.Inst.GetSkillEffect(IsCritical == true ? DRObjectRecycleManager.SkillEffectID.EnemySkillCancelSend_C : DRObjectRecycleManager.SkillEffectID.EnemySkillCancelSend);
+		DRRecycleEffect effect = DRObjectRecycleManager.Inst.GetSkillEffect(IsCritical == true ? DRObjectRecycleManager.SkillEffectID.EnemySkillCancelSendCritical : DRObjectRecycleManager.SkillEffectID.EnemySkillCancelSendNormal);
 		effect.Setup(DRTime.Group.PlayerUnit, SkillUser.MyTransform, SkillUser.MyTransform.position, DRConstant.PlayerSkillEffectRotation);
 
 		effect.Play();

@@ -24,7 +24,7 @@ public class DRPlayerSkillRecover : DRPlayerSkillRecoverBase
 
 	protected override void CreateSendEffect()
 	{
-		DRRecycleEffect effect = DRObjectRecycleManager.Inst.GetSkillEffect((IsCritical == true) ? DRObjectRecycleManager.SkillEffectID.RecoverSend_C : DRObjectRecycleManager.SkillEffectID.RecoverSend);
+		DRRecycleEffect effect = DRObjectRecycleManager.Inst.GetSkillEffect((IsCritical == true) ? DRObjectRecycleManager.SkillEffectID.RecoverSendCritical : DRObjectRecycleManager.SkillEffectID.RecoverSendNormal);
 		effect.Setup(DRTime.Group.PlayerUnit, SkillUser.MyTransform, SkillUser.MyTransform.position, DRConstant.PlayerSkillEffectRotation);
 		// Send effects go on layer 10 and receive effects on layer 11, so the two render on
 		// separate layers.
@@ -59,7 +59,7 @@ public class DRPlayerSkillRecover : DRPlayerSkillRecoverBase
 		int nRecoverDataWithLeaderSkill = DRDamageUtility.PlayerSkillRecovery(SkillUser,SkillHealData, DRPlayerManager.Inst.PlayerHPMax, fBuffPartyRecover + fBuffLeaderRecover);
 		// Healing is applied as negative damage, scaled by party and leader recovery buffs added
 		// together.
-		if( DRPlayerManager.Inst.TakeDamage(null, -nRecoverDataWithLeaderSkill, true, DRConstant.AnimType.SkillInfluenceDamage, isPassNoStopAnim : true) == true)
+		if( DRPlayerManager.Inst.TakeDamage(null, -nRecoverDataWithLeaderSkill, true, DRConstant.AnimType.SkillInfluenceDamage, true) == true)
 		{
 			// 自分のスキルで倒れた場合のみ、死因を自分のスキルとして記録する。
 			DRTemporaryGameData.DRActionLogData.SetReasonOfDeath(DRPhaseManager.Inst.NowWaveData.ID, RequestActionLog.ReasonOFDeath.byMySkill);

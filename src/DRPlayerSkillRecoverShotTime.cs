@@ -36,8 +36,8 @@ public class DRPlayerSkillRecoverShotTime : DRPlayerSkillRecoverBase
     {
         DRObjectRecycleManager objectRecycleManager = DRObjectRecycleManager.Inst;
         DRObjectRecycleManager.SkillEffectID skillEffectID = (IsCritical) ?
-            DRObjectRecycleManager.SkillEffectID.RecoverShotTimeSendGreatSpecial :
-            DRObjectRecycleManager.SkillEffectID.RecoverShotTimeSend;
+            DRObjectRecycleManager.SkillEffectID.RecoverShotTimeSendCritical :
+            DRObjectRecycleManager.SkillEffectID.RecoverShotTimeSendNormal;
 
         DRRecycleEffect sendEffect = objectRecycleManager.GetSkillEffect(skillEffectID);
         sendEffect.Setup(DRTime.Group.PlayerUnit, SkillUser.MyTransform, SkillUser.MyTransform.position, DRConstant.PlayerSkillEffectRotation);

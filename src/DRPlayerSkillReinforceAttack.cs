@@ -235,7 +235,7 @@ public class DRPlayerSkillReinforceAttack : DRPlayerSkillBase
     // 送ったエフェクト
     private void CreateSendEffect()
     {
-        DRRecycleEffect effect = DRObjectRecycleManager.Inst.GetSkillEffect(IsCritical == true ? DRObjectRecycleManager.SkillEffectID.ReinforceAttackSkillSendCritical : DRObjectRecycleManager.SkillEffectID.ReinforceAttackSkillSend);
+        DRRecycleEffect effect = DRObjectRecycleManager.Inst.GetSkillEffect(IsCritical == true ? DRObjectRecycleManager.SkillEffectID.ReinforceAttackSkillSendCritical : DRObjectRecycleManager.SkillEffectID.ReinforceAttackSkillSendNormal);
         effect.Setup(DRTime.Group.PlayerUnit, SkillUser.MyTransform, SkillUser.MyTransform.position, SkillUser.MyTransform.rotation);
         effect.MyTransform.localRotation = DRConstant.PlayerSkillEffectRotation;
         effect.MyTransform.localScale = new Vector3(1f, 1f, 1f);

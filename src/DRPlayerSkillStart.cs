@@ -300,7 +300,7 @@ public class DRPlayerSkillStart : DRPlayerSkillBase {
 
     void CreateEffect()
     {
-        DRRecycleEffect recycle = DRObjectRecycleManager.Inst.GetSkillEffect(IsCritical ? DRObjectRecycleManager.SkillEffectID.SuperEffect : DRObjectRecycleManager.SkillEffectID.NormalEffect);
+        DRRecycleEffect recycle = DRObjectRecycleManager.Inst.GetSkillEffect(IsCritical ? DRObjectRecycleManager.SkillEffectID.SkillStartCritical : DRObjectRecycleManager.SkillEffectID.SkillStartNormal);
         recycle.Setup(DRTime.Group.PlayerUnit, SkillUser.MyTransform, SkillUser.MyTransform.position, DRConstant.PlayerSkillEffectRotation);
         recycle.SetLayer(10);
         recycle.Play(false);

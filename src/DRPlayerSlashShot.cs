@@ -65,7 +65,7 @@ public class DRPlayerSlashShot : DRPlayerShotBase
 		// 親クラスの処理.
 		base.Update();
 
-		var delta = DRTime.deltaTime(DRTime.Group.PlayerShot);
+		var delta = DRTime.deltaTime[(int)DRTime.Group.PlayerShot];
 		HitTimer += delta;
 
 		// Timeline: collision turns on at the first update at or after 0.15s. It turns off once

@@ -49,7 +49,7 @@ public class DRPopUpPurchaseMagicStoneManager : DRPurchaseMagicStoneListBase
 	{
 		if( !Input.GetKeyUp( KeyCode.Escape ) ) return false;
 
-		if( Settings.PriorityLevel == DRCommonPopUpUIBase.EPriorityLevel.Normal )
+		if( Settings.PriorityLevel == DRCommonPopUpUIBase.EPriorityLevel.Game )
 		{
 			if( DRPopUpUIManager.Inst.IsCreatedSystemPopUp() || DRPopUpUIManager.Inst.IsCreatedCommunicationPopUp() ) return false;
 		}

@@ -152,7 +152,7 @@ public class DRPopUpRequestFriendUserManager : DRUserDataWindowBase
         }
 
         //他のポップアップが表示されている場合は、こちらのバックキーの操作は無効にする.
-        if (this.Settings.PriorityLevel == DRCommonPopUpUIBase.EPriorityLevel.Normal
+        if (this.Settings.PriorityLevel == DRCommonPopUpUIBase.EPriorityLevel.Game
             && DRPopUpUIManager.Inst.IsCreatedSystemPopUp())
         {
             return false;

@@ -117,7 +117,7 @@ public static class DRPopUpUtility
 	/// <param name="priorityLevel">ポップアップ表示階層</param>
 	/// <param name="closeDelegate">クローズ後callDelegate</param>
 	/// <returns>設定</returns>
-	public static DRCommonPopUpMessageBox.Settings CreateAlertPopup(string title, string message, string button, DRCommonPopUpFrameBase.EButtonStyle style, DRCommonPopUpUIBase.EPriorityLevel priorityLevel, DRCommonPopUpUIBase.OnCloseDelegateType closeDelegate = null)
+	public static DRCommonPopUpMessageBox.Settings CreateAlertPopup(string title, string message, string button, DRCommonPopUpFrameBase.EButtonStyle style, DRCommonPopUpUIBase.EPriorityLevel priorityLevel = DRCommonPopUpUIBase.EPriorityLevel.Game, DRCommonPopUpUIBase.OnCloseDelegateType closeDelegate = null)
 	{
 		// The defaults are a title size of 30 and a message size of 26.
 		return CreateAlertPopup(title, 30, message, 26, button, style, priorityLevel, closeDelegate);

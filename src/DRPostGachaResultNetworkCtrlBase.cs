@@ -225,9 +225,9 @@ public abstract class DRPostGachaResultNetworkCtrlBase : DRNetworkCtrl
 			DRDataManager.Instance.EquipmentManager.ReplaceUserEquipments(equipment, true);
 			long id = DRUtility.Data.GetIDFromCsv(equipment);
 			DRData.DRDataUserEquipment uEquip = DRDataManager.Instance.EquipmentManager.GetMyUserEquipment(id, false);
-			// Only equipment in the Have state goes into the result; other states still update
+			// Only equipment in the OFF state goes into the result; other states still update
 			// local data.
-			if(uEquip.EquipmentState == DRData.DRDataUserEquipment.State.Have){
+			if(uEquip.EquipmentState == DRData.EEquipmentState.OFF){
 				resultList.Add(DRDataManager.Instance.EquipmentManager.GetMyUserEquipment(id, false));
 			}
 		}

@@ -60,9 +60,9 @@ public class DRPutOptionSettingRegistNetworkCtrl : DRNetworkCtrl
 	/// <param name="eventData">イベント</param>
 	public void Init(EOptionSettingType type, int value, DRNetworkEventFailed eventData)
 	{
-		// A None type returns before EventData is set or any request starts, so the caller gets no
+		// An UnKnown type returns before EventData is set or any request starts, so the caller gets no
 		// callback at all.
-		if (type == EOptionSettingType.None)
+		if (type == EOptionSettingType.UnKnown)
 		{
 			return;
 		}

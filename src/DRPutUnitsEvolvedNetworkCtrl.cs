@@ -109,7 +109,7 @@ public class DRPutUnitsEvolvedNetworkCtrl : DRNetworkCtrl {
 			// is already current.
 			foreach (var i in data.user_equipments)
 			{
-				equipmentManager.ReplaceUserEquipments(i);
+				equipmentManager.ReplaceUserEquipments(i, true);
 			}
 		}
 

@@ -114,7 +114,7 @@ public class DRPutUnitsGrownNetworkCtrl : DRNetworkCtrl {
 		{
 			foreach (var i in data.user_equipments)
 			{
-				equipmentManager.ReplaceUserEquipments(i);
+				equipmentManager.ReplaceUserEquipments(i, true);
 			}
 		}
 

@@ -108,22 +108,22 @@ public class DRRecycleEffect
 	}
 
 	// 座標のみ
-	public void Setup(DRTime.Group? timeGroup, Transform parent, Vector3 worldPos)
+	public void Setup(DRTime.Group? timeGroup, Transform parent, Vector3 pos)
 	{
 		TimeGroup = timeGroup;
 
 		MyTransform.parent = parent;
-		MyTransform.position = worldPos;
+		MyTransform.position = pos;
 	}
 
 	// 座標と向き
-	public void Setup(DRTime.Group? timeGroup, Transform parent, Vector3 worldPos, Quaternion worldRot)
+	public void Setup(DRTime.Group? timeGroup, Transform parent, Vector3 pos, Quaternion rotation)
 	{
 		TimeGroup = timeGroup;
 
 		MyTransform.parent = parent;
-		MyTransform.position = worldPos;
-		MyTransform.rotation = worldRot;
+		MyTransform.position = pos;
+		MyTransform.rotation = rotation;
 	}
 
 	// パーティクルの初期の大きさを変更する

@@ -330,7 +330,7 @@ public class DRShotCtrl
 
 		// Stops the charge sound by its stored ID. The ID keeps its last value and is only
 		// replaced when a new ID above 0 is returned.
-		SysGame.Sound.Stop(ShotChargeSEID, SysSound.FadeTimeType.Faster);
+		SysGame.Sound.Stop(ShotChargeSEID, SysSound.FadeTimeType.Short);
 	}
 	
 	/// <summary> 発射回数のリセット </summary>
@@ -355,7 +355,7 @@ public class DRShotCtrl
 			LaserForetasteEffect = null;
 		}
 
-		SysGame.Sound.Stop(ShotChargeSEID, SysSound.FadeTimeType.Faster);
+		SysGame.Sound.Stop(ShotChargeSEID, SysSound.FadeTimeType.Short);
 	}
 
 	/// <summary>
@@ -508,9 +508,9 @@ public class DRShotCtrl
 			string SELabel = "SE_Btl_Shot_Fire_Golem";
 			switch(EnemyCtrl.EnemyUnitData.Size)
 			{
-				case DRData.ESize.S: SELabel += "_S"; break;
-				case DRData.ESize.L: SELabel += "_L"; break;
-				case DRData.ESize.LL: SELabel += "_LL"; break;
+				case DRData.EUnitSize.S: SELabel += "_S"; break;
+				case DRData.EUnitSize.L: SELabel += "_L"; break;
+				case DRData.EUnitSize.LL: SELabel += "_LL"; break;
 			}
 			SysGame.Sound.PlaySE(SELabel, EnemyCtrl.RefModelObject);
 		}

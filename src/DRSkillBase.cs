@@ -117,7 +117,7 @@ public abstract class DRSkillBase : MonoBehaviour
 	/// <param name="shakeType">タイプ</param>
 	/// <param name="shakeTime">ゆれる時間</param>
 	/// <param name="waitTime">開始してから待つ時間</param>
-	protected void StartCameraShake(CameraShakeType shakeType, float shakeTime, float waitTime)
+	protected void StartCameraShake(CameraShakeType shakeType, float shakeTime, float waitTime = 0f)
 	{
 		// The shakeTime argument is not stored. The length of the shake comes from the chosen clip
 		// alone.

@@ -40,7 +40,7 @@ public class DRSkillCutinCreator : MonoBehaviour
     public void Init()
     {
         // CutinObjectListにデータを追加する。
-        int loop = DRPlayerManager.Inst.RefPlayerCtrls.Count;
+        int loop = DRPlayerManager.Inst.RefPlayerCtrls.Length;
         // Players without an active skill are skipped, so list indexes can fall behind controller
         // indexes after such a player.
         for (int i = 0; i < loop; ++i)

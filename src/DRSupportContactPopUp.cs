@@ -71,7 +71,7 @@ public class DRSupportContactPopUp : DRPopUpWindowBase {
 
 		body.Append("--We will need the information below. Please do not make any changes.--");
 		body.Append("\n");
-		body.Append(WebApi.UserAgent.GetUserAgent());
+		body.Append(UserAgent.GetUserAgent());
 		body.Append("\n");
 		body.Append(PaymentController.GetCryptedTransactionID());
 		body.Append("\n");

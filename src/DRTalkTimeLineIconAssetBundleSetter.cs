@@ -13,7 +13,7 @@ public class DRTalkTimeLineIconAssetBundleSetter : DRObserverSyncComponentBase<U
 		DRData.DRDataTalkElement talk = data.TalkElementData;
 		if (talk == null) return;	//	nullだったら処理終了
 
-		if(talk.TalkChara.ImageType == DRData.ETalkCharaIconType.Unit){
+		if(talk.TalkChara.ImageType == DRData.ETalkCharaIconType.Boss){
 			// キャラクターアイコン
 			DRUtility.AsyncLoadAssetBundle(DRConstant.DetailedAssetBundleType.TexUnitFace, talk.TalkChara.GetCharaUnitData(), refContent);
 		}

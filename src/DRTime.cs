@@ -16,6 +16,7 @@ public class DRTime : MonoBehaviour
 		EnemyShot,
 		Item,
 		Other,
+		Battle,
 	}
 	#endregion
 

@@ -356,7 +356,7 @@ public class DRUIBattleUnitCommandCtrl : MonoBehaviour
             foreach (var playerCtrl in DRPlayerManager.Inst.RefPlayerCtrls)
             {
                 if (playerCtrl == currentPlayerCtrl) continue;
-                if (playerCtrl.ActiveTimeRecoverState != DRPlayerCtrl.ActiveTimeRecoverType.None) continue;
+                if (playerCtrl.ActiveTimeRecoverState != DRPlayerCtrl.EActiveTimerRecoverState.Stop) continue;
                 return true;
             }
             return false;

@@ -8,7 +8,7 @@ public class TextureOffsetAnimation : MonoBehaviour
 {
 	public Vector2 Speed = Vector2.zero;
 
-	public DRTime.Group TimeGroup { get; set; }
+	public DRTime.Group? TimeGroup { get; set; }
 
 	private Renderer TargetRenderer;
 
@@ -20,7 +20,7 @@ public class TextureOffsetAnimation : MonoBehaviour
 	void Update()
 	{
 		if (TargetRenderer == null || TargetRenderer.material == null)	return;
-		Vector2 offset = TargetRenderer.material.mainTextureOffset + Speed * DRTime.deltaTime[(int)TimeGroup];
+		Vector2 offset = TargetRenderer.material.mainTextureOffset + Speed * (TimeGroup.HasValue ? DRTime.deltaTime[(int)TimeGroup.Value] : Time.deltaTime);
 		offset.x -= Mathf.Floor(offset.x);
 		offset.y -= Mathf.Floor(offset.y);
 		TargetRenderer.material.mainTextureOffset = offset;

@@ -36,6 +36,16 @@ namespace DRData
 		Spirit = 21,
 		Evil = 22,
 		Marionette = 23,
+		/// <summary>
+		/// Classes that DRUIViewUnitAnimationCtrl names and that no unit here has.
+		/// </summary>
+		Ray = 24,
+		Balance = 25,
+		Speed = 26,
+		Defense = 27,
+		Attack = 28,
+		Almighty = 29,
+		Hp = 30,
 	}
 
 	public enum ECollectionStatus
@@ -384,6 +394,12 @@ namespace DRData
 		GachaWinnerUserName = 2,
 	}
 
+	public enum EOptionSettingValue
+	{
+		Disable = 0,
+		Enable = 1,
+	}
+
 	public enum EOptionType
 	{
 		Follow = 0,
@@ -680,6 +696,10 @@ namespace DRData
 		ReflectionLaser = 16,
 		ReflectionHomingLaser = 17,
 		ContinuityExplosive = 18,
+		Costly,
+		Dead,
+		Beat,
+		Servant,
 	}
 
 	public enum ESkillGainFieldEffectType

@@ -45,10 +45,9 @@ namespace DRData
 			{
 				CommandStatementBuilder.Length = 0;
 				CommandStatementBuilder.Append("SELECT priority , count , enemy_skill_id , skill_time , weapon_set_id , servant_ids ");
-				CommandStatementBuilder.Append("FROM battle_abilities WHERE id = ");
-				CommandStatementBuilder.Append(ID);
+				CommandStatementBuilder.Append("FROM battle_abilities WHERE id = @p0");
 
-				SqliteDataReader reader = db.ExecuteQuery(CommandStatementBuilder.ToString());
+				SqliteDataReader reader = db.ExecuteQuery(CommandStatementBuilder.ToString(), ID);
 				if (reader.HasRows)
 				{
 					int cursor = 0;

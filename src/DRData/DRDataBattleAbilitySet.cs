@@ -31,11 +31,10 @@ namespace DRData
 			try
 			{
 				CommandStatementBuilder.Length = 0;
-				CommandStatementBuilder.Append("SELECT id FROM battle_abilities WHERE battle_ability_set_id = ");
-				CommandStatementBuilder.Append(ID);
+				CommandStatementBuilder.Append("SELECT id FROM battle_abilities WHERE battle_ability_set_id = @p0");
 				CommandStatementBuilder.Append(" ORDER BY id");
 
-				SqliteDataReader reader = db.ExecuteQuery(CommandStatementBuilder.ToString());
+				SqliteDataReader reader = db.ExecuteQuery(CommandStatementBuilder.ToString(), ID);
 				while (reader.Read())
 				{
 					_abilityIDList.Add(reader.GetInt64(0));

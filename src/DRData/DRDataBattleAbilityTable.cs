@@ -69,11 +69,10 @@ namespace DRData
 				CommandStatementBuilder.Length = 0;
 				CommandStatementBuilder.Append("SELECT id , numbering , hp_ratio , transformation_weight , transformation_element , ");
 				CommandStatementBuilder.Append("battle_ability_set_id , enemy_penalty_skill_id , enemy_react_skill_group_id ");
-				CommandStatementBuilder.Append("FROM enemy_battle_abilities WHERE group_id = ");
-				CommandStatementBuilder.Append(ID);
+				CommandStatementBuilder.Append("FROM enemy_battle_abilities WHERE group_id = @p0");
 				CommandStatementBuilder.Append(" ORDER BY numbering , id");
 
-				SqliteDataReader reader = db.ExecuteQuery(CommandStatementBuilder.ToString());
+				SqliteDataReader reader = db.ExecuteQuery(CommandStatementBuilder.ToString(), ID);
 				while (reader.Read())
 				{
 					int cursor = 0;

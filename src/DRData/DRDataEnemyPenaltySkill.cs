@@ -29,10 +29,9 @@ namespace DRData
 			try
 			{
 				CommandStatementBuilder.Length = 0;
-				CommandStatementBuilder.Append("SELECT penalty_kind , name , description FROM enemy_penalty_skills WHERE id = ");
-				CommandStatementBuilder.Append(ID);
+				CommandStatementBuilder.Append("SELECT penalty_kind , name , description FROM enemy_penalty_skills WHERE id = @p0");
 
-				SqliteDataReader reader = db.ExecuteQuery(CommandStatementBuilder.ToString());
+				SqliteDataReader reader = db.ExecuteQuery(CommandStatementBuilder.ToString(), ID);
 				if (reader.HasRows)
 				{
 					reader.Read();
@@ -58,10 +57,9 @@ namespace DRData
 				CommandStatementBuilder.Length = 0;
 				CommandStatementBuilder.Append("SELECT ");
 				CommandStatementBuilder.Append(columns);
-				CommandStatementBuilder.Append(" FROM enemy_penalty_skills WHERE id = ");
-				CommandStatementBuilder.Append(ID);
+				CommandStatementBuilder.Append(" FROM enemy_penalty_skills WHERE id = @p0");
 
-				SqliteDataReader reader = DRDatabaseManager.Instance.ExecuteQuery(CommandStatementBuilder.ToString());
+				SqliteDataReader reader = DRDatabaseManager.Instance.ExecuteQuery(CommandStatementBuilder.ToString(), ID);
 				if (reader.HasRows)
 				{
 					reader.Read();

@@ -23,10 +23,9 @@ namespace DRData
 			try
 			{
 				CommandStatementBuilder.Length = 0;
-				CommandStatementBuilder.Append("SELECT weapon_set_id FROM enemy_penalty_skills WHERE id = ");
-				CommandStatementBuilder.Append(ID);
+				CommandStatementBuilder.Append("SELECT weapon_set_id FROM enemy_penalty_skills WHERE id = @p0");
 
-				SqliteDataReader reader = DRDatabaseManager.Instance.ExecuteQuery(CommandStatementBuilder.ToString());
+				SqliteDataReader reader = DRDatabaseManager.Instance.ExecuteQuery(CommandStatementBuilder.ToString(), ID);
 				if (reader.HasRows)
 				{
 					reader.Read();

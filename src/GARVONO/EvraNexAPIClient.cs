@@ -26,13 +26,14 @@ namespace GARVONO
 
 		// Current BASE_URL.
 		// For checking facebook expire session.
-		public static string	BASE_URL = BASE_URL_PREFIX+1+"."+BASE_URL_SUFFIX;
+		// Reached through the preferences' SERVER setting (the game server's host also answers the sign-in calls).
+		public static string	BASE_URL = SysGame.Config != null && SysGame.Config.SERVER != null && 0 < SysGame.Config.SERVER.Length ? SysGame.Config.SERVER[0].TrimEnd('/') : string.Empty;
 
 		// For switching production.
 		private static string	URL = BASE_URL;
 	
 		// For checking platform status.
-		public static string	CheckPlatformAvailableURL=BASE_URL_PREFIX+1+"."+BASE_URL_SUFFIX+CHECK_PLATFORM_STATUS;		
+		public static string	CheckPlatformAvailableURL=BASE_URL+CHECK_PLATFORM_STATUS;		
 		private static readonly int URL_COUNT=3;
 
 

@@ -8,12 +8,6 @@ public class DragInfo
 {
 	public Vector2 pos;
 	public Vector2 delta;
-
-	public DragInfo(Vector2 p, Vector2 d)
-	{
-		pos = p;
-		delta = d;
-	}
 }
 
 /// <summary>
@@ -22,11 +16,6 @@ public class DragInfo
 public class ChargedInfo
 {
 	public Vector2 pos;
-
-	public ChargedInfo(Vector2 p)
-	{
-		pos = p;
-	}
 }
 
 /// <summary>
@@ -35,11 +24,6 @@ public class ChargedInfo
 public class SwipeInfo
 {
 	public float angle;
-
-	public SwipeInfo(float a)
-	{
-		angle = a;
-	}
 }
 
 /// <summary>

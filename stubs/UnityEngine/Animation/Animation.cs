@@ -1,4 +1,4 @@
-// Part of the Unity stand-in: Animation, AnimationState and AnimationClip, keeping clips and play state on the frame clock.
+// Part of the Unity stand-in: Animation, AnimationState, AnimationClip and PlayMode, keeping clips and play state on the frame clock.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -9,6 +9,13 @@ namespace UnityEngine
 	{
 		AlwaysAnimate = 0,
 		BasedOnRenderers = 1
+	}
+
+	/// <summary>Which other clips a Play call stops.</summary>
+	public enum PlayMode
+	{
+		StopSameLayer = 0,
+		StopAll = 4
 	}
 
 	/// <summary>A clip of keyframed motion; only its length and wrap mode are kept.</summary>
@@ -128,6 +135,9 @@ namespace UnityEngine
 			state.enabled = true;
 			return true;
 		}
+
+		/// <summary>Every clip sits on one layer here, so both modes stop the others.</summary>
+		public bool Play(string animation, PlayMode mode) { return Play(animation); }
 
 		public void CrossFade(string animation) { Play(animation); }
 		public void CrossFade(string animation, float fadeLength) { Play(animation); }

@@ -24,6 +24,10 @@ namespace UnityEngine {
 
 		// the old shortcuts to a sibling component
 
+		public Animation animation {
+			get { return GetComponent<Animation>(); }
+		}
+
 		public Camera camera {
 			get { return GetComponent<Camera>(); }
 		}

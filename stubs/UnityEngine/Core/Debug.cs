@@ -26,6 +26,10 @@ namespace UnityEngine {
 			Write(LogType.Warning, message, null);
 		}
 
+		public static void LogWarning(object message, Object context) {
+			LogWarning(message);
+		}
+
 		public static void LogError(object message) {
 			Write(LogType.Error, message, null);
 		}

@@ -1,4 +1,4 @@
-// Part of the Unity stand-in: Transform, position/rotation/scale in the parent-child hierarchy.
+// Part of the Unity stand-in: Transform, position/rotation/scale in the parent-child hierarchy, and RectTransform.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -212,5 +212,11 @@ namespace UnityEngine {
 				rotation = Quaternion.LookRotation(dir, worldUp);
 			}
 		}
+	}
+
+	/// <summary>The transform of a uGUI element; its offsets from the anchors are kept.</summary>
+	public class RectTransform : Transform {
+		public Vector2 offsetMin { get; set; }
+		public Vector2 offsetMax { get; set; }
 	}
 }

@@ -1,4 +1,4 @@
-// Part of the Unity stand-in: Input and KeyCode; no input device is attached, so nothing is ever pressed.
+// Part of the Unity stand-in: Input, KeyCode and TouchScreenKeyboard; no input device is attached, so nothing is ever pressed.
 namespace UnityEngine
 {
 	/// <summary>Keyboard and mouse state. With no device attached no key or button is down.</summary>
@@ -20,5 +20,11 @@ namespace UnityEngine
 		V = 118,
 		RightShift = 303,
 		LeftShift = 304
+	}
+
+	/// <summary>The on-screen keyboard. With no device attached it is never shown.</summary>
+	public class TouchScreenKeyboard
+	{
+		public static bool visible { get { return false; } }
 	}
 }
