@@ -216,7 +216,8 @@ namespace GameServer
 				return ApiResult.Ok(new JsonObject { ["transaction_id"] = tid, ["next_status_candidates"] = new JsonArray(1, 2, 3) });
 			}
 			}
-			return Friends.Call(s, u, key, path, id, b);
+			return Friends.Call(s, u, key, path, id, b) ?? HomeApi.Call(s, u, key, path, id, b) ?? QuestApi.Call(s, u, key, path, id, b)
+				?? UnitsApi.Call(s, u, key, path, id, b) ?? SocialApi.Call(s, u, key, path, id, b);
 		}
 
 		// --- Helpers ---------------------------------------------------------------------------
