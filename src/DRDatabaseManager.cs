@@ -43,6 +43,7 @@ public class DRDatabaseManager
     public void Start()
     {
         FileDataPath = SysGame.File.FileContentPath + "data";
+        Directory.CreateDirectory(FileDataPath);
         GARVONO.JALMEVIODataObject.fullPrinevoDBPath = FileDataPath;
 
         //各スリープ状態に対応するため、露骨にインスタンスを再生成する

@@ -2204,7 +2204,7 @@ public static class DRTemporaryGameData  {
 	/// </summary>
 	public static class AddSoundData
 	{
-		public static List<string> AddSoundPathList;
+		public static List<string> AddSoundPathList = new List<string>();
 	}
 
 	/// <summary>

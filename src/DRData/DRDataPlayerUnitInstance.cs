@@ -610,7 +610,7 @@ namespace DRData {
 					this.DopingNumHP = reader.GetInt32(index); index++;		// 7
 					this.DopingNumAttack = reader.GetInt32(index); index++;		// 8
 					this.DopingNumRecovery = reader.GetInt32(index); index++;		// 9
-					this.Favorite = DRUtility.Data.DBIntegerToBool(reader.GetInt32(index)); index++;		// 10
+					this.Favorite = DRUtility.Data.DBIntegerToBool(Convert.ToInt32(reader.GetValue(index))); index++;		// 10 (UpdateRecord stores it as text)
 					this.Price = reader.GetInt32(index); index++;		// 11
 					this.SkillLevel = reader.GetInt32(index); index++;		// 12
 					this.CombineExperience = reader.GetInt32(index); index++;		// 13

@@ -59,6 +59,9 @@ namespace GameServer
 				return ApiResult.Ok(UserHome(s, u));
 			case "get masters/data_version":
 				return ApiResult.Ok(new JsonObject { ["data_version"] = s.Masters.DataVersions() });
+			case "get resource/manifest":
+				// Save path → download path of every resource; the stand-in ships no resources.
+				return ApiResult.Ok(new JsonObject());
 			case "get advertisements/banners":
 				return ApiResult.Ok(new JsonObject { ["banner_data"] = new JsonArray(), ["show_ad"] = false });
 
@@ -100,11 +103,13 @@ namespace GameServer
 				return ApiResult.Ok(new JsonObject { ["user"] = u.Csv });
 			}
 			case "put user_options/{}": {
+				// The client sends the value as text.
+				long value = long.Parse(b["value"].ToString(), CultureInfo.InvariantCulture);
 				Dictionary<string, object> o = u["user_options"].FindBy("option_id", id);
 				if (o == null) {
-					s.Add(u, "user_options", "user_id", u.Id, "option_id", id, "value", (long)(double)b["value"]);
+					s.Add(u, "user_options", "user_id", u.Id, "option_id", id, "value", value);
 				} else {
-					o["value"] = (long)(double)b["value"];
+					o["value"] = value;
 				}
 				return ApiResult.Nothing();
 			}
@@ -126,8 +131,8 @@ namespace GameServer
 				if (unit == null) {
 					return ApiResult.Fail(ErrorCodes.AE_NF_E, "no such unit");
 				}
-				unit["favorite"] = (bool)b["favorite"] ? 1L : 0L;
-				return ApiResult.Ok(new JsonObject { ["id"] = id, ["favorite"] = (bool)b["favorite"] });
+				unit["favorite"] = (long)(double)b["favorite"];
+				return ApiResult.Ok(new JsonObject { ["id"] = id, ["favorite"] = (long)unit["favorite"] });
 			}
 			case "delete user_units":
 				return SellUnits(s, u, Ids(b["user_unit_ids"]));
@@ -162,8 +167,8 @@ namespace GameServer
 				if (party == null) {
 					return ApiResult.Fail(ErrorCodes.AE_NF_E, "no such party");
 				}
-				party["sortie_status"] = 0L;
-				party["sortie_quest_id"] = 0L;
+				Dictionary<string, string> sortie = s.Masters.Row("quests", Convert.ToInt64(party["sortie_quest_id"] ?? 0L));
+				party["feedback_scheduled_time"] = DateTime.Now.AddHours(sortie == null ? 0 : long.Parse(sortie["consumption_stamina"])).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
 				return ApiResult.Ok(new JsonObject { ["user_parties"] = u["user_parties"].Csv(party) });
 			}
 			case "post user_battle_items/disposal":
@@ -192,27 +197,34 @@ namespace GameServer
 				if (item == null) {
 					return ApiResult.Fail(ErrorCodes.AE_NF_E, "no such shop item");
 				}
-				string tid = GameState.RandomHex(16);
-				s.Transactions[tid] = id;
+				long tid = s.NextId();
+				s.Transactions[tid.ToString(CultureInfo.InvariantCulture)] = id;
 				return ApiResult.Ok(new JsonObject { ["transaction_id"] = tid });
 			}
 			case "put shop/exchanges/{}": {
-				// Exchanges are paid with magic stones the user already holds.
-				Dictionary<string, string> item = s.Masters.Row("shop_items", id);
-				if (item == null || item["consume_type"] != "1") {
+				// Exchanges are paid with magic stones the user already holds; the id is the transaction's.
+				long itemId;
+				Dictionary<string, string> item = s.Transactions.TryGetValue(id.ToString(CultureInfo.InvariantCulture), out itemId) ? s.Masters.Row("shop_items", itemId) : null;
+				if (item == null || item["consume_type"] != "2") {
 					return ApiResult.Fail(ErrorCodes.AE_NF_E, "no such exchange");
 				}
 				if (!Pay(u, "magic_stone_amount", long.Parse(item["consume_amount"]))) {
 					return ApiResult.Fail(ErrorCodes.AE_NE, "not enough magic stones");
 				}
 				foreach (Dictionary<string, string> set in s.Masters.Rows("shop_item_sets").Where(r => r["shop_item_id"] == item["id"])) {
-					s.AddAmount(u, "user_items", "item_id", long.Parse(set["item_id"]), long.Parse(set["amount"]));
+					string max = set["item_id"] == "8" ? "max_friend_amount" : set["item_id"] == "9" ? "max_unit_amount" : set["item_id"] == "16" ? "max_equipment_amount" : null;
+					if (max != null) {
+						u.Set(max, u.Get(max) + long.Parse(set["amount"]));
+					} else {
+						s.AddAmount(u, "user_items", "item_id", long.Parse(set["item_id"]), long.Parse(set["amount"]));
+					}
 				}
-				return ApiResult.Ok(new JsonObject { ["shop_item_id"] = id, ["user"] = u.Csv });
+				s.Transactions.Remove(id.ToString(CultureInfo.InvariantCulture));
+				return ApiResult.Ok(new JsonObject { ["shop_item_id"] = itemId, ["user"] = u.Csv });
 			}
 			case "post shop/purchases/magic_stone/draft":
 			case "put shop/purchases/magic_stone/draft/{}": {
-				string tid = p.Length > 4 ? p[4] : GameState.RandomHex(16);
+				long tid = p.Length > 4 ? long.Parse(p[4]) : s.NextId();
 				return ApiResult.Ok(new JsonObject { ["transaction_id"] = tid, ["next_status_candidates"] = new JsonArray(1, 2, 3) });
 			}
 			}
@@ -388,10 +400,14 @@ namespace GameServer
 				return ApiResult.Fail(ErrorCodes.AE_NF_E, "no such gacha");
 			}
 			if (!tutorial) {
-				string currency = g["consume_type"] == "1" ? "magic_stone_amount" : g["consume_type"] == "2" ? "gold_amount" : "friend_point";
-				if (!Pay(u, currency, long.Parse(g["consume_amount_per_draw"]) * count)) {
+				string currency = g["consume_type"] == "2" ? "magic_stone_amount" : g["consume_type"] == "6" ? "gold_amount" : "friend_point";
+				Dictionary<string, object> ticket = u["user_tickets"].FindBy("ticket_id", g["ticket_id"]);
+				if (g["type"] == "3" ? ticket == null || Convert.ToInt64(ticket["amount"]) < count : !Pay(u, currency, long.Parse(g["consume_amount_per_draw"]) * count)) {
 					return ApiResult.Fail(ErrorCodes.AE_NE, "not enough currency");
 				}
+			}
+			if (g["type"] == "3") {
+				u["user_tickets"].FindBy("ticket_id", g["ticket_id"])["amount"] = Convert.ToInt64(u["user_tickets"].FindBy("ticket_id", g["ticket_id"])["amount"]) - count;
 			}
 			List<Dictionary<string, string>> units = s.Masters.Rows("units");
 			List<long> drawn = new List<long>();
@@ -410,7 +426,7 @@ namespace GameServer
 				["users"] = u.Csv,
 				["user_units"] = Csv(u["user_units"], drawn),
 				["user_equipments"] = new JsonArray(),
-				["user_tickets"] = null,
+				["user_tickets"] = g["type"] == "3" ? u["user_tickets"].Csv(u["user_tickets"].FindBy("ticket_id", g["ticket_id"])) : null,
 				["user_unit_records"] = u["user_unit_records"].CsvAll(),
 				["user_equipment_records"] = new JsonArray(),
 				["user_presents"] = new JsonArray(),
@@ -442,7 +458,7 @@ namespace GameServer
 			long partyId = b["user_party_id"] == null ? u.Get("current_user_party_id") : (long)(double)b["user_party_id"];
 			Dictionary<string, object> party = u["user_parties"].Find(partyId) ?? u["user_parties"].Rows[0];
 			party["sortie_quest_id"] = questId;
-			party["sortie_status"] = 1L;
+			party["sortie_status"] = 0L;
 			long history = s.NextId();
 			s.Transactions["quest:" + history] = questId;
 			JsonArray grid = new JsonArray();
@@ -472,19 +488,19 @@ namespace GameServer
 		}
 
 		/// <summary>PUT quests/{id}/user_quests: a cleared quest adds gold, experience to the party's units and the dropped units.</summary>
-		static ApiResult QuestResult(GameState s, User u, long questId, JsonObject b)
+		internal static ApiResult QuestResult(GameState s, User u, long questId, JsonObject b)
 		{
 			long history = b["user_quest_history_id"] == null ? 0 : (long)(double)b["user_quest_history_id"];
 			if (!s.Transactions.Remove("quest:" + history)) {
 				return ApiResult.Fail(ErrorCodes.AE_NF_E, "no quest in progress");
 			}
-			bool cleared = b["cleared"] != null && (bool)b["cleared"];
+			bool cleared = b["cleared"] != null && (double)b["cleared"] != 0;
 			Dictionary<string, object> uq = u["user_quests"].FindBy("quest_id", questId);
 			List<long> changedUnits = new List<long>();
 			List<long> dropped = new List<long>();
 			foreach (Dictionary<string, object> party in u["user_parties"].Rows.Where(r => Convert.ToInt64(r["sortie_quest_id"]) == questId)) {
-				party["sortie_status"] = 0L;
-				party["sortie_quest_id"] = 0L;
+				party["sortie_status"] = null;
+				party["sortie_quest_id"] = null;
 				if (!cleared) {
 					continue;
 				}
@@ -499,6 +515,12 @@ namespace GameServer
 			}
 			if (cleared) {
 				uq["clear_count"] = Convert.ToInt64(uq["clear_count"]) + 1;
+				// A clear opens the quests that follow it.
+				foreach (Dictionary<string, string> next in s.Masters.Rows("quests").Where(r => r["previous_quest_id"] == questId.ToString(CultureInfo.InvariantCulture))) {
+					if (u["user_quests"].FindBy("quest_id", next["id"]) == null) {
+						s.Add(u, "user_quests", "user_id", u.Id, "quest_id", long.Parse(next["id"]), "clear_count", 0L, "best_record", 0L);
+					}
+				}
 				u.Set("gold_amount", u.Get("gold_amount") + (b["gold_amount"] == null ? 0 : (long)(double)b["gold_amount"]));
 				foreach (long weId in Ids(b["dropped_wave_enemy_ids"])) {
 					Dictionary<string, string> we = s.Masters.Row("wave_enemies", weId);
@@ -510,7 +532,7 @@ namespace GameServer
 			JsonObject d = new JsonObject {
 				["user"] = u.Csv,
 				["user_quest_group_special_point"] = null,
-				["user_quests"] = new JsonArray(u["user_quests"].Csv(uq)),
+				["user_quests"] = u["user_quests"].CsvAll(),
 				["user_units"] = Csv(u["user_units"], changedUnits.Concat(dropped)),
 				["user_unit_records"] = u["user_unit_records"].CsvAll(),
 				["user_equipments"] = new JsonArray(),

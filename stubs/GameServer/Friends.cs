@@ -38,7 +38,6 @@ namespace GameServer
 					return ApiResult.Fail(ErrorCodes.AE_NF_E, "no such request");
 				}
 				User from = s.FindUser(Convert.ToInt64(row["user_id"])), to = s.FindUser(Convert.ToInt64(row["requested_user_id"]));
-				string csv = u["user_friend_requests"].Csv(row);
 				from["user_friend_requests"].Rows.RemoveAll(r => Convert.ToInt64(r["id"]) == id);
 				to["user_friend_requests"].Rows.RemoveAll(r => Convert.ToInt64(r["id"]) == id);
 				string friend = null;
@@ -48,13 +47,13 @@ namespace GameServer
 					friend = to["user_friends"].Csv(to["user_friends"].Find(fid));
 				}
 				Count(from, to);
-				JsonObject d = new JsonObject { ["users"] = Users(from, to), ["user_friend_request"] = csv, ["user_friend"] = friend };
+				JsonObject d = new JsonObject { ["users"] = Users(from, to), ["user_friend_request"] = id, ["user_friend"] = friend };
 				if (key.EndsWith("accept")) {
 					d["not_friend_users"] = s.NotFriendUsers(u);
 					d["already_acquired_point_friend_user_ids"] = new JsonArray();
 					d["not_yet_acquired_point_friend_user_ids"] = s.FriendIds(u);
 				}
-				return ApiResult.Ok(d);
+				return ApiResult.Ok(d, FriendsTop(s, u));
 			}
 			case "delete user_friends/{}": {
 				User other = s.FindUser(id);
@@ -73,7 +72,7 @@ namespace GameServer
 					return ApiResult.Fail(ErrorCodes.AE_NF_E, "not a friend");
 				}
 				row["favorite"] = (bool)b["favorite"] ? 1L : 0L;
-				return ApiResult.Ok(new JsonObject { ["id"] = id, ["favorite"] = (bool)b["favorite"] });
+				return ApiResult.Ok(new JsonObject { ["id"] = Convert.ToInt64(row["id"]), ["favorite"] = (bool)b["favorite"] });
 			}
 			case "post user_friends/{}/yell": {
 				User other = s.FindUser(id);
@@ -85,6 +84,20 @@ namespace GameServer
 			}
 			}
 			return null;
+		}
+
+		/// <summary>The friends object the client syncs its friend list and its received requests from.</summary>
+		static JsonObject FriendsTop(GameState s, User u)
+		{
+			JsonArray friends = new JsonArray(u["user_friends"].Rows.Select(r => {
+				User f = s.FindUser(Convert.ToInt64(r["friend_user_id"]));
+				return (JsonNode)new JsonObject { ["user"] = f.Csv, ["user_friend"] = u["user_friends"].Csv(r), ["leader_units"] = new JsonArray(s.LeaderUnit(f)) };
+			}).ToArray());
+			JsonArray pending = new JsonArray(u["user_friend_requests"].Rows.Where(r => Convert.ToInt64(r["requested_user_id"]) == u.Id).Select(r => {
+				User f = s.FindUser(Convert.ToInt64(r["user_id"]));
+				return (JsonNode)new JsonObject { ["user_friend_request"] = u["user_friend_requests"].Csv(r), ["user"] = f.Csv, ["leader_unit"] = s.LeaderUnit(f), ["user_equipment"] = s.LeaderEquipment(f) };
+			}).ToArray());
+			return new JsonObject { ["friends"] = new JsonObject { ["user_friends"] = friends, ["pending_user_friend_requests"] = pending } };
 		}
 
 		static ApiResult Search(GameState s, User found)

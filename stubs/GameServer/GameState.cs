@@ -217,7 +217,7 @@ namespace GameServer
 			u["users"].Rows.Add(row);
 			Users.Add(u);
 
-			long party = Add(u, "user_parties", "user_id", u.Id, "order_number", 1L, "sortie_quest_id", 0L, "sortie_status", 0L, "feedback_scheduled_time", null);
+			long party = Add(u, "user_parties", "user_id", u.Id, "order_number", 1L, "sortie_quest_id", null, "sortie_status", null, "feedback_scheduled_time", null);
 			u.Set("current_user_party_id", party);
 			long equipment = AddEquipment(u, 1);
 			long first = AddUnit(u, 1001);
@@ -230,7 +230,14 @@ namespace GameServer
 			}
 			Add(u, "user_login_board_bonuses", "user_id", u.Id, "login_board_id", 1L, "current_number", 1L, "received_at", now);
 			Add(u, "user_login_total_bonuses", "user_id", u.Id, "login_total_bonus_id", 1L);
-			AddPresent(u, 1, 0, 1000, "Welcome gift");
+			AddPresent(u, 1001, 5, 1000, "Welcome gift");
+			// Quests with no previous quest are open from the start (a user_quests row, not cleared).
+			foreach (Dictionary<string, string> q in Masters.Rows("quests").Where(r => r["previous_quest_id"] == "NULL")) {
+				Add(u, "user_quests", "user_id", u.Id, "quest_id", long.Parse(q["id"]), "clear_count", 0L, "best_record", 0L);
+				if (u["user_quest_groups"].FindBy("quest_group_id", q["quest_group_id"]) == null) {
+					Add(u, "user_quest_groups", "user_id", u.Id, "quest_group_id", long.Parse(q["quest_group_id"]), "clear", 0L, "special_quest_point", 0L, "entried_ranking_quest_id", null);
+				}
+			}
 			return u;
 		}
 
@@ -270,7 +277,7 @@ namespace GameServer
 			return Add(u, "user_equipments", "user_id", u.Id, "equipment_id", equipmentId, "equipment_state", 0L, "created_at", Now());
 		}
 
-		/// <summary>A present in the box; parent_type as in rewards (1 gold, 2 magic stone, 3 item, 4 unit, 5 ticket).</summary>
+		/// <summary>A present in the box; parent_type as the client's ERewardType (1001 item, 1002 unit, 1003 ticket, 1006 equipment).</summary>
 		public long AddPresent(User u, long parentType, long parentId, long amount, string message)
 		{
 			return Add(u, "user_presents", "user_id", u.Id, "parent_type", parentType, "parent_id", parentId, "amount", amount,
@@ -288,15 +295,15 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>Grants one reward (present box parent_type) to the user directly.</summary>
+		/// <summary>Grants one reward (ERewardType; items 5 gold, 6 friend points, 7 magic stones are currencies) to the user directly.</summary>
 		public void Grant(User u, long parentType, long parentId, long amount)
 		{
+			string currency = parentId == 5 ? "gold_amount" : parentId == 6 ? "friend_point" : parentId == 7 ? "magic_stone_amount" : null;
 			switch (parentType) {
-			case 1: u.Set("gold_amount", u.Get("gold_amount") + amount); break;
-			case 2: u.Set("magic_stone_amount", u.Get("magic_stone_amount") + amount); break;
-			case 3: AddAmount(u, "user_items", "item_id", parentId, amount); break;
-			case 4: for (int i = 0; i < amount; i++) { AddUnit(u, parentId); } break;
-			case 5: AddAmount(u, "user_tickets", "ticket_id", parentId, amount); break;
+			case 1001: if (currency != null) { u.Set(currency, u.Get(currency) + amount); } else { AddAmount(u, "user_items", "item_id", parentId, amount); } break;
+			case 1002: for (int i = 0; i < amount; i++) { AddUnit(u, parentId); } break;
+			case 1003: AddAmount(u, "user_tickets", "ticket_id", parentId, amount); break;
+			case 1006: for (int i = 0; i < amount; i++) { AddEquipment(u, parentId); } break;
 			}
 		}
 

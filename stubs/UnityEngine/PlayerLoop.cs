@@ -57,6 +57,10 @@ namespace UnityEngine {
 			ResumeCoroutines(true);
 			FinishLevelLoads();
 			RunDestroys();
+			if (WWW.s_inFlight > 0) {
+				Thread.Sleep(5);
+				return;
+			}
 			foreach (Coroutine c in s_coroutines) {
 				if (c.WaitsOnPending) {
 					// web requests and loads run in real time: give them a moment

@@ -28,7 +28,6 @@ namespace UnityEngine
 	{
 		Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
 
-		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
 		public int layerCount { get { return 0; } }
 

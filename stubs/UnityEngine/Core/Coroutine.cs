@@ -102,7 +102,7 @@ namespace UnityEngine {
 				try {
 					moved = top.MoveNext();
 				} catch (Exception e) {
-					Debug.LogException(e);
+					Debug.LogException(e.InnerException ?? e);
 					Stop();
 					return;
 				}

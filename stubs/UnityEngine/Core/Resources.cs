@@ -46,7 +46,8 @@ namespace UnityEngine {
 			if (s_registered.TryGetValue(path, out asset) && systemTypeInstance.IsInstanceOfType(asset)) {
 				return asset;
 			}
-			if (!systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) {
+			bool clip = systemTypeInstance == typeof(AudioClip);
+			if (!systemTypeInstance.IsAssignableFrom(typeof(TextAsset)) && !clip) {
 				return null;
 			}
 			string slash = path.Replace('\\', '/');
@@ -57,8 +58,8 @@ namespace UnityEngine {
 			}
 			string file = slash.Substring(cut + 1);
 			foreach (string f in Directory.GetFiles(dir)) {
-				if (string.Equals(Path.GetFileNameWithoutExtension(f), file, StringComparison.OrdinalIgnoreCase) && IsText(f)) {
-					return LoadText(f);
+				if (string.Equals(Path.GetFileNameWithoutExtension(f), file, StringComparison.OrdinalIgnoreCase) && (clip ? Path.GetExtension(f).ToLowerInvariant() == ".wav" : IsText(f))) {
+					return clip ? LoadClip(f) : LoadText(f);
 				}
 			}
 			return null;
@@ -125,6 +126,13 @@ namespace UnityEngine {
 			return dir;
 		}
 
+		/// <summary>A clip from a PCM .wav file with the canonical 44-byte header: its name, length and format (no samples are kept).</summary>
+		static AudioClip LoadClip(string file) {
+			byte[] b = File.ReadAllBytes(file);
+			int channels = BitConverter.ToInt16(b, 22), bytesPerSample = BitConverter.ToInt16(b, 34) / 8;
+			return AudioClip.Create(Path.GetFileNameWithoutExtension(file), BitConverter.ToInt32(b, 40) / (channels * bytesPerSample), channels, BitConverter.ToInt32(b, 24), false);
+		}
+
 		static TextAsset LoadText(string file) {
 			TextAsset asset;
 			if (!s_loaded.TryGetValue(file, out asset)) {
@@ -144,6 +152,9 @@ namespace UnityEngine {
 
 		internal TextAsset(byte[] bytes) {
 			m_bytes = bytes;
+		}
+
+		public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text)) {
 		}
 
 		/// <summary>The file read as UTF-8 (a leading byte order mark dropped).</summary>

@@ -14,7 +14,9 @@ namespace UnityEngine {
 	/// Response header names are upper case, with the status line under "STATUS", as Unity gives them.
 	/// </summary>
 	public class WWW : IDisposable {
-		static readonly HttpClient s_client = new HttpClient(new HttpClientHandler { AutomaticDecompression = DecompressionMethods.None });
+		/// <summary>Accepts the self-signed certificate of a server on 127.0.0.1 (the game server stand-in) only.</summary>
+		static readonly HttpClient s_client = new HttpClient(new HttpClientHandler { AutomaticDecompression = DecompressionMethods.None,
+			ServerCertificateCustomValidationCallback = (request, cert, chain, errors) => errors == System.Net.Security.SslPolicyErrors.None || request.RequestUri.Host == "127.0.0.1" });
 
 		readonly string m_url;
 		volatile bool m_isDone;
@@ -22,6 +24,8 @@ namespace UnityEngine {
 		string m_error;
 		Dictionary<string, string> m_responseHeaders = new Dictionary<string, string>();
 		AssetBundle m_assetBundle;
+		/// <summary>Requests still running; the player loop gives them a moment each frame, as a device's frames would.</summary>
+		internal static int s_inFlight;
 
 		public WWW(string url) : this(url, null, null) {
 		}
@@ -31,6 +35,7 @@ namespace UnityEngine {
 
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers) {
 			m_url = url;
+			System.Threading.Interlocked.Increment(ref s_inFlight);
 			Task.Run(() => Fetch(url, postData, headers));
 		}
 
@@ -81,6 +86,7 @@ namespace UnityEngine {
 				m_error = e.InnerException != null ? e.InnerException.Message : e.Message;
 			} finally {
 				m_isDone = true;
+				System.Threading.Interlocked.Decrement(ref s_inFlight);
 			}
 		}
 

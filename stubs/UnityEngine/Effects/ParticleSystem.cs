@@ -83,7 +83,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void Pause() { Pause(true); }
 
 		public void Pause(bool withChildren)
 		{

@@ -10,14 +10,12 @@ namespace UnityEngine
 	/// <summary>A box-shaped 3D collider.</summary>
 	public class BoxCollider : Collider
 	{
-		public Vector3 center { get; set; }
 		public Vector3 size { get; set; } = Vector3.one;
 	}
 
 	/// <summary>A sphere-shaped 3D collider.</summary>
 	public class SphereCollider : Collider
 	{
-		public Vector3 center { get; set; }
 		public float radius { get; set; } = 0.5f;
 	}
 

@@ -1,0 +1,190 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using GARVONO;
+using UnityEngine;
+
+/// <summary>
+/// The shared test harness: the start as start/Program.cs runs it (once per process, in a temp persistent
+/// data path), the game server stand-in on a free port with the config and WWWTemplete URLs pointed at it,
+/// the GARVONO object with JALMEVIODataObject, frames run until a condition, and the login chain once.
+/// </summary>
+public static class GameHarness
+{
+	/// <summary>The platform user id the client logs in with (JALMEVIODataObject.JALMEVIOUserID).</summary>
+	public const string UserId = "100001";
+
+	public static GameServer.Server Server;
+	public static string DataPath;
+	static bool s_started;
+	static bool s_loggedIn;
+	static object s_misc;
+
+	/// <summary>
+	/// Starts the game once per process (again when another test reset the player loop): the start's
+	/// frames, the server stand-in, the URLs, and the GARVONO object.
+	/// </summary>
+	public static void Start()
+	{
+		if (Server != null && GameObject.Find("GARVONO") != null) {
+			return;
+		}
+		if (Server == null) {
+			DataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+			Server = GameServer.Server.Start(0);
+		}
+		bool restart = s_started;
+		s_started = true;
+		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", DataPath);
+		s_loggedIn = false;
+		TextWriter console = Console.Out;
+		Console.SetOut(TextWriter.Null);
+		try {
+			Program.Main(new string[] { "30" });
+		} finally {
+			Console.SetOut(console);
+		}
+
+		string url = "http://127.0.0.1:" + Server.Port + "/";
+		SysGame.Config.SERVER = new string[] { url };
+		SysGame.Config.RESOURCESERVER = new string[] { url };
+		SysGame.Config.MASTERSERVER = new string[] { url };
+		WWWTemplete.ChangeServer(url);
+		WWWTemplete.ChangeResourceServer(url);
+		WWWTemplete.ChangeMasterServer(url);
+
+		if (restart) {
+			// Another test reset the player loop: the worker that DRMultiThreadUtility makes once per process is gone.
+			new GameObject("_OtherObjects").AddComponent<DRMultiThreadUtility>();
+		}
+		GameObject garvono = new GameObject("GARVONO");
+		JALMEVIODataObject data = garvono.AddComponent<JALMEVIODataObject>();
+		data.JALMEVIOUserID = UserId;
+		data.JALMEVIOLang = "en";
+		data.JALMEVIOGameVersion = SysGame.Config.VERSION;
+		PlayerLoop.RunFrame();
+	}
+
+	/// <summary>Runs frames until done() is true; false when maxFrames ran first.</summary>
+	public static bool RunUntil(Func<bool> done, int maxFrames = 3000)
+	{
+		PlayerLoop.Run(maxFrames, done);
+		return done();
+	}
+
+	/// <summary>
+	/// Logs in once, as the title screen and the loading screen do: the title chain
+	/// (DRPreResourceDownloadSceneCommunication), the download of the masters it lists in batches of
+	/// DRGetMasterNetworkCtrl, DRDatabaseManager.FileLoadAllToDB and DRDataManager.InitializeThreaded.
+	/// </summary>
+	public static void LogIn()
+	{
+		Start();
+		// A test that went back to the title left the data as the title chain leaves it (a new MiscManager).
+		if (s_loggedIn && s_misc == DRData.DRDataManager.Instance.MiscManager) {
+			return;
+		}
+		bool finished = false, failed = false;
+		new DRPreResourceDownloadSceneCommunication(() => finished = true, () => failed = true);
+		if (!RunUntil(() => finished || failed) || failed) {
+			throw new InvalidOperationException("title chain did not finish" + Log());
+		}
+
+		Queue<string> masters = new Queue<string>(DRTemporaryGameData.DownloadData.MasterTableNames);
+		while (masters.Count > 0) {
+			StringBuilder names = new StringBuilder();
+			for (int i = 0; i < 10 && masters.Count > 0; i++) {
+				names.Append(masters.Dequeue()).Append(",");
+			}
+			bool got = false;
+			DRNetworkEventDefault networkEvent = new DRNetworkEventDefault();
+			networkEvent.OnSuccess = () => got = true;
+			DRGetMasterNetworkCtrl ctrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.GetMasterTable) as DRGetMasterNetworkCtrl;
+			ctrl.Init(names.ToString(), DRTemporaryGameData.DownloadData.LastUpdateMasterServerTime, networkEvent);
+			if (!RunUntil(() => got)) {
+				throw new InvalidOperationException("master download did not finish: " + names + Log());
+			}
+		}
+
+		// As the loading screen does once every master is in.
+		DRNetworkUtility.Master.SaveLastLocalMasterUpdateTime(DRTemporaryGameData.DownloadData.LastUpdateMasterServerTime);
+
+		DRDatabaseManager.Instance.FileLoadAllToDB(DRData.DRDataManager.PreloadData);
+		bool initialized = false;
+		GameObject host = new GameObject("DataInitializer");
+		host.AddComponent<CoroutineHost>().StartCoroutine(DRData.DRDataManager.Instance.InitializeThreaded(() => initialized = true));
+		if (!RunUntil(() => initialized)) {
+			throw new InvalidOperationException("data initialization did not finish" + Log());
+		}
+		UnityEngine.Object.Destroy(host);
+		s_loggedIn = true;
+		s_misc = DRData.DRDataManager.Instance.MiscManager;
+	}
+
+	/// <summary>The last lines of the game's log, for failure messages.</summary>
+	public static string Log()
+	{
+		lock (Debug.Lines) {
+			int from = Math.Max(0, Debug.Lines.Count - 40);
+			return "\n" + string.Join("\n", Debug.Lines.GetRange(from, Debug.Lines.Count - from));
+		}
+	}
+
+	/// <summary>The tutorial finished, on the server and in the client's data (calls before it are refused or simulated).</summary>
+	public static void FinishTutorial()
+	{
+		Server.State.FindUser(DRData.DRDataManager.Instance.UserManager.Player.ID)["user_tutorials"].Rows[0]["progress"] = 5L;
+		DRData.DRDataManager.Instance.MiscManager.SetTutorialProgress((DRData.ETutorialProgress)5);
+	}
+
+	/// <summary>The common system scene's DRGlobalCalculateManager, its tweens filled as the scene data fills them.</summary>
+	public static void GlobalCalculateManager()
+	{
+		if (DRGlobalCalculateManager.Inst != null) {
+			return;
+		}
+		GameObject host = new GameObject("DRGlobalCalculateManager");
+		DRGlobalCalculateManager manager = host.AddComponent<DRGlobalCalculateManager>();
+		foreach (System.Reflection.FieldInfo field in typeof(DRGlobalCalculateManager).GetFields()) {
+			if (typeof(UITweener).IsAssignableFrom(field.FieldType)) {
+				field.SetValue(manager, host.AddComponent(field.FieldType));
+			}
+		}
+	}
+
+	/// <summary>
+	/// What the CommonSystemUIScene file brings and the scene code finds by name: the fade, the system UI,
+	/// the popups, the shared tweens and the analytics tracker, once per run of the player loop. Each call
+	/// starts a new scene stack: a push that an earlier test left waiting for its scene's root (the
+	/// stand-in's load brings none) goes with the old one.
+	/// </summary>
+	public static void CommonSystemUI()
+	{
+		UnityEngine.Object.DestroyImmediate(DRSceneManager.SceneRootObj);
+		GlobalCalculateManager();
+		if (GameObject.Find("04_CommonFadeRoot") != null) {
+			return;
+		}
+		GameObject fade = new GameObject("04_CommonFadeRoot");
+		DRFadeManager fader = fade.AddComponent<DRFadeManager>();
+		fader.RefBackgroundCollider = new GameObject("Collider");
+		fader.RefDarkFadeTweenAlpha = fade.AddComponent<TweenAlpha>();
+		new GameObject("05_CommonSystemUIRoot").AddComponent<DRSystemUIManager>();
+		GameObject popUps = new GameObject("02_CommonPopUpRoot");
+		popUps.SetActive(false);
+		DRPopUpUIManager popUpManager = popUps.AddComponent<DRPopUpUIManager>();
+		popUpManager.RefPopupRootGame = popUpManager.RefPopupRootSystem = popUpManager.RefPopupRootCommunication = popUps.transform;
+		popUps.SetActive(true);
+		GameObject scroll = new GameObject("ScrollMessage");
+		scroll.AddComponent<DRBottomScrollMessageUI>().RefScrollMessageLabel = scroll.AddComponent<UILabel>();
+		GameObject analytic = new GameObject("Analytic");
+		analytic.AddComponent<GoogleAnalyticsV3>();
+		analytic.AddComponent<JALMEVIOAnalytic>().Init();
+	}
+
+	/// <summary>A plain behaviour to run coroutines on.</summary>
+	public class CoroutineHost : MonoBehaviour
+	{
+	}
+}

@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DRData;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Quests, stamina, sortie, battle, continue, retire, clear, resume, gate parties and battle items (J16-J25),
+/// each through the network controller or manager the screen starts, against the game server stand-in.
+/// </summary>
+public class QuestBattleJobsTests
+{
+	static GameServer.User ServerUser
+	{
+		get { return GameHarness.Server.State.Users.First(u => u.Id == DRDataManager.Instance.UserManager.Player.ID); }
+	}
+
+	/// <summary>Starts a controller as the screens do and runs frames until its success callback.</summary>
+	static void Run<T>(DRConstant.ECommunicationType type, Action<T, Action> init) where T : NetworkBase
+	{
+		bool done = false;
+		init(DRCommunicationManager.StartCommunication(type, false, false) as T, () => done = true);
+		Assert.True(GameHarness.RunUntil(() => done, 600), type + " did not succeed" + GameHarness.Log());
+	}
+
+	static DRNetworkEventDefault Event(Action done)
+	{
+		DRNetworkEventDefault e = new DRNetworkEventDefault();
+		e.OnSuccess = () => done();
+		return e;
+	}
+
+	/// <summary>J18 as DRQuestSortieBottomMenu starts it: the quest's prepare with the current party and no helper.</summary>
+	static void Prepare(long questId)
+	{
+		// The sortie of a player past the tutorial (the tutorial's own sortie sends nothing).
+		GameHarness.FinishTutorial();
+		// The helper as the helper select screen hands it on: another player's record and leader unit.
+		GameServer.GameState s = GameHarness.Server.State;
+		GameServer.User helper = s.Users.FirstOrDefault(u => u.Uuid == "helper") ?? s.CreateUser("helper", "Helper");
+		string leader = s.LeaderUnit(helper);
+		DRNetworkUtility.User.ReplaceOtherPlayerData(helper.Csv, leader, s.LeaderEquipment(helper));
+		DRTemporaryGameData.DRHelperSelectData.SelectPlayerData = DRDataManager.Instance.UserManager.GetPlayer(helper.Id);
+		DRTemporaryGameData.DRHelperSelectData.SelectPlayerUnitData = DRDataManager.Instance.UnitManager.GetOtherPlayerUnit(DRUtility.Data.GetIDFromCsv(leader));
+		Run<DRPutQuestPrepareNetworkCtrl>(DRConstant.ECommunicationType.PutQuestPrepare, (c, done) => {
+			DRNetworkEventQuestResume e = new DRNetworkEventQuestResume();
+			e.OnSuccess = () => done();
+			c.Init(e, helper.Id, DRUtility.Data.GetIDFromCsv(leader), DRTemporaryGameData.DRHelperSelectData.SelectPlayerUnitData.UnitBase.ID, questId, ServerUser.Get("current_user_party_id"), false, 0);
+		});
+	}
+
+	/// <summary>J21/J22 as DRContinueTopUIManager and DRBattleClearWindowManager send them.</summary>
+	static void Result(long questId, int gold, DRPutQuestResultNetworkCtrl.ResultType type)
+	{
+		Run<DRPutQuestResultNetworkCtrl>(DRConstant.ECommunicationType.PutQuestResult, (c, done) => {
+			DRNetworkEvent<DRPutQuestResultNetworkData> e = new DRNetworkEvent<DRPutQuestResultNetworkData>();
+			e.OnSuccess = d => done();
+			c.Init(questId, gold, 60L, new long[0], type, new List<DRBattleDropData.GetBattleDropInfo>(), new List<DRDataBattleItemManager.FormationItem>(), e);
+		});
+	}
+
+	/// <summary>J16: the first quest of the story is open, the one after it waits for its clear, the group is listed.</summary>
+	[Fact]
+	public void QuestListShowsOpenAndLockedQuests()
+	{
+		GameHarness.LogIn();
+		DRDataQuestManager quests = DRDataManager.Instance.QuestManager;
+		Assert.Contains(quests.GetActiveMainQuestGroupList(), g => g.ID == 1);
+		Assert.NotEqual(EQuestStatus.Unavailable, quests.GetQuest(1).Status);
+		Assert.True(quests.GetQuest(1).IsAvailable(DRServerTime.Time));
+	}
+
+	/// <summary>J17: stones recover the stamina in full; the player record and the stone count follow the server.</summary>
+	[Fact]
+	public void StaminaRecoveryWithStonesRefillsStamina()
+	{
+		GameHarness.LogIn();
+		ServerUser.Set("stamina", 3L);
+		long stones = ServerUser.Get("magic_stone_amount");
+
+		Run<DRPutUserStaminaRecoverNetworkCtrl>(DRConstant.ECommunicationType.PutUserStaminaRecover, (c, done) => c.Init(Event(done)));
+
+		DRDataPlayer player = DRDataManager.Instance.UserManager.Player;
+		Assert.Equal(player.StaminaMax, player.Stamina);
+		Assert.Equal(stones - 5, DRDataManager.Instance.EconomyManager.MagicStones);
+	}
+
+	/// <summary>J18, J20, J22, J23: a sortie spends stamina and saves its resume data, a continue spends stones, a clear pays gold and opens the next quest.</summary>
+	[Fact]
+	public void SortieContinueAndClearFollowTheServer()
+	{
+		GameHarness.LogIn();
+		ServerUser.Set("stamina", 50L);
+		Prepare(1);
+		Assert.Equal(45, DRDataManager.Instance.UserManager.Player.Stamina);
+		Assert.Equal(1, DRDataManager.Instance.QuestManager.PlayerCurrentQuest.Quest.ID);
+		Assert.NotEqual(0, DRNetworkUtility.Quest.GetLastQuestHistoryID());
+		DRBattleResumeManager.Load();
+		Assert.Equal(DRConstant.BattleResumeType.New, DRBattleResumeManager.BattleResumeType);
+
+		int stones = DRDataManager.Instance.EconomyManager.MagicStones;
+		Run<DRPutQuestContinueNetworkCtrl>(DRConstant.ECommunicationType.PutQuestContinue, (c, done) => c.Init(1, 5, Event(done)));
+		Assert.Equal(stones - 5, DRDataManager.Instance.EconomyManager.MagicStones);
+
+		long gold = DRDataManager.Instance.EconomyManager.Gold;
+		Result(1, 120, DRPutQuestResultNetworkCtrl.ResultType.Clear);
+		Assert.Equal(gold + 120, DRDataManager.Instance.EconomyManager.Gold);
+		Assert.Equal(1, DRDataManager.Instance.QuestManager.GetQuest(1).ClearCount);
+		Assert.Equal(EQuestStatus.NotCleared, DRDataManager.Instance.QuestManager.GetQuest(2).Status);
+	}
+
+	/// <summary>J21: giving up reports a failed result; nothing is paid and the resume data is gone.</summary>
+	[Fact]
+	public void RetireReportsAFailedResult()
+	{
+		GameHarness.LogIn();
+		ServerUser.Set("stamina", 50L);
+		Prepare(1);
+		long gold = DRDataManager.Instance.EconomyManager.Gold;
+		int clears = DRDataManager.Instance.QuestManager.GetQuest(1).ClearCount;
+
+		Result(1, 500, DRPutQuestResultNetworkCtrl.ResultType.GiveUp);
+
+		Assert.Equal(gold, DRDataManager.Instance.EconomyManager.Gold);
+		Assert.Equal(clears, DRDataManager.Instance.QuestManager.GetQuest(1).ClearCount);
+		Assert.False(DRPlayerPrefs.HasKey("LastQuestUserPartyId"));
+		Assert.Null(ServerUser["user_parties"].Find(ServerUser.Get("current_user_party_id"))["sortie_status"]);
+	}
+
+	/// <summary>J24: a cleared gate quest leaves the party out until its return time; forcing it back costs gold and frees it.</summary>
+	[Fact]
+	public void GatePartyIsForcedBackWithItsPossessions()
+	{
+		GameHarness.LogIn();
+		ServerUser.Set("stamina", 50L);
+		long partyId = ServerUser.Get("current_user_party_id");
+		Prepare(3);
+		Run<DRPutQuestResultNetworkCtrl>(DRConstant.ECommunicationType.PutQuestResult, (c, done) =>
+			c.Init(3, 300, 60L, new long[0], DRPutQuestResultNetworkCtrl.ResultType.Clear, new List<DRBattleDropData.GetBattleDropInfo>(), new List<DRDataBattleItemManager.FormationItem>(), Event(done)));
+		DRDataParty party = DRDataManager.Instance.UnitManager.GetPlayerParty(partyId);
+		Assert.NotNull(party.SortieStatus);
+		Assert.NotNull(party.FeedbackScheduledTime);
+		long gold = DRDataManager.Instance.EconomyManager.Gold;
+
+		Run<DRPutUserPartyPossessionNetworkCtrl>(DRConstant.ECommunicationType.PutUserPartyPossession, (c, done) => {
+			DRNetworkEvent<DRPutQuestResultNetworkData> e = new DRNetworkEvent<DRPutQuestResultNetworkData>();
+			e.OnSuccess = d => done();
+			c.Init(partyId, DRPutUserPartyPossessionNetworkCtrl.EFeedbackType.ForceByGold, e);
+		});
+
+		Assert.Equal(gold - 100, DRDataManager.Instance.EconomyManager.Gold);
+		Assert.Null(DRDataManager.Instance.UnitManager.GetPlayerParty(partyId).SortieStatus);
+	}
+
+	/// <summary>J25: crafting spends the recipe's materials and adds the item; disposal answers with the items held.</summary>
+	[Fact]
+	public void CraftingABattleItemSpendsItsMaterials()
+	{
+		GameHarness.LogIn();
+		GameServer.GameState s = GameHarness.Server.State;
+		long recipe = s.Add(ServerUser, "user_battle_item_recipes", "user_id", ServerUser.Id, "battle_item_recipe_id", 1L, "status", 1L);
+		s.AddAmount(ServerUser, "user_battle_item_materials", "battle_item_material_id", 1L, 5L);
+
+		Run<DRPostUserBattleItemNetworkCtrl>(DRConstant.ECommunicationType.PostUserBattleItem, (c, done) => c.Init(recipe, 2, Event(done)));
+
+		Assert.Equal(2, DRDataManager.Instance.BattleItemManager.GetBattleItemOwned(1).Amount);
+		Assert.Equal(1, DRDataManager.Instance.BattleItemManager.GetBattleItemMaterialOwned(1).Amount);
+	}
+}

@@ -1,0 +1,331 @@
+using System;
+using System.Linq;
+using DRData;
+using GARVONO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Jobs J2 to J15 (start chain after the start, title, registration, tutorial data, home, bonuses,
+/// presents, missions) against the server stand-in, and the rules they rest on.
+/// </summary>
+public class TitleHomeJobsTests
+{
+	/// <summary>
+	/// J2: the first scene root registers itself, then PushScene fades out, DRSceneCachesCtrl hands the
+	/// scene to a DRSceneLoader, the stand-in's empty load ends in OnLoadedScene: the new root is
+	/// parented under _NowScene, the old one cached, the history and the stack move on.
+	/// </summary>
+	[Fact]
+	public void SceneStackPushesASceneByNameThroughToOnLoadedScene()
+	{
+		GameHarness.Start();
+		GameHarness.CommonSystemUI();
+		DRSceneManager manager = DRSceneManager.Inst;
+		GameObject title = new GameObject("BootTitleSceneRoot");
+		title.AddComponent<DRSceneRootComp>();
+		Assert.True(GameHarness.RunUntil(() => DRSceneTransCtrl.Inst.NowSceneName == "BootTitleScene", 100), GameHarness.Log());
+
+		// The scene file would bring its root; the stand-in's load brings nothing.
+		GameObject home = new GameObject("MissionSceneRoot");
+		home.AddComponent<DRSceneRootComp>();
+		DRSceneTransCtrl.Inst.PushScene("MissionScene");
+		Assert.True(GameHarness.RunUntil(() => DRSceneTransCtrl.Inst.NowSceneName == "MissionScene", 200), GameHarness.Log());
+
+		Assert.Same(manager.NowSceneObj.transform, home.transform.parent);
+		Assert.True(DRSceneCachesCtrl.Inst.IsCached("BootTitleScene"));
+		Assert.False(title.activeSelf);
+		Assert.Equal("MissionScene", DRTemporaryGameData.DRSceneNameHistory.NowSceneName);
+	}
+
+	/// <summary>
+	/// J4 through JALMEVIOCoreSDK against the sign-in stand-in: play as guest (credentials saved, guest
+	/// flag set), auto login with the saved credentials, bind the guest to a named account, sign up and
+	/// log in; a wrong password comes back on the SDK's platform-error path.
+	/// </summary>
+	[Fact]
+	public void SignInAsGuestLogInBindAndSignUpThroughTheSdk()
+	{
+		GameHarness.Start();
+		// The SDK sits beside JALMEVIODataObject on the one GARVONO object; the harness's user comes back at the end.
+		GameObject host = GameObject.Find("GARVONO");
+		JALMEVIODataObject data = host.GetComponent<JALMEVIODataObject>();
+		string userId = data.JALMEVIOUserID, sessionKey = data.JALMEVIOSessionKey;
+		JALMEVIOCoreSDK sdk = host.GetComponent<JALMEVIOCoreSDK>() ?? host.AddComponent<JALMEVIOCoreSDK>();
+		SdkResults results = new SdkResults();
+		sdk.InitSDK("1", "en", "66", "1.0.0");
+		sdk.CoreSDKDelegate = results;
+		PlayerPrefs.DeleteKey("BindingAcc");
+		// The language DRSceneManager.Awake stores on the first run; the SDK reads it back after each login.
+		PlayerPrefs.SetString("lang", "en");
+
+		sdk.LoginAsGuest();
+		Assert.True(GameHarness.RunUntil(() => results.Last != null, 300), GameHarness.Log());
+		Assert.Equal("LoginAsGuest:", results.Take());
+		Assert.Equal(GARVONOStatus.GuestAccount, sdk.CurrentStatus);
+		sdk.Login();
+		Assert.True(GameHarness.RunUntil(() => results.Last != null, 300), GameHarness.Log());
+		Assert.Equal("Login:", results.Take());
+		GameServer.Account guest = GameHarness.Server.State.Accounts.Single(a => a.UserId == data.JALMEVIOUserID);
+		Assert.Equal(guest.SessionKey, data.JALMEVIOSessionKey);
+
+		sdk.BindingAccount("bound" + guest.UserId, "", "", data);
+		Assert.True(GameHarness.RunUntil(() => results.Last != null, 300), GameHarness.Log());
+		Assert.Equal("BindingAccount:", results.Take());
+		Assert.Equal("bound" + guest.UserId, guest.Username);
+		Assert.False(sdk.IsShowBindingJALMEVIOAccountButton);
+
+		string name = "new" + guest.UserId;
+		sdk.Signup(name, "secret123", "secret123", "", "");
+		Assert.True(GameHarness.RunUntil(() => results.Last != null, 300), GameHarness.Log());
+		Assert.Equal("Signup:", results.Take());
+		sdk.Login(name, "wrong1234");
+		Assert.True(GameHarness.RunUntil(() => results.Last != null, 300), GameHarness.Log());
+		Assert.Equal("Login:platform-error", results.Take());
+		sdk.Login(name, "secret123");
+		Assert.True(GameHarness.RunUntil(() => results.Last != null, 300), GameHarness.Log());
+		Assert.Equal("Login:", results.Take());
+		Assert.Equal(GameHarness.Server.State.Accounts.Single(a => a.Username == name).UserId, data.JALMEVIOUserID);
+		data.JALMEVIOUserID = userId;
+		data.JALMEVIOSessionKey = sessionKey;
+	}
+
+	/// <summary>The SDK's callbacks as the title screen gets them: the call's name and its error.</summary>
+	class SdkResults : JALMEVIOCoreSDKInterface
+	{
+		public string Last;
+
+		public string Take()
+		{
+			string last = Last;
+			Last = null;
+			return last;
+		}
+
+		public void HealthCheckCallback(JALMEVIOCoreSDKResult r) { Last = "HealthCheck:" + r.Error; }
+		public void LoginCallback(JALMEVIOCoreSDKResult r) { Last = "Login:" + r.Error; }
+		public void LoginAsGuestCallback(JALMEVIOCoreSDKResult r) { Last = "LoginAsGuest:" + r.Error; }
+		public void SignupCallback(JALMEVIOCoreSDKResult r) { Last = "Signup:" + r.Error; }
+		public void BindingAccountCallback(JALMEVIOCoreSDKResult r) { Last = "BindingAccount:" + r.Error; }
+		public void FacebookLoginCallback(JALMEVIOCoreSDKResult r) { Last = "FacebookLogin:" + r.Error; }
+	}
+
+	/// <summary>
+	/// U8 under every job: DRPlayerPrefs stores key and value through DRUtility.Data.Encrypt and reads them
+	/// back through Decrypt (nothing plain in the raw prefs), and HttpSession keeps the session id that way.
+	/// </summary>
+	[Fact]
+	public void PlayerPrefsAndSessionIdRoundTripThroughTheEncoding()
+	{
+		DRPlayerPrefs.SetString("TicketGetCheckData", "a,b;c");
+		DRPlayerPrefs.SetInt("GoldAmount", -42);
+		DRPlayerPrefs.SetFloat("Volume", 0.1f);
+		Assert.False(PlayerPrefs.HasKey("TicketGetCheckData"));
+		Assert.Equal("a,b;c", DRPlayerPrefs.GetString("TicketGetCheckData"));
+		Assert.Equal(-42, DRPlayerPrefs.GetInt("GoldAmount"));
+		Assert.Equal(0.1f, DRPlayerPrefs.GetFloat("Volume"));
+		DRPlayerPrefs.DeleteKey("GoldAmount");
+		Assert.False(DRPlayerPrefs.HasKey("GoldAmount"));
+
+		WebApi.HttpSession.SaveSessionID("session-1");
+		Assert.Equal("session-1", WebApi.HttpSession.GetSessionID());
+	}
+
+	static GameServer.User Me
+	{
+		get { return GameHarness.Server.State.FindUser(DRDataManager.Instance.UserManager.Player.ID); }
+	}
+
+	/// <summary>Starts a controller as the screens do (DRCommunicationManager) and runs frames until it calls back.</summary>
+	static bool Run<T>(DRConstant.ECommunicationType type, Action<T, DRNetworkEventDefault> init) where T : NetworkBase
+	{
+		bool done = false;
+		DRNetworkEventDefault e = new DRNetworkEventDefault();
+		e.OnSuccess = () => done = true;
+		init(DRCommunicationManager.StartCommunication(type, false, false) as T, e);
+		return GameHarness.RunUntil(() => done, 600);
+	}
+
+	/// <summary>
+	/// J5: the title's advertisement call replaces the banner list and stores the show-ad flag; the cache clear
+	/// removes the master files, their update times and the tutorial progress.
+	/// </summary>
+	[Fact]
+	public void TitleBannersAreFetchedAndCachesCleared()
+	{
+		GameHarness.LogIn();
+		DRTemporaryGameData.Advertisement.Banners.Add(new DRTemporaryGameData.Advertisement.Banner("http://old", "old"));
+		Assert.True(Run<DRGetAdvertisementNetworkCtrl>(DRConstant.ECommunicationType.GetAdvertisement, (c, e) => c.Init(e)), GameHarness.Log());
+		Assert.Empty(DRTemporaryGameData.Advertisement.Banners);
+		Assert.True(PlayerPrefs.HasKey("ShowTitleAdBanner") || DRPlayerPrefs.HasKey("ShowTitleAdBanner"));
+
+		DRPlayerPrefs.SetInt("TutorialProgress", 1);
+		Assert.NotEmpty(DRDatabaseManager.Instance.FileGetAllDatabaseFileTableNames());
+		DRNetworkUtility.Data.ClearAllCaches();
+		Assert.Empty(DRDatabaseManager.Instance.FileGetAllDatabaseFileTableNames());
+		Assert.False(DRPlayerPrefs.HasKey("MasterDataUpdateTimes"));
+		Assert.False(DRPlayerPrefs.HasKey("TutorialProgress"));
+	}
+
+	/// <summary>
+	/// The title chain's update step lists a master for download when the saved update time is missing or
+	/// differs from the server's, never one whose time matches; tips always downloads and leaves the list.
+	/// </summary>
+	[Fact]
+	public void MasterUpdateTimesDecideWhichTablesDownload()
+	{
+		GameHarness.LogIn();
+		// The masters are on disk with the server's times, as the loading screen leaves them.
+		RunTitleChain();
+		foreach (string table in DRTemporaryGameData.DownloadData.MasterTableNames) {
+			bool got = false;
+			DRNetworkEventDefault e = new DRNetworkEventDefault();
+			e.OnSuccess = () => got = true;
+			(DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.GetMasterTable) as DRGetMasterNetworkCtrl).Init(table, DRTemporaryGameData.DownloadData.LastUpdateMasterServerTime, e);
+			Assert.True(GameHarness.RunUntil(() => got, 600), GameHarness.Log());
+		}
+		var times = DRTemporaryGameData.DownloadData.ServerMasterTableUpdateDict.ToDictionary(p => p.Key, p => DRUtility.Data.DateTimeToString(p.Value));
+		times["units"] = DRUtility.Data.DateTimeToString(DRTemporaryGameData.DownloadData.ServerMasterTableUpdateDict["units"].AddDays(-1));
+		times.Remove("quests");
+		DRUtility.Data.PlayerPrefsWriteDictionary(times, ',', ';', "MasterDataUpdateTimes");
+
+		RunTitleChain();
+		Assert.Equal(new[] { "quests", "units" }, DRTemporaryGameData.DownloadData.MasterTableNames.OrderBy(n => n).ToArray());
+	}
+
+	static void RunTitleChain()
+	{
+		bool finished = false, failed = false;
+		new DRPreResourceDownloadSceneCommunication(() => finished = true, () => failed = true);
+		Assert.True(GameHarness.RunUntil(() => finished || failed) && !failed, GameHarness.Log());
+	}
+
+	/// <summary>The preferences asset must carry both clear revisions: one left out stops Init.</summary>
+	[Fact]
+	public void PreferencesWithoutARevisionAreRefused()
+	{
+		string text = (Resources.Load("preferences") as TextAsset).text;
+		try {
+			Resources.Register("preferences", new TextAsset(text.Replace("\"PREFERENCES_MASTER_CLEAR_REVISION\": \"0\",", "")));
+			Assert.ThrowsAny<ArgumentException>(() => new Preferences().Init());
+			Resources.Register("preferences", new TextAsset(text.Replace("\"PREFERENCES_MASTER_CLEAR_REVISION\": \"0\"", "\"PREFERENCES_MASTER_CLEAR_REVISION\": \"7\"")));
+			Preferences read = new Preferences();
+			read.Init();
+			Assert.Equal(7, read.PREFERENCES_MASTER_CLEAR_REVISION);
+		} finally {
+			Resources.Register("preferences", null);
+		}
+	}
+
+	/// <summary>
+	/// J9: a lost session (AE_LS) logs in again by itself (WWWTemplete.Login) and the call goes through.
+	/// </summary>
+	[Fact]
+	public void LostSessionLogsInAgain()
+	{
+		GameHarness.LogIn();
+		GameHarness.CommonSystemUI();
+		WebApi.HttpSession.SaveSessionID("gone");
+		Assert.True(Run<DRGetUserPresentsNetworkCtrl>(DRConstant.ECommunicationType.GetUserPresents, (c, e) => c.Init(e)), GameHarness.Log());
+		Assert.NotEqual("gone", WebApi.HttpSession.GetSessionID());
+
+	}
+
+	/// <summary>
+	/// J12: the home screen's present and mission calls set the present count and replace the missions.
+	/// </summary>
+	[Fact]
+	public void HomeCountsPresentsAndLoadsMissions()
+	{
+		GameHarness.LogIn();
+		GameHarness.Server.State.AddPresent(Me, 1001, 6, 50, "Friend points");
+		GameHarness.Server.State.Add(Me, "user_missions", "user_id", Me.Id, "mission_id", 1L, "value", 0L, "achieved_at", null);
+		Assert.True(Run<DRGetUserPresentsNetworkCtrl>(DRConstant.ECommunicationType.GetUserPresents, (c, e) => c.Init(e)), GameHarness.Log());
+		Assert.True(Run<DRGetUserMissionNetworkCtrl>(DRConstant.ECommunicationType.GetUserMission, (c, e) => c.Init(e)), GameHarness.Log());
+		Assert.Equal(Me["user_presents"].Rows.Count, DRTemporaryGameData.Network.PresentCount);
+		Assert.Equal(Me["user_presents"].Rows.Count, DRDataManager.Instance.EconomyManager.PresentBox.Count);
+		Assert.Equal((long)Me["user_missions"].Rows.Count, DRDatabaseManager.Instance.ExecuteScalar("SELECT count(*) FROM user_missions"));
+	}
+
+	/// <summary>
+	/// J14: claiming a present of magic stones (an item reward) adds them on the server and in the player's
+	/// currency, and takes the present out of the box.
+	/// </summary>
+	[Fact]
+	public void ClaimedPresentAddsItsReward()
+	{
+		GameHarness.LogIn();
+		long id = GameHarness.Server.State.AddPresent(Me, 1001, 7, 5, "Stones");
+		Assert.True(Run<DRGetUserPresentsNetworkCtrl>(DRConstant.ECommunicationType.GetUserPresents, (c, e) => c.Init(e)), GameHarness.Log());
+		long stones = Me.Get("magic_stone_amount");
+		DRPutUserPresentReceiveNetworkCtrl.Result result = null;
+		DRNetworkEvent<DRPutUserPresentReceiveNetworkCtrl.Result> e2 = new DRNetworkEvent<DRPutUserPresentReceiveNetworkCtrl.Result>();
+		e2.OnSuccess = r => result = r;
+		(DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutUserPresentsReceive, false, false) as DRPutUserPresentReceiveNetworkCtrl).Init(new System.Collections.Generic.List<long> { id }, e2);
+		Assert.True(GameHarness.RunUntil(() => result != null, 600), GameHarness.Log());
+
+		Assert.Equal(5, result.Rewards.Single().Amount);
+		Assert.Equal(ERewardType.Item, result.Rewards.Single().Type);
+		Assert.Equal(stones + 5, Me.Get("magic_stone_amount"));
+		Assert.Null(DRDataManager.Instance.EconomyManager.GetPresent(id, false));
+		Assert.Equal(Me["user_presents"].Rows.Count, DRTemporaryGameData.Network.PresentCount);
+	}
+
+	/// <summary>
+	/// J15: a treasure group whose treasures are all held gives its reward set as presents, and the group is
+	/// marked rewarded on both sides.
+	/// </summary>
+	[Fact]
+	public void CompletedTreasureGroupGivesItsPresents()
+	{
+		GameHarness.LogIn();
+		GameServer.GameState state = GameHarness.Server.State;
+		Me["user_treasure_groups"].Rows.Clear();
+		Me["user_treasures"].Rows.Clear();
+		long group = state.Add(Me, "user_treasure_groups", "user_id", Me.Id, "treasure_group_id", 1L, "reward_obtained", 0L);
+		state.Add(Me, "user_treasures", "user_id", Me.Id, "treasure_id", 1L, "amount", 1L);
+		state.Add(Me, "user_treasures", "user_id", Me.Id, "treasure_id", 2L, "amount", 1L);
+		// The treasures reach the client with a quest result; here the group row is written as that reply does.
+		DRDataManager.Instance.EconomyManager.ReplaceData("user_treasure_groups", Me["user_treasure_groups"].Csv(Me["user_treasure_groups"].Find(group)));
+		int count = DRTemporaryGameData.Network.PresentCount;
+
+		System.Collections.Generic.List<DRDataPresent> presents = null;
+		DRNetworkEvent<System.Collections.Generic.List<DRDataPresent>> e = new DRNetworkEvent<System.Collections.Generic.List<DRDataPresent>>();
+		e.OnSuccess = p => presents = p;
+		(DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutTreasureGroupComplete, false, false) as DRPutTreasureGroupCompleteNetworkCtrl).Init(1, e);
+		Assert.True(GameHarness.RunUntil(() => presents != null, 600), GameHarness.Log());
+
+		Assert.Equal(5, presents.Single().Reward.Amount);
+		Assert.Equal(count + 1, DRTemporaryGameData.Network.PresentCount);
+		Assert.Equal(1L, Convert.ToInt64(Me["user_treasure_groups"].Find(group)["reward_obtained"]));
+		Assert.Equal(1L, Convert.ToInt64(DRDatabaseManager.Instance.ExecuteScalar("SELECT reward_obtained FROM user_treasure_groups WHERE id = " + group)));
+	}
+
+	/// <summary>
+	/// J10: the name screen keeps its register button off while the name is empty; a name sent goes to the
+	/// server and into the player's record.
+	/// </summary>
+	[Fact]
+	public void NameRegistrationRefusesAnEmptyNameAndSavesOne()
+	{
+		GameHarness.LogIn();
+		GameObject screen = new GameObject("UserNameRegistration");
+		DRTutorialUserNameRegist regist = screen.AddComponent<DRTutorialUserNameRegist>();
+		regist.Button = screen.AddComponent<UIButton>();
+		regist.Label = screen.AddComponent<UILabel>();
+		regist.InputName = screen.AddComponent<UIInput>();
+		regist.InputName.value = "";
+		regist.OnChangeInput();
+		Assert.False(regist.Button.isEnabled);
+
+		regist.InputName.value = "Hero One";
+		regist.OnChangeInput();
+		Assert.True(regist.Button.isEnabled);
+		regist.OnPushButton();
+		Assert.True(GameHarness.RunUntil(() => DRTemporaryGameData.NewUserRegistData.UserName == "Hero One", 600), GameHarness.Log());
+		Assert.Equal("Hero%20One", (string)Me.Row["name"]);
+		Assert.Equal("Hero One", DRDataManager.Instance.UserManager.Player.Name);
+		UnityEngine.Object.Destroy(screen);
+		Run<DRPutUserNetworkCtrl>(DRConstant.ECommunicationType.PutUser, (c, e) => c.Init("Player", e));
+	}
+}
