@@ -171,9 +171,6 @@ namespace GameServer
 				party["feedback_scheduled_time"] = DateTime.Now.AddHours(sortie == null ? 0 : long.Parse(sortie["consumption_stamina"])).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
 				return ApiResult.Ok(new JsonObject { ["user_parties"] = u["user_parties"].Csv(party) });
 			}
-			case "post user_battle_items/disposal":
-				return ApiResult.Ok(new JsonObject { ["user_battle_items"] = u["user_battle_items"].CsvAll() });
-
 			// --- Gacha ---
 			case "post gachas/{}/user_units":
 				return Gacha(s, u, id, b["draw_count"] == null ? 1 : (int)(double)b["draw_count"], false);

@@ -217,7 +217,9 @@ namespace GameServer
 			u["users"].Rows.Add(row);
 			Users.Add(u);
 
-			long party = Add(u, "user_parties", "user_id", u.Id, "order_number", 1L, "sortie_quest_id", null, "sortie_status", null, "feedback_scheduled_time", null);
+			// A user's first party is id 1, as the tutorial's bundled party (TutorialDatas/1/user_parties) takes its place.
+			long party = 1;
+			u["user_parties"].Rows.Add(new Dictionary<string, object> { ["id"] = party, ["user_id"] = u.Id, ["order_number"] = 1L, ["sortie_quest_id"] = null, ["sortie_status"] = null, ["feedback_scheduled_time"] = null });
 			u.Set("current_user_party_id", party);
 			long equipment = AddEquipment(u, 1);
 			long first = AddUnit(u, 1001);

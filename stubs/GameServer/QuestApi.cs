@@ -17,6 +17,8 @@ namespace GameServer
 			switch (key) {
 			case "post user_battle_items":
 				return CraftBattleItem(s, u, b);
+			case "post user_battle_items/disposal":
+				return DisposeBattleItems(u, b);
 			case "post quests/{}/user_quests/user_party_possessions":
 				return GateResult(s, u, id, b);
 			case "put user_parties/{}/user_party_possessions":
@@ -57,6 +59,18 @@ namespace GameServer
 			Dictionary<string, object> item = u["user_battle_items"].FindBy("battle_item_id", recipe["battle_item_id"]);
 			return ApiResult.Ok(new JsonObject { ["user_battle_items"] = u["user_battle_items"].Csv(item),
 				["user_battle_item_materials"] = new JsonArray(used.Select(r => (JsonNode)u["user_battle_item_materials"].Csv(r)).ToArray()) });
+		}
+
+		/// <summary>POST user_battle_items/disposal: takes the battle items a quest used off the stock.</summary>
+		static ApiResult DisposeBattleItems(User u, JsonObject b)
+		{
+			foreach (JsonNode used in (b["battle_items"] ?? new JsonArray()).AsArray()) {
+				Dictionary<string, object> item = u["user_battle_items"].FindBy("battle_item_id", Long(used["id"]));
+				if (item != null) {
+					item["amount"] = Math.Max(0, Convert.ToInt64(item["amount"]) - Long(used["amount"]));
+				}
+			}
+			return ApiResult.Ok(new JsonObject { ["user_battle_items"] = u["user_battle_items"].CsvAll() });
 		}
 
 		/// <summary>

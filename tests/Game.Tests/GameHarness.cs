@@ -34,8 +34,9 @@ public static class GameHarness
 			DataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 			Server = GameServer.Server.Start(0);
 		}
-		bool restart = s_started;
 		s_started = true;
+		// The DRMultiThreadUtility the reset below destroys (its worker thread lives on).
+		Array.ForEach(UnityEngine.Object.FindObjectsOfType<DRMultiThreadUtility>(), KeepWorker);
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", DataPath);
 		s_loggedIn = false;
 		TextWriter console = Console.Out;
@@ -54,10 +55,14 @@ public static class GameHarness
 		WWWTemplete.ChangeResourceServer(url);
 		WWWTemplete.ChangeMasterServer(url);
 
-		if (restart) {
-			// Another test reset the player loop: the worker that DRMultiThreadUtility makes once per process is gone.
+		// The worker DRMultiThreadUtility makes once per process (a first action makes it), again when a reset
+		// destroyed it. A destroyed one's thread still takes actions, handing them to its task queue: those run too.
+		DRMultiThreadUtility.AddAction(() => { }, false);
+		if (UnityEngine.Object.FindObjectsOfType<DRMultiThreadUtility>().Length == 0) {
 			new GameObject("_OtherObjects").AddComponent<DRMultiThreadUtility>();
 		}
+		Array.ForEach(UnityEngine.Object.FindObjectsOfType<DRMultiThreadUtility>(), KeepWorker);
+		new GameObject("DestroyedWorkers").AddComponent<CoroutineHost>().StartCoroutine(RunDestroyedWorkersTasks());
 		GameObject garvono = new GameObject("GARVONO");
 		JALMEVIODataObject data = garvono.AddComponent<JALMEVIODataObject>();
 		data.JALMEVIOUserID = UserId;
@@ -66,8 +71,36 @@ public static class GameHarness
 		PlayerLoop.RunFrame();
 	}
 
-	/// <summary>Runs frames until done() is true; false when maxFrames ran first.</summary>
-	public static bool RunUntil(Func<bool> done, int maxFrames = 3000)
+	/// <summary>Each DRMultiThreadUtility seen, with what runs its queued tasks (ConcurrentBehaviour's scheduler).</summary>
+	static readonly Dictionary<DRMultiThreadUtility, Action> s_workers = new Dictionary<DRMultiThreadUtility, Action>();
+
+	static void KeepWorker(DRMultiThreadUtility worker)
+	{
+		if (!s_workers.ContainsKey(worker)) {
+			object scheduler = typeof(SpicyPixel.Threading.ConcurrentBehaviour).GetField("scheduler", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(worker);
+			s_workers[worker] = () => scheduler.GetType().GetMethod("RunQueued").Invoke(scheduler, null);
+		}
+	}
+
+	/// <summary>Each frame, the tasks that the threads of destroyed DRMultiThreadUtility objects queued.</summary>
+	static System.Collections.IEnumerator RunDestroyedWorkersTasks()
+	{
+		while (true) {
+			foreach (KeyValuePair<DRMultiThreadUtility, Action> worker in s_workers) {
+				if (!worker.Key) {
+					worker.Value();
+				}
+			}
+			yield return null;
+		}
+	}
+
+	/// <summary>
+	/// Runs frames until done() is true; false when maxFrames ran first. The default bound is generous: the
+	/// threads (the worker polls every 100 ms, the data load) run in real time, and a frame with no request
+	/// in flight takes well under a millisecond.
+	/// </summary>
+	public static bool RunUntil(Func<bool> done, int maxFrames = 30000)
 	{
 		PlayerLoop.Run(maxFrames, done);
 		return done();
@@ -156,16 +189,24 @@ public static class GameHarness
 	/// <summary>
 	/// What the CommonSystemUIScene file brings and the scene code finds by name: the fade, the system UI,
 	/// the popups, the shared tweens and the analytics tracker, once per run of the player loop. Each call
-	/// starts a new scene stack: a push that an earlier test left waiting for its scene's root (the
-	/// stand-in's load brings none) goes with the old one.
+	/// starts a new scene root and stack: the scene controllers an earlier test left (with a push waiting
+	/// for its scene's root, which the stand-in's load never brings) go, wherever they were made.
 	/// </summary>
 	public static void CommonSystemUI()
 	{
-		UnityEngine.Object.DestroyImmediate(DRSceneManager.SceneRootObj);
+		UnityEngine.Object.DestroyImmediate(DRSceneManager.Inst.gameObject);
+		UnityEngine.Object.DestroyImmediate(DRSceneTransCtrl.Inst);
+		UnityEngine.Object.DestroyImmediate(DRSceneCachesCtrl.Inst);
 		GlobalCalculateManager();
-		if (GameObject.Find("04_CommonFadeRoot") != null) {
-			return;
+		if (GameObject.Find("04_CommonFadeRoot") == null) {
+			CommonSystemUIObjects();
 		}
+		// The new root, before a screen asks for the scene controllers.
+		_ = DRSceneManager.Inst;
+	}
+
+	static void CommonSystemUIObjects()
+	{
 		GameObject fade = new GameObject("04_CommonFadeRoot");
 		DRFadeManager fader = fade.AddComponent<DRFadeManager>();
 		fader.RefBackgroundCollider = new GameObject("Collider");

@@ -34,8 +34,10 @@ public class QuestBattleJobsTests
 	/// <summary>J18 as DRQuestSortieBottomMenu starts it: the quest's prepare with the current party and no helper.</summary>
 	static void Prepare(long questId)
 	{
-		// The sortie of a player past the tutorial (the tutorial's own sortie sends nothing).
+		// The sortie of a player past the tutorial (the tutorial's own sortie sends nothing), with no sortie of
+		// an earlier test saved (a resume file already there makes the new one's type None).
 		GameHarness.FinishTutorial();
+		DRNetworkUtility.Quest.DeleteQuestParams();
 		// The helper as the helper select screen hands it on: another player's record and leader unit.
 		GameServer.GameState s = GameHarness.Server.State;
 		GameServer.User helper = s.Users.FirstOrDefault(u => u.Uuid == "helper") ?? s.CreateUser("helper", "Helper");
@@ -84,6 +86,22 @@ public class QuestBattleJobsTests
 		DRDataPlayer player = DRDataManager.Instance.UserManager.Player;
 		Assert.Equal(player.StaminaMax, player.Stamina);
 		Assert.Equal(stones - 5, DRDataManager.Instance.EconomyManager.MagicStones);
+
+		// With no stone on the client the screen's own check sends nothing after "Yes", though the server would pay.
+		ServerUser.Set("stamina", 3L);
+		ServerUser.Set("magic_stone_amount", 0L);
+		DRDataManager.Instance.UserManager.ReplacePlayerRecord(ServerUser.Csv);
+		DRDataManager.Instance.EconomyManager.ResetCurrencyParameters();
+		ServerUser.Set("magic_stone_amount", stones);
+		DRStaminaRecoveryPopUpButton button = new GameObject("StaminaRecovery").AddComponent<DRStaminaRecoveryPopUpButton>();
+		typeof(DRStaminaRecoveryPopUpButton).GetField("PushButtonYesNo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+			.SetValue(button, DRStaminaRecoveryPopUpButton.EMSPopUpPushButtonYesNo.Yes);
+		button.OnCloseStaminaPopUp();
+		GameHarness.RunUntil(() => false, 60);
+		Assert.Equal(3L, ServerUser.Get("stamina"));
+		DRDataManager.Instance.UserManager.ReplacePlayerRecord(ServerUser.Csv);
+		DRDataManager.Instance.EconomyManager.ResetCurrencyParameters();
+		UnityEngine.Object.Destroy(button.gameObject);
 	}
 
 	/// <summary>J18, J20, J22, J23: a sortie spends stamina and saves its resume data, a continue spends stones, a clear pays gold and opens the next quest.</summary>
@@ -159,12 +177,75 @@ public class QuestBattleJobsTests
 	{
 		GameHarness.LogIn();
 		GameServer.GameState s = GameHarness.Server.State;
+		// What the player holds now (other tests add items and materials).
+		Func<string, string, long> held = (table, key) => { Dictionary<string, object> r = ServerUser[table].FindBy(key, 1L); return r == null ? 0 : Convert.ToInt64(r["amount"]); };
+		long items = held("user_battle_items", "battle_item_id"), materials = held("user_battle_item_materials", "battle_item_material_id");
 		long recipe = s.Add(ServerUser, "user_battle_item_recipes", "user_id", ServerUser.Id, "battle_item_recipe_id", 1L, "status", 1L);
 		s.AddAmount(ServerUser, "user_battle_item_materials", "battle_item_material_id", 1L, 5L);
 
 		Run<DRPostUserBattleItemNetworkCtrl>(DRConstant.ECommunicationType.PostUserBattleItem, (c, done) => c.Init(recipe, 2, Event(done)));
 
-		Assert.Equal(2, DRDataManager.Instance.BattleItemManager.GetBattleItemOwned(1).Amount);
-		Assert.Equal(1, DRDataManager.Instance.BattleItemManager.GetBattleItemMaterialOwned(1).Amount);
+		Assert.Equal(items + 2, DRDataManager.Instance.BattleItemManager.GetBattleItemOwned(1).Amount);
+		Assert.Equal(materials + 1, DRDataManager.Instance.BattleItemManager.GetBattleItemMaterialOwned(1).Amount);
+	}
+	/// <summary>
+	/// J23: after a sortie cut off, the loading screen finds its saved data, prepares the quest again from it and
+	/// queues the save data check scene after the notices; its "resume" reads the battle data back.
+	/// </summary>
+	[Fact]
+	public void InterruptedSortieIsResumedFromItsSavedData()
+	{
+		GameHarness.LogIn();
+		GameHarness.CommonSystemUI();
+		TutorialRoutingJobsTests.Gpgs();
+		ServerUser.Set("stamina", 50L);
+		Prepare(1);
+		// The title chain's GET user brings the finished tutorial into the database the loading screen reads.
+		Run<DRGetUserHomeNetworkCtrl>(DRConstant.ECommunicationType.GetUserHome, (c, done) => c.Init(Event(done)));
+		DRTemporaryGameData.DownloadData.MasterTableNames = new List<string>();
+		DRTemporaryGameData.BonusData.GotLoginBoardBonus = DRTemporaryGameData.BonusData.GotLoginTotalBonus = false;
+		DRTemporaryGameData.BonusData.AssistFriendCount = DRTemporaryGameData.BonusData.AssistOtherCount = 0;
+		long history = DRNetworkUtility.Quest.GetLastQuestHistoryID();
+
+		GameObject screen = TutorialRoutingJobsTests.LoadingScreen();
+		Assert.True(GameHarness.RunUntil(() => DRTemporaryGameData.SceneSchedule.Scenes != null && DRTemporaryGameData.SceneSchedule.Scenes.Contains("BattleSaveDataCheckScene")), GameHarness.Log());
+		UnityEngine.Object.Destroy(screen);
+
+		Assert.Equal(DRConstant.EQuestResumeState.Resumable, DRTemporaryGameData.SceneSchedule.QuestResumeState);
+		Assert.Equal("NoticeInformationScene", DRSceneTransCtrl.Inst.NextSceneName);
+		Assert.Equal(new[] { "BattleSaveDataCheckScene" }, DRTemporaryGameData.SceneSchedule.Scenes.ToArray());
+		Assert.NotEqual(history, DRNetworkUtility.Quest.GetLastQuestHistoryID());
+		DRBattleResumeManager.Load();
+		Assert.Equal(DRConstant.BattleResumeType.New, DRBattleResumeManager.BattleResumeType);
+		Result(1, 0, DRPutQuestResultNetworkCtrl.ResultType.GiveUp);
+	}
+
+	/// <summary>
+	/// J25: a formation is held to the stock and the item's formation limit; the items a cut-off battle used are
+	/// disposed of on the server and taken off the formation.
+	/// </summary>
+	[Fact]
+	public void BattleItemsUsedFromTheFormationAreDisposed()
+	{
+		GameHarness.LogIn();
+		GameHarness.Server.State.AddAmount(ServerUser, "user_battle_items", "battle_item_id", 1L, 0L);
+		Dictionary<string, object> row = ServerUser["user_battle_items"].FindBy("battle_item_id", 1L);
+		row["amount"] = 4L;
+		DRDataBattleItemManager items = DRDataManager.Instance.BattleItemManager;
+		items.ReplaceRecord("user_battle_items", ServerUser["user_battle_items"].Csv(row));
+		DRDataBattleItemManager.FormationItem[] formation = new DRDataBattleItemManager.FormationItem[DRConstant.BattleItemFormationCount];
+		formation[0] = new DRDataBattleItemManager.FormationItem(1, 9);
+		items.SaveItemFormation(formation);
+		Assert.Equal(3, items.CurrentFormationItems[0].Amount);
+		// What DRBattleItemManager.SaveUsedItems records when the battle saves its resume data.
+		items.SaveUsedItems(new List<DRDataBattleItemManager.FormationItem> { new DRDataBattleItemManager.FormationItem(1, 2) });
+
+		Run<DRPostUserBattleItemDisposalNetworkCtrl>(DRConstant.ECommunicationType.PostUserBattleItemDisposal, (c, done) => c.Init(Event(done)));
+
+		Assert.Equal(2L, row["amount"]);
+		Assert.Equal(2, items.GetBattleItemOwned(1).Amount);
+		Assert.Equal(1, items.CurrentFormationItems[0].Amount);
+		Assert.Empty(items.UsedFormationItems);
+		items.SaveItemFormation(new DRDataBattleItemManager.FormationItem[DRConstant.BattleItemFormationCount]);
 	}
 }

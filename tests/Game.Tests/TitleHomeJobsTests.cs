@@ -127,8 +127,14 @@ public class TitleHomeJobsTests
 		DRPlayerPrefs.DeleteKey("GoldAmount");
 		Assert.False(DRPlayerPrefs.HasKey("GoldAmount"));
 
-		WebApi.HttpSession.SaveSessionID("session-1");
-		Assert.Equal("session-1", WebApi.HttpSession.GetSessionID());
+		// The logged-in session back afterwards: the tests after this one call the server with it.
+		string session = WebApi.HttpSession.GetSessionID();
+		try {
+			WebApi.HttpSession.SaveSessionID("session-1");
+			Assert.Equal("session-1", WebApi.HttpSession.GetSessionID());
+		} finally {
+			WebApi.HttpSession.SaveSessionID(session);
+		}
 	}
 
 	static GameServer.User Me

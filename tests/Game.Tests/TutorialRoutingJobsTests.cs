@@ -27,7 +27,7 @@ public class TutorialRoutingJobsTests
 	}
 
 	/// <summary>The common system scene's play games object, its model set as the scene data sets it.</summary>
-	static void Gpgs()
+	internal static void Gpgs()
 	{
 		if (DRGpgsUtility.Inst == null) {
 			GameObject gpgs = new GameObject("Gpgs");
@@ -57,21 +57,45 @@ public class TutorialRoutingJobsTests
 		DRTemporaryGameData.BonusData.GotLoginTotalBonus = false;
 		DRTemporaryGameData.BonusData.AssistFriendCount = DRTemporaryGameData.BonusData.AssistOtherCount = 0;
 
-		GameObject screen = new GameObject("ResourceDownloadScene");
-		screen.SetActive(false);
-		screen.AddComponent<DRResourceDownloadUIManager>();
-		GameObject gauge = new GameObject("Gauge");
-		gauge.transform.parent = screen.transform;
-		gauge.AddComponent<UISlider>();
-		gauge.AddComponent<DRResourceDownloadGaugeCtrl>().ProgressText = gauge.AddComponent<UILabel>();
-		screen.SetActive(true);
-		screen.SendMessage("OnStartScene");
+		GameObject screen = LoadingScreen();
 		Assert.True(GameHarness.RunUntil(() => DRSceneTransCtrl.Inst.NextSceneName == "LoginBonusScene"), GameHarness.Log());
 
 		Assert.Equal(new[] { "NoticeInformationScene", "HomeScene" }, DRTemporaryGameData.SceneSchedule.Scenes.ToArray());
 		Assert.Equal(DRConstant.EQuestResumeState.None, DRTemporaryGameData.SceneSchedule.QuestResumeState);
 		Assert.Null(DRTemporaryGameData.DownloadData.MasterTableNames);
 		UnityEngine.Object.Destroy(screen);
+	}
+
+	/// <summary>
+	/// J8: a new player (tutorial progress 0) is routed into the tutorial: the current quest is the
+	/// tutorial's first quest and route from the masters, the tutorial data is set up, the gold saved,
+	/// and the registration scene pushed.
+	/// </summary>
+	[Fact]
+	public void LoadingRoutesANewPlayerIntoTheTutorial()
+	{
+		GameHarness.LogIn();
+		GameHarness.CommonSystemUI();
+		Assert.NotNull(DRSceneManager.Inst);
+		object progress = Me["user_tutorials"].Rows[0]["progress"];
+		Me["user_tutorials"].Rows[0]["progress"] = 0L;
+		DRPlayerPrefs.DeleteKey("GoldAmount");
+		DRTemporaryGameData.DownloadData.MasterTableNames = new List<string>();
+		try {
+			// The title chain's GET user brings the new player's progress into the database the loading screen reads.
+			Assert.True(Run<DRGetUserHomeNetworkCtrl>(DRConstant.ECommunicationType.GetUserHome, (c, e) => c.Init(e)), GameHarness.Log());
+			GameObject screen = LoadingScreen();
+			Assert.True(GameHarness.RunUntil(() => DRSceneTransCtrl.Inst.NextSceneName == "UserDataRegistrationScene"), GameHarness.Log());
+			UnityEngine.Object.Destroy(screen);
+
+			DRDataQuestChain current = DRDataManager.Instance.QuestManager.PlayerCurrentQuest;
+			Assert.Equal(900101L, current.Quest.ID);
+			Assert.Equal(90010101L, current.Route.ID);
+			Assert.True(DRPlayerPrefs.HasKey("GoldAmount"));
+		} finally {
+			Me["user_tutorials"].Rows[0]["progress"] = progress;
+			Reload();
+		}
 	}
 
 	/// <summary>
@@ -83,6 +107,7 @@ public class TutorialRoutingJobsTests
 	{
 		GameHarness.LogIn();
 		GameHarness.CommonSystemUI();
+		NoSupportSlots();
 		try {
 			Assert.True(Run<DRPutTutorialInitialUnitNetworkCtrl>(DRConstant.ECommunicationType.PutTutorialInitialUnit, (c, e) => c.Init(EInitialUnitsType.Fire, e)), GameHarness.Log());
 
@@ -119,6 +144,57 @@ public class TutorialRoutingJobsTests
 	}
 
 	/// <summary>
+	/// J11: the tutorial's local steps after the starter unit: the first battle's result from Result1 (the
+	/// tutorial quest cleared, the next one open, drop and reward gold), the enhance and the party from
+	/// TutorialDatas/3, the evolution from TutorialDatas/4, each kept to the leader's element.
+	/// </summary>
+	[Fact]
+	public void TutorialDataStepsApplyTheBundledResultUnitsAndParty()
+	{
+		GameHarness.LogIn();
+		GameHarness.CommonSystemUI();
+		Gpgs();
+		DRDataManager data = DRDataManager.Instance;
+		NoSupportSlots();
+		try {
+			Assert.True(Run<DRPutTutorialInitialUnitNetworkCtrl>(DRConstant.ECommunicationType.PutTutorialInitialUnit, (c, e) => c.Init(EInitialUnitsType.Fire, e)), GameHarness.Log());
+			// The tutorial's current quest, as the loading screen sets it.
+			data.QuestManager.UpdatePlayerCurrentQuest(data.MiscManager.Tutorial.CurrentTutorialQuestId, data.MiscManager.Tutorial.CurrentTutorialQuestRootId);
+			int gold = data.EconomyManager.Gold;
+			DRPutQuestResultNetworkData result = null;
+			DRNetworkEvent<DRPutQuestResultNetworkData> resultEvent = new DRNetworkEvent<DRPutQuestResultNetworkData>();
+			resultEvent.OnSuccess = r => result = r;
+			(DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutQuestResult, false, false) as DRPutQuestResultNetworkCtrl).Init(900101, 50, null, new long[0],
+				DRPutQuestResultNetworkCtrl.ResultType.Clear, new List<DRBattleDropData.GetBattleDropInfo>(), new List<DRDataBattleItemManager.FormationItem>(), resultEvent);
+			Assert.True(GameHarness.RunUntil(() => result != null, 600), GameHarness.Log());
+			Assert.Equal("900101:1,900201:0", DRDatabaseManager.Instance.ExecuteScalar("SELECT group_concat(quest_id || ':' || clear_count) FROM user_quests"));
+			Assert.Equal(gold + 50 + 100, data.EconomyManager.Gold);
+
+			DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData = data.UnitManager.GetPlayerUnitOwned(1001);
+			DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitLevel = 1;
+			DRPutUnitsGrownNetworkCtrl.Result grown = null;
+			DRNetworkEvent<DRPutUnitsGrownNetworkCtrl.Result> grownEvent = new DRNetworkEvent<DRPutUnitsGrownNetworkCtrl.Result>();
+			grownEvent.OnSuccess = r => grown = r;
+			(DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutUnitsGrown, false, false) as DRPutUnitsGrownNetworkCtrl).Init(1001, new List<long>(), grownEvent);
+			Assert.Equal(5, grown.Unit.Level);
+			Assert.Equal(new long[] { 1001 }, data.UnitManager.PlayerUnitOwnedDict.Keys.ToArray());
+
+			Assert.True(Run<DRPutUserPartyNetworkCtrl>(DRConstant.ECommunicationType.PutUserParty, (c, e) => c.Init(1, e)), GameHarness.Log());
+			Assert.Equal(1001L, Convert.ToInt64(DRDatabaseManager.Instance.ExecuteScalar("SELECT group_concat(user_unit_id) FROM user_party_units")));
+
+			DRTemporaryGameData.EvolutionData.EvolutionUnitData = grown.Unit.EvolutionTable.EvolutionList[0].EvolutionUnit;
+			DRDataPlayerUnitInstance evolved = null;
+			DRNetworkEvent<DRDataPlayerUnitInstance> evolvedEvent = new DRNetworkEvent<DRDataPlayerUnitInstance>();
+			evolvedEvent.OnSuccess = u => evolved = u;
+			(DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutUnitsEvolved) as DRPutUnitsEvolvedNetworkCtrl).Init(1001, 1, new List<long>(), evolvedEvent);
+			Assert.Equal(10, evolved.Level);
+			Assert.Same(evolved, data.UserManager.Player.LeaderUnit);
+		} finally {
+			Reload();
+		}
+	}
+
+	/// <summary>
 	/// J9: a screen opened yesterday sees the server date pass the login board's change hour and pushes the
 	/// date change scene once; the same day, nothing happens.
 	/// </summary>
@@ -137,6 +213,28 @@ public class TutorialRoutingJobsTests
 		Assert.True(check.CheckDateChange());
 		Assert.Equal("DateChangeScene", DRSceneTransCtrl.Inst.NextSceneName);
 		Assert.False(check.CheckDateChange());
+	}
+
+	/// <summary>A player in the tutorial has no support slot units: an earlier test's go, on the server and in the client's data.</summary>
+	static void NoSupportSlots()
+	{
+		Me["user_support_slot_units"].Rows.Clear();
+		Reload();
+	}
+
+	/// <summary>The loading screen as its scene holds it (the manager, its gauge), started.</summary>
+	internal static GameObject LoadingScreen()
+	{
+		GameObject screen = new GameObject("ResourceDownloadScene");
+		screen.SetActive(false);
+		screen.AddComponent<DRResourceDownloadUIManager>();
+		GameObject gauge = new GameObject("Gauge");
+		gauge.transform.parent = screen.transform;
+		gauge.AddComponent<UISlider>();
+		gauge.AddComponent<DRResourceDownloadGaugeCtrl>().ProgressText = gauge.AddComponent<UILabel>();
+		screen.SetActive(true);
+		screen.SendMessage("OnStartScene");
+		return screen;
 	}
 
 	/// <summary>The player's data back from the server, as the title chain and the loading screen bring it.</summary>

@@ -170,6 +170,33 @@ public class UnitsShopJobsTests
 		Assert.Null(Data.UnitManager.GetPlayerUnitOwned(material.ID, false));
 	}
 
+	/// <summary>J29's own check on the unit list: a base is evolvable only at its level cap with a pattern's material owned besides it.</summary>
+	[Fact]
+	public void EvolutionIsRefusedWithoutTheMaterial()
+	{
+		Ready();
+		DRDataPlayerUnitInstance unit = NewUnit(1001);
+		User["user_units"].Find(unit.ID)["level"] = (long)unit.LevelMax;
+		Data.UnitManager.ReplacePlayerUnitRecord(User["user_units"].Csv(User["user_units"].Find(unit.ID)));
+		// The list's icon, inactive as the list keeps it until shown, holding the unit as SetUpUnitData sets it.
+		GameObject host = new GameObject("UnitIcon");
+		host.SetActive(false);
+		DRSelectUnitData icon = host.AddComponent<DRSelectUnitData>();
+		typeof(DRSelectableUnitIconBase).GetField("PlayerUnitData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(icon, Data.UnitManager.GetPlayerUnitOwned(unit.ID));
+		Func<bool> possible = () => (bool)typeof(DRSelectUnitData).GetMethod("CheckPossibleEvolution", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(icon, null);
+		// Units of the material's kind that other tests left are out of the box for the check.
+		List<DRDataPlayerUnitInstance> others = Data.UnitManager.PlayerUnitOwnedDict.Values.Where(u => u.PlayerUnitBase.ID == 1002).ToList();
+		others.ForEach(u => Data.UnitManager.PlayerUnitOwnedDict.Remove(u.ID));
+		try {
+			Assert.False(possible());
+			NewUnit(1002);
+			Assert.True(possible());
+		} finally {
+			others.ForEach(u => Data.UnitManager.PlayerUnitOwnedDict[u.ID] = u);
+			UnityEngine.Object.DestroyImmediate(host);
+		}
+	}
+
 	/// <summary>J30: the party sent is stored with its units in order and its support slot.</summary>
 	[Fact]
 	public void PartyEditIsStored()

@@ -1,0 +1,54 @@
+using System.Linq;
+using DRData;
+using Xunit;
+
+/// <summary>
+/// The battle's own logic that runs without scene objects (J19): the quest's waves and enemies as the
+/// battle scene reads them after the sortie.
+/// </summary>
+public class BattleJobsTests
+{
+	/// <summary>
+	/// J19: after DRPutQuestPrepareNetworkCtrl's sortie of quest 2, the route's waves (DRPhaseManager.UseWaveRouteData)
+	/// and each wave's formation (what DREnemyManager.InitializeWave instantiates) follow the server's data.
+	/// </summary>
+	[Fact]
+	public void SortieBuildsTheQuestsWavesAndEnemiesFromItsData()
+	{
+		GameHarness.LogIn();
+		GameHarness.FinishTutorial();
+		GameServer.GameState s = GameHarness.Server.State;
+		GameServer.User user = s.Users.First(u => u.Id == DRDataManager.Instance.UserManager.Player.ID);
+		user.Set("stamina", 99L);
+		// The helper as the helper select screen hands it on.
+		GameServer.User helper = s.Users.FirstOrDefault(u => u.Uuid == "helper") ?? s.CreateUser("helper", "Helper");
+		string leader = s.LeaderUnit(helper);
+		DRNetworkUtility.User.ReplaceOtherPlayerData(helper.Csv, leader, s.LeaderEquipment(helper));
+		DRTemporaryGameData.DRHelperSelectData.SelectPlayerData = DRDataManager.Instance.UserManager.GetPlayer(helper.Id);
+		DRDataPlayerUnitInstance helperUnit = DRDataManager.Instance.UnitManager.GetOtherPlayerUnit(DRUtility.Data.GetIDFromCsv(leader));
+		DRTemporaryGameData.DRHelperSelectData.SelectPlayerUnitData = helperUnit;
+		bool done = false;
+		DRNetworkEventQuestResume e = new DRNetworkEventQuestResume();
+		e.OnSuccess = () => done = true;
+		DRPutQuestPrepareNetworkCtrl ctrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutQuestPrepare, false, false) as DRPutQuestPrepareNetworkCtrl;
+		ctrl.Init(e, helper.Id, helperUnit.ID, helperUnit.UnitBase.ID, 2, user.Get("current_user_party_id"), false, 0);
+		Assert.True(GameHarness.RunUntil(() => done, 600), "prepare did not succeed" + GameHarness.Log());
+
+		DRDataQuestChain current = DRDataManager.Instance.QuestManager.PlayerCurrentQuest;
+		Assert.Equal(2, current.Quest.ID);
+		DRDataWave[] waves = current.Route.WaveList.ToArray();
+		Assert.Equal(new[] { EWaveType.Legion, EWaveType.Elite }, waves.Select(w => w.Type));
+		Assert.Equal(90, waves.Sum(w => w.Experience));
+
+		DREnemyBattleInfo[] first = waves[0].Formation.EnemyPositionBattleInfoArray;
+		Assert.Equal(new[] { 1, 2 }, Enumerable.Range(0, first.Length).Where(i => first[i] != null));
+		Assert.All(first.Where(x => x != null), x => Assert.False(x.IsBoss));
+		DREnemyBattleInfo boss = waves[1].Formation.EnemyPositionBattleInfoArray.Single(x => x != null);
+		Assert.True(boss.IsBoss);
+		Assert.Equal(2, boss.EnemyUnit.ID);
+		Assert.Equal(3, boss.Level);
+		// The server's drop grid marks the boss as dropping a unit.
+		Assert.NotEqual(DREnemyBattleInfo.EDropUnitType.None, boss.DropUnitType);
+		Assert.Empty(waves[1].Formation.SupportBattleInfoList);
+	}
+}
