@@ -224,6 +224,22 @@ public static class GameHarness
 		analytic.AddComponent<JALMEVIOAnalytic>().Init();
 	}
 
+	/// <summary>The logged-in player as the server stand-in holds it.</summary>
+	public static GameServer.User Me
+	{
+		get { return Server.State.FindUser(DRData.DRDataManager.Instance.UserManager.Player.ID); }
+	}
+
+	/// <summary>Starts a controller as the screens do (DRCommunicationManager) and runs frames until it calls back.</summary>
+	public static bool Run<T>(DRConstant.ECommunicationType type, Action<T, DRNetworkEventDefault> init) where T : NetworkBase
+	{
+		bool done = false;
+		DRNetworkEventDefault e = new DRNetworkEventDefault();
+		e.OnSuccess = () => done = true;
+		init(DRCommunicationManager.StartCommunication(type, false, false) as T, e);
+		return RunUntil(() => done, 600);
+	}
+
 	/// <summary>A plain behaviour to run coroutines on.</summary>
 	public class CoroutineHost : MonoBehaviour
 	{

@@ -20,26 +20,10 @@ public class SocialToolsJobsTests
 		get { return GameHarness.Server.State; }
 	}
 
-	static GameServer.User Me
-	{
-		get { return State.FindUser(DRDataManager.Instance.UserManager.Player.ID); }
-	}
-
 	/// <summary>A second player on the server.</summary>
 	static GameServer.User NewPlayer()
 	{
 		return State.CreateUser(Guid.NewGuid().ToString("N"), "Other");
-	}
-
-	/// <summary>Starts a controller as the screens do and runs frames until it calls back.</summary>
-	static bool Run<T>(DRConstant.ECommunicationType type, Action<T, DRNetworkEventDefault> init) where T : NetworkBase
-	{
-		bool done = false;
-		DRNetworkEventDefault e = new DRNetworkEventDefault();
-		e.OnSuccess = () => done = true;
-		init(DRCommunicationManager.StartCommunication(type, false, false) as T, e);
-		GameHarness.RunUntil(() => done, 600);
-		return done;
 	}
 
 	static bool RunFriend<T>(DRConstant.ECommunicationType type, Action<T, DRNetworkEventFriend> init) where T : NetworkBase
@@ -71,7 +55,7 @@ public class SocialToolsJobsTests
 
 		Assert.True(RunFriend<DRPostFriendRequestNetworkCtrl>(DRConstant.ECommunicationType.PostFriendRequest, (c, e) => c.Init(other.Id, e)), GameHarness.Log());
 		long requestId = Convert.ToInt64(other["user_friend_requests"].Rows.Single()["id"]);
-		Assert.True(Run<DRPutFriendRequestCancelNetworkCtrl>(DRConstant.ECommunicationType.PutFriendRequestCancel, (c, e) => c.Init(requestId, e)), GameHarness.Log());
+		Assert.True(GameHarness.Run<DRPutFriendRequestCancelNetworkCtrl>(DRConstant.ECommunicationType.PutFriendRequestCancel, (c, e) => c.Init(requestId, e)), GameHarness.Log());
 		Assert.Empty(other["user_friend_requests"].Rows);
 
 		found = null;
@@ -93,20 +77,20 @@ public class SocialToolsJobsTests
 		long accept = Request(other), reject = Request(refused);
 
 		Assert.True(RunFriend<DRPutFriendRequestAcceptNetworkCtrl>(DRConstant.ECommunicationType.PutFriendRequestAccept, (c, e) => c.Init(accept, e)), GameHarness.Log());
-		Assert.True(Run<DRPutFriendRequestRejectNetworkCtrl>(DRConstant.ECommunicationType.PutFriendRequestReject, (c, e) => c.Init(reject, e)), GameHarness.Log());
+		Assert.True(GameHarness.Run<DRPutFriendRequestRejectNetworkCtrl>(DRConstant.ECommunicationType.PutFriendRequestReject, (c, e) => c.Init(reject, e)), GameHarness.Log());
 		DRDataUserManager users = DRDataManager.Instance.UserManager;
 		Assert.NotNull(users.GetFriend(other.Id));
 		Assert.False(users.FriendDict.ContainsKey(refused.Id));
 
-		Assert.True(Run<DRPutFriendFavoriteNetworkCtrl>(DRConstant.ECommunicationType.PutFriendFavorite, (c, e) => c.Init(other.Id, DRPutFriendFavoriteNetworkCtrl.EState.Favorite, e)), GameHarness.Log());
+		Assert.True(GameHarness.Run<DRPutFriendFavoriteNetworkCtrl>(DRConstant.ECommunicationType.PutFriendFavorite, (c, e) => c.Init(other.Id, DRPutFriendFavoriteNetworkCtrl.EState.Favorite, e)), GameHarness.Log());
 		Assert.True(users.GetFriend(other.Id).Favorite);
 		long points = other.Get("friend_point");
-		Assert.True(Run<DRPostFriendYellNetworkCtrl>(DRConstant.ECommunicationType.PostFriendYell, (c, e) => c.Init(other.Id, e)), GameHarness.Log());
+		Assert.True(GameHarness.Run<DRPostFriendYellNetworkCtrl>(DRConstant.ECommunicationType.PostFriendYell, (c, e) => c.Init(other.Id, e)), GameHarness.Log());
 		Assert.Equal(points + 10, other.Get("friend_point"));
 
-		Assert.True(Run<DRDeleteFriendNetworkCtrl>(DRConstant.ECommunicationType.DeleteFriend, (c, e) => c.Init(other.Id, e)), GameHarness.Log());
+		Assert.True(GameHarness.Run<DRDeleteFriendNetworkCtrl>(DRConstant.ECommunicationType.DeleteFriend, (c, e) => c.Init(other.Id, e)), GameHarness.Log());
 		Assert.False(users.FriendDict.ContainsKey(other.Id));
-		Assert.DoesNotContain(Me["user_friends"].Rows, r => Convert.ToInt64(r["friend_user_id"]) == other.Id);
+		Assert.DoesNotContain(GameHarness.Me["user_friends"].Rows, r => Convert.ToInt64(r["friend_user_id"]) == other.Id);
 	}
 
 	/// <summary>J44: the profile window's name and greeting go to the server percent-encoded, as the window sends them; the player's name reads back plain.</summary>
@@ -114,11 +98,11 @@ public class SocialToolsJobsTests
 	public void ProfileNameAndGreetingAreSaved()
 	{
 		GameHarness.LogIn();
-		Assert.True(Run<DRPutUserNetworkCtrl>(DRConstant.ECommunicationType.PutUser, (c, e) => c.Init(Uri.EscapeDataString("New Name"), e)), GameHarness.Log());
-		Assert.True(Run<DRPutUserCommentNetworkCtrl>(DRConstant.ECommunicationType.PutComment, (c, e) => c.Init(Uri.EscapeDataString("Hello all"), e)), GameHarness.Log());
+		Assert.True(GameHarness.Run<DRPutUserNetworkCtrl>(DRConstant.ECommunicationType.PutUser, (c, e) => c.Init(Uri.EscapeDataString("New Name"), e)), GameHarness.Log());
+		Assert.True(GameHarness.Run<DRPutUserCommentNetworkCtrl>(DRConstant.ECommunicationType.PutComment, (c, e) => c.Init(Uri.EscapeDataString("Hello all"), e)), GameHarness.Log());
 
-		Assert.Equal("New%20Name", Me.Row["name"]);
-		Assert.Equal("Hello%20all", Me.Row["comment"]);
+		Assert.Equal("New%20Name", GameHarness.Me.Row["name"]);
+		Assert.Equal("Hello%20all", GameHarness.Me.Row["comment"]);
 		Assert.Equal("New Name", DRDataManager.Instance.UserManager.Player.Name);
 	}
 
@@ -132,7 +116,7 @@ public class SocialToolsJobsTests
 		GameHarness.LogIn();
 		DRDataEconomyManager economy = DRDataManager.Instance.EconomyManager;
 		int points = economy.FriendPoints, gold = economy.Gold;
-		Assert.True(Run<DRPutUserExchangeFriendPointNetworkCtrl>(DRConstant.ECommunicationType.PutUserExchangeFriendPoint, (c, e) => c.Init(20, e)), GameHarness.Log());
+		Assert.True(GameHarness.Run<DRPutUserExchangeFriendPointNetworkCtrl>(DRConstant.ECommunicationType.PutUserExchangeFriendPoint, (c, e) => c.Init(20, e)), GameHarness.Log());
 		Assert.Equal(points + 20, economy.FriendPoints);
 		Assert.Equal(gold - 200, economy.Gold);
 
@@ -192,7 +176,7 @@ public class SocialToolsJobsTests
 		bool on = DRDataManager.Instance.MiscManager.PlayerOptionSettingDict[EOptionSettingType.PushNotification].Value != 0;
 		options.OnActivatePushNoticeButtonClick();
 		Assert.True(GameHarness.RunUntil(() => DRPlayerPrefs.GetString(DRCommonUIUtility.PushNoticeSaveKey) == (!on).ToString(), 600), GameHarness.Log());
-		Assert.Equal(on ? 0L : 1L, Convert.ToInt64(Me["user_options"].FindBy("option_id", (long)EOptionSettingType.PushNotification)["value"]));
+		Assert.Equal(on ? 0L : 1L, Convert.ToInt64(GameHarness.Me["user_options"].FindBy("option_id", (long)EOptionSettingType.PushNotification)["value"]));
 	}
 
 	/// <summary>
@@ -221,10 +205,10 @@ public class SocialToolsJobsTests
 		Assert.True(read.Registed);
 		Assert.Equal("me@example.com", read.EMail);
 
-		Assert.False(Run<DRPutMigrateExecuteNetworkCtrl>(DRConstant.ECommunicationType.PutMigrateExecute, (c, e) => c.Init("me@example.com", "wrong", e)));
-		Me.Uuid = "old-device";
-		Assert.True(Run<DRPutMigrateExecuteNetworkCtrl>(DRConstant.ECommunicationType.PutMigrateExecute, (c, e) => c.Init("me@example.com", registered.Password, e)), GameHarness.Log());
-		Assert.Equal(UniqueIdentifier.GetUniqueIdentifier(), Me.Uuid);
+		Assert.False(GameHarness.Run<DRPutMigrateExecuteNetworkCtrl>(DRConstant.ECommunicationType.PutMigrateExecute, (c, e) => c.Init("me@example.com", "wrong", e)));
+		GameHarness.Me.Uuid = "old-device";
+		Assert.True(GameHarness.Run<DRPutMigrateExecuteNetworkCtrl>(DRConstant.ECommunicationType.PutMigrateExecute, (c, e) => c.Init("me@example.com", registered.Password, e)), GameHarness.Log());
+		Assert.Equal(UniqueIdentifier.GetUniqueIdentifier(), GameHarness.Me.Uuid);
 	}
 
 	/// <summary>J46: a page opened by address shows in the web view with its title; back closes it.</summary>
@@ -411,7 +395,7 @@ public class SocialToolsJobsTests
 	/// <summary>A friend request from another player to this one, as the server keeps it; its id.</summary>
 	static long Request(GameServer.User from)
 	{
-		GameServer.Friends.Call(State, from, "post user_friend_requests", "user_friend_requests", 0, new JsonObject { ["id"] = (double)Me.Id });
+		GameServer.Friends.Call(State, from, "post user_friend_requests", "user_friend_requests", 0, new JsonObject { ["id"] = (double)GameHarness.Me.Id });
 		return Convert.ToInt64(from["user_friend_requests"].Rows.Last()["id"]);
 	}
 }

@@ -137,21 +137,6 @@ public class TitleHomeJobsTests
 		}
 	}
 
-	static GameServer.User Me
-	{
-		get { return GameHarness.Server.State.FindUser(DRDataManager.Instance.UserManager.Player.ID); }
-	}
-
-	/// <summary>Starts a controller as the screens do (DRCommunicationManager) and runs frames until it calls back.</summary>
-	static bool Run<T>(DRConstant.ECommunicationType type, Action<T, DRNetworkEventDefault> init) where T : NetworkBase
-	{
-		bool done = false;
-		DRNetworkEventDefault e = new DRNetworkEventDefault();
-		e.OnSuccess = () => done = true;
-		init(DRCommunicationManager.StartCommunication(type, false, false) as T, e);
-		return GameHarness.RunUntil(() => done, 600);
-	}
-
 	/// <summary>
 	/// J5: the title's advertisement call replaces the banner list and stores the show-ad flag; the cache clear
 	/// removes the master files, their update times and the tutorial progress.
@@ -161,7 +146,7 @@ public class TitleHomeJobsTests
 	{
 		GameHarness.LogIn();
 		DRTemporaryGameData.Advertisement.Banners.Add(new DRTemporaryGameData.Advertisement.Banner("http://old", "old"));
-		Assert.True(Run<DRGetAdvertisementNetworkCtrl>(DRConstant.ECommunicationType.GetAdvertisement, (c, e) => c.Init(e)), GameHarness.Log());
+		Assert.True(GameHarness.Run<DRGetAdvertisementNetworkCtrl>(DRConstant.ECommunicationType.GetAdvertisement, (c, e) => c.Init(e)), GameHarness.Log());
 		Assert.Empty(DRTemporaryGameData.Advertisement.Banners);
 		Assert.True(PlayerPrefs.HasKey("ShowTitleAdBanner") || DRPlayerPrefs.HasKey("ShowTitleAdBanner"));
 
@@ -232,7 +217,7 @@ public class TitleHomeJobsTests
 		GameHarness.LogIn();
 		GameHarness.CommonSystemUI();
 		WebApi.HttpSession.SaveSessionID("gone");
-		Assert.True(Run<DRGetUserPresentsNetworkCtrl>(DRConstant.ECommunicationType.GetUserPresents, (c, e) => c.Init(e)), GameHarness.Log());
+		Assert.True(GameHarness.Run<DRGetUserPresentsNetworkCtrl>(DRConstant.ECommunicationType.GetUserPresents, (c, e) => c.Init(e)), GameHarness.Log());
 		Assert.NotEqual("gone", WebApi.HttpSession.GetSessionID());
 
 	}
@@ -244,13 +229,13 @@ public class TitleHomeJobsTests
 	public void HomeCountsPresentsAndLoadsMissions()
 	{
 		GameHarness.LogIn();
-		GameHarness.Server.State.AddPresent(Me, 1001, 6, 50, "Friend points");
-		GameHarness.Server.State.Add(Me, "user_missions", "user_id", Me.Id, "mission_id", 1L, "value", 0L, "achieved_at", null);
-		Assert.True(Run<DRGetUserPresentsNetworkCtrl>(DRConstant.ECommunicationType.GetUserPresents, (c, e) => c.Init(e)), GameHarness.Log());
-		Assert.True(Run<DRGetUserMissionNetworkCtrl>(DRConstant.ECommunicationType.GetUserMission, (c, e) => c.Init(e)), GameHarness.Log());
-		Assert.Equal(Me["user_presents"].Rows.Count, DRTemporaryGameData.Network.PresentCount);
-		Assert.Equal(Me["user_presents"].Rows.Count, DRDataManager.Instance.EconomyManager.PresentBox.Count);
-		Assert.Equal((long)Me["user_missions"].Rows.Count, DRDatabaseManager.Instance.ExecuteScalar("SELECT count(*) FROM user_missions"));
+		GameHarness.Server.State.AddPresent(GameHarness.Me, 1001, 6, 50, "Friend points");
+		GameHarness.Server.State.Add(GameHarness.Me, "user_missions", "user_id", GameHarness.Me.Id, "mission_id", 1L, "value", 0L, "achieved_at", null);
+		Assert.True(GameHarness.Run<DRGetUserPresentsNetworkCtrl>(DRConstant.ECommunicationType.GetUserPresents, (c, e) => c.Init(e)), GameHarness.Log());
+		Assert.True(GameHarness.Run<DRGetUserMissionNetworkCtrl>(DRConstant.ECommunicationType.GetUserMission, (c, e) => c.Init(e)), GameHarness.Log());
+		Assert.Equal(GameHarness.Me["user_presents"].Rows.Count, DRTemporaryGameData.Network.PresentCount);
+		Assert.Equal(GameHarness.Me["user_presents"].Rows.Count, DRDataManager.Instance.EconomyManager.PresentBox.Count);
+		Assert.Equal((long)GameHarness.Me["user_missions"].Rows.Count, DRDatabaseManager.Instance.ExecuteScalar("SELECT count(*) FROM user_missions"));
 	}
 
 	/// <summary>
@@ -261,9 +246,9 @@ public class TitleHomeJobsTests
 	public void ClaimedPresentAddsItsReward()
 	{
 		GameHarness.LogIn();
-		long id = GameHarness.Server.State.AddPresent(Me, 1001, 7, 5, "Stones");
-		Assert.True(Run<DRGetUserPresentsNetworkCtrl>(DRConstant.ECommunicationType.GetUserPresents, (c, e) => c.Init(e)), GameHarness.Log());
-		long stones = Me.Get("magic_stone_amount");
+		long id = GameHarness.Server.State.AddPresent(GameHarness.Me, 1001, 7, 5, "Stones");
+		Assert.True(GameHarness.Run<DRGetUserPresentsNetworkCtrl>(DRConstant.ECommunicationType.GetUserPresents, (c, e) => c.Init(e)), GameHarness.Log());
+		long stones = GameHarness.Me.Get("magic_stone_amount");
 		DRPutUserPresentReceiveNetworkCtrl.Result result = null;
 		DRNetworkEvent<DRPutUserPresentReceiveNetworkCtrl.Result> e2 = new DRNetworkEvent<DRPutUserPresentReceiveNetworkCtrl.Result>();
 		e2.OnSuccess = r => result = r;
@@ -272,9 +257,9 @@ public class TitleHomeJobsTests
 
 		Assert.Equal(5, result.Rewards.Single().Amount);
 		Assert.Equal(ERewardType.Item, result.Rewards.Single().Type);
-		Assert.Equal(stones + 5, Me.Get("magic_stone_amount"));
+		Assert.Equal(stones + 5, GameHarness.Me.Get("magic_stone_amount"));
 		Assert.Null(DRDataManager.Instance.EconomyManager.GetPresent(id, false));
-		Assert.Equal(Me["user_presents"].Rows.Count, DRTemporaryGameData.Network.PresentCount);
+		Assert.Equal(GameHarness.Me["user_presents"].Rows.Count, DRTemporaryGameData.Network.PresentCount);
 	}
 
 	/// <summary>
@@ -286,13 +271,13 @@ public class TitleHomeJobsTests
 	{
 		GameHarness.LogIn();
 		GameServer.GameState state = GameHarness.Server.State;
-		Me["user_treasure_groups"].Rows.Clear();
-		Me["user_treasures"].Rows.Clear();
-		long group = state.Add(Me, "user_treasure_groups", "user_id", Me.Id, "treasure_group_id", 1L, "reward_obtained", 0L);
-		state.Add(Me, "user_treasures", "user_id", Me.Id, "treasure_id", 1L, "amount", 1L);
-		state.Add(Me, "user_treasures", "user_id", Me.Id, "treasure_id", 2L, "amount", 1L);
+		GameHarness.Me["user_treasure_groups"].Rows.Clear();
+		GameHarness.Me["user_treasures"].Rows.Clear();
+		long group = state.Add(GameHarness.Me, "user_treasure_groups", "user_id", GameHarness.Me.Id, "treasure_group_id", 1L, "reward_obtained", 0L);
+		state.Add(GameHarness.Me, "user_treasures", "user_id", GameHarness.Me.Id, "treasure_id", 1L, "amount", 1L);
+		state.Add(GameHarness.Me, "user_treasures", "user_id", GameHarness.Me.Id, "treasure_id", 2L, "amount", 1L);
 		// The treasures reach the client with a quest result; here the group row is written as that reply does.
-		DRDataManager.Instance.EconomyManager.ReplaceData("user_treasure_groups", Me["user_treasure_groups"].Csv(Me["user_treasure_groups"].Find(group)));
+		DRDataManager.Instance.EconomyManager.ReplaceData("user_treasure_groups", GameHarness.Me["user_treasure_groups"].Csv(GameHarness.Me["user_treasure_groups"].Find(group)));
 		int count = DRTemporaryGameData.Network.PresentCount;
 
 		System.Collections.Generic.List<DRDataPresent> presents = null;
@@ -303,7 +288,7 @@ public class TitleHomeJobsTests
 
 		Assert.Equal(5, presents.Single().Reward.Amount);
 		Assert.Equal(count + 1, DRTemporaryGameData.Network.PresentCount);
-		Assert.Equal(1L, Convert.ToInt64(Me["user_treasure_groups"].Find(group)["reward_obtained"]));
+		Assert.Equal(1L, Convert.ToInt64(GameHarness.Me["user_treasure_groups"].Find(group)["reward_obtained"]));
 		Assert.Equal(1L, Convert.ToInt64(DRDatabaseManager.Instance.ExecuteScalar("SELECT reward_obtained FROM user_treasure_groups WHERE id = " + group)));
 	}
 
@@ -329,9 +314,9 @@ public class TitleHomeJobsTests
 		Assert.True(regist.Button.isEnabled);
 		regist.OnPushButton();
 		Assert.True(GameHarness.RunUntil(() => DRTemporaryGameData.NewUserRegistData.UserName == "Hero One", 600), GameHarness.Log());
-		Assert.Equal("Hero%20One", (string)Me.Row["name"]);
+		Assert.Equal("Hero%20One", (string)GameHarness.Me.Row["name"]);
 		Assert.Equal("Hero One", DRDataManager.Instance.UserManager.Player.Name);
 		UnityEngine.Object.Destroy(screen);
-		Run<DRPutUserNetworkCtrl>(DRConstant.ECommunicationType.PutUser, (c, e) => c.Init("Player", e));
+		GameHarness.Run<DRPutUserNetworkCtrl>(DRConstant.ECommunicationType.PutUser, (c, e) => c.Init("Player", e));
 	}
 }

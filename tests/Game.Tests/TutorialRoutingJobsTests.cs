@@ -11,21 +11,6 @@ using Xunit;
 /// </summary>
 public class TutorialRoutingJobsTests
 {
-	static GameServer.User Me
-	{
-		get { return GameHarness.Server.State.FindUser(DRDataManager.Instance.UserManager.Player.ID); }
-	}
-
-	/// <summary>Starts a controller as the screens do (DRCommunicationManager) and runs frames until it calls back.</summary>
-	static bool Run<T>(DRConstant.ECommunicationType type, Action<T, DRNetworkEventDefault> init) where T : NetworkBase
-	{
-		bool done = false;
-		DRNetworkEventDefault e = new DRNetworkEventDefault();
-		e.OnSuccess = () => done = true;
-		init(DRCommunicationManager.StartCommunication(type, false, false) as T, e);
-		return GameHarness.RunUntil(() => done, 600);
-	}
-
 	/// <summary>The common system scene's play games object, its model set as the scene data sets it.</summary>
 	internal static void Gpgs()
 	{
@@ -50,7 +35,7 @@ public class TutorialRoutingJobsTests
 		Gpgs();
 		GameHarness.FinishTutorial();
 		// The title chain's GET user brings the finished tutorial into the database the loading screen reads.
-		Assert.True(Run<DRGetUserHomeNetworkCtrl>(DRConstant.ECommunicationType.GetUserHome, (c, e) => c.Init(e)), GameHarness.Log());
+		Assert.True(GameHarness.Run<DRGetUserHomeNetworkCtrl>(DRConstant.ECommunicationType.GetUserHome, (c, e) => c.Init(e)), GameHarness.Log());
 		DRNetworkUtility.Quest.DeleteQuestParams();
 		DRTemporaryGameData.DownloadData.MasterTableNames = new List<string>();
 		DRTemporaryGameData.BonusData.GotLoginBoardBonus = true;
@@ -77,13 +62,13 @@ public class TutorialRoutingJobsTests
 		GameHarness.LogIn();
 		GameHarness.CommonSystemUI();
 		Assert.NotNull(DRSceneManager.Inst);
-		object progress = Me["user_tutorials"].Rows[0]["progress"];
-		Me["user_tutorials"].Rows[0]["progress"] = 0L;
+		object progress = GameHarness.Me["user_tutorials"].Rows[0]["progress"];
+		GameHarness.Me["user_tutorials"].Rows[0]["progress"] = 0L;
 		DRPlayerPrefs.DeleteKey("GoldAmount");
 		DRTemporaryGameData.DownloadData.MasterTableNames = new List<string>();
 		try {
 			// The title chain's GET user brings the new player's progress into the database the loading screen reads.
-			Assert.True(Run<DRGetUserHomeNetworkCtrl>(DRConstant.ECommunicationType.GetUserHome, (c, e) => c.Init(e)), GameHarness.Log());
+			Assert.True(GameHarness.Run<DRGetUserHomeNetworkCtrl>(DRConstant.ECommunicationType.GetUserHome, (c, e) => c.Init(e)), GameHarness.Log());
 			GameObject screen = LoadingScreen();
 			Assert.True(GameHarness.RunUntil(() => DRSceneTransCtrl.Inst.NextSceneName == "UserDataRegistrationScene"), GameHarness.Log());
 			UnityEngine.Object.Destroy(screen);
@@ -93,7 +78,7 @@ public class TutorialRoutingJobsTests
 			Assert.Equal(90010101L, current.Route.ID);
 			Assert.True(DRPlayerPrefs.HasKey("GoldAmount"));
 		} finally {
-			Me["user_tutorials"].Rows[0]["progress"] = progress;
+			GameHarness.Me["user_tutorials"].Rows[0]["progress"] = progress;
 			Reload();
 		}
 	}
@@ -109,15 +94,15 @@ public class TutorialRoutingJobsTests
 		GameHarness.CommonSystemUI();
 		NoSupportSlots();
 		try {
-			Assert.True(Run<DRPutTutorialInitialUnitNetworkCtrl>(DRConstant.ECommunicationType.PutTutorialInitialUnit, (c, e) => c.Init(EInitialUnitsType.Fire, e)), GameHarness.Log());
+			Assert.True(GameHarness.Run<DRPutTutorialInitialUnitNetworkCtrl>(DRConstant.ECommunicationType.PutTutorialInitialUnit, (c, e) => c.Init(EInitialUnitsType.Fire, e)), GameHarness.Log());
 
 			Assert.Equal(new long[] { 1001 }, DRDataManager.Instance.UnitManager.PlayerUnitOwnedDict.Keys.ToArray());
 			Assert.Equal(101L, DRDataManager.Instance.UnitManager.GetPlayerUnitOwned(1001).UnitBase.ID);
 			Assert.Equal(1001L, Convert.ToInt64(DRDatabaseManager.Instance.ExecuteScalar("SELECT group_concat(user_unit_id) FROM user_party_units")));
 			Assert.Equal(1L, Convert.ToInt64(DRDatabaseManager.Instance.ExecuteScalar("SELECT trademark FROM users WHERE id = " + DRDataUserManager.PlayerID)));
 			Assert.Equal(ETutorialProgress.Progress01, DRDataManager.Instance.MiscManager.Tutorial.TutorialProgress);
-			Assert.Equal(1L, Convert.ToInt64(Me["user_tutorials"].Rows[0]["progress"]));
-			Assert.Contains(Me["user_units"].Rows, r => Convert.ToInt64(r["unit_id"]) == 1001);
+			Assert.Equal(1L, Convert.ToInt64(GameHarness.Me["user_tutorials"].Rows[0]["progress"]));
+			Assert.Contains(GameHarness.Me["user_units"].Rows, r => Convert.ToInt64(r["unit_id"]) == 1001);
 		} finally {
 			Reload();
 		}
@@ -140,7 +125,7 @@ public class TutorialRoutingJobsTests
 
 		DRDataPlayerUnitInstance unit = DRTemporaryGameData.GachaResultData.GachaResultUnitList.Single();
 		Assert.Same(unit, DRDataManager.Instance.UnitManager.GetPlayerUnitOwned(unit.ID));
-		Assert.NotNull(Me["user_gachas"].FindBy("gacha_id", 99999L));
+		Assert.NotNull(GameHarness.Me["user_gachas"].FindBy("gacha_id", 99999L));
 	}
 
 	/// <summary>
@@ -157,7 +142,7 @@ public class TutorialRoutingJobsTests
 		DRDataManager data = DRDataManager.Instance;
 		NoSupportSlots();
 		try {
-			Assert.True(Run<DRPutTutorialInitialUnitNetworkCtrl>(DRConstant.ECommunicationType.PutTutorialInitialUnit, (c, e) => c.Init(EInitialUnitsType.Fire, e)), GameHarness.Log());
+			Assert.True(GameHarness.Run<DRPutTutorialInitialUnitNetworkCtrl>(DRConstant.ECommunicationType.PutTutorialInitialUnit, (c, e) => c.Init(EInitialUnitsType.Fire, e)), GameHarness.Log());
 			// The tutorial's current quest, as the loading screen sets it.
 			data.QuestManager.UpdatePlayerCurrentQuest(data.MiscManager.Tutorial.CurrentTutorialQuestId, data.MiscManager.Tutorial.CurrentTutorialQuestRootId);
 			int gold = data.EconomyManager.Gold;
@@ -179,7 +164,7 @@ public class TutorialRoutingJobsTests
 			Assert.Equal(5, grown.Unit.Level);
 			Assert.Equal(new long[] { 1001 }, data.UnitManager.PlayerUnitOwnedDict.Keys.ToArray());
 
-			Assert.True(Run<DRPutUserPartyNetworkCtrl>(DRConstant.ECommunicationType.PutUserParty, (c, e) => c.Init(1, e)), GameHarness.Log());
+			Assert.True(GameHarness.Run<DRPutUserPartyNetworkCtrl>(DRConstant.ECommunicationType.PutUserParty, (c, e) => c.Init(1, e)), GameHarness.Log());
 			Assert.Equal(1001L, Convert.ToInt64(DRDatabaseManager.Instance.ExecuteScalar("SELECT group_concat(user_unit_id) FROM user_party_units")));
 
 			DRTemporaryGameData.EvolutionData.EvolutionUnitData = grown.Unit.EvolutionTable.EvolutionList[0].EvolutionUnit;
@@ -218,7 +203,7 @@ public class TutorialRoutingJobsTests
 	/// <summary>A player in the tutorial has no support slot units: an earlier test's go, on the server and in the client's data.</summary>
 	static void NoSupportSlots()
 	{
-		Me["user_support_slot_units"].Rows.Clear();
+		GameHarness.Me["user_support_slot_units"].Rows.Clear();
 		Reload();
 	}
 
@@ -240,7 +225,7 @@ public class TutorialRoutingJobsTests
 	/// <summary>The player's data back from the server, as the title chain and the loading screen bring it.</summary>
 	static void Reload()
 	{
-		Assert.True(Run<DRGetUserHomeNetworkCtrl>(DRConstant.ECommunicationType.GetUserHome, (c, e) => c.Init(e)), GameHarness.Log());
+		Assert.True(GameHarness.Run<DRGetUserHomeNetworkCtrl>(DRConstant.ECommunicationType.GetUserHome, (c, e) => c.Init(e)), GameHarness.Log());
 		bool initialized = false;
 		GameObject host = new GameObject("DataInitializer");
 		host.AddComponent<GameHarness.CoroutineHost>().StartCoroutine(DRDataManager.Instance.InitializeThreaded(() => initialized = true));
