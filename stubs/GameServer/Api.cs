@@ -461,7 +461,7 @@ namespace GameServer
 			JsonArray grid = new JsonArray();
 			foreach (string w in waves) {
 				grid.Add(new JsonObject { ["wave_id"] = long.Parse(w),
-					["drop_enemies"] = new JsonArray(enemies.Where(e => e["wave_id"] == w).Select(e => (JsonNode)new JsonObject { ["drop"] = e["drop_unit"] != "0", ["wave_enemy_id"] = long.Parse(e["id"]), ["doping"] = false }).ToArray()),
+					["drop_enemies"] = new JsonArray(enemies.Where(e => e["wave_id"] == w).Select(e => (JsonNode)new JsonObject { ["drop"] = e["drop_unit"] != "0", ["wave_enemy_id"] = long.Parse(e["id"]), ["doping"] = "" }).ToArray()),
 					["drop_equipments"] = new JsonArray(), ["drop_items"] = new JsonArray() });
 			}
 			Dictionary<string, object> record = u["user_unit_records"].Rows.FirstOrDefault();
