@@ -93,7 +93,7 @@ public class DRDatabaseManager
         return reader;
     }
     /// <summary>
-    /// values are bound to @p0, @p1 ... in the statement.
+    /// Runs a query with its values bound to @p0, @p1 ... in the statement.
     /// </summary>
     public SqliteDataReader ExecuteQuery(string commandStatement, params object[] values)
     {
