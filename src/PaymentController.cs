@@ -68,8 +68,6 @@ public class PaymentController : NetworkBase
 
 	protected bool isBackgroundQueryInventory = false;
 
-	protected bool IsBackground { get; private set; }
-
 	List<string> ProductIDs = new List<string>();
 
 	WWW www;
@@ -104,7 +102,6 @@ public class PaymentController : NetworkBase
 
 	public void Init(bool isBackground)
 	{
-		IsBackground = isBackground;
 		connectionErrorMessage = string.Empty;
 	}
 
