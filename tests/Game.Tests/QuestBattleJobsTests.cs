@@ -11,11 +11,6 @@ using Xunit;
 /// </summary>
 public class QuestBattleJobsTests
 {
-	static GameServer.User ServerUser
-	{
-		get { return GameHarness.Server.State.Users.First(u => u.Id == DRDataManager.Instance.UserManager.Player.ID); }
-	}
-
 	/// <summary>Starts a controller as the screens do and runs frames until its success callback.</summary>
 	static void Run<T>(DRConstant.ECommunicationType type, Action<T, Action> init) where T : NetworkBase
 	{
@@ -48,7 +43,7 @@ public class QuestBattleJobsTests
 		Run<DRPutQuestPrepareNetworkCtrl>(DRConstant.ECommunicationType.PutQuestPrepare, (c, done) => {
 			DRNetworkEventQuestResume e = new DRNetworkEventQuestResume();
 			e.OnSuccess = () => done();
-			c.Init(e, helper.Id, DRUtility.Data.GetIDFromCsv(leader), DRTemporaryGameData.DRHelperSelectData.SelectPlayerUnitData.UnitBase.ID, questId, ServerUser.Get("current_user_party_id"), false, 0);
+			c.Init(e, helper.Id, DRUtility.Data.GetIDFromCsv(leader), DRTemporaryGameData.DRHelperSelectData.SelectPlayerUnitData.UnitBase.ID, questId, GameHarness.Me.Get("current_user_party_id"), false, 0);
 		});
 	}
 
@@ -78,8 +73,8 @@ public class QuestBattleJobsTests
 	public void StaminaRecoveryWithStonesRefillsStamina()
 	{
 		GameHarness.LogIn();
-		ServerUser.Set("stamina", 3L);
-		long stones = ServerUser.Get("magic_stone_amount");
+		GameHarness.Me.Set("stamina", 3L);
+		long stones = GameHarness.Me.Get("magic_stone_amount");
 
 		Run<DRPutUserStaminaRecoverNetworkCtrl>(DRConstant.ECommunicationType.PutUserStaminaRecover, (c, done) => c.Init(Event(done)));
 
@@ -88,18 +83,18 @@ public class QuestBattleJobsTests
 		Assert.Equal(stones - 5, DRDataManager.Instance.EconomyManager.MagicStones);
 
 		// With no stone on the client the screen's own check sends nothing after "Yes", though the server would pay.
-		ServerUser.Set("stamina", 3L);
-		ServerUser.Set("magic_stone_amount", 0L);
-		DRDataManager.Instance.UserManager.ReplacePlayerRecord(ServerUser.Csv);
+		GameHarness.Me.Set("stamina", 3L);
+		GameHarness.Me.Set("magic_stone_amount", 0L);
+		DRDataManager.Instance.UserManager.ReplacePlayerRecord(GameHarness.Me.Csv);
 		DRDataManager.Instance.EconomyManager.ResetCurrencyParameters();
-		ServerUser.Set("magic_stone_amount", stones);
+		GameHarness.Me.Set("magic_stone_amount", stones);
 		DRStaminaRecoveryPopUpButton button = new GameObject("StaminaRecovery").AddComponent<DRStaminaRecoveryPopUpButton>();
 		typeof(DRStaminaRecoveryPopUpButton).GetField("PushButtonYesNo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
 			.SetValue(button, DRStaminaRecoveryPopUpButton.EMSPopUpPushButtonYesNo.Yes);
 		button.OnCloseStaminaPopUp();
 		GameHarness.RunUntil(() => false, 60);
-		Assert.Equal(3L, ServerUser.Get("stamina"));
-		DRDataManager.Instance.UserManager.ReplacePlayerRecord(ServerUser.Csv);
+		Assert.Equal(3L, GameHarness.Me.Get("stamina"));
+		DRDataManager.Instance.UserManager.ReplacePlayerRecord(GameHarness.Me.Csv);
 		DRDataManager.Instance.EconomyManager.ResetCurrencyParameters();
 		UnityEngine.Object.Destroy(button.gameObject);
 	}
@@ -109,7 +104,7 @@ public class QuestBattleJobsTests
 	public void SortieContinueAndClearFollowTheServer()
 	{
 		GameHarness.LogIn();
-		ServerUser.Set("stamina", 50L);
+		GameHarness.Me.Set("stamina", 50L);
 		Prepare(1);
 		Assert.Equal(45, DRDataManager.Instance.UserManager.Player.Stamina);
 		Assert.Equal(1, DRDataManager.Instance.QuestManager.PlayerCurrentQuest.Quest.ID);
@@ -133,7 +128,7 @@ public class QuestBattleJobsTests
 	public void RetireReportsAFailedResult()
 	{
 		GameHarness.LogIn();
-		ServerUser.Set("stamina", 50L);
+		GameHarness.Me.Set("stamina", 50L);
 		Prepare(1);
 		long gold = DRDataManager.Instance.EconomyManager.Gold;
 		int clears = DRDataManager.Instance.QuestManager.GetQuest(1).ClearCount;
@@ -143,7 +138,7 @@ public class QuestBattleJobsTests
 		Assert.Equal(gold, DRDataManager.Instance.EconomyManager.Gold);
 		Assert.Equal(clears, DRDataManager.Instance.QuestManager.GetQuest(1).ClearCount);
 		Assert.False(DRPlayerPrefs.HasKey("LastQuestUserPartyId"));
-		Assert.Null(ServerUser["user_parties"].Find(ServerUser.Get("current_user_party_id"))["sortie_status"]);
+		Assert.Null(GameHarness.Me["user_parties"].Find(GameHarness.Me.Get("current_user_party_id"))["sortie_status"]);
 	}
 
 	/// <summary>J24: a cleared gate quest leaves the party out until its return time; forcing it back costs gold and frees it.</summary>
@@ -151,8 +146,8 @@ public class QuestBattleJobsTests
 	public void GatePartyIsForcedBackWithItsPossessions()
 	{
 		GameHarness.LogIn();
-		ServerUser.Set("stamina", 50L);
-		long partyId = ServerUser.Get("current_user_party_id");
+		GameHarness.Me.Set("stamina", 50L);
+		long partyId = GameHarness.Me.Get("current_user_party_id");
 		Prepare(3);
 		Run<DRPutQuestResultNetworkCtrl>(DRConstant.ECommunicationType.PutQuestResult, (c, done) =>
 			c.Init(3, 300, 60L, new long[0], DRPutQuestResultNetworkCtrl.ResultType.Clear, new List<DRBattleDropData.GetBattleDropInfo>(), new List<DRDataBattleItemManager.FormationItem>(), Event(done)));
@@ -178,10 +173,10 @@ public class QuestBattleJobsTests
 		GameHarness.LogIn();
 		GameServer.GameState s = GameHarness.Server.State;
 		// What the player holds now (other tests add items and materials).
-		Func<string, string, long> held = (table, key) => { Dictionary<string, object> r = ServerUser[table].FindBy(key, 1L); return r == null ? 0 : Convert.ToInt64(r["amount"]); };
+		Func<string, string, long> held = (table, key) => { Dictionary<string, object> r = GameHarness.Me[table].FindBy(key, 1L); return r == null ? 0 : Convert.ToInt64(r["amount"]); };
 		long items = held("user_battle_items", "battle_item_id"), materials = held("user_battle_item_materials", "battle_item_material_id");
-		long recipe = s.Add(ServerUser, "user_battle_item_recipes", "user_id", ServerUser.Id, "battle_item_recipe_id", 1L, "status", 1L);
-		s.AddAmount(ServerUser, "user_battle_item_materials", "battle_item_material_id", 1L, 5L);
+		long recipe = s.Add(GameHarness.Me, "user_battle_item_recipes", "user_id", GameHarness.Me.Id, "battle_item_recipe_id", 1L, "status", 1L);
+		s.AddAmount(GameHarness.Me, "user_battle_item_materials", "battle_item_material_id", 1L, 5L);
 
 		Run<DRPostUserBattleItemNetworkCtrl>(DRConstant.ECommunicationType.PostUserBattleItem, (c, done) => c.Init(recipe, 2, Event(done)));
 
@@ -198,7 +193,7 @@ public class QuestBattleJobsTests
 		GameHarness.LogIn();
 		GameHarness.CommonSystemUI();
 		TutorialRoutingJobsTests.Gpgs();
-		ServerUser.Set("stamina", 50L);
+		GameHarness.Me.Set("stamina", 50L);
 		Prepare(1);
 		// The title chain's GET user brings the finished tutorial into the database the loading screen reads.
 		Run<DRGetUserHomeNetworkCtrl>(DRConstant.ECommunicationType.GetUserHome, (c, done) => c.Init(Event(done)));
@@ -228,11 +223,11 @@ public class QuestBattleJobsTests
 	public void BattleItemsUsedFromTheFormationAreDisposed()
 	{
 		GameHarness.LogIn();
-		GameHarness.Server.State.AddAmount(ServerUser, "user_battle_items", "battle_item_id", 1L, 0L);
-		Dictionary<string, object> row = ServerUser["user_battle_items"].FindBy("battle_item_id", 1L);
+		GameHarness.Server.State.AddAmount(GameHarness.Me, "user_battle_items", "battle_item_id", 1L, 0L);
+		Dictionary<string, object> row = GameHarness.Me["user_battle_items"].FindBy("battle_item_id", 1L);
 		row["amount"] = 4L;
 		DRDataBattleItemManager items = DRDataManager.Instance.BattleItemManager;
-		items.ReplaceRecord("user_battle_items", ServerUser["user_battle_items"].Csv(row));
+		items.ReplaceRecord("user_battle_items", GameHarness.Me["user_battle_items"].Csv(row));
 		DRDataBattleItemManager.FormationItem[] formation = new DRDataBattleItemManager.FormationItem[DRConstant.BattleItemFormationCount];
 		formation[0] = new DRDataBattleItemManager.FormationItem(1, 9);
 		items.SaveItemFormation(formation);

@@ -11,7 +11,6 @@ using Xunit;
 /// </summary>
 public class UnitsShopJobsTests
 {
-	static GameServer.User User { get { return GameHarness.Server.State.Users.First(u => u.Uuid == GameHarness.UserId); } }
 	static DRDataManager Data { get { return DRDataManager.Instance; } }
 
 	/// <summary>Logs in with the tutorial finished (the calls below are refused or simulated before it).</summary>
@@ -25,17 +24,17 @@ public class UnitsShopJobsTests
 	/// <summary>Gives back the currencies a test spent, as a users row in a reply would, for the tests that follow.</summary>
 	static void Refill()
 	{
-		User.Set("magic_stone_amount", 30L);
-		User.Set("friend_point", 1000L);
-		Data.UserManager.ReplacePlayerRecord(User.Csv);
+		GameHarness.Me.Set("magic_stone_amount", 30L);
+		GameHarness.Me.Set("friend_point", 1000L);
+		Data.UserManager.ReplacePlayerRecord(GameHarness.Me.Csv);
 		Data.EconomyManager.ResetCurrencyParameters();
 	}
 
 	/// <summary>A new unit on the server, handed to the client as a server reply hands it.</summary>
 	static DRDataPlayerUnitInstance NewUnit(long unitId)
 	{
-		long id = GameHarness.Server.State.AddUnit(User, unitId);
-		Data.UnitManager.ReplacePlayerUnitRecord(User["user_units"].Csv(User["user_units"].Find(id)));
+		long id = GameHarness.Server.State.AddUnit(GameHarness.Me, unitId);
+		Data.UnitManager.ReplacePlayerUnitRecord(GameHarness.Me["user_units"].Csv(GameHarness.Me["user_units"].Find(id)));
 		return Data.UnitManager.GetPlayerUnitOwned(id);
 	}
 
@@ -108,8 +107,8 @@ public class UnitsShopJobsTests
 	{
 		Ready();
 		DRDataPlayerUnitInstance low = NewUnit(1001), high = NewUnit(1001);
-		User["user_units"].Find(high.ID)["level"] = 9L;
-		Data.UnitManager.ReplacePlayerUnitRecord(User["user_units"].Csv(User["user_units"].Find(high.ID)));
+		GameHarness.Me["user_units"].Find(high.ID)["level"] = 9L;
+		Data.UnitManager.ReplacePlayerUnitRecord(GameHarness.Me["user_units"].Csv(GameHarness.Me["user_units"].Find(high.ID)));
 		Dictionary<long, bool> filter;
 		foreach (DRSortUtility.ListOrderTypeID order in new[] { DRSortUtility.ListOrderTypeID.DescendingOrder, DRSortUtility.ListOrderTypeID.AscendingOrder }) {
 			List<DRDataPlayerUnitInstance> list = new List<DRDataPlayerUnitInstance> { Data.UnitManager.GetPlayerUnitOwned(low.ID), Data.UnitManager.GetPlayerUnitOwned(high.ID) };
@@ -125,7 +124,7 @@ public class UnitsShopJobsTests
 	{
 		Ready();
 		DRDataPlayerUnitInstance a = NewUnit(1001), b = NewUnit(1002);
-		long gold = User.Get("gold_amount");
+		long gold = GameHarness.Me.Get("gold_amount");
 		bool done = false;
 		Start<DRDeleteUnitNetworkCtrl>(DRConstant.ECommunicationType.DeleteUnit).Init(new List<long> { a.ID, b.ID }, Done(() => done = true));
 		Run(() => done);
@@ -176,8 +175,8 @@ public class UnitsShopJobsTests
 	{
 		Ready();
 		DRDataPlayerUnitInstance unit = NewUnit(1001);
-		User["user_units"].Find(unit.ID)["level"] = (long)unit.LevelMax;
-		Data.UnitManager.ReplacePlayerUnitRecord(User["user_units"].Csv(User["user_units"].Find(unit.ID)));
+		GameHarness.Me["user_units"].Find(unit.ID)["level"] = (long)unit.LevelMax;
+		Data.UnitManager.ReplacePlayerUnitRecord(GameHarness.Me["user_units"].Csv(GameHarness.Me["user_units"].Find(unit.ID)));
 		// The list's icon, inactive as the list keeps it until shown, holding the unit as SetUpUnitData sets it.
 		GameObject host = new GameObject("UnitIcon");
 		host.SetActive(false);
@@ -203,7 +202,7 @@ public class UnitsShopJobsTests
 	{
 		Ready();
 		DRDataPlayerUnitInstance a = NewUnit(1001), b = NewUnit(1002), support = NewUnit(1001);
-		long party = User.Get("current_user_party_id");
+		long party = GameHarness.Me.Get("current_user_party_id");
 		bool done = false;
 		DRPutUserPartyNetworkCtrl ctrl = Start<DRPutUserPartyNetworkCtrl>(DRConstant.ECommunicationType.PutUserParty);
 		ctrl.SetPartyInfo(party, new List<long> { b.ID, a.ID });
@@ -222,8 +221,8 @@ public class UnitsShopJobsTests
 	{
 		Ready();
 		DRDataPlayerUnitInstance unit = NewUnit(1001);
-		long equipment = GameHarness.Server.State.AddEquipment(User, 1);
-		Data.EquipmentManager.ReplaceUserEquipments(User["user_equipments"].Csv(User["user_equipments"].Find(equipment)), true);
+		long equipment = GameHarness.Server.State.AddEquipment(GameHarness.Me, 1);
+		Data.EquipmentManager.ReplaceUserEquipments(GameHarness.Me["user_equipments"].Csv(GameHarness.Me["user_equipments"].Find(equipment)), true);
 		DRDataPlayerUnitInstance equipped = null;
 		DRNetworkEvent<DRDataPlayerUnitInstance> e = new DRNetworkEvent<DRDataPlayerUnitInstance>();
 		e.OnSuccess = r => equipped = r;
@@ -231,8 +230,8 @@ public class UnitsShopJobsTests
 		Run(() => equipped != null);
 		Assert.Equal(equipment, Data.UnitManager.GetPlayerUnitOwned(unit.ID).UserEquipment.ID);
 
-		long other = GameHarness.Server.State.AddEquipment(User, 1);
-		Data.EquipmentManager.ReplaceUserEquipments(User["user_equipments"].Csv(User["user_equipments"].Find(other)), true);
+		long other = GameHarness.Server.State.AddEquipment(GameHarness.Me, 1);
+		Data.EquipmentManager.ReplaceUserEquipments(GameHarness.Me["user_equipments"].Csv(GameHarness.Me["user_equipments"].Find(other)), true);
 		bool sold = false;
 		Start<DRDeleteEquipmentNetworkCtrl>(DRConstant.ECommunicationType.DeleteEquipment).Init(new List<long> { other }, Done(() => sold = true));
 		Run(() => sold);
@@ -246,7 +245,7 @@ public class UnitsShopJobsTests
 		Ready();
 		OpenShop();
 		DRDataShopProduct product = Data.EconomyManager.ProductExpansionUnitsDict[EPlatformType.Android];
-		User.Set("magic_stone_amount", 5L);
+		GameHarness.Me.Set("magic_stone_amount", 5L);
 		int max = Data.UnitManager.UnitCountMyMax;
 		bool done = false;
 		Start<DRPostShopExchangeNetworkCtrl>(DRConstant.ECommunicationType.PostShopExchange).Init(product.ID, GARVONO.JALMEVIODataObject.fullPrinevoPurchaseRate, Done(() => done = true));
@@ -270,9 +269,9 @@ public class UnitsShopJobsTests
 	public void PaidFriendAndTicketDrawsAddUnits()
 	{
 		Ready();
-		User.Set("magic_stone_amount", 5L);
-		User.Set("friend_point", 200L);
-		GameHarness.Server.State.Grant(User, 1003, 1, 1);
+		GameHarness.Me.Set("magic_stone_amount", 5L);
+		GameHarness.Me.Set("friend_point", 200L);
+		GameHarness.Server.State.Grant(GameHarness.Me, 1003, 1, 1);
 		DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaTableData = Data.EconomyManager.GetGachaTable(2);
 		DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaConsumeType = EGachaConsumptionAmountConsumeType.MagicStone;
 		foreach (DRGachaCommunicationBase draw in new DRGachaCommunicationBase[] { new DRRareGachaCommunication(1),
@@ -286,7 +285,7 @@ public class UnitsShopJobsTests
 		}
 		Assert.Equal(0, Data.EconomyManager.MagicStones);
 		Assert.Equal(0, Data.EconomyManager.FriendPoints);
-		Assert.Equal(0L, Convert.ToInt64(User["user_tickets"].FindBy("ticket_id", 1L)["amount"]));
+		Assert.Equal(0L, Convert.ToInt64(GameHarness.Me["user_tickets"].FindBy("ticket_id", 1L)["amount"]));
 		Refill();
 	}
 
@@ -295,8 +294,8 @@ public class UnitsShopJobsTests
 	public void FragmentAndRingExchangesAndFriendPointCharge()
 	{
 		Ready();
-		User.Set("fragment_soul_amount", 1L);
-		User.Set("ring_amount", 1L);
+		GameHarness.Me.Set("fragment_soul_amount", 1L);
+		GameHarness.Me.Set("ring_amount", 1L);
 		List<DRDataPresent> souls = null, rings = null;
 		DRNetworkEvent<List<DRDataPresent>> e = new DRNetworkEvent<List<DRDataPresent>>();
 		e.OnSuccess = r => souls = r;
@@ -354,7 +353,7 @@ public class UnitsShopJobsTests
 	{
 		Ready();
 		DRBGCommunicationManager manager = Background();
-		User.Set("magic_stone_amount", 5L);
+		GameHarness.Me.Set("magic_stone_amount", 5L);
 		long transaction = GameHarness.Server.State.NextId();
 		GameHarness.Server.State.Transactions[transaction.ToString()] = 2;
 		int max = Data.UnitManager.UnitCountMyMax;
