@@ -108,22 +108,24 @@ public class DRResourceDownloadManager : MonoBehaviour
     }
     /// <summary>
     /// Internal downloads retry silently through Next. Otherwise the pop-up's retry button calls
-    /// Retry. The failed entry stays in CurrentDLDictionary, so Next does not start it again while
-    /// it remains there.
+    /// Retry. The failed entry leaves CurrentDLDictionary and stays in WaitDownloads, so Next starts
+    /// it again.
     /// </summary>
     private void OnFailedDownload(DRConstant.EDownloadResultType failType, string dlFilePath)
     {
+        DRDLData dlData = null;
+        if (CurrentDLDictionary.TryGetValue(dlFilePath, out dlData))
+        {
+            CurrentDLDictionary.Remove(dlFilePath);
+        }
+
         if (IsInternalDownload)
         {
             Retry();
         }
-        else
+        else if (dlData != null)
         {
-            DRDLData dlData = null;
-            if (CurrentDLDictionary.TryGetValue(dlFilePath, out dlData))
-            {
-                CreateErrorPopUp(failType, dlData.DLFilePath);
-            }
+            CreateErrorPopUp(failType, dlData.DLFilePath);
         }
     }
 

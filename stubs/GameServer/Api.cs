@@ -60,8 +60,8 @@ namespace GameServer
 			case "get masters/data_version":
 				return ApiResult.Ok(new JsonObject { ["data_version"] = s.Masters.DataVersions() });
 			case "get resource/manifest":
-				// Save path → download path of every resource; the stand-in ships no resources.
-				return ApiResult.Ok(new JsonObject());
+				// Save path → download path of every resource.
+				return ApiResult.Ok(s.Resources.Manifest());
 			case "get advertisements/banners":
 				return ApiResult.Ok(new JsonObject { ["banner_data"] = new JsonArray(), ["show_ad"] = false });
 

@@ -123,6 +123,8 @@ namespace GameServer
 		};
 
 		public readonly Masters Masters;
+		/// <summary>The resource server's files (a test may point it at another folder).</summary>
+		public readonly ResourceFiles Resources = new ResourceFiles(System.IO.Path.Combine(AppContext.BaseDirectory, "CustomAssets"));
 		public readonly List<Account> Accounts = new List<Account>();
 		public readonly List<User> Users = new List<User>();
 		readonly Dictionary<string, User> _sessions = new Dictionary<string, User>();

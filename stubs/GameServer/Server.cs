@@ -191,8 +191,11 @@ namespace GameServer
 		static void Write(Stream s, Reply reply)
 		{
 			StringBuilder h = new StringBuilder();
-			h.Append("HTTP/1.1 ").Append(reply.Status).Append(reply.Status == 200 ? " OK" : " Not Found").Append("\r\n");
+			h.Append("HTTP/1.1 ").Append(reply.Status).Append(reply.Status == 200 ? " OK" : reply.Status == 206 ? " Partial Content" : " Not Found").Append("\r\n");
 			h.Append("Content-Type: ").Append(reply.ContentType).Append("\r\n");
+			if (reply.ContentRange != null) {
+				h.Append("Content-Range: ").Append(reply.ContentRange).Append("\r\n");
+			}
 			if (reply.Gzip) {
 				h.Append("Content-Encoding: gzip\r\n");
 			}
@@ -210,6 +213,9 @@ namespace GameServer
 			string path = req.Path;
 			if (path.StartsWith("/api/") || path == "/system/status") {
 				return SignIn.Handle(State, req);
+			}
+			if (path.StartsWith("/custom_assets/")) {
+				return State.Resources.Serve(req);
 			}
 			if (path == "/ops/heartbeat") {
 				return Reply.Text("OK");
@@ -353,6 +359,7 @@ namespace GameServer
 	{
 		public int Status = 200;
 		public string ContentType = "application/json";
+		public string ContentRange;
 		public byte[] Body;
 		public bool Gzip;
 

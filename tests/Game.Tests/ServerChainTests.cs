@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using DRData;
+using UnityEngine;
 using Xunit;
 
 public class ServerChainTests
@@ -33,5 +36,79 @@ public class ServerChainTests
 		Assert.Equal(8, quest.StaminaRequired);
 		Assert.Same(data.QuestManager.GetQuest(1), quest.PreviousQuest);
 		Assert.NotEmpty(DRDatabaseManager.Instance.ExecuteScalar("SELECT value FROM settings WHERE key = 'secret_question'").ToString());
+	}
+
+	/// <summary>
+	/// J7 as the title chain and the loading screen run it: the resources the manifest lists are downloaded
+	/// (the zip extracted under Contents/a, the bin saved as it is) and Manif.dat written, with the master that
+	/// changed; started again (Manif.dat read back), nothing is downloaded; a file changed on the server is
+	/// listed again, and while it is missing there its download takes the error popup, whose retry fetches it.
+	/// </summary>
+	[Fact]
+	public void LoadingScreenDownloadsTheResourcesOnceAndChangedOnesAgain()
+	{
+		GameHarness.LogIn();
+		GameHarness.CommonSystemUI();
+		TutorialRoutingJobsTests.Gpgs();
+		GameServer.ResourceFiles resources = GameHarness.Server.State.Resources;
+		string shipped = resources.Folder, folder = Path.Combine(GameHarness.DataPath, "server-assets"), contents = SysGame.File.FileContentPath;
+		foreach (string file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories)) {
+			Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(folder, Path.GetRelativePath(shipped, file))));
+			File.Copy(file, Path.Combine(folder, Path.GetRelativePath(shipped, file)), true);
+		}
+		string bin = "a/texture/tips/tex_tips_0003.bin";
+		try {
+			resources.Folder = folder;
+			// A terminal that has no resources yet, and one master older than the server's.
+			File.Delete(contents + "Manif.dat");
+			if (Directory.Exists(contents + "a/texture/tips")) {
+				Directory.Delete(contents + "a/texture/tips", true);
+			}
+			DRTemporaryGameData.ResourceManifestInfo.SavedFileDict = null;
+			Dictionary<string, string> times = DRUtility.Data.PlayerPrefsReadDictionary(',', ';', "MasterDataUpdateTimes");
+			times.Remove("quests");
+			DRUtility.Data.PlayerPrefsWriteDictionary(times, ',', ';', "MasterDataUpdateTimes");
+
+			TitleHomeJobsTests.RunTitleChain();
+			Assert.Contains("quests", DRTemporaryGameData.DownloadData.MasterTableNames);
+			GameObject screen = TutorialRoutingJobsTests.LoadingScreen();
+			Assert.True(GameHarness.RunUntil(() => DRTemporaryGameData.DownloadData.MasterTableNames == null), GameHarness.Log());
+			UnityEngine.Object.Destroy(screen);
+			Assert.True(File.Exists(contents + "a/texture/tips/tex_tips_0001.bin") && File.Exists(contents + "a/texture/tips/tex_tips_0002.bin"));
+			Assert.Equal(File.ReadAllBytes(folder + "/" + bin), File.ReadAllBytes(contents + bin));
+			Assert.Contains("quests", DRUtility.Data.PlayerPrefsReadDictionary(',', ';', "MasterDataUpdateTimes").Keys);
+
+			// Started again: Manif.dat holds every download path, so nothing is listed.
+			DRTemporaryGameData.ResourceManifestInfo.SavedFileDict = null;
+			TitleHomeJobsTests.RunTitleChain();
+			Assert.Empty(DRResourceUpdateCheck.Instance.ShouldDLPaths);
+			Assert.Equal(resources.Manifest().Select(p => p.Key + " " + p.Value), DRTemporaryGameData.ResourceManifestInfo.SavedFileDict.Select(p => p.Key + " " + p.Value).OrderBy(l => l, StringComparer.Ordinal));
+
+			// Changed on the server, then missing there while the loading screen fetches it.
+			File.WriteAllBytes(folder + "/" + bin, new byte[] { 0, 0 });
+			TitleHomeJobsTests.RunTitleChain();
+			Assert.Equal(new[] { bin }, DRResourceUpdateCheck.Instance.ShouldDLPaths.Keys);
+			File.Move(folder + "/" + bin, folder + ".gone");
+			GameObject popUps = new GameObject("CommunicationPopUps");
+			DRCommunicationPopUpUtility utility = popUps.AddComponent<DRCommunicationPopUpUtility>();
+			utility.RefCommonErrorPopUpObj = new GameObject("CommonErrorPopUp");
+			utility.RefCommonErrorPopUpObj.AddComponent<UIPanel>();
+			utility.RefCommonErrorPopUpObj.AddComponent<DRCommonErrorPopUpWindow>().ErrorMessageLabel = utility.RefCommonErrorPopUpObj.AddComponent<UILabel>();
+			screen = TutorialRoutingJobsTests.LoadingScreen();
+			Func<DRCommonErrorPopUpWindow> popUp = () => popUps.GetComponentInChildren<DRCommonErrorPopUpWindow>(true);
+			Assert.True(GameHarness.RunUntil(() => popUp() != null), GameHarness.Log());
+			// The code of a texture file outside zip/ that the server refused (6: FailDownloadServerDataReceive).
+			Assert.Equal(DRNetworkUtility.Error.GetErrorMessageWithErrorCode(Localization.Get("Communication_Error_Retry_Description"), 13506), popUp().ErrorMessageLabel.text);
+
+			File.Move(folder + ".gone", folder + "/" + bin);
+			((DRCommonPopUpFrameBase.Settings)popUp().Settings).OnClickDelegate(null, DRCommonPopUpUIBase.EButtonType.Button1);
+			Assert.True(GameHarness.RunUntil(() => DRTemporaryGameData.DownloadData.MasterTableNames == null), GameHarness.Log());
+			Assert.Equal(new byte[] { 0, 0 }, File.ReadAllBytes(contents + bin));
+			UnityEngine.Object.Destroy(screen);
+			UnityEngine.Object.Destroy(popUps);
+			UnityEngine.Object.Destroy(utility.RefCommonErrorPopUpObj);
+		} finally {
+			resources.Folder = shipped;
+		}
 	}
 }

@@ -184,7 +184,7 @@ public class TitleHomeJobsTests
 		Assert.Equal(new[] { "quests", "units" }, DRTemporaryGameData.DownloadData.MasterTableNames.OrderBy(n => n).ToArray());
 	}
 
-	static void RunTitleChain()
+	internal static void RunTitleChain()
 	{
 		bool finished = false, failed = false;
 		new DRPreResourceDownloadSceneCommunication(() => finished = true, () => failed = true);
