@@ -50,11 +50,19 @@ namespace GameServer
 				return ApiResult.Ok(new JsonObject { ["endpoint_app_host"] = host, ["endpoint_resource_host"] = host, ["endpoint_masters_host"] = host });
 			}
 			case "get unauthenticateds/secret_question":
-				return ApiResult.Ok(new JsonObject { ["secret_question"] = "" });
+				// The questions the settings hand out, id to text.
+				return ApiResult.Ok(new JsonObject { ["secret_question"] = s.Masters.Rows("settings").First(r => r["key"] == "secret_question")["value"] });
 			case "get settings":
 				return ApiResult.Ok(new JsonObject { ["settings"] = s.Masters.Text("settings") }, new JsonObject { ["displayed_at"] = GameState.Now() });
-			case "put user/information":
+			case "put user/information": {
+				// The client sends its User-Agent: "name/version (platform; os; device; device id)".
+				Match agent = Regex.Match(req.Header("User-Agent") ?? "", @"^[^/]*/(\S*) \(.*; ([^;]*)\)$");
+				if (agent.Success) {
+					u.Set("app_version", agent.Groups[1].Value);
+					u.Set("device_id", agent.Groups[2].Value);
+				}
 				return ApiResult.Nothing();
+			}
 			case "get user":
 				return ApiResult.Ok(UserHome(s, u));
 			case "get masters/data_version":
@@ -63,7 +71,9 @@ namespace GameServer
 				// Save path → download path of every resource; the stand-in ships no resources.
 				return ApiResult.Ok(new JsonObject());
 			case "get advertisements/banners":
-				return ApiResult.Ok(new JsonObject { ["banner_data"] = new JsonArray(), ["show_ad"] = false });
+				// The images are served under custom_assets/ (Server.cs).
+				return ApiResult.Ok(new JsonObject { ["banner_data"] = new JsonArray(s.Masters.Rows("banners").Select(r => (JsonNode)new JsonObject { ["url"] = r["url"], ["resource_path"] = r["resource_path"] }).ToArray()),
+					["show_ad"] = false });
 
 			// --- Tutorial ---
 			case "put tutorial/progress": {
@@ -255,19 +265,15 @@ namespace GameServer
 			return new JsonArray(ids.Select(i => t.Find(i)).Where(r => r != null).Select(r => (JsonNode)t.Csv(r)).ToArray());
 		}
 
-		/// <summary>GET user: every user_* table of the user, and the friends around it.</summary>
+		/// <summary>GET user: the day's login bonuses, every user_* table of the user, and the friends around it.</summary>
 		static JsonObject UserHome(GameState s, User u)
 		{
+			JsonObject daily = HomeApi.DailyLogin(s, u);
 			JsonObject d = new JsonObject {
 				["user"] = u.Csv,
-				["assist_count_friend_only"] = 0,
-				["assist_count_without_friend"] = 0,
 				["sub_quest_request_remain_times"] = 0,
 				["leader_unit"] = s.LeaderUnit(u),
 				["user_friend_requests"] = new JsonObject { ["requesting"] = new JsonArray() },
-				["total_login_count"] = 1,
-				["login_board_bonus_receive"] = false,
-				["login_total_bonus_receive"] = false,
 				["user_tutorial"] = u["user_tutorials"].Csv(u["user_tutorials"].Rows[0]),
 				["user_quest_events"] = new JsonArray(),
 				["invited_flag"] = false,
@@ -291,6 +297,9 @@ namespace GameServer
 				"user_quest_group_special_points", "user_support_slot_units", "user_battle_items", "user_battle_item_materials", "user_battle_item_recipes",
 				"user_fragment_soul_exchange_rewards", "user_ring_exchange_rewards", "user_shop_item_set_bonuses" }) {
 				d[t] = u[t].CsvAll();
+			}
+			foreach (KeyValuePair<string, JsonNode> field in daily) {
+				d[field.Key] = field.Value.DeepClone();
 			}
 			return d;
 		}
@@ -451,6 +460,14 @@ namespace GameServer
 			if (uq == null) {
 				s.Add(u, "user_quests", "user_id", u.Id, "quest_id", questId, "clear_count", 0L, "best_record", 0L);
 				uq = u["user_quests"].FindBy("quest_id", questId);
+			}
+			User helper = b["assist_user_id"] == null ? null : s.FindUser((long)(double)b["assist_user_id"]);
+			if (helper != null && helper != u) {
+				if (helper["user_friends"].FindBy("friend_user_id", u.Id) != null) {
+					helper.AssistedByFriends++;
+				} else {
+					helper.AssistedByOthers++;
+				}
 			}
 			long partyId = b["user_party_id"] == null ? u.Get("current_user_party_id") : (long)(double)b["user_party_id"];
 			Dictionary<string, object> party = u["user_parties"].Find(partyId) ?? u["user_parties"].Rows[0];

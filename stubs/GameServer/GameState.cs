@@ -58,6 +58,11 @@ namespace GameServer
 		public long Id;
 		public string Uuid;
 		public readonly Dictionary<string, Table> Tables = new Dictionary<string, Table>();
+		/// <summary>Days logged in (total_login_count) and when the last of them was counted.</summary>
+		public long LoginCount = 1;
+		public DateTime LastLogin = DateTime.Now;
+		/// <summary>Sorties that took this user as helper since its last GET user, by friends and by others.</summary>
+		public long AssistedByFriends, AssistedByOthers;
 
 		public Table this[string table] { get { return Tables[table]; } }
 

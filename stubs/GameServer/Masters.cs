@@ -19,7 +19,7 @@ namespace GameServer
 		public const string UpdatedAt = "2024-01-01 00:00:00";
 
 		/// <summary>Tables that come from another call than masters?tb=.</summary>
-		static readonly string[] NotDownloaded = { "settings", "wave_enemies", "shop_items", "shop_item_sets" };
+		static readonly string[] NotDownloaded = { "settings", "wave_enemies", "shop_items", "shop_item_sets", "banners" };
 
 		readonly Dictionary<string, string> _texts = new Dictionary<string, string>();
 		readonly Dictionary<string, List<Dictionary<string, string>>> _rows = new Dictionary<string, List<Dictionary<string, string>>>();
@@ -36,7 +36,7 @@ namespace GameServer
 					string[] fields = Split(lines[i]);
 					Dictionary<string, string> row = new Dictionary<string, string>();
 					for (int c = 0; c < cols.Length; c++) {
-						row[cols[c]] = fields[c].Trim('"');
+						row[cols[c]] = fields[c].Trim('"').Replace("\"\"", "\"");
 					}
 					rows.Add(row);
 				}

@@ -1,6 +1,7 @@
 // Part of the game server stand-in: the listener on 127.0.0.1 (plain HTTP, or TLS for the https the client forces) and the protocol.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Net;
@@ -73,10 +74,17 @@ namespace GameServer
 		readonly X509Certificate2 _certificate;
 		public readonly GameState State;
 		public int Port { get; private set; }
+		/// <summary>The end of a maintenance (GAME_SERVER_MAINTENANCE, "yyyy-MM-dd HH:mm:ss"): until then every game API call answers CAE_SM.</summary>
+		public DateTime? MaintenanceEnd;
+		readonly DateTime _started = DateTime.Now;
 
 		Server(int port)
 		{
 			State = new GameState(new Masters(Path.Combine(AppContext.BaseDirectory, "Masters")));
+			DateTime end;
+			if (DateTime.TryParseExact(Environment.GetEnvironmentVariable("GAME_SERVER_MAINTENANCE"), "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out end)) {
+				MaintenanceEnd = end;
+			}
 			_certificate = CreateCertificate();
 			_listener = new TcpListener(IPAddress.Loopback, port);
 			_listener.Start();
@@ -214,6 +222,11 @@ namespace GameServer
 			if (path == "/ops/heartbeat") {
 				return Reply.Text("OK");
 			}
+			if (path.StartsWith("/custom_assets/banners/")) {
+				// The title banner images (Masters/banners.csv), from the Banners folder.
+				string file = Path.Combine(AppContext.BaseDirectory, "Banners", Path.GetFileName(path));
+				return File.Exists(file) ? new Reply { ContentType = "application/octet-stream", Body = File.ReadAllBytes(file) } : Reply.NotFound();
+			}
 			if (path == "/masters") {
 				// BuildForMaster sends neither a signature nor a session.
 				string tb;
@@ -230,6 +243,13 @@ namespace GameServer
 
 		Reply GameApi(Request req)
 		{
+			if (MaintenanceEnd > DateTime.Now) {
+				// The maintenance reply carries its period and message in data, as HttpResponse.Maintenance reads them.
+				string message = "Maintenance until " + MaintenanceEnd.Value.ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture);
+				return Encrypt(new JsonObject { ["code"] = ErrorCodes.CAE_SM, ["message"] = message, ["current_time"] = GameState.Now(), ["data"] = new JsonObject {
+					["start_time"] = _started.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture),
+					["end_time"] = MaintenanceEnd.Value.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture), ["message"] = message } }.ToJsonString(Server.JsonOptions), req);
+			}
 			Dictionary<string, string> form = req.Form();
 			string endpoint = req.Target.TrimStart('/');
 			string data = form.ContainsKey("data") ? form["data"] : "";
@@ -374,5 +394,6 @@ namespace GameServer
 		public const string AE_NE = "AE_NE";       // not enough currency
 		public const string AE_BR = "AE_BR";       // bad request
 		public const string AE_U = "AE_U";         // unknown user
+		public const string CAE_SM = "CAE_SM";     // the server is in maintenance
 	}
 }

@@ -7,13 +7,13 @@ namespace GameServer
 {
 	/// <summary>
 	/// Friend list, invite, option, profile, migration and debug tool calls; null when the call is not one of them.
-	/// The data-transfer registration (mail address, password, secret question) is kept per user.
+	/// The data-transfer registration (mail address, password, secret question and answer) is kept per user.
 	/// </summary>
 	public static class SocialApi
 	{
 		class Transfer
 		{
-			public string Mail, Password;
+			public string Mail, Password, Answer;
 			public long Question;
 		}
 
@@ -49,7 +49,8 @@ namespace GameServer
 				return ApiResult.Ok(new JsonObject { ["mail_address"] = t == null ? null : t.Mail, ["secret_question"] = t == null ? null : JsonValue.Create(t.Question) });
 			}
 			case "put user_transfer":
-				s_transfers[u] = new Transfer { Mail = (string)b["mail_address"], Password = (string)b["password"], Question = (long)(double)b["secret_question"] };
+				s_transfers[u] = new Transfer { Mail = (string)b["mail_address"], Password = (string)b["password"], Question = (long)(double)b["secret_question"],
+					Answer = (string)b["secret_question_value"] };
 				return ApiResult.Nothing();
 			case "put user/shifted": {
 				// The registered account moves to the device that sent the uuid.

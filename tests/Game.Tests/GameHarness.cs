@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Text;
 using GARVONO;
 using UnityEngine;
@@ -216,12 +217,50 @@ public static class GameHarness
 		popUps.SetActive(false);
 		DRPopUpUIManager popUpManager = popUps.AddComponent<DRPopUpUIManager>();
 		popUpManager.RefPopupRootGame = popUpManager.RefPopupRootSystem = popUpManager.RefPopupRootCommunication = popUps.transform;
+		popUpManager.PrefabPopupOriginalBox = Prefab<DRPopUpOriginalBox>().GetComponent<UIPanel>();
 		popUps.SetActive(true);
 		GameObject scroll = new GameObject("ScrollMessage");
 		scroll.AddComponent<DRBottomScrollMessageUI>().RefScrollMessageLabel = scroll.AddComponent<UILabel>();
 		GameObject analytic = new GameObject("Analytic");
 		analytic.AddComponent<GoogleAnalyticsV3>();
 		analytic.AddComponent<JALMEVIOAnalytic>().Init();
+	}
+
+	/// <summary>
+	/// A prefab as the scene data holds it: T on a root with a UIPanel, each object or component field left unset (and
+	/// those of the components made for it) a child of the root. It is an asset: only the copies Instantiate makes run.
+	/// </summary>
+	public static T Prefab<T>() where T : Component
+	{
+		GameObject root = new GameObject(typeof(T).Name);
+		root.SetActive(false);
+		root.AddComponent<UIPanel>();
+		T prefab = root.AddComponent<T>();
+		Fill(prefab, root.transform, 2);
+		Resources.Register("Prefabs/" + typeof(T).Name, root);
+		root.SetActive(true);
+		return prefab;
+	}
+
+	static void Fill(Component component, Transform root, int depth)
+	{
+		foreach (FieldInfo f in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) {
+			bool part = f.FieldType == typeof(GameObject) || (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract);
+			if (!part || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetValue(component) != null) {
+				continue;
+			}
+			GameObject child = new GameObject(f.Name);
+			child.transform.parent = root;
+			if (f.FieldType == typeof(GameObject)) {
+				f.SetValue(component, child);
+			} else {
+				Component made = child.AddComponent(f.FieldType);
+				f.SetValue(component, made);
+				if (depth > 1) {
+					Fill(made, root, depth - 1);
+				}
+			}
+		}
 	}
 
 	/// <summary>The logged-in player as the server stand-in holds it.</summary>

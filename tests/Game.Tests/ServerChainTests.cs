@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using DRData;
+using UnityEngine;
 using Xunit;
 
 public class ServerChainTests
@@ -21,6 +22,9 @@ public class ServerChainTests
 		// The name as the server holds it now (stored percent-escaped; another test may have renamed the player).
 		Assert.Equal(Uri.UnescapeDataString((string)user.Row["name"]), data.UserManager.Player.Name);
 		Assert.Equal((long)user["user_units"].Rows.Count, DRDatabaseManager.Instance.ExecuteScalar("SELECT count(*) FROM user_units WHERE user_id = " + user.Id));
+		// The user information call stored what the client's User-Agent carries.
+		Assert.EndsWith(SysGame.Config.VERSION + " (Android; " + SystemInfo.operatingSystem + "; " + SystemInfo.deviceModel + "; " + user.Row["device_id"] + ")", UserAgent.GetUserAgent());
+		Assert.Equal(SysGame.Config.VERSION, user.Row["app_version"]);
 
 		// The first unit (master 1001: attack 120) carries the Iron sword (attack 20, which equipment counts ten times).
 		long unitId = Convert.ToInt64(user["user_units"].Rows[0]["id"]);

@@ -180,14 +180,26 @@ public class SocialToolsJobsTests
 	}
 
 	/// <summary>
-	/// J45: the support mail carries the player's id and name once the server answers; data transfer registers a
-	/// mail address and password, reads them back as registered, and the transfer moves the account to this device
-	/// (a wrong password is refused).
+	/// J45, J5: the support mail carries the player's id and name once the server answers; the title's device change
+	/// support link fetches the secret questions its support popup lists; data transfer registers a mail address and
+	/// password, reads them back as registered, and the transfer moves the account to this device (a wrong password is
+	/// refused).
 	/// </summary>
 	[Fact]
 	public void SupportMailAndDataTransfer()
 	{
 		GameHarness.LogIn();
+		GameHarness.CommonSystemUI();
+		DRBootTitleModelChangeButton button = new GameObject("ModelChangeButton").AddComponent<DRBootTitleModelChangeButton>();
+		button.RefUserCertificationPopUpObj = GameHarness.Prefab<DRBootTitleModelChangePopUp>().gameObject;
+		button.RefDataMigrationSupportPopUpObj = GameHarness.Prefab<DRDataMigrationSupportPopUpWindow>().gameObject;
+		button.OnClickModelChangeButton();
+		UnityEngine.Object.FindObjectOfType<DRBootTitleModelChangePopUp>().OnSupportLinkButtonClick();
+		Assert.True(GameHarness.RunUntil(() => UnityEngine.Object.FindObjectOfType<DRDataMigrationSupportPopUpWindow>() != null, 600), GameHarness.Log());
+		Assert.Equal(DRDataManager.Instance.ParameterManager.UserParameters.SecretQuestionDict.Values.ToArray(),
+			UnityEngine.Object.FindObjectOfType<DRDataMigrationSupportPopUpWindow>().RefSecretQuestionPopUpList.items);
+		UnityEngine.Object.Destroy(button.gameObject);
+
 		SceneObject<DRSupportContactPopUp>().OnMailContactButtonClick();
 		Assert.True(GameHarness.RunUntil(() => Opened() != null && Opened().StartsWith("mailto:"), 600), GameHarness.Log());
 		Assert.Contains("User ID: " + DRDataManager.Instance.UserManager.Player.InviteCode, Opened());

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using DRData;
 using GARVONO;
 using UnityEngine;
@@ -138,17 +139,34 @@ public class TitleHomeJobsTests
 	}
 
 	/// <summary>
-	/// J5: the title's advertisement call replaces the banner list and stores the show-ad flag; the cache clear
-	/// removes the master files, their update times and the tutorial progress.
+	/// J5: the title's advertisement call replaces the banner list with the server's banner and stores the show-ad
+	/// flag; the title's banner downloads its image and opens its link; the cache clear removes the master files,
+	/// their update times and the tutorial progress.
 	/// </summary>
 	[Fact]
 	public void TitleBannersAreFetchedAndCachesCleared()
 	{
 		GameHarness.LogIn();
+		GameHarness.CommonSystemUI();
 		DRTemporaryGameData.Advertisement.Banners.Add(new DRTemporaryGameData.Advertisement.Banner("http://old", "old"));
 		Assert.True(GameHarness.Run<DRGetAdvertisementNetworkCtrl>(DRConstant.ECommunicationType.GetAdvertisement, (c, e) => c.Init(e)), GameHarness.Log());
-		Assert.Empty(DRTemporaryGameData.Advertisement.Banners);
+		DRTemporaryGameData.Advertisement.Banner banner = Assert.Single(DRTemporaryGameData.Advertisement.Banners);
 		Assert.True(PlayerPrefs.HasKey("ShowTitleAdBanner") || DRPlayerPrefs.HasKey("ShowTitleAdBanner"));
+
+		// The title's banner shows the loading image until its image is downloaded (a failed download keeps it), and opens its link.
+		Texture2D loading = new Texture2D(4, 4);
+		typeof(DRAssetBundleUtility).GetField("LoadingAdBannerTex", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(DRAssetBundleUtility.Instance, loading);
+		GameObject title = new GameObject("MutualEventBanner");
+		title.SetActive(false);
+		DRMutualEventBanner view = title.AddComponent<DRMutualEventBanner>();
+		UITexture texture = new GameObject("BannerTexture").AddComponent<UITexture>();
+		typeof(DRMutualEventBanner).GetField("RefBannerTexture", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(view, texture);
+		title.SetActive(true);
+		Assert.Same(loading, texture.mainTexture);
+		Assert.True(GameHarness.RunUntil(() => texture.mainTexture == null, 600), GameHarness.Log());
+		view.OnBannerClick();
+		Assert.Contains("Application.OpenURL: " + banner.url, GameHarness.Log());
+		UnityEngine.Object.Destroy(title);
 
 		DRPlayerPrefs.SetInt("TutorialProgress", 1);
 		Assert.NotEmpty(DRDatabaseManager.Instance.FileGetAllDatabaseFileTableNames());
@@ -209,16 +227,40 @@ public class TitleHomeJobsTests
 	}
 
 	/// <summary>
-	/// J9: a lost session (AE_LS) logs in again by itself (WWWTemplete.Login) and the call goes through.
+	/// J9: a lost session (AE_LS) logs in again by itself (WWWTemplete.Login) and the call goes through. In maintenance
+	/// (CAE_SM) the call opens the maintenance popup with the server's period and message; closing it retries the call.
 	/// </summary>
 	[Fact]
-	public void LostSessionLogsInAgain()
+	public void LostSessionLogsInAgainAndMaintenanceOpensItsPopUp()
 	{
 		GameHarness.LogIn();
 		GameHarness.CommonSystemUI();
 		WebApi.HttpSession.SaveSessionID("gone");
 		Assert.True(GameHarness.Run<DRGetUserPresentsNetworkCtrl>(DRConstant.ECommunicationType.GetUserPresents, (c, e) => c.Init(e)), GameHarness.Log());
 		Assert.NotEqual("gone", WebApi.HttpSession.GetSessionID());
+
+		GameObject popUps = new GameObject("CommunicationPopUps");
+		popUps.AddComponent<DRCommunicationPopUpUtility>().RefMaintenancePopUpObj = GameHarness.Prefab<DRCommunicationMaintenancePopUpWindow>().gameObject;
+		DateTime end = DateTime.Now.AddHours(1);
+		GameHarness.Server.MaintenanceEnd = end;
+		try {
+			bool done = false;
+			DRNetworkEventDefault e = new DRNetworkEventDefault();
+			e.OnSuccess = () => done = true;
+			(DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.GetUserPresents, true) as DRGetUserPresentsNetworkCtrl).Init(e);
+			Assert.True(GameHarness.RunUntil(() => UnityEngine.Object.FindObjectOfType<DRCommunicationMaintenancePopUpWindow>() != null, 600), GameHarness.Log());
+			DRCommunicationMaintenancePopUpWindow window = UnityEngine.Object.FindObjectOfType<DRCommunicationMaintenancePopUpWindow>();
+			Assert.EndsWith(end.ToString("yyyy/MM/dd HH:mm"), window.PeriodLabel.text);
+			Assert.Equal("Maintenance until " + end.ToString("yyyy-MM-dd HH:mm"), window.MessageLabel.text);
+			Assert.False(done);
+
+			GameHarness.Server.MaintenanceEnd = null;
+			window.OnCloseButtonClick();
+			Assert.True(GameHarness.RunUntil(() => done, 600), GameHarness.Log());
+		} finally {
+			GameHarness.Server.MaintenanceEnd = null;
+			UnityEngine.Object.Destroy(popUps);
+		}
 
 	}
 

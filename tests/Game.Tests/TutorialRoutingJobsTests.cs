@@ -22,9 +22,11 @@ public class TutorialRoutingJobsTests
 	}
 
 	/// <summary>
-	/// J8: the loading screen with nothing left to download sets up the database and the data, waits for the
-	/// sound banks, then routes a player past the tutorial: the bonus scenes are queued before the notices,
-	/// the party feedback and battle item calls go out, and the first queued scene is pushed.
+	/// J8, J13: the loading screen with nothing left to download sets up the database and the data, waits for the
+	/// sound banks, then routes a player past the tutorial. On a second day's login, after another player took this
+	/// one as helper, GET user moved the login board and the login count on and granted their bonuses: the bonus and
+	/// helper scenes are queued before the notices, the party feedback and battle item calls go out, and the first
+	/// queued scene is pushed.
 	/// </summary>
 	[Fact]
 	public void LoadingRoutesAPlayerPastTheTutorialThroughTheBonusScenes()
@@ -34,18 +36,24 @@ public class TutorialRoutingJobsTests
 		Assert.NotNull(DRSceneManager.Inst);
 		Gpgs();
 		GameHarness.FinishTutorial();
-		// The title chain's GET user brings the finished tutorial into the database the loading screen reads.
+		GameServer.User me = GameHarness.Me, other = GameHarness.Server.State.CreateUser(Guid.NewGuid().ToString("N"), "Other");
+		me.LastLogin = DateTime.Now.AddDays(-1);
+		me["user_login_board_bonuses"].Rows[0]["received_at"] = me.LastLogin.ToString("yyyy-MM-dd HH:mm:ss");
+		GameServer.Api.Call(GameHarness.Server.State, other, "post", "quests/1/user_quests", new System.Text.Json.Nodes.JsonObject { ["assist_user_id"] = (double)me.Id }, null);
+		long stones = me.Get("magic_stone_amount"), gold = me.Get("gold_amount");
+		// The title chain's GET user brings the finished tutorial and the day's bonuses into the database the loading screen reads.
 		Assert.True(GameHarness.Run<DRGetUserHomeNetworkCtrl>(DRConstant.ECommunicationType.GetUserHome, (c, e) => c.Init(e)), GameHarness.Log());
+		// Day 2 of the board gives 5 magic stones, the second day logged in 1000 gold.
+		Assert.Equal(new[] { stones + 5, gold + 1000 }, new[] { me.Get("magic_stone_amount"), me.Get("gold_amount") });
 		DRNetworkUtility.Quest.DeleteQuestParams();
 		DRTemporaryGameData.DownloadData.MasterTableNames = new List<string>();
-		DRTemporaryGameData.BonusData.GotLoginBoardBonus = true;
-		DRTemporaryGameData.BonusData.GotLoginTotalBonus = false;
-		DRTemporaryGameData.BonusData.AssistFriendCount = DRTemporaryGameData.BonusData.AssistOtherCount = 0;
 
 		GameObject screen = LoadingScreen();
 		Assert.True(GameHarness.RunUntil(() => DRSceneTransCtrl.Inst.NextSceneName == "LoginBonusScene"), GameHarness.Log());
 
-		Assert.Equal(new[] { "NoticeInformationScene", "HomeScene" }, DRTemporaryGameData.SceneSchedule.Scenes.ToArray());
+		Assert.Equal(new[] { "TotalLoginBonusScene", "HelperHistoryScene", "NoticeInformationScene", "HomeScene" }, DRTemporaryGameData.SceneSchedule.Scenes.ToArray());
+		Assert.Equal(2, DRDataManager.Instance.EconomyManager.ActiveLoginBonusTable.LastRewardIndex);
+		Assert.Equal(2, DRDataManager.Instance.EconomyManager.LoginTotalCount);
 		Assert.Equal(DRConstant.EQuestResumeState.None, DRTemporaryGameData.SceneSchedule.QuestResumeState);
 		Assert.Null(DRTemporaryGameData.DownloadData.MasterTableNames);
 		UnityEngine.Object.Destroy(screen);
