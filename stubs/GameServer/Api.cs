@@ -87,10 +87,11 @@ namespace GameServer
 
 			// --- User ---
 			case "put user":
-				u.Set("name", (string)b["name"]);
+				// Names and greetings come percent-encoded, as the profile and name screens send them.
+				u.Set("name", Uri.UnescapeDataString((string)b["name"]));
 				return ApiResult.Ok(new JsonObject { ["users"] = u.Csv });
 			case "put user/comment":
-				u.Set("comment", (string)b["comment"]);
+				u.Set("comment", Uri.UnescapeDataString((string)b["comment"]));
 				return ApiResult.Ok(new JsonObject());
 			case "put user/user_review_version":
 				u.Set("user_review_version", u.Get("user_review_version") + 1);
@@ -137,12 +138,16 @@ namespace GameServer
 			case "delete user_units":
 				return SellUnits(s, u, Ids(b["user_unit_ids"]));
 			case "delete user_equipments": {
+				// Equipment a unit wears is not for sale (the sale list shows unequipped equipment only).
 				List<long> ids = Ids(b["user_equipment_ids"]);
 				foreach (long e in ids) {
-					Dictionary<string, object> row = u["user_equipments"].Find(e);
-					if (row == null) {
-						return ApiResult.Fail(ErrorCodes.AE_NF_E, "no such equipment");
+					bool worn = u["user_units"].FindBy("user_equipment_id", e) != null;
+					if (worn || u["user_equipments"].Find(e) == null) {
+						return ApiResult.Fail(worn ? ErrorCodes.AE_ND : ErrorCodes.AE_NF_E, "equipment cannot be sold");
 					}
+				}
+				foreach (long e in ids) {
+					Dictionary<string, object> row = u["user_equipments"].Find(e);
 					Dictionary<string, string> m = s.Masters.Row("equipments", Convert.ToInt64(row["equipment_id"]));
 					u.Set("gold_amount", u.Get("gold_amount") + (m == null ? 0 : long.Parse(m["price"])));
 					u["user_equipments"].Rows.Remove(row);
@@ -150,13 +155,18 @@ namespace GameServer
 				return ApiResult.Ok(new JsonObject { ["user_equipment_ids"] = LongArray(ids), ["user"] = u.Csv });
 			}
 			case "put user_units/{}/equipment": {
+				// The equipment taken off is thrown away, as the client deletes it; the new one must be the player's.
 				Dictionary<string, object> unit = u["user_units"].Find(id);
-				if (unit == null) {
-					return ApiResult.Fail(ErrorCodes.AE_NF_E, "no such unit");
+				Dictionary<string, object> eq = b["user_equipment_id"] == null ? null : u["user_equipments"].Find((long)(double)b["user_equipment_id"]);
+				if (unit == null || (eq == null && b["user_equipment_id"] != null)) {
+					return ApiResult.Fail(ErrorCodes.AE_NF_E, "no such unit or equipment");
 				}
 				object before = unit["user_equipment_id"];
-				unit["user_equipment_id"] = b["user_equipment_id"] == null ? null : (object)(long)(double)b["user_equipment_id"];
-				Dictionary<string, object> eq = unit["user_equipment_id"] == null ? null : u["user_equipments"].Find(Convert.ToInt64(unit["user_equipment_id"]));
+				u["user_equipments"].Rows.RemoveAll(r => Equals(r["id"], before));
+				unit["user_equipment_id"] = eq == null ? null : eq["id"];
+				if (eq != null) {
+					eq["equipment_state"] = 1L;
+				}
 				return ApiResult.Ok(new JsonObject { ["user_unit"] = u["user_units"].Csv(unit), ["user_equipment"] = eq == null ? null : u["user_equipments"].Csv(eq),
 					["user"] = u.Csv, ["before_user_equipment_id"] = before == null ? null : JsonValue.Create(Convert.ToInt64(before)) });
 			}
@@ -280,7 +290,7 @@ namespace GameServer
 				["already_acquired_point_friend_user_ids"] = new JsonArray(),
 				["not_yet_acquired_point_friend_user_ids"] = s.FriendIds(u),
 				["not_friend_users"] = s.NotFriendUsers(u),
-				["already_transmitted_yell_user_ids"] = new JsonArray(),
+				["already_transmitted_yell_user_ids"] = Friends.YelledToday(u),
 				["yell_items_count"] = 0,
 				["user_presents_count"] = u["user_presents"].Rows.Count,
 				["user_collabo_serial_codes_count"] = 0,

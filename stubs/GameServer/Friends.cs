@@ -17,12 +17,12 @@ namespace GameServer
 			switch (key) {
 			case "get user_searches/{}/by_invite_code": {
 				User found = s.Users.FirstOrDefault(o => (string)o.Row["invite_code"] == path.Split('/')[1]);
-				return found == null ? ApiResult.Fail(ErrorCodes.AE_U, "no such user") : Search(s, found);
+				return found == null ? ApiResult.Fail(ErrorCodes.AE_U_NF, "no such user") : Search(s, found);
 			}
 			case "post user_friend_requests": {
 				User to = s.FindUser((long)(double)b["id"]);
 				if (to == null || to == u) {
-					return ApiResult.Fail(ErrorCodes.AE_U, "no such user");
+					return ApiResult.Fail(to == null ? ErrorCodes.AE_U_NF : ErrorCodes.AE_UF_SR, "no such user");
 				}
 				long rid = s.Add(u, "user_friend_requests", "user_id", u.Id, "requested_user_id", to.Id, "status", 1L, "requested_at", GameState.Now());
 				Dictionary<string, object> row = u["user_friend_requests"].Find(rid);
@@ -35,7 +35,7 @@ namespace GameServer
 			case "put user_friend_requests/{}/cancel": {
 				Dictionary<string, object> row = u["user_friend_requests"].Find(id);
 				if (row == null) {
-					return ApiResult.Fail(ErrorCodes.AE_NF_E, "no such request");
+					return ApiResult.Fail(ErrorCodes.CAE_UF_RNF, "no such request");
 				}
 				User from = s.FindUser(Convert.ToInt64(row["user_id"])), to = s.FindUser(Convert.ToInt64(row["requested_user_id"]));
 				from["user_friend_requests"].Rows.RemoveAll(r => Convert.ToInt64(r["id"]) == id);
@@ -58,7 +58,7 @@ namespace GameServer
 			case "delete user_friends/{}": {
 				User other = s.FindUser(id);
 				if (other == null || u["user_friends"].FindBy("friend_user_id", id) == null) {
-					return ApiResult.Fail(ErrorCodes.AE_NF_E, "not a friend");
+					return ApiResult.Fail(ErrorCodes.AE_UF_NF, "not a friend");
 				}
 				u["user_friends"].Rows.RemoveAll(r => Convert.ToInt64(r["friend_user_id"]) == id);
 				other["user_friends"].Rows.RemoveAll(r => Convert.ToInt64(r["friend_user_id"]) == u.Id);
@@ -69,21 +69,48 @@ namespace GameServer
 			case "put user_friends/{}/favorite": {
 				Dictionary<string, object> row = u["user_friends"].FindBy("friend_user_id", id) ?? u["user_friends"].Find(id);
 				if (row == null) {
-					return ApiResult.Fail(ErrorCodes.AE_NF_E, "not a friend");
+					return ApiResult.Fail(ErrorCodes.AE_UF_NF, "not a friend");
 				}
 				row["favorite"] = (bool)b["favorite"] ? 1L : 0L;
 				return ApiResult.Ok(new JsonObject { ["id"] = Convert.ToInt64(row["id"]), ["favorite"] = (bool)b["favorite"] });
 			}
 			case "post user_friends/{}/yell": {
+				// One cheer a friend a day, max_yell_transmission_number plus yell_addition_current_day a day.
 				User other = s.FindUser(id);
-				if (other == null) {
-					return ApiResult.Fail(ErrorCodes.AE_U, "no such user");
+				List<long> today = Yelled(u);
+				if (other == null || u["user_friends"].FindBy("friend_user_id", id) == null) {
+					return ApiResult.Fail(ErrorCodes.AE_UF_NF, "not a friend");
 				}
-				other.Set("friend_point", other.Get("friend_point") + 10);
-				return ApiResult.Ok(new JsonObject { ["user"] = u.Csv, ["already_transmitted_yell_user_ids"] = new JsonArray(id) });
+				if (today.Contains(id)) {
+					return ApiResult.Fail(ErrorCodes.CAE_ADT, "already cheered today");
+				}
+				if (today.Count >= u.Get("max_yell_transmission_number") + u.Get("yell_addition_current_day")) {
+					return ApiResult.Fail(ErrorCodes.AE_L, "no cheers left today");
+				}
+				today.Add(id);
+				other.Set("stamina", other.Get("stamina") + SocialApi.Setting(s, "receiver_stamina_recovery_value"));
+				return ApiResult.Ok(new JsonObject { ["user"] = u.Csv, ["already_transmitted_yell_user_ids"] = YelledToday(u) });
 			}
 			}
 			return null;
+		}
+
+		/// <summary>The friends each user cheered, by user and day.</summary>
+		static readonly Dictionary<string, List<long>> s_yells = new Dictionary<string, List<long>>();
+
+		static List<long> Yelled(User u)
+		{
+			string key = u.Id + " " + DateTime.Now.ToString("yyyy-MM-dd");
+			if (!s_yells.ContainsKey(key)) {
+				s_yells[key] = new List<long>();
+			}
+			return s_yells[key];
+		}
+
+		/// <summary>already_transmitted_yell_user_ids: every friend the user cheered today.</summary>
+		public static JsonArray YelledToday(User u)
+		{
+			return new JsonArray(Yelled(u).Select(i => (JsonNode)i).ToArray());
 		}
 
 		/// <summary>The friends object the client syncs its friend list and its received requests from.</summary>

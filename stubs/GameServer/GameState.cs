@@ -225,6 +225,7 @@ namespace GameServer
 			long first = AddUnit(u, 1001);
 			AddUnit(u, 1002);
 			u["user_units"].Find(first)["user_equipment_id"] = equipment;
+			u["user_equipments"].Find(equipment)["equipment_state"] = 1L;
 			Add(u, "user_party_units", "user_party_id", party, "user_unit_id", first, "order_number", 1L);
 			Add(u, "user_tutorials", "user_id", u.Id, "progress", 0L);
 			foreach (Dictionary<string, string> option in Masters.Rows("options")) {

@@ -371,6 +371,16 @@ namespace GameServer
 		public const string AE_ITS = "AE_ITS";     // timestamp out of range
 		public const string AE_ISE = "AE_ISE";     // the stand-in failed
 		public const string AE_NF_E = "AE_NF_E";   // no such record
+		public const string AE_U_NF = "AE_U_NF";   // no user with this invite code or id
+		public const string AE_UF_NF = "AE_UF_NF"; // not a friend
+		public const string AE_UF_SR = "AE_UF_SR"; // a friend request to oneself
+		public const string CAE_UF_RNF = "CAE_UF_RNF"; // no such friend request
+		public const string CAE_ADT = "CAE_ADT";   // already done today
+		public const string AE_L = "AE_L";         // the day's limit is reached
+		public const string AE_UI_IUNF = "AE_UI_IUNF"; // no inviter with this invite code
+		public const string AE_UI_SI = "AE_UI_SI"; // one's own invite code
+		public const string AE_UI_AI = "AE_UI_AI"; // an inviter is registered already
+		public const string AE_ND = "AE_ND";       // not deletable (equipment a unit wears)
 		public const string AE_NE = "AE_NE";       // not enough currency
 		public const string AE_BR = "AE_BR";       // bad request
 		public const string AE_U = "AE_U";         // unknown user

@@ -36,8 +36,9 @@ namespace GameServer
 			case "post user_invites": {
 				// The inviter is the player with this invite code; a player registers one inviter, never themself.
 				User inviter = s.Users.FirstOrDefault(o => (string)o.Row["invite_code"] == (string)b["invite_code"]);
-				if (inviter == null || inviter == u || u["user_invites"].Rows.Count > 0) {
-					return ApiResult.Fail(ErrorCodes.AE_U, "no such inviter");
+				string refusal = inviter == null ? ErrorCodes.AE_UI_IUNF : inviter == u ? ErrorCodes.AE_UI_SI : u["user_invites"].Rows.Count > 0 ? ErrorCodes.AE_UI_AI : null;
+				if (refusal != null) {
+					return ApiResult.Fail(refusal, "inviter refused");
 				}
 				s.Add(u, "user_invites", "user_id", u.Id, "invite_id", inviter.Id, "invite_count", 1L);
 				return ApiResult.Ok(new JsonObject { ["user"] = u.Csv, ["inviter_user"] = inviter.Csv, ["leader_unit"] = s.LeaderUnit(inviter),
@@ -66,7 +67,7 @@ namespace GameServer
 			return null;
 		}
 
-		static long Setting(GameState s, string name)
+		internal static long Setting(GameState s, string name)
 		{
 			return long.Parse(s.Masters.Rows("settings").First(r => r["key"] == name)["value"]);
 		}

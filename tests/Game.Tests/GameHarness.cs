@@ -190,7 +190,8 @@ public static class GameHarness
 	/// What the CommonSystemUIScene file brings and the scene code finds by name: the fade, the system UI,
 	/// the popups, the shared tweens and the analytics tracker, once per run of the player loop. Each call
 	/// starts a new scene root and stack: the scene controllers an earlier test left (with a push waiting
-	/// for its scene's root, which the stand-in's load never brings) go, wherever they were made.
+	/// for its scene's root, which the stand-in's load never brings) go, wherever they were made; so do the
+	/// popups an earlier test left open, with their root.
 	/// </summary>
 	public static void CommonSystemUI()
 	{
@@ -201,8 +202,17 @@ public static class GameHarness
 		if (GameObject.Find("04_CommonFadeRoot") == null) {
 			CommonSystemUIObjects();
 		}
+		foreach (string name in new[] { "02_CommonPopUpRoot", "PopUpPrefabs" }) {
+			GameObject old = GameObject.Find(name);
+			if (old != null) {
+				UnityEngine.Object.DestroyImmediate(old);
+			}
+		}
+		PopUps();
 		// The new root, before a screen asks for the scene controllers.
 		_ = DRSceneManager.Inst;
+		// The popup managers take their place (Inst) in Start.
+		PlayerLoop.RunFrame();
 	}
 
 	static void CommonSystemUIObjects()
@@ -212,16 +222,71 @@ public static class GameHarness
 		fader.RefBackgroundCollider = new GameObject("Collider");
 		fader.RefDarkFadeTweenAlpha = fade.AddComponent<TweenAlpha>();
 		new GameObject("05_CommonSystemUIRoot").AddComponent<DRSystemUIManager>();
-		GameObject popUps = new GameObject("02_CommonPopUpRoot");
-		popUps.SetActive(false);
-		DRPopUpUIManager popUpManager = popUps.AddComponent<DRPopUpUIManager>();
-		popUpManager.RefPopupRootGame = popUpManager.RefPopupRootSystem = popUpManager.RefPopupRootCommunication = popUps.transform;
-		popUps.SetActive(true);
 		GameObject scroll = new GameObject("ScrollMessage");
 		scroll.AddComponent<DRBottomScrollMessageUI>().RefScrollMessageLabel = scroll.AddComponent<UILabel>();
 		GameObject analytic = new GameObject("Analytic");
 		analytic.AddComponent<GoogleAnalyticsV3>();
 		analytic.AddComponent<JALMEVIOAnalytic>().Init();
+	}
+
+	/// <summary>The popup root: the popup stacks and the communication popups, with the prefabs they instantiate.</summary>
+	static void PopUps()
+	{
+		GameObject popUps = new GameObject("02_CommonPopUpRoot");
+		popUps.SetActive(false);
+		DRPopUpUIManager popUpManager = popUps.AddComponent<DRPopUpUIManager>();
+		popUpManager.RefPopupRootGame = popUpManager.RefPopupRootSystem = popUpManager.RefPopupRootCommunication = popUps.transform;
+		// Apart from the root, whose children count as open popups; inactive, as assets are.
+		Transform prefabs = new GameObject("Inactive").transform;
+		prefabs.parent = new GameObject("PopUpPrefabs").transform;
+		prefabs.gameObject.SetActive(false);
+		DRPopUpAttachmentBox box = Filled<DRPopUpAttachmentBox>(prefabs);
+		box.RefUILabelButton1.transform.parent = box.RefButton1.transform;
+		box.RefUILabelButton2.transform.parent = box.RefButton2.transform;
+		popUpManager.PrefabPopupAttachmentBox = box.GetComponent<UIPanel>();
+		DRCommunicationPopUpUtility communication = popUps.AddComponent<DRCommunicationPopUpUtility>();
+		communication.RefCommunicationWaitPopUpObj = Filled<DRCommunicationWaitPopUpWindow>(prefabs).gameObject;
+		communication.RefCommonErrorPopUpObj = Filled<DRCommonErrorPopUpWindow>(prefabs).gameObject;
+		popUps.SetActive(true);
+	}
+
+	/// <summary>
+	/// An object as a prefab or scene holds it: a UIPanel root with T, each GameObject and component field of T
+	/// set to a child of its own.
+	/// </summary>
+	public static T Filled<T>(Transform parent) where T : Component
+	{
+		GameObject root = new GameObject(typeof(T).Name);
+		root.transform.parent = parent;
+		root.AddComponent<UIPanel>();
+		T component = root.AddComponent<T>();
+		foreach (System.Reflection.FieldInfo field in typeof(T).GetFields()) {
+			if (field.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(field.FieldType)) {
+				GameObject child = new GameObject(field.Name);
+				child.transform.parent = root.transform;
+				field.SetValue(component, field.FieldType == typeof(GameObject) ? child : child.AddComponent(field.FieldType));
+			}
+		}
+		return component;
+	}
+
+	/// <summary>The communication error popup on screen now (notice or fatal), or null.</summary>
+	public static DRCommonErrorPopUpWindow ErrorPopUp()
+	{
+		DRCommonErrorPopUpWindow[] shown = UnityEngine.Object.FindObjectsOfType<DRCommonErrorPopUpWindow>();
+		return shown.Length == 0 ? null : shown[0];
+	}
+
+	/// <summary>Waits for the communication error popup, presses its button and gives the button's text.</summary>
+	public static string CloseErrorPopUp()
+	{
+		if (!RunUntil(() => ErrorPopUp() != null, 600)) {
+			throw new InvalidOperationException("no error popup" + Log());
+		}
+		DRCommonErrorPopUpWindow popUp = ErrorPopUp();
+		popUp.GetComponentInParent<DRPopUpAttachmentBox>().OnClickButton1();
+		RunUntil(() => ErrorPopUp() == null, 100);
+		return ((DRPopUpAttachmentBox.Settings)popUp.Settings).Button1Text;
 	}
 
 	/// <summary>The logged-in player as the server stand-in holds it.</summary>

@@ -38,7 +38,8 @@ public class SocialToolsJobsTests
 
 	/// <summary>
 	/// J37: a player found by invite code (typed in lower case) is stored as another player; a request sent to
-	/// them lands on the server and is cancelled again; an unknown code finds no one.
+	/// them lands on the server and is cancelled again; a code nobody has is a notice, after which the search
+	/// screen shows its not-found label.
 	/// </summary>
 	[Fact]
 	public void SearchByInviteCodeThenSendAndCancelARequest()
@@ -58,25 +59,29 @@ public class SocialToolsJobsTests
 		Assert.True(GameHarness.Run<DRPutFriendRequestCancelNetworkCtrl>(DRConstant.ECommunicationType.PutFriendRequestCancel, (c, e) => c.Init(requestId, e)), GameHarness.Log());
 		Assert.Empty(other["user_friend_requests"].Rows);
 
-		found = null;
-		(DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.GetUserSearchByInviteCode, false, false) as DRGetUserSearchByInviteCodeNetworkCtrl)
-			.Init("NOSUCH1", search);
-		GameHarness.RunUntil(() => found != null, 100);
-		Assert.Null(found);
+		GameHarness.CommonSystemUI();
+		DRFriendIDSearchManager screen = GameHarness.Filled<DRFriendIDSearchManager>(null);
+		screen.RefNotFoundLabelObj.AddComponent<UILabel>();
+		screen.RefIDInput.value = "NOSUCH1";
+		screen.OnIDSearchButtonClick();
+		Assert.Equal(Localization.Get("Common_Close"), GameHarness.CloseErrorPopUp());
+		Assert.True(screen.RefNotFoundLabelObj.activeSelf);
 	}
 
 	/// <summary>
-	/// J37 and J36: a request from another player is accepted into the friend list (one rejected is not);
-	/// the friend is marked favourite, cheered (their friend points rise) and deleted again.
+	/// J37 and J36: requests from other players are accepted into the friend list (one rejected is not);
+	/// a friend is marked favourite; two friends are cheered (each cheer counts, the receiver gets the settings'
+	/// stamina), a second cheer of one the same day is a notice; the friend is deleted again.
 	/// </summary>
 	[Fact]
 	public void AcceptedFriendIsFavouritedCheeredAndDeleted()
 	{
 		GameHarness.LogIn();
-		GameServer.User other = NewPlayer(), refused = NewPlayer();
-		long accept = Request(other), reject = Request(refused);
+		GameServer.User other = NewPlayer(), second = NewPlayer(), refused = NewPlayer();
+		long accept = Request(other), acceptSecond = Request(second), reject = Request(refused);
 
 		Assert.True(RunFriend<DRPutFriendRequestAcceptNetworkCtrl>(DRConstant.ECommunicationType.PutFriendRequestAccept, (c, e) => c.Init(accept, e)), GameHarness.Log());
+		Assert.True(RunFriend<DRPutFriendRequestAcceptNetworkCtrl>(DRConstant.ECommunicationType.PutFriendRequestAccept, (c, e) => c.Init(acceptSecond, e)), GameHarness.Log());
 		Assert.True(GameHarness.Run<DRPutFriendRequestRejectNetworkCtrl>(DRConstant.ECommunicationType.PutFriendRequestReject, (c, e) => c.Init(reject, e)), GameHarness.Log());
 		DRDataUserManager users = DRDataManager.Instance.UserManager;
 		Assert.NotNull(users.GetFriend(other.Id));
@@ -84,26 +89,37 @@ public class SocialToolsJobsTests
 
 		Assert.True(GameHarness.Run<DRPutFriendFavoriteNetworkCtrl>(DRConstant.ECommunicationType.PutFriendFavorite, (c, e) => c.Init(other.Id, DRPutFriendFavoriteNetworkCtrl.EState.Favorite, e)), GameHarness.Log());
 		Assert.True(users.GetFriend(other.Id).Favorite);
-		long points = other.Get("friend_point");
+		long stamina = other.Get("stamina");
+		int rest = DRCommonUIUtility.GetRestYellSendNum();
 		Assert.True(GameHarness.Run<DRPostFriendYellNetworkCtrl>(DRConstant.ECommunicationType.PostFriendYell, (c, e) => c.Init(other.Id, e)), GameHarness.Log());
-		Assert.Equal(points + 10, other.Get("friend_point"));
+		Assert.True(GameHarness.Run<DRPostFriendYellNetworkCtrl>(DRConstant.ECommunicationType.PostFriendYell, (c, e) => c.Init(second.Id, e)), GameHarness.Log());
+		Assert.Equal(rest - 2, DRCommonUIUtility.GetRestYellSendNum());
+		Assert.True(users.GetFriend(other.Id).IsYellTransmited && users.GetFriend(second.Id).IsYellTransmited);
+		Assert.Equal(stamina + DRDataManager.Instance.ParameterManager.YellParameters.ReceiverStaminaRecoveryValue, other.Get("stamina"));
+		GameHarness.CommonSystemUI();
+		(DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PostFriendYell) as DRPostFriendYellNetworkCtrl).Init(other.Id, new DRNetworkEventDefault());
+		Assert.Equal(Localization.Get("Common_Close"), GameHarness.CloseErrorPopUp());
+		Assert.Equal(rest - 2, DRCommonUIUtility.GetRestYellSendNum());
 
 		Assert.True(GameHarness.Run<DRDeleteFriendNetworkCtrl>(DRConstant.ECommunicationType.DeleteFriend, (c, e) => c.Init(other.Id, e)), GameHarness.Log());
 		Assert.False(users.FriendDict.ContainsKey(other.Id));
 		Assert.DoesNotContain(GameHarness.Me["user_friends"].Rows, r => Convert.ToInt64(r["friend_user_id"]) == other.Id);
 	}
 
-	/// <summary>J44: the profile window's name and greeting go to the server percent-encoded, as the window sends them; the player's name reads back plain.</summary>
+	/// <summary>
+	/// J44: the profile window's name and greeting go to the server percent-encoded, as the window sends them;
+	/// the player's name reads back plain, and so another player reads it.
+	/// </summary>
 	[Fact]
 	public void ProfileNameAndGreetingAreSaved()
 	{
 		GameHarness.LogIn();
-		Assert.True(GameHarness.Run<DRPutUserNetworkCtrl>(DRConstant.ECommunicationType.PutUser, (c, e) => c.Init(Uri.EscapeDataString("New Name"), e)), GameHarness.Log());
+		Assert.True(GameHarness.Run<DRPutUserNetworkCtrl>(DRConstant.ECommunicationType.PutUser, (c, e) => c.Init(Uri.EscapeDataString("Rin & Co"), e)), GameHarness.Log());
 		Assert.True(GameHarness.Run<DRPutUserCommentNetworkCtrl>(DRConstant.ECommunicationType.PutComment, (c, e) => c.Init(Uri.EscapeDataString("Hello all"), e)), GameHarness.Log());
 
-		Assert.Equal("New%20Name", GameHarness.Me.Row["name"]);
-		Assert.Equal("Hello%20all", GameHarness.Me.Row["comment"]);
-		Assert.Equal("New Name", DRDataManager.Instance.UserManager.Player.Name);
+		Assert.Equal("Hello all", GameHarness.Me.Row["comment"]);
+		Assert.Equal("Rin & Co", DRDataManager.Instance.UserManager.Player.Name);
+		Assert.Contains("'Rin & Co'", State.NotFriendUsers(NewPlayer()).ToJsonString(GameServer.Server.JsonOptions));
 	}
 
 	/// <summary>

@@ -314,7 +314,7 @@ public class TitleHomeJobsTests
 		Assert.True(regist.Button.isEnabled);
 		regist.OnPushButton();
 		Assert.True(GameHarness.RunUntil(() => DRTemporaryGameData.NewUserRegistData.UserName == "Hero One", 600), GameHarness.Log());
-		Assert.Equal("Hero%20One", (string)GameHarness.Me.Row["name"]);
+		Assert.Equal("Hero One", (string)GameHarness.Me.Row["name"]);
 		Assert.Equal("Hero One", DRDataManager.Instance.UserManager.Player.Name);
 		UnityEngine.Object.Destroy(screen);
 		GameHarness.Run<DRPutUserNetworkCtrl>(DRConstant.ECommunicationType.PutUser, (c, e) => c.Init("Player", e));

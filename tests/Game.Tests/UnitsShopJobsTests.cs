@@ -56,13 +56,10 @@ public class UnitsShopJobsTests
 	static void OpenShop()
 	{
 		Background();
-		GameObject popUps = new GameObject("CommunicationPopUps");
-		popUps.AddComponent<DRCommunicationPopUpUtility>();
+		GameHarness.CommonSystemUI();
 		DRDatabaseManager.Instance.ExecuteNonQuery("DELETE FROM shop_items");
 		typeof(DRSceneTransCtrl).GetMethod("RequestProductIDFromJALMEVIOPlatform", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(DRSceneTransCtrl.Inst, null);
 		Run(() => (long)DRDatabaseManager.Instance.ExecuteScalar("SELECT count(*) FROM shop_items") > 0);
-		// Without its wait popup (a prefab) it would break the communications of the tests that follow.
-		UnityEngine.Object.Destroy(popUps);
 	}
 
 	static T Start<T>(DRConstant.ECommunicationType type) where T : NetworkBase
@@ -215,7 +212,10 @@ public class UnitsShopJobsTests
 		Assert.Contains(stored.SupportSlots.SelectMany(r => r), s => s.DBData != null && s.DBData.PlayerUnit != null && s.DBData.PlayerUnit.ID == support.ID);
 	}
 
-	/// <summary>J31: equipment moves onto a unit, and sold equipment leaves the box for gold.</summary>
+	/// <summary>
+	/// J31: equipment moves onto a unit and is not for sale there; taken off, it is gone on both sides (GET user
+	/// too); sold equipment leaves the box for gold.
+	/// </summary>
 	[Fact]
 	public void EquipThenSellEquipment()
 	{
@@ -229,6 +229,17 @@ public class UnitsShopJobsTests
 		Start<DRPutUnitsEquipmentNetworkCtrl>(DRConstant.ECommunicationType.PutUnitsEquipment).Init(unit.ID, equipment, e);
 		Run(() => equipped != null);
 		Assert.Equal(equipment, Data.UnitManager.GetPlayerUnitOwned(unit.ID).UserEquipment.ID);
+
+		// Equipment a unit wears is not for sale: a notice.
+		GameHarness.CommonSystemUI();
+		Start<DRDeleteEquipmentNetworkCtrl>(DRConstant.ECommunicationType.DeleteEquipment).Init(new List<long> { equipment }, Done(() => { }));
+		Assert.Equal(Localization.Get("Common_Close"), GameHarness.CloseErrorPopUp());
+		// Taken off, it is thrown away on both sides, and GET user does not bring it back.
+		equipped = null;
+		Start<DRPutUnitsEquipmentNetworkCtrl>(DRConstant.ECommunicationType.PutUnitsEquipment).Init(unit.ID, null, e);
+		Run(() => equipped != null);
+		Assert.True(GameHarness.Run<DRGetUserHomeNetworkCtrl>(DRConstant.ECommunicationType.GetUserHome, (c, done) => c.Init(done)), GameHarness.Log());
+		Assert.Null(Data.EquipmentManager.GetMyUserEquipment(equipment));
 
 		long other = GameHarness.Server.State.AddEquipment(GameHarness.Me, 1);
 		Data.EquipmentManager.ReplaceUserEquipments(GameHarness.Me["user_equipments"].Csv(GameHarness.Me["user_equipments"].Find(other)), true);
