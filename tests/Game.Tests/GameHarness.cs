@@ -191,7 +191,8 @@ public static class GameHarness
 	/// What the CommonSystemUIScene file brings and the scene code finds by name: the fade, the system UI,
 	/// the popups, the shared tweens and the analytics tracker, once per run of the player loop. Each call
 	/// starts a new scene root and stack: the scene controllers an earlier test left (with a push waiting
-	/// for its scene's root, which the stand-in's load never brings) go, wherever they were made.
+	/// for its scene's root, which the stand-in's load never brings) go, wherever they were made; so do the
+	/// popups an earlier test left open, with their root.
 	/// </summary>
 	public static void CommonSystemUI()
 	{
@@ -202,8 +203,17 @@ public static class GameHarness
 		if (GameObject.Find("04_CommonFadeRoot") == null) {
 			CommonSystemUIObjects();
 		}
+		foreach (string name in new[] { "02_CommonPopUpRoot", "PopUpPrefabs" }) {
+			GameObject old = GameObject.Find(name);
+			if (old != null) {
+				UnityEngine.Object.DestroyImmediate(old);
+			}
+		}
+		PopUps();
 		// The new root, before a screen asks for the scene controllers.
 		_ = DRSceneManager.Inst;
+		// The popup managers take their place (Inst) in Start.
+		PlayerLoop.RunFrame();
 	}
 
 	static void CommonSystemUIObjects()
@@ -213,12 +223,6 @@ public static class GameHarness
 		fader.RefBackgroundCollider = new GameObject("Collider");
 		fader.RefDarkFadeTweenAlpha = fade.AddComponent<TweenAlpha>();
 		new GameObject("05_CommonSystemUIRoot").AddComponent<DRSystemUIManager>();
-		GameObject popUps = new GameObject("02_CommonPopUpRoot");
-		popUps.SetActive(false);
-		DRPopUpUIManager popUpManager = popUps.AddComponent<DRPopUpUIManager>();
-		popUpManager.RefPopupRootGame = popUpManager.RefPopupRootSystem = popUpManager.RefPopupRootCommunication = popUps.transform;
-		popUpManager.PrefabPopupOriginalBox = Prefab<DRPopUpOriginalBox>().GetComponent<UIPanel>();
-		popUps.SetActive(true);
 		GameObject scroll = new GameObject("ScrollMessage");
 		scroll.AddComponent<DRBottomScrollMessageUI>().RefScrollMessageLabel = scroll.AddComponent<UILabel>();
 		GameObject analytic = new GameObject("Analytic");
@@ -230,10 +234,11 @@ public static class GameHarness
 	/// A prefab as the scene data holds it: T on a root with a UIPanel, each object or component field left unset (and
 	/// those of the components made for it) a child of the root. It is an asset: only the copies Instantiate makes run.
 	/// </summary>
-	public static T Prefab<T>() where T : Component
+	public static T Prefab<T>(Transform parent = null) where T : Component
 	{
 		GameObject root = new GameObject(typeof(T).Name);
 		root.SetActive(false);
+		root.transform.parent = parent;
 		root.AddComponent<UIPanel>();
 		T prefab = root.AddComponent<T>();
 		Fill(prefab, root.transform, 2);
@@ -261,6 +266,47 @@ public static class GameHarness
 				}
 			}
 		}
+	}
+
+	/// <summary>The popup root: the popup stacks and the communication popups, with the prefabs they instantiate.</summary>
+	static void PopUps()
+	{
+		GameObject popUps = new GameObject("02_CommonPopUpRoot");
+		popUps.SetActive(false);
+		DRPopUpUIManager popUpManager = popUps.AddComponent<DRPopUpUIManager>();
+		popUpManager.RefPopupRootGame = popUpManager.RefPopupRootSystem = popUpManager.RefPopupRootCommunication = popUps.transform;
+		// Apart from the root, whose children count as open popups; inactive, as assets are.
+		Transform prefabs = new GameObject("Inactive").transform;
+		prefabs.parent = new GameObject("PopUpPrefabs").transform;
+		prefabs.gameObject.SetActive(false);
+		DRPopUpAttachmentBox box = Prefab<DRPopUpAttachmentBox>(prefabs);
+		box.RefUILabelButton1.transform.parent = box.RefButton1.transform;
+		box.RefUILabelButton2.transform.parent = box.RefButton2.transform;
+		popUpManager.PrefabPopupAttachmentBox = box.GetComponent<UIPanel>();
+		popUpManager.PrefabPopupOriginalBox = Prefab<DRPopUpOriginalBox>(prefabs).GetComponent<UIPanel>();
+		DRCommunicationPopUpUtility communication = popUps.AddComponent<DRCommunicationPopUpUtility>();
+		communication.RefCommunicationWaitPopUpObj = Prefab<DRCommunicationWaitPopUpWindow>(prefabs).gameObject;
+		communication.RefCommonErrorPopUpObj = Prefab<DRCommonErrorPopUpWindow>(prefabs).gameObject;
+		popUps.SetActive(true);
+	}
+
+	/// <summary>The communication error popup on screen now (notice or fatal), or null.</summary>
+	public static DRCommonErrorPopUpWindow ErrorPopUp()
+	{
+		DRCommonErrorPopUpWindow[] shown = UnityEngine.Object.FindObjectsOfType<DRCommonErrorPopUpWindow>();
+		return shown.Length == 0 ? null : shown[0];
+	}
+
+	/// <summary>Waits for the communication error popup, presses its button and gives the button's text.</summary>
+	public static string CloseErrorPopUp()
+	{
+		if (!RunUntil(() => ErrorPopUp() != null, 600)) {
+			throw new InvalidOperationException("no error popup" + Log());
+		}
+		DRCommonErrorPopUpWindow popUp = ErrorPopUp();
+		popUp.GetComponentInParent<DRPopUpAttachmentBox>().OnClickButton1();
+		RunUntil(() => ErrorPopUp() == null, 100);
+		return ((DRPopUpAttachmentBox.Settings)popUp.Settings).Button1Text;
 	}
 
 	/// <summary>The logged-in player as the server stand-in holds it.</summary>
