@@ -39,6 +39,15 @@ namespace UnityEngine {
 		static readonly List<KeyValuePair<Object, float>> s_destroys = new List<KeyValuePair<Object, float>>();
 		static readonly List<LevelLoad> s_levelLoads = new List<LevelLoad>();
 
+		/// <summary>
+		/// The device's trust for the requests the scripts make themselves (HttpWebRequest): as for WWW, the
+		/// self-signed certificate of a server on 127.0.0.1 (the game server stand-in) is accepted too.
+		/// </summary>
+		static PlayerLoop() {
+			System.Net.ServicePointManager.ServerCertificateValidationCallback = (sender, cert, chain, errors) =>
+				errors == System.Net.Security.SslPolicyErrors.None || (sender is System.Net.HttpWebRequest request && request.RequestUri.Host == "127.0.0.1");
+		}
+
 		/// <summary>One frame in Unity's order.</summary>
 		public static void RunFrame() {
 			Time.Advance(FrameTime);

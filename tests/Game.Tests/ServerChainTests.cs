@@ -59,6 +59,8 @@ public class ServerChainTests
 		string bin = "a/texture/tips/tex_tips_0003.bin";
 		try {
 			resources.Folder = folder;
+			// The resource host as the title's endpoint_hosts call sets it (https).
+			WWWTemplete.ChangeResourceServer(WWWTemplete.ToHttps(WWWTemplete.resourceUrl));
 			// A terminal that has no resources yet, and one master older than the server's.
 			File.Delete(contents + "Manif.dat");
 			if (Directory.Exists(contents + "a/texture/tips")) {
