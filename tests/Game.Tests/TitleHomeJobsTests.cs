@@ -239,8 +239,7 @@ public class TitleHomeJobsTests
 		Assert.True(GameHarness.Run<DRGetUserPresentsNetworkCtrl>(DRConstant.ECommunicationType.GetUserPresents, (c, e) => c.Init(e)), GameHarness.Log());
 		Assert.NotEqual("gone", WebApi.HttpSession.GetSessionID());
 
-		GameObject popUps = new GameObject("CommunicationPopUps");
-		popUps.AddComponent<DRCommunicationPopUpUtility>().RefMaintenancePopUpObj = GameHarness.Prefab<DRCommunicationMaintenancePopUpWindow>().gameObject;
+		UnityEngine.Object.FindObjectOfType<DRCommunicationPopUpUtility>().RefMaintenancePopUpObj = GameHarness.Prefab<DRCommunicationMaintenancePopUpWindow>().gameObject;
 		DateTime end = DateTime.Now.AddHours(1);
 		GameHarness.Server.MaintenanceEnd = end;
 		try {
@@ -259,7 +258,6 @@ public class TitleHomeJobsTests
 			Assert.True(GameHarness.RunUntil(() => done, 600), GameHarness.Log());
 		} finally {
 			GameHarness.Server.MaintenanceEnd = null;
-			UnityEngine.Object.Destroy(popUps);
 		}
 
 	}
