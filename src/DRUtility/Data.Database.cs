@@ -260,12 +260,13 @@ public static partial class DRUtility
 		// --- Tutorial data
 
 		/// <summary>
-		/// Turns a line "INSERT INTO t VALUES ( 1,2,'a' );" of the tutorial data into the values
-		/// "1,2,'a'" that ReplaceRecord takes.
+		/// Turns a line "INSERT INTO t VALUES ( 1,@user_id,'a' );" of the tutorial data into the values
+		/// "1,7,'a'" that ReplaceRecord takes, @user_id written as the player's id (7 here): the bundled
+		/// rows are the player's, as the readers select them.
 		/// </summary>
 		public static string TutorialDeleteSQLFormat(string sqlInsertLine)
 		{
-			string line = sqlInsertLine.Trim();
+			string line = sqlInsertLine.Trim().Replace("@user_id", DRDataUserManager.PlayerID.ToString(CultureInfo.InvariantCulture));
 			int valuesAt = line.IndexOf("VALUES", StringComparison.OrdinalIgnoreCase);
 			int open = line.IndexOf('(', valuesAt < 0 ? 0 : valuesAt);
 			int close = line.LastIndexOf(')');

@@ -82,8 +82,17 @@ namespace GameServer
 				}
 				return ApiResult.Ok(new JsonObject { ["progress"] = Convert.ToInt64(t["progress"]), ["gold_amount"] = u.Get("gold_amount").ToString(CultureInfo.InvariantCulture), ["tutorial_ended_at"] = (string)u.Row["tutorial_ended_at"] });
 			}
-			case "post tutorial/gachas/{}/user_units":
-				return Gacha(s, u, id, 1, true);
+			case "post tutorial/gachas/{}/user_units": {
+				// The tutorial's last step: the draw keeps the gold the client sends and ends the tutorial, as the client takes its success.
+				ApiResult r = Gacha(s, u, id, 1, true);
+				if (r.Error == null) {
+					u.Set("gold_amount", (long)(double)b["gold_amount"]);
+					u["user_tutorials"].Rows[0]["progress"] = 5L;
+					u.Set("tutorial_ended_at", GameState.Now());
+					r.Data["users"] = u.Csv;
+				}
+				return r;
+			}
 
 			// --- User ---
 			case "put user":

@@ -36,6 +36,14 @@ public class TutorialRoutingJobsTests
 		GameHarness.FinishTutorial();
 		// The title chain's GET user brings the finished tutorial into the database the loading screen reads.
 		Assert.True(GameHarness.Run<DRGetUserHomeNetworkCtrl>(DRConstant.ECommunicationType.GetUserHome, (c, e) => c.Init(e)), GameHarness.Log());
+		LoadingRoutesToTheBonusScenes();
+		Assert.Equal(DRConstant.EQuestResumeState.None, DRTemporaryGameData.SceneSchedule.QuestResumeState);
+		Assert.Null(DRTemporaryGameData.DownloadData.MasterTableNames);
+	}
+
+	/// <summary>The loading screen with nothing to download and the board bonus taken pushes the login bonus scene, the notices and home queued.</summary>
+	static void LoadingRoutesToTheBonusScenes()
+	{
 		DRNetworkUtility.Quest.DeleteQuestParams();
 		DRTemporaryGameData.DownloadData.MasterTableNames = new List<string>();
 		DRTemporaryGameData.BonusData.GotLoginBoardBonus = true;
@@ -44,10 +52,7 @@ public class TutorialRoutingJobsTests
 
 		GameObject screen = LoadingScreen();
 		Assert.True(GameHarness.RunUntil(() => DRSceneTransCtrl.Inst.NextSceneName == "LoginBonusScene"), GameHarness.Log());
-
 		Assert.Equal(new[] { "NoticeInformationScene", "HomeScene" }, DRTemporaryGameData.SceneSchedule.Scenes.ToArray());
-		Assert.Equal(DRConstant.EQuestResumeState.None, DRTemporaryGameData.SceneSchedule.QuestResumeState);
-		Assert.Null(DRTemporaryGameData.DownloadData.MasterTableNames);
 		UnityEngine.Object.Destroy(screen);
 	}
 
@@ -109,32 +114,15 @@ public class TutorialRoutingJobsTests
 	}
 
 	/// <summary>
-	/// J11: the tutorial gacha asks for gacha 99999 (the id the tutorial screens read too); the drawn unit
-	/// is the player's and goes to the result data.
+	/// J11: the tutorial after the starter unit. Resumed at progress 1 as the loading screen resumes it, the
+	/// bundled units and party read back from the database are the player's; the battles' results come from
+	/// Result1..4 (quests cleared and opened, the player's and the units' exp, the unit records, drop and
+	/// reward gold), the enhance and the party from TutorialDatas/3, the evolution from TutorialDatas/4, each
+	/// kept to the leader's element; the gacha 99999 draws a unit, keeps the gold sent and ends the tutorial,
+	/// so the next login routes to the bonus scenes and home.
 	/// </summary>
 	[Fact]
-	public void TutorialGachaDrawsAUnit()
-	{
-		GameHarness.LogIn();
-		GameHarness.CommonSystemUI();
-		Gpgs();
-		Assert.NotNull(DRDataManager.Instance.EconomyManager.GetGachaTable(99999L));
-		bool done = false;
-		new DRTutorialGachaCommunication().StartCommunication(() => done = true);
-		Assert.True(GameHarness.RunUntil(() => done, 600), GameHarness.Log());
-
-		DRDataPlayerUnitInstance unit = DRTemporaryGameData.GachaResultData.GachaResultUnitList.Single();
-		Assert.Same(unit, DRDataManager.Instance.UnitManager.GetPlayerUnitOwned(unit.ID));
-		Assert.NotNull(GameHarness.Me["user_gachas"].FindBy("gacha_id", 99999L));
-	}
-
-	/// <summary>
-	/// J11: the tutorial's local steps after the starter unit: the first battle's result from Result1 (the
-	/// tutorial quest cleared, the next one open, drop and reward gold), the enhance and the party from
-	/// TutorialDatas/3, the evolution from TutorialDatas/4, each kept to the leader's element.
-	/// </summary>
-	[Fact]
-	public void TutorialDataStepsApplyTheBundledResultUnitsAndParty()
+	public void TutorialResumesAppliesItsDataStepsAndEndsThroughTheGacha()
 	{
 		GameHarness.LogIn();
 		GameHarness.CommonSystemUI();
@@ -143,17 +131,19 @@ public class TutorialRoutingJobsTests
 		NoSupportSlots();
 		try {
 			Assert.True(GameHarness.Run<DRPutTutorialInitialUnitNetworkCtrl>(DRConstant.ECommunicationType.PutTutorialInitialUnit, (c, e) => c.Init(EInitialUnitsType.Fire, e)), GameHarness.Log());
-			// The tutorial's current quest, as the loading screen sets it.
+			// Resumed as the loading screen resumes a player at progress 1 (the server's progress in the database): the
+			// tutorial's data read back from the database.
+			DRDatabaseManager.Instance.InsertRecord("user_tutorials", GameHarness.Me["user_tutorials"].Csv(GameHarness.Me["user_tutorials"].Rows[0]), true);
 			data.QuestManager.UpdatePlayerCurrentQuest(data.MiscManager.Tutorial.CurrentTutorialQuestId, data.MiscManager.Tutorial.CurrentTutorialQuestRootId);
+			DRUtility.Data.SetupTutorialDataSystem(data.MiscManager.Tutorial.TutorialProgress, false);
+			Assert.Equal(1001L, data.UserManager.Player.LeaderUnit.ID);
+
 			int gold = data.EconomyManager.Gold;
-			DRPutQuestResultNetworkData result = null;
-			DRNetworkEvent<DRPutQuestResultNetworkData> resultEvent = new DRNetworkEvent<DRPutQuestResultNetworkData>();
-			resultEvent.OnSuccess = r => result = r;
-			(DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutQuestResult, false, false) as DRPutQuestResultNetworkCtrl).Init(900101, 50, null, new long[0],
-				DRPutQuestResultNetworkCtrl.ResultType.Clear, new List<DRBattleDropData.GetBattleDropInfo>(), new List<DRDataBattleItemManager.FormationItem>(), resultEvent);
-			Assert.True(GameHarness.RunUntil(() => result != null, 600), GameHarness.Log());
+			QuestResult(900101);
 			Assert.Equal("900101:1,900201:0", DRDatabaseManager.Instance.ExecuteScalar("SELECT group_concat(quest_id || ':' || clear_count) FROM user_quests"));
 			Assert.Equal(gold + 50 + 100, data.EconomyManager.Gold);
+			Assert.Equal(20, data.UserManager.Player.Experience);
+			Assert.Equal(30, data.UnitManager.GetPlayerUnitOwned(1001).Experience);
 
 			DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData = data.UnitManager.GetPlayerUnitOwned(1001);
 			DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitLevel = 1;
@@ -174,9 +164,48 @@ public class TutorialRoutingJobsTests
 			(DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutUnitsEvolved) as DRPutUnitsEvolvedNetworkCtrl).Init(1001, 1, new List<long>(), evolvedEvent);
 			Assert.Equal(10, evolved.Level);
 			Assert.Same(evolved, data.UserManager.Player.LeaderUnit);
+
+			for (int progress = 2; progress <= 4; progress++) {
+				data.MiscManager.SetTutorialProgress((ETutorialProgress)progress);
+				QuestResult(900301);
+			}
+			Assert.Equal("900101:1,900201:1,900301:1", DRDatabaseManager.Instance.ExecuteScalar("SELECT group_concat(quest_id || ':' || clear_count) FROM user_quests"));
+			Assert.Equal(80, data.UserManager.Player.Experience);
+			Assert.Equal(530, data.UnitManager.GetPlayerUnitOwned(1001).Experience);
+			Assert.Equal(ECollectionStatus.Discovered, data.UnitManager.EncyclopediaEntryDict[201].CollectionStatus);
+
+			gold = data.EconomyManager.Gold;
+			bool done = false;
+			new DRTutorialGachaCommunication().StartCommunication(() => done = true);
+			Assert.True(GameHarness.RunUntil(() => done, 600), GameHarness.Log());
+			DRDataPlayerUnitInstance unit = DRTemporaryGameData.GachaResultData.GachaResultUnitList.Single();
+			Assert.Same(unit, data.UnitManager.GetPlayerUnitOwned(unit.ID));
+			Assert.Equal(gold, data.EconomyManager.Gold);
+			Assert.Equal((long)gold, GameHarness.Me.Get("gold_amount"));
+			Assert.NotNull(data.UserManager.Player.TutorialEndDate);
+
+			// Back to the title as DRGachaTutorial.GotoTitleScene goes: the tutorial's tables cleared, the title chain.
+			DRUtility.Data.ClearTableForTutorial();
+			bool back = false;
+			new DRPreResourceDownloadSceneCommunication(() => back = true, null);
+			Assert.True(GameHarness.RunUntil(() => back), GameHarness.Log());
+			Assert.True(DRDataManager.Instance.MiscManager.Tutorial.IsFinishedTutorial);
+			LoadingRoutesToTheBonusScenes();
 		} finally {
 			Reload();
 		}
+	}
+
+	/// <summary>A tutorial battle's result reported as the battle reports it: 50 gold dropped, cleared.</summary>
+	static void QuestResult(long questId)
+	{
+		DRPutQuestResultNetworkData result = null;
+		DRNetworkEvent<DRPutQuestResultNetworkData> resultEvent = new DRNetworkEvent<DRPutQuestResultNetworkData>();
+		resultEvent.OnSuccess = r => result = r;
+		DRPutQuestResultNetworkCtrl ctrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutQuestResult, false, false) as DRPutQuestResultNetworkCtrl;
+		ctrl.Init(questId, 50, null, new long[0], DRPutQuestResultNetworkCtrl.ResultType.Clear, new List<DRBattleDropData.GetBattleDropInfo>(), new List<DRDataBattleItemManager.FormationItem>(), resultEvent);
+		// Until the call is gone with its lock, as the next battle's result finds it.
+		Assert.True(GameHarness.RunUntil(() => result != null && !ctrl, 600), GameHarness.Log());
 	}
 
 	/// <summary>

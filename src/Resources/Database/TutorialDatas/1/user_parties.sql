@@ -1,1 +1,1 @@
-INSERT INTO user_parties VALUES (1,1,1,NULL,0,NULL);
+INSERT INTO user_parties VALUES (1,@user_id,1,NULL,0,NULL);
