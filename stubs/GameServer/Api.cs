@@ -70,7 +70,7 @@ namespace GameServer
 				Dictionary<string, object> t = u["user_tutorials"].Rows[0];
 				t["progress"] = (long)(double)b["progress"];
 				if (b["initial_unit_group"] != null) {
-					foreach (Dictionary<string, string> r in s.Masters.Rows("initial_units").Where(r => r["id"] == ((long)(double)b["initial_unit_group"]).ToString(CultureInfo.InvariantCulture))) {
+					foreach (Dictionary<string, string> r in s.Masters.Rows("initial_units").Where(r => r["trademark"] == ((long)(double)b["initial_unit_group"]).ToString(CultureInfo.InvariantCulture))) {
 						s.AddUnit(u, long.Parse(r["unit_id"]));
 					}
 				}
@@ -396,6 +396,16 @@ namespace GameServer
 			if (g == null) {
 				return ApiResult.Fail(ErrorCodes.AE_NF_E, "no such gacha");
 			}
+			// The period the client shows (DRDataGachaTable.DateStart and DateEnd): a beginner gacha also ends
+			// hour_limit_from_finish_tutorial hours after the player's tutorial ended.
+			DateTime now = DateTime.Now, end = g["end_at"] == "NULL" ? DateTime.MaxValue : Date(g["end_at"]);
+			if (g["hour_limit_from_finish_tutorial"] != "NULL") {
+				DateTime tutorialEnd = u.Row["tutorial_ended_at"] == null ? DateTime.MinValue : Date((string)u.Row["tutorial_ended_at"]);
+				end = new[] { end, tutorialEnd.AddHours(long.Parse(g["hour_limit_from_finish_tutorial"])) }.Min();
+			}
+			if ((g["start_at"] != "NULL" && now < Date(g["start_at"])) || now >= end) {
+				return ApiResult.Fail(ErrorCodes.AE_NF_OOP, "gacha out of its period");
+			}
 			if (!tutorial) {
 				string currency = g["consume_type"] == "2" ? "magic_stone_amount" : g["consume_type"] == "6" ? "gold_amount" : "friend_point";
 				Dictionary<string, object> ticket = u["user_tickets"].FindBy("ticket_id", g["ticket_id"]);
@@ -430,6 +440,12 @@ namespace GameServer
 				["last_drew_free_gacha_at"] = GameState.Now(),
 				["user_gachas"] = u["user_gachas"].Csv(ug),
 			});
+		}
+
+		/// <summary>A date as the masters and the users rows write it.</summary>
+		static DateTime Date(string text)
+		{
+			return DateTime.ParseExact(text, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
 		}
 
 		/// <summary>POST quests/{id}/user_quests: spends stamina, picks the quest's first route and sends its wave enemies.</summary>

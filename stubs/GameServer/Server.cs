@@ -371,6 +371,7 @@ namespace GameServer
 		public const string AE_ITS = "AE_ITS";     // timestamp out of range
 		public const string AE_ISE = "AE_ISE";     // the stand-in failed
 		public const string AE_NF_E = "AE_NF_E";   // no such record
+		public const string AE_NF_OOP = "AE_NF_OOP"; // out of its period
 		public const string AE_NE = "AE_NE";       // not enough currency
 		public const string AE_BR = "AE_BR";       // bad request
 		public const string AE_U = "AE_U";         // unknown user

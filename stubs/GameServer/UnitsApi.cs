@@ -118,9 +118,11 @@ namespace GameServer
 				return ApiResult.Fail(ErrorCodes.AE_NF_E, "no such exchange");
 			}
 			string userTable = "user_" + table, idCol = table.TrimEnd('s') + "_id", totalCol = "total_consume_" + currency;
-			long price = long.Parse(reward["consume_" + currency]), max = long.Parse(reward["max_exchange_count"]);
+			long price = long.Parse(reward["consume_" + currency]);
+			// An empty max_exchange_count is no limit, as the client's exchange lists read it.
+			long? max = reward["max_exchange_count"] == "NULL" ? (long?)null : long.Parse(reward["max_exchange_count"]);
 			Dictionary<string, object> done = u[userTable].FindBy(idCol, rewardId);
-			if (u.Get(currency + "_amount") < price || (max > 0 && done != null && Convert.ToInt64(done["exchange_count"]) >= max)) {
+			if (u.Get(currency + "_amount") < price || (max.HasValue && (done == null ? 0 : Convert.ToInt64(done["exchange_count"])) >= max)) {
 				return ApiResult.Fail(ErrorCodes.AE_NE, "not enough " + currency);
 			}
 			u.Set(currency + "_amount", u.Get(currency + "_amount") - price);

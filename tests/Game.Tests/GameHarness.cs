@@ -240,6 +240,26 @@ public static class GameHarness
 		return RunUntil(() => done, 600);
 	}
 
+	/// <summary>A screen's behaviour as its prefab brings it: each object and component it references, empty.</summary>
+	public static T ScreenObject<T>() where T : MonoBehaviour
+	{
+		T screen = new GameObject(typeof(T).Name).AddComponent<T>();
+		foreach (System.Reflection.FieldInfo field in typeof(T).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)) {
+			if (!field.IsPublic && !field.IsDefined(typeof(SerializeField), true) || field.GetValue(screen) != null) {
+				continue;
+			}
+			GameObject part = new GameObject(field.Name);
+			if (field.FieldType == typeof(GameObject)) {
+				field.SetValue(screen, part);
+			} else if (typeof(Transform).IsAssignableFrom(field.FieldType)) {
+				field.SetValue(screen, part.transform);
+			} else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract) {
+				field.SetValue(screen, part.AddComponent(field.FieldType));
+			}
+		}
+		return screen;
+	}
+
 	/// <summary>A plain behaviour to run coroutines on.</summary>
 	public class CoroutineHost : MonoBehaviour
 	{

@@ -57,7 +57,10 @@ public class QuestBattleJobsTests
 		});
 	}
 
-	/// <summary>J16: the first quest of the story is open, the one after it waits for its clear, the group is listed.</summary>
+	/// <summary>
+	/// J16, J24: the first quest of the story is open, the one after it waits for its clear, the group is listed; the gate
+	/// category list (DRQuestCategoryManager of GateQuestCategoryScene) holds the gate category with the gate group.
+	/// </summary>
 	[Fact]
 	public void QuestListShowsOpenAndLockedQuests()
 	{
@@ -66,6 +69,7 @@ public class QuestBattleJobsTests
 		Assert.Contains(quests.GetActiveMainQuestGroupList(), g => g.ID == 1);
 		Assert.NotEqual(EQuestStatus.Unavailable, quests.GetQuest(1).Status);
 		Assert.True(quests.GetQuest(1).IsAvailable(DRServerTime.Time));
+		Assert.Equal(new long[] { 2 }, quests.GetActiveGateQuestCategoryList().Single().QuestGroupList.Select(g => g.ID));
 	}
 
 	/// <summary>J17: stones recover the stamina in full; the player record and the stone count follow the server.</summary>

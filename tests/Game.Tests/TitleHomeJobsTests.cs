@@ -236,6 +236,15 @@ public class TitleHomeJobsTests
 		Assert.Equal(GameHarness.Me["user_presents"].Rows.Count, DRTemporaryGameData.Network.PresentCount);
 		Assert.Equal(GameHarness.Me["user_presents"].Rows.Count, DRDataManager.Instance.EconomyManager.PresentBox.Count);
 		Assert.Equal((long)GameHarness.Me["user_missions"].Rows.Count, DRDatabaseManager.Instance.ExecuteScalar("SELECT count(*) FROM user_missions"));
+
+		// The home screen's start (its scene's OnStartScene message) reads the missions' chains for its badge.
+		GameHarness.GlobalCalculateManager();
+		DRHomeUpsideMenuManager menu = GameHarness.ScreenObject<DRHomeUpsideMenuManager>();
+		menu.RefEventButtonObj.AddComponent<BoxCollider2D>();
+		menu.RefMissionBadgeIconObj.SetActive(false);
+		typeof(DRHomeUpsideMenuManager).GetMethod("OnStartScene", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(menu, null);
+		Assert.True(menu.RefMissionBadgeIconObj.activeSelf);
+		UnityEngine.Object.Destroy(menu.gameObject);
 	}
 
 	/// <summary>
@@ -290,6 +299,14 @@ public class TitleHomeJobsTests
 		Assert.Equal(count + 1, DRTemporaryGameData.Network.PresentCount);
 		Assert.Equal(1L, Convert.ToInt64(GameHarness.Me["user_treasure_groups"].Find(group)["reward_obtained"]));
 		Assert.Equal(1L, Convert.ToInt64(DRDatabaseManager.Instance.ExecuteScalar("SELECT reward_obtained FROM user_treasure_groups WHERE id = " + group)));
+
+		// The group's mission row (DRMissionDataWindow.SetUpQuestMissionData) shows each treasure by the quest it drops in.
+		DRMissionTreasure treasure = GameHarness.ScreenObject<DRMissionTreasure>();
+		treasure.TreasureData = DRDataManager.Instance.EconomyManager.TreasureSetDict[1].TreasureList[1];
+		treasure.ChangeTreasureIcon(false);
+		Assert.Equal("Quest_Icon_Treasure_None", treasure.RefTreasureIcon.spriteName);
+		Assert.Equal(2L, treasure.TreasureData.Quest.ID);
+		UnityEngine.Object.Destroy(treasure.gameObject);
 	}
 
 	/// <summary>
@@ -318,5 +335,19 @@ public class TitleHomeJobsTests
 		Assert.Equal("Hero One", DRDataManager.Instance.UserManager.Player.Name);
 		UnityEngine.Object.Destroy(screen);
 		GameHarness.Run<DRPutUserNetworkCtrl>(DRConstant.ECommunicationType.PutUser, (c, e) => c.Init("Player", e));
+	}
+
+	/// <summary>J10: the starter screen's three entries each show their group's leader.</summary>
+	[Fact]
+	public void StarterScreenShowsEachGroupsLeader()
+	{
+		GameHarness.LogIn();
+		DRTutorialUserCharacterRegist screen = GameHarness.ScreenObject<DRTutorialUserCharacterRegist>();
+		screen.RefStarterUnits = Enumerable.Range(0, 3).Select(i => GameHarness.ScreenObject<DRUserCharacterSelectUnitData>()).ToList();
+		screen.RefStarterUnits.ForEach(u => u.RefPartyMemberTextures = new System.Collections.Generic.List<UITexture>());
+		screen.SendMessage("OnStartScene");
+		Assert.Equal(new[] { "Knight", "Archer", "Druid" }, screen.RefStarterUnits.Select(u => u.RefUnitLeaderLabel.text));
+		screen.RefStarterUnits.ForEach(u => UnityEngine.Object.Destroy(u.gameObject));
+		UnityEngine.Object.Destroy(screen.gameObject);
 	}
 }

@@ -264,21 +264,37 @@ public class UnitsShopJobsTests
 		Refill();
 	}
 
-	/// <summary>J33, J34: a paid, a friend point and a ticket draw each pay their currency and hand the drawn unit to the result data.</summary>
+	/// <summary>What the gacha screen's parts hear when a draw's result is in.</summary>
+	class GachaResultReceiver : MonoBehaviour
+	{
+		public bool Done;
+
+		void OnSuccessGachaCommunication() { Done = true; }
+	}
+
+	/// <summary>
+	/// J33, J34: a paid, a friend point and a ticket draw, each through its button on the gacha screen (the friend one
+	/// takes the gacha the screen shows as active), pay their currency and hand the drawn unit to the result data.
+	/// </summary>
 	[Fact]
 	public void PaidFriendAndTicketDrawsAddUnits()
 	{
 		Ready();
+		GameHarness.CommonSystemUI();
 		GameHarness.Me.Set("magic_stone_amount", 5L);
 		GameHarness.Me.Set("friend_point", 200L);
 		GameHarness.Server.State.Grant(GameHarness.Me, 1003, 1, 1);
 		DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaTableData = Data.EconomyManager.GetGachaTable(2);
 		DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaConsumeType = EGachaConsumptionAmountConsumeType.MagicStone;
-		foreach (DRGachaCommunicationBase draw in new DRGachaCommunicationBase[] { new DRRareGachaCommunication(1),
-			new DRFriendGachaCommunication(1, false, Data.EconomyManager.GetGachaTable(1)), new DRTicketGachaCommunication(3, 1) }) {
-			bool done = false;
-			draw.StartCommunication(() => done = true);
-			Run(() => done);
+		GameObject screen = new GameObject("GachaTopGachaCommunication");
+		screen.transform.parent = DRSceneManager.Inst.NowSceneObj.transform;
+		DRGachaTopGachaCommunicationController buttons = screen.AddComponent<DRGachaTopGachaCommunicationController>();
+		GachaResultReceiver result = screen.AddComponent<GachaResultReceiver>();
+		foreach (string button in new[] { "OnClickOnceRareGachaButton", "OnClickOnceFriendGachaButton", "OnClickTicketGachaButton" }) {
+			screen.SendMessage(button, Data.EconomyManager.GetGachaTable(3));
+			result.Done = false;
+			buttons.StartCommunication();
+			Run(() => result.Done);
 			DRDataPlayerUnitInstance unit = DRTemporaryGameData.GachaResultData.GachaResultUnitList.Single();
 			Assert.Same(unit, Data.UnitManager.GetPlayerUnitOwned(unit.ID));
 			GameHarness.RunUntil(() => false, 3);
@@ -286,14 +302,20 @@ public class UnitsShopJobsTests
 		Assert.Equal(0, Data.EconomyManager.MagicStones);
 		Assert.Equal(0, Data.EconomyManager.FriendPoints);
 		Assert.Equal(0L, Convert.ToInt64(GameHarness.Me["user_tickets"].FindBy("ticket_id", 1L)["amount"]));
+		UnityEngine.Object.Destroy(screen);
 		Refill();
 	}
 
-	/// <summary>J35: fragment souls and rings buy their rewards into the present box; a friend point charge adds points.</summary>
+	/// <summary>
+	/// J35: fragment souls and rings buy their rewards into the present box, and the exchange lists follow each reward's
+	/// limit (the fragment reward once, the ring reward without one); a friend point charge adds points.
+	/// </summary>
 	[Fact]
 	public void FragmentAndRingExchangesAndFriendPointCharge()
 	{
 		Ready();
+		Assert.Single(Data.EconomyManager.GetFragmentSoulExchangeRewardList(EExchangeType.Material));
+		Assert.Single(Data.EconomyManager.GetRingExchangeRewardList(EExchangeType.Material));
 		GameHarness.Me.Set("fragment_soul_amount", 1L);
 		GameHarness.Me.Set("ring_amount", 1L);
 		List<DRDataPresent> souls = null, rings = null;
@@ -309,6 +331,8 @@ public class UnitsShopJobsTests
 		Assert.Same(rings.Single(), Data.EconomyManager.GetPresent(rings[0].ID));
 		Assert.Equal(0, Data.EconomyManager.FragmentSoul);
 		Assert.Equal(0, Data.EconomyManager.Ring);
+		Assert.Empty(Data.EconomyManager.GetFragmentSoulExchangeRewardList(EExchangeType.Material));
+		Assert.Single(Data.EconomyManager.GetRingExchangeRewardList(EExchangeType.Material));
 
 		int points = Data.EconomyManager.FriendPoints;
 		bool charged = false;

@@ -1,1 +1,1 @@
-CREATE TABLE wave_enemies (id INTEGER PRIMARY KEY, boss, drop_set_id, drop_unit, enemy_grid, enemy_id, fever, fill_reinforcement, level, reinforcement, reinforcement_when_discreate, wave_id);
+CREATE TABLE wave_enemies (id INTEGER PRIMARY KEY, enemy_grid, wave_id, enemy_id, level, drop_set_id, drop_unit, reinforcement, fever, reinforcement_when_discreate, fill_reinforcement, boss);
