@@ -1,10 +1,11 @@
 using System.Linq;
 using DRData;
+using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The battle's own logic that runs without scene objects (J19): the quest's waves and enemies as the
-/// battle scene reads them after the sortie.
+/// The battle's own logic (J19): the quest's waves and enemies as the battle scene reads and builds them after
+/// the sortie.
 /// </summary>
 public class BattleJobsTests
 {
@@ -50,5 +51,26 @@ public class BattleJobsTests
 		// The server's drop grid marks the boss as dropping a unit.
 		Assert.NotEqual(DREnemyBattleInfo.EDropUnitType.None, boss.DropUnitType);
 		Assert.Empty(waves[1].Formation.SupportBattleInfoList);
+
+		// The battle scene builds the waves (DREnemyManager.InitializeWave): the first holds its two enemies, each with
+		// the abilities of its first HP division.
+		GameObject battle = new GameObject("BattleCtrls");
+		typeof(DRPhaseManager).GetProperty("Inst").SetValue(null, battle.AddComponent<DRPhaseManager>());
+		DRPhaseManager.Inst.NowTournament = -1;
+		GameHarness.ScreenObject<DRBattleUtility>();
+		DREnemyManager enemies = GameHarness.ScreenObject<DREnemyManager>();
+		enemies.RefPrefLesserEnemysObj.AddComponent<DRCustomCharacterLoader>();
+		enemies.RefPrefLesserEnemysObj.AddComponent<DRLesserEnemyCtrl>();
+		System.Collections.IEnumerator build = (System.Collections.IEnumerator)typeof(DREnemyManager).GetMethod("InitializeWave", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(enemies, null);
+		// Up to where the waves are built; then it waits for the enemies' models.
+		while (!enemies.IsCreatedWave && build.MoveNext()) {
+		}
+		Assert.Equal(2, enemies.WaveInfo.AppearedLesserInfos.Count);
+		Assert.All(enemies.WaveInfo.AppearedLesserInfos, e => Assert.NotEmpty(e.Ctrl.UseAbilityList));
+		UnityEngine.Object.Destroy(enemies.RefTempEnemyParentTrans.gameObject);
+		UnityEngine.Object.Destroy(enemies.gameObject);
+		UnityEngine.Object.Destroy(DRBattleUtility.Inst.gameObject);
+		UnityEngine.Object.Destroy(battle);
+		typeof(DRPhaseManager).GetProperty("Inst").SetValue(null, null);
 	}
 }
