@@ -67,7 +67,6 @@ public class BattleJobsTests
 		}
 		Assert.Equal(2, enemies.WaveInfo.AppearedLesserInfos.Count);
 		Assert.All(enemies.WaveInfo.AppearedLesserInfos, e => Assert.NotEmpty(e.Ctrl.UseAbilityList));
-		UnityEngine.Object.Destroy(enemies.RefTempEnemyParentTrans.gameObject);
 		UnityEngine.Object.Destroy(enemies.gameObject);
 		UnityEngine.Object.Destroy(DRBattleUtility.Inst.gameObject);
 		UnityEngine.Object.Destroy(battle);

@@ -240,22 +240,19 @@ public static class GameHarness
 		return RunUntil(() => done, 600);
 	}
 
-	/// <summary>A screen's behaviour as its prefab brings it: each object and component it references, empty.</summary>
+	/// <summary>A screen's behaviour as its prefab brings it: each object and component it references, empty, below it.</summary>
 	public static T ScreenObject<T>() where T : MonoBehaviour
 	{
 		T screen = new GameObject(typeof(T).Name).AddComponent<T>();
 		foreach (System.Reflection.FieldInfo field in typeof(T).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)) {
-			if (!field.IsPublic && !field.IsDefined(typeof(SerializeField), true) || field.GetValue(screen) != null) {
+			Type type = field.FieldType;
+			if (!field.IsPublic && !field.IsDefined(typeof(SerializeField), true) || field.GetValue(screen) != null
+				|| type != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract)) {
 				continue;
 			}
 			GameObject part = new GameObject(field.Name);
-			if (field.FieldType == typeof(GameObject)) {
-				field.SetValue(screen, part);
-			} else if (typeof(Transform).IsAssignableFrom(field.FieldType)) {
-				field.SetValue(screen, part.transform);
-			} else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract) {
-				field.SetValue(screen, part.AddComponent(field.FieldType));
-			}
+			part.transform.parent = screen.transform;
+			field.SetValue(screen, type == typeof(GameObject) ? part : type == typeof(Transform) ? part.transform : (object)part.AddComponent(type));
 		}
 		return screen;
 	}
