@@ -94,24 +94,19 @@ public class ServerChainTests
 			TitleHomeJobsTests.RunTitleChain();
 			Assert.Equal(new[] { bin }, DRResourceUpdateCheck.Instance.ShouldDLPaths.Keys);
 			File.Move(folder + "/" + bin, folder + ".gone");
-			GameObject popUps = new GameObject("CommunicationPopUps");
-			DRCommunicationPopUpUtility utility = popUps.AddComponent<DRCommunicationPopUpUtility>();
-			utility.RefCommonErrorPopUpObj = new GameObject("CommonErrorPopUp");
-			utility.RefCommonErrorPopUpObj.AddComponent<UIPanel>();
-			utility.RefCommonErrorPopUpObj.AddComponent<DRCommonErrorPopUpWindow>().ErrorMessageLabel = utility.RefCommonErrorPopUpObj.AddComponent<UILabel>();
+			// The loading screen follows the title's scene, whose wait popup has closed by then: a download that fails
+			// while a popup is still up gets no error popup of its own.
+			Assert.True(GameHarness.RunUntil(() => !DRPopUpUtility.IsCreatedPopUp, 600));
 			screen = TutorialRoutingJobsTests.LoadingScreen();
-			Func<DRCommonErrorPopUpWindow> popUp = () => popUps.GetComponentInChildren<DRCommonErrorPopUpWindow>(true);
-			Assert.True(GameHarness.RunUntil(() => popUp() != null), GameHarness.Log());
+			Assert.True(GameHarness.RunUntil(() => GameHarness.ErrorPopUp() != null), GameHarness.Log());
 			// The code of a texture file outside zip/ that the server refused (6: FailDownloadServerDataReceive).
-			Assert.Equal(DRNetworkUtility.Error.GetErrorMessageWithErrorCode(Localization.Get("Communication_Error_Retry_Description"), 13506), popUp().ErrorMessageLabel.text);
+			Assert.Equal(DRNetworkUtility.Error.GetErrorMessageWithErrorCode(Localization.Get("Communication_Error_Retry_Description"), 13506), GameHarness.ErrorPopUp().ErrorMessageLabel.text);
 
 			File.Move(folder + ".gone", folder + "/" + bin);
-			((DRCommonPopUpFrameBase.Settings)popUp().Settings).OnClickDelegate(null, DRCommonPopUpUIBase.EButtonType.Button1);
+			GameHarness.CloseErrorPopUp();
 			Assert.True(GameHarness.RunUntil(() => DRTemporaryGameData.DownloadData.MasterTableNames == null), GameHarness.Log());
 			Assert.Equal(new byte[] { 0, 0 }, File.ReadAllBytes(contents + bin));
 			UnityEngine.Object.Destroy(screen);
-			UnityEngine.Object.Destroy(popUps);
-			UnityEngine.Object.Destroy(utility.RefCommonErrorPopUpObj);
 		} finally {
 			resources.Folder = shipped;
 		}
