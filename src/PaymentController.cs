@@ -17,8 +17,8 @@ public enum PaymentStatus
 
 /// <summary>
 /// The game's magic stone purchase over the store (Google in-app billing): opens a transaction on
-/// the game server, asks the store whether the product was bought, and sends the receipt to the
-/// server through PostReceiptController. Nothing is granted unless the store reports the purchase.
+/// the game server, asks the store to buy the product, and sends the store's receipt to the server
+/// through PostReceiptController. Nothing is granted unless the store reports the purchase.
 /// </summary>
 public class PaymentController : NetworkBase
 {
@@ -40,7 +40,7 @@ public class PaymentController : NetworkBase
 	// static
 
 	/// <summary>
-	/// True once the store has been reached, i.e. billing can be used on this device.
+	/// True once the store has answered that billing can be used on this device.
 	/// </summary>
 	public static bool isJALMEVIOBillingNotSupportedEvent = false;
 
@@ -100,21 +100,23 @@ public class PaymentController : NetworkBase
 	// ----------------------------------------
 	// public methods
 
+	/// <summary>
+	/// A background controller goes on to query the inventory once the store is connected.
+	/// </summary>
 	public void Init(bool isBackground)
 	{
 		connectionErrorMessage = string.Empty;
+		isBackgroundQueryInventory = isBackground;
 	}
 
 	/// <summary>
-	/// Connects to the store; a store that answers makes billing usable.
+	/// Connects to the store, which answers whether billing is supported on this device.
 	/// </summary>
 	public void InitAPI()
 	{
-		isJALMEVIOBillingNotSupportedEvent = true;
-		if (_OnInitializeSuccess != null)
-		{
-			_OnInitializeSuccess();
-		}
+		GoogleIABManager.billingSupportedEvent += OnBillingSupported;
+		GoogleIABManager.billingNotSupportedEvent += OnBillingNotSupported;
+		GoogleIAB.init();
 	}
 
 	public void SetProduct(List<string> productIDs)
@@ -187,11 +189,14 @@ public class PaymentController : NetworkBase
 			NotifyPaymentStatus(PaymentStatus.payment_error);
 			return;
 		}
-		AskStore(int.Parse(values[0]), values[1]);
+		AskingTransactionID = int.Parse(values[0]);
+		AskingProductID = values[1];
+		GoogleIABManager.jalmevioQueryInventorySucceededEvent += OnQueryInventoryForRetry;
+		GoogleIAB.queryInventory(new string[] { AskingProductID });
 	}
 
 	/// <summary>
-	/// Begins a purchase on the game server, then asks the store for it.
+	/// Begins a purchase on the game server, then asks the store to buy the product.
 	/// </summary>
 	public void Purchase(int id, string productID)
 	{
@@ -224,6 +229,33 @@ public class PaymentController : NetworkBase
 
 	// ----------------------------------------
 	// private methods
+
+	void OnBillingSupported()
+	{
+		StopListeningToInit();
+		isJALMEVIOBillingNotSupportedEvent = true;
+		if (_OnInitializeSuccess != null)
+		{
+			_OnInitializeSuccess();
+		}
+	}
+
+	void OnBillingNotSupported(string error)
+	{
+		StopListeningToInit();
+		isJALMEVIOBillingNotSupportedEvent = false;
+		connectionErrorMessage = error;
+		if (_OnInitializeFailed != null)
+		{
+			_OnInitializeFailed();
+		}
+	}
+
+	void StopListeningToInit()
+	{
+		GoogleIABManager.billingSupportedEvent -= OnBillingSupported;
+		GoogleIABManager.billingNotSupportedEvent -= OnBillingNotSupported;
+	}
 
 	void OnQueryInventoryForResume(List<GooglePurchase> purchases, List<GoogleSkuInfo> products)
 	{
@@ -263,29 +295,49 @@ public class PaymentController : NetworkBase
 		PlayerPrefs.SetString(SPECIFIC_RETRY_KEY, transactionID + "," + productID);
 		PlayerPrefs.Save();
 
-		AskStore(transactionID, productID);
-	}
-
-	void AskStore(int transactionID, string productID)
-	{
 		AskingTransactionID = transactionID;
 		AskingProductID = productID;
-		GoogleIABManager.jalmevioQueryInventorySucceededEvent += OnQueryInventoryForPurchase;
-		GoogleIAB.queryInventory(new string[] { productID });
+		GoogleIABManager.purchaseSucceededEvent += OnPurchaseSucceeded;
+		GoogleIABManager.purchaseFailedEvent += OnPurchaseFailed;
+		GoogleIAB.purchaseProduct(productID);
 	}
 
-	void OnQueryInventoryForPurchase(List<GooglePurchase> purchases, List<GoogleSkuInfo> products)
+	void OnPurchaseSucceeded(GooglePurchase purchase)
 	{
-		GoogleIABManager.jalmevioQueryInventorySucceededEvent -= OnQueryInventoryForPurchase;
-		PlayerPrefs.DeleteKey(SPECIFIC_RETRY_KEY);
+		StopListeningToPurchase();
+		StoreAnswered(purchase, string.Empty);
+	}
 
-		GooglePurchase purchase = purchases.Find(p => p.productId == AskingProductID);
+	/// <summary>
+	/// The purchase failed or was cancelled in the store.
+	/// </summary>
+	void OnPurchaseFailed(string error)
+	{
+		StopListeningToPurchase();
+		StoreAnswered(null, error);
+	}
+
+	void StopListeningToPurchase()
+	{
+		GoogleIABManager.purchaseSucceededEvent -= OnPurchaseSucceeded;
+		GoogleIABManager.purchaseFailedEvent -= OnPurchaseFailed;
+	}
+
+	void OnQueryInventoryForRetry(List<GooglePurchase> purchases, List<GoogleSkuInfo> products)
+	{
+		GoogleIABManager.jalmevioQueryInventorySucceededEvent -= OnQueryInventoryForRetry;
+		StoreAnswered(purchases.Find(p => p.productId == AskingProductID), "cancel");
+	}
+
+	void StoreAnswered(GooglePurchase purchase, string error)
+	{
+		PlayerPrefs.DeleteKey(SPECIFIC_RETRY_KEY);
 		if (purchase == null)
 		{
 			// The store reports no purchase: nothing is granted.
 			if (_OnPurchaseCancel != null)
 			{
-				_OnPurchaseCancel("cancel");
+				_OnPurchaseCancel(error);
 			}
 			return;
 		}
@@ -293,6 +345,8 @@ public class PaymentController : NetworkBase
 		PostReceiptController.Recepit rec = new PostReceiptController.Recepit();
 		rec.transaction_id = AskingTransactionID;
 		rec.android_product_id = purchase.productId;
+		rec.android_purchase_data = purchase.originalJson;
+		rec.android_data_signature = purchase.signature;
 		postReceiptController.SaveRecepit(rec);
 		PlayerPrefs.SetString(END_PURCHASE_KEY, AskingTransactionID.ToString());
 		PlayerPrefs.Save();

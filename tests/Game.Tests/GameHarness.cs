@@ -203,6 +203,8 @@ public static class GameHarness
 		}
 		// The new root, before a screen asks for the scene controllers.
 		_ = DRSceneManager.Inst;
+		// The first scene root of the new stack registers itself as its first scene.
+		DRSceneRootComp.FirstScene = true;
 	}
 
 	static void CommonSystemUIObjects()

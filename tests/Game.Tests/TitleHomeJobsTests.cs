@@ -239,8 +239,9 @@ public class TitleHomeJobsTests
 	}
 
 	/// <summary>
-	/// J14: claiming a present of magic stones (an item reward) adds them on the server and in the player's
-	/// currency, and takes the present out of the box.
+	/// J14: the present box fills a row for every present, its expiry date shifted by this machine's raw offset;
+	/// claiming a present of magic stones (an item reward) adds them on the server and in the player's currency,
+	/// and takes the present out of the box.
 	/// </summary>
 	[Fact]
 	public void ClaimedPresentAddsItsReward()
@@ -248,6 +249,16 @@ public class TitleHomeJobsTests
 		GameHarness.LogIn();
 		long id = GameHarness.Server.State.AddPresent(GameHarness.Me, 1001, 7, 5, "Stones");
 		Assert.True(GameHarness.Run<DRGetUserPresentsNetworkCtrl>(DRConstant.ECommunicationType.GetUserPresents, (c, e) => c.Init(e)), GameHarness.Log());
+		foreach (DRDataPresent present in DRDataManager.Instance.EconomyManager.PresentBox.Values) {
+			// A row of the list, its parts as the scene data gives them.
+			DRPresentItemData row = new GameObject("PresentRow").AddComponent<DRPresentItemData>();
+			row.RefPresentData = new DRPresentItemData.PresentData { DataObj = new GameObject("Present"), PresentLabel = new GameObject().AddComponent<UILabel>(),
+				DescriptionLabel = new GameObject().AddComponent<UILabel>(), RetentionPeriodLabel = new GameObject().AddComponent<UILabel>(), ItemTexture = new GameObject().AddComponent<UITexture>() };
+			row.RefSerialData = new DRPresentItemData.SerialData { DataObj = new GameObject("Serial") };
+			row.SetPresentItemData(present, null);
+			DateTime expiry = ((DateTime)present.TimeExpires).AddHours((int)TimeZoneInfo.Local.BaseUtcOffset.TotalHours);
+			Assert.Equal(string.Format(Localization.Get("Common_Period"), expiry.ToString("MM/dd HH:mm")), row.RefPresentData.RetentionPeriodLabel.text);
+		}
 		long stones = GameHarness.Me.Get("magic_stone_amount");
 		DRPutUserPresentReceiveNetworkCtrl.Result result = null;
 		DRNetworkEvent<DRPutUserPresentReceiveNetworkCtrl.Result> e2 = new DRNetworkEvent<DRPutUserPresentReceiveNetworkCtrl.Result>();

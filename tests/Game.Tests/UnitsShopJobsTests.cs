@@ -50,19 +50,30 @@ public class UnitsShopJobsTests
 	}
 
 	/// <summary>
-	/// The shop catalogue fetch that PushScene("PurchaseMagicStoneScene") makes after showing its wait
-	/// popup (a scene prefab): jalmevio_shop/index into the shop tables and the economy data.
+	/// PushScene("PurchaseMagicStoneScene") from the Other screen, billing answered by the store as the background
+	/// manager's first step asks it: the shop catalogue is fetched (after the wait popup, a prefab of the common
+	/// scene), the store asked about its products, and the scene pushed.
 	/// </summary>
 	static void OpenShop()
 	{
-		Background();
+		string prev = DRTemporaryGameData.DRSceneNameHistory.PrevSceneName, now = DRTemporaryGameData.DRSceneNameHistory.NowSceneName;
+		Background().GetComponent<JALMEVIOPaymentController>().ProductListAndroid = null;
+		Background().ConsumeMagicStoneCtrl.InitAPI();
+		GameHarness.CommonSystemUI();
+		new GameObject("OtherTopSceneRoot").AddComponent<DRSceneRootComp>();
+		Run(() => DRSceneTransCtrl.Inst.NowSceneName == "OtherTopScene");
 		GameObject popUps = new GameObject("CommunicationPopUps");
 		popUps.AddComponent<DRCommunicationPopUpUtility>();
+		PlayerLoop.RunFrame();
 		DRDatabaseManager.Instance.ExecuteNonQuery("DELETE FROM shop_items");
-		typeof(DRSceneTransCtrl).GetMethod("RequestProductIDFromJALMEVIOPlatform", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(DRSceneTransCtrl.Inst, null);
-		Run(() => (long)DRDatabaseManager.Instance.ExecuteScalar("SELECT count(*) FROM shop_items") > 0);
-		// Without its wait popup (a prefab) it would break the communications of the tests that follow.
+		new GameObject("PurchaseMagicStoneSceneRoot").AddComponent<DRSceneRootComp>();
+		typeof(DRSceneTransCtrl).GetMethod("RequestProductIDFromJALMEVIOPlatform", Private).Invoke(DRSceneTransCtrl.Inst, null);
+		Run(() => DRSceneTransCtrl.Inst.NowSceneName == "PurchaseMagicStoneScene");
+		// Without its wait popup (a prefab) it would break the communications of the tests that follow; the shop,
+		// which opens with that popup, is no scene for them to go back to.
 		UnityEngine.Object.Destroy(popUps);
+		DRTemporaryGameData.DRSceneNameHistory.PrevSceneName = prev;
+		DRTemporaryGameData.DRSceneNameHistory.NowSceneName = now;
 	}
 
 	static T Start<T>(DRConstant.ECommunicationType type) where T : NetworkBase
@@ -317,18 +328,26 @@ public class UnitsShopJobsTests
 		Assert.Equal(points + 100, Data.EconomyManager.FriendPoints);
 	}
 
-	/// <summary>J40: the shop catalogue is fetched into the shop tables: stones for sale, expansions for stones.</summary>
+	/// <summary>
+	/// J40: the shop scene is pushed with the catalogue in the shop tables (stones for sale, expansions for stones)
+	/// and the store's listing of the Android products.
+	/// </summary>
 	[Fact]
 	public void ShopCatalogueFillsTheShopTables()
 	{
 		Ready();
 		OpenShop();
+		Assert.Equal("stone10", Background().GetComponent<JALMEVIOPaymentController>().ProductListAndroid.Single().productId);
 		Assert.Equal("stone10", Data.EconomyManager.ShopPaidCurrency.ProductListDict[EPlatformType.Android].Single().ProductID);
 		Assert.Equal(EItemType.FriendIncrease, (EItemType)Data.EconomyManager.ProductExpansionFriendsDict[EPlatformType.Android].Item.Item.ID);
 		Assert.Equal(EConsumeType.PaidCurrency, Data.EconomyManager.ProductExpansionEquipmentsDict[EPlatformType.Android].Currency);
 	}
 
-	/// <summary>J41: the store answers unpaid, so the purchase ends as cancelled and no stones are granted.</summary>
+	/// <summary>
+	/// J41: the shop row's purchase (DRBootPurchaseMagicStoneButton.StartPurchase's call, whose cancel notice is a
+	/// popup prefab) asks the store to buy the product; the store answers unpaid, so the purchase ends on the cancel
+	/// path and no stones are granted.
+	/// </summary>
 	[Fact]
 	public void UnpaidMagicStonePurchaseGrantsNothing()
 	{
@@ -340,12 +359,19 @@ public class UnitsShopJobsTests
 		DRNetworkEventPurchase e = new DRNetworkEventPurchase();
 		e.OnCancel = () => cancelled = true;
 		e.OnSuccess = () => paid = true;
+		string answer = null;
+		Action<string> unpaid = error => answer = error;
+		GoogleIABManager.purchaseFailedEvent += unpaid;
 		Start<DRPostMagicStonePurchaseNetworkCtrl>(DRConstant.ECommunicationType.PostMagicStonePurchase).Init(product, e);
 		Run(() => cancelled || paid);
+		GoogleIABManager.purchaseFailedEvent -= unpaid;
 		Assert.False(paid);
+		Assert.Equal("unpaid: stone10", answer);
 		Assert.Equal(stones, Data.EconomyManager.MagicStones);
 		Assert.False(DRPostMagicStonePurchaseNetworkCtrl.ShouldInitRetry());
 	}
+
+	const System.Reflection.BindingFlags Private = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
 
 	/// <summary>J42: an exchange begun but not completed is finished by the background manager's polling.</summary>
 	[Fact]

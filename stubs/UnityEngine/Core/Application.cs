@@ -13,9 +13,9 @@ namespace UnityEngine {
 		internal static LogCallback s_logCallback;
 		internal static bool s_quitting;
 
-		/// <summary>The platform the stand-in runs on: a Linux player.</summary>
+		/// <summary>The platform the stand-in stands for: the game's Android build.</summary>
 		public static RuntimePlatform platform {
-			get { return RuntimePlatform.LinuxPlayer; }
+			get { return RuntimePlatform.Android; }
 		}
 
 		public static bool isPlaying {
