@@ -212,6 +212,8 @@ public static class GameHarness
 		PopUps();
 		// The new root, before a screen asks for the scene controllers.
 		_ = DRSceneManager.Inst;
+		// The first scene root of the new stack registers itself as its first scene.
+		DRSceneRootComp.FirstScene = true;
 		// The popup managers take their place (Inst) in Start.
 		PlayerLoop.RunFrame();
 	}
