@@ -9,7 +9,7 @@ using UnityEngine;
 /// <summary>
 /// The shared test harness: the start as start/Program.cs runs it (once per process, in a temp persistent
 /// data path), the game server stand-in on a free port with the config and WWWTemplete URLs pointed at it,
-/// the GARVONO object with JALMEVIODataObject, frames run until a condition, and the login chain once.
+/// the GARVONO object with JALMEVIODataObject and the SDK, frames run until a condition, and the login chain once.
 /// </summary>
 public static class GameHarness
 {
@@ -69,6 +69,9 @@ public static class GameHarness
 		data.JALMEVIOUserID = UserId;
 		data.JALMEVIOLang = "en";
 		data.JALMEVIOGameVersion = SysGame.Config.VERSION;
+		// The SDK beside it; its Awake keeps one a game, and a new GARVONO is a new game's.
+		typeof(JALMEVIOCoreSDK).GetField("isCreated", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		garvono.AddComponent<JALMEVIOCoreSDK>();
 		PlayerLoop.RunFrame();
 	}
 
@@ -282,9 +285,15 @@ public static class GameHarness
 		prefabs.parent = new GameObject("PopUpPrefabs").transform;
 		prefabs.gameObject.SetActive(false);
 		DRPopUpAttachmentBox box = Prefab<DRPopUpAttachmentBox>(prefabs);
-		box.RefUILabelButton1.transform.parent = box.RefButton1.transform;
-		box.RefUILabelButton2.transform.parent = box.RefButton2.transform;
+		DRCommonPopUpMessageBox message = Prefab<DRCommonPopUpMessageBox>(prefabs);
+		message.RefTitleLabel.AddComponent<UILabel>();
+		message.RefMessageLabel.AddComponent<UILabel>();
+		foreach (DRCommonPopUpFrameBase frame in new DRCommonPopUpFrameBase[] { box, message }) {
+			frame.RefUILabelButton1.transform.parent = frame.RefButton1.transform;
+			frame.RefUILabelButton2.transform.parent = frame.RefButton2.transform;
+		}
 		popUpManager.PrefabPopupAttachmentBox = box.GetComponent<UIPanel>();
+		popUpManager.PrefabPopupMessageBox = message.GetComponent<UIPanel>();
 		popUpManager.PrefabPopupOriginalBox = Prefab<DRPopUpOriginalBox>(prefabs).GetComponent<UIPanel>();
 		DRCommunicationPopUpUtility communication = popUps.AddComponent<DRCommunicationPopUpUtility>();
 		communication.RefCommunicationWaitPopUpObj = Prefab<DRCommunicationWaitPopUpWindow>(prefabs).gameObject;

@@ -64,7 +64,7 @@ public class UnitsShopJobsTests
 		Run(() => DRSceneTransCtrl.Inst.NowSceneName == "OtherTopScene");
 		DRDatabaseManager.Instance.ExecuteNonQuery("DELETE FROM shop_items");
 		new GameObject("PurchaseMagicStoneSceneRoot").AddComponent<DRSceneRootComp>();
-		typeof(DRSceneTransCtrl).GetMethod("RequestProductIDFromJALMEVIOPlatform", Private).Invoke(DRSceneTransCtrl.Inst, null);
+		DRSceneTransCtrl.Inst.PushScene("PurchaseMagicStoneScene");
 		Run(() => DRSceneTransCtrl.Inst.NowSceneName == "PurchaseMagicStoneScene");
 		// The shop is no scene for the tests that follow to go back to.
 		DRTemporaryGameData.DRSceneNameHistory.PrevSceneName = prev;
@@ -377,34 +377,40 @@ public class UnitsShopJobsTests
 	}
 
 	/// <summary>
-	/// J41: the shop row's purchase (DRBootPurchaseMagicStoneButton.StartPurchase's call, whose cancel notice is a
-	/// popup prefab) asks the store to buy the product; the store answers unpaid, so the purchase ends on the cancel
-	/// path and no stones are granted.
+	/// J41: the shop row's button, its confirm popup answered yes, asks the store to buy the product; the store answers
+	/// unpaid, so the purchase ends on the cancel path, whose notice is pressed, and no stones are granted.
 	/// </summary>
 	[Fact]
 	public void UnpaidMagicStonePurchaseGrantsNothing()
 	{
 		Ready();
 		OpenShop();
-		DRDataShopProduct product = Data.EconomyManager.ShopPaidCurrency.ProductListDict[EPlatformType.Android].Single();
 		int stones = Data.EconomyManager.MagicStones;
-		bool cancelled = false, paid = false;
-		DRNetworkEventPurchase e = new DRNetworkEventPurchase();
-		e.OnCancel = () => cancelled = true;
-		e.OnSuccess = () => paid = true;
 		string answer = null;
 		Action<string> unpaid = error => answer = error;
 		GoogleIABManager.purchaseFailedEvent += unpaid;
-		Start<DRPostMagicStonePurchaseNetworkCtrl>(DRConstant.ECommunicationType.PostMagicStonePurchase).Init(product, e);
-		Run(() => cancelled || paid);
+		DRBootPurchaseMagicStoneButton row = GameHarness.ScreenObject<DRBootPurchaseMagicStoneButton>();
+		row.SetUpPurchaseMagicStoneData(Data.EconomyManager.ShopPaidCurrency.ProductListDict[EPlatformType.Android].Single(), null);
+		row.OnClickPurchaseButton();
+		PressMessageBox();
+		Assert.Equal(Localization.Get("Communication_Purchase_Cancel"), PressMessageBox());
 		GoogleIABManager.purchaseFailedEvent -= unpaid;
-		Assert.False(paid);
+		UnityEngine.Object.Destroy(row.gameObject);
 		Assert.Equal("unpaid: stone10", answer);
 		Assert.Equal(stones, Data.EconomyManager.MagicStones);
 		Assert.False(DRPostMagicStonePurchaseNetworkCtrl.ShouldInitRetry());
 	}
 
-	const System.Reflection.BindingFlags Private = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+	/// <summary>Waits for a message box popup, presses its first button as a user would and gives its message.</summary>
+	static string PressMessageBox()
+	{
+		DRCommonPopUpMessageBox box = null;
+		Run(() => (box = UnityEngine.Object.FindObjectOfType<DRCommonPopUpMessageBox>()) != null);
+		string message = box.RefMessageLabel.GetComponent<UILabel>().text;
+		box.OnClickButton1();
+		Run(() => box == null);
+		return message;
+	}
 
 	/// <summary>J42: an exchange begun but not completed is finished by the background manager's polling.</summary>
 	[Fact]
