@@ -13,7 +13,6 @@ public class DRBackgroundUIUtility
 	{
 		None,		// keeps the background as it is
 		Normal,
-		QuestMap,
 	}
 
 	// 背景UIのルートのゲームオブジェクト名

@@ -10,12 +10,6 @@ public class DRCommonErrorPopUpWindow : DRPopUpWindowBase
 	/// </summary>
 	public UILabel ErrorMessageLabel;
 
-	// Update is called once per frame
-	void Update()
-	{
-		// 戻るボタンは DRPopUpAttachmentBox の BackButtonType で処理する
-	}
-
 	/// <summary>
 	/// エラーメッセージ設定
 	/// </summary>

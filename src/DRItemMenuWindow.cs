@@ -23,12 +23,4 @@ public class DRItemMenuWindow : MonoBehaviour
 		this.transform.localPosition = localPosition;
 		this.gameObject.SetActive(true);
 	}
-
-	/// <summary>
-	/// Closes the window.
-	/// </summary>
-	public void OnCloseButtonClick()
-	{
-		this.gameObject.SetActive(false);
-	}
 }

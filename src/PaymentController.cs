@@ -9,7 +9,6 @@ using UnityEngine;
 /// </summary>
 public enum PaymentStatus
 {
-	payment_success,
 	payment_error,
 	payment_cancel,
 	payment_deferred

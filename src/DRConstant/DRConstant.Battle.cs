@@ -419,12 +419,6 @@ public static partial class DRConstant
 		SpecialAtk,
 	}
 
-	public enum SkillTimeStopMode
-	{
-		None = 0,
-		Normal,
-	}
-
 	/// <summary>
 	/// Roles counted by DRDeadlinePhaseCtrl; Max is the count.
 	/// </summary>
@@ -493,16 +487,6 @@ public static partial class DRConstant
 	{
 		In = 0,
 		Out,
-	}
-
-	public enum RoutineType
-	{
-		Normal = 0,
-	}
-
-	public enum VideoCapturingType
-	{
-		None = 0,
 	}
 
 	/// <summary>

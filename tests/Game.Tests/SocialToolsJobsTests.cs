@@ -153,6 +153,7 @@ public class SocialToolsJobsTests
 		post.OnPostButtonClick();
 		Assert.StartsWith("http://twitter.com/intent/tweet?text=", Opened());
 		Assert.Contains(DRDataManager.Instance.ParameterManager.SNSParameters.Link, Opened());
+		Assert.Contains(DRDataManager.Instance.UserManager.Player.InviteCode.ToString(), Opened());
 	}
 
 	/// <summary>
@@ -288,7 +289,8 @@ public class SocialToolsJobsTests
 
 	/// <summary>
 	/// J49: the account picked from Framework/UUIDList becomes the debug player, the game server is the first of
-	/// the configured list (the stand-in), the name is saved and the title scene follows.
+	/// the configured list (the stand-in), the name is saved and the title scene follows; in a debug build each
+	/// server button switches the three servers to its entry of the lists, and back.
 	/// </summary>
 	[Fact]
 	public void DebugAccountSelectSwitchesAccountAndServer()
@@ -306,6 +308,17 @@ public class SocialToolsJobsTests
 		Assert.Equal("debug", DRPlayerPrefs.GetString(DRCommonUIUtility.DebugAccountNameSaveKey));
 		Assert.Equal(SysGame.Config.SERVER[0], WWWTemplete.url);
 		Assert.Equal("BootTitleScene", DRSceneTransCtrl.Inst.NextSceneName);
+
+		string standIn = WWWTemplete.url;
+		DebugBuild(SysGame.Config.Init);
+		select.OnSelectTest03ButtonClick();
+		Assert.Equal(SysGame.Config.SERVER[(int)DRWWWConstant.EURL.Test03], WWWTemplete.url);
+		Assert.Equal(SysGame.Config.RESOURCESERVER[(int)DRWWWConstant.EURL.Test03], WWWTemplete.resourceUrl);
+		Assert.Equal(SysGame.Config.MASTERSERVER[(int)DRWWWConstant.EURL.Test03], WWWTemplete.masterUrl);
+		SysGame.Config.SERVER = SysGame.Config.RESOURCESERVER = SysGame.Config.MASTERSERVER = Array.ConvertAll(SysGame.Config.SERVER, s => standIn);
+		select.OnSelectMasterButtonClick();
+		Assert.Equal(standIn, WWWTemplete.url);
+		Assert.Equal(standIn, WWWTemplete.masterUrl);
 	}
 
 	/// <summary>J50: the network tester's buttons call the stand-in and log the decoded replies.</summary>
