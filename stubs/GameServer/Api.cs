@@ -365,8 +365,11 @@ namespace GameServer
 			long fragments = 0;
 			foreach (long uid in ids) {
 				Dictionary<string, object> unit = u["user_units"].Find(uid);
-				if (unit == null || u["user_party_units"].FindBy("user_unit_id", uid) != null || Convert.ToInt64(unit["favorite"]) != 0) {
+				if (unit == null || u["user_party_units"].FindBy("user_unit_id", uid) != null) {
 					return ApiResult.Fail(ErrorCodes.AE_NF_E, "unit cannot be sold");
+				}
+				if (Convert.ToInt64(unit["favorite"]) != 0) {
+					return ApiResult.Fail(ErrorCodes.AE_UU_NDFU, "a favourite unit cannot be sold");
 				}
 			}
 			foreach (long uid in ids) {

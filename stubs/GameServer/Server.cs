@@ -408,6 +408,7 @@ namespace GameServer
 		public const string AE_UI_SI = "AE_UI_SI"; // one's own invite code
 		public const string AE_UI_AI = "AE_UI_AI"; // an inviter is registered already
 		public const string AE_ND = "AE_ND";       // not deletable (equipment a unit wears)
+		public const string AE_UU_NDFU = "AE_UU_NDFU"; // a favourite unit is not for sale
 		public const string AE_NF_OOP = "AE_NF_OOP"; // out of its period
 		public const string AE_NE = "AE_NE";       // not enough currency
 		public const string AE_BR = "AE_BR";       // bad request
