@@ -509,6 +509,7 @@ public static class DRNetworkUtility {
 				}
 			}
 			catch(Exception) { /* 何もしない*/}
+			DRTemporaryGameData.ResourceManifestInfo.SavedFileDict = null;
 		}
 
 		/// <summary>

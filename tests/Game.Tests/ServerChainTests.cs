@@ -45,7 +45,8 @@ public class ServerChainTests
 	/// J7 as the title chain and the loading screen run it: the resources the manifest lists are downloaded
 	/// (the zip extracted under Contents/a, the bin saved as it is) and Manif.dat written, with the master that
 	/// changed; started again (Manif.dat read back), nothing is downloaded; a file changed on the server is
-	/// listed again, and while it is missing there its download takes the error popup, whose retry fetches it.
+	/// listed again, and while it is missing there its download takes the error popup, whose retry fetches it;
+	/// after the title's cache clear every file is listed and downloaded again.
 	/// </summary>
 	[Fact]
 	public void LoadingScreenDownloadsTheResourcesOnceAndChangedOnesAgain()
@@ -107,6 +108,22 @@ public class ServerChainTests
 			Assert.True(GameHarness.RunUntil(() => DRTemporaryGameData.DownloadData.MasterTableNames == null), GameHarness.Log());
 			Assert.Equal(new byte[] { 0, 0 }, File.ReadAllBytes(contents + bin));
 			UnityEngine.Object.Destroy(screen);
+
+			// The title's cache clear ("Yes", then the notice closed), then the title chain: every file is listed and downloaded again.
+			DRBootTitleCacheClearButton clear = GameHarness.ScreenObject<DRBootTitleCacheClearButton>();
+			clear.RefCacheClearCautionPopUpObj.AddComponent<UIPanel>();
+			clear.OnClickCacheClearButton();
+			Assert.True(GameHarness.RunUntil(() => UnityEngine.Object.FindObjectOfType<DRPopUpAttachmentBox>() != null, 100));
+			UnityEngine.Object.FindObjectOfType<DRPopUpAttachmentBox>().OnClickButton1();
+			Assert.Equal(Localization.Get("Common_CacheClear_Complete"), UnitsShopJobsTests.PressMessageBox());
+			Assert.False(File.Exists(contents + "Manif.dat") || File.Exists(contents + bin));
+			TitleHomeJobsTests.RunTitleChain();
+			Assert.Equal(resources.Manifest().Select(p => p.Key), DRResourceUpdateCheck.Instance.ShouldDLPaths.Keys.OrderBy(k => k, StringComparer.Ordinal));
+			screen = TutorialRoutingJobsTests.LoadingScreen();
+			Assert.True(GameHarness.RunUntil(() => DRTemporaryGameData.DownloadData.MasterTableNames == null), GameHarness.Log());
+			UnityEngine.Object.Destroy(screen);
+			Assert.True(File.Exists(contents + "Manif.dat") && File.Exists(contents + "a/texture/tips/tex_tips_0001.bin") && File.Exists(contents + "a/texture/tips/tex_tips_0002.bin"));
+			Assert.Equal(new byte[] { 0, 0 }, File.ReadAllBytes(contents + bin));
 		} finally {
 			resources.Folder = shipped;
 		}

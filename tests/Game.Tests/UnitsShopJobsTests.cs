@@ -402,7 +402,7 @@ public class UnitsShopJobsTests
 	}
 
 	/// <summary>Waits for a message box popup, presses its first button as a user would and gives its message.</summary>
-	static string PressMessageBox()
+	internal static string PressMessageBox()
 	{
 		DRCommonPopUpMessageBox box = null;
 		Run(() => (box = UnityEngine.Object.FindObjectOfType<DRCommonPopUpMessageBox>()) != null);
