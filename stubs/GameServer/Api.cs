@@ -116,7 +116,7 @@ namespace GameServer
 				u.Set("user_review_version", u.Get("user_review_version") + 1);
 				return ApiResult.Ok(new JsonObject { ["user"] = u.Csv });
 			case "put user/stamina_recovered": {
-				if (!Pay(u, "magic_stone_amount", 5)) {
+				if (!Pay(u, "magic_stone_amount", SocialApi.Setting(s, "economy_stamina_recover_cost"))) {
 					return ApiResult.Fail(ErrorCodes.AE_NE, "not enough magic stones");
 				}
 				u.Set("stamina", u.Get("max_stamina"));
@@ -139,7 +139,7 @@ namespace GameServer
 
 			// --- Presents and missions ---
 			case "get user_presents":
-				return ApiResult.Ok(new JsonObject { ["user_presents"] = u["user_presents"].CsvAll(), ["yell_items"] = new JsonArray(), ["user_collabo_serial_codes"] = new JsonArray() });
+				return ApiResult.Ok(new JsonObject { ["user_presents"] = u["user_presents"].CsvAll(), ["yell_items"] = u["yell_items"].CsvAll(), ["user_collabo_serial_codes"] = new JsonArray() });
 			case "put user_presents/received":
 				return ReceivePresents(s, u, b);
 			case "get user_missions":
@@ -306,7 +306,7 @@ namespace GameServer
 				["not_yet_acquired_point_friend_user_ids"] = s.FriendIds(u),
 				["not_friend_users"] = s.NotFriendUsers(u),
 				["already_transmitted_yell_user_ids"] = Friends.YelledToday(u),
-				["yell_items_count"] = 0,
+				["yell_items_count"] = u["yell_items"].Rows.Count,
 				["user_presents_count"] = u["user_presents"].Rows.Count,
 				["user_collabo_serial_codes_count"] = 0,
 			};
@@ -329,21 +329,27 @@ namespace GameServer
 			List<long> received = new List<long>();
 			List<long> units = new List<long>();
 			foreach (long pid in ids) {
-				Dictionary<string, object> present = u["user_presents"].Find(pid);
+				Table box = u["yell_items"].Find(pid) != null ? u["yell_items"] : u["user_presents"];
+				Dictionary<string, object> present = box.Find(pid);
 				if (present == null) {
 					continue;
 				}
 				long type = Convert.ToInt64(present["parent_type"]), parent = Convert.ToInt64(present["parent_id"]), amount = Convert.ToInt64(present["amount"]);
 				int before = u["user_units"].Rows.Count;
-				s.Grant(u, type, parent, amount);
+				if (box == u["yell_items"]) {
+					// A cheer recovers receiver_stamina_recovery_value stamina for each one.
+					u.Set("stamina", u.Get("stamina") + SocialApi.Setting(s, "receiver_stamina_recovery_value") * amount);
+				} else {
+					s.Grant(u, type, parent, amount);
+				}
 				units.AddRange(u["user_units"].Rows.Skip(before).Select(r => Convert.ToInt64(r["id"])));
-				u["user_presents"].Rows.Remove(present);
+				box.Rows.Remove(present);
 				received.Add(pid);
 			}
 			return ApiResult.Ok(new JsonObject {
 				["received_user_present_ids"] = LongArray(received),
 				["unrecognized_user_presents"] = u["user_presents"].CsvAll(),
-				["unrecognized_yell_items"] = new JsonArray(),
+				["unrecognized_yell_items"] = u["yell_items"].CsvAll(),
 				["user"] = u.Csv,
 				["user_items"] = u["user_items"].CsvAll(),
 				["user_tickets"] = u["user_tickets"].CsvAll(),
@@ -606,7 +612,7 @@ namespace GameServer
 				["user_battle_item_recipes"] = u["user_battle_item_recipes"].CsvAll(),
 				["user_tickets"] = u["user_tickets"].CsvAll(),
 				["quest_tip_ids"] = new JsonArray(),
-				["yell_items_count"] = 0,
+				["yell_items_count"] = u["yell_items"].Rows.Count,
 				["user_presents_count"] = u["user_presents"].Rows.Count,
 				["user_collabo_serial_codes_count"] = 0,
 			};

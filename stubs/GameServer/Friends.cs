@@ -87,8 +87,10 @@ namespace GameServer
 				if (today.Count >= u.Get("max_yell_transmission_number") + u.Get("yell_addition_current_day")) {
 					return ApiResult.Fail(ErrorCodes.AE_L, "no cheers left today");
 				}
+				// The sender recovers the settings' stamina; the receiver gets a cheer in the present box.
 				today.Add(id);
-				other.Set("stamina", other.Get("stamina") + SocialApi.Setting(s, "receiver_stamina_recovery_value"));
+				u.Set("stamina", u.Get("stamina") + SocialApi.Setting(s, "sender_stamina_recovery_value"));
+				s.AddPresent(other, 1001, 19, 1, (string)u.Row["name"], "yell_items");
 				return ApiResult.Ok(new JsonObject { ["user"] = u.Csv, ["already_transmitted_yell_user_ids"] = YelledToday(u) });
 			}
 			}

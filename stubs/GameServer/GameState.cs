@@ -125,6 +125,8 @@ namespace GameServer
 			"user_tutorials:id,user_id,progress",
 			"user_unit_records:id,user_id,base_unit_id,status",
 			"user_units:id,user_id,unit_id,level,exp,hp,attack,recovery_capacity,hp_plus,attack_plus,recovery_plus,skill_level,composition_exp,price,favorite,user_equipment_id,created_at",
+			// Cheers received: presents of item 19 (a cheer), listed apart from the other presents.
+			"yell_items:id,user_id,parent_type,parent_id,amount,message,expired_at,created_at",
 		};
 
 		public readonly Masters Masters;
@@ -287,10 +289,10 @@ namespace GameServer
 			return Add(u, "user_equipments", "user_id", u.Id, "equipment_id", equipmentId, "equipment_state", 0L, "created_at", Now());
 		}
 
-		/// <summary>A present in the box; parent_type as the client's ERewardType (1001 item, 1002 unit, 1003 ticket, 1006 equipment).</summary>
-		public long AddPresent(User u, long parentType, long parentId, long amount, string message)
+		/// <summary>A present in the box (or, given yell_items, a cheer); parent_type as the client's ERewardType (1001 item, 1002 unit, 1003 ticket, 1006 equipment).</summary>
+		public long AddPresent(User u, long parentType, long parentId, long amount, string message, string table = "user_presents")
 		{
-			return Add(u, "user_presents", "user_id", u.Id, "parent_type", parentType, "parent_id", parentId, "amount", amount,
+			return Add(u, table, "user_id", u.Id, "parent_type", parentType, "parent_id", parentId, "amount", amount,
 				"message", message, "expired_at", "2099-12-31 23:59:59", "created_at", Now());
 		}
 

@@ -42,7 +42,7 @@ namespace GameServer
 		/// The first GET user of a game day (days turn at the start hour of the active login board, the hour the client's
 		/// date change check uses): the board moves on a day and grants that day's reward set, the total login count goes
 		/// up and grants the total bonus whose play_day_count it reaches. The reply's fields say which, and how often the
-		/// user was taken as helper since the last GET user.
+		/// user was taken as helper since the last GET user (the friend points for it are granted).
 		/// </summary>
 		public static JsonObject DailyLogin(GameState s, User u)
 		{
@@ -74,6 +74,9 @@ namespace GameServer
 					totalBonus = true;
 				}
 			}
+			// The helper bonus: friend points for each sortie that took the user as helper, as the helper history shows them.
+			u.Set("friend_point", u.Get("friend_point") + u.AssistedByFriends * SocialApi.Setting(s, "friend_point_by_assisted_friend")
+				+ u.AssistedByOthers * SocialApi.Setting(s, "friend_point_by_assisted_without_friend"));
 			JsonObject d = new JsonObject { ["login_board_bonus_receive"] = boardBonus, ["login_total_bonus_receive"] = totalBonus, ["total_login_count"] = u.LoginCount,
 				["assist_count_friend_only"] = u.AssistedByFriends, ["assist_count_without_friend"] = u.AssistedByOthers };
 			u.AssistedByFriends = u.AssistedByOthers = 0;

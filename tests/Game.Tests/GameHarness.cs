@@ -320,6 +320,19 @@ public static class GameHarness
 		return ((DRPopUpAttachmentBox.Settings)popUp.Settings).Button1Text;
 	}
 
+	/// <summary>Waits for a message box popup, presses its first button as a user would and gives its message.</summary>
+	public static string PressMessageBox()
+	{
+		DRCommonPopUpMessageBox box = null;
+		if (!RunUntil(() => (box = UnityEngine.Object.FindObjectOfType<DRCommonPopUpMessageBox>()) != null)) {
+			throw new InvalidOperationException("no message box" + Log());
+		}
+		string message = box.RefMessageLabel.GetComponent<UILabel>().text;
+		box.OnClickButton1();
+		RunUntil(() => box == null);
+		return message;
+	}
+
 	/// <summary>The logged-in player as the server stand-in holds it.</summary>
 	public static GameServer.User Me
 	{

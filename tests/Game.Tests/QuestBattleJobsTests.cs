@@ -72,19 +72,28 @@ public class QuestBattleJobsTests
 		Assert.Equal(new long[] { 2 }, quests.GetActiveGateQuestCategoryList().Single().QuestGroupList.Select(g => g.ID));
 	}
 
-	/// <summary>J17: stones recover the stamina in full; the player record and the stone count follow the server.</summary>
+	/// <summary>
+	/// J17: the stamina button's popup asks for the settings' cost in stones; its "Yes" recovers the stamina in full at
+	/// that cost, and the player record and the stone count follow the server.
+	/// </summary>
 	[Fact]
 	public void StaminaRecoveryWithStonesRefillsStamina()
 	{
 		GameHarness.LogIn();
+		GameHarness.CommonSystemUI();
 		GameHarness.Me.Set("stamina", 3L);
+		DRDataManager.Instance.UserManager.ReplacePlayerRecord(GameHarness.Me.Csv);
 		long stones = GameHarness.Me.Get("magic_stone_amount");
+		int cost = DRDataManager.Instance.EconomyManager.CostStaminaRecover;
 
-		Run<DRPutUserStaminaRecoverNetworkCtrl>(DRConstant.ECommunicationType.PutUserStaminaRecover, (c, done) => c.Init(Event(done)));
+		DRStaminaRecoveryPopUpButton button = new GameObject("StaminaRecovery").AddComponent<DRStaminaRecoveryPopUpButton>();
+		button.OnStaminaRecoverysWindowButtonClick();
+		Assert.Equal(string.Format(Localization.Get("Quest_StaminaShortText"), cost), GameHarness.PressMessageBox());
+		Assert.Equal(Localization.Get("Quest_StaminaFullText"), GameHarness.PressMessageBox());
 
 		DRDataPlayer player = DRDataManager.Instance.UserManager.Player;
 		Assert.Equal(player.StaminaMax, player.Stamina);
-		Assert.Equal(stones - 5, DRDataManager.Instance.EconomyManager.MagicStones);
+		Assert.Equal(stones - cost, DRDataManager.Instance.EconomyManager.MagicStones);
 
 		// With no stone on the client the screen's own check sends nothing after "Yes", though the server would pay.
 		GameHarness.Me.Set("stamina", 3L);
@@ -92,7 +101,6 @@ public class QuestBattleJobsTests
 		DRDataManager.Instance.UserManager.ReplacePlayerRecord(GameHarness.Me.Csv);
 		DRDataManager.Instance.EconomyManager.ResetCurrencyParameters();
 		GameHarness.Me.Set("magic_stone_amount", stones);
-		DRStaminaRecoveryPopUpButton button = new GameObject("StaminaRecovery").AddComponent<DRStaminaRecoveryPopUpButton>();
 		typeof(DRStaminaRecoveryPopUpButton).GetField("PushButtonYesNo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
 			.SetValue(button, DRStaminaRecoveryPopUpButton.EMSPopUpPushButtonYesNo.Yes);
 		button.OnCloseStaminaPopUp();

@@ -70,8 +70,9 @@ public class SocialToolsJobsTests
 
 	/// <summary>
 	/// J37 and J36: requests from other players are accepted into the friend list (one rejected is not);
-	/// a friend is marked favourite; two friends are cheered (each cheer counts, the receiver gets the settings'
-	/// stamina), a second cheer of one the same day is a notice; the friend is deleted again.
+	/// a friend is marked favourite; two friends are cheered (each cheer counts, the sender gets the settings'
+	/// stamina, the receiver a cheer in its present box), a second cheer of one the same day is a notice; the friend
+	/// is deleted again.
 	/// </summary>
 	[Fact]
 	public void AcceptedFriendIsFavouritedCheeredAndDeleted()
@@ -90,12 +91,15 @@ public class SocialToolsJobsTests
 		Assert.True(GameHarness.Run<DRPutFriendFavoriteNetworkCtrl>(DRConstant.ECommunicationType.PutFriendFavorite, (c, e) => c.Init(other.Id, DRPutFriendFavoriteNetworkCtrl.EState.Favorite, e)), GameHarness.Log());
 		Assert.True(users.GetFriend(other.Id).Favorite);
 		long stamina = other.Get("stamina");
-		int rest = DRCommonUIUtility.GetRestYellSendNum();
+		int rest = DRCommonUIUtility.GetRestYellSendNum(), mine = users.Player.Stamina;
 		Assert.True(GameHarness.Run<DRPostFriendYellNetworkCtrl>(DRConstant.ECommunicationType.PostFriendYell, (c, e) => c.Init(other.Id, e)), GameHarness.Log());
 		Assert.True(GameHarness.Run<DRPostFriendYellNetworkCtrl>(DRConstant.ECommunicationType.PostFriendYell, (c, e) => c.Init(second.Id, e)), GameHarness.Log());
 		Assert.Equal(rest - 2, DRCommonUIUtility.GetRestYellSendNum());
 		Assert.True(users.GetFriend(other.Id).IsYellTransmited && users.GetFriend(second.Id).IsYellTransmited);
-		Assert.Equal(stamina + DRDataManager.Instance.ParameterManager.YellParameters.ReceiverStaminaRecoveryValue, other.Get("stamina"));
+		// The sender recovers the settings' stamina for each cheer; the receiver's cheer waits in its present box (J14).
+		Assert.Equal(mine + 2 * DRDataManager.Instance.ParameterManager.YellParameters.SenderStaminaRecoveryValue, users.Player.Stamina);
+		Assert.Equal(stamina, other.Get("stamina"));
+		Assert.Equal(19L, Convert.ToInt64(other["yell_items"].Rows.Single()["parent_id"]));
 		GameHarness.CommonSystemUI();
 		(DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PostFriendYell) as DRPostFriendYellNetworkCtrl).Init(other.Id, new DRNetworkEventDefault());
 		Assert.Equal(Localization.Get("Common_Close"), GameHarness.CloseErrorPopUp());

@@ -290,7 +290,7 @@ public class TitleHomeJobsTests
 	/// <summary>
 	/// J14: the present box fills a row for every present, its expiry date shifted by this machine's raw offset;
 	/// claiming a present of magic stones (an item reward) adds them on the server and in the player's currency,
-	/// and takes the present out of the box.
+	/// and takes the present out of the box. Cheers have their own list, count and tab, and give stamina.
 	/// </summary>
 	[Fact]
 	public void ClaimedPresentAddsItsReward()
@@ -320,6 +320,58 @@ public class TitleHomeJobsTests
 		Assert.Equal(stones + 5, GameHarness.Me.Get("magic_stone_amount"));
 		Assert.Null(DRDataManager.Instance.EconomyManager.GetPresent(id, false));
 		Assert.Equal(GameHarness.Me["user_presents"].Rows.Count, DRTemporaryGameData.Network.PresentCount);
+
+		// A cheer of two (J36's receiver) is listed and counted apart; the box opens on its tab, whose "receive all" is
+		// refused at full stamina and below it gives the settings' stamina for each.
+		GameHarness.CommonSystemUI();
+		long cheer = GameHarness.Server.State.AddPresent(GameHarness.Me, 1001, 19, 2, "Other", "yell_items");
+		Assert.True(GameHarness.Run<DRGetUserPresentsNetworkCtrl>(DRConstant.ECommunicationType.GetUserPresents, (c, e) => c.Init(e)), GameHarness.Log());
+		Assert.Equal(new[] { 1, 1 }, new[] { DRTemporaryGameData.Network.YellCount, DRCommonUIUtility.GetNowPresentBoxInYellNum() });
+		DRPresentListManager box = PresentBox();
+		box.SendMessage("OnStartScene");
+		Assert.Equal(DRPresentListManager.ListTypeID.Yell, box.GetNowListTypeID());
+		string[] shown = new[] { GameHarness.Me.Get("max_stamina"), 10L }.Select(stamina => {
+			GameHarness.Me.Set("stamina", stamina);
+			DRDataManager.Instance.UserManager.ReplacePlayerRecord(GameHarness.Me.Csv);
+			box.OnAllRecieveButtonClick();
+			return GameHarness.PressMessageBox();
+		}).ToArray();
+		int recovered = 2 * DRDataManager.Instance.ParameterManager.YellParameters.ReceiverStaminaRecoveryValue;
+		Assert.Equal(new[] { Localization.Get("GiftBox_Yell_Not_Receive_Message"), string.Format(Localization.Get("GiftBox_Yell_AllRecieve_Message"), 1, recovered) }, shown);
+		Assert.Equal(10 + recovered, DRDataManager.Instance.UserManager.Player.Stamina);
+		Assert.Equal(10 + recovered, GameHarness.Me.Get("stamina"));
+		Assert.Null(DRDataManager.Instance.EconomyManager.GetPresent(cheer, false));
+		Assert.Equal(0, DRTemporaryGameData.Network.YellCount);
+		UnityEngine.Object.Destroy(box.gameObject);
+	}
+
+	/// <summary>The present box scene's list manager, its references (the tabs' and the scroll list's parts too) filled as the scene data fills them.</summary>
+	static DRPresentListManager PresentBox()
+	{
+		GameObject scene = new GameObject("PresentBoxScene");
+		scene.SetActive(false);
+		DRPresentListManager box = scene.AddComponent<DRPresentListManager>();
+		Parts(box, 3);
+		scene.SetActive(true);
+		return box;
+	}
+
+	/// <summary>Fills the unset GameObject, component and inspector-class fields of an object with new ones, to a depth.</summary>
+	static void Parts(object target, int depth)
+	{
+		foreach (FieldInfo f in target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) {
+			Type t = f.FieldType;
+			if (depth == 0 || f.GetValue(target) != null || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) {
+				continue;
+			}
+			object part = t == typeof(GameObject) ? new GameObject(f.Name) : t == typeof(Transform) ? new GameObject(f.Name).transform
+				: typeof(Component).IsAssignableFrom(t) && !t.IsAbstract ? new GameObject(f.Name).AddComponent(t)
+				: t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly == typeof(DRPresentListManager).Assembly ? Activator.CreateInstance(t) : null;
+			if (part != null) {
+				f.SetValue(target, part);
+				Parts(part, depth - 1);
+			}
+		}
 	}
 
 	/// <summary>

@@ -26,7 +26,7 @@ public class TutorialRoutingJobsTests
 	/// sound banks, then routes a player past the tutorial. On a second day's login, after another player took this
 	/// one as helper, GET user moved the login board and the login count on and granted their bonuses: the bonus and
 	/// helper scenes are queued before the notices, the party feedback and battle item calls go out, and the first
-	/// queued scene is pushed.
+	/// queued scene is pushed. The helper history's popup shows the friend points of the assist, which are granted.
 	/// </summary>
 	[Fact]
 	public void LoadingRoutesAPlayerPastTheTutorialThroughTheBonusScenes()
@@ -38,12 +38,22 @@ public class TutorialRoutingJobsTests
 		GameHarness.FinishTutorial();
 		GameServer.User me = SecondDay(), other = GameHarness.Server.State.CreateUser(Guid.NewGuid().ToString("N"), "Other");
 		GameServer.Api.Call(GameHarness.Server.State, other, "post", "quests/1/user_quests", new System.Text.Json.Nodes.JsonObject { ["assist_user_id"] = (double)me.Id }, null);
-		long stones = me.Get("magic_stone_amount"), gold = me.Get("gold_amount");
+		long stones = me.Get("magic_stone_amount"), gold = me.Get("gold_amount"), points = me.Get("friend_point");
 		// The title chain's GET user brings the finished tutorial and the day's bonuses into the database the loading screen reads.
 		Assert.True(GameHarness.Run<DRGetUserHomeNetworkCtrl>(DRConstant.ECommunicationType.GetUserHome, (c, e) => c.Init(e)), GameHarness.Log());
 		// Day 2 of the board gives 5 magic stones, the second day logged in 1000 gold.
 		Assert.Equal(new[] { stones + 5, gold + 1000 }, new[] { me.Get("magic_stone_amount"), me.Get("gold_amount") });
 		LoadingRoutesToTheBonusScenes("TotalLoginBonusScene", "HelperHistoryScene", "NoticeInformationScene", "HomeScene");
+		// The helper history scene's popup shows the friend points of the assist (by a player who is no friend); they are granted.
+		DRHelperHistoryCreate history = new GameObject("HelperHistoryScene").AddComponent<DRHelperHistoryCreate>();
+		history.RefHelperHistoryPopUpObj = GameHarness.Prefab<DRHelperHistoryPopUpWindow>().gameObject;
+		history.SendMessage("OnStartScene");
+		DRHelperHistoryPopUpWindow popUp = UnityEngine.Object.FindObjectsOfType<DRHelperHistoryPopUpWindow>().Single(w => w.Settings != null);
+		int reward = DRDataManager.Instance.ParameterManager.UserParameters.FriendPointHelperNoFriend;
+		Assert.Equal(string.Format(Localization.Get("Helper_History_Reward"), reward), popUp.RefRewardFriendPointLabel.text);
+		Assert.Equal(string.Format(Localization.Get("Helper_History_NowPoint"), points + reward), popUp.RefNowFriendPointLabel.text);
+		Assert.Equal(points + reward, me.Get("friend_point"));
+		UnityEngine.Object.Destroy(history.gameObject);
 		Assert.Equal(2, DRDataManager.Instance.EconomyManager.ActiveLoginBonusTable.LastRewardIndex);
 		Assert.Equal(2, DRDataManager.Instance.EconomyManager.LoginTotalCount);
 		Assert.Equal(DRConstant.EQuestResumeState.None, DRTemporaryGameData.SceneSchedule.QuestResumeState);

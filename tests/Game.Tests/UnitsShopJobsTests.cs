@@ -392,24 +392,13 @@ public class UnitsShopJobsTests
 		DRBootPurchaseMagicStoneButton row = GameHarness.ScreenObject<DRBootPurchaseMagicStoneButton>();
 		row.SetUpPurchaseMagicStoneData(Data.EconomyManager.ShopPaidCurrency.ProductListDict[EPlatformType.Android].Single(), null);
 		row.OnClickPurchaseButton();
-		PressMessageBox();
-		Assert.Equal(Localization.Get("Communication_Purchase_Cancel"), PressMessageBox());
+		GameHarness.PressMessageBox();
+		Assert.Equal(Localization.Get("Communication_Purchase_Cancel"), GameHarness.PressMessageBox());
 		GoogleIABManager.purchaseFailedEvent -= unpaid;
 		UnityEngine.Object.Destroy(row.gameObject);
 		Assert.Equal("unpaid: stone10", answer);
 		Assert.Equal(stones, Data.EconomyManager.MagicStones);
 		Assert.False(DRPostMagicStonePurchaseNetworkCtrl.ShouldInitRetry());
-	}
-
-	/// <summary>Waits for a message box popup, presses its first button as a user would and gives its message.</summary>
-	static string PressMessageBox()
-	{
-		DRCommonPopUpMessageBox box = null;
-		Run(() => (box = UnityEngine.Object.FindObjectOfType<DRCommonPopUpMessageBox>()) != null);
-		string message = box.RefMessageLabel.GetComponent<UILabel>().text;
-		box.OnClickButton1();
-		Run(() => box == null);
-		return message;
 	}
 
 	/// <summary>J42: an exchange begun but not completed is finished by the background manager's polling.</summary>
