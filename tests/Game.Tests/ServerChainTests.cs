@@ -115,7 +115,7 @@ public class ServerChainTests
 			clear.OnClickCacheClearButton();
 			Assert.True(GameHarness.RunUntil(() => UnityEngine.Object.FindObjectOfType<DRPopUpAttachmentBox>() != null, 100));
 			UnityEngine.Object.FindObjectOfType<DRPopUpAttachmentBox>().OnClickButton1();
-			Assert.Equal(Localization.Get("Common_CacheClear_Complete"), UnitsShopJobsTests.PressMessageBox());
+			Assert.Equal(Localization.Get("Common_CacheClear_Complete"), GameHarness.PressMessageBox());
 			Assert.False(File.Exists(contents + "Manif.dat") || File.Exists(contents + bin));
 			TitleHomeJobsTests.RunTitleChain();
 			Assert.Equal(resources.Manifest().Select(p => p.Key), DRResourceUpdateCheck.Instance.ShouldDLPaths.Keys.OrderBy(k => k, StringComparer.Ordinal));
