@@ -80,8 +80,15 @@ namespace GameServer
 				Dictionary<string, object> t = u["user_tutorials"].Rows[0];
 				t["progress"] = (long)(double)b["progress"];
 				if (b["initial_unit_group"] != null) {
-					foreach (Dictionary<string, string> r in s.Masters.Rows("initial_units").Where(r => r["trademark"] == ((long)(double)b["initial_unit_group"]).ToString(CultureInfo.InvariantCulture))) {
-						s.AddUnit(u, long.Parse(r["unit_id"]));
+					// The tutorial player's units and party 1 as the bundled rows (TutorialDatas/1) give them: the starter
+					// alone, under the id those rows use (the type's thousand and one), the trademark its type.
+					long group = (long)(double)b["initial_unit_group"];
+					u["user_units"].Rows.Clear();
+					u["user_party_units"].Rows.Clear();
+					u.Set("trademark", group);
+					foreach (Dictionary<string, string> r in s.Masters.Rows("initial_units").Where(r => r["trademark"] == group.ToString(CultureInfo.InvariantCulture))) {
+						u["user_units"].Find(s.AddUnit(u, long.Parse(r["unit_id"])))["id"] = group * 1000 + 1;
+						s.Add(u, "user_party_units", "user_party_id", 1L, "user_unit_id", group * 1000 + 1, "order_number", 1L);
 					}
 				}
 				if (b["gold_amount"] != null) {

@@ -88,13 +88,8 @@ public class TutorialRoutingJobsTests
 		object progress = GameHarness.Me["user_tutorials"].Rows[0]["progress"];
 		GameHarness.Me["user_tutorials"].Rows[0]["progress"] = 0L;
 		DRPlayerPrefs.DeleteKey("GoldAmount");
-		DRTemporaryGameData.DownloadData.MasterTableNames = new List<string>();
 		try {
-			// The title chain's GET user brings the new player's progress into the database the loading screen reads.
-			Assert.True(GameHarness.Run<DRGetUserHomeNetworkCtrl>(DRConstant.ECommunicationType.GetUserHome, (c, e) => c.Init(e)), GameHarness.Log());
-			GameObject screen = LoadingScreen();
-			Assert.True(GameHarness.RunUntil(() => DRSceneTransCtrl.Inst.NextSceneName == "UserDataRegistrationScene"), GameHarness.Log());
-			UnityEngine.Object.Destroy(screen);
+			LoadingRoutesTo("UserDataRegistrationScene");
 
 			DRDataQuestChain current = DRDataManager.Instance.QuestManager.PlayerCurrentQuest;
 			Assert.Equal(900101L, current.Quest.ID);
@@ -107,8 +102,8 @@ public class TutorialRoutingJobsTests
 	}
 
 	/// <summary>
-	/// J10: the starter unit choice goes to the server (progress 1 with the initial unit group) and the
-	/// client replaces its units and party with the tutorial's rows of that type, the trademark set to it.
+	/// J10: the starter unit choice (the Wood one) goes to the server (progress 1 with the initial unit group) and
+	/// the client replaces its units and party with the tutorial's rows of that type, the trademark set to it.
 	/// </summary>
 	[Fact]
 	public void StarterUnitReplacesUnitsAndPartyWithTheTutorialRows()
@@ -117,27 +112,27 @@ public class TutorialRoutingJobsTests
 		GameHarness.CommonSystemUI();
 		NoSupportSlots();
 		try {
-			Assert.True(GameHarness.Run<DRPutTutorialInitialUnitNetworkCtrl>(DRConstant.ECommunicationType.PutTutorialInitialUnit, (c, e) => c.Init(EInitialUnitsType.Fire, e)), GameHarness.Log());
+			Assert.True(GameHarness.Run<DRPutTutorialInitialUnitNetworkCtrl>(DRConstant.ECommunicationType.PutTutorialInitialUnit, (c, e) => c.Init(EInitialUnitsType.Wood, e)), GameHarness.Log());
 
-			Assert.Equal(new long[] { 1001 }, DRDataManager.Instance.UnitManager.PlayerUnitOwnedDict.Keys.ToArray());
-			Assert.Equal(101L, DRDataManager.Instance.UnitManager.GetPlayerUnitOwned(1001).UnitBase.ID);
-			Assert.Equal(1001L, Convert.ToInt64(DRDatabaseManager.Instance.ExecuteScalar("SELECT group_concat(user_unit_id) FROM user_party_units")));
-			Assert.Equal(1L, Convert.ToInt64(DRDatabaseManager.Instance.ExecuteScalar("SELECT trademark FROM users WHERE id = " + DRDataUserManager.PlayerID)));
+			Assert.Equal(new long[] { 3001 }, DRDataManager.Instance.UnitManager.PlayerUnitOwnedDict.Keys.ToArray());
+			Assert.Equal(103L, DRDataManager.Instance.UnitManager.GetPlayerUnitOwned(3001).UnitBase.ID);
+			Assert.Equal(3001L, Convert.ToInt64(DRDatabaseManager.Instance.ExecuteScalar("SELECT group_concat(user_unit_id) FROM user_party_units")));
+			Assert.Equal(3L, Convert.ToInt64(DRDatabaseManager.Instance.ExecuteScalar("SELECT trademark FROM users WHERE id = " + DRDataUserManager.PlayerID)));
 			Assert.Equal(ETutorialProgress.Progress01, DRDataManager.Instance.MiscManager.Tutorial.TutorialProgress);
 			Assert.Equal(1L, Convert.ToInt64(GameHarness.Me["user_tutorials"].Rows[0]["progress"]));
-			Assert.Contains(GameHarness.Me["user_units"].Rows, r => Convert.ToInt64(r["unit_id"]) == 1001);
+			Assert.Contains(GameHarness.Me["user_units"].Rows, r => Convert.ToInt64(r["unit_id"]) == 1003);
 		} finally {
 			Reload();
 		}
 	}
 
 	/// <summary>
-	/// J11: the tutorial after the starter unit. Resumed at progress 1 as the loading screen resumes it, the
-	/// bundled units and party read back from the database are the player's; the battles' results come from
-	/// Result1..4 (quests cleared and opened, the player's and the units' exp, the unit records, drop and
+	/// J11: the tutorial after the starter unit. After a restart at progress 1 (the server reload, then the loading
+	/// screen) the player holds the starter alone, under the bundled rows' id, in party 1; the battles' results come
+	/// from Result1..4 (quests cleared and opened, the player's and the units' exp, the unit records, drop and
 	/// reward gold), the enhance and the party from TutorialDatas/3, the evolution from TutorialDatas/4, each
-	/// kept to the leader's element; the gacha 99999 draws a unit, keeps the gold sent and ends the tutorial,
-	/// so the next login routes to the bonus scenes and home.
+	/// kept to the leader's element; the gacha 99999 draws a unit, keeps the gold sent and ends the tutorial at
+	/// the server's date, so the next login routes to the bonus scenes and home.
 	/// </summary>
 	[Fact]
 	public void TutorialResumesAppliesItsDataStepsAndEndsThroughTheGacha()
@@ -149,11 +144,9 @@ public class TutorialRoutingJobsTests
 		NoSupportSlots();
 		try {
 			Assert.True(GameHarness.Run<DRPutTutorialInitialUnitNetworkCtrl>(DRConstant.ECommunicationType.PutTutorialInitialUnit, (c, e) => c.Init(EInitialUnitsType.Fire, e)), GameHarness.Log());
-			// Resumed as the loading screen resumes a player at progress 1 (the server's progress in the database): the
-			// tutorial's data read back from the database.
-			DRDatabaseManager.Instance.InsertRecord("user_tutorials", GameHarness.Me["user_tutorials"].Csv(GameHarness.Me["user_tutorials"].Rows[0]), true);
-			data.QuestManager.UpdatePlayerCurrentQuest(data.MiscManager.Tutorial.CurrentTutorialQuestId, data.MiscManager.Tutorial.CurrentTutorialQuestRootId);
-			DRUtility.Data.SetupTutorialDataSystem(data.MiscManager.Tutorial.TutorialProgress, false);
+			// The app restarted before the first battle: the player reloaded from the server, the tutorial resumed at progress 1.
+			LoadingRoutesTo("BattleScene");
+			Assert.Equal(new long[] { 1001 }, data.UnitManager.PlayerUnitOwnedDict.Keys.ToArray());
 			Assert.Equal(1001L, data.UserManager.Player.LeaderUnit.ID);
 
 			int gold = data.EconomyManager.Gold;
@@ -200,10 +193,12 @@ public class TutorialRoutingJobsTests
 			Assert.Same(unit, data.UnitManager.GetPlayerUnitOwned(unit.ID));
 			Assert.Equal(gold, data.EconomyManager.Gold);
 			Assert.Equal((long)gold, GameHarness.Me.Get("gold_amount"));
-			Assert.NotNull(data.UserManager.Player.TutorialEndDate);
+			Assert.Equal((string)GameHarness.Me.Row["tutorial_ended_at"], data.UserManager.Player.TutorialEndDate.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
 
-			// Back to the title as DRGachaTutorial.GotoTitleScene goes, on the next day: the tutorial's tables cleared, the title chain.
+			// Back to the title as DRGachaTutorial.GotoTitleScene goes, on the next day: the tutorial's tables cleared, the title
+			// chain, on a new scene stack (the battle scene the restart pushed is none that the stand-in's load brings).
 			SecondDay();
+			GameHarness.CommonSystemUI();
 			DRUtility.Data.ClearTableForTutorial();
 			bool back = false;
 			new DRPreResourceDownloadSceneCommunication(() => back = true, null);
@@ -253,6 +248,19 @@ public class TutorialRoutingJobsTests
 	{
 		GameHarness.Me["user_support_slot_units"].Rows.Clear();
 		Reload();
+	}
+
+	/// <summary>
+	/// The app's start: the title chain's GET user brings the player from the server into the database, and the loading
+	/// screen, with nothing to download, reads it and pushes the tutorial's scene.
+	/// </summary>
+	static void LoadingRoutesTo(string scene)
+	{
+		DRTemporaryGameData.DownloadData.MasterTableNames = new List<string>();
+		Assert.True(GameHarness.Run<DRGetUserHomeNetworkCtrl>(DRConstant.ECommunicationType.GetUserHome, (c, e) => c.Init(e)), GameHarness.Log());
+		GameObject screen = LoadingScreen();
+		Assert.True(GameHarness.RunUntil(() => DRSceneTransCtrl.Inst.NextSceneName == scene), GameHarness.Log());
+		UnityEngine.Object.Destroy(screen);
 	}
 
 	/// <summary>The loading screen as its scene holds it (the manager, its gauge), started.</summary>
