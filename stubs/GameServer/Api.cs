@@ -539,7 +539,10 @@ namespace GameServer
 			});
 		}
 
-		/// <summary>PUT quests/{id}/user_quests: a cleared quest adds gold, experience to the party's units and the dropped units.</summary>
+		/// <summary>
+		/// PUT quests/{id}/user_quests: a cleared quest adds gold, experience to the party's units, the dropped units and the
+		/// quest's first treasure the user lacks, answered with its group's row (made with the group's first treasure).
+		/// </summary>
 		internal static ApiResult QuestResult(GameState s, User u, long questId, JsonObject b)
 		{
 			long history = b["user_quest_history_id"] == null ? 0 : (long)(double)b["user_quest_history_id"];
@@ -550,6 +553,7 @@ namespace GameServer
 			Dictionary<string, object> uq = u["user_quests"].FindBy("quest_id", questId);
 			List<long> changedUnits = new List<long>();
 			List<long> dropped = new List<long>();
+			Dictionary<string, object> treasure = null, group = null;
 			foreach (Dictionary<string, object> party in u["user_parties"].Rows.Where(r => Convert.ToInt64(r["sortie_quest_id"]) == questId)) {
 				party["sortie_status"] = null;
 				party["sortie_quest_id"] = null;
@@ -580,6 +584,13 @@ namespace GameServer
 						dropped.Add(s.AddUnit(u, long.Parse(we["drop_unit"])));
 					}
 				}
+				Dictionary<string, string> qt = s.Masters.Rows("quest_treasures").FirstOrDefault(r => r["quest_id"] == questId.ToString(CultureInfo.InvariantCulture) && u["user_treasures"].FindBy("treasure_id", r["treasure_id"]) == null);
+				if (qt != null) {
+					treasure = u["user_treasures"].Find(s.Add(u, "user_treasures", "user_id", u.Id, "treasure_id", long.Parse(qt["treasure_id"]), "amount", 1L));
+					string groupId = s.Masters.Row("treasures", long.Parse(qt["treasure_id"]))["treasure_group_id"];
+					group = u["user_treasure_groups"].FindBy("treasure_group_id", groupId)
+						?? u["user_treasure_groups"].Find(s.Add(u, "user_treasure_groups", "user_id", u.Id, "treasure_group_id", long.Parse(groupId), "reward_obtained", 0L));
+				}
 			}
 			JsonObject d = new JsonObject {
 				["user"] = u.Csv,
@@ -589,11 +600,11 @@ namespace GameServer
 				["user_unit_records"] = u["user_unit_records"].CsvAll(),
 				["user_equipments"] = new JsonArray(),
 				["user_equipment_records"] = new JsonArray(),
-				["user_treasure"] = null,
+				["user_treasure"] = treasure == null ? null : u["user_treasures"].Csv(treasure),
 				["user_quest_reward_conditions"] = new JsonArray(),
 				["new_user_parties"] = new JsonArray(),
 				["new_user_party_units"] = new JsonArray(),
-				["user_treasure_group"] = null,
+				["user_treasure_group"] = group == null ? null : u["user_treasure_groups"].Csv(group),
 				["user_quest_groups"] = u["user_quest_groups"].CsvAll(),
 				["new_user_support_slot_units"] = new JsonArray(),
 				["not_cleared_daily_quest_ids"] = new JsonArray(),

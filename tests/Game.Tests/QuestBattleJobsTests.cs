@@ -27,7 +27,7 @@ public class QuestBattleJobsTests
 	}
 
 	/// <summary>J18 as DRQuestSortieBottomMenu starts it: the quest's prepare with the current party and no helper.</summary>
-	static void Prepare(long questId)
+	internal static void Prepare(long questId)
 	{
 		// The sortie of a player past the tutorial (the tutorial's own sortie sends nothing), with no sortie of
 		// an earlier test saved (a resume file already there makes the new one's type None).
@@ -47,14 +47,16 @@ public class QuestBattleJobsTests
 		});
 	}
 
-	/// <summary>J21/J22 as DRContinueTopUIManager and DRBattleClearWindowManager send them.</summary>
-	static void Result(long questId, int gold, DRPutQuestResultNetworkCtrl.ResultType type)
+	/// <summary>J21/J22 as DRContinueTopUIManager and DRBattleClearWindowManager send them; the data the result screen shows.</summary>
+	internal static DRPutQuestResultNetworkData Result(long questId, int gold, DRPutQuestResultNetworkCtrl.ResultType type)
 	{
+		DRPutQuestResultNetworkData result = null;
 		Run<DRPutQuestResultNetworkCtrl>(DRConstant.ECommunicationType.PutQuestResult, (c, done) => {
 			DRNetworkEvent<DRPutQuestResultNetworkData> e = new DRNetworkEvent<DRPutQuestResultNetworkData>();
-			e.OnSuccess = d => done();
+			e.OnSuccess = d => { result = d; done(); };
 			c.Init(questId, gold, 60L, new long[0], type, new List<DRBattleDropData.GetBattleDropInfo>(), new List<DRDataBattleItemManager.FormationItem>(), e);
 		});
+		return result;
 	}
 
 	/// <summary>

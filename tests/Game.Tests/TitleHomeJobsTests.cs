@@ -323,27 +323,42 @@ public class TitleHomeJobsTests
 	}
 
 	/// <summary>
-	/// J15: a treasure group whose treasures are all held gives its reward set as presents, and the group is
-	/// marked rewarded on both sides.
+	/// J22, J16, J15: clears of the quests that drop a treasure group's treasures give them; the clear of the last shows
+	/// its treasure and the completed group (as the result screen reads them) and the quest's row shows it collected;
+	/// the group then gives its reward set as presents, and is marked rewarded on both sides.
 	/// </summary>
 	[Fact]
 	public void CompletedTreasureGroupGivesItsPresents()
 	{
 		GameHarness.LogIn();
-		GameServer.GameState state = GameHarness.Server.State;
-		GameHarness.Me["user_treasure_groups"].Rows.Clear();
-		GameHarness.Me["user_treasures"].Rows.Clear();
-		long group = state.Add(GameHarness.Me, "user_treasure_groups", "user_id", GameHarness.Me.Id, "treasure_group_id", 1L, "reward_obtained", 0L);
-		state.Add(GameHarness.Me, "user_treasures", "user_id", GameHarness.Me.Id, "treasure_id", 1L, "amount", 1L);
-		state.Add(GameHarness.Me, "user_treasures", "user_id", GameHarness.Me.Id, "treasure_id", 2L, "amount", 1L);
-		// The treasures reach the client with a quest result; here the group row is written as that reply does.
-		DRDataManager.Instance.EconomyManager.ReplaceData("user_treasure_groups", GameHarness.Me["user_treasure_groups"].Csv(GameHarness.Me["user_treasure_groups"].Find(group)));
+		GameHarness.Me.Set("stamina", 50L);
+		// Quest 4 drops the first of group 2's treasures, quest 5 the last.
+		QuestBattleJobsTests.Prepare(4);
+		DRPutQuestResultNetworkData result = QuestBattleJobsTests.Result(4, 0, DRPutQuestResultNetworkCtrl.ResultType.Clear);
+		Assert.Equal("Old lamp", result.GotTreasure.Name);
+		Assert.Equal(DRDataTreasureSet.EStatus.Incomplete, result.GotTreasureSet.Status);
+		QuestBattleJobsTests.Prepare(5);
+		result = QuestBattleJobsTests.Result(5, 0, DRPutQuestResultNetworkCtrl.ResultType.Clear);
+		Assert.Equal("Old map", result.GotTreasure.Name);
+		Assert.Equal(DRDataTreasureSet.EStatus.CompleteRewardAvailable, result.GotTreasureSet.Status);
+		long group = result.GotTreasureSet.UserTreasureGroupID;
+		// The quest's row in the quest list (DRQuestDataListManagerBase sets its quest), its prefab's parts filled.
+		DRQuestDataWindow row = GameHarness.ScreenObject<DRQuestDataWindow>();
+		UISprite icon = row.RefStaminaDataObj.AddComponent<UISprite>();
+		UILabel time = row.RefLimitTimeValueLabel;
+		row.RefTreasures1 = row.RefTreasures2 = row.RefTreasures3 = new DRQuestDataWindow.TreasureIcon { Parent = row.RefStateNewIcon, Icon = new System.Collections.Generic.List<UISprite> { icon }, Icon_BG = new System.Collections.Generic.List<UISprite>() };
+		row.RefSpecialClearConditionData = row.RefClearCountRewardConditionData = row.RefSortieConditionData = new DRQuestDataWindow.ButtonData { ButtonObj = row.RefStateSpecialClearIcon };
+		row.RefTimeAttackData = row.RefTimeLimitData = row.RefTimeAttackAndTimeLimitData = new DRQuestDataWindow.TimeQuestData { BestTimeHeadLabel = time, BestTimeBackLabel = time, BestTimeRecordWidget = time, JoinRankingLabel = time };
+		row.SetQuestData(DRDataManager.Instance.QuestManager.GetQuest(5));
+		Assert.Equal("Quest_TreasureIcon_Get", icon.spriteName);
+		UnityEngine.Object.Destroy(row.gameObject);
+
 		int count = DRTemporaryGameData.Network.PresentCount;
 
 		System.Collections.Generic.List<DRDataPresent> presents = null;
 		DRNetworkEvent<System.Collections.Generic.List<DRDataPresent>> e = new DRNetworkEvent<System.Collections.Generic.List<DRDataPresent>>();
 		e.OnSuccess = p => presents = p;
-		(DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutTreasureGroupComplete, false, false) as DRPutTreasureGroupCompleteNetworkCtrl).Init(1, e);
+		(DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutTreasureGroupComplete, false, false) as DRPutTreasureGroupCompleteNetworkCtrl).Init(2, e);
 		Assert.True(GameHarness.RunUntil(() => presents != null, 600), GameHarness.Log());
 
 		Assert.Equal(5, presents.Single().Reward.Amount);
@@ -353,10 +368,10 @@ public class TitleHomeJobsTests
 
 		// The group's mission row (DRMissionDataWindow.SetUpQuestMissionData) shows each treasure by the quest it drops in.
 		DRMissionTreasure treasure = GameHarness.ScreenObject<DRMissionTreasure>();
-		treasure.TreasureData = DRDataManager.Instance.EconomyManager.TreasureSetDict[1].TreasureList[1];
-		treasure.ChangeTreasureIcon(false);
-		Assert.Equal("Quest_Icon_Treasure_None", treasure.RefTreasureIcon.spriteName);
-		Assert.Equal(2L, treasure.TreasureData.Quest.ID);
+		treasure.TreasureData = DRDataManager.Instance.EconomyManager.TreasureSetDict[2].TreasureList[1];
+		treasure.ChangeTreasureIcon(treasure.TreasureData.Collected);
+		Assert.Equal("Quest_Icon_Treasure_None_Get", treasure.RefTreasureIcon.spriteName);
+		Assert.Equal(5L, treasure.TreasureData.Quest.ID);
 		UnityEngine.Object.Destroy(treasure.gameObject);
 	}
 
