@@ -18,8 +18,8 @@ namespace GameServer
 		/// <summary>The one update time of every table (the data ships with the stand-in).</summary>
 		public const string UpdatedAt = "2024-01-01 00:00:00";
 
-		/// <summary>Tables that come from another call than masters?tb= (wave_enemies comes from both: the sortie sends the quest's rows).</summary>
-		static readonly string[] NotDownloaded = { "settings", "shop_items", "shop_item_sets", "banners" };
+		/// <summary>Tables that come from another call than masters?tb= (wave_enemies and the shop's items come from both: the sortie sends the quest's rows, the shop's index its items).</summary>
+		static readonly string[] NotDownloaded = { "settings", "banners" };
 
 		readonly Dictionary<string, string> _texts = new Dictionary<string, string>();
 		readonly Dictionary<string, List<Dictionary<string, string>>> _rows = new Dictionary<string, List<Dictionary<string, string>>>();

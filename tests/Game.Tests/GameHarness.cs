@@ -31,8 +31,10 @@ public static class GameHarness
 		if (Server != null && GameObject.Find("GARVONO") != null) {
 			return;
 		}
-		if (Server == null) {
+		if (DataPath == null) {
 			DataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		}
+		if (Server == null) {
 			Server = GameServer.Server.Start(0);
 		}
 		s_started = true;
@@ -108,6 +110,13 @@ public static class GameHarness
 	{
 		PlayerLoop.Run(maxFrames, done);
 		return done();
+	}
+
+	/// <summary>The game installed afresh on a new device: the next Start starts it again with a new, empty data folder.</summary>
+	public static void NewDevice()
+	{
+		DataPath = null;
+		UnityEngine.Object.DestroyImmediate(GameObject.Find("GARVONO"));
 	}
 
 	/// <summary>

@@ -50,15 +50,16 @@ public class UnitsShopJobsTests
 	}
 
 	/// <summary>
-	/// PushScene("PurchaseMagicStoneScene") from the Other screen, billing answered by the store as the background
-	/// manager's first step asks it: the shop catalogue is fetched (after the wait popup, a prefab of the common
-	/// scene), the store asked about its products, and the scene pushed.
+	/// PushScene("PurchaseMagicStoneScene") from the Other screen once the background manager's first step (10 s after
+	/// login) has initialised billing and asked the store: the shop catalogue is fetched (after the wait popup, a prefab
+	/// of the common scene), the store asked about its products, and the scene pushed.
 	/// </summary>
 	static void OpenShop()
 	{
 		string prev = DRTemporaryGameData.DRSceneNameHistory.PrevSceneName, now = DRTemporaryGameData.DRSceneNameHistory.NowSceneName;
 		Background().GetComponent<JALMEVIOPaymentController>().ProductListAndroid = null;
-		Background().ConsumeMagicStoneCtrl.InitAPI();
+		GameHarness.RunUntil(() => false, 330);
+		Assert.False(Background().ConsumeMagicStoneCtrl.Progress);
 		GameHarness.CommonSystemUI();
 		new GameObject("OtherTopSceneRoot").AddComponent<DRSceneRootComp>();
 		Run(() => DRSceneTransCtrl.Inst.NowSceneName == "OtherTopScene");
@@ -362,12 +363,13 @@ public class UnitsShopJobsTests
 	}
 
 	/// <summary>
-	/// J40: the shop scene is pushed with the catalogue in the shop tables (stones for sale, expansions for stones)
-	/// and the store's listing of the Android products.
+	/// J40: on a new device, the shop scene is pushed with the catalogue in the shop tables (stones for sale, expansions
+	/// for stones) and the store's listing of the Android products.
 	/// </summary>
 	[Fact]
 	public void ShopCatalogueFillsTheShopTables()
 	{
+		GameHarness.NewDevice();
 		Ready();
 		OpenShop();
 		Assert.Equal("stone10", Background().GetComponent<JALMEVIOPaymentController>().ProductListAndroid.Single().productId);
@@ -428,16 +430,28 @@ public class UnitsShopJobsTests
 		Refill();
 	}
 
-	/// <summary>J42: the receipt store takes receipts until it holds its limit of 90.</summary>
+	/// <summary>
+	/// J42: on a new device, once the background manager's first steps are done, the receipt store takes receipts until
+	/// it holds its limit of 90; after a resume the manager asks the store and sends a stored receipt again (the server,
+	/// verifying none, refuses it: all stay stored).
+	/// </summary>
 	[Fact]
 	public void ReceiptStoreStopsAtItsLimit()
 	{
+		GameHarness.NewDevice();
 		Ready();
-		PostReceiptController store = new GameObject("Receipts").AddComponent<PostReceiptController>();
+		DRBGCommunicationManager manager = Background();
+		GameHarness.RunUntil(() => false, 660);
+		PostReceiptController store = manager.ConsumeMagicStoneCtrl.postReceiptController;
 		for (int i = 1; i <= 90; i++) {
 			Assert.True(store.IsOkAmountOfReceipt());
 			store.SaveRecepit(new PostReceiptController.Recepit { transaction_id = 900000 + i, android_product_id = "stone10" });
 		}
+		Assert.False(store.IsOkAmountOfReceipt());
+		bool sent = false;
+		store._OnPaymentNotifyFailed += () => sent = true;
+		manager.SendMessage("OnApplicationPause", false);
+		Run(() => sent);
 		Assert.False(store.IsOkAmountOfReceipt());
 		PlayerPrefs.DeleteKey(PostReceiptController.PlayerPrefsKeys.RECEIPT_TRANSACTION_ID_LIST);
 	}
