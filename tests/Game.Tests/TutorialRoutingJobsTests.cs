@@ -121,6 +121,7 @@ public class TutorialRoutingJobsTests
 		GameHarness.LogIn();
 		GameHarness.CommonSystemUI();
 		NoSupportSlots();
+		Action restore = KeepUnits();
 		try {
 			Assert.True(GameHarness.Run<DRPutTutorialInitialUnitNetworkCtrl>(DRConstant.ECommunicationType.PutTutorialInitialUnit, (c, e) => c.Init(EInitialUnitsType.Wood, e)), GameHarness.Log());
 
@@ -132,6 +133,7 @@ public class TutorialRoutingJobsTests
 			Assert.Equal(1L, Convert.ToInt64(GameHarness.Me["user_tutorials"].Rows[0]["progress"]));
 			Assert.Contains(GameHarness.Me["user_units"].Rows, r => Convert.ToInt64(r["unit_id"]) == 1003);
 		} finally {
+			restore();
 			Reload();
 		}
 	}
@@ -152,6 +154,7 @@ public class TutorialRoutingJobsTests
 		Gpgs();
 		DRDataManager data = DRDataManager.Instance;
 		NoSupportSlots();
+		Action restore = KeepUnits();
 		try {
 			Assert.True(GameHarness.Run<DRPutTutorialInitialUnitNetworkCtrl>(DRConstant.ECommunicationType.PutTutorialInitialUnit, (c, e) => c.Init(EInitialUnitsType.Fire, e)), GameHarness.Log());
 			// The app restarted before the first battle: the player reloaded from the server, the tutorial resumed at progress 1.
@@ -216,6 +219,7 @@ public class TutorialRoutingJobsTests
 			Assert.True(DRDataManager.Instance.MiscManager.Tutorial.IsFinishedTutorial);
 			LoadingRoutesToTheBonusScenes("TotalLoginBonusScene", "NoticeInformationScene", "HomeScene");
 		} finally {
+			restore();
 			Reload();
 		}
 	}
@@ -254,6 +258,22 @@ public class TutorialRoutingJobsTests
 	}
 
 	/// <summary>A player in the tutorial has no support slot units: an earlier test's go, on the server and in the client's data.</summary>
+	/// <summary>The shared player's units, party and trademark on the server as they are, for a test that chooses a starter to put back.</summary>
+	static Action KeepUnits()
+	{
+		GameServer.User me = GameHarness.Me;
+		List<Dictionary<string, object>> units = me["user_units"].Rows.Select(r => new Dictionary<string, object>(r)).ToList();
+		List<Dictionary<string, object>> party = me["user_party_units"].Rows.Select(r => new Dictionary<string, object>(r)).ToList();
+		long trademark = me.Get("trademark");
+		return () => {
+			me["user_units"].Rows.Clear();
+			me["user_units"].Rows.AddRange(units);
+			me["user_party_units"].Rows.Clear();
+			me["user_party_units"].Rows.AddRange(party);
+			me.Set("trademark", trademark);
+		};
+	}
+
 	static void NoSupportSlots()
 	{
 		GameHarness.Me["user_support_slot_units"].Rows.Clear();
