@@ -79,6 +79,15 @@ namespace UnityEngine {
 			}
 		}
 
+		/// <summary>The app sent to the background (true) or brought back (false), as the device does: OnApplicationPause to the scripts.</summary>
+		public static void Pause(bool paused) {
+			foreach (MonoBehaviour mb in LiveBehaviours()) {
+				if (mb && mb.m_awoken && mb.m_gameObject.IsLive) {
+					Messages.Call(mb, "OnApplicationPause", paused, true);
+				}
+			}
+		}
+
 		/// <summary>Runs up to maxFrames frames; stops early when until() is true or Application.Quit was called. Returns the frames run.</summary>
 		public static int Run(int maxFrames, Func<bool> until = null) {
 			int frames = 0;

@@ -439,7 +439,8 @@ public class UnitsShopJobsTests
 		Assert.False(store.IsOkAmountOfReceipt());
 		bool sent = false;
 		store._OnPaymentNotifyFailed += () => sent = true;
-		manager.SendMessage("OnApplicationPause", false);
+		PlayerLoop.Pause(true);
+		PlayerLoop.Pause(false);
 		Run(() => sent);
 		Assert.False(store.IsOkAmountOfReceipt());
 		PlayerPrefs.DeleteKey(PostReceiptController.PlayerPrefsKeys.RECEIPT_TRANSACTION_ID_LIST);
