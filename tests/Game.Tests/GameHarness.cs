@@ -261,23 +261,28 @@ public static class GameHarness
 		return prefab;
 	}
 
-	static void Fill(Component component, Transform root, int depth)
+	/// <summary>
+	/// Fills the unset GameObject, component and inspector-class fields of a component (or of such a class) with new
+	/// ones, each object a child of the root, and theirs in turn to the depth.
+	/// </summary>
+	internal static void Fill(object target, Transform root, int depth)
 	{
-		foreach (FieldInfo f in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) {
-			bool part = f.FieldType == typeof(GameObject) || (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract);
-			if (!part || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetValue(component) != null) {
+		foreach (FieldInfo f in target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) {
+			Type t = f.FieldType;
+			bool part = t == typeof(GameObject) || (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract);
+			bool inspected = t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly == typeof(SysGame).Assembly;
+			if (!(part || inspected) || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetValue(target) != null) {
 				continue;
 			}
-			GameObject child = new GameObject(f.Name);
-			child.transform.parent = root;
-			if (f.FieldType == typeof(GameObject)) {
-				f.SetValue(component, child);
-			} else {
-				Component made = child.AddComponent(f.FieldType);
-				f.SetValue(component, made);
-				if (depth > 1) {
-					Fill(made, root, depth - 1);
-				}
+			object made = inspected ? Activator.CreateInstance(t) : null;
+			if (part) {
+				GameObject child = new GameObject(f.Name);
+				child.transform.parent = root;
+				made = t == typeof(GameObject) ? child : t == typeof(Transform) ? child.transform : child.AddComponent(t);
+			}
+			f.SetValue(target, made);
+			if (depth > 1 && !(made is GameObject)) {
+				Fill(made, root, depth - 1);
 			}
 		}
 	}

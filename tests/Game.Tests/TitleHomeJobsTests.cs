@@ -351,27 +351,9 @@ public class TitleHomeJobsTests
 		GameObject scene = new GameObject("PresentBoxScene");
 		scene.SetActive(false);
 		DRPresentListManager box = scene.AddComponent<DRPresentListManager>();
-		Parts(box, 3);
+		GameHarness.Fill(box, scene.transform, 3);
 		scene.SetActive(true);
 		return box;
-	}
-
-	/// <summary>Fills the unset GameObject, component and inspector-class fields of an object with new ones, to a depth.</summary>
-	static void Parts(object target, int depth)
-	{
-		foreach (FieldInfo f in target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) {
-			Type t = f.FieldType;
-			if (depth == 0 || f.GetValue(target) != null || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) {
-				continue;
-			}
-			object part = t == typeof(GameObject) ? new GameObject(f.Name) : t == typeof(Transform) ? new GameObject(f.Name).transform
-				: typeof(Component).IsAssignableFrom(t) && !t.IsAbstract ? new GameObject(f.Name).AddComponent(t)
-				: t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly == typeof(DRPresentListManager).Assembly ? Activator.CreateInstance(t) : null;
-			if (part != null) {
-				f.SetValue(target, part);
-				Parts(part, depth - 1);
-			}
-		}
 	}
 
 	/// <summary>

@@ -257,7 +257,6 @@ public class TutorialRoutingJobsTests
 		Assert.False(check.CheckDateChange());
 	}
 
-	/// <summary>A player in the tutorial has no support slot units: an earlier test's go, on the server and in the client's data.</summary>
 	/// <summary>The shared player's units, party and trademark on the server as they are, for a test that chooses a starter to put back.</summary>
 	static Action KeepUnits()
 	{
@@ -274,6 +273,7 @@ public class TutorialRoutingJobsTests
 		};
 	}
 
+	/// <summary>A player in the tutorial has no support slot units: an earlier test's go, on the server and in the client's data.</summary>
 	static void NoSupportSlots()
 	{
 		GameHarness.Me["user_support_slot_units"].Rows.Clear();
