@@ -137,7 +137,8 @@ namespace GameServer
 		readonly Dictionary<string, User> _sessions = new Dictionary<string, User>();
 		/// <summary>Open transactions (shop exchanges, stone purchases) by id: what they are for.</summary>
 		public readonly Dictionary<string, long> Transactions = new Dictionary<string, long>();
-		long _nextId = 1;
+		/// <summary>Ids start above those of the client's bundled tutorial rows (the starters 1001, 2001, 3001 the server keeps too).</summary>
+		long _nextId = 10000;
 
 		public GameState(Masters masters)
 		{
