@@ -45,13 +45,8 @@ public class DRMultiThreadUtility : ConcurrentBehaviour
     public static void AddAction(Action func, bool IsUseUnityFunc = true)
     {
         Initialize();
-        if (IsUseUnityFunc)
-        {
-            waitAllActionQue.Enqueue(func);
-        }
-        else {
-            actionQue.Enqueue(func);
-        }
+        Queue<Action> que = IsUseUnityFunc ? waitAllActionQue : actionQue;
+        lock (que) { que.Enqueue(func); }
     }
 
     Thread m_TaskActionThread;
@@ -92,9 +87,9 @@ public class DRMultiThreadUtility : ConcurrentBehaviour
     void RunActionQue()
     {
         // Keeps going until the queue is empty, which includes items added during the drain.
-        while (0 < actionQue.Count)
+        Action action;
+        while ((action = DequeueAction(actionQue)) != null)
         {
-            Action action = actionQue.Dequeue();
             action();
         }
 
@@ -118,9 +113,10 @@ public class DRMultiThreadUtility : ConcurrentBehaviour
             // cancelled. WaitAll blocks this thread until then.
             if (task == null)
             {
-                if (0 < waitAllActionQue.Count)
+                Action action = DequeueAction(waitAllActionQue);
+                if (action != null)
                 {
-                    task = taskFactory.StartNew(waitAllActionQue.Dequeue());
+                    task = taskFactory.StartNew(action);
                     Task.WaitAll(task);
                 }
             }
@@ -128,6 +124,15 @@ public class DRMultiThreadUtility : ConcurrentBehaviour
             // Polls every 100 ms, so an action can wait up to that long before it starts.
             System.Threading.Thread.Sleep(100);
         }
+    }
+
+    /// <summary>
+    /// The queue's next action, or null when it is empty. The queues are filled on the main thread and
+    /// drained on others, so each access holds the queue's lock.
+    /// </summary>
+    static Action DequeueAction(Queue<Action> que)
+    {
+        lock (que) { return 0 < que.Count ? que.Dequeue() : null; }
     }
 
     /// <summary>
