@@ -38,6 +38,9 @@ public static class GameHarness
 			Server = GameServer.Server.Start(0);
 		}
 		s_started = true;
+		// The downloads block thread-pool threads on their requests, as the server stand-in's replies take them too:
+		// enough threads from the start, so a machine with one core does not wait for the pool to grow.
+		System.Threading.ThreadPool.SetMinThreads(32, 32);
 		// The DRMultiThreadUtility the reset below destroys (its worker thread lives on).
 		Array.ForEach(UnityEngine.Object.FindObjectsOfType<DRMultiThreadUtility>(), KeepWorker);
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", DataPath);
@@ -58,14 +61,18 @@ public static class GameHarness
 		WWWTemplete.ChangeResourceServer(url);
 		WWWTemplete.ChangeMasterServer(url);
 
-		// The worker DRMultiThreadUtility makes once per process (a first action makes it), again when a reset
-		// destroyed it. A destroyed one's thread still takes actions, handing them to its task queue: those run too.
+		// The worker DRMultiThreadUtility makes once per process (a first action makes it). A reset destroys it, but
+		// its thread lives on and stays the one worker, as in the game: its queue's coroutine and the tasks its thread
+		// hands on run on the harness's host.
 		DRMultiThreadUtility.AddAction(() => { }, false);
-		if (UnityEngine.Object.FindObjectsOfType<DRMultiThreadUtility>().Length == 0) {
-			new GameObject("_OtherObjects").AddComponent<DRMultiThreadUtility>();
-		}
 		Array.ForEach(UnityEngine.Object.FindObjectsOfType<DRMultiThreadUtility>(), KeepWorker);
-		new GameObject("DestroyedWorkers").AddComponent<CoroutineHost>().StartCoroutine(RunDestroyedWorkersTasks());
+		CoroutineHost host = new GameObject("DestroyedWorkers").AddComponent<CoroutineHost>();
+		host.StartCoroutine(RunDestroyedWorkersTasks());
+		foreach (DRMultiThreadUtility worker in s_workers.Keys) {
+			if (!worker) {
+				host.StartCoroutine((System.Collections.IEnumerator)typeof(DRMultiThreadUtility).GetMethod("UpdateCreateActionThread", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(worker, null));
+			}
+		}
 		GameObject garvono = new GameObject("GARVONO");
 		JALMEVIODataObject data = garvono.AddComponent<JALMEVIODataObject>();
 		data.JALMEVIOUserID = UserId;
