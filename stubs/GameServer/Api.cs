@@ -487,7 +487,7 @@ namespace GameServer
 		}
 
 		/// <summary>A date as the masters and the users rows write it.</summary>
-		static DateTime Date(string text)
+		internal static DateTime Date(string text)
 		{
 			return DateTime.ParseExact(text, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
 		}

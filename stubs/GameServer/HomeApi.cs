@@ -47,14 +47,14 @@ namespace GameServer
 		public static JsonObject DailyLogin(GameState s, User u)
 		{
 			DateTime now = DateTime.Now;
-			Dictionary<string, string> board = s.Masters.Rows("login_boards").FirstOrDefault(r => Time(r["start_at"]) <= now && now < Time(r["end_at"]));
-			int hour = board == null ? 0 : Time(board["start_at"]).Hour;
+			Dictionary<string, string> board = s.Masters.Rows("login_boards").FirstOrDefault(r => Api.Date(r["start_at"]) <= now && now < Api.Date(r["end_at"]));
+			int hour = board == null ? 0 : Api.Date(board["start_at"]).Hour;
 			bool boardBonus = false, totalBonus = false;
 			if (board != null) {
 				Dictionary<string, object> row = u["user_login_board_bonuses"].FindBy("login_board_id", board["id"]);
 				long next = row == null ? 1 : Convert.ToInt64(row["current_number"]) + 1;
 				Dictionary<string, string> bonus = s.Masters.Rows("login_board_bonuses").FirstOrDefault(r => r["login_board_id"] == board["id"] && r["number"] == next.ToString(CultureInfo.InvariantCulture));
-				if (bonus != null && (row == null || Day(Time((string)row["received_at"]), hour) < Day(now, hour))) {
+				if (bonus != null && (row == null || Day(Api.Date((string)row["received_at"]), hour) < Day(now, hour))) {
 					if (row == null) {
 						row = u["user_login_board_bonuses"].Find(s.Add(u, "user_login_board_bonuses", "user_id", u.Id, "login_board_id", long.Parse(board["id"]), "current_number", 0L, "received_at", null));
 					}
@@ -81,11 +81,6 @@ namespace GameServer
 				["assist_count_friend_only"] = u.AssistedByFriends, ["assist_count_without_friend"] = u.AssistedByOthers };
 			u.AssistedByFriends = u.AssistedByOthers = 0;
 			return d;
-		}
-
-		static DateTime Time(string text)
-		{
-			return DateTime.ParseExact(text, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
 		}
 
 		/// <summary>The game day of a time: its date once the change hour is taken off.</summary>
