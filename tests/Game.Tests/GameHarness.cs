@@ -374,16 +374,7 @@ public static class GameHarness
 	public static T ScreenObject<T>() where T : MonoBehaviour
 	{
 		T screen = new GameObject(typeof(T).Name).AddComponent<T>();
-		foreach (System.Reflection.FieldInfo field in typeof(T).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)) {
-			Type type = field.FieldType;
-			if (!field.IsPublic && !field.IsDefined(typeof(SerializeField), true) || field.GetValue(screen) != null
-				|| type != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract)) {
-				continue;
-			}
-			GameObject part = new GameObject(field.Name);
-			part.transform.parent = screen.transform;
-			field.SetValue(screen, type == typeof(GameObject) ? part : type == typeof(Transform) ? part.transform : (object)part.AddComponent(type));
-		}
+		Fill(screen, screen.transform, 1);
 		return screen;
 	}
 

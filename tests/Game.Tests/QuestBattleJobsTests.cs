@@ -51,11 +51,14 @@ public class QuestBattleJobsTests
 	internal static DRPutQuestResultNetworkData Result(long questId, int gold, DRPutQuestResultNetworkCtrl.ResultType type)
 	{
 		DRPutQuestResultNetworkData result = null;
+		DRPutQuestResultNetworkCtrl ctrl = null;
 		Run<DRPutQuestResultNetworkCtrl>(DRConstant.ECommunicationType.PutQuestResult, (c, done) => {
 			DRNetworkEvent<DRPutQuestResultNetworkData> e = new DRNetworkEvent<DRPutQuestResultNetworkData>();
 			e.OnSuccess = d => { result = d; done(); };
-			c.Init(questId, gold, 60L, new long[0], type, new List<DRBattleDropData.GetBattleDropInfo>(), new List<DRDataBattleItemManager.FormationItem>(), e);
+			(ctrl = c).Init(questId, gold, 60L, new long[0], type, new List<DRBattleDropData.GetBattleDropInfo>(), new List<DRDataBattleItemManager.FormationItem>(), e);
 		});
+		// Until the call is gone with its lock, as the next battle's result finds it.
+		Assert.True(GameHarness.RunUntil(() => !ctrl, 600), GameHarness.Log());
 		return result;
 	}
 

@@ -163,7 +163,7 @@ public class TutorialRoutingJobsTests
 			Assert.Equal(1001L, data.UserManager.Player.LeaderUnit.ID);
 
 			int gold = data.EconomyManager.Gold;
-			QuestResult(900101);
+			QuestBattleJobsTests.Result(900101, 50, DRPutQuestResultNetworkCtrl.ResultType.Clear);
 			Assert.Equal("900101:1,900201:0", DRDatabaseManager.Instance.ExecuteScalar("SELECT group_concat(quest_id || ':' || clear_count) FROM user_quests"));
 			Assert.Equal(gold + 50 + 100, data.EconomyManager.Gold);
 			Assert.Equal(20, data.UserManager.Player.Experience);
@@ -191,7 +191,7 @@ public class TutorialRoutingJobsTests
 
 			for (int progress = 2; progress <= 4; progress++) {
 				data.MiscManager.SetTutorialProgress((ETutorialProgress)progress);
-				QuestResult(900301);
+				QuestBattleJobsTests.Result(900301, 50, DRPutQuestResultNetworkCtrl.ResultType.Clear);
 			}
 			Assert.Equal("900101:1,900201:1,900301:1", DRDatabaseManager.Instance.ExecuteScalar("SELECT group_concat(quest_id || ':' || clear_count) FROM user_quests"));
 			Assert.Equal(80, data.UserManager.Player.Experience);
@@ -222,18 +222,6 @@ public class TutorialRoutingJobsTests
 			restore();
 			Reload();
 		}
-	}
-
-	/// <summary>A tutorial battle's result reported as the battle reports it: 50 gold dropped, cleared.</summary>
-	static void QuestResult(long questId)
-	{
-		DRPutQuestResultNetworkData result = null;
-		DRNetworkEvent<DRPutQuestResultNetworkData> resultEvent = new DRNetworkEvent<DRPutQuestResultNetworkData>();
-		resultEvent.OnSuccess = r => result = r;
-		DRPutQuestResultNetworkCtrl ctrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutQuestResult, false, false) as DRPutQuestResultNetworkCtrl;
-		ctrl.Init(questId, 50, null, new long[0], DRPutQuestResultNetworkCtrl.ResultType.Clear, new List<DRBattleDropData.GetBattleDropInfo>(), new List<DRDataBattleItemManager.FormationItem>(), resultEvent);
-		// Until the call is gone with its lock, as the next battle's result finds it.
-		Assert.True(GameHarness.RunUntil(() => result != null && !ctrl, 600), GameHarness.Log());
 	}
 
 	/// <summary>
