@@ -500,6 +500,18 @@ public class DRResourceDownloadUIManager : MonoBehaviour {
         DRTemporaryGameData.DownloadData.LocalMasterTableUpdateDict = null;
         DRTemporaryGameData.DownloadData.ShouldSoundDownloadResourcesCount = 0;
 
+        // ホームで先読みするパスを、端末に保存したリソース（a/ を除いたバンドル名）と展開した圧縮ファイルの情報ファイルから集める
+        List<string> compressInfoFilePathList = new List<string>();
+        foreach (string folder in new string[] { DRResourceConstant.Const.ZIP_STR, DRResourceConstant.Const.TUTORIAL_ZIP_STR })
+        {
+            if (System.IO.Directory.Exists(SysGame.File.FileContentPath + folder))
+            {
+                compressInfoFilePathList.AddRange(System.IO.Directory.GetFiles(SysGame.File.FileContentPath + folder));
+            }
+        }
+        DRPreResourceLoadCtrl.Instance.ClearPreLoadWhenHomePathList();
+        DRPreResourceLoadCtrl.Instance.CheckPreLoadWhenHomePathList(new List<string>(DRTemporaryGameData.ResourceManifestInfo.SavedFileDict.Keys).ConvertAll(path => path.Substring(DRResourceConstant.Const.PLATFORM_PATH.Length)));
+        DRPreResourceLoadCtrl.Instance.CheckPreLoadWhenHomePathListForCompress(compressInfoFilePathList);
 
         DRData.DRDataTutorial tutorial = DRData.DRDataManager.Instance.MiscManager.Tutorial;
         if (!tutorial.IsFinishedTutorial)

@@ -217,6 +217,8 @@ public class QuestBattleJobsTests
 		DRTemporaryGameData.DownloadData.MasterTableNames = new List<string>();
 		DRTemporaryGameData.BonusData.GotLoginBoardBonus = DRTemporaryGameData.BonusData.GotLoginTotalBonus = false;
 		DRTemporaryGameData.BonusData.AssistFriendCount = DRTemporaryGameData.BonusData.AssistOtherCount = 0;
+		// Not the scenes an earlier test's loading screen queued.
+		DRTemporaryGameData.SceneSchedule.Scenes = null;
 		long history = DRNetworkUtility.Quest.GetLastQuestHistoryID();
 
 		GameObject screen = TutorialRoutingJobsTests.LoadingScreen();

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using DRData;
@@ -263,12 +264,41 @@ public class TitleHomeJobsTests
 	}
 
 	/// <summary>
-	/// J12: the home screen's present and mission calls set the present count and replace the missions.
+	/// J12: the home screen's present and mission calls set the present count and replace the missions. The home,
+	/// opened through the scene change after the loading screen, preloads the unit model and animation on the device.
 	/// </summary>
 	[Fact]
 	public void HomeCountsPresentsAndLoadsMissions()
 	{
 		GameHarness.LogIn();
+		GameHarness.CommonSystemUI();
+		TutorialRoutingJobsTests.Gpgs();
+		GameHarness.FinishTutorial();
+		GameServer.ResourceFiles resources = GameHarness.Server.State.Resources;
+		string shipped = resources.Folder, folder = Path.Combine(GameHarness.DataPath, "home-assets");
+		GameObject notice = null;
+		string prefab = "prefab/unit_model_body/pref_unit_model_body_j12.unity3d", animation = "animation/unit_model_body/anim_j12.unity3d";
+		foreach (string path in new[] { prefab, animation }) {
+			Directory.CreateDirectory(Path.GetDirectoryName(folder + "/a/" + path));
+			File.WriteAllBytes(folder + "/a/" + path, new byte[] { 1 });
+		}
+		try {
+			resources.Folder = folder;
+			RunTitleChain();
+			// No sortie of an earlier test left to resume.
+			DRNetworkUtility.Quest.DeleteQuestParams();
+			// The loading scene's root is the first scene; the notice scene's root is what its file would bring.
+			new GameObject("ResourceDownloadSceneRoot").AddComponent<DRSceneRootComp>();
+			Assert.True(GameHarness.RunUntil(() => DRSceneTransCtrl.Inst.NowSceneName == "ResourceDownloadScene", 100));
+			notice = new GameObject("NoticeInformationSceneRoot");
+			notice.AddComponent<DRSceneRootComp>();
+			notice.AddComponent<DRNoticeInformationCreate>().RefWebViewPopUpObj = GameHarness.Prefab<DRWebViewPopUpEventFlow>().gameObject;
+			GameObject screen = TutorialRoutingJobsTests.LoadingScreen();
+			Assert.True(GameHarness.RunUntil(() => DRSceneTransCtrl.Inst.NowSceneName == "NoticeInformationScene"), GameHarness.Log());
+			UnityEngine.Object.Destroy(screen);
+		} finally {
+			resources.Folder = shipped;
+		}
 		GameHarness.Server.State.AddPresent(GameHarness.Me, 1001, 6, 50, "Friend points");
 		GameHarness.Server.State.Add(GameHarness.Me, "user_missions", "user_id", GameHarness.Me.Id, "mission_id", 1L, "value", 0L, "achieved_at", null);
 		Assert.True(GameHarness.Run<DRGetUserPresentsNetworkCtrl>(DRConstant.ECommunicationType.GetUserPresents, (c, e) => c.Init(e)), GameHarness.Log());
@@ -282,9 +312,25 @@ public class TitleHomeJobsTests
 		DRHomeUpsideMenuManager menu = GameHarness.ScreenObject<DRHomeUpsideMenuManager>();
 		menu.RefEventButtonObj.AddComponent<BoxCollider2D>();
 		menu.RefMissionBadgeIconObj.SetActive(false);
-		typeof(DRHomeUpsideMenuManager).GetMethod("OnStartScene", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(menu, null);
+		GameObject home = new GameObject("HomeSceneRoot");
+		home.AddComponent<DRSceneRootComp>();
+		menu.transform.parent = home.transform;
+		int logged = Debug.Lines.Count;
+		// The notices closed: the notice scene goes on to the home.
+		Assert.True(GameHarness.RunUntil(() => UnityEngine.Object.FindObjectOfType<DRWebViewPopUpEventFlow>() != null, 100), GameHarness.Log());
+		UnityEngine.Object.FindObjectOfType<DRWebViewPopUpEventFlow>().OnCloseButtonClick();
+		Assert.True(GameHarness.RunUntil(() => DRSceneTransCtrl.Inst.NowSceneName == "HomeScene", 300), GameHarness.Log());
 		Assert.True(menu.RefMissionBadgeIconObj.activeSelf);
-		UnityEngine.Object.Destroy(menu.gameObject);
+		// The preload loads the prefab, then the animation, and throws nothing.
+		Assert.True(GameHarness.RunUntil(() => SysGame.Bundle.Contains(animation), 300), GameHarness.Log());
+		lock (Debug.Lines) {
+			Assert.DoesNotContain(Debug.Lines.Skip(logged), l => l.StartsWith("Exception"));
+		}
+		Assert.Contains(prefab, DRTemporaryGameData.PreLoadPathData.PrefabPathList);
+		Assert.Contains(animation, DRTemporaryGameData.PreLoadPathData.AnimationPathList);
+		Assert.True(SysGame.Bundle.Contains(prefab));
+		UnityEngine.Object.Destroy(home);
+		UnityEngine.Object.Destroy(notice);
 	}
 
 	/// <summary>
