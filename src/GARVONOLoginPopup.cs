@@ -54,6 +54,9 @@ public class GARVONOLoginPopup : DRPopUpWindowBase {
 		IsDataSend = false;
 		ClosePopUpWindow ();
 		GameObject SDKInstance = GameObject.Find ("JALMEVIOLoginButton");
+		if (SDKInstance == null) {
+			SDKInstance = GameObject.Find ("TapCollision");
+		}
 		SDKInstance.GetComponent<GARVONOViewController> ().OnSignupButtonClick ();
 	}
 

@@ -51,9 +51,12 @@ public class GARVONOSignupPopup : DRPopUpWindowBase {
 	}
 
 	public void OnSignupButtonClick() {
-		// The controller is reached through the login button object, so the signup flow depends on
-		// that button existing in the scene.
+		// The controller is reached through the login button object, or the tap collision object
+		// when that button is absent.
 		GameObject SDKInstance = GameObject.Find ("JALMEVIOLoginButton");
+		if (SDKInstance == null) {
+			SDKInstance = GameObject.Find ("TapCollision");
+		}
 		SDKInstance.GetComponent<GARVONOViewController> ().OnPressSignupCallback (this.GetComponent<GARVONOSignupPopup> ());
 	}
 	

@@ -42,18 +42,26 @@ public class TitleHomeJobsTests
 
 	/// <summary>
 	/// J4 through JALMEVIOCoreSDK against the sign-in stand-in: play as guest (credentials saved, guest
-	/// flag set), auto login with the saved credentials, bind the guest to a named account, sign up and
-	/// log in; a wrong password comes back on the SDK's platform-error path.
+	/// flag set), auto login with the saved credentials, bind the guest to a named account, sign up (through the
+	/// login popup's and then the sign-up popup's button, on a title whose controller is on the tap collision and
+	/// which has no login button object) and log in; a wrong password comes back on the SDK's platform-error path.
 	/// </summary>
 	[Fact]
 	public void SignInAsGuestLogInBindAndSignUpThroughTheSdk()
 	{
 		GameHarness.Start();
+		GameHarness.CommonSystemUI();
 		// The SDK sits beside JALMEVIODataObject on the one GARVONO object; the harness's user comes back at the end.
 		GameObject host = GameObject.Find("GARVONO");
 		JALMEVIODataObject data = host.GetComponent<JALMEVIODataObject>();
 		string userId = data.JALMEVIOUserID, sessionKey = data.JALMEVIOSessionKey;
 		JALMEVIOCoreSDK sdk = host.GetComponent<JALMEVIOCoreSDK>() ?? host.AddComponent<JALMEVIOCoreSDK>();
+		GARVONOViewController title = new GameObject("TapCollision").AddComponent<GARVONOViewController>();
+		Transform prefabs = new GameObject("Prefabs").transform;
+		prefabs.parent = title.transform;
+		prefabs.gameObject.SetActive(false);
+		title.LoginPopupObj = GameHarness.Prefab<GARVONOLoginPopup>(prefabs).gameObject;
+		title.SignupPopupObj = GameHarness.Prefab<GARVONOSignupPopup>(prefabs).gameObject;
 		SdkResults results = new SdkResults();
 		sdk.InitSDK("1", "en", "66", "1.0.0");
 		sdk.CoreSDKDelegate = results;
@@ -78,7 +86,13 @@ public class TitleHomeJobsTests
 		Assert.False(sdk.IsShowBindingJALMEVIOAccountButton);
 
 		string name = "new" + guest.UserId;
-		sdk.Signup(name, "secret123", "secret123", "", "");
+		title.OnLoginButtonClick();
+		UnityEngine.Object.FindObjectOfType<GARVONOLoginPopup>().OnSignupButtonClick();
+		GARVONOSignupPopup signup = null;
+		Assert.True(GameHarness.RunUntil(() => (signup = UnityEngine.Object.FindObjectOfType<GARVONOSignupPopup>()) != null, 100));
+		signup.userNameInput.value = name;
+		signup.passwordInput.value = signup.confirmPasswordInput.value = "secret123";
+		signup.OnSignupButtonClick();
 		Assert.True(GameHarness.RunUntil(() => results.Last != null, 300), GameHarness.Log());
 		Assert.Equal("Signup:", results.Take());
 		sdk.Login(name, "wrong1234");
@@ -90,6 +104,7 @@ public class TitleHomeJobsTests
 		Assert.Equal(GameHarness.Server.State.Accounts.Single(a => a.Username == name).UserId, data.JALMEVIOUserID);
 		data.JALMEVIOUserID = userId;
 		data.JALMEVIOSessionKey = sessionKey;
+		UnityEngine.Object.Destroy(title.gameObject);
 	}
 
 	/// <summary>The SDK's callbacks as the title screen gets them: the call's name and its error.</summary>
