@@ -229,8 +229,7 @@ public static class LoadManager
 		    return false;
 	    }
 
-        // Only marks the request; UpdateLoad does the release, and only once at least one file has
-        // finished loading.
+        // Only marks the request; UpdateLoad does the release.
         _loadInfo.m_State = State.UnloadAssetBundle;
         return true;
     }
@@ -398,7 +397,7 @@ public static class LoadManager
             LoadInfo _loadInfo = m_LoadInfoList[p];
             string[] filePaths;
             if (_loadInfo.m_AssetBundlePath == null) {
-                filePaths = GetBankFiles(_loadInfo.m_BankIndex, _loadInfo.m_IsAssetBundle);
+                filePaths = _loadInfo.m_IsAssetBundle ? m_AssetBundleList[_loadInfo.m_BankIndex].ToArray() : GetBankFiles(_loadInfo.m_BankIndex, _loadInfo.m_IsAssetBundle);
             }
             else {
                 filePaths = _loadInfo.m_AssetBundlePath;
@@ -459,23 +458,26 @@ public static class LoadManager
                     break;
 
                 case State.UnloadAssetBundle:
-                    if(_loadInfo.m_LoadedFileNum > 0) {
+                    {
+                        int loadedNum = _loadInfo.m_LoadedFileNum;
                         for(int i=0; i < filePaths.Length; i++) {
                             string unloadFilePath = filePaths[i];
-                            // This stays the same through the loop, so the same slot is read on
-                            // every pass; from the second pass on it is null and throws, unless
-                            // only one file was loaded.
-                            var number = _loadInfo.m_LoadFileNum - _loadInfo.m_LoadedFileNum;
+                            // Each pass reads its own slot; only slots that finished loading
+                            // hold sounds.
+                            var number = i;
                             SdDebug.Log("State.UnloadAssetBundle : UnLoadFiles = " + unloadFilePath);
 
-                            for (int soundNum = 0; soundNum < ((FileSound)_loadInfo.m_FileSnd[number]).SE.Length; soundNum++) {
-								UnregistSound(((FileSound)_loadInfo.m_FileSnd[number]).SE[soundNum]);
-						    }
-						    for (int soundNum = 0; soundNum < ((FileSound)_loadInfo.m_FileSnd[number]).BGM.Length; soundNum++) {
-								UnregistSound(((FileSound)_loadInfo.m_FileSnd[number]).BGM[soundNum]);
-						    }
+                            if (number < loadedNum) {
+                                for (int soundNum = 0; soundNum < ((FileSound)_loadInfo.m_FileSnd[number]).SE.Length; soundNum++) {
+                                    UnregistSound(((FileSound)_loadInfo.m_FileSnd[number]).SE[soundNum]);
+                                }
+                                for (int soundNum = 0; soundNum < ((FileSound)_loadInfo.m_FileSnd[number]).BGM.Length; soundNum++) {
+                                    UnregistSound(((FileSound)_loadInfo.m_FileSnd[number]).BGM[soundNum]);
+                                }
 
-                            _loadInfo.m_FileSnd[number] = null;
+                                _loadInfo.m_FileSnd[number] = null;
+                                _loadInfo.m_LoadedFileNum--;
+                            }
 
                             if (SysGame.Bundle.Contains(unloadFilePath)) {
                                 SysGame.Bundle.Dispose(unloadFilePath);
@@ -484,10 +486,8 @@ public static class LoadManager
                             else {
                                 SdDebug.LogWarning("SysGame.Bundle.Contains(" + unloadFilePath + ") = false.");
                             }
-                            _loadInfo.m_LoadedFileNum--;
                         }
-                        // The entry is removed only when something had loaded; otherwise it stays
-                        // in UnloadAssetBundle.
+                        // The entry is removed whether or not anything had loaded.
                         m_LoadInfoList.Remove(_loadInfo);
                     }
                     break;
