@@ -430,8 +430,11 @@ public abstract class NetworkBase : MonoBehaviour
 			case EConnectionErrorBehavior.Close:
 				DRCommunicationPopUpUtility.Inst.CreateValidationErrorPopUp(retryDescription, this.OnClickCloseButton, this.OnCloseNoticePopUp);
 				break;
-			// Finish ends the communication without a popup; ForceRetry falls into the default
-			// case and shows nothing.
+			// Finish ends the communication without a popup; ForceRetry retries at once without
+			// an error popup.
+			case EConnectionErrorBehavior.ForceRetry:
+				this.Retry();
+				break;
 			case EConnectionErrorBehavior.Finish:
 				DRCommunicationManager.StopCommunication(this);
 				break;
