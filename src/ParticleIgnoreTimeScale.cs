@@ -34,6 +34,7 @@ public class ParticleIgnoreTimeScale : MonoBehaviour
         if (Time.timeScale != 0f)
         {
             myParticleSystem.playbackSpeed = 1 / Time.timeScale;
+            LastTime = Time.realtimeSinceStartup;
         }
         else
         {
