@@ -61,7 +61,7 @@ public class ParticleMeshAnimation : A_ParticleMeshEffect
 
         for (int i = 0; i < vertex.Length; ++i)
         {
-            vertex[i] = ConvertVector4ToVector3(scaleMatrix * moveMatrix * (Vector4)vertex[i]);
+            vertex[i] = ConvertVector4ToVector3(scaleMatrix * moveMatrix * ConvertVector3ToVector4(vertex[i]));
         }
 
         currentParticleRenderer.mesh.vertices = vertex;
@@ -72,6 +72,6 @@ public class ParticleMeshAnimation : A_ParticleMeshEffect
     {
         //移動行列
         moveMatrix = Matrix4x4.identity;
-        moveMatrix.SetColumn(3, -1.0f * PivotPosition);
+        moveMatrix.SetColumn(3, ConvertVector3ToVector4(-1.0f * PivotPosition));
     }
 }
