@@ -44,11 +44,13 @@ public class ParticleMeshBillboard : A_ParticleMeshEffect
 
         if (referenceCameraType == ReferenceCameraType.ByTag)
         {
-            billboardCamera = GameObject.FindWithTag(CameraName).camera;
+            GameObject cameraObject = GameObject.FindWithTag(CameraName);
+            billboardCamera = cameraObject != null ? cameraObject.camera : null;
         }
         else
         {
-            billboardCamera = GameObject.Find(CameraName).camera;
+            GameObject cameraObject = GameObject.Find(CameraName);
+            billboardCamera = cameraObject != null ? cameraObject.camera : null;
         }
         
         if (billboardCamera == null)
