@@ -99,6 +99,10 @@ public class SoundParam
 				}
 
 				filter.reverbPreset		= m_Preset;
+				if (m_Preset != AudioReverbPreset.User)
+				{
+					return;
+				}
 				filter.dryLevel			= m_DryLevel;
 				filter.room				= m_Room;
 				filter.roomHF			= m_RoomHF;
