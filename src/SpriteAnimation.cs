@@ -113,7 +113,7 @@ public class SpriteAnimation : MonoBehaviour
 		return new Vector2() 
 		{ 
 			x = index % (int)Tiles.x / Tiles.x,
-			y = 1 - ((index / (int)Tiles.y) + 1) / Tiles.y
+			y = 1 - ((index / (int)Tiles.x) + 1) / Tiles.y
 		};
 	}
 	
