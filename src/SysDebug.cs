@@ -123,9 +123,9 @@ public class SysDebug : MonoBehaviour
 	{
 		if (string.IsNullOrEmpty (node.funcName) == true)
 			return;
-		// The indexer throws for a name never registered; the null branch only covers a null
-		// delegate stored under the name.
-		DebugFunc func = funcTbl [node.funcName];
+		// A name never registered, or a null delegate stored under the name, both give null.
+		DebugFunc func;
+		funcTbl.TryGetValue (node.funcName, out func);
 		if (func == null)
 			Debug.Log ("SysDebug: Not fount " + node.funcName);
 		else
