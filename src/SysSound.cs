@@ -54,6 +54,11 @@ public class SysSound : MonoBehaviour
 		for (int k = 0; k < this.m_BusParamNum; k++)
 		{
 			SoundParam.Bus bus = this.GetBus(k);
+			if (bus == null)
+			{
+				this.m_Bus.Add(new Bus(1f, 1f, SoundParam.FX.Type.None, -1, SoundParam.Bus.Category.None, false, false));
+				continue;
+			}
 			this.m_Bus.Add(new Bus(bus.m_Volume, bus.m_Pitch, bus.m_FXType, bus.m_FXID, bus.m_Category, false, false));
 		}
 		for (int l = 0; l < this.m_BusParamNum; l++)
@@ -64,6 +69,10 @@ public class SysSound : MonoBehaviour
 		for (int m = 0; m < this.m_CueNum; m++)
 		{
 			SoundParam.Cue cue = this.m_Cue[m];
+			if (cue == null)
+			{
+				continue;
+			}
 			this.m_SoundParamIndexTable.Add(cue.m_Label, m);
 		}
 	}
@@ -396,11 +405,15 @@ public class SysSound : MonoBehaviour
 
 	private bool loadFXParamReverb(string[] lines)
 	{
-		// Unlike cues and buses, FX lines are parsed with no check for blank lines.
+		// Blank FX lines keep their slots as null entries, as with cues and buses.
 		this.m_Reverb = new SoundParam.FX.Reverb[lines.Length];
 		this.m_ReverbNum = lines.Length;
 		for (int i = 0; i < this.m_ReverbNum; i++)
 		{
+			if (string.IsNullOrEmpty(lines[i]))
+			{
+				continue;
+			}
 			string[] array = lines[i].Split(new char[]
 			{
 				','
@@ -492,6 +505,10 @@ public class SysSound : MonoBehaviour
 		this.m_ChorusNum = lines.Length;
 		for (int i = 0; i < this.m_ChorusNum; i++)
 		{
+			if (string.IsNullOrEmpty(lines[i]))
+			{
+				continue;
+			}
 			string[] array = lines[i].Split(new char[]
 			{
 				','
@@ -544,6 +561,10 @@ public class SysSound : MonoBehaviour
 		this.m_EchoNum = lines.Length;
 		for (int i = 0; i < this.m_EchoNum; i++)
 		{
+			if (string.IsNullOrEmpty(lines[i]))
+			{
+				continue;
+			}
 			string[] array = lines[i].Split(new char[]
 			{
 				','
@@ -601,6 +622,10 @@ public class SysSound : MonoBehaviour
 		this.m_EQNum = lines.Length;
 		for (int i = 0; i < this.m_EQNum; i++)
 		{
+			if (string.IsNullOrEmpty(lines[i]))
+			{
+				continue;
+			}
 			string[] array = lines[i].Split(new char[]
 			{
 				','
@@ -640,7 +665,7 @@ public class SysSound : MonoBehaviour
 		});
 		
 		// The first line holds the two bank counts, so there is one bank for each remaining line.
-		// A trailing empty line leaves a null entry at the end.
+		// Blank lines are dropped from the array once the banks are read.
 		refBanks = new SoundBank[array.Length - 1];
 		int num = 0;
 		for (int i = 0; i < array.Length; i++)
@@ -702,6 +727,7 @@ public class SysSound : MonoBehaviour
 				}
 			}
 		}
+		Array.Resize(ref refBanks, num);
 		return true;
 	}
 
@@ -731,7 +757,7 @@ public class SysSound : MonoBehaviour
 		{
 			// The last bus with a matching name wins. -1 means not found, and every caller must
 			// handle it.
-			if (this.m_BusParam[i].m_Name == name)
+			if (this.m_BusParam[i] != null && this.m_BusParam[i].m_Name == name)
 			{
 				result = i;
 			}
@@ -1065,7 +1091,10 @@ public class SysSound : MonoBehaviour
 			default:
 				// Once the voice limit is reached, the oldest matching instance is silenced and
 				// stopped, making room for the new one.
-				SysSound.preStopCue(controlBlock.m_ID);
+				if (controlBlock != null)
+				{
+					SysSound.preStopCue(controlBlock.m_ID);
+				}
 				result = SysSound.IsPlayableResult.PlayStopNoWait;
 				break;
 			}
@@ -1572,8 +1601,8 @@ public class SysSound : MonoBehaviour
 					}
 				}
 			}
+			ctrlBlk.m_State = ControlBlock.State.Playing;
 		}
-		ctrlBlk.m_State = ControlBlock.State.Playing;
 	}
 
 	private void setCueVolume(string cueName, float volume, float fadeTime = 0f)
@@ -2238,7 +2267,7 @@ public class SysSound : MonoBehaviour
 		// that bus's ducking from ending.
 		if (ctrlBlk.m_Cue.m_Ducking.m_TargetBus > 0)
 		{
-			isDuckingEnd[ctrlBlk.m_Cue.m_Ducking.m_TargetBus] = this.isDuckingOff(ctrlBlk);
+			isDuckingEnd[ctrlBlk.m_Cue.m_Ducking.m_TargetBus] = isDuckingEnd[ctrlBlk.m_Cue.m_Ducking.m_TargetBus] && this.isDuckingOff(ctrlBlk);
 		}
 	}
 
@@ -2278,7 +2307,7 @@ public class SysSound : MonoBehaviour
 	{
 		if (ctrlBlk.m_Cue.m_Ducking.m_TargetBus > 0)
 		{
-			isDuckingEnd[ctrlBlk.m_Cue.m_Ducking.m_TargetBus] = this.isDuckingOff(ctrlBlk);
+			isDuckingEnd[ctrlBlk.m_Cue.m_Ducking.m_TargetBus] = isDuckingEnd[ctrlBlk.m_Cue.m_Ducking.m_TargetBus] && this.isDuckingOff(ctrlBlk);
 		}
 	}
 
@@ -2404,7 +2433,7 @@ public class SysSound : MonoBehaviour
 					// The echo tail is estimated by counting repeats until wetMix falls to 0.01 or
 					// below, adding delay/1000 seconds for each repeat. For example, wetMix 1,
 					// decayRatio 0.5 and a 500 ms delay give 7 repeats, which is 3.5 s.
-					while ((double)num5 > 0.01)
+					while ((double)num5 > 0.01 && component2.decayRatio < 1f)
 					{
 						num5 *= component2.decayRatio;
 						num4 += component2.delay / 1000f;

@@ -165,6 +165,40 @@ public class UtilityTests
 	}
 
 	/// <summary>
+	/// U5: sound parameter files ending with a newline, the cues' file with a blank line between its rows, load at
+	/// the start: the groups load, the cue after the blank line plays, and the battle's pause and resume find their buses.
+	/// </summary>
+	[Fact]
+	public void SoundParametersWithBlankLinesLoad()
+	{
+		string shipped = Path.Combine(AppContext.BaseDirectory, "Resources");
+		string root = Path.Combine(Path.GetTempPath(), "resources-test-" + Guid.NewGuid().ToString("N"));
+		foreach (string file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories)) {
+			string copy = Path.Combine(root, Path.GetRelativePath(shipped, file));
+			Directory.CreateDirectory(Path.GetDirectoryName(copy));
+			File.Copy(file, copy);
+			if (Path.GetFileName(Path.GetDirectoryName(file)) == "Parameter" && !Path.GetFileName(file).StartsWith("bank_")) {
+				string text = File.ReadAllText(file);
+				File.WriteAllText(copy, (Path.GetFileName(file) == "param_cue.txt" ? text.Replace("\n", "\n\n") : text) + "\n");
+			}
+		}
+		Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", root);
+		try {
+			GameHarness.NewDevice();
+			GameHarness.Start();
+			Assert.True(SysGame.Sound.IsLoadedSound("Common"));
+			Assert.True(SysGame.Sound.PlaySE("SE_Cmn_Select_Unit") > 0);
+			SysGame.Sound.PauseBattle();
+			SysGame.Sound.ResumeBattle();
+		} finally {
+			Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", null);
+			Directory.Delete(root, true);
+			// The next test starts on the shipped parameters.
+			GameHarness.NewDevice();
+		}
+	}
+
+	/// <summary>
 	/// U8: a table saved to its file (ciphered name, encoded body) loads back into the database in place of
 	/// what the table held; a deleted table file no longer loads.
 	/// </summary>
