@@ -89,6 +89,7 @@ public class WebviewSceneBrowser : MonoBehaviour
     public void Close()
     {
         this.URL = null;
+        StopTimeout();
         DestroyWebViewPlugin();
     }
 
