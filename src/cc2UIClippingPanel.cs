@@ -10,6 +10,7 @@ public class cc2UIClippingPanel : cc2UIClipping
     #region Private fields
 
     private bool IsInitialized;
+    private bool isStarted;
     private UIPanel panel;
     private Transform panelTransform;
     private Bounds clippingBounds = new Bounds();
@@ -32,6 +33,11 @@ public class cc2UIClippingPanel : cc2UIClipping
     /// </summary>
     private void OnEnable()
     {
+        if (isStarted)
+        {
+            StartCoroutine(Start());
+        }
+
         if (IsInitialized)
         {
             return;
@@ -42,10 +48,11 @@ public class cc2UIClippingPanel : cc2UIClipping
 
     /// <summary>
     /// Resyncs the clip region with the panel position every frame. A coroutine stops when the
-    /// object is deactivated, and Start never runs again.
+    /// object is deactivated, and OnEnable starts it again.
     /// </summary>
     private IEnumerator Start()
     {
+        isStarted = true;
         while (true)
         {
             _AdjustClipping();
@@ -83,6 +90,11 @@ public class cc2UIClippingPanel : cc2UIClipping
 
     protected override void SetCenter(Vector3 center)
     {
+        if (!IsInitialized)
+        {
+            Initialize();
+        }
+
         // The panel moves opposite to the requested center, so content slides under a fixed view.
         panelTransform.localPosition = -center;
 
