@@ -136,7 +136,7 @@ public class cc2UIFlyweightScroll : MonoBehaviour
         var element_offset = SelectVectorComponentByOrientation(_ElementOffset);
         element_offset = element_offset < 0 ? -element_offset : element_offset;
         element_offset /= 2;
-        var orientation = _Orientation == Orientation.Vertical ? Vector3.up : Vector3.left;
+        var orientation = _Orientation == Orientation.Vertical ? Vector3.up : Vector3.right;
         var margin = Sign * orientation;
         var offset = margin * (clipping_extent - element_offset);
 
@@ -275,8 +275,8 @@ public class cc2UIFlyweightScroll : MonoBehaviour
         // which derives the last position from them.
         _AdjustFirstElementPosition();
         _AdjustLastElementPosition();
-        _AdjustVisibleElementIndex();
         _AdjustClippingCenter();
+        _AdjustVisibleElementIndex();
         // Clones are placed from FirstVisibleElementIndex, so that index is set before this call.
         var result = _AdjustCachedElement();
 
@@ -434,7 +434,7 @@ public class cc2UIFlyweightScroll : MonoBehaviour
 
         if (cached_element != null)
         {
-            cached_element.localPosition = CalculateElementPositionByIndex(index);
+            cached_element.localPosition = _OriginalElement.transform.localPosition + CalculateElementPositionByIndex(index);
             onElementVisible(cached_element.gameObject, index);
         }
     }
@@ -480,7 +480,7 @@ public class cc2UIFlyweightScroll : MonoBehaviour
                 var cached_element = cachedElements[index];
                 var element_index = firstCachedElementIndex + index;
 
-                cached_element.localPosition = CalculateElementPositionByIndex(element_index);
+                cached_element.localPosition = _OriginalElement.transform.localPosition + CalculateElementPositionByIndex(element_index);
                 onElementVisible(cached_element.gameObject, element_index);
             }
             return;
@@ -628,8 +628,8 @@ public class cc2UIFlyweightScroll : MonoBehaviour
             var last_index = SelectVectorComponentByOrientation(_LastElementPosition);
             var range = last_index - first_index;
             range = range < 0 ? -range : range;
-            var element_offset = SelectVectorComponentByOrientation(elementOffset);
-            element_offset = range < 0 ? -range : range;
+            var element_offset = SelectVectorComponentByOrientation(_ElementOffset);
+            element_offset = element_offset < 0 ? -element_offset : element_offset;
 
             ElementCount = Mathf.CeilToInt(range / element_offset);
         }
