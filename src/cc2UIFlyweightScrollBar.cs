@@ -102,9 +102,13 @@ public class cc2UIFlyweightScrollBar : MonoBehaviour
         }
 
         float knob_size = (float) _Scroll._JustFitClippingElementCount / _Scroll.ElementCount;
-		// Reapplies the same knob size every frame for the object's lifetime.
+		// Reapplies the current knob size every frame for the object's lifetime.
 		while(true)
 		{
+			if (!_Scroll.IsEmpty)
+			{
+				knob_size = (float) _Scroll._JustFitClippingElementCount / _Scroll.ElementCount;
+			}
 			int knob_scale = 1;
 			_AdjustScrollBarKnobSize(knob_size * knob_scale);
 			yield return null;
