@@ -22,12 +22,12 @@ public class SysSound : MonoBehaviour
 	{
 		SdDebug.Log("Awake");
 		
-		SoundBank[] array = null;
-		int num = 0;
-		int num2 = 0;
-		loadParam( ref array, ref num, ref num2 );
+		SoundBank[] banks = null;
+		int bundleBankNum = 0;
+		int assetBundleBankNum = 0;
+		loadParam( ref banks, ref bundleBankNum, ref assetBundleBankNum );
 		
-		LoadManager.Init(array, num, num2);
+		LoadManager.Init(banks, bundleBankNum, assetBundleBankNum);
 		ControlBlockManager.Init();
 		this.m_SoundRootObject = new GameObject("SoundObjects");
 		if (this.m_SoundRootObject != null)
@@ -166,108 +166,108 @@ public class SysSound : MonoBehaviour
 			return false;
 		}
 		SdDebug.Log("Load " + path);
-		string[] array = text.Replace("\r", string.Empty).Split(new char[]
+		string[] lines = text.Replace("\r", string.Empty).Split(new char[]
 		{
 			'\n'
 		});
 		// Blank lines keep their slots as null entries. This keeps the cue indexes in the table
 		// equal to the line numbers.
-		this.m_Cue = new SoundParam.Cue[array.Length];
-		this.m_CueNum = array.Length;
+		this.m_Cue = new SoundParam.Cue[lines.Length];
+		this.m_CueNum = lines.Length;
 		for (int i = 0; i < this.m_CueNum; i++)
 		{
-			if (!string.IsNullOrEmpty(array[i]))
+			if (!string.IsNullOrEmpty(lines[i]))
 			{
-				string[] array2 = array[i].Split(new char[]
+				string[] columns = lines[i].Split(new char[]
 				{
 					','
 				});
-				int num = 0;
-				string label = array2[num++];
-				byte b = 0;
-				if (!byte.TryParse(array2[num++], out b))
+				int column = 0;
+				string label = columns[column++];
+				byte fileNum = 0;
+				if (!byte.TryParse(columns[column++], out fileNum))
 				{
 					SdDebug.LogError("TryParse Failed. (Cue FileNum)");
 				}
 				// The file count comes before the file names, so all columns after it shift by
 				// that many.
-				string[] array3 = new string[(int)b];
-				for (int j = 0; j < (int)b; j++)
+				string[] files = new string[(int)fileNum];
+				for (int j = 0; j < (int)fileNum; j++)
 				{
-					array3[j] = array2[num++];
+					files[j] = columns[column++];
 				}
-				int num2 = -1;
-				if (!int.TryParse(array2[num++], out num2))
+				int playMode = -1;
+				if (!int.TryParse(columns[column++], out playMode))
 				{
 					SdDebug.LogError("TryParse Failed. (Cue PlayMode)");
 				}
 				byte outputBus = 0;
-				if (!byte.TryParse(array2[num++], out outputBus))
+				if (!byte.TryParse(columns[column++], out outputBus))
 				{
 					SdDebug.LogError("TryParse Failed. (Cue OutputBus)");
 				}
-				bool flag = false;
-				if (!bool.TryParse(array2[num++], out flag))
+				bool bypassFX = false;
+				if (!bool.TryParse(columns[column++], out bypassFX))
 				{
 					SdDebug.LogError("TryParse Failed. (Cue BypassFX)");
 				}
-				bool flag2 = false;
-				if (!bool.TryParse(array2[num++], out flag2))
+				bool is3DSound = false;
+				if (!bool.TryParse(columns[column++], out is3DSound))
 				{
 					SdDebug.LogError("TryParse Failed. (Cue 3D Sound)");
 				}
-				int num3 = -1;
-				if (!int.TryParse(array2[num++], out num3))
+				int rollOff = -1;
+				if (!int.TryParse(columns[column++], out rollOff))
 				{
 					SdDebug.LogError("TryParse Failed. (Cue RollOffMode)");
 				}
 				float minDistance = 0f;
-				if (!float.TryParse(array2[num++], out minDistance))
+				if (!float.TryParse(columns[column++], out minDistance))
 				{
 					SdDebug.LogError("TryParse Failed. (Cue MinDistance)");
 				}
 				float maxDistance = 0f;
-				if (!float.TryParse(array2[num++], out maxDistance))
+				if (!float.TryParse(columns[column++], out maxDistance))
 				{
 					SdDebug.LogError("TryParse Failed. (Cue MaxDistance)");
 				}
 				sbyte loop = 0;
-				if (!sbyte.TryParse(array2[num++], out loop))
+				if (!sbyte.TryParse(columns[column++], out loop))
 				{
 					SdDebug.LogError("TryParse Failed. (Cue Loop)");
 				}
-				int num4 = -1;
-				if (!int.TryParse(array2[num++], out num4))
+				int stopMode = -1;
+				if (!int.TryParse(columns[column++], out stopMode))
 				{
 					SdDebug.LogError("TryParse Failed. (Cue StopMode)");
 				}
 				float delay = 0f;
-				if (!float.TryParse(array2[num++], out delay))
+				if (!float.TryParse(columns[column++], out delay))
 				{
 					SdDebug.LogError("TryParse Failed. (Cue Delay)");
 				}
 				byte priority = 128;
-				if (!byte.TryParse(array2[num++], out priority))
+				if (!byte.TryParse(columns[column++], out priority))
 				{
 					SdDebug.LogError("TryParse Failed. (Cue Priority)");
 				}
-				bool flag3 = false;
-				if (!bool.TryParse(array2[num++], out flag3))
+				bool pause = false;
+				if (!bool.TryParse(columns[column++], out pause))
 				{
 					SdDebug.LogError("TryParse Failed. (Cue Pause)");
 				}
-				byte b2 = 1;
-				if (!byte.TryParse(array2[num++], out b2))
+				byte limit = 1;
+				if (!byte.TryParse(columns[column++], out limit))
 				{
 					SdDebug.LogError("TryParse Failed. (Cue Limit)");
 				}
-				int num5 = 0;
-				if (!int.TryParse(array2[num++], out num5))
+				int playType = 0;
+				if (!int.TryParse(columns[column++], out playType))
 				{
 					SdDebug.LogError("TryParse Failed. (Cue PlayType)");
 				}
 				bool useObjInstID = false;
-				if (!bool.TryParse(array2[num++], out useObjInstID))
+				if (!bool.TryParse(columns[column++], out useObjInstID))
 				{
 					SdDebug.LogError("TryParse Failed. (Cue UseObjectInstanceID)");
 				}
@@ -275,21 +275,21 @@ public class SysSound : MonoBehaviour
 				float range = 0f;
 				// Each random parameter is a base value followed by a range, and the range is
 				// skipped when the value fails to parse.
-				if (!float.TryParse(array2[num++], out value) || !float.TryParse(array2[num++], out range))
+				if (!float.TryParse(columns[column++], out value) || !float.TryParse(columns[column++], out range))
 				{
 					SdDebug.LogError("TryParse Failed. (Cue Volume)");
 				}
 				SoundParam.Cue.Rand volume = new SoundParam.Cue.Rand(value, range);
 				value = 1f;
 				range = 0f;
-				if (!float.TryParse(array2[num++], out value) || !float.TryParse(array2[num++], out range))
+				if (!float.TryParse(columns[column++], out value) || !float.TryParse(columns[column++], out range))
 				{
 					SdDebug.LogError("TryParse Failed. (Cue Pitch)");
 				}
 				SoundParam.Cue.Rand pitch = new SoundParam.Cue.Rand(value, range);
 				value = 0f;
 				range = 0f;
-				if (!float.TryParse(array2[num++], out value) || !float.TryParse(array2[num++], out range))
+				if (!float.TryParse(columns[column++], out value) || !float.TryParse(columns[column++], out range))
 				{
 					SdDebug.LogError("TryParse Failed. (Cue Pan)");
 				}
@@ -298,12 +298,12 @@ public class SysSound : MonoBehaviour
 				float targetVolume = 1f;
 				float fadeInTime = 0f;
 				float fadeOutTime = 0f;
-				if (!sbyte.TryParse(array2[num++], out targetBus) || !float.TryParse(array2[num++], out targetVolume) || !float.TryParse(array2[num++], out fadeInTime) || !float.TryParse(array2[num++], out fadeOutTime))
+				if (!sbyte.TryParse(columns[column++], out targetBus) || !float.TryParse(columns[column++], out targetVolume) || !float.TryParse(columns[column++], out fadeInTime) || !float.TryParse(columns[column++], out fadeOutTime))
 				{
 					SdDebug.LogError("TryParse Failed. (Cue Ducking)");
 				}
 				SoundParam.Cue.Ducking ducking = new SoundParam.Cue.Ducking(targetBus, targetVolume, fadeInTime, fadeOutTime);
-				this.m_Cue[i] = new SoundParam.Cue(label, array3, b, (SoundParam.Cue.PlayMode)num2, outputBus, flag, flag2, (SoundParam.Cue.RollOffMode)num3, minDistance, maxDistance, loop, (SoundParam.Cue.StopMode)num4, delay, priority, flag3, b2, (SoundParam.Cue.PlayType)num5, useObjInstID, volume, pitch, pan, ducking);
+				this.m_Cue[i] = new SoundParam.Cue(label, files, fileNum, (SoundParam.Cue.PlayMode)playMode, outputBus, bypassFX, is3DSound, (SoundParam.Cue.RollOffMode)rollOff, minDistance, maxDistance, loop, (SoundParam.Cue.StopMode)stopMode, delay, priority, pause, limit, (SoundParam.Cue.PlayType)playType, useObjInstID, volume, pitch, pan, ducking);
 			}
 		}
 		return true;
@@ -317,54 +317,54 @@ public class SysSound : MonoBehaviour
 			return false;
 		}
 		SdDebug.Log("Load " + path);
-		string[] array = text.Replace("\r", string.Empty).Split(new char[]
+		string[] lines = text.Replace("\r", string.Empty).Split(new char[]
 		{
 			'\n'
 		});
 		// The bus number is the line index, and each Bus in m_Bus keeps that same index.
-		this.m_BusParam = new SoundParam.Bus[array.Length];
-		this.m_BusParamNum = array.Length;
+		this.m_BusParam = new SoundParam.Bus[lines.Length];
+		this.m_BusParamNum = lines.Length;
 		for (int i = 0; i < this.m_BusParamNum; i++)
 		{
-			if (!string.IsNullOrEmpty(array[i]))
+			if (!string.IsNullOrEmpty(lines[i]))
 			{
-				string[] array2 = array[i].Split(new char[]
+				string[] columns = lines[i].Split(new char[]
 				{
 					','
 				});
-				int num = 0;
-				string name = array2[num++];
+				int column = 0;
+				string name = columns[column++];
 				float volume = 1f;
-				if (!float.TryParse(array2[num++], out volume))
+				if (!float.TryParse(columns[column++], out volume))
 				{
 					SdDebug.LogError("TryParse Failed. (Bus Volume)");
 				}
 				float pitch = 1f;
-				if (!float.TryParse(array2[num++], out pitch))
+				if (!float.TryParse(columns[column++], out pitch))
 				{
 					SdDebug.LogError("TryParse Failed. (Bus Pitch)");
 				}
-				int num2 = -1;
-				if (!int.TryParse(array2[num++], out num2))
+				int fxType = -1;
+				if (!int.TryParse(columns[column++], out fxType))
 				{
 					SdDebug.LogError("TryParse Failed. (Bus FX Type)");
 				}
 				sbyte fXID = -1;
-				if (!sbyte.TryParse(array2[num++], out fXID))
+				if (!sbyte.TryParse(columns[column++], out fXID))
 				{
 					SdDebug.LogError("TryParse Failed. (Bus FX ID)");
 				}
-				int num3 = -1;
-				if (!int.TryParse(array2[num++], out num3))
+				int category = -1;
+				if (!int.TryParse(columns[column++], out category))
 				{
 					SdDebug.LogError("TryParse Failed. (Bus Category)");
 				}
 				bool isStaticObj = false;
-				if (!bool.TryParse(array2[num++], out isStaticObj))
+				if (!bool.TryParse(columns[column++], out isStaticObj))
 				{
 					SdDebug.LogError("TryParse Failed. (Bus Object Type)");
 				}
-				this.m_BusParam[i] = new SoundParam.Bus(name, volume, pitch, (SoundParam.FX.Type)num2, fXID, (SoundParam.Bus.Category)num3, isStaticObj);
+				this.m_BusParam[i] = new SoundParam.Bus(name, volume, pitch, (SoundParam.FX.Type)fxType, fXID, (SoundParam.Bus.Category)category, isStaticObj);
 			}
 		}
 		return true;
@@ -659,20 +659,20 @@ public class SysSound : MonoBehaviour
 			return false;
 		}
 		SdDebug.Log("Load " + path);
-		string[] array = text.Replace("\r", string.Empty).Split(new char[]
+		string[] lines = text.Replace("\r", string.Empty).Split(new char[]
 		{
 			'\n'
 		});
 		
 		// The first line holds the two bank counts, so there is one bank for each remaining line.
 		// Blank lines are dropped from the array once the banks are read.
-		refBanks = new SoundBank[array.Length - 1];
-		int num = 0;
-		for (int i = 0; i < array.Length; i++)
+		refBanks = new SoundBank[lines.Length - 1];
+		int bankCount = 0;
+		for (int i = 0; i < lines.Length; i++)
 		{
-			if (!string.IsNullOrEmpty(array[i]))
+			if (!string.IsNullOrEmpty(lines[i]))
 			{
-				string[] array2 = array[i].Split(new char[]
+				string[] columns = lines[i].Split(new char[]
 				{
 					','
 				});
@@ -680,12 +680,12 @@ public class SysSound : MonoBehaviour
 				{
 					// Line 0 gives the Bundle and AssetBundle bank counts. A count that fails to
 					// parse is set to zero.
-					if (!int.TryParse(array2[0], out refBundleBankNum))
+					if (!int.TryParse(columns[0], out refBundleBankNum))
 					{
 						refBundleBankNum = 0;
 						SdDebug.LogError("TryParse Failed.(BundleBankNum)");
 					}
-					if (!int.TryParse(array2[1], out refAssetBundleBankNum))
+					if (!int.TryParse(columns[1], out refAssetBundleBankNum))
 					{
 						refAssetBundleBankNum = 0;
 						SdDebug.LogError("TryParse Failed.(AssetBundleBankNum)");
@@ -693,41 +693,41 @@ public class SysSound : MonoBehaviour
 				}
 				else
 				{
-					int num2 = 0;
-					string name = array2[num2++];
+					int column = 0;
+					string name = columns[column++];
 					int id = -1;
-					if (!int.TryParse(array2[num2++], out id))
+					if (!int.TryParse(columns[column++], out id))
 					{
 						SdDebug.LogError("TryParse Failed.(BankID, " + name + ")");
 					}
 					SoundBank.Type type = SoundBank.Type.Bundle;
-					bool flag = false;
-					if (!bool.TryParse(array2[num2++], out flag))
+					bool isAssetBundle = false;
+					if (!bool.TryParse(columns[column++], out isAssetBundle))
 					{
 						SdDebug.LogError("TryParse Failed.(BankType, " + name + ")");
 					}
-					if (flag)
+					if (isAssetBundle)
 					{
 						type = SoundBank.Type.AssetBundle;
 					}
-					string path2 = array2[num2++];
-					string text2 = SysSound.readTextAsset(path2);
-					if (text2.Length == 0)
+					string listPath = columns[column++];
+					string listText = SysSound.readTextAsset(listPath);
+					if (listText.Length == 0)
 					{
 						// A bank whose list file is missing or empty stops loading every later
 						// bank.
 						return false;
 					}
-					string[] list = text2.Replace("\r", string.Empty).Split(new char[]
+					string[] list = listText.Replace("\r", string.Empty).Split(new char[]
 					{
 						'\n'
 					});
-					refBanks[num] = new SoundBank(name, id, type, list);
-					num++;
+					refBanks[bankCount] = new SoundBank(name, id, type, list);
+					bankCount++;
 				}
 			}
 		}
-		Array.Resize(ref refBanks, num);
+		Array.Resize(ref refBanks, bankCount);
 		return true;
 	}
 
