@@ -810,9 +810,9 @@ public class SysSound : MonoBehaviour
 		string suffix = string.Empty;
 		if (cueName.Contains("[SUFFIX]"))
 		{
-			string[] array = cueName.Split(separator, StringSplitOptions.RemoveEmptyEntries);
-			suffix = array[1];
-			cueName = array[0] + "[SUFFIX]";
+			string[] labelParts = cueName.Split(separator, StringSplitOptions.RemoveEmptyEntries);
+			suffix = labelParts[1];
+			cueName = labelParts[0] + "[SUFFIX]";
 		}
 		if (!this.m_SoundParamIndexTable.ContainsKey(cueName))
 		{
@@ -850,35 +850,35 @@ public class SysSound : MonoBehaviour
 			{
 				return -1;
 			}
-			int num = 0;
+			int fileIndex = 0;
 			switch (cue.m_PlayMode)
 			{
 			case SoundParam.Cue.PlayMode.Random:
 			case SoundParam.Cue.PlayMode.Shuffle:
 				// Random and Shuffle start on one randomly chosen file. Layer uses -1 so that
 				// every source plays.
-				num = UnityEngine.Random.Range(0, (int)cue.m_FileNum);
+				fileIndex = UnityEngine.Random.Range(0, (int)cue.m_FileNum);
 				break;
 			case SoundParam.Cue.PlayMode.Layer:
-				num = -1;
+				fileIndex = -1;
 				break;
 			}
-			float[] array2 = new float[3];
-			SysSound.calcRandomParameter(cue, ref array2, prgVolume, prgPitch, prgPan);
-			ControlBlockManager.SetPlayParameter(controlID, parentObject, array2, num);
-			int num2 = 0;
+			float[] parameters = new float[3];
+			SysSound.calcRandomParameter(cue, ref parameters, prgVolume, prgPitch, prgPan);
+			ControlBlockManager.SetPlayParameter(controlID, parentObject, parameters, fileIndex);
+			int fileCount = 0;
 			for (int i = 0; i < (int)cue.m_FileNum; i++)
 			{
 				if (cue.m_Files[i] != "_dummy_")
 				{
-					num2++;
+					fileCount++;
 					AudioSource audioSource = parentObject.AddComponent<AudioSource>();
 					if (audioSource == null)
 					{
 						SysSound.destroySoundObject(controlID);
 						return -1;
 					}
-					this.setParameter(audioSource, cue, array2);
+					this.setParameter(audioSource, cue, parameters);
 					AudioClip audioClip = LoadManager.GetAudioClip(cue.m_Files[i] + suffix);
 					if (audioClip == null)
 					{
@@ -890,7 +890,7 @@ public class SysSound : MonoBehaviour
 					audioSource.dopplerLevel = 0f;
 				}
 			}
-			if (num2 == 0)
+			if (fileCount == 0)
 			{
 				SysSound.destroySoundObject(controlID);
 				return -1;
@@ -903,40 +903,40 @@ public class SysSound : MonoBehaviour
 			{
 				this.applyBusEffect((int)cue.m_OutputBus, parentObject);
 			}
-			bool flag;
+			bool bypassFX;
 			// A bus set to bypass effects overrides both the cue setting and the caller's request.
 			if (this.m_Bus[(int)cue.m_OutputBus].m_BypassFX)
 			{
-				flag = true;
+				bypassFX = true;
 			}
 			else
 			{
 				switch (prgBypassFX)
 				{
 				case SysSound.BypassFXType.UseDefaultSetting:
-					flag = cue.m_BypassFX;
+					bypassFX = cue.m_BypassFX;
 					break;
 				case SysSound.BypassFXType.ForceOn:
-					flag = true;
+					bypassFX = true;
 					break;
 				case SysSound.BypassFXType.ForceOff:
-					flag = false;
+					bypassFX = false;
 					break;
 				default:
-					flag = cue.m_BypassFX;
+					bypassFX = cue.m_BypassFX;
 					break;
 				}
 			}
-			float num3 = cue.m_Delay;
-			float num4 = 0f;
+			float delay = cue.m_Delay;
+			float transitionWait = 0f;
 			AudioSource[] components = parentObject.GetComponents<AudioSource>();
 			for (int j = 0; j < components.Length; j++)
 			{
-				bool flag2 = false;
+				bool isPlaySource = false;
 				switch (cue.m_PlayMode)
 				{
 				case SoundParam.Cue.PlayMode.Layer:
-					flag2 = true;
+					isPlaySource = true;
 					break;
 				case SoundParam.Cue.PlayMode.BGM:
 					// In BGM mode the first source plays once with no delay and the other sources
@@ -944,28 +944,28 @@ public class SysSound : MonoBehaviour
 					// chose for this source.
 					if (j == 0)
 					{
-						num3 = 0f;
+						delay = 0f;
 						components[j].loop = false;
 					}
 					else
 					{
-						num3 = cue.m_Delay;
+						delay = cue.m_Delay;
 						// Sources after the first start later by the time of 1152 samples at the
 						// clip's rate. At 44100 Hz that is about 0.026 s, and it lines up with the
 						// 1152-sample start offset that playAudioSource gives looping clips.
-						num3 += 1152f / (float)components[j].clip.frequency;
+						delay += 1152f / (float)components[j].clip.frequency;
 					}
-					flag2 = true;
+					isPlaySource = true;
 					break;
 				default:
-					if (j == num)
+					if (j == fileIndex)
 					{
-						flag2 = true;
+						isPlaySource = true;
 					}
 					break;
 				}
-				components[j].bypassEffects = flag;
-				if (flag2)
+				components[j].bypassEffects = bypassFX;
+				if (isPlaySource)
 				{
 					components[j].mute = this.m_Bus[(int)cue.m_OutputBus].m_IsMuted;
 					if (isPlayableResult == SysSound.IsPlayableResult.PlayStop)
@@ -973,9 +973,9 @@ public class SysSound : MonoBehaviour
 						// When another BGM was stopped with a 0.5 s fade, the new cue waits 0.4 s
 						// so the two overlap only briefly. The same wait is passed to resetDucking
 						// below.
-						num4 = 0.4f;
+						transitionWait = 0.4f;
 					}
-					SysSound.playAudioSource(components[j], num3 + num4);
+					SysSound.playAudioSource(components[j], delay + transitionWait);
 				}
 			}
 			float num5 = 0f;
@@ -984,7 +984,7 @@ public class SysSound : MonoBehaviour
 			this.startDucking(cue.m_Ducking);
 			if (this.GetBus((int)cue.m_OutputBus).m_Category == SoundParam.Bus.Category.BGM)
 			{
-				this.resetDucking((int)cue.m_OutputBus, num4);
+				this.resetDucking((int)cue.m_OutputBus, transitionWait);
 			}
 			return controlID;
 		}
@@ -1123,15 +1123,15 @@ public class SysSound : MonoBehaviour
 		{
 			for (int i = 0; i < 8; i++)
 			{
-				bool flag = true;
+				bool isInUse = true;
 				AudioSource[] components = this.m_StaticObject[i].GetComponents<AudioSource>();
 				// A static object is free when it has no AudioSources. If all 8 are in use, the
 				// method returns null and the cue does not play.
 				if (components.Length == 0 || components == null)
 				{
-					flag = false;
+					isInUse = false;
 				}
-				if (!flag)
+				if (!isInUse)
 				{
 					gameObject = this.m_StaticObject[i];
 					// Layer 1 marks a reused static object. destroySoundObject strips its
@@ -1188,49 +1188,49 @@ public class SysSound : MonoBehaviour
 
 	private void setPlayParameterForAudioSource(AudioSource audioSrc, SoundParam.Cue cue, float[] parameters)
 	{
-		float num = parameters[0];
+		float volume = parameters[0];
 		// Volume is the random cue volume times bus 0 times the output bus (when it is not 0)
 		// times the category volume, clamped to 0..1. For example, 0.8 × 1 × 0.5 × 0.75 gives 0.3.
-		num *= this.m_Bus[0].m_Volume;
+		volume *= this.m_Bus[0].m_Volume;
 		if (cue.m_OutputBus != 0)
 		{
-			num *= this.m_Bus[(int)cue.m_OutputBus].m_Volume;
+			volume *= this.m_Bus[(int)cue.m_OutputBus].m_Volume;
 		}
 		if (this.m_Bus[(int)cue.m_OutputBus].m_Category != SoundParam.Bus.Category.None)
 		{
-			num *= this.m_CategoryVolume[(int)this.m_Bus[(int)cue.m_OutputBus].m_Category];
+			volume *= this.m_CategoryVolume[(int)this.m_Bus[(int)cue.m_OutputBus].m_Category];
 		}
-		audioSrc.volume = Mathf.Clamp(num, 0f, 1f);
+		audioSrc.volume = Mathf.Clamp(volume, 0f, 1f);
 		audioSrc.pitch = parameters[1];
 		audioSrc.pan = parameters[2];
 	}
 
 	private static void calcRandomParameter(SoundParam.Cue cue, ref float[] parameters, float prgVolume = 1f, float prgPitch = 1f, float prgPan = 0f)
 	{
-		float num = cue.m_Volume.m_Value;
-		num *= prgVolume;
+		float volume = cue.m_Volume.m_Value;
+		volume *= prgVolume;
 		if (cue.m_Volume.m_Range > 0f)
 		{
-			num += UnityEngine.Random.Range(-cue.m_Volume.m_Range, cue.m_Volume.m_Range);
+			volume += UnityEngine.Random.Range(-cue.m_Volume.m_Range, cue.m_Volume.m_Range);
 		}
-		float num2 = cue.m_Pitch.m_Value;
-		num2 *= prgPitch;
+		float pitch = cue.m_Pitch.m_Value;
+		pitch *= prgPitch;
 		if (cue.m_Pitch.m_Range > 0f)
 		{
-			num2 += UnityEngine.Random.Range(-cue.m_Pitch.m_Range, cue.m_Pitch.m_Range);
+			pitch += UnityEngine.Random.Range(-cue.m_Pitch.m_Range, cue.m_Pitch.m_Range);
 		}
 		// Pitch is kept within 0.25..3 and pan within -1..1. Volume is not clamped here.
-		num2 = Mathf.Clamp(num2, 0.25f, 3f);
-		float num3 = cue.m_Pan.m_Value;
-		num3 += prgPan;
+		pitch = Mathf.Clamp(pitch, 0.25f, 3f);
+		float pan = cue.m_Pan.m_Value;
+		pan += prgPan;
 		if (cue.m_Pan.m_Range > 0f)
 		{
-			num3 += UnityEngine.Random.Range(-cue.m_Pan.m_Range, cue.m_Pan.m_Range);
+			pan += UnityEngine.Random.Range(-cue.m_Pan.m_Range, cue.m_Pan.m_Range);
 		}
-		num3 = Mathf.Clamp(num3, -1f, 1f);
-		parameters[0] = num;
-		parameters[1] = num2;
-		parameters[2] = num3;
+		pan = Mathf.Clamp(pan, -1f, 1f);
+		parameters[0] = volume;
+		parameters[1] = pitch;
+		parameters[2] = pan;
 	}
 
 	private bool applyBusEffect(int busNo, GameObject parentObject)
@@ -1241,11 +1241,11 @@ public class SysSound : MonoBehaviour
 		case SoundParam.FX.Type.Reverb:
 			if (parentObject.GetComponent<AudioReverbFilter>() == null)
 			{
-				AudioReverbFilter component = (AudioReverbFilter) parentObject.AddComponent<AudioReverbFilter>();
+				AudioReverbFilter reverbFilter = (AudioReverbFilter) parentObject.AddComponent<AudioReverbFilter>();
 				SoundParam.FX.Reverb reverb = this.GetReverb(this.m_Bus[busNo].m_FXID);
 				if (reverb != null)
 				{
-					reverb.SetFilter(ref component);
+					reverb.SetFilter(ref reverbFilter);
 				}
 				else
 				{
@@ -1262,11 +1262,11 @@ public class SysSound : MonoBehaviour
 		case SoundParam.FX.Type.Chorus:
 			if (parentObject.GetComponent<AudioChorusFilter>() == null)
 			{
-				AudioChorusFilter component2 = (AudioChorusFilter) parentObject.AddComponent<AudioChorusFilter>();
+				AudioChorusFilter chorusFilter = (AudioChorusFilter) parentObject.AddComponent<AudioChorusFilter>();
 				SoundParam.FX.Chorus chorus = this.GetChorus(this.m_Bus[busNo].m_FXID);
 				if (chorus != null)
 				{
-					chorus.SetFilter(ref component2);
+					chorus.SetFilter(ref chorusFilter);
 				}
 				else
 				{
@@ -1283,11 +1283,11 @@ public class SysSound : MonoBehaviour
 		case SoundParam.FX.Type.Echo:
 			if (parentObject.GetComponent<AudioEchoFilter>() == null)
 			{
-				AudioEchoFilter component3 = (AudioEchoFilter) parentObject.AddComponent<AudioEchoFilter>();
+				AudioEchoFilter echoFilter = (AudioEchoFilter) parentObject.AddComponent<AudioEchoFilter>();
 				SoundParam.FX.Echo echo = this.GetEcho(this.m_Bus[busNo].m_FXID);
 				if (echo != null)
 				{
-					echo.SetFilter(ref component3);
+					echo.SetFilter(ref echoFilter);
 				}
 				else
 				{
@@ -1304,11 +1304,11 @@ public class SysSound : MonoBehaviour
 		case SoundParam.FX.Type.Distortion:
 			if (parentObject.GetComponent<AudioDistortionFilter>() == null)
 			{
-				AudioDistortionFilter component4 = (AudioDistortionFilter) parentObject.AddComponent<AudioDistortionFilter>();
+				AudioDistortionFilter distortionFilter = (AudioDistortionFilter) parentObject.AddComponent<AudioDistortionFilter>();
 				SoundParam.FX.Distortion distortion = this.GetDistortion(this.m_Bus[busNo].m_FXID);
 				if (distortion != null)
 				{
-					distortion.SetFilter(ref component4);
+					distortion.SetFilter(ref distortionFilter);
 				}
 				else
 				{
@@ -1334,8 +1334,8 @@ public class SysSound : MonoBehaviour
 				{
 					if (parentObject.GetComponent<AudioLowPassFilter>() == null)
 					{
-						AudioLowPassFilter component5 = (AudioLowPassFilter) parentObject.AddComponent<AudioLowPassFilter>();
-						eq.SetFilter(ref component5);
+						AudioLowPassFilter lowPassFilter = (AudioLowPassFilter) parentObject.AddComponent<AudioLowPassFilter>();
+						eq.SetFilter(ref lowPassFilter);
 					}
 					else
 					{
@@ -1347,8 +1347,8 @@ public class SysSound : MonoBehaviour
 				{
 					if (parentObject.GetComponent<AudioHighPassFilter>() == null)
 					{
-						AudioHighPassFilter component6 = (AudioHighPassFilter) parentObject.AddComponent<AudioHighPassFilter>();
-						eq.SetFilter(ref component6);
+						AudioHighPassFilter highPassFilter = (AudioHighPassFilter) parentObject.AddComponent<AudioHighPassFilter>();
+						eq.SetFilter(ref highPassFilter);
 					}
 					else
 					{
@@ -1423,8 +1423,8 @@ public class SysSound : MonoBehaviour
 		string[] separator = new string[]{"[SUFFIX]"};
 		if (cueName.Contains("[SUFFIX]"))
 		{
-			string[] array = cueName.Split(separator, StringSplitOptions.RemoveEmptyEntries);
-			cueName = array[0] + "[SUFFIX]";
+			string[] labelParts = cueName.Split(separator, StringSplitOptions.RemoveEmptyEntries);
+			cueName = labelParts[0] + "[SUFFIX]";
 		}
 		List<ControlBlock> controlBlocks = ControlBlockManager.GetControlBlocks(cueName, -1);
 		if (controlBlocks == null)
@@ -2401,55 +2401,55 @@ public class SysSound : MonoBehaviour
 			}
 			return;
 		}
-		AudioReverbFilter component = ctrlBlk.m_ParentObject.GetComponent<AudioReverbFilter>();
-		AudioEchoFilter component2 = ctrlBlk.m_ParentObject.GetComponent<AudioEchoFilter>();
-		float num = 0f;
-		if (component != null || component2 != null)
+		AudioReverbFilter reverbFilter = ctrlBlk.m_ParentObject.GetComponent<AudioReverbFilter>();
+		AudioEchoFilter echoFilter = ctrlBlk.m_ParentObject.GetComponent<AudioEchoFilter>();
+		float longestClipLength = 0f;
+		if (reverbFilter != null || echoFilter != null)
 		{
-			bool flag = false;
+			bool hasEffectedSource = false;
 			for (int i = 0; i < audioSrcs.Length; i++)
 			{
 				if (!audioSrcs[i].bypassEffects)
 				{
-					flag = true;
-					if (audioSrcs[i].clip.length > num)
+					hasEffectedSource = true;
+					if (audioSrcs[i].clip.length > longestClipLength)
 					{
-						num = audioSrcs[i].clip.length;
+						longestClipLength = audioSrcs[i].clip.length;
 					}
 				}
 			}
-			if (flag)
+			if (hasEffectedSource)
 			{
-				float num2 = 0f;
-				float num3 = 0f;
-				float num4 = 0f;
-				if (component != null)
+				float stopWaitTime = 0f;
+				float reverbTime = 0f;
+				float echoTime = 0f;
+				if (reverbFilter != null)
 				{
-					num3 = component.decayTime;
+					reverbTime = reverbFilter.decayTime;
 				}
-				if (component2 != null)
+				if (echoFilter != null)
 				{
-					float num5 = component2.wetMix;
+					float wetMix = echoFilter.wetMix;
 					// The echo tail is estimated by counting repeats until wetMix falls to 0.01 or
 					// below, adding delay/1000 seconds for each repeat. For example, wetMix 1,
 					// decayRatio 0.5 and a 500 ms delay give 7 repeats, which is 3.5 s.
-					while ((double)num5 > 0.01 && component2.decayRatio < 1f)
+					while ((double)wetMix > 0.01 && echoFilter.decayRatio < 1f)
 					{
-						num5 *= component2.decayRatio;
-						num4 += component2.delay / 1000f;
+						wetMix *= echoFilter.decayRatio;
+						echoTime += echoFilter.delay / 1000f;
 					}
 				}
 				// The cue waits for the longer of the reverb decay and the echo tail before its
 				// sources are stopped, so the effect can ring out.
-				if (num3 >= num4)
+				if (reverbTime >= echoTime)
 				{
-					num2 = num3;
+					stopWaitTime = reverbTime;
 				}
 				else
 				{
-					num2 = num4;
+					stopWaitTime = echoTime;
 				}
-				ctrlBlk.m_StopWaitTime = num2;
+				ctrlBlk.m_StopWaitTime = stopWaitTime;
 				ctrlBlk.m_State = ControlBlock.State.Prestop;
 			}
 			else
@@ -3167,34 +3167,34 @@ public class SysSound : MonoBehaviour
 
 	public float GetLoadProgress(string loadLabel, bool isDebug = false)
 	{
-		float num = 0f;
+		float progress = 0f;
 		if (!isDebug)
 		{
 			if (loadLabel == "Startup")
 			{
-				num = LoadManager.GetProgress(loadLabel);
+				progress = LoadManager.GetProgress(loadLabel);
 			}
 			else
 			{
-				int num2 = 0;
-				num = 0f;
+				int bankCount = 0;
+				progress = 0f;
 				int bankNum = LoadManager.GetBankNum(SoundBank.Type.Bundle);
 				int bankNum2 = LoadManager.GetBankNum(SoundBank.Type.AssetBundle);
 				for (int i = 1; i < bankNum + bankNum2; i++)
 				{
-					num += LoadManager.GetProgress(LoadManager.GetBankName(i));
-					num2++;
+					progress += LoadManager.GetProgress(LoadManager.GetBankName(i));
+					bankCount++;
 				}
 				// Progress is the average over banks 1 onward. With only one bank, this divides
 				// zero by zero.
-				num /= (float)num2;
+				progress /= (float)bankCount;
 			}
 		}
 		else
 		{
-			num = LoadManager.GetProgress(loadLabel);
+			progress = LoadManager.GetProgress(loadLabel);
 		}
-		return num;
+		return progress;
 	}
 
 	public void Pause()
