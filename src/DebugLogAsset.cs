@@ -73,9 +73,9 @@ public class DebugLogAsset : ScriptableObject {
 	/// </summary>
 	private static void createLogDictionary() {
 		logDictionary = new Dictionary<string, string>();
-		DebugLogAsset tmp = (DebugLogAsset)Resources.Load("Debug/DebugLogAsset");
-		for (int i = 0, max = tmp.key.Count; i < max; i++) {
-			logDictionary.Add(tmp.key[i], tmp.log[i]);
+		DebugLogAsset asset = (DebugLogAsset)Resources.Load("Debug/DebugLogAsset");
+		for (int i = 0, max = asset.key.Count; i < max; i++) {
+			logDictionary.Add(asset.key[i], asset.log[i]);
 		}
 	}
 }

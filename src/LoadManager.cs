@@ -100,16 +100,16 @@ public static class LoadManager
     // CueBankの数の取得
     public static int GetBankNum(SoundBank.Type bankType)
     {
-        int num = -1;
+        int bankNum = -1;
         if (bankType == SoundBank.Type.Bundle)
         {
-            num = m_BundleBankNum;
+            bankNum = m_BundleBankNum;
         }
         else if (bankType == SoundBank.Type.AssetBundle)
         {
-            num = m_AssetBundleBankNum;
+            bankNum = m_AssetBundleBankNum;
         }
-        return num;
+        return bankNum;
     }
 
     // CueBankのファイル数を取得

@@ -213,17 +213,17 @@ public class SysBundle : MonoBehaviour
 		else if (type == FileNode.FileNodeTypes.Texture)
 		{
 			// テクスチャの場合は優先ロードより後ろ
-			int cnt = fileList.FindIndex ((obj)=>{return obj.FileName.CompareTo(name) == 0;});
+			int sameNameIndex = fileList.FindIndex ((obj)=>{return obj.FileName.CompareTo(name) == 0;});
 
 			// A texture repeating a queued name is placed just after the first match, so it is
 			// scanned in the same window.
-			if(cnt == -1)
+			if(sameNameIndex == -1)
 			{
 				// 無かったら無条件処理追加
 				fileList.Add(node);
 			}
 			else{
-				fileList.Insert (cnt + 1, node);
+				fileList.Insert (sameNameIndex + 1, node);
 			}
 		}
 		else

@@ -157,9 +157,9 @@ public class SysDebug : MonoBehaviour
 		});
 
 		for (int j = 0; j < debugTabTotalNum; j++) {
-			string[] str = stl [j].Split (',');
-			SysDebugNodeList tmp = new SysDebugNodeList (str [0], str [1], null);
-			nodeList.Add (tmp);
+			string[] tabFields = stl [j].Split (',');
+			SysDebugNodeList tab = new SysDebugNodeList (tabFields [0], tabFields [1], null);
+			nodeList.Add (tab);
 		}
 
 		foreach (SysDebugNodeList tmpList in nodeList) {
@@ -199,26 +199,26 @@ public class SysDebug : MonoBehaviour
 					break ;
 				}
 	
-				SysDebugNode tmp = new SysDebugNode (ctrlType, stNode [0], stNode [1]);
-				switch (tmp.ctrlType) {
+				SysDebugNode node = new SysDebugNode (ctrlType, stNode [0], stNode [1]);
+				switch (node.ctrlType) {
 				case SysDebugNode.CtrlTypes.Toggle:
 					// Only the exact text "true" turns the toggle on.
-					tmp.toggle = stNode [3] == "true" ? true : false;
+					node.toggle = stNode [3] == "true" ? true : false;
 					break ;
 				case SysDebugNode.CtrlTypes.Slider:
-					tmp.sldMin = float.Parse (stNode [3]);
-					tmp.sldMax = float.Parse (stNode [4]);
+					node.sldMin = float.Parse (stNode [3]);
+					node.sldMax = float.Parse (stNode [4]);
 					break ;
 				case SysDebugNode.CtrlTypes.Select:
 					// A Select line takes every field after the third as an option, e.g.
 					// "a,b,Select,x,y" gives two options.
-					tmp.seltext = new string[(stNode.Length - 3)];
+					node.seltext = new string[(stNode.Length - 3)];
 					for (int i = 0, len = stNode.Length-3; i < len; i++)
-						tmp.seltext [i] = stNode [i + 3];
+						node.seltext [i] = stNode [i + 3];
 					break ;
 				}
 	
-				workNode.Add (tmp);
+				workNode.Add (node);
 	
 				tabStartLabel++;
 				if (tabStartLabel >= stl.Count)

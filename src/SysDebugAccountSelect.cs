@@ -290,14 +290,14 @@ public class SysDebugAccountSelect : MonoBehaviour
 		AccountNameList.Clear();
 
 		int   count = 0;        // アカウント個数道理の行数
-		float addX  = 0.0f;      // 縦座標の基準値
+		float baseY  = 0.0f;      // 縦座標の基準値
 		for (int i = 0; i < TempUUIDKeyList.Count; i++)
 		{
 			Transform localTransform = TmpPool.Spawn(RefAccountNameLabelObj.transform);
 			localTransform.parent        = RefGridObj.transform;
-			// Rows stack downward ListHeight apart: row 0 sits at y=0 and row 3 at y=-180. addX is
+			// Rows stack downward ListHeight apart: row 0 sits at y=0 and row 3 at y=-180. baseY is
 			// the vertical base.
-			localTransform.localPosition = new Vector3(0.0f, addX - ListHeight * count, 0.0f);
+			localTransform.localPosition = new Vector3(0.0f, baseY - ListHeight * count, 0.0f);
 			localTransform.gameObject.GetComponentInChildren<UILabel>().text = TempUUIDKeyList[i];
 
 			AccountNameList.Add(localTransform.gameObject);

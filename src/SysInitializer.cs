@@ -26,8 +26,8 @@ public class SysInitializer : MonoBehaviour {
 	private void initialize() {
 		// Instantiate runs SysGame's Awake, which assigns SysGame.Sound, so it must come before
 		// the sound loads.
-		GameObject obj = Object.Instantiate(PrefabSysGame) as GameObject;
-		obj.GetComponent<SysTestMenu>().enabled = IsEnableSysTestMenu;
+		GameObject sysGameObject = Object.Instantiate(PrefabSysGame) as GameObject;
+		sysGameObject.GetComponent<SysTestMenu>().enabled = IsEnableSysTestMenu;
 
 		// コンポーネントのSevSound作成(Awake())されて、サウンドのロード処理が読み込まれます。
 		SysGame.Sound.LoadSound("Startup"); //デフォルトサウンド
