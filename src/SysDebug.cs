@@ -337,7 +337,7 @@ public class SysDebug : MonoBehaviour
 				Rect str_rect = rect;
 				str_rect.x -= 20;
 				str_rect.y += 15;
-				GUI.Label (str_rect, node.comment + ":" + ((int)old_val).ToString ());
+				GUI.Label (str_rect, node.comment + ":" + old_val.ToString ());
 				str_rect.x += 150;
 				str_rect.y += 10;
 				str_rect.width -= 130;

@@ -1241,7 +1241,7 @@ public class SysSound : MonoBehaviour
 		case SoundParam.FX.Type.Reverb:
 			if (parentObject.GetComponent<AudioReverbFilter>() == null)
 			{
-				AudioReverbFilter reverbFilter = (AudioReverbFilter) parentObject.AddComponent<AudioReverbFilter>();
+				AudioReverbFilter reverbFilter = parentObject.AddComponent<AudioReverbFilter>();
 				SoundParam.FX.Reverb reverb = this.GetReverb(this.m_Bus[busNo].m_FXID);
 				if (reverb != null)
 				{
@@ -1262,7 +1262,7 @@ public class SysSound : MonoBehaviour
 		case SoundParam.FX.Type.Chorus:
 			if (parentObject.GetComponent<AudioChorusFilter>() == null)
 			{
-				AudioChorusFilter chorusFilter = (AudioChorusFilter) parentObject.AddComponent<AudioChorusFilter>();
+				AudioChorusFilter chorusFilter = parentObject.AddComponent<AudioChorusFilter>();
 				SoundParam.FX.Chorus chorus = this.GetChorus(this.m_Bus[busNo].m_FXID);
 				if (chorus != null)
 				{
@@ -1283,7 +1283,7 @@ public class SysSound : MonoBehaviour
 		case SoundParam.FX.Type.Echo:
 			if (parentObject.GetComponent<AudioEchoFilter>() == null)
 			{
-				AudioEchoFilter echoFilter = (AudioEchoFilter) parentObject.AddComponent<AudioEchoFilter>();
+				AudioEchoFilter echoFilter = parentObject.AddComponent<AudioEchoFilter>();
 				SoundParam.FX.Echo echo = this.GetEcho(this.m_Bus[busNo].m_FXID);
 				if (echo != null)
 				{
@@ -1304,7 +1304,7 @@ public class SysSound : MonoBehaviour
 		case SoundParam.FX.Type.Distortion:
 			if (parentObject.GetComponent<AudioDistortionFilter>() == null)
 			{
-				AudioDistortionFilter distortionFilter = (AudioDistortionFilter) parentObject.AddComponent<AudioDistortionFilter>();
+				AudioDistortionFilter distortionFilter = parentObject.AddComponent<AudioDistortionFilter>();
 				SoundParam.FX.Distortion distortion = this.GetDistortion(this.m_Bus[busNo].m_FXID);
 				if (distortion != null)
 				{
@@ -1334,7 +1334,7 @@ public class SysSound : MonoBehaviour
 				{
 					if (parentObject.GetComponent<AudioLowPassFilter>() == null)
 					{
-						AudioLowPassFilter lowPassFilter = (AudioLowPassFilter) parentObject.AddComponent<AudioLowPassFilter>();
+						AudioLowPassFilter lowPassFilter = parentObject.AddComponent<AudioLowPassFilter>();
 						eq.SetFilter(ref lowPassFilter);
 					}
 					else
@@ -1347,7 +1347,7 @@ public class SysSound : MonoBehaviour
 				{
 					if (parentObject.GetComponent<AudioHighPassFilter>() == null)
 					{
-						AudioHighPassFilter highPassFilter = (AudioHighPassFilter) parentObject.AddComponent<AudioHighPassFilter>();
+						AudioHighPassFilter highPassFilter = parentObject.AddComponent<AudioHighPassFilter>();
 						eq.SetFilter(ref highPassFilter);
 					}
 					else
