@@ -46,10 +46,9 @@ public class SysBundle : MonoBehaviour
 			if (obj.IsPreLoad == true)
 				StartCoroutine(obj.LoadAssetBundle(AssetList));
 		                                           } );
-		bool val = true;
 		// Done nodes leave the queue, letting later entries move into the scanned window next
 		// frame.
-		fileList.RemoveAll ((obj) =>{ return obj.IsDone == val; });
+		fileList.RemoveAll ((obj) =>{ return obj.IsDone == true; });
 	}
 
 	private void OnDestroy()

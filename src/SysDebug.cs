@@ -391,8 +391,7 @@ public class SysDebug : MonoBehaviour
 			ratio = Screen.height / h;
 			offset_w = (Screen.width - w * ratio) * 0.5f;
 		}
-		Matrix4x4 matrix = Matrix4x4.TRS (new Vector3 (offset_w, offset_h, 0.0f), Quaternion.identity, new Vector3 (ratio, ratio, 1.0f));
-		return matrix;
+		return Matrix4x4.TRS (new Vector3 (offset_w, offset_h, 0.0f), Quaternion.identity, new Vector3 (ratio, ratio, 1.0f));
 	}
 	
 	

@@ -978,9 +978,7 @@ public class SysSound : MonoBehaviour
 					SysSound.playAudioSource(components[j], delay + transitionWait);
 				}
 			}
-			float num5 = 0f;
-			ControlBlock.State state = ControlBlock.State.Preplay;
-			ControlBlockManager.SetControlBlockState(controlID, state, num5);
+			ControlBlockManager.SetControlBlockState(controlID, ControlBlock.State.Preplay, 0f);
 			this.startDucking(cue.m_Ducking);
 			if (this.GetBus((int)cue.m_OutputBus).m_Category == SoundParam.Bus.Category.BGM)
 			{
@@ -3079,8 +3077,7 @@ public class SysSound : MonoBehaviour
 		}
 		// Paths are sorted so the same set of IDs always gives the same list in the same order.
 		list.Sort();
-		string[] array = list.ToArray();
-		text = SysSound.prepareLoadAssetBundle(array);
+		text = SysSound.prepareLoadAssetBundle(list.ToArray());
 		base.StartCoroutine(this.replaceAssetBundle(text));
 		return text;
 	}
@@ -3098,8 +3095,7 @@ public class SysSound : MonoBehaviour
 			}
 		}
 		list.Sort();
-		string[] array = list.ToArray();
-		text = SysSound.prepareLoadAssetBundle(array);
+		text = SysSound.prepareLoadAssetBundle(list.ToArray());
 		base.StartCoroutine(this.replaceAssetBundle(text));
 		return text;
 	}

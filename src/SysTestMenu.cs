@@ -112,8 +112,7 @@ public class SysTestMenu : MonoBehaviour
             posX = (Screen.width - w * scale) * 0.5f;
         }
 
-        Matrix4x4 transMatrix = Matrix4x4.TRS(new Vector3(posX, posY), Quaternion.identity, new Vector3(scale, scale, 1));
-        return transMatrix;
+        return Matrix4x4.TRS(new Vector3(posX, posY), Quaternion.identity, new Vector3(scale, scale, 1));
     }
 
     private string[] SetupDisplayButtonText()
