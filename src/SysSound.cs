@@ -9,7 +9,7 @@ public class SysSound : MonoBehaviour
 	public SysSound()
 	{
 		this.FadeTime = new float[] { 0f, 0.5f, 1f, 1.5f };
-		this.m_StaticObject = new GameObject[8];
+		this.m_StaticObject = new GameObject[StaticObjectMax];
 		this.m_SoundParamIndexTable = new Hashtable();
 		this.m_CategoryVolume = new float[3];
 		this.m_Bus = new List<Bus>();
@@ -36,7 +36,7 @@ public class SysSound : MonoBehaviour
 			UnityEngine.Object.DontDestroyOnLoad(this.m_SoundRootObject);
 		}
 
-		for (int i = 0; i < 8; i++)
+		for (int i = 0; i < StaticObjectMax; i++)
 		{
 			this.m_StaticObject[i] = new GameObject(" * not attached * ");
 			if (this.m_StaticObject[i] != null)
@@ -1119,7 +1119,7 @@ public class SysSound : MonoBehaviour
 		GameObject gameObject = null;
 		if (isStaticObject)
 		{
-			for (int i = 0; i < 8; i++)
+			for (int i = 0; i < StaticObjectMax; i++)
 			{
 				bool isInUse = true;
 				AudioSource[] components = this.m_StaticObject[i].GetComponents<AudioSource>();
