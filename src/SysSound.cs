@@ -1750,17 +1750,17 @@ public class SysSound : MonoBehaviour
 
 	private bool setBusVolume(int busNo, float volume, float fadeTime = 0f)
 	{
-		return this.setBusParam(busNo, volume, 0, fadeTime);
+		return this.setBusParam(busNo, volume, Fade.ParamVolume, fadeTime);
 	}
 
 	private bool setBusPitch(int busNo, float pitch, float fadeTime = 0f)
 	{
-		return this.setBusParam(busNo, pitch, 1, fadeTime);
+		return this.setBusParam(busNo, pitch, Fade.ParamPitch, fadeTime);
 	}
 
 	private bool setBusPan(int busNo, float pan, float fadeTime = 0f)
 	{
-		return this.setBusParam(busNo, pan, 2, fadeTime);
+		return this.setBusParam(busNo, pan, Fade.ParamPan, fadeTime);
 	}
 
 	private bool setBusParam(int busNo, float value, byte fadeType, float fadeTime = 0f)
@@ -1771,7 +1771,7 @@ public class SysSound : MonoBehaviour
 		}
 		// The type byte 16 | param marks a bus fade. Its low bits select volume 0, pitch 1 or pan
 		// 2, although setFade only accepts volume for buses.
-		this.setFade(busNo, value, fadeTime, false, (byte)(16 | fadeType));
+		this.setFade(busNo, value, fadeTime, false, (byte)(Fade.TargetBus | fadeType));
 		return true;
 	}
 
@@ -1793,7 +1793,7 @@ public class SysSound : MonoBehaviour
 		}
 		if (fadeTime > 0f)
 		{
-			this.setFade(busNo, 0f, fadeTime, true, 16);
+			this.setFade(busNo, 0f, fadeTime, true, Fade.TargetBus);
 		}
 		else
 		{
@@ -1960,7 +1960,7 @@ public class SysSound : MonoBehaviour
 		float sourceValue = 0f;
 		switch (Fade.GetFadeTarget(paramType))
 		{
-		case 0:
+		case Fade.TargetCue:
 		{
 			SdDebug.Log(" [FADE] Fade.TargetCue ");
 			ControlBlock controlBlock = ControlBlockManager.GetControlBlock(ctrlIDorBusNo);
@@ -1970,13 +1970,13 @@ public class SysSound : MonoBehaviour
 			}
 			switch (Fade.GetFadeParam(paramType))
 			{
-			case 0:
+			case Fade.ParamVolume:
 				sourceValue = controlBlock.m_Params[0];
 				break;
-			case 1:
+			case Fade.ParamPitch:
 				sourceValue = controlBlock.m_Params[1];
 				break;
-			case 2:
+			case Fade.ParamPan:
 				sourceValue = controlBlock.m_Params[2];
 				break;
 			default:
@@ -1984,14 +1984,14 @@ public class SysSound : MonoBehaviour
 			}
 			break;
 		}
-		case 16:
+		case Fade.TargetBus:
 			SdDebug.Log(" [FADE] Fade.TargetBus ");
 			switch (Fade.GetFadeParam(paramType))
 			{
-			case 0:
+			case Fade.ParamVolume:
 				sourceValue = this.m_Bus[ctrlIDorBusNo].m_Volume;
 				break;
-			case 1:
+			case Fade.ParamPitch:
 			default:
 				return false;
 			}
@@ -2047,10 +2047,10 @@ public class SysSound : MonoBehaviour
 		ControlBlock controlBlock = ControlBlockManager.GetControlBlock(fadeInfo.m_CtrlIDorBusNo);
 		switch (Fade.GetFadeParam(fadeInfo.m_Type))
 		{
-		case 0:
+		case Fade.ParamVolume:
 			switch (Fade.GetFadeTarget(fadeInfo.m_Type))
 			{
-			case 0:
+			case Fade.TargetCue:
 				if (controlBlock == null)
 				{
 					this.m_FadeInfo.Remove(fadeInfo);
@@ -2058,15 +2058,15 @@ public class SysSound : MonoBehaviour
 				}
 				result = SysSound.calcFadeParam(ref controlBlock.m_Params[0], fadeInfo, 0f, 1f);
 				break;
-			case 16:
+			case Fade.TargetBus:
 				result = SysSound.calcFadeParam(ref this.m_Bus[fadeInfo.m_CtrlIDorBusNo].m_Volume, fadeInfo, 0f, 1f);
 				break;
 			}
 			break;
-		case 1:
+		case Fade.ParamPitch:
 			switch (Fade.GetFadeTarget(fadeInfo.m_Type))
 			{
-			case 0:
+			case Fade.TargetCue:
 				if (controlBlock == null)
 				{
 					this.m_FadeInfo.Remove(fadeInfo);
@@ -2076,10 +2076,10 @@ public class SysSound : MonoBehaviour
 				break;
 			}
 			break;
-		case 2:
+		case Fade.ParamPan:
 			switch (Fade.GetFadeTarget(fadeInfo.m_Type))
 			{
-			case 0:
+			case Fade.TargetCue:
 				if (controlBlock == null)
 				{
 					this.m_FadeInfo.Remove(fadeInfo);
@@ -2097,12 +2097,12 @@ public class SysSound : MonoBehaviour
 	{
 		switch (Fade.GetFadeTarget(fadeInfo.m_Type))
 		{
-		case 0:
+		case Fade.TargetCue:
 			SdDebug.Log("preStopCue " + fadeInfo.m_CtrlIDorBusNo);
 			this.stopCue(fadeInfo.m_CtrlIDorBusNo, 0f);
 			fadeInfo.m_State = Fade.State.Off;
 			break;
-		case 16:
+		case Fade.TargetBus:
 			switch (fadeInfo.m_State)
 			{
 			case Fade.State.Off:
@@ -2132,7 +2132,7 @@ public class SysSound : MonoBehaviour
 		fadeInfo.m_State = Fade.State.Off;
 		switch (Fade.GetFadeTarget(fadeInfo.m_Type))
 		{
-		case 16:
+		case Fade.TargetBus:
 			switch (this.m_DuckingInfo[fadeInfo.m_CtrlIDorBusNo].m_State)
 			{
 			case Ducking.State.VolumeDown:
