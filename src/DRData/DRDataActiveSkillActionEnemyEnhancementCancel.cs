@@ -68,8 +68,8 @@ namespace DRData
 					this.ReinforceAttackCancelTargetClassFlags	= rdr.IsDBNull(dataColumnIndex) ? null : DRUtility.Data.BoolListStringToArray(rdr.GetString(dataColumnIndex)); dataColumnIndex ++; // reinforceAttackCancelClassIds
 					this.ReinforceAttackCancelConditionType		= rdr.IsDBNull(dataColumnIndex) ? EConditionType.None : (EConditionType)rdr.GetInt32(dataColumnIndex); dataColumnIndex ++; // reinforceAttackCancelTargetType
 
-					this._shieldWeakeningRatio					= rdr.IsDBNull(dataColumnIndex) ? new float?() : (float)DRUtility.Data.DBIntegerToFloat(rdr.GetInt32(dataColumnIndex)); dataColumnIndex ++; // barrierDefenseCoefficient1
-					this._reinforceAttackWeakeningRatio			= rdr.IsDBNull(dataColumnIndex) ? new float?() : (float)DRUtility.Data.DBIntegerToFloat(rdr.GetInt32(dataColumnIndex)); dataColumnIndex ++; // barrierDefenseCoefficient2
+					this._shieldWeakeningRatio					= rdr.IsDBNull(dataColumnIndex) ? new float?() : DRUtility.Data.DBIntegerToFloat(rdr.GetInt32(dataColumnIndex)); dataColumnIndex ++; // barrierDefenseCoefficient1
+					this._reinforceAttackWeakeningRatio			= rdr.IsDBNull(dataColumnIndex) ? new float?() : DRUtility.Data.DBIntegerToFloat(rdr.GetInt32(dataColumnIndex)); dataColumnIndex ++; // barrierDefenseCoefficient2
 
 					// compute weakenings?
 					if(!this._shieldWeakeningRatio.HasValue) {

@@ -68,9 +68,9 @@ namespace DRData
 
 					float? normalValue			= rdr.IsDBNull(dataColumnIndex) ? new float?() : (float)rdr.GetInt32(dataColumnIndex); dataColumnIndex ++; // recFixNormalValue
 					float? comboBaseValue		= rdr.IsDBNull(dataColumnIndex) ? new float?() : (float)rdr.GetInt32(dataColumnIndex); dataColumnIndex ++; // recFixComboBaseValue
-					float? comboValue			= rdr.IsDBNull(dataColumnIndex) ? new float?() : (float)DRUtility.Data.DBIntegerToFloat(rdr.GetInt32(dataColumnIndex)); dataColumnIndex ++; // recFixComboComboValue
-					float? ratioNormalValue		= rdr.IsDBNull(dataColumnIndex) ? new float?() : (float)DRUtility.Data.DBIntegerToFloat(rdr.GetInt32(dataColumnIndex)); dataColumnIndex ++; // recPercentageNormalValue
-					float? ratioComboBaseValue	= rdr.IsDBNull(dataColumnIndex) ? new float?() : (float)DRUtility.Data.DBIntegerToFloat(rdr.GetInt32(dataColumnIndex)); dataColumnIndex ++; // recPercentageComboBaseValue
+					float? comboValue			= rdr.IsDBNull(dataColumnIndex) ? new float?() : DRUtility.Data.DBIntegerToFloat(rdr.GetInt32(dataColumnIndex)); dataColumnIndex ++; // recFixComboComboValue
+					float? ratioNormalValue		= rdr.IsDBNull(dataColumnIndex) ? new float?() : DRUtility.Data.DBIntegerToFloat(rdr.GetInt32(dataColumnIndex)); dataColumnIndex ++; // recPercentageNormalValue
+					float? ratioComboBaseValue	= rdr.IsDBNull(dataColumnIndex) ? new float?() : DRUtility.Data.DBIntegerToFloat(rdr.GetInt32(dataColumnIndex)); dataColumnIndex ++; // recPercentageComboBaseValue
 
 					if(normalValue.HasValue || comboBaseValue.HasValue || comboValue.HasValue) {
 						// is fixed?

@@ -180,7 +180,7 @@ namespace DRData
                         ++column;
 
                         //落とすドロップセットのID
-                        _dropSetIDList.Add(reader.IsDBNull(column) ? default(Nullable<long>) : (long)reader.GetInt64((column)));
+                        _dropSetIDList.Add(reader.IsDBNull(column) ? default(Nullable<long>) : reader.GetInt64((column)));
                         ++column;
 
                         //倒されたら助っ人として、落とすユニットの有無

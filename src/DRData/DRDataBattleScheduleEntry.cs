@@ -112,7 +112,7 @@ namespace DRData
             int row = reader.GetInt32(idx); ++idx;
             int unitCount = reader.GetInt32(idx); ++idx;
 			// A NULL unit_priority becomes a null ID, meaning the entry has no priority unit.
-			long? priorityUnitID = reader.IsDBNull(idx) ? (long?)null : (long)reader.GetInt64(idx); ++idx;
+			long? priorityUnitID = reader.IsDBNull(idx) ? (long?)null : reader.GetInt64(idx); ++idx;
 
 			DRDataBattleScheduleEntry battleScheduleEntry = new DRDataBattleScheduleEntry( id, row, unitCount, priorityUnitID );
 

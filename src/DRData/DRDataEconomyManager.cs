@@ -399,12 +399,12 @@ namespace DRData
 							// For example, with a maximum of 100, 30 seconds per point and 95
 							// seconds left, the result is 100 − 3.17 = 96.83, floored to 96. The
 							// value is negative if more time remains than a full charge takes.
-							now = paramMgr.EconomyParameters.MaxFriendPoints - (float)( sec / (float)paramMgr.EconomyParameters.OneChargeFriendPointSecond );
+							now = paramMgr.EconomyParameters.MaxFriendPoints - ( sec / (float)paramMgr.EconomyParameters.OneChargeFriendPointSecond );
 						}
 					}
 				}
 
-				return (int)Mathf.FloorToInt( now );
+				return Mathf.FloorToInt( now );
 			}
 		}
 

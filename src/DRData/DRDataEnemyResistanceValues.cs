@@ -37,7 +37,7 @@ namespace DRData {
                 if (reader.HasRows) {
                     int iter = 0;
                     reader.Read();
-                    Kind = reader.IsDBNull(iter) ? (int)0 : reader.GetInt32(iter);
+                    Kind = reader.IsDBNull(iter) ? 0 : reader.GetInt32(iter);
                     iter++;
                     // A null value counts as 1000, which is neutral.
                     _resistance = reader.IsDBNull(iter) ? 1000 : reader.GetInt32(iter);

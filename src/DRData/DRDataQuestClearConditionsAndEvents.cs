@@ -798,7 +798,7 @@ namespace DRData
                         while (reader.Read() == true)
                         {
                             int i = 0;
-                            long id = (long)reader.GetInt64(i);
+                            long id = reader.GetInt64(i);
                             i++;
                             // Correction values are stored as integers and converted to float by
                             // DBIntegerToFloat; NULL means this correction does not apply.

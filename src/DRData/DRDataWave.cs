@@ -77,9 +77,9 @@ namespace DRData
                         Type                  = (EWaveType)reader.GetInt32( index ); ++index;
                         BGMID                 = reader.GetInt32( index );            ++index;
                         // A NULL column becomes 0, or null for the text, instead of throwing.
-                        StartRenditionID      = reader.IsDBNull( index ) ? (int)0 : reader.GetInt32( index );             ++index;
+                        StartRenditionID      = reader.IsDBNull( index ) ? 0 : reader.GetInt32( index );             ++index;
                         StartRenditionText    = reader.IsDBNull( index ) ? null : reader.GetString( index );           ++index;
-                        AppearanceRendition   = reader.IsDBNull( index ) ? (int)0 : reader.GetInt32( index );   ++index;
+                        AppearanceRendition   = reader.IsDBNull( index ) ? 0 : reader.GetInt32( index );   ++index;
                         // Stored as integers in the database and turned into floats by
                         // DBIntegerToFloat.
                         BattleScheduleInterval= reader.GetInt32( index ).DBIntegerToFloat();; ++index;
