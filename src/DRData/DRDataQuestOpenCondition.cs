@@ -75,11 +75,11 @@ public class DRDataQuestOpenCondition : ADRDatabaseInitializedData
 				if (reader.HasRows) {
 					// 取得できればコンテナへ格納していく
 					while (reader.Read()) {
-						// kun:ロード条件クエリの順番
-						int kun = 0;
-						long ID = reader.GetInt64(kun++);
-						long quest_id = reader.GetInt64(kun++);
-						int clear_count = reader.GetInt32(kun++);
+						// columnIndex:ロード条件クエリの順番
+						int columnIndex = 0;
+						long ID = reader.GetInt64(columnIndex++);
+						long quest_id = reader.GetInt64(columnIndex++);
+						int clear_count = reader.GetInt32(columnIndex++);
 
 						DRDataQuestOpenCondition instance = new DRDataQuestOpenCondition(ID, quest_id, clear_count);
 						// A duplicate id throws on Add, and the catch below then ends loading, so

@@ -124,18 +124,18 @@ public class DRDataQuestSortieCondition : ADRDatabaseInitializedData
 				if (reader.HasRows) {
 					while (reader.Read()) {
 
-						int kun = 0;
+						int columnIndex = 0;
 
-						long ID = reader.GetInt64(kun++);
+						long ID = reader.GetInt64(columnIndex++);
 							// Integer flag columns are turned into bools; the read order must
 							// match SELECT_ALL.
-							bool includeLeader = DRUtility.Data.DBIntegerToBool(reader.GetInt32(kun++));
-							bool includeHelper = DRUtility.Data.DBIntegerToBool(reader.GetInt32(kun++));
-							bool includeOthers = DRUtility.Data.DBIntegerToBool(reader.GetInt32(kun++));
-							string elementFlagString = reader.GetString(kun++);
-							string classFlagString = reader.GetString(kun++);
-							EConditionType type = (EConditionType)reader.GetInt32(kun++);
-							int number = reader.GetInt32(kun++);
+							bool includeLeader = DRUtility.Data.DBIntegerToBool(reader.GetInt32(columnIndex++));
+							bool includeHelper = DRUtility.Data.DBIntegerToBool(reader.GetInt32(columnIndex++));
+							bool includeOthers = DRUtility.Data.DBIntegerToBool(reader.GetInt32(columnIndex++));
+							string elementFlagString = reader.GetString(columnIndex++);
+							string classFlagString = reader.GetString(columnIndex++);
+							EConditionType type = (EConditionType)reader.GetInt32(columnIndex++);
+							int number = reader.GetInt32(columnIndex++);
 
 						DRDataQuestSortieCondition condition = new DRDataQuestSortieCondition(ID, includeLeader, includeHelper, includeOthers, elementFlagString, classFlagString, type, number);
 						// Keyed by condition id, which is how the condition set looks conditions

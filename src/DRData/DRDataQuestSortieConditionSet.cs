@@ -100,12 +100,12 @@ public class DRDataQuestSortieConditionSet : ADRDatabaseInitializedData
 				if (reader.HasRows) {
 					// 取得できればコンテナへ格納していく
 					while (reader.Read()) {
-						int kun = 0;
+						int columnIndex = 0;
 
-						long instance_id = reader.GetInt64(kun++);
-						long quest_id = reader.GetInt64(kun++);
-						string description = reader.GetString(kun++);
-						long[] conditionIDs = DRUtility.Data.StringCSVToLongArray(reader.GetString(kun++));
+						long instance_id = reader.GetInt64(columnIndex++);
+						long quest_id = reader.GetInt64(columnIndex++);
+						string description = reader.GetString(columnIndex++);
+						long[] conditionIDs = DRUtility.Data.StringCSVToLongArray(reader.GetString(columnIndex++));
 
 						DRDataQuestSortieConditionSet instance = new DRDataQuestSortieConditionSet(instance_id, quest_id, description, conditionIDs);
 

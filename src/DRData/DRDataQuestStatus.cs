@@ -90,15 +90,15 @@ public class DRDataQuestStatus : ADRDatabaseInitializedData
 
 			using (SqliteDataReader reader = r_dbm.ExecuteQuery(this.CommandStatementBuilder.ToString())) {
 				if (reader.HasRows) {
-					int kun = 0;
+					int columnIndex = 0;
 
 					reader.Read();
-					_questID = reader.GetInt64(kun);
-					kun ++;
-					ClearCount = reader.GetInt32(kun);
-					kun++;
-					_bestRecord = (reader.IsDBNull(kun) ? null : (System.Nullable<long>)reader.GetInt64(kun));
-					kun++;
+					_questID = reader.GetInt64(columnIndex);
+					columnIndex ++;
+					ClearCount = reader.GetInt32(columnIndex);
+					columnIndex++;
+					_bestRecord = (reader.IsDBNull(columnIndex) ? null : (System.Nullable<long>)reader.GetInt64(columnIndex));
+					columnIndex++;
 
 				}
 			}

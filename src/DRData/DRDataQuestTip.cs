@@ -96,9 +96,9 @@ public class DRDataQuestTip : ADRDatabaseInitializedData
 	private static DRDataQuestTip CreateInstance(Mono.Data.Sqlite.SqliteDataReader reader)
 	{
 		// Reads by position, so the reader must come from SELECT_ALL's column order.
-		int kun = 0;
-		long id = reader.GetInt64(kun++);
-		string url = reader.GetString(kun++);
+		int columnIndex = 0;
+		long id = reader.GetInt64(columnIndex++);
+		string url = reader.GetString(columnIndex++);
 
         DRDataQuestTip instance = new DRDataQuestTip(id, url);
 		return instance;

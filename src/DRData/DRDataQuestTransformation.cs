@@ -105,15 +105,15 @@ public class DRDataQuestTransformation : ADRDatabaseInitializedData
 
 	private static DRDataQuestTransformation CreateInstance(Mono.Data.Sqlite.SqliteDataReader reader)
 	{
-		int kun = 0;
+		int columnIndex = 0;
 		// Ids are read as 32-bit, so values beyond the int range would fail here.
-		long id = reader.GetInt32(kun++);
-		long questID = reader.GetInt32(kun++);
-		int clearFrom = reader.GetInt32(kun++);
-		// The null check reads the column at index kun, and kun moves on only after that.
-		System.Nullable<int> clearTo = (reader.IsDBNull(kun) ? null : (System.Nullable<int>)reader.GetInt32(kun));
-		kun ++;
-		string name = reader.GetString(kun++);
+		long id = reader.GetInt32(columnIndex++);
+		long questID = reader.GetInt32(columnIndex++);
+		int clearFrom = reader.GetInt32(columnIndex++);
+		// The null check reads the column at index columnIndex, and columnIndex moves on only after that.
+		System.Nullable<int> clearTo = (reader.IsDBNull(columnIndex) ? null : (System.Nullable<int>)reader.GetInt32(columnIndex));
+		columnIndex ++;
+		string name = reader.GetString(columnIndex++);
 
 		DRDataQuestTransformation instance = new DRDataQuestTransformation(id, questID, clearFrom, clearTo, name);
 		return instance;

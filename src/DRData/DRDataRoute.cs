@@ -128,17 +128,17 @@ public class DRDataRoute : ADRDatabaseInitializedData
 				if (reader.HasRows) {
 					// 取得できればコンテナへ格納していく
 					while (reader.Read()) {
-						// kun:ロード条件クエリの順番
-						int kun = 0;
+						// columnIndex:ロード条件クエリの順番
+						int columnIndex = 0;
 
-						long ID = reader.GetInt64(kun);
-						kun++;
-						int grade = reader.GetInt32(kun);
-						kun++;
-						int goldMax = reader.GetInt32(kun);
-						kun++;
-						System.Nullable<long> gainGoldID = (reader.IsDBNull(kun) ? null : (System.Nullable<long>)reader.GetInt64(kun));
-						kun++;
+						long ID = reader.GetInt64(columnIndex);
+						columnIndex++;
+						int grade = reader.GetInt32(columnIndex);
+						columnIndex++;
+						int goldMax = reader.GetInt32(columnIndex);
+						columnIndex++;
+						System.Nullable<long> gainGoldID = (reader.IsDBNull(columnIndex) ? null : (System.Nullable<long>)reader.GetInt64(columnIndex));
+						columnIndex++;
 
 						// The lookup passes true, while LoadWaveCountFromDB passes false to get
 						// null for a missing key.
@@ -168,13 +168,13 @@ public class DRDataRoute : ADRDatabaseInitializedData
 				if (reader.HasRows) {
 					// 取得できればコンテナへ格納していく
 					while (reader.Read()) {
-						// kun:ロード条件クエリの順番
-						int kun = 0;
+						// columnIndex:ロード条件クエリの順番
+						int columnIndex = 0;
 
-						long route_id = reader.GetInt64(kun);
-						kun++;
-						long wave_id = reader.GetInt64(kun);
-						kun++;
+						long route_id = reader.GetInt64(columnIndex);
+						columnIndex++;
+						long wave_id = reader.GetInt64(columnIndex);
+						columnIndex++;
 
 						// Groups wave ids by route in the order the rows come back; the query sets
 						// no order.
