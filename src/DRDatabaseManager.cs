@@ -615,11 +615,11 @@ public class DRDatabaseManager
             UnityEngine.Object[] tableFiles = Resources.LoadAll(@"Database/TableCreates");
             foreach (UnityEngine.Object tableFile in tableFiles)
             {
-                TextAsset text = tableFile as TextAsset;
-                if (text != null)
+                TextAsset tableAsset = tableFile as TextAsset;
+                if (tableAsset != null)
                 {
-                    string tableName = text.name;
-                    string tableDefinition = text.text;
+                    string tableName = tableAsset.name;
+                    string tableDefinition = tableAsset.text;
                     string diffDefinition = null;
 
                     tableDefinitionDictCurr.Add(tableName, tableDefinition); // 今回動的に読み込んだものはすべて格納
@@ -674,11 +674,11 @@ public class DRDatabaseManager
             UnityEngine.Object[] tableFiles = Resources.LoadAll(@"Database/TableCreates");
             foreach (UnityEngine.Object tableFile in tableFiles)
             {
-                TextAsset text = tableFile as TextAsset;
-                if (text != null)
+                TextAsset tableAsset = tableFile as TextAsset;
+                if (tableAsset != null)
                 {
                     // テーブル群を直接作成
-                    string[] createTableStatements = text.text.Split(';');
+                    string[] createTableStatements = tableAsset.text.Split(';');
                     for (int i = 0; i < createTableStatements.Length; i++)
                     {
                         string statement = createTableStatements[i].Trim();

@@ -118,10 +118,10 @@ namespace DRData
 							long? timeConditionSetId = dbReader.IsDBNull( cur ) ? (long?)null : dbReader.GetInt64(cur); ++cur;
 
 							// 3. 生成
-							DRDataEventTopics tmp = new DRDataEventTopics( id, title, url, isTutorial, timeConditionSetId );
+							DRDataEventTopics eventTopic = new DRDataEventTopics( id, title, url, isTutorial, timeConditionSetId );
 							
 							// 4. 登録
-							eventTopicDict.Add( tmp.ID, tmp );
+							eventTopicDict.Add( eventTopic.ID, eventTopic );
 						}
 					}
 					else

@@ -261,15 +261,15 @@ namespace DRData{
 						// Coop用データを持っている場合、ユーザーのリーダーデータを取得する
 
 
-						var dr2 = dbMgr.ExecuteQuery("SELECT id FROM user_units WHERE user_id = " + this.ID);
+						var unitReader = dbMgr.ExecuteQuery("SELECT id FROM user_units WHERE user_id = " + this.ID);
 						// Every unit row of another user counts as a leader candidate; only the
 						// first becomes LeaderUnit.
-						if(dr2.HasRows){
-							while(dr2.Read()) {
-								this.leaderUnitIds.Add(dr2.GetInt64(0));
+						if(unitReader.HasRows){
+							while(unitReader.Read()) {
+								this.leaderUnitIds.Add(unitReader.GetInt64(0));
 							}
 						}
-						dr2.Dispose();
+						unitReader.Dispose();
 					}
                 } else {
 

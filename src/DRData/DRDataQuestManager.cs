@@ -771,8 +771,8 @@ namespace DRData
                 // Special points are keyed by the second CSV column, with quotes stripped, for
                 // example "'1005'" becomes 1005. A value that is not a number makes Int64.Parse
                 // throw.
-                string tmp =DRUtility.Data.GetParamFromCsv(csv, 1);
-                id = Int64.Parse(tmp.Replace("'", string.Empty));
+                string quotedId =DRUtility.Data.GetParamFromCsv(csv, 1);
+                id = Int64.Parse(quotedId.Replace("'", string.Empty));
                 ResetQuestGroupSpecialPoint(id);
                 break;
             case "user_quest_reward_conditions":

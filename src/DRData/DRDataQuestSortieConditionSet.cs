@@ -61,9 +61,9 @@ public class DRDataQuestSortieConditionSet : ADRDatabaseInitializedData
 			// With a single unit, that unit counts as both leader and helper.
 			bool isHelper = (i == (units.Count - 1));	// 最後の一枚がヘルパーとして扱われる
 			EElement element = units[i].Element;
-			EClass c = units[i].Class;
+			EClass unitClass = units[i].Class;
 
-			DRDataQuestSortieCondition.Unit unit = new DRDataQuestSortieCondition.Unit(isLeader, isHelper, element, c);
+			DRDataQuestSortieCondition.Unit unit = new DRDataQuestSortieCondition.Unit(isLeader, isHelper, element, unitClass);
 			formattedUnits.Add(unit);
 		}
 
