@@ -34,7 +34,7 @@ namespace DRData
             {
                 // A value of 5 or more counts as finished; the other branches in this class use
                 // the same threshold.
-                return 5 <= (int)this.TutorialProgress;
+                return (int)ETutorialProgress.Finished <= (int)this.TutorialProgress;
             }
         }
 
@@ -83,7 +83,7 @@ namespace DRData
                 DRPlayerPrefs.SetInt("TutorialProgress", _tutorialProgress);
                 this.TutorialProgress = ETutorialProgress.Progress00;
             }
-            else if (_tutorialProgress < 5)
+            else if (_tutorialProgress < (int)ETutorialProgress.Finished)
             {
                 int progress = 0;
                 if (DRPlayerPrefs.HasKey("TutorialProgress") == false)
@@ -134,7 +134,7 @@ namespace DRData
             this.TutorialProgress = ETutorialProgress.Finished;
             // Kept equal to the finished threshold so the raw value agrees with
             // IsFinishedTutorial.
-            _tutorialProgress = 5;
+            _tutorialProgress = (int)ETutorialProgress.Finished;
         }
 
         /// <summary>
