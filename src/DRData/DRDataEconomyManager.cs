@@ -142,8 +142,7 @@ namespace DRData
 			get{
 				// Only codes active at the current server time are returned. The stored list is
 				// left unchanged.
-				List<DRSerialCode> ret = SerialCodes.FindAll( data => (data.IsActive( DRServerTime.Time ) == true) );
-				return ret;
+				return SerialCodes.FindAll( data => (data.IsActive( DRServerTime.Time ) == true) );
 			}
 		}
 

@@ -421,8 +421,7 @@ namespace DRData
 
         public List<DRDataQuestGroup> GetActiveMainQuestGroupList(Int64 questCategoryID)
         {
-            List<DRDataQuestGroup> child = this.GetActiveQuestGroupList(questCategoryID);
-            return child;
+            return this.GetActiveQuestGroupList(questCategoryID);
         }
 
         public List<DRDataQuestGroup> GetActiveSpecialQuestGroupList()
@@ -456,8 +455,7 @@ namespace DRData
 	
         public List<DRDataQuestGroup> GetActiveGateQuestGroupList(Int64 questCategoryID)
         {
-            List<DRDataQuestGroup> child = this.GetActiveQuestGroupList(questCategoryID);
-            return child;
+            return this.GetActiveQuestGroupList(questCategoryID);
         }
         
         public DRDataQuestClearConditionReward GetQuestClearConditionReward(Int64 id, bool logWarning)

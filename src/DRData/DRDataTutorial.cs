@@ -168,9 +168,7 @@ namespace DRData
                     progressString = progressHead + ((int)this.TutorialProgress).ToString() + progressFoot;
                 }
 
-                long progress = long.Parse(progressString);
-
-                return progress;
+                return long.Parse(progressString);
             }
         }
 
@@ -196,8 +194,7 @@ namespace DRData
 
                 // Appends two more digits to the quest ID, e.g. 900201 becomes 90020101.
                 string progressString = this.CurrentTutorialQuestId + parent;
-                long progress = long.Parse(progressString);
-                return progress;
+                return long.Parse(progressString);
             }
         }
 

@@ -771,8 +771,7 @@ namespace DRData
                 string startTime = time[ItemKey1].ToString() + ":00";
                 string endTime = time[ItemKey2].ToString() + ":00";
 
-                var dt = DRUtility.Data.DBStringsToTimeConditionClockRange(startTime, endTime);
-                return dt;
+                return DRUtility.Data.DBStringsToTimeConditionClockRange(startTime, endTime);
             }
             catch (Exception)
             {
