@@ -527,7 +527,7 @@ namespace DRData {
 				ids.Add(DRUtility.Data.GetIDFromCsv(data[i]));
 			}
 
-			// reduce processing by limiting to #21679(updated amount of owned dataa sent from server)
+			// reduce processing by limiting to the updated amount of owned data sent from server
 			switch (tableName) {
 				case "user_battle_items":
 					for (int i = 0; i < ids.Count; ++i) {

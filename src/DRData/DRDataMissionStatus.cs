@@ -85,7 +85,7 @@ namespace DRData
 							// viewed.
 							bool isNew = !achievedAt.HasValue && !accessedMissionIDs.Contains(id);
 
-							// #3220, schema上はあり得ないっぽいが、Missions にはあるが user_missions にはない
+							// schema上はあり得ないっぽいが、Missions にはあるが user_missions にはない
 							// という状態がありうるらしい、そのせいで crash（log より）
 							DRDataMission mission = missionDict.DRGetValue(id, true);
 							DRDataMissionStatus status = new DRDataMissionStatus(mission, value, achievedAt, isNew);

@@ -16,7 +16,7 @@ namespace DRData
 		{
 			_rewardList = new List<DRReward>();
 
-			// #3187 テーブル容量チューンナップ対策
+			// テーブル容量チューンナップ対策
 			// 事前読み込みフラグによってRewardの初期化であるInitializeFromDBまでの
 			// ロード対象にせず、必要となった各Warmだけがロードする方式を
 			// とることによって大幅なデータ時获物削減を実現する。
@@ -135,7 +135,7 @@ namespace DRData
 
 			DRDataEconomyManager dataEconomyManager = manager.EconomyManager;
 
-			// #3187 ロード少減対象としているDRReward
+			// ロード少減対象としているDRReward
 			// 確定のタイミングで必要な形で分離して取得する
 			_rewardList.Clear();
 			// An empty rewards result leaves _rewardList empty, not null.
