@@ -137,13 +137,13 @@ namespace DRData
 			// while a foreach runs over it.
 			List<long> removeIDs = new List<long>();
 
-			foreach(long iterate in _accessedPlayerUnitOwnedIDs)
+			foreach(long accessedID in _accessedPlayerUnitOwnedIDs)
 			{
 				// This keeps only IDs still present in PlayerUnitOwnedDict. It must run after the
 				// owned units are loaded, or every ID would be dropped.
-				if( !PlayerUnitOwnedDict.ContainsKey(iterate) )
+				if( !PlayerUnitOwnedDict.ContainsKey(accessedID) )
 				{
-					removeIDs.Add(iterate);
+					removeIDs.Add(accessedID);
 				}
 			}
 
@@ -222,109 +222,109 @@ namespace DRData
 		// DBに記録されている各DataManagerが参照しているデータを紐付ける処理
 		public void		LinkDataReferences							()
 		{
-			foreach(DRDataUnitBase iterate in UnitBaseDict.Values)
+			foreach(DRDataUnitBase unitBase in UnitBaseDict.Values)
 			{
-				iterate.LinkDataReferences();
+				unitBase.LinkDataReferences();
 			}
 
-			foreach(DRDataPlayerUnitBase iterate in _playerUnitBaseDict.Values)
+			foreach(DRDataPlayerUnitBase playerUnitBase in _playerUnitBaseDict.Values)
 			{
-				iterate.LinkDataReferences();
+				playerUnitBase.LinkDataReferences();
 			}
 
-			foreach(DRDataPlayerUnitInstance iterate in PlayerUnitOwnedDict.Values)
+			foreach(DRDataPlayerUnitInstance ownedUnit in PlayerUnitOwnedDict.Values)
 			{
-				iterate.LinkDataReferences();
+				ownedUnit.LinkDataReferences();
 			}
 
-			foreach(DRDataPlayerUnitInstance iterate in OtherPlayerUnitDict.Values)
+			foreach(DRDataPlayerUnitInstance otherPlayerUnit in OtherPlayerUnitDict.Values)
 			{
-				iterate.LinkDataReferences();
+				otherPlayerUnit.LinkDataReferences();
 			}
 
-			foreach(DRDataParty iterate in PlayerPartyDict.Values)
+			foreach(DRDataParty party in PlayerPartyDict.Values)
 			{
-				iterate.LinkDataReferences();
+				party.LinkDataReferences();
 			}
 
-			foreach(DRDataEnemyUnit iterate in _enemyUnitDict.Values)
+			foreach(DRDataEnemyUnit enemyUnit in _enemyUnitDict.Values)
 			{
-				iterate.LinkDataReferences();
+				enemyUnit.LinkDataReferences();
 			}
 
-			foreach(DRDataDrop iterate in _dropDict.Values)
+			foreach(DRDataDrop drop in _dropDict.Values)
 			{
-				iterate.LinkDataReferences();
+				drop.LinkDataReferences();
 			}
 
-			foreach(DRDataDropSet iterate in _dropSetDict.Values)
+			foreach(DRDataDropSet dropSet in _dropSetDict.Values)
 			{
-				iterate.LinkDataReferences();
+				dropSet.LinkDataReferences();
 			}
 
-			foreach(DRDataDopedUnit iterate in _dopedUnitDict.Values)
+			foreach(DRDataDopedUnit dopedUnit in _dopedUnitDict.Values)
 			{
-				iterate.LinkDataReferences();
+				dopedUnit.LinkDataReferences();
 			}
 
-			foreach(DRDataBattleAbilityTable iterate in _battleAbilityTableDict.Values)
+			foreach(DRDataBattleAbilityTable abilityTable in _battleAbilityTableDict.Values)
 			{
-				iterate.LinkDataReferences();
+				abilityTable.LinkDataReferences();
 			}
 
-			foreach(DRDataBattleAbilitySet iterate in _battleAbilitySetDict.Values)
+			foreach(DRDataBattleAbilitySet abilitySet in _battleAbilitySetDict.Values)
 			{
-				iterate.LinkDataReferences();
+				abilitySet.LinkDataReferences();
 			}
 
-			foreach(DRDataBattleAbility iterate in _battleAbilityDict.Values)
+			foreach(DRDataBattleAbility ability in _battleAbilityDict.Values)
 			{
-				iterate.LinkDataReferences();
+				ability.LinkDataReferences();
 			}
 
-			foreach(DRDataEnemyShootBack iterate in _enemyShootBackDict.Values)
+			foreach(DRDataEnemyShootBack shootBack in _enemyShootBackDict.Values)
 			{
-				iterate.LinkDataReferences();
+				shootBack.LinkDataReferences();
 			}
 
-			foreach(DRDataServant iterate in _servantDict.Values)
+			foreach(DRDataServant servant in _servantDict.Values)
 			{
-				iterate.LinkDataReferences();
+				servant.LinkDataReferences();
 			}
 
-			foreach(DRDataServantAppearancePoint iterate in _servantAppearancePointDict.Values)
+			foreach(DRDataServantAppearancePoint appearancePoint in _servantAppearancePointDict.Values)
 			{
-				iterate.LinkDataReferences();
+				appearancePoint.LinkDataReferences();
 			}
 
-			foreach(DRDataEncyclopediaEntry iterate in EncyclopediaEntryDict.Values)
+			foreach(DRDataEncyclopediaEntry encyclopediaEntry in EncyclopediaEntryDict.Values)
 			{
-				iterate.LinkDataReferences();
+				encyclopediaEntry.LinkDataReferences();
 			}
 
-			foreach(DRDataInitialUnitGroup iterate in _initialUnitGroupDict.Values)
+			foreach(DRDataInitialUnitGroup initialUnitGroup in _initialUnitGroupDict.Values)
 			{
-				iterate.LinkDataReferences();
+				initialUnitGroup.LinkDataReferences();
 			}
 
-			foreach(DRDataGrowthUpExpCorrectionUnit iterate in _growthUpExpCorrectionUnitDict.Values)
+			foreach(DRDataGrowthUpExpCorrectionUnit expCorrectionUnit in _growthUpExpCorrectionUnitDict.Values)
 			{
-				iterate.LinkDataReferences();
+				expCorrectionUnit.LinkDataReferences();
 			}
 
-			foreach(DRDataSupportSlot iterate in SupportSlotDict.Values)
+			foreach(DRDataSupportSlot supportSlot in SupportSlotDict.Values)
 			{
-				iterate.LinkDataReferences();
+				supportSlot.LinkDataReferences();
 			}
 
-			foreach(DRDataVoice iterate in _voiceDict.Values)
+			foreach(DRDataVoice voice in _voiceDict.Values)
 			{
-				iterate.LinkDataReferences();
+				voice.LinkDataReferences();
 			}
 
-			foreach(DRDataEnemyResistanceValues iterate in _enemyResistanceValuesDict.Values)
+			foreach(DRDataEnemyResistanceValues resistanceValues in _enemyResistanceValuesDict.Values)
 			{
-				iterate.LinkDataReferences();
+				resistanceValues.LinkDataReferences();
 			}
 
 			// order順の保持
@@ -1519,29 +1519,29 @@ namespace DRData
 		{
 			// _playerUnitBaseDict is relinked here but not reloaded by TutorialInitializeFromDB,
 			// so it must already be filled.
-			foreach(DRDataPlayerUnitBase iterate in _playerUnitBaseDict.Values)
+			foreach(DRDataPlayerUnitBase playerUnitBase in _playerUnitBaseDict.Values)
 			{
-				iterate.LinkDataReferences();
+				playerUnitBase.LinkDataReferences();
 			}
 
-			foreach(DRDataPlayerUnitInstance iterate in PlayerUnitOwnedDict.Values)
+			foreach(DRDataPlayerUnitInstance ownedUnit in PlayerUnitOwnedDict.Values)
 			{
-				iterate.LinkDataReferences();
+				ownedUnit.LinkDataReferences();
 			}
 
-			foreach(DRDataPlayerUnitInstance iterate in OtherPlayerUnitDict.Values)
+			foreach(DRDataPlayerUnitInstance otherPlayerUnit in OtherPlayerUnitDict.Values)
 			{
-				iterate.LinkDataReferences();
+				otherPlayerUnit.LinkDataReferences();
 			}
 
-			foreach(DRDataParty iterate in PlayerPartyDict.Values)
+			foreach(DRDataParty party in PlayerPartyDict.Values)
 			{
-				iterate.LinkDataReferences();
+				party.LinkDataReferences();
 			}
 
-			foreach(DRDataEncyclopediaEntry iterate in EncyclopediaEntryDict.Values)
+			foreach(DRDataEncyclopediaEntry encyclopediaEntry in EncyclopediaEntryDict.Values)
 			{
-				iterate.LinkDataReferences();
+				encyclopediaEntry.LinkDataReferences();
 			}
 
 			//オーダー順の保持
