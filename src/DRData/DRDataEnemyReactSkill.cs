@@ -164,7 +164,7 @@ namespace DRData
 			int cursor						= 0 ;
 			long id						= reader.GetInt64 ( cursor ) ;
 			cursor ++ ;
-			long groupd					= reader.GetInt64 ( cursor ) ;
+			long groupID					= reader.GetInt64 ( cursor ) ;
 			cursor ++ ;
 			int? playerSkillType			= reader.IsDBNull ( cursor ) ? null : (int?)reader.GetInt32 ( cursor ) ;
 			cursor ++ ;
@@ -176,7 +176,7 @@ namespace DRData
 			cursor ++ ;
 			
 			// Arguments are swapped here to fit the constructor's element-first signature.
-			DRDataEnemyReactSkill enemyReactSkill = new DRDataEnemyReactSkill( id , groupd , playerElement , playerSkillType , skillID , name  ) ;
+			DRDataEnemyReactSkill enemyReactSkill = new DRDataEnemyReactSkill( id , groupID , playerElement , playerSkillType , skillID , name  ) ;
 			
 			return( enemyReactSkill ) ;
 		}

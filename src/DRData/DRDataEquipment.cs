@@ -321,8 +321,8 @@ namespace DRData
         {
             if (this._gunSetID != null)
             {
-                DRDataWeaponManager wepmana = DRDataManager.Instance.WeaponManager;
-                this._gunSet = wepmana.GetGunSet((long)_gunSetID);
+                DRDataWeaponManager weaponManager = DRDataManager.Instance.WeaponManager;
+                this._gunSet = weaponManager.GetGunSet((long)_gunSetID);
             }
         }
 

@@ -368,8 +368,8 @@ namespace DRData
                 userEquipment = new DRDataUserEquipment(equipmentId);
                 this._userAllEquipumentDict.Add(equipmentId, userEquipment);
 
-                var targertDict = isMine ? this._myUserAllEquipumentDict : this._otherUserAllEquipumentDict;
-                targertDict.Add(equipmentId, userEquipment);
+                var targetDict = isMine ? this._myUserAllEquipumentDict : this._otherUserAllEquipumentDict;
+                targetDict.Add(equipmentId, userEquipment);
 
                 userEquipment.LinkDataReferences();
             }

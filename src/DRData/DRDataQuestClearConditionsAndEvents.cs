@@ -468,15 +468,15 @@ namespace DRData
                             long condition_id = reader.GetInt64(i++);
                             int count = reader.GetInt32(i++);
 
-                            DRDataDictionary<long, int> qccci = questConditionClearCountDict.DRGetValue(quest_id, false);
-                            if (qccci == null)
+                            DRDataDictionary<long, int> conditionClearCounts = questConditionClearCountDict.DRGetValue(quest_id, false);
+                            if (conditionClearCounts == null)
                             {
-                                qccci = new DRDataDictionary<long, int>();
-                                questConditionClearCountDict.Add(quest_id, qccci);
+                                conditionClearCounts = new DRDataDictionary<long, int>();
+                                questConditionClearCountDict.Add(quest_id, conditionClearCounts);
                             }
                             // A second user row for the same quest and condition makes Add throw,
                             // and the catch stops loading the remaining counts.
-                            qccci.Add(condition_id, count);
+                            conditionClearCounts.Add(condition_id, count);
                         }
                     }
                     else

@@ -186,19 +186,19 @@ namespace DRData
         /// </summary>
         public void DebugAllSaveDataDelete()
         {
-            List<long> delteManagedIDs = new List<long>();
+            List<long> deleteManagedIDs = new List<long>();
             foreach(DRDataTalk l in this._allTalksDict.Values)
             {
                 // Several purposes can share one managed id, so duplicates are removed before
                 // deleting.
-                if (delteManagedIDs.FindIndex(_t => _t == l.TalkManagedID)!=-1)
+                if (deleteManagedIDs.FindIndex(_t => _t == l.TalkManagedID)!=-1)
                 {
                     continue;
                 }
-                delteManagedIDs.Add(l.TalkManagedID);
+                deleteManagedIDs.Add(l.TalkManagedID);
             }
 
-            delteManagedIDs.ForEach(t => {
+            deleteManagedIDs.ForEach(t => {
                 DRTalkSystemPlayerPrefs.Delete(t);
             }
             );

@@ -58,10 +58,10 @@ namespace DRData
 					var key = continuous.ToString();
 					// Keys are the draw count as a string, e.g. 10 looks up "10"; a missing key or
 					// null value gives zero.
-					var drewCount_Obj = drewCountDict[ key ];
-					if ( null != drewCount_Obj )
+					var drewCountValue = drewCountDict[ key ];
+					if ( null != drewCountValue )
 					{
-						drewCount = System.Convert.ToInt32( drewCount_Obj.ToString() );
+						drewCount = System.Convert.ToInt32( drewCountValue.ToString() );
 					}
 				}
 			}

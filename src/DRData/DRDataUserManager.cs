@@ -743,10 +743,10 @@ namespace DRData
             if (friendUserIDDict != null)
             {
                 // 全逆召喚フレンドアシストの追加
-                List<long> anti_uiderd = friendUserIDDict.DRGetValue(false, true);
-                if (anti_uiderd != null)
+                List<long> anti_uids = friendUserIDDict.DRGetValue(false, true);
+                if (anti_uids != null)
                 {
-                    foreach (long anti_uid in anti_uiderd)
+                    foreach (long anti_uid in anti_uids)
                     {
                         DRDataFriend friend = GetFriend(anti_uid);
                         if (friend != null)
@@ -757,10 +757,10 @@ namespace DRData
                 }
 
                 // 全召喚フレンドアシストの追加
-                List<long> uiderd = friendUserIDDict.DRGetValue(true, true);
-                if (uiderd != null)
+                List<long> uids = friendUserIDDict.DRGetValue(true, true);
+                if (uids != null)
                 {
-                    foreach (long uid in uiderd)
+                    foreach (long uid in uids)
                     {
                         DRDataFriend friend = GetFriend(uid);
                         if (friend != null)
