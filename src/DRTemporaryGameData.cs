@@ -1098,7 +1098,7 @@ public static class DRTemporaryGameData  {
 			supportSlotList = new List<SupportSlot>();
 			// サポートパーティに差分があるかどうか
 			int columnNum = 0;
-			int raw = 0;
+			int rowNum = 0;
 			for(int i=0; i < DRDataManager.Instance.UnitManager.PlayerPartyOrderedList.Count; i++)
 			{
 				if(SupportUnitDataList.Count <= i)
@@ -1119,7 +1119,7 @@ public static class DRTemporaryGameData  {
 						}
 						else
 						{
-							raw = DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].SupportSlots[z][y].DBData.SlotRowNumber;
+							rowNum = DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].SupportSlots[z][y].DBData.SlotRowNumber;
 							columnNum = DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].SupportSlots[z][y].DBData.SlotColumnNumber;
 							
 							// For a partly filled party, every released support slot is reported
@@ -1130,7 +1130,7 @@ public static class DRTemporaryGameData  {
 								isDifference = true;
 								isSupportFormationDifference = true;
 								supportSlotList.Add(new SupportSlot(DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].ID,
-								                                    (DRDataPlayerUnitInstance)null, raw, columnNum));
+								                                    (DRDataPlayerUnitInstance)null, rowNum, columnNum));
 								continue;
 							}
 							else
@@ -1142,7 +1142,7 @@ public static class DRTemporaryGameData  {
 								{
 									isDifference = true;
 									isSupportFormationDifference = true;
-									supportSlotList.Add(new SupportSlot(DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].ID, (DRDataPlayerUnitInstance)null, raw, columnNum));
+									supportSlotList.Add(new SupportSlot(DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].ID, (DRDataPlayerUnitInstance)null, rowNum, columnNum));
 									continue;
 								}
 								else if(DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].SupportSlots[z][y].DBData.PlayerUnit == null &&
@@ -1151,7 +1151,7 @@ public static class DRTemporaryGameData  {
 									isDifference = true;
 									isSupportFormationDifference = true;
 									supportSlotList.Add(new SupportSlot(DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].ID,
-									                                    SupportUnitDataList[i][z].SupportUnitList[y], raw, columnNum));
+									                                    SupportUnitDataList[i][z].SupportUnitList[y], rowNum, columnNum));
 									continue;
 								}
 								else if(DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].SupportSlots[z][y].DBData.PlayerUnit == null &&
@@ -1173,7 +1173,7 @@ public static class DRTemporaryGameData  {
 										isDifference = true;
 										isSupportFormationDifference = true;
 										supportSlotList.Add(new SupportSlot(DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].ID,
-										                                    SupportUnitDataList[i][z].SupportUnitList[y], raw, columnNum));
+										                                    SupportUnitDataList[i][z].SupportUnitList[y], rowNum, columnNum));
 									}
 								}
 							}

@@ -187,15 +187,15 @@ namespace DRData
         public void DebugAllSaveDataDelete()
         {
             List<long> deleteManagedIDs = new List<long>();
-            foreach(DRDataTalk l in this._allTalksDict.Values)
+            foreach(DRDataTalk talk in this._allTalksDict.Values)
             {
                 // Several purposes can share one managed id, so duplicates are removed before
                 // deleting.
-                if (deleteManagedIDs.FindIndex(_t => _t == l.TalkManagedID)!=-1)
+                if (deleteManagedIDs.FindIndex(_t => _t == talk.TalkManagedID)!=-1)
                 {
                     continue;
                 }
-                deleteManagedIDs.Add(l.TalkManagedID);
+                deleteManagedIDs.Add(talk.TalkManagedID);
             }
 
             deleteManagedIDs.ForEach(t => {
