@@ -428,18 +428,18 @@ public class DRSortUtility
 	{
 		// Flags are stored as one comma-joined string of "True"/"False". For example, [True,
 		// False] becomes "True,False". The reader splits on the same comma.
-		string elementFlages = string.Join( ",", filterFlagList.ToArray() );
+		string elementFlags = string.Join( ",", filterFlagList.ToArray() );
 		// Friend and equipment lists have no element filter. For them this writes nothing.
 		switch ( listTypeID )
 		{
 			case ListTypeID.UnitDataList:
-				DRPlayerPrefs.SetString( DRCommonUIUtility.UnitDataListFilterElementTypeSaveKey, elementFlages );
+				DRPlayerPrefs.SetString( DRCommonUIUtility.UnitDataListFilterElementTypeSaveKey, elementFlags );
 				break;
 			case ListTypeID.PictorialBookList:
-				DRPlayerPrefs.SetString( DRCommonUIUtility.PictorialBookListFilterElementTypeSaveKey, elementFlages );
+				DRPlayerPrefs.SetString( DRCommonUIUtility.PictorialBookListFilterElementTypeSaveKey, elementFlags );
 				break;
 			case ListTypeID.QuestHelperList:
-				DRPlayerPrefs.SetString( DRCommonUIUtility.QuestHelperListFilterElementTypeSaveKey, elementFlages );
+				DRPlayerPrefs.SetString( DRCommonUIUtility.QuestHelperListFilterElementTypeSaveKey, elementFlags );
 				break;
 		}
 	}
@@ -499,17 +499,17 @@ public class DRSortUtility
 	/// <param name="filterFlagList">職フィルターの状態リスト</param>
 	public static void SaveFilterClassType( ListTypeID listTypeID, List<string> filterFlagList )
 	{
-		string classFlages = string.Join( ",", filterFlagList.ToArray() );
+		string classFlags = string.Join( ",", filterFlagList.ToArray() );
 		switch ( listTypeID )
 		{
 			case ListTypeID.UnitDataList:
-				DRPlayerPrefs.SetString( DRCommonUIUtility.UnitDataListFilterClassTypeSaveKey, classFlages );
+				DRPlayerPrefs.SetString( DRCommonUIUtility.UnitDataListFilterClassTypeSaveKey, classFlags );
 				break;
 			case ListTypeID.PictorialBookList:
-				DRPlayerPrefs.SetString( DRCommonUIUtility.PictorialBookListFilterClassTypeSaveKey, classFlages );
+				DRPlayerPrefs.SetString( DRCommonUIUtility.PictorialBookListFilterClassTypeSaveKey, classFlags );
 				break;
 			case ListTypeID.QuestHelperList:
-				DRPlayerPrefs.SetString( DRCommonUIUtility.QuestHelperListFilterClassTypeSaveKey, classFlages );
+				DRPlayerPrefs.SetString( DRCommonUIUtility.QuestHelperListFilterClassTypeSaveKey, classFlags );
 				break;
 		}
 	}
@@ -869,13 +869,13 @@ public class DRSortUtility
 		// single passing leader is enough.
 		bool data1Filtering = data1.Player.LeaderUnits.Find( ( data ) =>
 		{
-			bool flag = true;
-			return FilterActiveUnitDictionary[data.PlayerUnitBase.ID] == flag;
+			bool flagIsTrue = true;
+			return FilterActiveUnitDictionary[data.PlayerUnitBase.ID] == flagIsTrue;
 		} ) == null ? false : true;
 		bool data2Filtering = data2.Player.LeaderUnits.Find( ( data ) =>
 		{
-			bool flag = true;
-			return FilterActiveUnitDictionary[data.PlayerUnitBase.ID] == flag;
+			bool flagIsTrue = true;
+			return FilterActiveUnitDictionary[data.PlayerUnitBase.ID] == flagIsTrue;
 		} ) == null ? false : true;
 		return data2Filtering.CompareTo( data1Filtering );
 	}
@@ -886,9 +886,9 @@ public class DRSortUtility
 	/// <param name="unit">ユニットBASEデータ</param>
 	private static bool FilteringUnit( DRDataPlayerUnitBase unit )
 	{
-		bool flag = true;
+		bool flagIsTrue = true;
 		// A null unit counts as passing but is not recorded in the dictionary.
-		if ( unit == null ) return flag;
+		if ( unit == null ) return flagIsTrue;
 
 		// 属性or職 すべてが非選択状態（全表示）だったときは全てtrueで返す
 		if ( DRSortUtility.IsElementFilterActive && DRSortUtility.IsClassFilterActive )
@@ -930,7 +930,7 @@ public class DRSortUtility
 		}
 
 		// Evaluated as elementActiveFlag && (classActiveFlag == true), so both axes must pass.
-		bool filterActiveFlag = elementActiveFlag && classActiveFlag == flag;
+		bool filterActiveFlag = elementActiveFlag && classActiveFlag == flagIsTrue;
 		if ( !DRSortUtility.FilterActiveUnitDictionary.ContainsKey( unit.ID ) ) DRSortUtility.FilterActiveUnitDictionary.Add( unit.ID, filterActiveFlag );
 		DRSortUtility.FilterActiveUnitDictionary[unit.ID] = filterActiveFlag;
 
@@ -1057,7 +1057,7 @@ public class DRSortUtility
 			case ListTypeID.EquipmentList:
 				DRSortUtility.EquipmentDataList.Sort( ( equipment1, equipment2 ) =>
 				{
-					bool flag = true;
+					bool flagIsTrue = true;
 					DRDataEquipmentManager.DREquipData eq1 = DRSortUtility.IsReverseOrder ? equipment2 : equipment1;
 					DRDataEquipmentManager.DREquipData eq2 = DRSortUtility.IsReverseOrder ? equipment1 : equipment2;
 					DateTime eq1Date = eq1.UserEquip.TimeCreated;
@@ -1071,10 +1071,10 @@ public class DRSortUtility
 						compareValue = equipment2.IsCanEquip().CompareTo( equipment1.IsCanEquip() );
 						// Parsed as eq1.IsCanEquip() && (eq2.IsCanEquip() == true): true only when
 						// both can be equipped. Within that group the date key takes over again.
-						bool thisIsCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flag;
+						bool thisIsCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flagIsTrue;
 						// Parsed as !eq1.IsCanEquip() && (eq2.IsCanEquip() != true): true only
 						// when neither can be equipped. Within that group, too, the date decides.
-						bool thisIsNotEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flag;
+						bool thisIsNotEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flagIsTrue;
 						compareValue = thisIsCanEquip ? eq2Date.CompareTo( eq1Date ) : compareValue;
 						compareValue = thisIsNotEquip ? eq2Date.CompareTo( eq1Date ) : compareValue;
 					}
@@ -1339,7 +1339,7 @@ public class DRSortUtility
 			case ListTypeID.EquipmentList:
 				DRSortUtility.EquipmentDataList.Sort( ( equipment1, equipment2 ) =>
 				{
-					bool flag = true;
+					bool flagIsTrue = true;
 					DRDataEquipmentManager.DREquipData eq1 = DRSortUtility.IsReverseOrder ? equipment2 : equipment1;
 					DRDataEquipmentManager.DREquipData eq2 = DRSortUtility.IsReverseOrder ? equipment1 : equipment2;
 					// Highest HP first when descending. Ties fall to the master SortOrder, which
@@ -1350,8 +1350,8 @@ public class DRSortUtility
 						// Overwritten by the equippable grouping, as in the date sort. Mixed pairs
 						// keep this grouping result, and same-group pairs go back to HP.
 						compareValue = equipment2.IsCanEquip().CompareTo( equipment1.IsCanEquip() );
-						bool thisIsCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flag;
-						bool thisIsNotEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flag;
+						bool thisIsCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flagIsTrue;
+						bool thisIsNotEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flagIsTrue;
 						compareValue = thisIsCanEquip ? eq2.UserEquip.MasterEquipMent.Hp.CompareTo( eq1.UserEquip.MasterEquipMent.Hp ) : compareValue;
 						compareValue = thisIsNotEquip ? eq2.UserEquip.MasterEquipMent.Hp.CompareTo( eq1.UserEquip.MasterEquipMent.Hp ) : compareValue;
 					}
@@ -1423,15 +1423,15 @@ public class DRSortUtility
 			case ListTypeID.EquipmentList:
 				DRSortUtility.EquipmentDataList.Sort( ( equipment1, equipment2 ) =>
 				{
-					bool flag = true;
+					bool flagIsTrue = true;
 					DRDataEquipmentManager.DREquipData eq1 = DRSortUtility.IsReverseOrder ? equipment2 : equipment1;
 					DRDataEquipmentManager.DREquipData eq2 = DRSortUtility.IsReverseOrder ? equipment1 : equipment2;
 					int compareValue = eq2.UserEquip.MasterEquipMent.RecoveryCapacity.CompareTo( eq1.UserEquip.MasterEquipMent.RecoveryCapacity );
 					if ( DRSortUtility.IsEquippableSort )
 					{
 						compareValue = equipment2.IsCanEquip().CompareTo( equipment1.IsCanEquip() );
-						bool thisIsCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flag;
-						bool thisIsNotEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flag;
+						bool thisIsCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flagIsTrue;
+						bool thisIsNotEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flagIsTrue;
 						compareValue = thisIsCanEquip ? eq2.UserEquip.MasterEquipMent.RecoveryCapacity.CompareTo( eq1.UserEquip.MasterEquipMent.RecoveryCapacity ) : compareValue;
 						compareValue = thisIsNotEquip ? eq2.UserEquip.MasterEquipMent.RecoveryCapacity.CompareTo( eq1.UserEquip.MasterEquipMent.RecoveryCapacity ) : compareValue;
 					}
@@ -1503,15 +1503,15 @@ public class DRSortUtility
 			case ListTypeID.EquipmentList:
 				DRSortUtility.EquipmentDataList.Sort( ( equipment1, equipment2 ) =>
 				{
-					bool flag = true;
+					bool flagIsTrue = true;
 					DRDataEquipmentManager.DREquipData eq1 = DRSortUtility.IsReverseOrder ? equipment2 : equipment1;
 					DRDataEquipmentManager.DREquipData eq2 = DRSortUtility.IsReverseOrder ? equipment1 : equipment2;
 					int compareValue = eq2.UserEquip.MasterEquipMent.Attack.CompareTo( eq1.UserEquip.MasterEquipMent.Attack );
 					if ( DRSortUtility.IsEquippableSort )
 					{
 						compareValue = equipment2.IsCanEquip().CompareTo( equipment1.IsCanEquip() );
-						bool thisIsCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flag;
-						bool thisIsNotEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flag;
+						bool thisIsCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flagIsTrue;
+						bool thisIsNotEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flagIsTrue;
 						compareValue = thisIsCanEquip ? eq2.UserEquip.MasterEquipMent.Attack.CompareTo( eq1.UserEquip.MasterEquipMent.Attack ) : compareValue;
 						compareValue = thisIsNotEquip ? eq2.UserEquip.MasterEquipMent.Attack.CompareTo( eq1.UserEquip.MasterEquipMent.Attack ) : compareValue;
 					}
@@ -1583,15 +1583,15 @@ public class DRSortUtility
 			case ListTypeID.EquipmentList:
 				DRSortUtility.EquipmentDataList.Sort( ( equipment1, equipment2 ) =>
 				{
-					bool flag = true;
+					bool flagIsTrue = true;
 					DRDataEquipmentManager.DREquipData eq1 = DRSortUtility.IsReverseOrder ? equipment2 : equipment1;
 					DRDataEquipmentManager.DREquipData eq2 = DRSortUtility.IsReverseOrder ? equipment1 : equipment2;
 					int compareValue = eq2.UserEquip.MasterEquipMent.Cost.CompareTo( eq1.UserEquip.MasterEquipMent.Cost );
 					if ( DRSortUtility.IsEquippableSort )
 					{
 						compareValue = equipment2.IsCanEquip().CompareTo( equipment1.IsCanEquip() );
-						bool thisIsCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flag;
-						bool thisIsNotEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flag;
+						bool thisIsCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flagIsTrue;
+						bool thisIsNotEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flagIsTrue;
 						compareValue = thisIsCanEquip ? eq2.UserEquip.MasterEquipMent.Cost.CompareTo( eq1.UserEquip.MasterEquipMent.Cost ) : compareValue;
 						compareValue = thisIsNotEquip ? eq2.UserEquip.MasterEquipMent.Cost.CompareTo( eq1.UserEquip.MasterEquipMent.Cost ) : compareValue;
 					}
@@ -1663,15 +1663,15 @@ public class DRSortUtility
 			case ListTypeID.EquipmentList:
 				DRSortUtility.EquipmentDataList.Sort( ( equipment1, equipment2 ) =>
 				{
-					bool flag = true;
+					bool flagIsTrue = true;
 					DRDataEquipmentManager.DREquipData eq1 = DRSortUtility.IsReverseOrder ? equipment2 : equipment1;
 					DRDataEquipmentManager.DREquipData eq2 = DRSortUtility.IsReverseOrder ? equipment1 : equipment2;
 					int compareValue = eq2.UserEquip.MasterEquipMent.Rarity.CompareTo( eq1.UserEquip.MasterEquipMent.Rarity );
 					if ( DRSortUtility.IsEquippableSort )
 					{
 						compareValue = equipment2.IsCanEquip().CompareTo( equipment1.IsCanEquip() );
-						bool thisIsCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flag;
-						bool thisIsNotEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flag;
+						bool thisIsCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flagIsTrue;
+						bool thisIsNotEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flagIsTrue;
 						compareValue = thisIsCanEquip ? eq2.UserEquip.MasterEquipMent.Rarity.CompareTo( eq1.UserEquip.MasterEquipMent.Rarity ) : compareValue;
 						compareValue = thisIsNotEquip ? eq2.UserEquip.MasterEquipMent.Rarity.CompareTo( eq1.UserEquip.MasterEquipMent.Rarity ) : compareValue;
 					}
@@ -1843,15 +1843,15 @@ public class DRSortUtility
 			case ListTypeID.EquipmentList:
 				DRSortUtility.EquipmentDataList.Sort( ( equipment1, equipment2 ) =>
 				{
-					bool flag = true;
+					bool flagIsTrue = true;
 					DRDataEquipmentManager.DREquipData eq1 = DRSortUtility.IsReverseOrder ? equipment2 : equipment1;
 					DRDataEquipmentManager.DREquipData eq2 = DRSortUtility.IsReverseOrder ? equipment1 : equipment2;
 					int compareValue = eq2.UserEquip.MasterEquipMent.Price.CompareTo( eq1.UserEquip.MasterEquipMent.Price );
 					if ( DRSortUtility.IsEquippableSort )
 					{
 						compareValue = equipment2.IsCanEquip().CompareTo( equipment1.IsCanEquip() );
-						bool thisIsCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flag;
-						bool thisIsNotEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flag;
+						bool thisIsCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flagIsTrue;
+						bool thisIsNotEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flagIsTrue;
 						compareValue = thisIsCanEquip ? eq2.UserEquip.MasterEquipMent.Price.CompareTo( eq1.UserEquip.MasterEquipMent.Price ) : compareValue;
 						compareValue = thisIsNotEquip ? eq2.UserEquip.MasterEquipMent.Price.CompareTo( eq1.UserEquip.MasterEquipMent.Price ) : compareValue;
 					}
@@ -1964,7 +1964,7 @@ public class DRSortUtility
 			case ListTypeID.EquipmentList:
 				DRSortUtility.EquipmentDataList.Sort( ( equipment1, equipment2 ) =>
 				{
-					bool flag = true;
+					bool flagIsTrue = true;
 					DRDataEquipmentManager.DREquipData eq1 = DRSortUtility.IsReverseOrder ? equipment2 : equipment1;
 					DRDataEquipmentManager.DREquipData eq2 = DRSortUtility.IsReverseOrder ? equipment1 : equipment2;
 					// Equipment type uses "eq1 against eq2", so descending shows the lowest type
@@ -1973,8 +1973,8 @@ public class DRSortUtility
 					if ( DRSortUtility.IsEquippableSort )
 					{
 						compareValue = equipment2.IsCanEquip().CompareTo( equipment1.IsCanEquip() );
-						bool thisIsCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flag;
-						bool thisIsNotEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flag;
+						bool thisIsCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flagIsTrue;
+						bool thisIsNotEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flagIsTrue;
 						compareValue = thisIsCanEquip ? eq1.UserEquip.MasterEquipMent.EquipmentType.CompareTo( eq2.UserEquip.MasterEquipMent.EquipmentType ) : compareValue;
 						compareValue = thisIsNotEquip ? eq1.UserEquip.MasterEquipMent.EquipmentType.CompareTo( eq2.UserEquip.MasterEquipMent.EquipmentType ) : compareValue;
 					}
