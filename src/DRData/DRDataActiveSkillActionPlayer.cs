@@ -84,7 +84,7 @@ namespace DRData
 					this._activeSkillIDArray = reader.IsDBNull (i) ? null : Data.StringCSVToLongArray (reader.GetString (i)); i++;
 					this._isInvalidEnemyReact = reader.IsDBNull (i) ? false : Data.DBIntegerToBool (reader.GetInt32 (i)); i++;
 					this._hitDamageEffectType =
-						(EDamageElementType)(reader.IsDBNull (i) ? 2 : reader.GetInt32 (i));
+						reader.IsDBNull (i) ? EDamageElementType.Blow : (EDamageElementType)reader.GetInt32 (i);
 					i++;
 				}
 

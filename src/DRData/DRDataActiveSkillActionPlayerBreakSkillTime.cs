@@ -118,7 +118,7 @@ namespace DRData
 					// target_trademark to element flags.
 					this.TargetClassFlags = reader.IsDBNull (i) ? flagsClass : Data.BoolListStringToArray (reader.GetString (i)); i++;
 					this.TargetElementFlags = reader.IsDBNull (i) ? flagsTrademark : Data.BoolListStringToArray (reader.GetString (i)); i++;
-					this.ConditionType = (EConditionType)( reader.IsDBNull( i ) ? 1 : reader.GetInt32( i ) ); i ++ ;
+					this.ConditionType = reader.IsDBNull( i ) ? EConditionType.Or : (EConditionType)reader.GetInt32( i ); i ++ ;
 					// addsub_value fills DropMagnification; NULL stays null so callers can tell a
 					// missing value from zero.
 					this.DropMagnification = reader.IsDBNull (i) ? null : (int?)reader.GetInt32 (i); i++;
@@ -126,7 +126,7 @@ namespace DRData
 					// class, then number for the condition.
 					this.DelayTargetElementFlags = reader.IsDBNull (i) ? flagsTrademark : Data.BoolListStringToArray (reader.GetString (i)); i++;
 					this.DelayTargetClassFlags = reader.IsDBNull (i) ? flagsClass : Data.BoolListStringToArray (reader.GetString (i)); i++;
-					this.DelayConditionType = (EConditionType)( reader.IsDBNull( i ) ? 1 : reader.GetInt32( i ) ); i ++ ;
+					this.DelayConditionType = reader.IsDBNull( i ) ? EConditionType.Or : (EConditionType)reader.GetInt32( i ); i ++ ;
 					// dec_turn is converted through DBIntegerToFloat to give DelayTime; NULL gives
 					// 0.
 					this.DelayTime = reader.IsDBNull (i) ? 0 : Data.DBIntegerToFloat (reader.GetInt32 (i)); i++;

@@ -93,7 +93,7 @@ namespace DRData
 					// array, which IsUserOnly depends on.
 					this.TargetClassFlags = reader.IsDBNull (i) ? null : Data.BoolListStringToArray (reader.GetString (i)); i++;
 					this.TargetElementFlags = reader.IsDBNull (i) ? null : Data.BoolListStringToArray (reader.GetString (i)); i++;
-					this.ConditionType = (EConditionType)( reader.IsDBNull( i ) ? 1 : reader.GetInt32( i ) ); i ++ ;
+					this.ConditionType = reader.IsDBNull( i ) ? EConditionType.Or : (EConditionType)reader.GetInt32( i ); i ++ ;
 					// recover feeds ChargeAmount and has no NULL check.
 					this.ChargeAmount = reader.GetInt32 (i); i++;
 					// Only whether addsub_value is present matters; its value is ignored.

@@ -224,7 +224,7 @@ namespace DRData
 					// effects.
 					this.TargetClassFlags = reader.IsDBNull (i) ? null : Data.BoolListStringToArray (reader.GetString (i)); i++;
 					this.TargetElementFlags = reader.IsDBNull (i) ? null : Data.BoolListStringToArray (reader.GetString (i)); i++;
-					this.ConditionType = (EConditionType)( reader.IsDBNull( i ) ? 1 : reader.GetInt32( i ) ); i ++ ;
+					this.ConditionType = reader.IsDBNull( i ) ? EConditionType.Or : (EConditionType)reader.GetInt32( i ); i ++ ;
 
 					this.AmountFixed = reader.GetInt32 (i); i++;
 					// The stored integer is turned into a float multiplier through

@@ -76,7 +76,7 @@ namespace DRData
 					// arrays.
 					this.TargetClassFlags = reader.IsDBNull (i) ? null : Data.BoolListStringToArray (reader.GetString (i)); i++;
 					this.TargetElementFlags = reader.IsDBNull (i) ? null : Data.BoolListStringToArray (reader.GetString (i)); i++;
-					this.ConditionType = (EConditionType)( reader.IsDBNull( i ) ? 1 : reader.GetInt32( i ) ); i ++ ;
+					this.ConditionType = reader.IsDBNull( i ) ? EConditionType.Or : (EConditionType)reader.GetInt32( i ); i ++ ;
 					// recover_percentage is required here and passes through DBIntegerToFloat.
 					this.RecoverPercentage = Data.DBIntegerToFloat (reader.GetInt32 (i)); i++;
 					

@@ -131,7 +131,7 @@ namespace DRData
 
 					this.TargetClassFlags = reader.IsDBNull (i) ? flagsClass : Data.BoolListStringToArray (reader.GetString (i)); i++;
 					this.TargetElementFlags = reader.IsDBNull (i) ? flagsTrademark : Data.BoolListStringToArray (reader.GetString (i)); i++;
-					this.ConditionType = (EConditionType)( reader.IsDBNull( i ) ? 1 : reader.GetInt32( i ) ); i ++ ;
+					this.ConditionType = reader.IsDBNull( i ) ? EConditionType.Or : (EConditionType)reader.GetInt32( i ); i ++ ;
 
 					// damage_factor becomes the reduction rate; NULL gives 0.
 					this.ReducedMagnification = reader.IsDBNull (i) ? 0 : Data.DBIntegerToFloat (reader.GetInt32 (i)); i++;
@@ -143,7 +143,7 @@ namespace DRData
 					// class, then number for the condition.
 					this.DamageTargetElementFlags = reader.IsDBNull (i) ? flagsTrademark : Data.BoolListStringToArray (reader.GetString (i)); i++;
 					this.DamageTargetClassFlags = reader.IsDBNull (i) ? flagsClass : Data.BoolListStringToArray (reader.GetString (i)); i++;
-					this.DamageConditionType = (EConditionType)( reader.IsDBNull( i ) ? 1 : reader.GetInt32( i ) ); i ++ ;
+					this.DamageConditionType = reader.IsDBNull( i ) ? EConditionType.Or : (EConditionType)reader.GetInt32( i ); i ++ ;
 					// damage_value_ratio becomes DamageFactor; NULL gives 0.
 					this.DamageFactor = reader.IsDBNull (i) ? 0 : Data.DBIntegerToFloat (reader.GetInt32 (i)); i++;
 					

@@ -119,7 +119,7 @@ namespace DRData
 
 					this.TargetClassFlags = reader.IsDBNull (i) ? null : Data.BoolListStringToArray (reader.GetString (i)); i++;
 					this.TargetElementFlags = reader.IsDBNull (i) ? null : Data.BoolListStringToArray (reader.GetString (i)); i++;
-					this.ConditionType = (EConditionType)( reader.IsDBNull( i ) ? 1 : reader.GetInt32( i ) ); i ++ ;
+					this.ConditionType = reader.IsDBNull( i ) ? EConditionType.Or : (EConditionType)reader.GetInt32( i ); i ++ ;
 					// Example: a stored value that converts to 1.1 means a 110% attack multiplier.
 					this.ReinforceMagnification = Data.DBIntegerToFloat (reader.GetInt32 (i)); i++;
 					this.NumSeconds = Data.DBIntegerToFloat (reader.GetInt32 (i)); i++;

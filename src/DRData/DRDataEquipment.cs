@@ -373,7 +373,7 @@ namespace DRData
                             // Data.DBIntegerToFloat.
                             float killerDamageRate = reader.IsDBNull(index) ? 0 : Data.DBIntegerToFloat( reader.GetInt32(index) ) ; index++;
                             int unitRarity = reader.IsDBNull(index) ? 0 : reader.GetInt32(index); index++;
-                            EOperatorType unitRarityOperator = (EOperatorType)(reader.IsDBNull(index) ? 0 : reader.GetInt32(index)); index++;
+                            EOperatorType unitRarityOperator = reader.IsDBNull(index) ? EOperatorType.Equal : (EOperatorType)reader.GetInt32(index); index++;
                             int equippingCost = reader.GetInt32(index); index++;
                             long? gunSetID = reader.IsDBNull(index) ? (long?)null : reader.GetInt64(index); index++;
                             long? equipmentLimitID = reader.IsDBNull(index) ? (long?)null : reader.GetInt64(index); index++;

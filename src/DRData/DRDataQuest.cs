@@ -725,9 +725,9 @@ namespace DRData
 							int bgid = reader.GetInt32( col ); col++;
 							// Null enum and flag columns fall back to 0 or false instead of
 							// failing the read.
-							ESubQuestType subQuestType = (ESubQuestType)( reader.IsDBNull( col ) ? 0 : reader.GetInt32( col ) ); col++;
+							ESubQuestType subQuestType = reader.IsDBNull( col ) ? ESubQuestType.None : (ESubQuestType)reader.GetInt32( col ); col++;
 							long questGroupID = reader.GetInt64( col ); col++;
-							EQuestRoutineType routineType = (EQuestRoutineType)( reader.IsDBNull( col ) ? 0 : reader.GetInt32( col ) ); col++;
+							EQuestRoutineType routineType = reader.IsDBNull( col ) ? EQuestRoutineType.Normal : (EQuestRoutineType)reader.GetInt32( col ); col++;
 							bool isEnemyLevelUp = reader.IsDBNull( col ) ? false : DRUtility.Data.DBIntegerToBool( reader.GetInt32( col ) ); col++;
 							bool isRouteTransformation = reader.IsDBNull( col ) ? false : DRUtility.Data.DBIntegerToBool( reader.GetInt32( col ) ); col++;
 							// The coefficient is stored as an integer and converted by
@@ -742,7 +742,7 @@ namespace DRData
 							int dailyClearLimit = reader.IsDBNull( col ) ? 0 : reader.GetInt32( col ); col++;
 							long? questOpenConditionSetId = reader.IsDBNull( col ) ? new long?() : reader.GetInt64(col); col++;
 							int specialClearConditionOpenClearCount = reader.IsDBNull( col ) ? 1 : reader.GetInt32(col); col++;
-							EReviewType reviewType = (EReviewType)( reader.IsDBNull( col ) ? 0 : reader.GetInt32( col ) ); col++;
+							EReviewType reviewType = reader.IsDBNull( col ) ? EReviewType.None : (EReviewType)reader.GetInt32( col ); col++;
 							string reviewTitle = reader.IsDBNull( col ) ? string.Empty : reader.GetString( col ); col++;
 							string reviewDescription = reader.IsDBNull( col ) ? string.Empty : reader.GetString( col ); col++;
 							int? timeLimit = reader.IsDBNull( col ) ? new int?() : (int?)reader.GetInt32( col ); col++;

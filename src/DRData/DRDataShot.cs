@@ -121,7 +121,7 @@ namespace DRData
 						this.Type						=	(EShotType) reader.GetInt32( columnIndex );
 						++columnIndex;
 						// A NULL damage_class falls back to element value 1.
-						this.Element		=	(EElement) ( reader.IsDBNull( columnIndex ) ? 1 : reader.GetInt32( columnIndex ) );
+						this.Element		=	reader.IsDBNull( columnIndex ) ? EElement.Fire : (EElement)reader.GetInt32( columnIndex );
 						++columnIndex;
 						this.Damage			=	reader.IsDBNull( columnIndex ) ? 0 : DRUtility.Data.DBIntegerToFloat( reader.GetInt32( columnIndex ) );
 						++columnIndex;
@@ -136,7 +136,7 @@ namespace DRData
 						this.DamageResistanceKind	= reader.IsDBNull( columnIndex ) ? 0 : reader.GetInt32( columnIndex );
 						++columnIndex;
 						// A NULL effect_hit falls back to effect type 2.
-						this.HitDamageEffectType = (EDamageElementType)( reader.IsDBNull( columnIndex ) ? 2 : reader.GetInt32( columnIndex ) );
+						this.HitDamageEffectType = reader.IsDBNull( columnIndex ) ? EDamageElementType.Blow : (EDamageElementType)reader.GetInt32( columnIndex );
 						++columnIndex;
 						resistanceSetId		=	reader.IsDBNull( columnIndex ) ? (long?)null : reader.GetInt64( columnIndex );
 						++columnIndex;

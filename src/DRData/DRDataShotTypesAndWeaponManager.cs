@@ -272,7 +272,7 @@ namespace DRData
 					columnIndex++;
 					// NULL maps to attribute 1, not 0, so shots without a value get that attribute
 					// rather than the enum's zero member.
-					EnemyShotAttribute = (EEnemyShotAttribute)(reader.IsDBNull(columnIndex) ? 1 : reader.GetInt32(columnIndex));
+					EnemyShotAttribute = reader.IsDBNull(columnIndex) ? EEnemyShotAttribute.Purple : (EEnemyShotAttribute)reader.GetInt32(columnIndex);
 					columnIndex++;
 				}
 				else
