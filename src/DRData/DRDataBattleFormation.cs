@@ -241,7 +241,7 @@ namespace DRData
                 DRDataEnemyUnit enemyUnit = manager.UnitManager.GetEnemyUnit(_unitIDList[i]);
                 int level = _unitLevelList[i];
                 DRDataDropSet dropSet = (_dropSetIDList[i] != null) ? manager.UnitManager.GetDropSet(_dropSetIDList[i].Value) : null;
-                bool spawnsSuport = _spawnsSupportList[i];
+                bool spawnsSupport = _spawnsSupportList[i];
                 bool triggersFever = _triggersFeverList[i];
                 bool triggersHelperWave = _triggersHelperWaveList[i];
                 bool triggersFillUpEnemy = _triggersFillUpEnemyList[i];
@@ -261,7 +261,7 @@ namespace DRData
 
                 DREnemyBattleInfo enemyBattleInfo = new DREnemyBattleInfo(waveEnemyId, enemyUnit, currentLevel,
                     currentHP, currentATK, MAXHP, dropSet, dropsUnit,
-                    spawnsSuport, triggersFever, triggersHelperWave,
+                    spawnsSupport, triggersFever, triggersHelperWave,
                     triggersFillUpEnemy, isBoss, startingIndex,
                     dropsItem, dropsItemID);
 

@@ -1107,7 +1107,7 @@ namespace DRData
 		/// <returns>割り当てられた時間区分.</returns>
 		public ETimeServiceGachaDivision GetTimeServiceGachaDivision()
 		{
-			ETimeServiceGachaDivision divition = ETimeServiceGachaDivision.None;
+			ETimeServiceGachaDivision division = ETimeServiceGachaDivision.None;
 			// While free gacha is disabled, None is returned even inside a time window.
 			if(DRDataManager.Instance.ParameterManager.GachaParameters.FreeGachaEnable)
 			{
@@ -1116,12 +1116,12 @@ namespace DRData
 				{
 					if( pair.Value.IsConditionMet( serverTime ) )
 					{
-						divition = pair.Key;
+						division = pair.Key;
 						break;
 					}
 				}
 			}
-			return divition;
+			return division;
 		}
 		
 		/// <summary>
@@ -1131,15 +1131,15 @@ namespace DRData
 		public ETimeServiceGachaDivision GetCurrentTimeServiceGacha()
 		{
 			// 区分取得
-			ETimeServiceGachaDivision divition = GetTimeServiceGachaDivision ();
+			ETimeServiceGachaDivision division = GetTimeServiceGachaDivision ();
 			
 			// PlayerPrefsに実行日時がない場合は区分をそのまま返す
 			if (!DRPlayerPrefs.HasKey("TimeServiceGachaExecDate"))
 			{
-				return divition;
+				return division;
 			}
 			
-			switch(divition)
+			switch(division)
 			{
 			// 朝/昼/晩区分
 			case ETimeServiceGachaDivision.Morning:
@@ -1147,7 +1147,7 @@ namespace DRData
 			case ETimeServiceGachaDivision.Dinner:
 				{
 					// 取得した区分から何の区分かを判定
-					DRDataTimeConditionClockRange clockData = _timeServiceGachaDict.DRGetValue( divition , true );
+					DRDataTimeConditionClockRange clockData = _timeServiceGachaDict.DRGetValue( division , true );
 
 					DateTime currentDate = DRServerTime.Time;
 
@@ -1169,7 +1169,7 @@ namespace DRData
 					// 時間外有償ガチャなら現在時間からではまだ実行できないので現時点での実行をNGにさせる
 					if( dateRange.IsConditionMet( execData ) == true )
 					{
-						divition = ETimeServiceGachaDivision.None;
+						division = ETimeServiceGachaDivision.None;
 					}
 					break;
 				}
@@ -1177,7 +1177,7 @@ namespace DRData
 			case ETimeServiceGachaDivision.None:
 				break;
 			}
-			return divition;
+			return division;
 		}
 
 		public void WritePlayerPrefsTimeServiceGachaExecTime(DateTime date)
@@ -1446,21 +1446,21 @@ namespace DRData
 			} catch (Exception exception) {
 			}
 			for (int i = 0; i < gachaTableIDList.Count; ++i) {
-				long gaachaTableID = gachaTableIDList [i];
-				DRDataGachaTable gachaTable = new DRDataGachaTable (gaachaTableID);
-				this._allGachaTableDict.Add(gaachaTableID, gachaTable);
+				long gachaTableID = gachaTableIDList [i];
+				DRDataGachaTable gachaTable = new DRDataGachaTable (gachaTableID);
+				this._allGachaTableDict.Add(gachaTableID, gachaTable);
 				// The type comes from the table object rather than the type column read above.
 				// Every table goes into _allGachaTableDict, and only the listed types also go into
 				// a per-type dictionary.
 				switch (gachaTable.Type) {
 				case EGachaType.Paid:
-					this._gachaPaidTableDict.Add(gaachaTableID, gachaTable);
+					this._gachaPaidTableDict.Add(gachaTableID, gachaTable);
 					break;
 				case EGachaType.FriendPoint:
-					this._gachaFriendPointTableDict.Add(gaachaTableID, gachaTable);
+					this._gachaFriendPointTableDict.Add(gachaTableID, gachaTable);
 					break;
 				case EGachaType.HighFriendPoint:
-					this._gachaHighFriendPointTableDict.Add(gaachaTableID, gachaTable);
+					this._gachaHighFriendPointTableDict.Add(gachaTableID, gachaTable);
 					break;
 				case EGachaType.Equipment:
 				case EGachaType.Ticket:
@@ -1474,7 +1474,7 @@ namespace DRData
 						tableDict = new DRDataDictionary<long, DRDataGachaTable>();
 						this._gachaTicketTableDictDict.Add(ticketType, tableDict);
 					}
-					tableDict.Add (gaachaTableID, gachaTable);
+					tableDict.Add (gachaTableID, gachaTable);
 					break;
 				case EGachaType.Tutorial:
 					// Only one tutorial table is kept. If several rows have type Tutorial, the

@@ -261,7 +261,7 @@ namespace DRData
             if (this.TargetBaseUnitIDList == null)
             {
                 //個々の条件を確認
-                bool elemntCheck = this.TargetElement.Contains(CheckPlayerUnitBase.UnitBase.Element);
+                bool elementCheck = this.TargetElement.Contains(CheckPlayerUnitBase.UnitBase.Element);
                 bool classCheck = this.TargetClass.Contains(CheckPlayerUnitBase.UnitBase.Class);
                 bool rarityCheck = false;
                 switch (this.UnitRarityOperator)
@@ -295,7 +295,7 @@ namespace DRData
                         isLimitOK = (CheckPlayerUnitBase.EquipmentLimitID == this.EquipmentLimitID);
                     }
                 }
-                check =  (elemntCheck && classCheck && rarityCheck && isLimitOK);
+                check =  (elementCheck && classCheck && rarityCheck && isLimitOK);
             }
             else//基本条件を追加(対象を示すリストが存在する場合)
             {

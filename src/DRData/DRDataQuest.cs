@@ -179,7 +179,7 @@ namespace DRData
 			get
             {
                 EQuestStatus	viewStatus					= default( EQuestStatus );
-                bool			isDecideUnavailabeNow		= true;
+                bool			isDecideUnavailableNow		= true;
 
                 // Main and Sub quests start as Unavailable; only the player's status record can
                 // change that.
@@ -202,7 +202,7 @@ namespace DRData
 
                         if ( PreviousQuestsCleared == false )
                         {
-                            isDecideUnavailabeNow	= false;
+                            isDecideUnavailableNow	= false;
                         }
                     }
                     else
@@ -218,12 +218,12 @@ namespace DRData
                 {
                     viewStatus = EQuestStatus.Unavailable;
 
-                    isDecideUnavailabeNow	= false;
+                    isDecideUnavailableNow	= false;
                 }
 
                 // The stored status overrides the default only when no rule above has forced
                 // Unavailable, and only if the player has a status record.
-                if (isDecideUnavailabeNow == true && _questStatus != null)
+                if (isDecideUnavailableNow == true && _questStatus != null)
                 {
                     viewStatus	= _questStatus.Status;
 
