@@ -116,9 +116,9 @@ namespace DRData
 			}
 
 			//TopEvent
-			foreach (DRDataHomeEvent targetevent in _homeEventDict.Values)
+			foreach (DRDataHomeEvent targetHomeEvent in _homeEventDict.Values)
 			{
-				targetevent.LinkDataReferences();
+				targetHomeEvent.LinkDataReferences();
 			}
 
 			// Event Topics.

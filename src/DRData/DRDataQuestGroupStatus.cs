@@ -19,7 +19,7 @@ public EQuestStatus Status
 	get
 	{
 		var newStatus = EQuestStatus.NotCleared;
-		var hasNewCompetion = false;
+		var hasNewQuest = false;
 		var hasAllUnavailableQuest = true;
 		var hasAllClearQuest = true;
 		var hasAllSpecialClearQuest = true;
@@ -29,20 +29,20 @@ public EQuestStatus Status
 		foreach( var quest in QuestGroup.FullQuestList ) {
 			if( quest.IsAvailable( DRServerTime.Time ) == false ) { continue; }
 			
-			var current = quest.Status;
+			var questStatus = quest.Status;
 			
-			if( current != EQuestStatus.Unavailable ) { hasAllUnavailableQuest = false; }
-			if( current == EQuestStatus.New ) { hasNewCompetion = true; }
-			if( current != EQuestStatus.SpecialCleared ) { hasAllSpecialClearQuest = false; }
+			if( questStatus != EQuestStatus.Unavailable ) { hasAllUnavailableQuest = false; }
+			if( questStatus == EQuestStatus.New ) { hasNewQuest = true; }
+			if( questStatus != EQuestStatus.SpecialCleared ) { hasAllSpecialClearQuest = false; }
 			// A SpecialCleared quest also counts as cleared, so it never blocks Cleared.
-			if( current != EQuestStatus.Cleared && current != EQuestStatus.SpecialCleared ) { hasAllClearQuest = false; }
+			if( questStatus != EQuestStatus.Cleared && questStatus != EQuestStatus.SpecialCleared ) { hasAllClearQuest = false; }
 		}
 		
 		// Order sets priority: Unavailable beats New, New beats SpecialCleared, and SpecialCleared
 		// beats Cleared. A mix of Cleared and SpecialCleared gives Cleared; anything else falls
 		// back to NotCleared.
 		if( hasAllUnavailableQuest ) { newStatus = EQuestStatus.Unavailable; }
-		else if( hasNewCompetion ) { newStatus = EQuestStatus.New; }
+		else if( hasNewQuest ) { newStatus = EQuestStatus.New; }
 		else if( hasAllSpecialClearQuest ) { newStatus = EQuestStatus.SpecialCleared; }
 		else if( hasAllClearQuest ) { newStatus = EQuestStatus.Cleared; }
 		
