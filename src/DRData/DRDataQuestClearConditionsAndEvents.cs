@@ -108,14 +108,14 @@ namespace DRData
             // yields null and the first lookup throws, which the catch in LoadFromDB swallows,
             // dropping this row and every row after it.
             Dictionary<string, object> conditionValue = MiniJSON.Json.Deserialize(_conditionValue) as Dictionary<string, object>;
-            List<int> temp = null;
+            List<int> allowedTypes = null;
 
             // 編成指定 属性
-            temp = JsonKeyToIntListValue(conditionValue, "1");
+            allowedTypes = JsonKeyToIntListValue(conditionValue, "1");
             // The lists are cleared before filling, so calling InitializeFromDB again replaces the
             // values instead of appending to them.
             UnitAllowedElementTypes.Clear();
-            foreach (int element in temp)
+            foreach (int element in allowedTypes)
             {
                 // The integer is cast to EElement without a range check, so values outside the
                 // enum's defined members are kept as they are.
@@ -123,9 +123,9 @@ namespace DRData
             }
 
             // 編成指定 クラス
-            temp = JsonKeyToIntListValue(conditionValue, "2");
+            allowedTypes = JsonKeyToIntListValue(conditionValue, "2");
             UnitAllowedClassTypes.Clear();
-            foreach (int cl in temp)
+            foreach (int cl in allowedTypes)
             {
                 UnitAllowedClassTypes.Add((EClass)cl);
             }
@@ -146,19 +146,19 @@ namespace DRData
             NoBattleItem = JsonKeyToBoolValue(conditionValue, "10");
 
             // リーダー編成指定 属性
-            temp = JsonKeyToIntListValue(conditionValue, "11");
+            allowedTypes = JsonKeyToIntListValue(conditionValue, "11");
             LeaderAllowedElementTypes.Clear();
-            foreach (int element in temp)
+            foreach (int element in allowedTypes)
             {
                 LeaderAllowedElementTypes.Add((EElement)element);
             }
 
             // リーダー編成指定 クラス
-            temp = JsonKeyToIntListValue(conditionValue, "12");
+            allowedTypes = JsonKeyToIntListValue(conditionValue, "12");
             LeaderAllowedClassTypes.Clear();
-            foreach (int element in temp)
+            foreach (int cl in allowedTypes)
             {
-                LeaderAllowedClassTypes.Add((EClass)element);
+                LeaderAllowedClassTypes.Add((EClass)cl);
             }
 
             NoLimitLeaderRarity = JsonKeyToBoolValue(conditionValue, "13");
@@ -494,7 +494,7 @@ namespace DRData
         private static int? LoadQuestConditionClearCountFromDB(long quest_id, long condition_id)
         {
             DRDatabaseManager db = DRDatabaseManager.Instance;
-            int? temp_count = null;
+            int? clear_count = null;
 
             try
             {
@@ -510,7 +510,7 @@ namespace DRData
                         while (reader.Read() == true)
                         {
                             // If several rows match, the last one read wins.
-                            temp_count = reader.GetInt32(2);
+                            clear_count = reader.GetInt32(2);
                         }
                     }
                     else
@@ -522,7 +522,7 @@ namespace DRData
             catch (Exception)
             {
             }
-            return temp_count;
+            return clear_count;
         }
 
     }

@@ -240,14 +240,14 @@ namespace DRData
 
             // This is a linear scan over every entry; if several entries share the same row and
             // column, the last one enumerated wins.
-            foreach (DRDataSupportSlotLevelUp temp in _tableDictSupportSlotLevelUp.Values)
+            foreach (DRDataSupportSlotLevelUp slotLevelUp in _tableDictSupportSlotLevelUp.Values)
             {
 
-                if (temp.SlotRowNumber == slotRowNumber &&
-                    temp.SlotColumnNumber == slotColumnNumber)
+                if (slotLevelUp.SlotRowNumber == slotRowNumber &&
+                    slotLevelUp.SlotColumnNumber == slotColumnNumber)
                 {
 
-                    returnLevel = temp.Level;
+                    returnLevel = slotLevelUp.Level;
                 }
 
             }
