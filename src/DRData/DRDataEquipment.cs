@@ -204,7 +204,7 @@ namespace DRData
         private int _equippingCost;
 
         // 簡易キャッシュ
-        private DRDataDictionary<long, bool> cashedUnitList = new DRDataDictionary<long, bool>();
+        private DRDataDictionary<long, bool> cachedUnitList = new DRDataDictionary<long, bool>();
 
         /// <summary>
         /// コンストラクタ
@@ -246,15 +246,15 @@ namespace DRData
         public bool isCanEquip(DRDataPlayerUnitBase CheckPlayerUnitBase)
         {
             bool check = false;
-            bool isCash = false;
+            bool cachedCanEquip = false;
 
             // A null unit counts as able to equip and is not cached.
             if (CheckPlayerUnitBase == null) return true;
 
-            // The cached flag is read again through DRGetValue; isCash itself is not used.
-            if (cashedUnitList.TryGetValue(CheckPlayerUnitBase.UnitBase.ID, out isCash)) //ユニットがキャッシュ済みである
+            // The cached flag is read again through DRGetValue; cachedCanEquip itself is not used.
+            if (cachedUnitList.TryGetValue(CheckPlayerUnitBase.UnitBase.ID, out cachedCanEquip)) //ユニットがキャッシュ済みである
             {
-                return cashedUnitList.DRGetValue(CheckPlayerUnitBase.UnitBase.ID, true);
+                return cachedUnitList.DRGetValue(CheckPlayerUnitBase.UnitBase.ID, true);
             }
             // Without an explicit target list the unit must pass element, class, rarity and
             // exclusive-limit checks together.
@@ -305,7 +305,7 @@ namespace DRData
 
             }
             // Add is reached only after a cache miss, so the key is not yet present.
-            cashedUnitList.Add(CheckPlayerUnitBase.UnitBase.ID, check);
+            cachedUnitList.Add(CheckPlayerUnitBase.UnitBase.ID, check);
             return check;
         }
 
