@@ -201,9 +201,9 @@ public class DRPutUnitsEvolvedNetworkCtrl : DRNetworkCtrl {
 				}
 				// Each line is expected to look like an INSERT with a parenthesised value list
 				// whose first value is the user unit id; a line without "(" throws here.
-				String[] data = split[i].Split('(');
-				String[] temp = data[1].Split(',');
-				long userUnitId = long.Parse(temp[0]);
+				String[] lineParts = split[i].Split('(');
+				String[] rowValues = lineParts[1].Split(',');
+				long userUnitId = long.Parse(rowValues[0]);
 				// The thousands part of the id is compared with the leader's element; for example
 				// id 2005 gives element 2. Rows for other elements are skipped, while element 4
 				// always passes.
@@ -232,9 +232,9 @@ public class DRPutUnitsEvolvedNetworkCtrl : DRNetworkCtrl {
 					continue;
 				}
 				// Same line format and element filter as the party rows above.
-				String[] data = split[i].Split('(');
-				String[] temp = data[1].Split(',');
-				long userUnitId = long.Parse(temp[0]);
+				String[] lineParts = split[i].Split('(');
+				String[] rowValues = lineParts[1].Split(',');
+				long userUnitId = long.Parse(rowValues[0]);
 				long element = userUnitId / 1000 ;
 				if ( element != (int)DRData.DRDataManager.Instance.UserManager.Player.LeaderUnit.Element &&
 				     element != 4
@@ -248,14 +248,14 @@ public class DRPutUnitsEvolvedNetworkCtrl : DRNetworkCtrl {
 		}
 
 		// ユーザー新規登録
-		DRData.DRDataDictionary<string, string> d = new DRData.DRDataDictionary<string, string>();
+		DRData.DRDataDictionary<string, string> nameColumns = new DRData.DRDataDictionary<string, string>();
 		// The name and secret type read before the tables were cleared are written back;
 		// playerName is null if the user manager was missing, and ToString then throws.
-		d.Add("name", playerName.ToString());
-		playerManager.UpdateRecord("users", DRData.DRDataUserManager.PlayerID, d);
-		DRData.DRDataDictionary<string, string> e = new DRData.DRDataDictionary<string, string>();
-		e.Add("secret_type", secretType.ToString());
-		playerManager.UpdateRecord("users", DRData.DRDataUserManager.PlayerID, e);
+		nameColumns.Add("name", playerName.ToString());
+		playerManager.UpdateRecord("users", DRData.DRDataUserManager.PlayerID, nameColumns);
+		DRData.DRDataDictionary<string, string> secretTypeColumns = new DRData.DRDataDictionary<string, string>();
+		secretTypeColumns.Add("secret_type", secretType.ToString());
+		playerManager.UpdateRecord("users", DRData.DRDataUserManager.PlayerID, secretTypeColumns);
 		
 		// ゴールドの変動
 		DRData.DRDataDictionary<string, string> dict = new DRData.DRDataDictionary<string, string>();
@@ -265,11 +265,11 @@ public class DRPutUnitsEvolvedNetworkCtrl : DRNetworkCtrl {
 		dict.Add("gold_amount",gold.ToString());
 		DRData.DRDataManager.Instance.EconomyManager.UpdateData("users", DRData.DRDataUserManager.PlayerID,dict);
 		// 所持数の変動
-		DRData.DRDataDictionary<string, string> dict2 = new DRData.DRDataDictionary<string, string>();
+		DRData.DRDataDictionary<string, string> unitAmountColumns = new DRData.DRDataDictionary<string, string>();
 		// The owned count is reduced by 2 for the units used up in the tutorial evolution.
 		int count =  DRData.DRDataManager.Instance.UnitManager.PlayerUnitOwnedDict.Count - 2;
-		dict2.Add("unit_amount", count.ToString());
-		DRData.DRDataManager.Instance.UserManager.UpdateRecord("users", DRData.DRDataUserManager.PlayerID, dict2);
+		unitAmountColumns.Add("unit_amount", count.ToString());
+		DRData.DRDataManager.Instance.UserManager.UpdateRecord("users", DRData.DRDataUserManager.PlayerID, unitAmountColumns);
 
 		DRData.DRDataManager.Instance.EconomyManager.ResetCurrencyParameters();
 

@@ -181,11 +181,11 @@ public class DRPutUnitsGrownNetworkCtrl : DRNetworkCtrl {
 					// スプリット中に空データがある場合処理を抜ける。
 					continue;
 				}
-				string[] data = split[i].Split('(');
-				string[] temp = data[1].Split(',');
+				string[] lineParts = split[i].Split('(');
+				string[] rowValues = lineParts[1].Split(',');
 				// A line without "(" or a non-numeric first value throws here, and the tutorial
 				// step stops halfway.
-				long userUnitId = long.Parse(temp[0]);
+				long userUnitId = long.Parse(rowValues[0]);
 				long element = userUnitId / 1000 ;
 				if ( element != (int)DRData.DRDataManager.Instance.UserManager.Player.LeaderUnit.Element &&
 				     element != 4
@@ -199,12 +199,12 @@ public class DRPutUnitsGrownNetworkCtrl : DRNetworkCtrl {
 		}
 		
 		// ユーザー新規登録
-		DRData.DRDataDictionary<string, string> d = new DRData.DRDataDictionary<string, string>();
-		d.Add("name", playerName.ToString());
-		playerManager.UpdateRecord("users", DRData.DRDataUserManager.PlayerID, d);
-		DRData.DRDataDictionary<string, string> e = new DRData.DRDataDictionary<string, string>();
-		e.Add("secret_type", secretType.ToString());
-		playerManager.UpdateRecord("users", DRData.DRDataUserManager.PlayerID, e);
+		DRData.DRDataDictionary<string, string> nameColumns = new DRData.DRDataDictionary<string, string>();
+		nameColumns.Add("name", playerName.ToString());
+		playerManager.UpdateRecord("users", DRData.DRDataUserManager.PlayerID, nameColumns);
+		DRData.DRDataDictionary<string, string> secretTypeColumns = new DRData.DRDataDictionary<string, string>();
+		secretTypeColumns.Add("secret_type", secretType.ToString());
+		playerManager.UpdateRecord("users", DRData.DRDataUserManager.PlayerID, secretTypeColumns);
 		
 		// ゴールドの変動
 		DRData.DRDataDictionary<string, string> dict = new DRData.DRDataDictionary<string, string>();
@@ -213,11 +213,11 @@ public class DRPutUnitsGrownNetworkCtrl : DRNetworkCtrl {
 		dict.Add("gold_amount",gold.ToString());
 		DRData.DRDataManager.Instance.EconomyManager.UpdateData("users", DRData.DRDataUserManager.PlayerID,dict);
 		// 所持数の変動
-		DRData.DRDataDictionary<string, string> dict2 = new DRData.DRDataDictionary<string, string>();
+		DRData.DRDataDictionary<string, string> unitAmountColumns = new DRData.DRDataDictionary<string, string>();
 		// The owned count is reduced by 3 for the units consumed in the tutorial enhancement.
 		int count =  DRData.DRDataManager.Instance.UnitManager.PlayerUnitOwnedDict.Count - 3;
-		dict2.Add("unit_amount", count.ToString());
-		DRData.DRDataManager.Instance.UserManager.UpdateRecord("users", DRData.DRDataUserManager.PlayerID, dict2);
+		unitAmountColumns.Add("unit_amount", count.ToString());
+		DRData.DRDataManager.Instance.UserManager.UpdateRecord("users", DRData.DRDataUserManager.PlayerID, unitAmountColumns);
 		
 		DRData.DRDataManager.Instance.EconomyManager.ResetCurrencyParameters();
 
