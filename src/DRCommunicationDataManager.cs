@@ -217,9 +217,9 @@ public class DRCommunicationDataManager
 				// Each line is expected to contain "(" followed by the master id as the first
 				// comma-separated value; a line without "(" throws IndexOutOfRange and a
 				// non-numeric id throws FormatException.
-				string[] valSplit1 = valstr.Split( '(' );
-				string[] valSplit2 = valSplit1[ 1 ].Split( ',' );
-				long masterId = long.Parse(  valSplit2[ 0 ] );
+				string[] lineParts = valstr.Split( '(' );
+				string[] rowValues = lineParts[ 1 ].Split( ',' );
+				long masterId = long.Parse(  rowValues[ 0 ] );
 				// The thousands part of the master id is compared with the leader unit's element;
 				// rows whose value is the leader's element or 4 are kept and all others skipped.
 				// For example, 2005 / 1000 = 2 is kept only when the leader's element is 2.
