@@ -111,16 +111,16 @@ public class DRGetUserHomeNetworkCtrl : DRNetworkCtrl {
 		// アシスト用データの更新
 		DRTemporaryGameData.NormalBattleAssists.FriendIDDict.Clear();
 		if ( data.already_acquired_point_friend_user_ids != null ) {
-			var temp = new System.Collections.Generic.List<long>( data.already_acquired_point_friend_user_ids );
-			DRTemporaryGameData.NormalBattleAssists.FriendIDDict.Add( true, temp );	
+			var acquiredPointFriendIDs = new System.Collections.Generic.List<long>( data.already_acquired_point_friend_user_ids );
+			DRTemporaryGameData.NormalBattleAssists.FriendIDDict.Add( true, acquiredPointFriendIDs );	
 		}
 		if ( data.not_yet_acquired_point_friend_user_ids != null ) {
-			var temp = new System.Collections.Generic.List<long>( data.not_yet_acquired_point_friend_user_ids );
-			DRTemporaryGameData.NormalBattleAssists.FriendIDDict.Add( false, temp );			
+			var notAcquiredPointFriendIDs = new System.Collections.Generic.List<long>( data.not_yet_acquired_point_friend_user_ids );
+			DRTemporaryGameData.NormalBattleAssists.FriendIDDict.Add( false, notAcquiredPointFriendIDs );			
 		}
 
-		var trueDict = new System.Collections.Generic.List<long>();
-		var falseDict = new System.Collections.Generic.List<long>();
+		var acquiredPointUserIDs = new System.Collections.Generic.List<long>();
+		var notAcquiredPointUserIDs = new System.Collections.Generic.List<long>();
 		// Non-friend users are upserted into the shared tables alongside the player's own rows.
 		if ( data.not_friend_users != null ) {
 			foreach( var item in data.not_friend_users ){
@@ -136,17 +136,17 @@ public class DRGetUserHomeNetworkCtrl : DRNetworkCtrl {
 				// ---------------
 				// already_acquired_pointが0の場合は、アシスト未参加
 				if ( item.already_acquired_point == 0 ) {
-					falseDict.Add( DRUtility.Data.GetIDFromCsv( item.user ) );
+					notAcquiredPointUserIDs.Add( DRUtility.Data.GetIDFromCsv( item.user ) );
 				} else {
-					trueDict.Add( DRUtility.Data.GetIDFromCsv( item.user ) );
+					acquiredPointUserIDs.Add( DRUtility.Data.GetIDFromCsv( item.user ) );
 				}
 			}
 		}
 		// Both keys of OtherIDDict are always present, unlike FriendIDDict, even when the lists
 		// are empty.
 		DRTemporaryGameData.NormalBattleAssists.OtherIDDict = new DRData.DRDataDictionary<bool, System.Collections.Generic.List<long>>();
-		DRTemporaryGameData.NormalBattleAssists.OtherIDDict.Add( false, falseDict );			
-		DRTemporaryGameData.NormalBattleAssists.OtherIDDict.Add( true, trueDict );
+		DRTemporaryGameData.NormalBattleAssists.OtherIDDict.Add( false, notAcquiredPointUserIDs );			
+		DRTemporaryGameData.NormalBattleAssists.OtherIDDict.Add( true, acquiredPointUserIDs );
 		
 		// 有償ガチャを引くまで時間がないかチェックする為、日時情報を保存
 		if ( data.last_drew_free_gacha_at.HasValue ) {
