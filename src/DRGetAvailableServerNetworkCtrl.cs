@@ -142,12 +142,12 @@ public class DRGetAvailableServerNetworkCtrl : DRNetworkCtrl
             {
                 var index = match.Index;
 
-                var temp = domain.Substring(0, index + 7) + domain.Substring(index + 10);
+                var shortenedDomain = domain.Substring(0, index + 7) + domain.Substring(index + 10);
 
-                var matchte = System.Text.RegularExpressions.Regex.Match(domain, "test\\-\\d\\d");
-                if(matchte.Success)
+                var shortMatch = System.Text.RegularExpressions.Regex.Match(domain, "test\\-\\d\\d");
+                if(shortMatch.Success)
                 {
-                    domain = temp;
+                    domain = shortenedDomain;
                 }
             }
         }
