@@ -323,16 +323,16 @@ public class DRResourceSave : MonoBehaviour
             return false;
         }
 
-        int mb = byteLength / 1000000;
+        int sizeMB = byteLength / 1000000;
 
-        bool pure = false;
+        bool hasSpace = false;
 
-        int some = cc2FreeSpacePlugin.GetMegaByte(cc2FreeSpacePlugin.ECHECKTYPE.Some);
+        int someSpace = cc2FreeSpacePlugin.GetMegaByte(cc2FreeSpacePlugin.ECHECKTYPE.Some);
         int pureSpace = cc2FreeSpacePlugin.GetMegaByte(cc2FreeSpacePlugin.ECHECKTYPE.Pure);
 
-        pure = (some > mb && (pureSpace < 0 || pureSpace > mb));
+        hasSpace = (someSpace > sizeMB && (pureSpace < 0 || pureSpace > sizeMB));
 
-        return pure;
+        return hasSpace;
     }
 
     public Dictionary<string, byte[]> ZipDecompressDictionary(byte[] data)
