@@ -479,10 +479,10 @@ public class DRResourceDownloadManager : MonoBehaviour
     /// </summary>
     private int CreateErrorCode(DRConstant.EDownloadResultType detailResultType, string url)
     {
-        int errorCode1 = 1;
+        int headCode = 1;
 
-        int errorCode2 = 0;
-        int errorCode3 = 0;
+        int folderCode = 0;
+        int assetCode = 0;
 
         string urlBuff = url;
 
@@ -490,42 +490,42 @@ public class DRResourceDownloadManager : MonoBehaviour
         {
             if (urlBuff.Contains("zip/"))
             {
-                errorCode2 = 1;
+                folderCode = 1;
             }
             else if (urlBuff.Contains("zip_tutorial/"))
             {
-                errorCode2 = 2;
+                folderCode = 2;
             }
             else
             {
-                errorCode2 = 3;
+                folderCode = 3;
             }
 
             if (urlBuff.Contains("animation"))
             {
-                errorCode3 = 1;
+                assetCode = 1;
             }
             else if (urlBuff.Contains("prefab"))
             {
-                errorCode3 = 2;
+                assetCode = 2;
             }
             else if (urlBuff.Contains("texture"))
             {
-                errorCode3 = 5;
+                assetCode = 5;
             }
             else if (urlBuff.Contains("scriptobject"))
             {
-                errorCode3 = 3;
+                assetCode = 3;
             }
             else if (urlBuff.Contains("sound"))
             {
-                errorCode3 = 4;
+                assetCode = 4;
             }
         }
 
-        int errorCode4 = (int)detailResultType;
+        int resultCode = (int)detailResultType;
 
-        return (10000 * errorCode1 + 1000 * errorCode2 + 100 * errorCode3 + 1 * errorCode4);
+        return (10000 * headCode + 1000 * folderCode + 100 * assetCode + 1 * resultCode);
     }
 
     private string CreateErrorMessage(DRConstant.EDownloadResultType failType, string url)
@@ -604,12 +604,12 @@ public class DRResourceDownloadManager : MonoBehaviour
 
         try
         {
-            System.Text.StringBuilder blody = new System.Text.StringBuilder();
+            System.Text.StringBuilder body = new System.Text.StringBuilder();
             for (int i = 0; i < fileNameList.Count; i++)
             {
-                blody.Append(fileNameList[i]).Append("\n");
+                body.Append(fileNameList[i]).Append("\n");
             }
-            byte[] content = System.Text.Encoding.Default.GetBytes(blody.ToString());
+            byte[] content = System.Text.Encoding.Default.GetBytes(body.ToString());
             content = Crypto.Encryptor(content, "****************");
             if (content != null)
             {
