@@ -44,7 +44,7 @@ public class DRAssetBundleLoadSyncComponentBase : DRObserverSyncComponentBase<UI
 		if(this.imageId == imageId) return;
 		this.imageId = imageId;
 		var useType = type;
-		var useDattaObject = data;
+		var useDataObject = data;
 		// ガチャ100%の場合に中身を確認して排出されるユニットと関係ない画像を表示する事になるので、
 		// そうならないようにガチャ周りの画像表示についてはここで再設定を行う.
 		if(DRDataManager.Instance.MiscManager.Tutorial.IsFinishedTutorial == false)
@@ -52,10 +52,10 @@ public class DRAssetBundleLoadSyncComponentBase : DRObserverSyncComponentBase<UI
 			if(type == DRConstant.DetailedAssetBundleType.TexGachaRareImage)
 			{
 				useType = DRConstant.DetailedAssetBundleType.TexGachaRareImage;
-				useDattaObject = DRDataManager.Instance.EconomyManager.GachaTutorialTable;
+				useDataObject = DRDataManager.Instance.EconomyManager.GachaTutorialTable;
 			}
 		}
-    DRUtility.AsyncLoadAssetBundle(useType, useDattaObject, this.refContent, this.OnComplete, false);
+    DRUtility.AsyncLoadAssetBundle(useType, useDataObject, this.refContent, this.OnComplete, false);
 
     // If the load finished synchronously inside the call, the loading position must not override
     // the completed one.

@@ -573,10 +573,10 @@ public class DRPreResourceDownloadSceneCommunication
 		if (DRPlayerPrefs.HasKey(prefsKey))
 		{
 			// 端末からデータを取得
-			int diviceRevision = DRPlayerPrefs.GetInt(prefsKey);
+			int deviceRevision = DRPlayerPrefs.GetInt(prefsKey);
 
 			//リビジョンに差異があるときはアップデートが有るフラグを立てる
-			if (diviceRevision != revision)
+			if (deviceRevision != revision)
 			{
 				isUpdate = true;
 			}

@@ -19,11 +19,11 @@ public class UserAgent : ScriptableObject {
 		string appVersion = string.Empty;
 		if(!SysGame.IsCreate)
 		{
-			Preferences pre = new Preferences();
-			pre.Init();
+			Preferences preferences = new Preferences();
+			preferences.Init();
 
-			appName = pre.GAME_NAME;
-			appVersion = pre.VERSION;
+			appName = preferences.GAME_NAME;
+			appVersion = preferences.VERSION;
 		}
 		else
 		{
@@ -40,8 +40,8 @@ public class UserAgent : ScriptableObject {
 		// PCでもエミュレータでもAndroidで返す
 		infoNames = "Android";
 
-		string setteiFormat = "{0}/{1} ({2}; {3}; {4}; {5})";
-		string userAgent = string.Format(setteiFormat, appName, appVersion, infoNames, osName, deviceName, deviceId);
+		string userAgentFormat = "{0}/{1} ({2}; {3}; {4}; {5})";
+		string userAgent = string.Format(userAgentFormat, appName, appVersion, infoNames, osName, deviceName, deviceId);
 		
 		return userAgent;
 	}

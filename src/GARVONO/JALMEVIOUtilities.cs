@@ -297,8 +297,8 @@ namespace GARVONO
 	
 	public static void ShowWWWValue (WWWForm form)
 	{
-		string contnet = Encoding.UTF8.GetString (form.data);
-		Debug.Log (contnet);
+		string content = Encoding.UTF8.GetString (form.data);
+		Debug.Log (content);
 	}
 	
 	public static void ExportFileAppend (string logText)

@@ -19,8 +19,8 @@ namespace WebApi
 
 			string serverUrl = WWWTemplete.ToHttps(endpointUrl);
 
-			string ivClaud = Crypto.RandomIV();
-			string iv = Crypto.GetBase64(ivClaud);
+			string rawIV = Crypto.RandomIV();
+			string iv = Crypto.GetBase64(rawIV);
 
 			if (form == null)
 			{
@@ -32,7 +32,7 @@ namespace WebApi
 
 			if (method != RequestMethod.get && postJson != null)
 			{
-				dataEncrypted = Crypto.Encryptor(postJson.ToString(), "YOUR_16BYTE_KEY_", ivClaud);
+				dataEncrypted = Crypto.Encryptor(postJson.ToString(), "YOUR_16BYTE_KEY_", rawIV);
 				form.AddField("iv", iv);
 				form.AddField("data", dataEncrypted);
 			}

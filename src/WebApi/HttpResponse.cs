@@ -63,11 +63,11 @@ namespace WebApi
 		{
 			const bool must = true;
 			
-			int code_tmp = 0;
+			int codeValue = 0;
 			// "code" is required here, so this constructor expects the numeric form. String codes
 			// are routed to ErrorResponse by Parse before any subclass is built.
-			Helper.Parse<int>(dic, "code", out code_tmp, must);
-			code = (ApiCode)code_tmp;
+			Helper.Parse<int>(dic, "code", out codeValue, must);
+			code = (ApiCode)codeValue;
 
 			// Optional keys are checked with Contains first, so a missing key leaves the field at
 			// its default.
