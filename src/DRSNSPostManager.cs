@@ -56,12 +56,12 @@ public class DRSNSPostManager : MonoBehaviour {
 					RefTitleLabel.text = Localization.Get( "SNS_Facebook_Title" );
 
 					//140文字以上表示できないバグが発生しているので対処
-					string text = message + " " + link + " " + string.Format( Localization.Get("Friend_SNS_Invite"), DRData.DRDataManager.Instance.UserManager.Player.InviteCode.ToString() );
+					string facebookText = message + " " + link + " " + string.Format( Localization.Get("Friend_SNS_Invite"), DRData.DRDataManager.Instance.UserManager.Player.InviteCode.ToString() );
 					// Only the message is shortened, so the link and invite code stay whole.
 					// Example: a 150-character text removes 10 characters from the end of the
 					// message. If the overflow is longer than the message, Remove throws.
-					if (text.Length > MaxInputNum) {
-						int remove = (text.Length - MaxInputNum);
+					if (facebookText.Length > MaxInputNum) {
+						int remove = (facebookText.Length - MaxInputNum);
 						message = message.Remove(message.Length-remove);
 					}
 					RefUIInput.value = message + " " + link + " " + string.Format( Localization.Get("Friend_SNS_Invite"), DRData.DRDataManager.Instance.UserManager.Player.InviteCode.ToString() );
@@ -72,12 +72,12 @@ public class DRSNSPostManager : MonoBehaviour {
 					RefTitleLabel.text = Localization.Get( "SNS_Twitter_Title" );
 
 					//140文字以上表示できないバグが発生しているので対処
-					string text2 = message + " " + DRData.DRDataManager.Instance.ParameterManager.SNSParameters.TwitterHashtag + " " + link + " " + string.Format( Localization.Get("Friend_SNS_Invite"), DRData.DRDataManager.Instance.UserManager.Player.InviteCode.ToString() );
-					if (text2.Length > MaxInputNum) {
-						int remove = (text2.Length - MaxInputNum);
+					string twitterText = message + " " + DRData.DRDataManager.Instance.ParameterManager.SNSParameters.TwitterHashtag + " " + link + " " + string.Format( Localization.Get("Friend_SNS_Invite"), DRData.DRDataManager.Instance.UserManager.Player.InviteCode.ToString() );
+					if (twitterText.Length > MaxInputNum) {
+						int remove = (twitterText.Length - MaxInputNum);
 						message = message.Remove(message.Length-remove);
 					}
-					// This is rebuilt from the possibly shortened message and matches text2 in
+					// This is rebuilt from the possibly shortened message and matches twitterText in
 					// layout.
 					RefUIInput.value = message + " " + DRData.DRDataManager.Instance.ParameterManager.SNSParameters.TwitterHashtag + " " + link + " " + string.Format( Localization.Get("Friend_SNS_Invite"), DRData.DRDataManager.Instance.UserManager.Player.InviteCode.ToString() );
 					break;
@@ -157,8 +157,8 @@ public class DRSNSPostManager : MonoBehaviour {
 				//KakaoTalkだったら
 			case DRSNSUtility.SelectSNSType.Kakao:
 
-					WWWTemplete.KakaoTalkTemplete kakaoTempelte = new WWWTemplete.KakaoTalkTemplete ();
-					kakaoTempelte.Send(RefUIInput.value, string.Empty);
+					WWWTemplete.KakaoTalkTemplete kakaoTemplate = new WWWTemplete.KakaoTalkTemplete ();
+					kakaoTemplate.Send(RefUIInput.value, string.Empty);
 
 					break;
 		}
