@@ -305,11 +305,11 @@ namespace GARVONO
 			if (JALMEVIOUtilities.CarrierName != string.Empty)
 			{
 			}
-			Dictionary<string, string> d = new Dictionary<string, string>();
-			d = GetDeviceInfo (d);
-			form.AddField ("device_hash", d["device_hash"]);
-			form.AddField ("device_type", d["device_type"]);
-			form.AddField ("device_unique", d["device_unique"]);
+			Dictionary<string, string> deviceInfo = new Dictionary<string, string>();
+			deviceInfo = GetDeviceInfo (deviceInfo);
+			form.AddField ("device_hash", deviceInfo["device_hash"]);
+			form.AddField ("device_type", deviceInfo["device_type"]);
+			form.AddField ("device_unique", deviceInfo["device_unique"]);
 			StartCoroutine (Connection (EvraNexAPIClient.LOGIN_URL, form, LoginCallback));
 		}
 
@@ -446,11 +446,11 @@ namespace GARVONO
 			sdkVersion = AndroidVersion;
 
 			form.AddField ("c_v", AndroidVersion);
-			Dictionary<string, string> d = new Dictionary<string, string>();
-			d = GetDeviceInfo (d);
-			form.AddField ("device_hash", d["device_hash"]);
-			form.AddField ("device_type", d["device_type"]);
-			form.AddField ("device_unique", d["device_unique"]);
+			Dictionary<string, string> deviceInfo = new Dictionary<string, string>();
+			deviceInfo = GetDeviceInfo (deviceInfo);
+			form.AddField ("device_hash", deviceInfo["device_hash"]);
+			form.AddField ("device_type", deviceInfo["device_type"]);
+			form.AddField ("device_unique", deviceInfo["device_unique"]);
 			StartCoroutine (Connection (EvraNexAPIClient.REGISTER_URL, form, SignupCallback));
 		}
 			
@@ -603,11 +603,11 @@ namespace GARVONO
 			
 			form.AddField ("c_v", AndroidVersion);
 
-			Dictionary<string, string> d = new Dictionary<string, string>();
-			d = GetDeviceInfo (d);
-			form.AddField ("device_hash", d["device_hash"]);
-			form.AddField ("device_type", d["device_type"]);
-			form.AddField ("device_unique", d["device_unique"]);
+			Dictionary<string, string> deviceInfo = new Dictionary<string, string>();
+			deviceInfo = GetDeviceInfo (deviceInfo);
+			form.AddField ("device_hash", deviceInfo["device_hash"]);
+			form.AddField ("device_type", deviceInfo["device_type"]);
+			form.AddField ("device_unique", deviceInfo["device_unique"]);
 
 			StartCoroutine (Connection (EvraNexAPIClient.LOGIN_URL, form, ReloginToEvranexToBindingAccountCallback));
 		}
@@ -1436,11 +1436,11 @@ namespace GARVONO
 			
 			AndroidVersion = SDK_ANDROID_VERSION + gameVersion;
 			form.AddField ("c_v", AndroidVersion);
-			Dictionary<string, string> d = new Dictionary<string, string>();
-			d = GetDeviceInfo (d);
-			form.AddField ("device_hash", d["device_hash"]);
-			form.AddField ("device_type", d["device_type"]);
-			form.AddField ("device_unique", d["device_unique"]);
+			Dictionary<string, string> deviceInfo = new Dictionary<string, string>();
+			deviceInfo = GetDeviceInfo (deviceInfo);
+			form.AddField ("device_hash", deviceInfo["device_hash"]);
+			form.AddField ("device_type", deviceInfo["device_type"]);
+			form.AddField ("device_unique", deviceInfo["device_unique"]);
 			
 			JALMEVIOUtilities.InitAndroidPlugin();
 			
