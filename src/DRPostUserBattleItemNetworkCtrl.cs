@@ -62,10 +62,10 @@ public class DRPostUserBattleItemNetworkCtrl : DRNetworkCtrl
     {
         WebApi.PostUserBattleItem resp = (WebApi.PostUserBattleItem)json;
 
-        DRData.DRDataBattleItemManager man = DRData.DRDataManager.Instance.BattleItemManager;
+        DRData.DRDataBattleItemManager battleItemManager = DRData.DRDataManager.Instance.BattleItemManager;
         // The crafted item is a single record, while materials come back as a list.
-        man.ReplaceRecord("user_battle_items", resp.user_battle_items);
-        man.ReplaceRecords("user_battle_item_materials", resp.user_battle_item_materials);
+        battleItemManager.ReplaceRecord("user_battle_items", resp.user_battle_items);
+        battleItemManager.ReplaceRecords("user_battle_item_materials", resp.user_battle_item_materials);
 
         (EventData as DRNetworkEventDefault).OnSuccess();
     }

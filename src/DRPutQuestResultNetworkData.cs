@@ -542,7 +542,7 @@ public class DRPutQuestResultNetworkData
     /// </summary>
     private void SetTreasureInfo(PutQuestResult apiResult, DRReward gainGoldReward)
     {
-        var e = DRDataManager.Instance.EconomyManager;
+        var economyManager = DRDataManager.Instance.EconomyManager;
         bool isFinishedTutorial = DRDataManager.Instance.MiscManager.Tutorial.IsFinishedTutorial;
 
         // 宝箱情報取得
@@ -553,7 +553,7 @@ public class DRPutQuestResultNetworkData
             if (!string.IsNullOrEmpty(apiResult.user_treasure))
             {
                 var gotTreasureID = DRUtility.Data.GetIDFromCsv(apiResult.user_treasure);
-                GotTreasure = e.GetTreasureFromUserTreasureID(gotTreasureID);
+                GotTreasure = economyManager.GetTreasureFromUserTreasureID(gotTreasureID);
             }
         }
         else
@@ -576,7 +576,7 @@ public class DRPutQuestResultNetworkData
                 // user_treasure. A set is therefore looked up only when a treasure was also
                 // reported.
                 var gotTreasureSetID = DRUtility.Data.GetIDFromCsv(apiResult.user_treasure_group);
-                GotTreasureSet = e.GetTreasureSetFromUserTreasureSetID(gotTreasureSetID);
+                GotTreasureSet = economyManager.GetTreasureSetFromUserTreasureSetID(gotTreasureSetID);
             }
         }
         else

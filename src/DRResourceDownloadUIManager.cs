@@ -421,10 +421,10 @@ public class DRResourceDownloadUIManager : MonoBehaviour {
     private void InitializeData() 
     {
         Debug.Log("InitializeData");
-        DRData.DRDataManager data = DRData.DRDataManager.Instance;
+        DRData.DRDataManager dataManager = DRData.DRDataManager.Instance;
 
-        data.OnUpdateProgress += this.UpdateProgressDataInitializeDownload;
-        StartCoroutine(data.InitializeThreaded(this.OnSuccessInitializeData));
+        dataManager.OnUpdateProgress += this.UpdateProgressDataInitializeDownload;
+        StartCoroutine(dataManager.InitializeThreaded(this.OnSuccessInitializeData));
 
         // 初期化開始
     }
