@@ -109,13 +109,13 @@ public class DRAssetBundleFileCtrl : MonoBehaviour
         while (0 < WaitDownloads.Count)
         {
             IsWhileDLCoroutine = true;
-            DRDLData filePath = WaitDownloads.Dequeue();
-            string DownloadURL = BaseURL + filePath.DLFilePath;
+            DRDLData dlData = WaitDownloads.Dequeue();
+            string DownloadURL = BaseURL + dlData.DLFilePath;
             WWW www = new WWW(DownloadURL);
             yield return www;
             if (www.isDone && www.error == null)
             {
-                SaveDownloadFile(www.bytes, filePath.SaveFilePath);
+                SaveDownloadFile(www.bytes, dlData.SaveFilePath);
             }
 
             IsWhileDLCoroutine = false;

@@ -69,25 +69,25 @@ public class DRAssetBundlePrefabStockManager : MonoBehaviour
 	/// <summary>
 	/// 空のゲームオブジェクトからプレハブを分離して取得する
 	/// </summary>
-	/// <param name="obj"></param>
+	/// <param name="holder"></param>
 	//=========================================================================================
-	IEnumerator LoadSumonPrefab(GameObject obj, OnComplete callBack)
+	IEnumerator LoadSumonPrefab(GameObject holder, OnComplete callBack)
 	{
 		// The loaded content arrives later as a child of the empty holder object, so this waits
 		// one frame at a time until it appears. It never ends if no child comes.
-		while (obj.transform.childCount == 0)
+		while (holder.transform.childCount == 0)
 		{
 			yield return 0;
 		}
 
 		// Only the first child is kept; it is moved under this manager before its holder is
 		// destroyed, so it survives the Destroy.
-		GameObject tmp		= obj.transform.GetChild(0).gameObject;
-		tmp.transform.parent			= transform;
-		Destroy(obj);
+		GameObject prefab		= holder.transform.GetChild(0).gameObject;
+		prefab.transform.parent			= transform;
+		Destroy(holder);
 		// Stocked prefabs stay inactive so they never run or render in the scene.
-		tmp.SetActive(false);
-		PrefabStockList.Add(tmp);
+		prefab.SetActive(false);
+		PrefabStockList.Add(prefab);
 		if (callBack != null)
 		{
 			callBack();
@@ -98,14 +98,14 @@ public class DRAssetBundlePrefabStockManager : MonoBehaviour
 	{
 		// A null result means the load could not be started, and the callback is then never
 		// called.
-		GameObject ret		= DRUtility.AsyncLoadAssetBundle(DRConstant.DetailedAssetBundleType.PrefGodSkill, fileID, transform, null);
+		GameObject holder		= DRUtility.AsyncLoadAssetBundle(DRConstant.DetailedAssetBundleType.PrefGodSkill, fileID, transform, null);
 
-		if (ret == null)
+		if (holder == null)
 		{
 			return;
 		}
 
-		StartCoroutine(LoadSumonPrefab(ret, callBack));
+		StartCoroutine(LoadSumonPrefab(holder, callBack));
 	}
 
 	public GameObject GetSummonPrefab(string fileID)
