@@ -243,9 +243,8 @@ public class DRAssetBundleFileCtrl : MonoBehaviour
     public bool IsExists(DRConstant.DetailedAssetBundleType type, string filePath)
     {
         string FileFullPath = DRUtility.GetAssetBundleDirectoryPath(type) + filePath;
-        bool retBool = File.Exists(FileFullPath);
 
-        return retBool;
+        return File.Exists(FileFullPath);
     }
 
     void ReadAssetBundleFile(string filePath)

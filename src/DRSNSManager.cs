@@ -232,8 +232,7 @@ public class DRSNSManager : MonoBehaviour {
 	/// <returns>Dictionary</returns>
 	private Dictionary<string, object> ParseCallbackMessage( string message ){
 
-		var msg = MiniJSON.Json.Deserialize (message) as Dictionary<string, object>;
-		return msg;
+		return MiniJSON.Json.Deserialize (message) as Dictionary<string, object>;
 	}
 
 	/// <summary>

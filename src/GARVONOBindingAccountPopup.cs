@@ -26,18 +26,15 @@ public class GARVONOBindingAccountPopup : DRPopUpWindowBase {
 	}
 
 	public string GetUserName() {
-		string inString = userNameInput.value;
-		return inString;
+		return userNameInput.value;
 	}
 
 	public string GetEmail() {
-		string inString = emailInput.value;
-		return inString;
+		return emailInput.value;
 	}
 	
 	public string GetConfirmEmail() {
-		string inString = confirmEmailInput.value;
-		return inString;
+		return confirmEmailInput.value;
 	}
 	
 	public void OnBindingAccountButtonClick() {

@@ -23,13 +23,11 @@ public class GARVONOLoginPopup : DRPopUpWindowBase {
 	}
 
 	public string GetUserMailAddress() {
-		string inString = userNameInput.value;
-		return inString;
+		return userNameInput.value;
 	}
 
 	public string GetPassword() {
-		string inString = passwordInput.value;
-		return inString;
+		return passwordInput.value;
 	}
 	
 	public void OnLoginButtonClick() {

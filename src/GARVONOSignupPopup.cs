@@ -26,28 +26,23 @@ public class GARVONOSignupPopup : DRPopUpWindowBase {
 	}
 
 	public string GetUserMailAddress() {
-		string inString = userNameInput.value;
-		return inString;
+		return userNameInput.value;
 	}
 	
 	public string GetPassword() {
-		string inString = passwordInput.value;
-		return inString;
+		return passwordInput.value;
 	}
 
 	public string GetConfirmPassword() {
-		string inString = confirmPasswordInput.value;
-		return inString;
+		return confirmPasswordInput.value;
 	}
 
 	public string GetEmail() {
-		string inString = emailInput.value;
-		return inString;
+		return emailInput.value;
 	}
 
 	public string GetConfirmEmail() {
-		string inString = confirmEmailInput.value;
-		return inString;
+		return confirmEmailInput.value;
 	}
 
 	public void OnSignupButtonClick() {

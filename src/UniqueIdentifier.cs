@@ -12,8 +12,7 @@ public class UniqueIdentifier : MonoBehaviour {
 	public static string GetUniqueIdentifier() {
 		// Reads the id from a scene object named "GARVONO". If that object is missing, or has no
 		// JALMEVIODataObject component, this throws NullReferenceException.
-		string personalID = GameObject.Find("GARVONO").GetComponent<JALMEVIODataObject>().JALMEVIOUserID;
-		return personalID;
+		return GameObject.Find("GARVONO").GetComponent<JALMEVIODataObject>().JALMEVIOUserID;
 	}
 	
 	/// <summary>

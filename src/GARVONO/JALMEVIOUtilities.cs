@@ -355,8 +355,7 @@ namespace GARVONO
 	
 	public static string ConvertJson (string fileName)
 	{
-		string json = ImportFile (fileName);
-		return json;
+		return ImportFile (fileName);
 	}
 	
 	#region File

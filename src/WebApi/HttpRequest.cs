@@ -70,8 +70,7 @@ namespace WebApi
 			headers["jalmevio-id"] = dataObj.JALMEVIOUserID;
 			headers["jalmevio-platform"] = dataObj.JALMEVIOPlatform;
 
-			WWW request = new WWW(serverUrl + endpoint, null, headers);
-			return request;
+			return new WWW(serverUrl + endpoint, null, headers);
 		}
 
 
