@@ -32,7 +32,7 @@ public class DRPutTutorialNetworkCtrl : DRNetworkCtrl
 		miscManager.SetTutorialProgress( this.TutorialProgress );
 
 		// From step 5 on no request is sent; the caller is told of success at once.
-		if ( ( int )this.TutorialProgress >= 5 )
+		if ( this.TutorialProgress >= DRData.ETutorialProgress.Finished )
 		{
 			( this.EventData as DRNetworkEventDefault ).OnSuccess.Invoke();
 			DRCommunicationManager.StopCommunication( this );
