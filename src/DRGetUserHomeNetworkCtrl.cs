@@ -192,37 +192,37 @@ public class DRGetUserHomeNetworkCtrl : DRNetworkCtrl {
 		InsertRecords("user_equipments", data.user_equipments);
 		
 		// 受信中のフレンドリクエスト
-		foreach (var i in data.user_friend_requests.requesting)
+		foreach (var request in data.user_friend_requests.requesting)
 		{
-			dbMng.InsertRecord("user_friend_requests", i.user_friend_request, true);
-			dbMng.InsertRecord("users", i.user, true);
-			dbMng.InsertRecord("user_units", i.leader_unit, true);
-			dbMng.InsertRecord("user_equipments", i.leader_unit_equipment, true);
+			dbMng.InsertRecord("user_friend_requests", request.user_friend_request, true);
+			dbMng.InsertRecord("users", request.user, true);
+			dbMng.InsertRecord("user_units", request.leader_unit, true);
+			dbMng.InsertRecord("user_equipments", request.leader_unit_equipment, true);
 		}
 
 		// フレンド業務
 		// 業務にフレンドのデータがなかった場合には通さない(初回起動時想定.)
 		if(data.hasFriend)
 		{
-			foreach (var i in data.friends.user_friends)
+			foreach (var friend in data.friends.user_friends)
 			{
 				// フレンド
-				dbMng.InsertRecord("user_friends", i.user_friend, true);
-				dbMng.InsertRecord("users", i.user, true);
+				dbMng.InsertRecord("user_friends", friend.user_friend, true);
+				dbMng.InsertRecord("users", friend.user, true);
 				// 持っている可能性のあるファミリアユニットも入れる
-				foreach (var j in i.leader_units)
+				foreach (var leaderUnit in friend.leader_units)
 				{
-					dbMng.InsertRecord("user_units", j, true);
+					dbMng.InsertRecord("user_units", leaderUnit, true);
 				}
 			}
 
 			// 送信中のフレンドリクエスト
-			foreach (var i in data.friends.pending_user_friend_requests)
+			foreach (var request in data.friends.pending_user_friend_requests)
 			{
-				dbMng.InsertRecord("user_friend_requests", i.user_friend_request, true);
-				dbMng.InsertRecord("users", i.user, true);
-				dbMng.InsertRecord("user_units", i.leader_unit, true);
-				dbMng.InsertRecord("user_equipments", i.leader_unit_equipment, true);
+				dbMng.InsertRecord("user_friend_requests", request.user_friend_request, true);
+				dbMng.InsertRecord("users", request.user, true);
+				dbMng.InsertRecord("user_units", request.leader_unit, true);
+				dbMng.InsertRecord("user_equipments", request.leader_unit_equipment, true);
 			}
 		}
 

@@ -107,24 +107,24 @@ public class DRPutUnitsEvolvedNetworkCtrl : DRNetworkCtrl {
 		{
 			// Equipment is replaced before units are deleted, so equipment tied to consumed units
 			// is already current.
-			foreach (var i in data.user_equipments)
+			foreach (var equipment in data.user_equipments)
 			{
-				equipmentManager.ReplaceUserEquipments(i, true);
+				equipmentManager.ReplaceUserEquipments(equipment, true);
 			}
 		}
 
 		// 消費ユニット削除
-		foreach (var i in data.consumed_user_unit_id)
+		foreach (var consumedUnitId in data.consumed_user_unit_id)
 		{
-			unitManager.DeletePlayerUnits(i);
+			unitManager.DeletePlayerUnits(consumedUnitId);
 		}
 
 		// ユニットデータ更新
 		unitManager.ReplacePlayerUnitRecord(data.user_units);
 		// Records are replaced one row at a time; an empty array leaves the table as it was.
-		foreach (var i in data.user_unit_records)
+		foreach (var record in data.user_unit_records)
 		{
-			unitManager.ReplaceRecord("user_unit_records", i);
+			unitManager.ReplaceRecord("user_unit_records", record);
 		}
 
 		// 編成データ更新

@@ -112,15 +112,15 @@ public class DRPutUnitsGrownNetworkCtrl : DRNetworkCtrl {
 
 		if (data.user_equipments != null)
 		{
-			foreach (var i in data.user_equipments)
+			foreach (var equipment in data.user_equipments)
 			{
-				equipmentManager.ReplaceUserEquipments(i, true);
+				equipmentManager.ReplaceUserEquipments(equipment, true);
 			}
 		}
 
-		foreach (var i in data.consumed_user_unit_id)
+		foreach (var consumedUnitId in data.consumed_user_unit_id)
 		{
-			unitManager.DeletePlayerUnits(i);
+			unitManager.DeletePlayerUnits(consumedUnitId);
 		}
 
 		Result result = new Result();
