@@ -1357,13 +1357,13 @@ public class DRAssetBundleUtility : MonoBehaviour
         FilePrefab bundle = new FilePrefab();
         // A new parent object is created for every request, even when the bundle is already loaded
         // or loading. The created prefab is placed under it.
-        GameObject Dummy = new GameObject("PrefabAssetBundle" + path);
+        GameObject holder = new GameObject("PrefabAssetBundle" + path);
         // The object is attached to the given parent, so it is destroyed together with that
         // parent.
-        Dummy.transform.parent = parentForPref;       //  シーン遷移時の確実な破棄とすり抜けのために
-        Dummy.transform.localPosition = Vector3.zero;
+        holder.transform.parent = parentForPref;       //  シーン遷移時の確実な破棄とすり抜けのために
+        holder.transform.localPosition = Vector3.zero;
 
-        return new LoadPrefabData(DRConstant.RoughAssetBundleType.Prefab, detailedType, path, isPriority, bundle, Dummy , parentForPref, onLoadedCallBack);
+        return new LoadPrefabData(DRConstant.RoughAssetBundleType.Prefab, detailedType, path, isPriority, bundle, holder , parentForPref, onLoadedCallBack);
     }
 
 
@@ -1564,10 +1564,10 @@ public class DRAssetBundleUtility : MonoBehaviour
 
         // Each request gets its own holder. Clip stays null until ApplyObject sets it from the
         // bundle.
-        LoadingAnimClip obj = new LoadingAnimClip();
+        LoadingAnimClip clipHolder = new LoadingAnimClip();
         FileAnimationClip bundle = new FileAnimationClip();
 
-        return new LoadAnimationClipData(DRConstant.RoughAssetBundleType.AnimationClip, detailedType, path, isPriority, bundle, obj , onLoadedCallBack);
+        return new LoadAnimationClipData(DRConstant.RoughAssetBundleType.AnimationClip, detailedType, path, isPriority, bundle, clipHolder , onLoadedCallBack);
     }
 
 
