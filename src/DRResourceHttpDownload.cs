@@ -65,7 +65,7 @@ public class DRResourceHttpDownload : MonoBehaviour
     private IEnumerator Download(DownloadingData downloadingData)
     {
         // The worker clears this when it finishes, and the coroutine polls it once per frame.
-        bool bThread = true;
+        bool isWorkerRunning = true;
 
         DRMultiThreadUtility.AddAction(() =>
         {
@@ -104,31 +104,31 @@ public class DRResourceHttpDownload : MonoBehaviour
                 }
             }
 
-            bThread = false;
+            isWorkerRunning = false;
         }, false);
 
         // Turns the Resume flag into edge events, so disconnect and reconnect fire once per outage
         // and not every frame.
-        bool connect = true;
-        while (bThread)
+        bool isConnected = true;
+        while (isWorkerRunning)
         {
-            if (downloadingData.Resume && connect)
+            if (downloadingData.Resume && isConnected)
             {
                 if (OnDisconnect != null)
                 {
                     OnDisconnect();
                 }
 
-                connect = false;
+                isConnected = false;
             }
-            else if (!downloadingData.Resume && !connect)
+            else if (!downloadingData.Resume && !isConnected)
             {
                 if (OnReconnect != null)
                 {
                     OnReconnect();
                 }
 
-                connect = true;
+                isConnected = true;
             }
 
             yield return 0;
@@ -149,18 +149,18 @@ public class DRResourceHttpDownload : MonoBehaviour
         HttpWebRequest request = null;
         HttpWebResponse response = null;
 
-        bool external = false;
+        bool isConnected = false;
         try
         {
             request = (HttpWebRequest)WebRequest.Create(url);
             request.Proxy = null;
             request.Method = "HEAD";
             response = (HttpWebResponse)request.GetResponse();
-            external = true;
+            isConnected = true;
         }
         catch
         {
-            external = false;
+            isConnected = false;
         }
         finally
         {
@@ -170,7 +170,7 @@ public class DRResourceHttpDownload : MonoBehaviour
             }
         }
 
-        return external;
+        return isConnected;
     }
 
     /// <summary>
