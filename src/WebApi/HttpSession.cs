@@ -32,9 +32,9 @@ namespace WebApi
 			
 			if(DRPlayerPrefs.HasKey(SAVE_SSID_KEY))
 			{
-				var temp = DRPlayerPrefs.GetString(SAVE_SSID_KEY);
+				var encryptedSessionID = DRPlayerPrefs.GetString(SAVE_SSID_KEY);
 				// Decrypts with the same key that SaveSessionID used for encryption.
-				result = Crypto.Decryptor(temp, "<ENCRYPTION_KEY>", Crypto.GetBase64(Crypto.constIV));
+				result = Crypto.Decryptor(encryptedSessionID, "<ENCRYPTION_KEY>", Crypto.GetBase64(Crypto.constIV));
 			}
 			return result;
 		}

@@ -75,15 +75,15 @@ namespace WebApi
 			// The Contains check keeps an absent count as null instead of 0.
 			if (data.Contains("yell_items_count"))
 			{
-				int tmp = 0; Helper.Parse(data, "yell_items_count", out tmp, must); yell_items_count = tmp;
+				int count = 0; Helper.Parse(data, "yell_items_count", out count, must); yell_items_count = count;
 			}
 			if (data.Contains("user_presents_count"))
 			{
-				int tmp = 0; Helper.Parse(data, "user_presents_count", out tmp, must); user_presents_count = tmp;
+				int count = 0; Helper.Parse(data, "user_presents_count", out count, must); user_presents_count = count;
 			}
 			if (data.Contains("user_collabo_serial_codes_count"))
 			{
-				int tmp = 0; Helper.Parse(data, "user_collabo_serial_codes_count", out tmp, must); user_collabo_serial_codes_count = tmp;
+				int count = 0; Helper.Parse(data, "user_collabo_serial_codes_count", out count, must); user_collabo_serial_codes_count = count;
 			}
 		}
 
