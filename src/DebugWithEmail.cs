@@ -39,10 +39,10 @@ public class DebugWithEmail : MonoBehaviour
 	{
 		// Drops the oldest entry before adding a new one, so the count never passes logMax (30).
 		if(debugLogQueue.Count >= logMax) {debugLogQueue.Dequeue();}
-		DebugLogQueue temp = new DebugLogQueue();
-		temp.log = logString;
-		temp.logType = type.ToString();
-		debugLogQueue.Enqueue(temp);
+		DebugLogQueue entry = new DebugLogQueue();
+		entry.log = logString;
+		entry.logType = type.ToString();
+		debugLogQueue.Enqueue(entry);
 	}
 	
 	public void SaveLog(string log) 

@@ -227,8 +227,8 @@ public class GARVONOViewController : MonoBehaviour, GARVONOInterface, JALMEVIOCo
 			DRCommunicationPopUpUtility.Inst.OnNowPopUpClose();
 			// A platform error carries a JSON body with an "error" object; code "101" for an
 			// existing user reopens the login popup.
-			var jsonObject2 = MiniJSON.Json.Deserialize(result.JsonStr) as Dictionary<string, object>;
-			Dictionary<string, object> dictError = jsonObject2["error"] as Dictionary<string, object>;
+			var platformErrorJson = MiniJSON.Json.Deserialize(result.JsonStr) as Dictionary<string, object>;
+			Dictionary<string, object> dictError = platformErrorJson["error"] as Dictionary<string, object>;
 			
 			if (dictError.ContainsKey("code")) {
 				if (dictError["code"].ToString() == "101") {

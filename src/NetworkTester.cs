@@ -1978,12 +1978,12 @@ public class NetworkTester : MonoBehaviour
 			var lines = uuidListText.text.Split('\n');
 			foreach(var line in lines)
 			{
-				var array = line.Split(',');
-				if(2 <= array.Length)
+				var columns = line.Split(',');
+				if(2 <= columns.Length)
 				{
 					var uuid = new UUIDCheck();
-					uuid.name = array[0];
-					uuid.uuid = array[1];
+					uuid.name = columns[0];
+					uuid.uuid = columns[1];
 					// Entries start unchecked, so the batch run does nothing until an entry is
 					// checked.
 					uuid.check = false;

@@ -1832,14 +1832,14 @@ public class WWWTemplete : ScriptableObject
 		{
 			
 			Boomlagoon.JSON.JSONObject jsonObject = new Boomlagoon.JSON.JSONObject ();
-			Boomlagoon.JSON.JSONArray array = new Boomlagoon.JSON.JSONArray ();
+			Boomlagoon.JSON.JSONArray battleItemsArray = new Boomlagoon.JSON.JSONArray ();
 			foreach (KeyValuePair<long, int> args in battleItemDict) {
 				Boomlagoon.JSON.JSONObject dictObject = new Boomlagoon.JSON.JSONObject ();
 				dictObject.Add ("id", (double)args.Key);
 				dictObject.Add ("amount", (double)args.Value);
-				array.Add (dictObject);
+				battleItemsArray.Add (dictObject);
 			}
-			jsonObject.Add ("battle_items", array);
+			jsonObject.Add ("battle_items", battleItemsArray);
 			jsonObject.Add ("quest_history_id", (double)user_quest_history_id);
 			// The quest history ID is sent here under the key "quest_history_id", while the quest
 			// result uses "user_quest_history_id".
