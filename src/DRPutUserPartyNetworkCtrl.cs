@@ -207,9 +207,9 @@ public class DRPutUserPartyNetworkCtrl : DRNetworkCtrl
 		}
 		
 		// チュートリアルのユニット編成情報
-		TextAsset ta = Resources.Load ("Database/TutorialDatas/3/user_party_units") as TextAsset;
+		TextAsset textAsset = Resources.Load ("Database/TutorialDatas/3/user_party_units") as TextAsset;
 		// Records are split on '\n', and blank lines, such as a trailing newline, are skipped.
-		string[] records = ta.text.Split ('\n');
+		string[] records = textAsset.text.Split ('\n');
 		for (int i = 0; i < records.Length; i++)
 		{
 			if (string.IsNullOrEmpty (records [i]))
@@ -230,8 +230,8 @@ public class DRPutUserPartyNetworkCtrl : DRNetworkCtrl
 		
 		// チュートリアルのユニットパーティ情報
 		List<string> recordList = new List<string>();
-		ta = Resources.Load ("Database/TutorialDatas/3/user_parties") as TextAsset;
-		records = ta.text.Split ('\n');
+		textAsset = Resources.Load ("Database/TutorialDatas/3/user_parties") as TextAsset;
+		records = textAsset.text.Split ('\n');
 		for (int i = 0; i < records.Length; i++)
 		{
 			if (string.IsNullOrEmpty (records [i]))
