@@ -76,7 +76,7 @@ public class DRPutQuestResultNetworkCtrl : DRNetworkCtrl
 		}
 		// アクションログ
 		var actionLog       = GetActionLog(result);
-		bool isComleteQuest = (result == ResultType.Clear) ? true : false;
+		bool isCompleteQuest = (result == ResultType.Clear) ? true : false;
 		
 		List<long> dropUnitEnemies = new List<long>();
 		List<long> dropEquipmentEnemies = new List<long>();
@@ -86,7 +86,7 @@ public class DRPutQuestResultNetworkCtrl : DRNetworkCtrl
 		var useBattleItemDict = GetUseBattleItemDict();
 		RequestJson = this.NormalQuestResultTemplate.SerializeJson(questId, goldAmount, clearRecord, 
 			dropUnitEnemies, dropEquipmentEnemies, dropItemEnemies, achievementIDs, 
-			isComleteQuest ? 1 : 0, DRNetworkUtility.Quest.GetLastQuestHistoryID(),
+			isCompleteQuest ? 1 : 0, DRNetworkUtility.Quest.GetLastQuestHistoryID(),
 			useBattleItemDict, actionLog.GetActionLog(), false);
 
 		// The tutorial result is built locally from these enemy IDs instead of the serialized
@@ -131,7 +131,7 @@ public class DRPutQuestResultNetworkCtrl : DRNetworkCtrl
 		}
 		// アクションログ
 		var actionLog       = GetActionLog(result);
-		bool isComleteQuest = (result == ResultType.Clear) ? true : false;
+		bool isCompleteQuest = (result == ResultType.Clear) ? true : false;
 
 		List<long> dropUnitEnemies = new List<long>();
 		List<long> dropEquipmentEnemies = new List<long>();
@@ -141,7 +141,7 @@ public class DRPutQuestResultNetworkCtrl : DRNetworkCtrl
 		var useBattleItemDict = GetUseBattleItemDict();
 		RequestJson = this.GateQuestResultTemplate.SerializeJson(questId, goldAmount, clearRecord,
 			dropUnitEnemies, dropEquipmentEnemies, dropItemEnemies, achievementIDs, 
-			isComleteQuest ? 1 : 0, DRNetworkUtility.Quest.GetLastQuestHistoryID(),
+			isCompleteQuest ? 1 : 0, DRNetworkUtility.Quest.GetLastQuestHistoryID(),
 			useBattleItemDict, actionLog.GetActionLog(), false);
 
 		// ======================================================================= //
