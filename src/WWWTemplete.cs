@@ -2009,7 +2009,7 @@ public class WWWTemplete : ScriptableObject
 			} else if (crypted) {
 				res = HttpResponse.Parse<T> (GetContent( bytes,text,responseHeaders));
 			} else {
-				res = HttpResponse.Parse<T> ((IDictionary)GetDirectContent(bytes,text,responseHeaders));
+				res = HttpResponse.Parse<T> (GetDirectContent(bytes,text,responseHeaders));
 			}
 
 			return res;
