@@ -1477,12 +1477,12 @@ namespace GARVONO
 				if(PlayerPrefs.HasKey("crv"))
 				{
 					Dictionary <string, object> fbResult = LoadUserName();
-					var jsonStr2 = new Dictionary<string, string>
+					var credentials = new Dictionary<string, string>
 						{
 							{ "user_id", fbResult["username"].ToString() },
 							{ "access_token", fbResult["password"].ToString() }
 						};
-					string jsonStr = Json.Serialize(jsonStr2);
+					string jsonStr = Json.Serialize(credentials);
 					EvranexLoginWithFacebook(jsonStr);
 				}
 				
@@ -1493,12 +1493,12 @@ namespace GARVONO
 			}
 			else
 			{
-				var jsonStr2 = new Dictionary<string, string>
+				var credentials = new Dictionary<string, string>
 					{
 						{ "user_id", FB.UserId },
 						{ "access_token", FB.AccessToken }
 					};
-				string jsonStr = Json.Serialize(jsonStr2);
+				string jsonStr = Json.Serialize(credentials);
 				EvranexLoginWithFacebook(jsonStr);
 			}
 		}
