@@ -190,9 +190,9 @@ public class DREnemyWaveMoveCtrl : MonoBehaviour
       return;
     }
     GameObject endEnemyObj = null;
-    float num = 0.0f;
-    float num2 = 0.0f;
-    Vector3 zero = Vector3.zero;
+    float targetX = 0.0f;
+    float moveSpeed = 0.0f;
+    Vector3 moveOffset = Vector3.zero;
     DRData.DRDataWave nowWaveData = this.PhaseMg.NowWaveData;
     // The checks run as MoveLeft, then MoveRight, then MoveBack, and anything else moves forward,
     // so MoveAdv lands in the last branch.
@@ -207,10 +207,10 @@ public class DREnemyWaveMoveCtrl : MonoBehaviour
           // Forward is one unit toward negative Z measured from the down-end enemy; once
           // SetTargetZ is set, the stored target is reused so repeat calls do not stack.
           downEndCtrl.WaveAdvMoveTargetZ = ((!this.SetTargetZ) ? (endEnemyObj.transform.localPosition.z - 1f) : downEndCtrl.WaveAdvMoveTargetZ);
-          zero = new Vector3(0f, 0f, downEndCtrl.WaveAdvMoveTargetZ - endEnemyObj.transform.localPosition.z);
+          moveOffset = new Vector3(0f, 0f, downEndCtrl.WaveAdvMoveTargetZ - endEnemyObj.transform.localPosition.z);
           // When the left-end enemy is not a lesser enemy, the wave's support speed is used as it
           // is; otherwise the base speed plus the skill bonus is scaled by the bullet-time rate.
-          num2 = ((this.EnemyMg.LeftEndCtrl as DRLesserEnemyCtrl) == null) ? (nowWaveData as DRData.DRDataWaveLegion).SupportSpeedVertical : ((nowWaveData.SpeedVertical + this.SpeedUpSkillAddValue) * this.SpeedRateByBulletTime);
+          moveSpeed = ((this.EnemyMg.LeftEndCtrl as DRLesserEnemyCtrl) == null) ? (nowWaveData as DRData.DRDataWaveLegion).SupportSpeedVertical : ((nowWaveData.SpeedVertical + this.SpeedUpSkillAddValue) * this.SpeedRateByBulletTime);
           this.SetTargetZ = true;
         }
         else
@@ -219,8 +219,8 @@ public class DREnemyWaveMoveCtrl : MonoBehaviour
           endEnemyObj = downEndCtrl2.gameObject;
           // Backward is the mirror of forward: one unit toward positive Z from the down-end enemy.
           downEndCtrl2.WaveAdvMoveTargetZ = ((!this.SetTargetZ) ? (endEnemyObj.transform.localPosition.z + 1f) : downEndCtrl2.WaveAdvMoveTargetZ);
-          zero = new Vector3(0f, 0f, downEndCtrl2.WaveAdvMoveTargetZ - endEnemyObj.transform.localPosition.z);
-          num2 = ((this.EnemyMg.LeftEndCtrl as DRLesserEnemyCtrl) == null) ? (nowWaveData as DRData.DRDataWaveLegion).SupportSpeedVertical : ((nowWaveData.SpeedVertical + this.SpeedUpSkillAddValue) * this.SpeedRateByBulletTime);
+          moveOffset = new Vector3(0f, 0f, downEndCtrl2.WaveAdvMoveTargetZ - endEnemyObj.transform.localPosition.z);
+          moveSpeed = ((this.EnemyMg.LeftEndCtrl as DRLesserEnemyCtrl) == null) ? (nowWaveData as DRData.DRDataWaveLegion).SupportSpeedVertical : ((nowWaveData.SpeedVertical + this.SpeedUpSkillAddValue) * this.SpeedRateByBulletTime);
           this.SetTargetZ = true;
         }
       }
@@ -230,53 +230,53 @@ public class DREnemyWaveMoveCtrl : MonoBehaviour
         // The right edge is x = 5.3 pulled in by (scale width - 0.5); for a scale width of 1.5 the
         // right-end enemy aims for x = 4.3.
         float value = 5.3f;
-        Vector2 vector = DRUtility.SizeToScaleVector2(this.EnemyMg.RightEndCtrl.EnemyUnitData.Size);
-        num = value - (vector.x - 0.5f);
-        zero = new Vector3(num - endEnemyObj.transform.localPosition.x, 0f, 0f);
-        num2 = ((this.EnemyMg.LeftEndCtrl as DRLesserEnemyCtrl) == null) ? (nowWaveData as DRData.DRDataWaveLegion).SupportSpeedHorizontal : ((nowWaveData.SpeedHorizontal + this.SpeedUpSkillAddValue) * this.SpeedRateByBulletTime);
+        Vector2 scale = DRUtility.SizeToScaleVector2(this.EnemyMg.RightEndCtrl.EnemyUnitData.Size);
+        targetX = value - (scale.x - 0.5f);
+        moveOffset = new Vector3(targetX - endEnemyObj.transform.localPosition.x, 0f, 0f);
+        moveSpeed = ((this.EnemyMg.LeftEndCtrl as DRLesserEnemyCtrl) == null) ? (nowWaveData as DRData.DRDataWaveLegion).SupportSpeedHorizontal : ((nowWaveData.SpeedHorizontal + this.SpeedUpSkillAddValue) * this.SpeedRateByBulletTime);
       }
     }
     else
     {
       endEnemyObj = this.EnemyMg.LeftEndCtrl.gameObject;
       float value = -5.3f;
-      Vector2 vector = DRUtility.SizeToScaleVector2(this.EnemyMg.LeftEndCtrl.EnemyUnitData.Size);
+      Vector2 scale = DRUtility.SizeToScaleVector2(this.EnemyMg.LeftEndCtrl.EnemyUnitData.Size);
       // The left edge mirrors the right one; for a scale width of 1.5 the left-end enemy aims for
       // x = -4.3.
-      num = value + (vector.x - 0.5f);
-      zero = new Vector3(num - endEnemyObj.transform.localPosition.x, 0f, 0f);
-      num2 = ((this.EnemyMg.LeftEndCtrl as DRLesserEnemyCtrl) == null) ? (nowWaveData as DRData.DRDataWaveLegion).SupportSpeedHorizontal : ((nowWaveData.SpeedHorizontal + this.SpeedUpSkillAddValue) * this.SpeedRateByBulletTime);
+      targetX = value + (scale.x - 0.5f);
+      moveOffset = new Vector3(targetX - endEnemyObj.transform.localPosition.x, 0f, 0f);
+      moveSpeed = ((this.EnemyMg.LeftEndCtrl as DRLesserEnemyCtrl) == null) ? (nowWaveData as DRData.DRDataWaveLegion).SupportSpeedHorizontal : ((nowWaveData.SpeedHorizontal + this.SpeedUpSkillAddValue) * this.SpeedRateByBulletTime);
     }
 		// Only the first enemy given an order gets the arrival callback, so a single arrival ends
 		// the step for the whole wave.
-		bool flag = true;
-		foreach (DREnemyManager.EnemyCtrlInfo current in waveInfo.AppearedLesserInfos)
+		bool isFirstOrder = true;
+		foreach (DREnemyManager.EnemyCtrlInfo info in waveInfo.AppearedLesserInfos)
 		{
-			if (!current.Ctrl.IsDying)
+			if (!info.Ctrl.IsDying)
 			{
-				Vector3 localPosition = current.Ctrl.MyTransform.localPosition;
-				Vector3 targetPosition = localPosition + zero;
+				Vector3 localPosition = info.Ctrl.MyTransform.localPosition;
+				Vector3 targetPosition = localPosition + moveOffset;
 				// Each enemy keeps its own target Z, which the next forward or back step reuses.
-				current.Ctrl.WaveAdvMoveTargetZ = targetPosition.z;
-				DREnemyCmdWalk dREnemyCmdWalk = current.Ctrl.NowCmd as DREnemyCmdWalk;
-				if (dREnemyCmdWalk == null)
+				info.Ctrl.WaveAdvMoveTargetZ = targetPosition.z;
+				DREnemyCmdWalk walkCmd = info.Ctrl.NowCmd as DREnemyCmdWalk;
+				if (walkCmd == null)
 				{
-					dREnemyCmdWalk = (current.Ctrl.PushCmd(DRConstant.EnemyCmdType.Walk) as DREnemyCmdWalk);
+					walkCmd = (info.Ctrl.PushCmd(DRConstant.EnemyCmdType.Walk) as DREnemyCmdWalk);
 				}
-				if (flag)
+				if (isFirstOrder)
 				{
 					// Animation choice: fever wait gives 5; waiting for a skill or holding one
 					// gives 3, or 4 with a speed bonus; otherwise 2, or 7 with a speed bonus.
-					dREnemyCmdWalk.DoMovePosition(num2, localPosition, targetPosition, new Action(this.OnWaveMoveArrive), (DRConstant.AnimType)((!current.Ctrl.IsWhileFeverWait) ? ((!current.Ctrl.IsWaitSkill && !(current.Ctrl.UseSkill != null)) ? ((this.SpeedUpSkillAddValue <= 0f) ? 2 : 7) : ((0f >= this.SpeedUpSkillAddValue) ? 3 : 4)) : 5), true, false);
-					flag = false;
+					walkCmd.DoMovePosition(moveSpeed, localPosition, targetPosition, new Action(this.OnWaveMoveArrive), (DRConstant.AnimType)((!info.Ctrl.IsWhileFeverWait) ? ((!info.Ctrl.IsWaitSkill && !(info.Ctrl.UseSkill != null)) ? ((this.SpeedUpSkillAddValue <= 0f) ? 2 : 7) : ((0f >= this.SpeedUpSkillAddValue) ? 3 : 4)) : 5), true, false);
+					isFirstOrder = false;
 				}
 				else
 				{
-					dREnemyCmdWalk.DoMovePosition(num2, localPosition, targetPosition, null, (DRConstant.AnimType)((!current.Ctrl.IsWhileFeverWait) ? ((!current.Ctrl.IsWaitSkill && !(current.Ctrl.UseSkill != null)) ? ((this.SpeedUpSkillAddValue <= 0f) ? 2 : 7) : ((0f >= this.SpeedUpSkillAddValue) ? 3 : 4)) : 5), true, false);
+					walkCmd.DoMovePosition(moveSpeed, localPosition, targetPosition, null, (DRConstant.AnimType)((!info.Ctrl.IsWhileFeverWait) ? ((!info.Ctrl.IsWaitSkill && !(info.Ctrl.UseSkill != null)) ? ((this.SpeedUpSkillAddValue <= 0f) ? 2 : 7) : ((0f >= this.SpeedUpSkillAddValue) ? 3 : 4)) : 5), true, false);
 				}
 			}
 		}
-		// A lone support enemy moves only when no lesser enemy is left, and its speed is num2
+		// A lone support enemy moves only when no lesser enemy is left, and its speed is moveSpeed
 		// multiplied by its unit speed; Speed must have a value here.
 		if (waveInfo.AppearedLesserInfos.Count <= 0 && waveInfo.AppearedSupportInfo != null)
 		{
@@ -286,21 +286,21 @@ public class DREnemyWaveMoveCtrl : MonoBehaviour
 				return;
 			}
 			Vector3 localPosition2 = ctrl.MyTransform.localPosition;
-			Vector3 targetPosition2 = localPosition2 + zero;
+			Vector3 targetPosition2 = localPosition2 + moveOffset;
       ctrl.WaveAdvMoveTargetZ = targetPosition2.z;
-      DREnemyCmdWalk dREnemyCmdWalk2 = ctrl.NowCmd as DREnemyCmdWalk;
-      if (dREnemyCmdWalk2 == null)
+      DREnemyCmdWalk supportWalkCmd = ctrl.NowCmd as DREnemyCmdWalk;
+      if (supportWalkCmd == null)
       {
-        dREnemyCmdWalk2 = (ctrl.PushCmd(DRConstant.EnemyCmdType.Walk) as DREnemyCmdWalk);
+        supportWalkCmd = (ctrl.PushCmd(DRConstant.EnemyCmdType.Walk) as DREnemyCmdWalk);
       }
-			if (flag)
+			if (isFirstOrder)
         {
-          dREnemyCmdWalk2.DoMovePosition((num2 * ctrl.EnemyUnitData.Speed.Value + this.SpeedUpSkillAddValue) * this.SpeedRateByBulletTime, localPosition2, targetPosition2, new Action(this.OnWaveMoveArrive), (DRConstant.AnimType)((!ctrl.IsWhileFeverWait) ? ((!ctrl.IsWaitSkill) ? 7 : 3) : 5), false, false);
-          flag = false;
+          supportWalkCmd.DoMovePosition((moveSpeed * ctrl.EnemyUnitData.Speed.Value + this.SpeedUpSkillAddValue) * this.SpeedRateByBulletTime, localPosition2, targetPosition2, new Action(this.OnWaveMoveArrive), (DRConstant.AnimType)((!ctrl.IsWhileFeverWait) ? ((!ctrl.IsWaitSkill) ? 7 : 3) : 5), false, false);
+          isFirstOrder = false;
         }
         else
         {
-          dREnemyCmdWalk2.DoMovePosition((num2 * ctrl.EnemyUnitData.Speed.Value + this.SpeedUpSkillAddValue) * this.SpeedRateByBulletTime, localPosition2, targetPosition2, null, (DRConstant.AnimType)((!ctrl.IsWhileFeverWait) ? ((!ctrl.IsWaitSkill) ? 7 : 3) : 5), false, false);
+          supportWalkCmd.DoMovePosition((moveSpeed * ctrl.EnemyUnitData.Speed.Value + this.SpeedUpSkillAddValue) * this.SpeedRateByBulletTime, localPosition2, targetPosition2, null, (DRConstant.AnimType)((!ctrl.IsWhileFeverWait) ? ((!ctrl.IsWaitSkill) ? 7 : 3) : 5), false, false);
         }
     }
   }
@@ -524,10 +524,10 @@ public class DREnemyWaveMoveCtrl : MonoBehaviour
         DRPhaseManager.Inst.NowPhase == DRConstant.PhaseType.Active &&
         !DRPlayerManager.Inst.PauseActiveTime)
       {
-        bool flag = false;
+        bool reachedDeadline = false;
         // スプライトのZ方向はスプライトの当たり判定の中心点なので補正を入れる
-        flag = (owner.EnemyMg.DownEndCtrl.MyTransform.localPosition.z - DRUtility.SizeToScaleDeadlineY(owner.EnemyMg.DownEndCtrl.EnemyUnitData.Size)) <= (-6f);
-        if (flag)
+        reachedDeadline = (owner.EnemyMg.DownEndCtrl.MyTransform.localPosition.z - DRUtility.SizeToScaleDeadlineY(owner.EnemyMg.DownEndCtrl.EnemyUnitData.Size)) <= (-6f);
+        if (reachedDeadline)
         {
           owner.PhaseMg.OnReachedDeadline();
           owner.ArrivedTarget = false;
@@ -572,8 +572,8 @@ public class DREnemyWaveMoveCtrl : MonoBehaviour
         {
           // When the up-end enemy reaches Z 8 after adding its scaled height, the last row is sent
           // off screen by an Escape command.
-          bool flag = owner.EnemyMg.UpEndCtrl.MyTransform.localPosition.z + DRUtility.SizeToScaleVector2(owner.EnemyMg.UpEndCtrl.EnemyUnitData.Size).y >= 8f;
-          if (flag)
+          bool isOffScreen = owner.EnemyMg.UpEndCtrl.MyTransform.localPosition.z + DRUtility.SizeToScaleVector2(owner.EnemyMg.UpEndCtrl.EnemyUnitData.Size).y >= 8f;
+          if (isOffScreen)
           {
             // 一番後ろの列を削除
             DREnemyManager.EnemyWaveInfo waveInfo = owner.EnemyMg.WaveInfo;
@@ -591,8 +591,8 @@ public class DREnemyWaveMoveCtrl : MonoBehaviour
               // スキル選出を解除
               rowInfos[0].Ctrl.FinishEnemySkill(false);
               Vector3 localPosition = rowInfos[0].Ctrl.MyTransform.localPosition;
-              DREnemyCmdEscape dREnemyCmdEscape = (DREnemyCmdEscape)rowInfos[0].Ctrl.PushCmd(DRConstant.EnemyCmdType.Escape);
-              dREnemyCmdEscape.DoMovePosition(5f, localPosition, 15f, false);
+              DREnemyCmdEscape escapeCmd = (DREnemyCmdEscape)rowInfos[0].Ctrl.PushCmd(DRConstant.EnemyCmdType.Escape);
+              escapeCmd.DoMovePosition(5f, localPosition, 15f, false);
             }
           }
         }
@@ -619,15 +619,15 @@ public class DREnemyWaveMoveCtrl : MonoBehaviour
       base.Update(owner);
       // Moves every lesser enemy 12 units per second toward positive Z directly, with no walk
       // command, until the up-end enemy reaches 7.65.
-      float num = 12f * DRTime.deltaTime[1];
-      foreach (DREnemyManager.EnemyCtrlInfo current in owner.EnemyMg.WaveInfo.AppearedLesserInfos)
+      float moveZ = 12f * DRTime.deltaTime[1];
+      foreach (DREnemyManager.EnemyCtrlInfo info in owner.EnemyMg.WaveInfo.AppearedLesserInfos)
       {
-        Vector3 localPosition = current.Ctrl.MyTransform.localPosition;
-        localPosition.z += num;
-        current.Ctrl.MyTransform.localPosition = localPosition;
+        Vector3 localPosition = info.Ctrl.MyTransform.localPosition;
+        localPosition.z += moveZ;
+        info.Ctrl.MyTransform.localPosition = localPosition;
       }
-      bool flag = owner.EnemyMg.UpEndCtrl.MyTransform.localPosition.z >= 7.65f;
-      if (flag)
+      bool reachedStartLine = owner.EnemyMg.UpEndCtrl.MyTransform.localPosition.z >= 7.65f;
+      if (reachedStartLine)
       {
         DRUtility.RootBroadcastMessage("OnDeadlineReturnToStartlineEnemyFinished", SendMessageOptions.DontRequireReceiver);
         owner.StateMachine.ChangeState(owner.StateList[0]);
