@@ -267,12 +267,12 @@ public class DREnemyWaveMoveCtrl : MonoBehaviour
 				{
 					// Animation choice: fever wait gives 5; waiting for a skill or holding one
 					// gives 3, or 4 with a speed bonus; otherwise 2, or 7 with a speed bonus.
-					walkCmd.DoMovePosition(moveSpeed, localPosition, targetPosition, new Action(this.OnWaveMoveArrive), (DRConstant.AnimType)((!info.Ctrl.IsWhileFeverWait) ? ((!info.Ctrl.IsWaitSkill && !(info.Ctrl.UseSkill != null)) ? ((this.SpeedUpSkillAddValue <= 0f) ? 2 : 7) : ((0f >= this.SpeedUpSkillAddValue) ? 3 : 4)) : 5), true, false);
+					walkCmd.DoMovePosition(moveSpeed, localPosition, targetPosition, new Action(this.OnWaveMoveArrive), ((!info.Ctrl.IsWhileFeverWait) ? ((!info.Ctrl.IsWaitSkill && !(info.Ctrl.UseSkill != null)) ? ((this.SpeedUpSkillAddValue <= 0f) ? DRConstant.AnimType.Walk : DRConstant.AnimType.NextWaveMove) : ((0f >= this.SpeedUpSkillAddValue) ? DRConstant.AnimType.SkillWalk : DRConstant.AnimType.FeverWalk)) : DRConstant.AnimType.FeverSkillWalk), true, false);
 					isFirstOrder = false;
 				}
 				else
 				{
-					walkCmd.DoMovePosition(moveSpeed, localPosition, targetPosition, null, (DRConstant.AnimType)((!info.Ctrl.IsWhileFeverWait) ? ((!info.Ctrl.IsWaitSkill && !(info.Ctrl.UseSkill != null)) ? ((this.SpeedUpSkillAddValue <= 0f) ? 2 : 7) : ((0f >= this.SpeedUpSkillAddValue) ? 3 : 4)) : 5), true, false);
+					walkCmd.DoMovePosition(moveSpeed, localPosition, targetPosition, null, ((!info.Ctrl.IsWhileFeverWait) ? ((!info.Ctrl.IsWaitSkill && !(info.Ctrl.UseSkill != null)) ? ((this.SpeedUpSkillAddValue <= 0f) ? DRConstant.AnimType.Walk : DRConstant.AnimType.NextWaveMove) : ((0f >= this.SpeedUpSkillAddValue) ? DRConstant.AnimType.SkillWalk : DRConstant.AnimType.FeverWalk)) : DRConstant.AnimType.FeverSkillWalk), true, false);
 				}
 			}
 		}
@@ -295,12 +295,12 @@ public class DREnemyWaveMoveCtrl : MonoBehaviour
       }
 			if (isFirstOrder)
         {
-          supportWalkCmd.DoMovePosition((moveSpeed * ctrl.EnemyUnitData.Speed.Value + this.SpeedUpSkillAddValue) * this.SpeedRateByBulletTime, localPosition2, targetPosition2, new Action(this.OnWaveMoveArrive), (DRConstant.AnimType)((!ctrl.IsWhileFeverWait) ? ((!ctrl.IsWaitSkill) ? 7 : 3) : 5), false, false);
+          supportWalkCmd.DoMovePosition((moveSpeed * ctrl.EnemyUnitData.Speed.Value + this.SpeedUpSkillAddValue) * this.SpeedRateByBulletTime, localPosition2, targetPosition2, new Action(this.OnWaveMoveArrive), ((!ctrl.IsWhileFeverWait) ? ((!ctrl.IsWaitSkill) ? DRConstant.AnimType.NextWaveMove : DRConstant.AnimType.SkillWalk) : DRConstant.AnimType.FeverSkillWalk), false, false);
           isFirstOrder = false;
         }
         else
         {
-          supportWalkCmd.DoMovePosition((moveSpeed * ctrl.EnemyUnitData.Speed.Value + this.SpeedUpSkillAddValue) * this.SpeedRateByBulletTime, localPosition2, targetPosition2, null, (DRConstant.AnimType)((!ctrl.IsWhileFeverWait) ? ((!ctrl.IsWaitSkill) ? 7 : 3) : 5), false, false);
+          supportWalkCmd.DoMovePosition((moveSpeed * ctrl.EnemyUnitData.Speed.Value + this.SpeedUpSkillAddValue) * this.SpeedRateByBulletTime, localPosition2, targetPosition2, null, ((!ctrl.IsWhileFeverWait) ? ((!ctrl.IsWaitSkill) ? DRConstant.AnimType.NextWaveMove : DRConstant.AnimType.SkillWalk) : DRConstant.AnimType.FeverSkillWalk), false, false);
         }
     }
   }
