@@ -252,56 +252,56 @@ public class DREnemyCmdServantMove : DREnemyCmdBase
 	}
 
 	/// <summary>
-	/// Returns the start point for path num, with x mirrored when reversed; any num outside 1..12
+	/// Returns the start point for pathNumber, with x mirrored when reversed; any pathNumber outside 1..12
 	/// gives the origin.
 	/// </summary>
-	public static Vector3 GetFromPosition(int num, bool isReverse)
+	public static Vector3 GetFromPosition(int pathNumber, bool isReverse)
 	{
-		Vector3 zero = Vector3.zero;
-		switch (num)
+		Vector3 fromPosition = Vector3.zero;
+		switch (pathNumber)
 		{
 		case 1:
-			zero = ServantMovePos01;
+			fromPosition = ServantMovePos01;
 			break;
 		case 2:
-			zero = ServantMovePos02;
+			fromPosition = ServantMovePos02;
 			break;
 		case 3:
-			zero = ServantMovePos03;
+			fromPosition = ServantMovePos03;
 			break;
 		case 4:
-			zero = ServantMovePos04;
+			fromPosition = ServantMovePos04;
 			break;
 		case 5:
-			zero = ServantMovePos05;
+			fromPosition = ServantMovePos05;
 			break;
 		case 6:
-			zero = ServantMovePos06;
+			fromPosition = ServantMovePos06;
 			break;
 		case 7:
-			zero = ServantMovePos07;
+			fromPosition = ServantMovePos07;
 			break;
 		case 8:
-			zero = ServantMovePos08;
+			fromPosition = ServantMovePos08;
 			break;
 		case 9:
-			zero = ServantMovePos09;
+			fromPosition = ServantMovePos09;
 			break;
 		case 10:
-			zero = ServantMovePos10;
+			fromPosition = ServantMovePos10;
 			break;
 		case 11:
-			zero = ServantMovePos11;
+			fromPosition = ServantMovePos11;
 			break;
 		case 12:
-			zero = ServantMovePos12;
+			fromPosition = ServantMovePos12;
 			break;
 		}
 		if (isReverse)
 		{
-			zero.x = 0f - zero.x;
+			fromPosition.x = 0f - fromPosition.x;
 		}
-		return zero;
+		return fromPosition;
 	}
 
 	private void StartMoveStraight(Vector3 from, Vector3 to)
@@ -351,13 +351,13 @@ public class DREnemyCmdServantMove : DREnemyCmdBase
 	{
 		if (IsMove)
 		{
-			float num = MovedTime / SecendForReachTargetPos;
-			if (num >= 1f)
+			float progress = MovedTime / SecendForReachTargetPos;
+			if (progress >= 1f)
 			{
-				num = 1f;
+				progress = 1f;
 				IsMove = false;
 			}
-			EnemyPosition = Vector3.Lerp(From, To, num);
+			EnemyPosition = Vector3.Lerp(From, To, progress);
 		}
 	}
 
@@ -369,10 +369,10 @@ public class DREnemyCmdServantMove : DREnemyCmdBase
 		}
 		// Converts linear speed into angular step (arc length / radius), so circle moves travel at
 		// the same ground speed as straight moves. Radius must be non-zero.
-		float num = DRTime.deltaTime[1] * Speed / Radius;
+		float radianStep = DRTime.deltaTime[1] * Speed / Radius;
 		if (IsReverse)
 		{
-			Radian -= num;
+			Radian -= radianStep;
 			if (Radian <= StopRadian)
 			{
 				Radian = StopRadian;
@@ -381,7 +381,7 @@ public class DREnemyCmdServantMove : DREnemyCmdBase
 		}
 		else
 		{
-			Radian += num;
+			Radian += radianStep;
 			if (Radian >= StopRadian)
 			{
 				Radian = StopRadian;
@@ -415,9 +415,9 @@ public class DREnemyCmdServantMove : DREnemyCmdBase
 		}
 		// Applies only the change since the previous frame; for example with SlideValue 2, sin
 		// goes 0.5 then 1.0, moving 1 unit and then 1 unit more.
-		float num = Mathf.Sin(ActTime) * SlideValue - LastMove;
-		LastMove += num;
-		EnemyPosition += Vector3.forward * num;
+		float moveZ = Mathf.Sin(ActTime) * SlideValue - LastMove;
+		LastMove += moveZ;
+		EnemyPosition += Vector3.forward * moveZ;
 	}
 
 	protected void MoveType00()
@@ -659,9 +659,9 @@ public class DREnemyCmdServantMove : DREnemyCmdBase
 			// For the forward path the centre is at x -3 and the enemy sits on the +x side at
 			// Radian PI/2, so the radius is |x| + 3, for example 5.5 + 3 = 8.5.
 			Center = new Vector3(IsReverse ? 3f : (-3f), 0f, SlideValue + 3f);
-			float num5 = ((!(enemyPosition5.x < 0f)) ? enemyPosition5.x : (0f - enemyPosition5.x));
-			float num6 = ((!(Center.x < 0f)) ? Center.x : (0f - Center.x));
-			Radius = num5 + num6;
+			float enemyDistanceX = ((!(enemyPosition5.x < 0f)) ? enemyPosition5.x : (0f - enemyPosition5.x));
+			float centerDistanceX = ((!(Center.x < 0f)) ? Center.x : (0f - Center.x));
+			Radius = enemyDistanceX + centerDistanceX;
 			Radian = ((!IsReverse) ? (Mathf.PI / 2f) : (-Mathf.PI / 2f));
 			// 2.61799383 is 5PI/6: the arc sweeps from PI/2 to 5PI/6, a 60 degree turn.
 			StopRadian = ((!IsReverse) ? 2.61799383f : (-2.61799383f));
@@ -1117,17 +1117,17 @@ public class DREnemyCmdServantMove : DREnemyCmdBase
 	{
 		if (IsMove)
 		{
-			float num = MovedTime / SecendForReachTargetPos;
-			if (num >= 1f)
+			float progress = MovedTime / SecendForReachTargetPos;
+			if (progress >= 1f)
 			{
-				num = 1f;
+				progress = 1f;
 				IsMove = false;
 				EnemyCtrl.AnimCtrl.PlayAnim(AnimType, true);
 				NowAnimType = AnimType;
 				EnemyCtrl.Fire();
 				EnemyCtrl.IsCollision = true;
 			}
-			EnemyPosition = Vector3.Lerp(From, To, num);
+			EnemyPosition = Vector3.Lerp(From, To, progress);
 		}
 	}
 
@@ -1135,30 +1135,30 @@ public class DREnemyCmdServantMove : DREnemyCmdBase
 	{
 		if (IsMove)
 		{
-			float num = MovedTime * 2f;
-			if (num >= 1f)
+			float progress = MovedTime * 2f;
+			if (progress >= 1f)
 			{
-				num = 1f;
+				progress = 1f;
 				IsMove = false;
 				EnemyCtrl.AnimCtrl.PlayAnim(AnimType, true);
 				NowAnimType = AnimType;
 				// Fall appearance time is fixed at half a second (MovedTime * 2 reaches 1 at 0.5
 				// s), independent of Speed; the 10-unit drop set in StartMoveAppear is covered in
 				// that time whatever the speed.
-				GameObject gameObject = DRUtility.Instantiate(EnemyManager.ServantManager.ReffLandingSmokeEffectPf, DRBattleUtility.Inst.RefShotEffectTrans);
-				if (gameObject != null)
+				GameObject smokeObj = DRUtility.Instantiate(EnemyManager.ServantManager.ReffLandingSmokeEffectPf, DRBattleUtility.Inst.RefShotEffectTrans);
+				if (smokeObj != null)
 				{
-					gameObject.transform.position = EnemyTrans.position;
-					gameObject.AddComponent<DRTimeControlledEffect>().TimeGroup = DRTime.Group.EnemyUnit;
-					SysGame.Sound.PlaySE("SE_Btl_Servant_Fall", gameObject);
-					Object.Destroy(gameObject, 2f);
+					smokeObj.transform.position = EnemyTrans.position;
+					smokeObj.AddComponent<DRTimeControlledEffect>().TimeGroup = DRTime.Group.EnemyUnit;
+					SysGame.Sound.PlaySE("SE_Btl_Servant_Fall", smokeObj);
+					Object.Destroy(smokeObj, 2f);
 				}
 				EnemyCtrl.ShadowSyncPosition.IsFalling = false;
 				IsFalling = false;
 				EnemyCtrl.Fire();
 				EnemyCtrl.IsCollision = true;
 			}
-			EnemyPosition = Vector3.Lerp(From, To, num);
+			EnemyPosition = Vector3.Lerp(From, To, progress);
 		}
 	}
 
