@@ -109,7 +109,7 @@ public class DREnemyWaveMoveCtrl : MonoBehaviour
     this.InitializeStateMachine();
     // StateList[0] is Idle, so the wave waits there until StartMove or StartStartLineState is
     // called.
-    this.StateMachine.ChangeState(this.StateList[0]);
+    this.StateMachine.ChangeState(this.StateList[(int)DRConstant.EnemyWaveMoveState.Idle]);
   }
 
   private void Update()
@@ -146,7 +146,7 @@ public class DREnemyWaveMoveCtrl : MonoBehaviour
     this.ArrivedTarget = false;
     this.SetTargetZ = false;
     this.IsRareEnemyMove = false;
-    this.StateMachine.ChangeState(this.StateList[0]);
+    this.StateMachine.ChangeState(this.StateList[(int)DRConstant.EnemyWaveMoveState.Idle]);
   }
 
   public void StartMove()
@@ -323,7 +323,7 @@ public class DREnemyWaveMoveCtrl : MonoBehaviour
       }
       else
       {
-        StateMachine.ChangeState(StateList[6]);
+        StateMachine.ChangeState(StateList[(int)DRConstant.EnemyWaveMoveState.MoveRareEnemy]);
 				this.IsRareEnemyMove = true;
 			}
 
@@ -342,7 +342,7 @@ public class DREnemyWaveMoveCtrl : MonoBehaviour
   {
     if (!this.IsCanActiveMove)
     {
-      this.StateMachine.ChangeState(this.StateList[0]);
+      this.StateMachine.ChangeState(this.StateList[(int)DRConstant.EnemyWaveMoveState.Idle]);
     }
   }
 
@@ -438,7 +438,7 @@ public class DREnemyWaveMoveCtrl : MonoBehaviour
       // wins.
       if (owner.IsCanStartLineState)
       {
-        owner.StateMachine.ChangeState(owner.StateList[5]);
+        owner.StateMachine.ChangeState(owner.StateList[(int)DRConstant.EnemyWaveMoveState.MoveStartLine]);
       }
     }
   }
@@ -465,11 +465,11 @@ public class DREnemyWaveMoveCtrl : MonoBehaviour
         owner.ArrivedTarget = false;
         if (owner.PhaseMg.NowWaveData.Type == DRData.EWaveType.BonusSweep)
         {
-          owner.StateMachine.ChangeState(owner.StateList[4]);
+          owner.StateMachine.ChangeState(owner.StateList[(int)DRConstant.EnemyWaveMoveState.MoveBack]);
         }
         else
         {
-          owner.StateMachine.ChangeState(owner.StateList[3]);
+          owner.StateMachine.ChangeState(owner.StateList[(int)DRConstant.EnemyWaveMoveState.MoveAdv]);
         }
       }
       owner.ChangeToIdleState();
@@ -496,11 +496,11 @@ public class DREnemyWaveMoveCtrl : MonoBehaviour
         owner.ArrivedTarget = false;
         if (owner.PhaseMg.NowWaveData.Type == DRData.EWaveType.BonusSweep)
         {
-          owner.StateMachine.ChangeState(owner.StateList[4]);
+          owner.StateMachine.ChangeState(owner.StateList[(int)DRConstant.EnemyWaveMoveState.MoveBack]);
         }
         else
         {
-          owner.StateMachine.ChangeState(owner.StateList[3]);
+          owner.StateMachine.ChangeState(owner.StateList[(int)DRConstant.EnemyWaveMoveState.MoveAdv]);
         }
       }
       owner.ChangeToIdleState();
@@ -534,7 +534,7 @@ public class DREnemyWaveMoveCtrl : MonoBehaviour
           owner.SetTargetZ = false;
           owner.FinishMove();
           owner.NowOdrState = owner.NextLROdrState;
-          owner.StateMachine.ChangeState(owner.StateList[0]);
+          owner.StateMachine.ChangeState(owner.StateList[(int)DRConstant.EnemyWaveMoveState.Idle]);
           return;
         }
       }
@@ -630,7 +630,7 @@ public class DREnemyWaveMoveCtrl : MonoBehaviour
       if (reachedStartLine)
       {
         DRUtility.RootBroadcastMessage("OnDeadlineReturnToStartlineEnemyFinished", SendMessageOptions.DontRequireReceiver);
-        owner.StateMachine.ChangeState(owner.StateList[0]);
+        owner.StateMachine.ChangeState(owner.StateList[(int)DRConstant.EnemyWaveMoveState.Idle]);
       }
     }
 
