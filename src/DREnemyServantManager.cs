@@ -499,7 +499,7 @@ public class DREnemyServantManager : MonoBehaviour {
 		if(this.ServantData.IsMoleBehavior) {
 			// Mole summons wait 0.5 s, the same as WarningEffectDestroyTimeForSkillServant, before
 			// the effect appears.
-			warningEffectDestroyTime = 0.5f;
+			warningEffectDestroyTime = WarningEffectDestroyTimeForSkillServant;
 		} else {
 			warningEffectDestroyTime = WarningEffectDestroyTime;
 		}
@@ -529,7 +529,7 @@ public class DREnemyServantManager : MonoBehaviour {
 		float warningEffectDestroyTime = 0.0f;
 
 		if(this.ServantData.IsMoleBehavior) {
-			warningEffectDestroyTime = 0.5f;
+			warningEffectDestroyTime = WarningEffectDestroyTimeForSkillServant;
 		} else {
 			warningEffectDestroyTime = WarningEffectDestroyTime;
 		}
