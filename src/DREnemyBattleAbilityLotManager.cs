@@ -72,7 +72,7 @@ public class DREnemyBattleAbilityLotManager {
 		}
 
 		// Entries with priority above 10000 are never picked.
-		int pri = (int)10000;
+		int pri = 10000;
 		var choiceLots = new List<BattleAbilityLot>();
 		for (int i = 0; i < AbilityLotList.Count; i++)
 		{
