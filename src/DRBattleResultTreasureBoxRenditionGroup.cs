@@ -194,11 +194,11 @@ public class DRBattleResultTreasureBoxRenditionGroup : MonoBehaviour
         // Assumes GotTreasureRewards has at least one entry; an empty list throws here.
         if ( BattleResultManager.GetNowQuestResultData().GotTreasureRewards[0].Type == DRData.ERewardType.Item )
         {
-            DRData.DRRewardItem dRRewardItem = BattleResultManager.GetNowQuestResultData().GotTreasureRewards[0] as DRData.DRRewardItem;
+            DRData.DRRewardItem rewardItem = BattleResultManager.GetNowQuestResultData().GotTreasureRewards[0] as DRData.DRRewardItem;
 
-            if (dRRewardItem.Item.Type == DRData.EItemType.Gold)
+            if (rewardItem.Item.Type == DRData.EItemType.Gold)
             {
-                RefPopGoldEffectLabel.text = string.Format( Localization.Get( "Result_TreasureBox_Gold_Pop" ), dRRewardItem.Amount.ToString() );                
+                RefPopGoldEffectLabel.text = string.Format( Localization.Get( "Result_TreasureBox_Gold_Pop" ), rewardItem.Amount.ToString() );                
              
                 RefPopGoldEffectTweenPosition.ResetToBeginning();
                 RefPopGoldEffectTweenPosition.Play(true);

@@ -264,24 +264,24 @@ public class DRDeadlinePhaseCtrl : DRPhaseCtrlBase
 
             // 一番高い数値を覚えておく
             int change = 0;
-            float num = 0;
+            float max_num = 0;
             // Strict comparisons mean that on a tie the earlier role (balanced, then speed) stays
             // the largest.
-            if (num < a_num)
+            if (max_num < a_num)
             {
-                num = a_num;
+                max_num = a_num;
                 change = 0;
             }
 
-            if (num < b_num)
+            if (max_num < b_num)
             {
-                num = b_num;
+                max_num = b_num;
                 change = 1;
             }
 
-            if (num < c_num)
+            if (max_num < c_num)
             {
-                num = c_num;
+                max_num = c_num;
                 change = 2;
             }
 

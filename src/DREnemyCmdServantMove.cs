@@ -471,8 +471,8 @@ public class DREnemyCmdServantMove : DREnemyCmdBase
 			// it on the controller stack.
 			EnemyCtrl.PopCmd();
 			Vector3 localPosition = EnemyCtrl.MyTransform.localPosition;
-			DREnemyCmdEscape dREnemyCmdEscape = (DREnemyCmdEscape)EnemyCtrl.PushCmd(DRConstant.EnemyCmdType.Escape);
-			dREnemyCmdEscape.DoMovePosition(5f, localPosition, 16f, false);
+			DREnemyCmdEscape escapeCmd = (DREnemyCmdEscape)EnemyCtrl.PushCmd(DRConstant.EnemyCmdType.Escape);
+			escapeCmd.DoMovePosition(5f, localPosition, 16f, false);
 			break;
 		}
 		}

@@ -2221,20 +2221,20 @@ public class DREnemyManager : DRCharacterManager
 
 
 		// 全ウェーブを作成
-		for(int num=0; num<phase.UseWaveRouteData.WaveList.Count; num++)
+		for(int waveIndex=0; waveIndex<phase.UseWaveRouteData.WaveList.Count; waveIndex++)
 		{
 			DREnemyBattleInfo[] WaveEnemys = null;
 			// When resuming inside a helper wave, that wave is built from the helper formation
 			// instead of the normal one. The flag is consumed here.
-			if(DRBattleResumeManager.IsResumeHelperWave && num == DRBattleResumeManager.WaveData.NowTournament)  // ヘルパー復元
+			if(DRBattleResumeManager.IsResumeHelperWave && waveIndex == DRBattleResumeManager.WaveData.NowTournament)  // ヘルパー復元
 			{
-				DRDataWaveBasic basic = phase.UseWaveRouteData.WaveList[num] as DRDataWaveBasic;
+				DRDataWaveBasic basic = phase.UseWaveRouteData.WaveList[waveIndex] as DRDataWaveBasic;
 				WaveEnemys = basic.UseHelperWave.Formation.EnemyPositionBattleInfoArray;
 				DRBattleResumeManager.IsResumeHelperWave = false;
 			}
 			else
 			{
-				WaveEnemys = phase.UseWaveRouteData.WaveList[num].Formation.EnemyPositionBattleInfoArray;
+				WaveEnemys = phase.UseWaveRouteData.WaveList[waveIndex].Formation.EnemyPositionBattleInfoArray;
 			}
 			
 			// 今回作ったウェーブ用の構造体
@@ -2272,7 +2272,7 @@ public class DREnemyManager : DRCharacterManager
 				// The saved depth is restored so a resumed enemy starts at the position it
 				// reached. After a game over, x is restored as well, and StartMoveFrom.x is set to
 				// match so the enemy does not walk sideways into place.
-				if(DRBattleResumeManager.IsResumeEnemyPosition && num == DRBattleResumeManager.WaveData.NowTournament)
+				if(DRBattleResumeManager.IsResumeEnemyPosition && waveIndex == DRBattleResumeManager.WaveData.NowTournament)
 				{
 					int index = DRBattleResumeManager.EnemyData.GetIndex(Ctrl.MyNumber);
 					if(index >= 0)
@@ -2302,7 +2302,7 @@ public class DREnemyManager : DRCharacterManager
 				}
 			}
 			
-			List<DREnemyBattleInfo> SupportEnemys = phase.UseWaveRouteData.WaveList[num].Formation.SupportBattleInfoList;
+			List<DREnemyBattleInfo> SupportEnemys = phase.UseWaveRouteData.WaveList[waveIndex].Formation.SupportBattleInfoList;
 			if(SupportEnemys != null && 0 < SupportEnemys.Count)
 			{
 				foreach(DREnemyBattleInfo SupportEnemy in SupportEnemys)
