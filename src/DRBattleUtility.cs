@@ -433,15 +433,13 @@ public class DRBattleUtility : MonoBehaviour
 		// A negative Index passes this check and GetChild will throw; only indices past the end
 		// return null.
 		if(RefShotParentTrans.childCount <= Index)	return null;
-		var tr = RefShotParentTrans.GetChild(Index);
-		return tr;
+		return RefShotParentTrans.GetChild(Index);
 	}
 
 	public Transform	GetItemTransform(int	Index)
 	{
 		if(RefRootItemParentTrans.childCount <= Index)	return null;
-		var tr = RefRootItemParentTrans.GetChild(Index);
-		return tr;
+		return RefRootItemParentTrans.GetChild(Index);
 	}
 	
 	public Transform	GetItemTransformbyType(DRConstant.ItemType	Type)
