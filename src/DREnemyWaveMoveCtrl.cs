@@ -215,11 +215,11 @@ public class DREnemyWaveMoveCtrl : MonoBehaviour
         }
         else
         {
-          DREnemyCtrlBase downEndCtrl2 = this.EnemyMg.DownEndCtrl;
-          endEnemyObj = downEndCtrl2.gameObject;
+          DREnemyCtrlBase downEndCtrl = this.EnemyMg.DownEndCtrl;
+          endEnemyObj = downEndCtrl.gameObject;
           // Backward is the mirror of forward: one unit toward positive Z from the down-end enemy.
-          downEndCtrl2.WaveAdvMoveTargetZ = ((!this.SetTargetZ) ? (endEnemyObj.transform.localPosition.z + 1f) : downEndCtrl2.WaveAdvMoveTargetZ);
-          moveOffset = new Vector3(0f, 0f, downEndCtrl2.WaveAdvMoveTargetZ - endEnemyObj.transform.localPosition.z);
+          downEndCtrl.WaveAdvMoveTargetZ = ((!this.SetTargetZ) ? (endEnemyObj.transform.localPosition.z + 1f) : downEndCtrl.WaveAdvMoveTargetZ);
+          moveOffset = new Vector3(0f, 0f, downEndCtrl.WaveAdvMoveTargetZ - endEnemyObj.transform.localPosition.z);
           moveSpeed = ((this.EnemyMg.LeftEndCtrl as DRLesserEnemyCtrl) == null) ? (nowWaveData as DRData.DRDataWaveLegion).SupportSpeedVertical : ((nowWaveData.SpeedVertical + this.SpeedUpSkillAddValue) * this.SpeedRateByBulletTime);
           this.SetTargetZ = true;
         }
@@ -285,9 +285,9 @@ public class DREnemyWaveMoveCtrl : MonoBehaviour
 			{
 				return;
 			}
-			Vector3 localPosition2 = ctrl.MyTransform.localPosition;
-			Vector3 targetPosition2 = localPosition2 + moveOffset;
-      ctrl.WaveAdvMoveTargetZ = targetPosition2.z;
+			Vector3 localPosition = ctrl.MyTransform.localPosition;
+			Vector3 targetPosition = localPosition + moveOffset;
+      ctrl.WaveAdvMoveTargetZ = targetPosition.z;
       DREnemyCmdWalk supportWalkCmd = ctrl.NowCmd as DREnemyCmdWalk;
       if (supportWalkCmd == null)
       {
@@ -295,12 +295,12 @@ public class DREnemyWaveMoveCtrl : MonoBehaviour
       }
 			if (isFirstOrder)
         {
-          supportWalkCmd.DoMovePosition((moveSpeed * ctrl.EnemyUnitData.Speed.Value + this.SpeedUpSkillAddValue) * this.SpeedRateByBulletTime, localPosition2, targetPosition2, new Action(this.OnWaveMoveArrive), ((!ctrl.IsWhileFeverWait) ? ((!ctrl.IsWaitSkill) ? DRConstant.AnimType.NextWaveMove : DRConstant.AnimType.SkillWalk) : DRConstant.AnimType.FeverSkillWalk), false, false);
+          supportWalkCmd.DoMovePosition((moveSpeed * ctrl.EnemyUnitData.Speed.Value + this.SpeedUpSkillAddValue) * this.SpeedRateByBulletTime, localPosition, targetPosition, new Action(this.OnWaveMoveArrive), ((!ctrl.IsWhileFeverWait) ? ((!ctrl.IsWaitSkill) ? DRConstant.AnimType.NextWaveMove : DRConstant.AnimType.SkillWalk) : DRConstant.AnimType.FeverSkillWalk), false, false);
           isFirstOrder = false;
         }
         else
         {
-          supportWalkCmd.DoMovePosition((moveSpeed * ctrl.EnemyUnitData.Speed.Value + this.SpeedUpSkillAddValue) * this.SpeedRateByBulletTime, localPosition2, targetPosition2, null, ((!ctrl.IsWhileFeverWait) ? ((!ctrl.IsWaitSkill) ? DRConstant.AnimType.NextWaveMove : DRConstant.AnimType.SkillWalk) : DRConstant.AnimType.FeverSkillWalk), false, false);
+          supportWalkCmd.DoMovePosition((moveSpeed * ctrl.EnemyUnitData.Speed.Value + this.SpeedUpSkillAddValue) * this.SpeedRateByBulletTime, localPosition, targetPosition, null, ((!ctrl.IsWhileFeverWait) ? ((!ctrl.IsWaitSkill) ? DRConstant.AnimType.NextWaveMove : DRConstant.AnimType.SkillWalk) : DRConstant.AnimType.FeverSkillWalk), false, false);
         }
     }
   }
