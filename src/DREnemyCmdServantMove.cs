@@ -496,27 +496,27 @@ public class DREnemyCmdServantMove : DREnemyCmdBase
 			break;
 		case 0:
 		{
-			Vector3 fromPosition5 = GetFromPosition(1, IsReverse);
-			fromPosition5 += Vector3.forward * SlideValue;
-			Vector3 to5 = fromPosition5;
-			to5.z = 0.5f + SlideValue;
-			StartMoveStraight(fromPosition5, to5);
+			Vector3 fromPosition = GetFromPosition(1, IsReverse);
+			fromPosition += Vector3.forward * SlideValue;
+			Vector3 to = fromPosition;
+			to.z = 0.5f + SlideValue;
+			StartMoveStraight(fromPosition, to);
 			break;
 		}
 		case 1:
 		{
-			Vector3 enemyPosition5 = EnemyPosition;
-			Vector3 to4 = enemyPosition5;
-			to4.x = ((!IsReverse) ? (-5.5f) : 5.5f);
-			StartMoveStraight(enemyPosition5, to4);
+			Vector3 enemyPosition = EnemyPosition;
+			Vector3 to = enemyPosition;
+			to.x = ((!IsReverse) ? (-5.5f) : 5.5f);
+			StartMoveStraight(enemyPosition, to);
 			break;
 		}
 		case 2:
 		{
-			Vector3 enemyPosition4 = EnemyPosition;
-			Vector3 to3 = enemyPosition4;
-			to3.z = 15f + SlideValue;
-			StartMoveStraight(enemyPosition4, to3);
+			Vector3 enemyPosition = EnemyPosition;
+			Vector3 to = enemyPosition;
+			to.z = 15f + SlideValue;
+			StartMoveStraight(enemyPosition, to);
 			break;
 		}
 		case 3:
@@ -543,43 +543,43 @@ public class DREnemyCmdServantMove : DREnemyCmdBase
 			break;
 		case 0:
 		{
-			Vector3 fromPosition4 = GetFromPosition(2, IsReverse);
-			fromPosition4 += Vector3.forward * SlideValue;
-			Vector3 to5 = fromPosition4;
-			to5.z = 8.5f + SlideValue;
-			StartMoveStraight(fromPosition4, to5);
+			Vector3 fromPosition = GetFromPosition(2, IsReverse);
+			fromPosition += Vector3.forward * SlideValue;
+			Vector3 to = fromPosition;
+			to.z = 8.5f + SlideValue;
+			StartMoveStraight(fromPosition, to);
 			break;
 		}
 		case 1:
 		{
-			Vector3 enemyPosition5 = EnemyPosition;
-			Vector3 to4 = enemyPosition5;
-			to4.x = 0f;
-			StartMoveStraight(enemyPosition5, to4);
+			Vector3 enemyPosition = EnemyPosition;
+			Vector3 to = enemyPosition;
+			to.x = 0f;
+			StartMoveStraight(enemyPosition, to);
 			break;
 		}
 		case 2:
 		{
-			Vector3 enemyPosition4 = EnemyPosition;
-			Vector3 to3 = enemyPosition4;
-			to3.z = -4f + SlideValue;
-			StartMoveStraight(enemyPosition4, to3);
+			Vector3 enemyPosition = EnemyPosition;
+			Vector3 to = enemyPosition;
+			to.z = -4f + SlideValue;
+			StartMoveStraight(enemyPosition, to);
 			break;
 		}
 		case 3:
 		{
-			Vector3 enemyPosition3 = EnemyPosition;
-			Vector3 to2 = enemyPosition3;
-			to2.x = ((!IsReverse) ? (-5.5f) : 5.5f);
-			StartMoveStraight(enemyPosition3, to2);
+			Vector3 enemyPosition = EnemyPosition;
+			Vector3 to = enemyPosition;
+			to.x = ((!IsReverse) ? (-5.5f) : 5.5f);
+			StartMoveStraight(enemyPosition, to);
 			break;
 		}
 		case 4:
 		{
-			Vector3 enemyPosition2 = EnemyPosition;
-			Vector3 to = enemyPosition2;
+			Vector3 enemyPosition = EnemyPosition;
+			Vector3 to = enemyPosition;
 			to.z = 15f + SlideValue;
-			StartMoveStraight(enemyPosition2, to);
+			StartMoveStraight(enemyPosition, to);
 			break;
 		}
 		case 5:
@@ -606,20 +606,20 @@ public class DREnemyCmdServantMove : DREnemyCmdBase
 			break;
 		case 0:
 		{
-			Vector3 fromPosition3 = GetFromPosition(3, IsReverse);
-			fromPosition3 += Vector3.forward * SlideValue;
-			Vector3 to4 = fromPosition3;
-			to4.z = -4f + SlideValue;
-			StartMoveStraight(fromPosition3, to4);
+			Vector3 fromPosition = GetFromPosition(3, IsReverse);
+			fromPosition += Vector3.forward * SlideValue;
+			Vector3 to = fromPosition;
+			to.z = -4f + SlideValue;
+			StartMoveStraight(fromPosition, to);
 			break;
 		}
 		case 1:
 		{
-			Vector3 enemyPosition3 = EnemyPosition;
-			Vector3 to3 = enemyPosition3;
-			to3.x = ((!IsReverse) ? (-6.5f) : 6.5f);
-			to3.z = 15f + SlideValue;
-			StartMoveStraight(enemyPosition3, to3);
+			Vector3 enemyPosition = EnemyPosition;
+			Vector3 to = enemyPosition;
+			to.x = ((!IsReverse) ? (-6.5f) : 6.5f);
+			to.z = 15f + SlideValue;
+			StartMoveStraight(enemyPosition, to);
 			break;
 		}
 		case 2:
@@ -646,20 +646,20 @@ public class DREnemyCmdServantMove : DREnemyCmdBase
 			break;
 		case 0:
 		{
-			Vector3 fromPosition6 = GetFromPosition(4, IsReverse);
-			fromPosition6 += Vector3.forward * SlideValue;
-			Vector3 to5 = fromPosition6;
-			to5.z = 3f + SlideValue;
-			StartMoveStraight(fromPosition6, to5);
+			Vector3 fromPosition = GetFromPosition(4, IsReverse);
+			fromPosition += Vector3.forward * SlideValue;
+			Vector3 to = fromPosition;
+			to.z = 3f + SlideValue;
+			StartMoveStraight(fromPosition, to);
 			break;
 		}
 		case 1:
 		{
-			Vector3 enemyPosition5 = EnemyPosition;
+			Vector3 enemyPosition = EnemyPosition;
 			// For the forward path the centre is at x -3 and the enemy sits on the +x side at
 			// Radian PI/2, so the radius is |x| + 3, for example 5.5 + 3 = 8.5.
 			Center = new Vector3(IsReverse ? 3f : (-3f), 0f, SlideValue + 3f);
-			float enemyDistanceX = ((!(enemyPosition5.x < 0f)) ? enemyPosition5.x : (0f - enemyPosition5.x));
+			float enemyDistanceX = ((!(enemyPosition.x < 0f)) ? enemyPosition.x : (0f - enemyPosition.x));
 			float centerDistanceX = ((!(Center.x < 0f)) ? Center.x : (0f - Center.x));
 			Radius = enemyDistanceX + centerDistanceX;
 			Radian = ((!IsReverse) ? (Mathf.PI / 2f) : (-Mathf.PI / 2f));
@@ -670,10 +670,10 @@ public class DREnemyCmdServantMove : DREnemyCmdBase
 		}
 		case 2:
 		{
-			Vector3 enemyPosition4 = EnemyPosition;
-			Vector3 to4 = enemyPosition4;
-			to4.x = 0f - enemyPosition4.x;
-			StartMoveStraight(enemyPosition4, to4);
+			Vector3 enemyPosition = EnemyPosition;
+			Vector3 to = enemyPosition;
+			to.x = 0f - enemyPosition.x;
+			StartMoveStraight(enemyPosition, to);
 			break;
 		}
 		case 3:
@@ -686,10 +686,10 @@ public class DREnemyCmdServantMove : DREnemyCmdBase
 			break;
 		case 4:
 		{
-			Vector3 enemyPosition3 = EnemyPosition;
-			Vector3 to3 = enemyPosition3;
-			to3.z = 15f + SlideValue;
-			StartMoveStraight(enemyPosition3, to3);
+			Vector3 enemyPosition = EnemyPosition;
+			Vector3 to = enemyPosition;
+			to.z = 15f + SlideValue;
+			StartMoveStraight(enemyPosition, to);
 			break;
 		}
 		case 5:
@@ -716,20 +716,20 @@ public class DREnemyCmdServantMove : DREnemyCmdBase
 			break;
 		case 0:
 		{
-			Vector3 fromPosition4 = GetFromPosition(5, IsReverse);
-			fromPosition4 += Vector3.forward * SlideValue;
-			Vector3 to5 = fromPosition4;
-			to5.z = 5.7f + SlideValue;
-			StartMoveStraight(fromPosition4, to5);
+			Vector3 fromPosition = GetFromPosition(5, IsReverse);
+			fromPosition += Vector3.forward * SlideValue;
+			Vector3 to = fromPosition;
+			to.z = 5.7f + SlideValue;
+			StartMoveStraight(fromPosition, to);
 			break;
 		}
 		case 1:
 		{
-			Vector3 enemyPosition4 = EnemyPosition;
+			Vector3 enemyPosition = EnemyPosition;
 			Center = new Vector3(0f, 0f, 1f + SlideValue);
 			Radius = 5f;
 			Vector2 a = new Vector2(0f, 1f) - Vector2.zero;
-			Vector2 normalized = (new Vector2(enemyPosition4.x, enemyPosition4.z) - new Vector2(Center.x, Center.z)).normalized;
+			Vector2 normalized = (new Vector2(enemyPosition.x, enemyPosition.z) - new Vector2(Center.x, Center.z)).normalized;
 			// Starting angle is the angle between +z and the direction from Center to the enemy;
 			// Acos only returns 0..PI, so the sign comes from IsReverse rather than from the
 			// geometry.
@@ -742,10 +742,10 @@ public class DREnemyCmdServantMove : DREnemyCmdBase
 		}
 		case 2:
 		{
-			Vector3 enemyPosition3 = EnemyPosition;
-			Vector3 to3 = enemyPosition3;
-			to3.z = 15f + SlideValue;
-			StartMoveStraight(enemyPosition3, to3);
+			Vector3 enemyPosition = EnemyPosition;
+			Vector3 to = enemyPosition;
+			to.z = 15f + SlideValue;
+			StartMoveStraight(enemyPosition, to);
 			break;
 		}
 		case 3:
@@ -772,21 +772,21 @@ public class DREnemyCmdServantMove : DREnemyCmdBase
 			break;
 		case 0:
 		{
-			Vector3 fromPosition3 = GetFromPosition(6, IsReverse);
-			fromPosition3 += Vector3.forward * SlideValue;
-			Vector3 to4 = fromPosition3;
-			to4.x = 0f;
-			to4.z = -2f + SlideValue;
-			StartMoveStraight(fromPosition3, to4);
+			Vector3 fromPosition = GetFromPosition(6, IsReverse);
+			fromPosition += Vector3.forward * SlideValue;
+			Vector3 to = fromPosition;
+			to.x = 0f;
+			to.z = -2f + SlideValue;
+			StartMoveStraight(fromPosition, to);
 			break;
 		}
 		case 1:
 		{
-			Vector3 enemyPosition3 = EnemyPosition;
-			Vector3 to3 = enemyPosition3;
-			to3.x = ((!IsReverse) ? (-6f) : 6f);
-			to3.z = 15f + SlideValue;
-			StartMoveStraight(enemyPosition3, to3);
+			Vector3 enemyPosition = EnemyPosition;
+			Vector3 to = enemyPosition;
+			to.x = ((!IsReverse) ? (-6f) : 6f);
+			to.z = 15f + SlideValue;
+			StartMoveStraight(enemyPosition, to);
 			break;
 		}
 		case 2:
@@ -813,20 +813,20 @@ public class DREnemyCmdServantMove : DREnemyCmdBase
 			break;
 		case 0:
 		{
-			Vector3 fromPosition5 = GetFromPosition(7, IsReverse);
-			fromPosition5 += Vector3.forward * SlideValue;
-			Vector3 to5 = fromPosition5;
-			to5.x = ((!IsReverse) ? (-5.5f) : 5.5f);
-			StartMoveStraight(fromPosition5, to5);
+			Vector3 fromPosition = GetFromPosition(7, IsReverse);
+			fromPosition += Vector3.forward * SlideValue;
+			Vector3 to = fromPosition;
+			to.x = ((!IsReverse) ? (-5.5f) : 5.5f);
+			StartMoveStraight(fromPosition, to);
 			break;
 		}
 		case 1:
 		{
-			Vector3 enemyPosition5 = EnemyPosition;
-			Vector3 to4 = enemyPosition5;
-			to4.x = ((!IsReverse) ? 2.5f : (-2.5f));
-			to4.z = 15f + SlideValue;
-			StartMoveStraight(enemyPosition5, to4);
+			Vector3 enemyPosition = EnemyPosition;
+			Vector3 to = enemyPosition;
+			to.x = ((!IsReverse) ? 2.5f : (-2.5f));
+			to.z = 15f + SlideValue;
+			StartMoveStraight(enemyPosition, to);
 			break;
 		}
 		case 2:
@@ -853,21 +853,21 @@ public class DREnemyCmdServantMove : DREnemyCmdBase
 			break;
 		case 0:
 		{
-			Vector3 fromPosition4 = GetFromPosition(8, IsReverse);
-			fromPosition4 += Vector3.forward * SlideValue;
-			Vector3 to5 = fromPosition4;
-			to5.x = 0f;
-			StartMoveStraight(fromPosition4, to5);
+			Vector3 fromPosition = GetFromPosition(8, IsReverse);
+			fromPosition += Vector3.forward * SlideValue;
+			Vector3 to = fromPosition;
+			to.x = 0f;
+			StartMoveStraight(fromPosition, to);
 			break;
 		}
 		case 1:
 		{
-			Vector3 enemyPosition3 = EnemyPosition;
+			Vector3 enemyPosition = EnemyPosition;
 			Center = new Vector3(0f, 0f, 1.5f + SlideValue);
 			// The enemy is directly behind Center (Radian PI), so the radius is the z gap; this
 			// assumes the enemy's z is below 1.5 + SlideValue, for example 1.5 - (-4) = 5.5 with
 			// no slide.
-			Radius = Center.z - enemyPosition3.z;
+			Radius = Center.z - enemyPosition.z;
 			Radian = ((!IsReverse) ? Mathf.PI : (-Mathf.PI));
 			StopRadian = ((!IsReverse) ? 4.712389f : (-4.712389f));
 			StartMoveCircle();
@@ -875,10 +875,10 @@ public class DREnemyCmdServantMove : DREnemyCmdBase
 		}
 		case 2:
 		{
-			Vector3 enemyPosition2 = EnemyPosition;
-			Vector3 to3 = enemyPosition2;
-			to3.z = 15f + SlideValue;
-			StartMoveStraight(enemyPosition2, to3);
+			Vector3 enemyPosition = EnemyPosition;
+			Vector3 to = enemyPosition;
+			to.z = 15f + SlideValue;
+			StartMoveStraight(enemyPosition, to);
 			break;
 		}
 		case 3:
@@ -905,59 +905,59 @@ public class DREnemyCmdServantMove : DREnemyCmdBase
 			break;
 		case 0:
 		{
-			Vector3 fromPosition7 = GetFromPosition(9, IsReverse);
-			fromPosition7 += Vector3.forward * SlideValue;
-			Vector3 to8 = fromPosition7;
-			to8.z = -3.5f + SlideValue;
-			StartMoveStraight(fromPosition7, to8);
+			Vector3 fromPosition = GetFromPosition(9, IsReverse);
+			fromPosition += Vector3.forward * SlideValue;
+			Vector3 to = fromPosition;
+			to.z = -3.5f + SlideValue;
+			StartMoveStraight(fromPosition, to);
 			break;
 		}
 		case 1:
 		{
-			Vector3 enemyPosition7 = EnemyPosition;
-			Vector3 to7 = enemyPosition7;
-			to7.x = ((!IsReverse) ? (-1f) : 1f);
-			StartMoveStraight(enemyPosition7, to7);
+			Vector3 enemyPosition = EnemyPosition;
+			Vector3 to = enemyPosition;
+			to.x = ((!IsReverse) ? (-1f) : 1f);
+			StartMoveStraight(enemyPosition, to);
 			break;
 		}
 		case 2:
 		{
-			Vector3 enemyPosition6 = EnemyPosition;
-			Vector3 to6 = enemyPosition6;
-			to6.z = 0.5f + SlideValue;
-			StartMoveStraight(enemyPosition6, to6);
+			Vector3 enemyPosition = EnemyPosition;
+			Vector3 to = enemyPosition;
+			to.z = 0.5f + SlideValue;
+			StartMoveStraight(enemyPosition, to);
 			break;
 		}
 		case 3:
 		{
-			Vector3 enemyPosition5 = EnemyPosition;
-			Vector3 to5 = enemyPosition5;
-			to5.x = ((!IsReverse) ? (-5.5f) : 5.5f);
-			StartMoveStraight(enemyPosition5, to5);
+			Vector3 enemyPosition = EnemyPosition;
+			Vector3 to = enemyPosition;
+			to.x = ((!IsReverse) ? (-5.5f) : 5.5f);
+			StartMoveStraight(enemyPosition, to);
 			break;
 		}
 		case 4:
 		{
-			Vector3 enemyPosition4 = EnemyPosition;
-			Vector3 to4 = enemyPosition4;
-			to4.z = 7.5f + SlideValue;
-			StartMoveStraight(enemyPosition4, to4);
+			Vector3 enemyPosition = EnemyPosition;
+			Vector3 to = enemyPosition;
+			to.z = 7.5f + SlideValue;
+			StartMoveStraight(enemyPosition, to);
 			break;
 		}
 		case 5:
 		{
-			Vector3 enemyPosition3 = EnemyPosition;
-			Vector3 to3 = enemyPosition3;
-			to3.x = ((!IsReverse) ? (-1f) : 1f);
-			StartMoveStraight(enemyPosition3, to3);
+			Vector3 enemyPosition = EnemyPosition;
+			Vector3 to = enemyPosition;
+			to.x = ((!IsReverse) ? (-1f) : 1f);
+			StartMoveStraight(enemyPosition, to);
 			break;
 		}
 		case 6:
 		{
-			Vector3 enemyPosition2 = EnemyPosition;
-			Vector3 to2 = enemyPosition2;
-			to2.z = 15f + SlideValue;
-			StartMoveStraight(enemyPosition2, to2);
+			Vector3 enemyPosition = EnemyPosition;
+			Vector3 to = enemyPosition;
+			to.z = 15f + SlideValue;
+			StartMoveStraight(enemyPosition, to);
 			break;
 		}
 		case 7:
@@ -1024,28 +1024,28 @@ public class DREnemyCmdServantMove : DREnemyCmdBase
 			break;
 		case 0:
 		{
-			Vector3 fromPosition3 = GetFromPosition(11, IsReverse);
-			fromPosition3 += Vector3.forward * SlideValue;
-			Vector3 to4 = fromPosition3;
-			to4.x = ((!IsReverse) ? (-5.5f) : 5.5f);
-			to4.z = 8.5f + SlideValue;
-			StartMoveStraight(fromPosition3, to4);
+			Vector3 fromPosition = GetFromPosition(11, IsReverse);
+			fromPosition += Vector3.forward * SlideValue;
+			Vector3 to = fromPosition;
+			to.x = ((!IsReverse) ? (-5.5f) : 5.5f);
+			to.z = 8.5f + SlideValue;
+			StartMoveStraight(fromPosition, to);
 			break;
 		}
 		case 1:
 		{
-			Vector3 enemyPosition3 = EnemyPosition;
-			Vector3 to3 = enemyPosition3;
-			to3.x = ((!IsReverse) ? 5.5f : (-5.5f));
-			StartMoveStraight(enemyPosition3, to3);
+			Vector3 enemyPosition = EnemyPosition;
+			Vector3 to = enemyPosition;
+			to.x = ((!IsReverse) ? 5.5f : (-5.5f));
+			StartMoveStraight(enemyPosition, to);
 			break;
 		}
 		case 2:
 		{
-			Vector3 enemyPosition2 = EnemyPosition;
-			Vector3 to2 = enemyPosition2;
-			to2.z = 15f + SlideValue;
-			StartMoveStraight(enemyPosition2, to2);
+			Vector3 enemyPosition = EnemyPosition;
+			Vector3 to = enemyPosition;
+			to.z = 15f + SlideValue;
+			StartMoveStraight(enemyPosition, to);
 			break;
 		}
 		case 3:
@@ -1072,39 +1072,39 @@ public class DREnemyCmdServantMove : DREnemyCmdBase
 			break;
 		case 0:
 		{
-			Vector3 fromPosition5 = GetFromPosition(12, IsReverse);
-			fromPosition5 += Vector3.forward * SlideValue;
-			Vector3 to5 = fromPosition5;
-			to5.x = ((!IsReverse) ? (-2f) : 2f);
-			to5.z = 8f + SlideValue;
-			StartMoveStraight(fromPosition5, to5);
+			Vector3 fromPosition = GetFromPosition(12, IsReverse);
+			fromPosition += Vector3.forward * SlideValue;
+			Vector3 to = fromPosition;
+			to.x = ((!IsReverse) ? (-2f) : 2f);
+			to.z = 8f + SlideValue;
+			StartMoveStraight(fromPosition, to);
 			break;
 		}
 		case 1:
 		{
-			Vector3 enemyPosition4 = EnemyPosition;
-			Vector3 to4 = enemyPosition4;
-			to4.x = ((!IsReverse) ? (-5.5f) : 5.5f);
-			to4.z = 1f + SlideValue;
-			StartMoveStraight(enemyPosition4, to4);
+			Vector3 enemyPosition = EnemyPosition;
+			Vector3 to = enemyPosition;
+			to.x = ((!IsReverse) ? (-5.5f) : 5.5f);
+			to.z = 1f + SlideValue;
+			StartMoveStraight(enemyPosition, to);
 			break;
 		}
 		case 2:
 		{
-			Vector3 enemyPosition3 = EnemyPosition;
-			Vector3 to3 = enemyPosition3;
-			to3.x = ((!IsReverse) ? (-3f) : 3f);
-			to3.z = -2f + SlideValue;
-			StartMoveStraight(enemyPosition3, to3);
+			Vector3 enemyPosition = EnemyPosition;
+			Vector3 to = enemyPosition;
+			to.x = ((!IsReverse) ? (-3f) : 3f);
+			to.z = -2f + SlideValue;
+			StartMoveStraight(enemyPosition, to);
 			break;
 		}
 		case 3:
 		{
-			Vector3 enemyPosition2 = EnemyPosition;
-			Vector3 to2 = enemyPosition2;
-			to2.x = ((!IsReverse) ? 6.5f : (-6.5f));
-			to2.z = 15f + SlideValue;
-			StartMoveStraight(enemyPosition2, to2);
+			Vector3 enemyPosition = EnemyPosition;
+			Vector3 to = enemyPosition;
+			to.x = ((!IsReverse) ? 6.5f : (-6.5f));
+			to.z = 15f + SlideValue;
+			StartMoveStraight(enemyPosition, to);
 			break;
 		}
 		case 4:
