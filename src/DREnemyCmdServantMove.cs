@@ -458,7 +458,7 @@ public class DREnemyCmdServantMove : DREnemyCmdBase
 		case 1:
 			// Skill state is cleared once the servant is not waiting on skill damage, or once it
 			// is beyond z 9.5 (EscapePosZ).
-			if (!EnemyCtrl.IsSkillWaitDmgVtx || EnemyCtrl.MyTransform.localPosition.z > 9.5f)
+			if (!EnemyCtrl.IsSkillWaitDmgVtx || EnemyCtrl.MyTransform.localPosition.z > EscapePosZ)
 			{
 				EnemyCtrl.StopFire();
 				EnemyCtrl.SkillReset();
