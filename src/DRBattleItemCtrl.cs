@@ -270,7 +270,7 @@ public class DRBattleItemCtrl : MonoBehaviour
 		{
 			// Counts down on DRTime.deltaTime[0] only while DRBattleUtility allows active timers,
 			// so the cooldown pauses whenever that flag is off.
-			CooldownDuration -= DRTime.deltaTime[ 0 ];
+			CooldownDuration -= DRTime.deltaTime[ (int)DRTime.Group.PlayerUnit ];
 			UpdateBattleItemCooldownDurationView();
 
 			// Fires once on the frame the value goes below zero. The next frame the guard sees

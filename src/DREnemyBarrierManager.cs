@@ -655,7 +655,7 @@ public class DREnemyBarrierManager : MonoBehaviour
             return;
 
         // Uses delta-time slot 1.
-        float time = DRTime.deltaTime[1];
+        float time = DRTime.deltaTime[(int)DRTime.Group.EnemyUnit];
 
         for (int i = 0; i < BarrierList.Count; i++)
         {

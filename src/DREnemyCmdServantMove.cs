@@ -143,7 +143,7 @@ public class DREnemyCmdServantMove : DREnemyCmdBase
 			{
 				return;
 			}
-			MovedTime += DRTime.deltaTime[1];
+			MovedTime += DRTime.deltaTime[(int)DRTime.Group.EnemyUnit];
 			MoveFunc();
 			if (IsEnd)
 			{
@@ -369,7 +369,7 @@ public class DREnemyCmdServantMove : DREnemyCmdBase
 		}
 		// Converts linear speed into angular step (arc length / radius), so circle moves travel at
 		// the same ground speed as straight moves. Radius must be non-zero.
-		float radianStep = DRTime.deltaTime[1] * Speed / Radius;
+		float radianStep = DRTime.deltaTime[(int)DRTime.Group.EnemyUnit] * Speed / Radius;
 		if (IsReverse)
 		{
 			Radian -= radianStep;
@@ -453,7 +453,7 @@ public class DREnemyCmdServantMove : DREnemyCmdBase
 				}
 				MoveState++;
 			}
-			NoneActionTime -= DRTime.deltaTime[1];
+			NoneActionTime -= DRTime.deltaTime[(int)DRTime.Group.EnemyUnit];
 			break;
 		case 1:
 			// Skill state is cleared once the servant is not waiting on skill damage, or once it

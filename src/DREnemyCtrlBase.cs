@@ -1232,7 +1232,7 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
 
         float slowDownRatio = SkillIconAnim.IsActiveTimerSlowDownMode() ? SkillIconAnim.GetTimerDeceleration() : 1f;
         // The countdown uses delta time slot 1 of DRTime.
-        SkillWaitTime -= DRTime.deltaTime[ 1 ] * slowDownRatio;
+        SkillWaitTime -= DRTime.deltaTime[ (int)DRTime.Group.EnemyUnit ] * slowDownRatio;
 
         if (SkillWaitTime <= 0f)
         {
@@ -1916,7 +1916,7 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
                 yield return null;
             }
 
-            float deltaTime = DRTime.deltaTime[1];
+            float deltaTime = DRTime.deltaTime[(int)DRTime.Group.EnemyUnit];
             NowDmgVtxColorScalar = AddCount ? NowDmgVtxColorScalar + 6f * deltaTime : NowDmgVtxColorScalar - 6f * deltaTime;
             NowDmgVtxColorScalar = Mathf.Clamp(NowDmgVtxColorScalar, 0.5f, 1f);
 
@@ -1969,7 +1969,7 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
 
             if( IsWhileDispDmgVtx == false )
             { 
-                float deltaTime = DRTime.deltaTime[ 1 ];
+                float deltaTime = DRTime.deltaTime[ (int)DRTime.Group.EnemyUnit ];
                 NowSkillWaitColorScalar = AddCount ? NowSkillWaitColorScalar + 6f * deltaTime : NowSkillWaitColorScalar - 6f * deltaTime;
                 NowSkillWaitColorScalar = Mathf.Clamp(NowSkillWaitColorScalar, 0.5f, 1f);
 

@@ -31,7 +31,7 @@ public class DREnemyDrainSpItem : MonoBehaviour
         if (DREnemyManager.Inst.IsUseStaticSkill)
             return;
 
-        float deltaTime = DRTime.deltaTime[1];
+        float deltaTime = DRTime.deltaTime[(int)DRTime.Group.EnemyUnit];
         if (deltaTime <= 0.0f)
             return;
 

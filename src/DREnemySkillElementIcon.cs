@@ -30,7 +30,7 @@ public class DREnemySkillElementIcon : MonoBehaviour
 		// 演出中は静止状態
 		if ( !DRPlayerManager.Inst.PauseActiveTime && DRPhaseManager.Inst.NowPhase == DRConstant.PhaseType.Active )
 		{
-			tweenTime -= DRTime.deltaTime[ 1 ];
+			tweenTime -= DRTime.deltaTime[ (int)DRTime.Group.EnemyUnit ];
 		}
 		
 		if ( tweenTime <= 0.0f )

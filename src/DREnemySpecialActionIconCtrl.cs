@@ -80,7 +80,7 @@ public class DREnemySpecialActionIconCtrl : MonoBehaviour
 	{
 		// A zero delta on timer 1 is taken as a pause; the icon freezes its tweens until the delta
 		// turns positive.
-		float timeScale = (float)DRTime.deltaTime[ 1 ];
+		float timeScale = (float)DRTime.deltaTime[ (int)DRTime.Group.EnemyUnit ];
 		if( IsActive == true )
 		{
 			if( timeScale <= 0.0f )

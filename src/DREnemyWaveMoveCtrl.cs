@@ -619,7 +619,7 @@ public class DREnemyWaveMoveCtrl : MonoBehaviour
       base.Update(owner);
       // Moves every lesser enemy 12 units per second toward positive Z directly, with no walk
       // command, until the up-end enemy reaches 7.65.
-      float moveZ = 12f * DRTime.deltaTime[1];
+      float moveZ = 12f * DRTime.deltaTime[(int)DRTime.Group.EnemyUnit];
       foreach (DREnemyManager.EnemyCtrlInfo info in owner.EnemyMg.WaveInfo.AppearedLesserInfos)
       {
         Vector3 localPosition = info.Ctrl.MyTransform.localPosition;

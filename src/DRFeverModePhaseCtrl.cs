@@ -449,7 +449,7 @@ public class DRFeverModePhaseCtrl : DRPhaseCtrlBase {
 		/// </summary>
 		/// <returns><c>true</c>, if fever time was calculationed, <c>false</c> otherwise.</returns>
 		bool CalculationFeverTime(DRFeverModePhaseCtrl owner) {
-			var delta	= DRTime.deltaTime[0];
+			var delta	= DRTime.deltaTime[(int)DRTime.Group.PlayerUnit];
 
 			// The gauge drains by delta/7 per frame, so a full gauge of 1.0 empties in 7 seconds
 			// of group-0 time; at 0.5 left it takes 3.5 seconds.
