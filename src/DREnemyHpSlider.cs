@@ -41,7 +41,7 @@ public class DREnemyHpSlider : MonoBehaviour
 		{
 			// DRTime.deltaTime[1] drives the countdown, so the bar only fades while that timer
 			// advances; with AlwaysDisp set the timer holds its value.
-			HpDisplayTimer -= (float)DRTime.deltaTime[ (int)DRTime.Group.EnemyUnit ];
+			HpDisplayTimer -= DRTime.deltaTime[ (int)DRTime.Group.EnemyUnit ];
 		} // if
 
 		// Once the timer runs out the object disables itself, so Update and LateUpdate stop until
