@@ -80,17 +80,17 @@ public class DREnemySpecialActionIconCtrl : MonoBehaviour
 	{
 		// A zero delta on timer 1 is taken as a pause; the icon freezes its tweens until the delta
 		// turns positive.
-		float timeScale = (float)DRTime.deltaTime[ (int)DRTime.Group.EnemyUnit ];
+		float enemyDeltaTime = DRTime.deltaTime[ (int)DRTime.Group.EnemyUnit ];
 		if( IsActive == true )
 		{
-			if( timeScale <= 0.0f )
+			if( enemyDeltaTime <= 0.0f )
 			{
 				ChangeActive( false );
 			}
 		}
 		else
 		{
-			if( 0.0f < timeScale )
+			if( 0.0f < enemyDeltaTime )
 			{
 				ChangeActive( true );
 			}
