@@ -728,12 +728,12 @@ public class DREnemyCmdServantMove : DREnemyCmdBase
 			Vector3 enemyPosition = EnemyPosition;
 			Center = new Vector3(0f, 0f, 1f + SlideValue);
 			Radius = 5f;
-			Vector2 a = new Vector2(0f, 1f) - Vector2.zero;
-			Vector2 normalized = (new Vector2(enemyPosition.x, enemyPosition.z) - new Vector2(Center.x, Center.z)).normalized;
+			Vector2 forward = new Vector2(0f, 1f) - Vector2.zero;
+			Vector2 enemyDirection = (new Vector2(enemyPosition.x, enemyPosition.z) - new Vector2(Center.x, Center.z)).normalized;
 			// Starting angle is the angle between +z and the direction from Center to the enemy;
 			// Acos only returns 0..PI, so the sign comes from IsReverse rather than from the
 			// geometry.
-			Radian = (IsReverse ? (0f - Mathf.Acos(Vector2.Dot(a, normalized))) : Mathf.Acos(Vector2.Dot(a, normalized)));
+			Radian = (IsReverse ? (0f - Mathf.Acos(Vector2.Dot(forward, enemyDirection))) : Mathf.Acos(Vector2.Dot(forward, enemyDirection)));
 			// Stops after one loop less the starting angle, so the enemy ends at angle 2PI,
 			// directly in front of the centre (x = 0).
 			StopRadian = (IsReverse ? (-Mathf.PI * 2f - Radian) : (Mathf.PI * 2f - Radian));
