@@ -235,9 +235,9 @@ public static class DRBattleResumeManager
 			this.EnemyDefenseDownData.Add(new EnemyDefenseDownResumeData(myNumber, baseTime, remainTime, ratio));
 		}
 		
-		public void SetEnemyCoopSkillResumeData(int parenyMyNumber, List<int> coopMemberMyNumber)
+		public void SetEnemyCoopSkillResumeData(int parentMyNumber, List<int> coopMemberMyNumber)
 		{
-			this.CoopParentMyNumber = parenyMyNumber;
+			this.CoopParentMyNumber = parentMyNumber;
 			// A null member list keeps the empty list from the constructor, so IsCoopMember never
 			// sees null.
 			if (coopMemberMyNumber != null)
