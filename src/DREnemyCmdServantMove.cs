@@ -139,7 +139,7 @@ public class DREnemyCmdServantMove : DREnemyCmdBase
 		{
 			// Path progress stops outside the active phase, during a player pause, or during skill
 			// time-stop; the deadline push above still runs in those cases.
-			if (DRPhaseManager.Inst.NowPhase != DRConstant.PhaseType.Active || DRPlayerManager.Inst.PauseActiveTime || EnemyManager.SkillTimeStopMode != 0)
+			if (DRPhaseManager.Inst.NowPhase != DRConstant.PhaseType.Active || DRPlayerManager.Inst.PauseActiveTime || EnemyManager.SkillTimeStopMode != DRConstant.EnemySkillTimeStopMode.None)
 			{
 				return;
 			}

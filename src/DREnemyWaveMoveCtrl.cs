@@ -181,7 +181,7 @@ public class DREnemyWaveMoveCtrl : MonoBehaviour
     {
       return;
     }
-    if (waveInfo.AppearedLesserInfos.Count <= 0 && waveInfo.AppearedSupportInfo != null && (waveInfo.AppearedSupportInfo.Ctrl as DRReinforcementEnemyCtrl).StateID == 1)
+    if (waveInfo.AppearedLesserInfos.Count <= 0 && waveInfo.AppearedSupportInfo != null && (waveInfo.AppearedSupportInfo.Ctrl as DRReinforcementEnemyCtrl).StateID == (int)DRConstant.ReinforcementEnemyState.Appear)
     {
       return;
     }
