@@ -56,9 +56,9 @@ public class DRBattleLoadIconCtrl : MonoBehaviour {
 	private void Update () {
         //  ゲージが目標地点まで収束するまでは
         //  ずっとその処理を行う
-        float v = RefGaugeSlider.value - GaugeTargetValue;
+        float diff = RefGaugeSlider.value - GaugeTargetValue;
         // Snaps once within 0.01 of the target so the gauge does not approach it forever.
-        if ( ((v < 0f)? -v : v) < 0.01f ) {
+        if ( ((diff < 0f)? -diff : diff) < 0.01f ) {
             RefGaugeSlider.value = GaugeTargetValue;
         } else {
             // Halves the remaining gap each frame: from 0.2 toward 0.8 the value goes 0.5, then
