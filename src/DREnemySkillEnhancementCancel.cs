@@ -62,7 +62,7 @@ public class DREnemySkillEnhancementCancel : DREnemySkillBase
 			}break;
 
 			//-------------------------------------- 終了
-			case 999:
+			case SkillEndState:
 			{
 				if ( ActTime >= WaitTime )
 				{

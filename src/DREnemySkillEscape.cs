@@ -118,7 +118,7 @@ public class DREnemySkillEscape : DREnemySkillBase
 
 			// End state: waits until the command at the head of the queue is neither an escape nor
 			// a call for helpers, then finishes.
-			case 999:
+			case SkillEndState:
 			{
 				if ( ( SkillUser.RefCmdList == null ) || ( SkillUser.RefCmdList.Count == 0 ) )
 				{

@@ -72,7 +72,7 @@ public class DREnemySkillRecover : DREnemySkillBase
                 break;
             // This case assumes SkillEndState equals 999. If they differ, the skill never finishes
             // through this path.
-            case 999:
+            case SkillEndState:
                 if (ActTime >= WaitTime)
                 {
                     Finish();

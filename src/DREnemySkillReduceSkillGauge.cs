@@ -60,7 +60,7 @@ public class DREnemySkillReduceSkillGauge : DREnemySkillBase
                     Take();
                 }
                 break;
-            case 999:
+            case SkillEndState:
                 if (ActTime >= WaitTime)
                 {
                     Finish();

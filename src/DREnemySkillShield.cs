@@ -61,7 +61,7 @@ public class DREnemySkillShield : DREnemySkillBase
                     Take();
                 }
                 break;
-            case 999:
+            case SkillEndState:
                 //スキル終了に通常状態に戻して処理を終了
                 if (ActTime >= WaitTime)
                 {
