@@ -340,7 +340,7 @@ public class DRBattleStopwatchCtrl : MonoBehaviour {
         }else{    //  タイムアタッククエストならば経過時間を描画
 
             //  描画値
-            viewTicks = (long)elapsedTicks;
+            viewTicks = elapsedTicks;
 
             //  表示上限時間をクランプする
             if (viewTicks > ViewTicksUpperLimit) {

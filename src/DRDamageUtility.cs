@@ -719,7 +719,7 @@ public static class DRDamageUtility
         if(skillMaster.AmountType == EAmountType.Ratio)
         {
             // 合計サイズをclamp
-            amountChain = amountChain > 10 ? 10 : (int)amountChain;
+            amountChain = amountChain > 10 ? 10 : amountChain;
             return maxHp * amountChain;
 
         }
