@@ -192,7 +192,7 @@ public class DREnemySkillDamage : DREnemySkillBase
 
 		// An EffectID of 0 maps to level 1, otherwise hundreds pick the level: 250 gives level 2
 		// and 99 gives level 0.
-		float particleScale =  DRUtility.GetDamageAttributeEffectSize((DRConstant.DamageEffectLevel)(SkillDamageData.EffectID == 0 ? 1 : (SkillDamageData.EffectID / 100)));
+		float particleScale =  DRUtility.GetDamageAttributeEffectSize((SkillDamageData.EffectID == 0 ? DRConstant.DamageEffectLevel.L : (DRConstant.DamageEffectLevel)(SkillDamageData.EffectID / 100)));
 
 		int damageLayer = (int)DRConstant.Layer.CW_EnemyDamage;
 

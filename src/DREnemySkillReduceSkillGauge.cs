@@ -266,7 +266,7 @@ public class DREnemySkillReduceSkillGauge : DREnemySkillBase
         }
 
         // ダメージ属性の大きさ調整
-        float size = DRUtility.GetDamageAttributeEffectSize((DRConstant.DamageEffectLevel)(SkillDecreaseData.EffectID == 0 ? 1 : SkillDecreaseData.EffectID / 100));
+        float size = DRUtility.GetDamageAttributeEffectSize((SkillDecreaseData.EffectID == 0 ? DRConstant.DamageEffectLevel.L : (DRConstant.DamageEffectLevel)(SkillDecreaseData.EffectID / 100)));
 
         int layer = 11;
         for (int i = 0; i < _targetDamageList.Count; ++i)
