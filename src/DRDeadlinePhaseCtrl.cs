@@ -263,26 +263,26 @@ public class DRDeadlinePhaseCtrl : DRPhaseCtrlBase
             }
 
             // 一番高い数値を覚えておく
-            int change = 0;
+            int max_role = 0;
             float max_num = 0;
             // Strict comparisons mean that on a tie the earlier role (balanced, then speed) stays
             // the largest.
             if (max_num < a_num)
             {
                 max_num = a_num;
-                change = 0;
+                max_role = 0;
             }
 
             if (max_num < b_num)
             {
                 max_num = b_num;
-                change = 1;
+                max_role = 1;
             }
 
             if (max_num < c_num)
             {
                 max_num = c_num;
-                change = 2;
+                max_role = 2;
             }
 
             // キャラクター出現確定数計算
@@ -300,7 +300,7 @@ public class DRDeadlinePhaseCtrl : DRPhaseCtrlBase
                 // final counts of 1, 1 and 4. The loop adds at most numbers.Length.
                 for (int i = 0; i < numbers.Length; i++)
                 {
-                    switch (change)
+                    switch (max_role)
                     {
                         case 0:
                             a_num += 1;
