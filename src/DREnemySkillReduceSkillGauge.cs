@@ -245,10 +245,10 @@ public class DREnemySkillReduceSkillGauge : DREnemySkillBase
 
             // Reached even when Create returned null. Setting layer 11 keeps the effect on one
             // layer.
-            var _list = effectIns.GetComponentsInChildren<ParticleSystem>();
-            foreach (var p in _list)
+            var particleSystems = effectIns.GetComponentsInChildren<ParticleSystem>();
+            foreach (var ps in particleSystems)
             {
-                p.gameObject.layer = layer;
+                ps.gameObject.layer = layer;
             }
         }
     }
@@ -279,11 +279,11 @@ public class DREnemySkillReduceSkillGauge : DREnemySkillBase
 
             if (effectIns != null)
             {
-                var _list = effectIns.GetComponentsInChildren<ParticleSystem>();
-                foreach (var p in _list)
+                var particleSystems = effectIns.GetComponentsInChildren<ParticleSystem>();
+                foreach (var ps in particleSystems)
                 {
-                    p.startSize = p.startSize * size;
-                    p.gameObject.layer = layer;
+                    ps.startSize = ps.startSize * size;
+                    ps.gameObject.layer = layer;
                 }
 
                 // Destroy is called twice with the same 3.0s delay.

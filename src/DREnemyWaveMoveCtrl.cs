@@ -409,11 +409,11 @@ public class DREnemyWaveMoveCtrl : MonoBehaviour
         if (owner.EnemyMg.WaveInfo != null)
         {
           // アニメーションを待機に
-          foreach (var v in owner.EnemyMg.WaveInfo.AppearedLesserInfos)
+          foreach (var info in owner.EnemyMg.WaveInfo.AppearedLesserInfos)
           {
-            if (v.Ctrl.RefModelObject != null)
+            if (info.Ctrl.RefModelObject != null)
             {
-              v.Ctrl.PushCmd(DRConstant.EnemyCmdType.Idle);
+              info.Ctrl.PushCmd(DRConstant.EnemyCmdType.Idle);
             }
           }
           if (owner.EnemyMg.WaveInfo.AppearedLesserInfos.Count <= 0 &&
