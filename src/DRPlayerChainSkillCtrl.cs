@@ -252,8 +252,7 @@ public class DRPlayerChainSkillCtrl : MonoBehaviour
         // Leaves at once when no element flag is set.
         if ( System.Array.TrueForAll( targetAttribute, target =>
             {
-                bool flag = true;
-                return target != flag;
+                return !target;
             } ) )
         {
             yield break;
@@ -394,27 +393,27 @@ public class DRPlayerChainSkillCtrl : MonoBehaviour
 
         // 対象にスキルエフェクトと修飾演出
         DRObjectRecycleManager objectManager = DRObjectRecycleManager.Inst;
-        foreach ( DRPlayerCtrl count in target )
+        foreach ( DRPlayerCtrl player in target )
         {
-            if ( count == null )
+            if ( player == null )
             {
                 continue;
             }
 
             // The refill is a share of the maximum: UsualActiveTimeMax 10 and RecoverPercentage
             // 0.25 give 2.5, which is passed as negative damage to the active time.
-            float recover = count.UsualActiveTimeMax * data.RecoverPercentage;
-            count.TakeDamageActiveTime( -recover );
+            float recover = player.UsualActiveTimeMax * data.RecoverPercentage;
+            player.TakeDamageActiveTime( -recover );
             DRRecycleEffect effect = objectManager.GetSkillEffect( DRObjectRecycleManager.SkillEffectID.RecoverShotTimeReceive );
-            effect.Setup( DRTime.Group.PlayerUnit, count.MyTransform, count.MyTransform.position, DRConstant.PlayerSkillEffectRotation );
+            effect.Setup( DRTime.Group.PlayerUnit, player.MyTransform, player.MyTransform.position, DRConstant.PlayerSkillEffectRotation );
             effect.Play();
 
             DRRecycleEffect iconEffect = objectManager.GetSkillEffect( DRObjectRecycleManager.SkillEffectID.RecoverShotTimeIconReceive );
-            iconEffect.Setup( DRTime.Group.PlayerUnit, count.FaceObjTrans, count.FaceObjTrans.position );
+            iconEffect.Setup( DRTime.Group.PlayerUnit, player.FaceObjTrans, player.FaceObjTrans.position );
             iconEffect.MyTransform.localScale = Vector3.one;
             iconEffect.Play();
 
-            count.AnimCtrl.PlayMostPriorityAnim( DRConstant.AnimType.SkillActionSupport, false );
+            player.AnimCtrl.PlayMostPriorityAnim( DRConstant.AnimType.SkillActionSupport, false );
         }
         SysGame.Sound.PlaySE( "SE_Btl_Skill_ChargeShotGage_FX" );
 
@@ -425,18 +424,18 @@ public class DRPlayerChainSkillCtrl : MonoBehaviour
     {
         List<DRPlayerCtrl> target = new List<DRPlayerCtrl>();
         DRPlayerManager playerManager = DRPlayerManager.Inst;
-        foreach ( DRPlayerCtrl count in playerManager.RefPlayerCtrls )
+        foreach ( DRPlayerCtrl player in playerManager.RefPlayerCtrls )
         {
-            if ( count == null )
+            if ( player == null )
             {
                 continue;
             }
 
-            if ( IsTargetStatus( count, data.ConditionType, data.TargetClassFlags, data.TargetElementFlags ) == false )
+            if ( IsTargetStatus( player, data.ConditionType, data.TargetClassFlags, data.TargetElementFlags ) == false )
             {
                 continue;
             }
-            target.Add( count );
+            target.Add( player );
         }
         return target;
     }
@@ -673,29 +672,29 @@ public class DRPlayerChainSkillCtrl : MonoBehaviour
 
         // 対象にスキルエフェクトと修飾演出
         DRObjectRecycleManager objectManager = DRObjectRecycleManager.Inst;
-        foreach ( DRPlayerCtrl count in target )
+        foreach ( DRPlayerCtrl player in target )
         {
-            if ( count == null )
+            if ( player == null )
             {
                 continue;
             }
 
-            float skillMax = count.PlayerSkillGuage.SkillCountMax;
+            float skillMax = player.PlayerSkillGuage.SkillCountMax;
             float amount = (float)data.ChargeAmount;
-            float remain = Mathf.Clamp( skillMax - count.NowSPValue, 0, skillMax );
+            float remain = Mathf.Clamp( skillMax - player.NowSPValue, 0, skillMax );
             // Only the part that actually fits in the gauge is shown: with SkillCountMax 100,
             // NowSPValue 95 and ChargeAmount 10, remain is 5 and the label shows 5.
             int sendAmount = (int)Mathf.Ceil( ( remain > amount ) ? amount : remain );
             // The full ChargeAmount is added here, not the clamped sendAmount, so any upper bound
             // on NowSPValue rests with that property.
-            count.NowSPValue += amount;
+            player.NowSPValue += amount;
 
             DRRecycleEffect effect = objectManager.GetSkillEffect( DRObjectRecycleManager.SkillEffectID.ChargeSkillReceive );
-            effect.Setup( DRTime.Group.PlayerUnit, count.MyTransform, count.MyTransform.position, DRConstant.PlayerSkillEffectRotation );
+            effect.Setup( DRTime.Group.PlayerUnit, player.MyTransform, player.MyTransform.position, DRConstant.PlayerSkillEffectRotation );
             effect.Play();
 
             DRRecycleEffect iconEffect = objectManager.GetSkillEffect( DRObjectRecycleManager.SkillEffectID.ChargeSkillIconReceive );
-            iconEffect.Setup( DRTime.Group.PlayerUnit, count.FaceObjTrans, count.FaceObjTrans.position );
+            iconEffect.Setup( DRTime.Group.PlayerUnit, player.FaceObjTrans, player.FaceObjTrans.position );
             iconEffect.MyTransform.localScale = Vector3.one;
             iconEffect.Play();
 
@@ -704,14 +703,14 @@ public class DRPlayerChainSkillCtrl : MonoBehaviour
             if ( sendAmount > 0 ) // 現在のＳＰが回復終えた時は数値を出さない為
             {
                 DRRecycleChargeSkillLabel chargeSkillLabel = objectManager.GetChargeSkillLabelObject();
-                chargeSkillLabel.MyTransform.parent = count.FaceObjTrans;
-                chargeSkillLabel.MyTransform.position = count.FaceObjTrans.position;
+                chargeSkillLabel.MyTransform.parent = player.FaceObjTrans;
+                chargeSkillLabel.MyTransform.position = player.FaceObjTrans.position;
                 chargeSkillLabel.MyTransform.localScale = Vector3.one;
                 chargeSkillLabel.MyTransform.localPosition = DRConstant.ChargeSkillLavelOffsetPos;
                 chargeSkillLabel.Play( sendAmount, true );
             }
 
-            count.AnimCtrl.PlayMostPriorityAnim( DRConstant.AnimType.SkillActionSupport, false );
+            player.AnimCtrl.PlayMostPriorityAnim( DRConstant.AnimType.SkillActionSupport, false );
         }
         SysGame.Sound.PlaySE( "SE_Btl_Skill_ChargeSkillGage_FX" );
 
@@ -731,24 +730,24 @@ public class DRPlayerChainSkillCtrl : MonoBehaviour
         else
         {
             DRPlayerManager playerManager = DRPlayerManager.Inst;
-            foreach ( DRPlayerCtrl count in playerManager.RefPlayerCtrls )
+            foreach ( DRPlayerCtrl player in playerManager.RefPlayerCtrls )
             {
-                if ( count == null )
+                if ( player == null )
                 {
                     continue;
                 }
 
                 // When IsIncludeOneself is false, the user is left out of the party targets.
-                if ( data.IsIncludeOneself == false && count == SkillUser )
+                if ( data.IsIncludeOneself == false && player == SkillUser )
                 {
                     continue;
                 }
 
-                if ( IsTargetStatus( count, data.ConditionType, data.TargetClassFlags, data.TargetElementFlags ) == false )
+                if ( IsTargetStatus( player, data.ConditionType, data.TargetClassFlags, data.TargetElementFlags ) == false )
                 {
                     continue;
                 }
-                target.Add( count );
+                target.Add( player );
             }
         }
         return target;
@@ -992,14 +991,13 @@ public class DRPlayerChainSkillCtrl : MonoBehaviour
         }
 
         // 対象にスキルエフェクトと修飾演出
-        foreach ( DRPlayerCtrl count in target )
+        foreach ( DRPlayerCtrl playerCtrl in target )
         {
-            DRPlayerCtrl playerCtrl = count;
             DRReinforceAttackManager.Inst.CreatePlayerReinforceAttackIcon(
                     playerCtrl.UnitData.Element, data.NumSeconds,
                     data.ReinforceMagnification, data.IsWeakness, playerCtrl.NowSortOrder );
 
-            count.AnimCtrl.PlayMostPriorityAnim( DRConstant.AnimType.SkillInfluencePositive, false );
+            playerCtrl.AnimCtrl.PlayMostPriorityAnim( DRConstant.AnimType.SkillInfluencePositive, false );
         }
 
         CreateReinforceAttackEffect( target );

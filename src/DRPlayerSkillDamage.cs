@@ -884,9 +884,7 @@ public class DRPlayerSkillDamage : DRPlayerSkillBase
         // エフェクト生成
         foreach (DRPlayerCtrl target in targetList)
         {
-            // target is copied into foo, which is then used only for the icon call.
-            DRPlayerCtrl foo = target;
-            DRReinforceAttackManager.Inst.CreatePlayerReinforceAttackIcon(foo.UnitData.Element, data.NumSeconds, data.ReinforceMagnification, data.IsWeakness, foo.NowSortOrder);
+            DRReinforceAttackManager.Inst.CreatePlayerReinforceAttackIcon(target.UnitData.Element, data.NumSeconds, data.ReinforceMagnification, data.IsWeakness, target.NowSortOrder);
             target.AnimCtrl.PlayMostPriorityAnim(DRConstant.AnimType.SkillInfluencePositive);
         }
         this.CreateReceiveEffect(targetList);
