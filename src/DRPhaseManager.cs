@@ -459,17 +459,17 @@ public class DRPhaseManager : MonoBehaviour {
     }
     
     private void CameraOff () {
-		var bu = DRBattleUtility.Inst;
-		bu.Ref2DDefaultCamera.enabled = false;
-		bu.Ref2DMiddleCamera.enabled = false;
+		var battleUtility = DRBattleUtility.Inst;
+		battleUtility.Ref2DDefaultCamera.enabled = false;
+		battleUtility.Ref2DMiddleCamera.enabled = false;
 		
-		bu.Ref3DDefaultCamera.enabled = false;
-		bu.Ref3DMiddleCamera.enabled = false;
-		bu.Ref3DForegroundCamera.enabled = false;
-		bu.Ref3DBackgroundCamera.enabled = false;
+		battleUtility.Ref3DDefaultCamera.enabled = false;
+		battleUtility.Ref3DMiddleCamera.enabled = false;
+		battleUtility.Ref3DForegroundCamera.enabled = false;
+		battleUtility.Ref3DBackgroundCamera.enabled = false;
 		
-		bu.Ref2DForegroundCamera.clearFlags = CameraClearFlags.Skybox;
-		bu.Ref2DForegroundCamera.backgroundColor = Color.black;
+		battleUtility.Ref2DForegroundCamera.clearFlags = CameraClearFlags.Skybox;
+		battleUtility.Ref2DForegroundCamera.backgroundColor = Color.black;
 	}
 
 	/// <summary>

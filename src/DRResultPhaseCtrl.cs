@@ -107,14 +107,14 @@ public class DRResultPhaseCtrl : DRPhaseCtrlBase
 		DRBGCtrl.Inst.StopDemoEffect(DRQuestDemoCreator.DemoType.BattleLoop);
 
 		// 3Dのメインカメラを切る.
-		List<Camera> brojects = new List<Camera>();
-		brojects.Add(DRBattleUtility.Inst.Ref3DCameraObj.GetComponentInChildren<Camera>());
-		brojects.Add(DRBattleUtility.Inst.Ref3DMiddleCameraObj.GetComponentInChildren<Camera>());
-		brojects.Add(DRBattleUtility.Inst.Ref3DForegroundCameraObj.GetComponentInChildren<Camera>());
-		brojects.Add(DRBattleUtility.Inst.Ref3DBackgroundCameraObj.GetComponentInChildren<Camera>());
-		foreach (Camera brs in brojects)
+		List<Camera> cameras = new List<Camera>();
+		cameras.Add(DRBattleUtility.Inst.Ref3DCameraObj.GetComponentInChildren<Camera>());
+		cameras.Add(DRBattleUtility.Inst.Ref3DMiddleCameraObj.GetComponentInChildren<Camera>());
+		cameras.Add(DRBattleUtility.Inst.Ref3DForegroundCameraObj.GetComponentInChildren<Camera>());
+		cameras.Add(DRBattleUtility.Inst.Ref3DBackgroundCameraObj.GetComponentInChildren<Camera>());
+		foreach (Camera cam in cameras)
 		{
-			brs.camera.enabled = false;
+			cam.camera.enabled = false;
 		}
 		for (int i = 0; i < DRPlayerManager.Inst.RefPlayerCtrls.Length; ++i)
 		{
@@ -137,15 +137,15 @@ public class DRResultPhaseCtrl : DRPhaseCtrlBase
 		}
 
 		// Win01 is chosen when any special clear condition succeeded; otherwise Win00 is used.
-		string windNo = "BGM_Battle_Win00";
+		string winBgmName = "BGM_Battle_Win00";
 		if (DRBattleUtility.Inst.SpecialClearConditionManager.GetSucceedSpecialClearConditionIDs().Length > 0)
 		{
-			windNo = "BGM_Battle_Win01";
+			winBgmName = "BGM_Battle_Win01";
 		}
 
 		// リザルト用BGMを再生.
 		//	※2014.12.03現在PhaseAfterCtrlで、クエスト後BGM停止の指示があるのでおそらくここで再生しても聞こえない
-		SysGame.Sound.PlayBGM(windNo, 1.0f);
+		SysGame.Sound.PlayBGM(winBgmName, 1.0f);
 
 		DRHitComboManager.Inst.OnResultStarted();
 

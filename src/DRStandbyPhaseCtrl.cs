@@ -283,7 +283,7 @@ public class DRStandbyPhaseCtrl : DRPhaseCtrlBase
 				owner.IsCanTransIntroduction = false;
 
 				bool isBoss = IsBossWave();
-				bool isResupe = false;
+				bool skipDemos = false;
 				if (DRBattleResumeManager.IsResume)
 				{
 					if (DRBattleResumeManager.IsResumeIntroductionEnemy)
@@ -294,17 +294,17 @@ public class DRStandbyPhaseCtrl : DRPhaseCtrlBase
 					{
 						// A resumed battle skips both the boss demo and the introduction, unless a
 						// pending introduction was saved, which is shown once.
-						isResupe = true;
+						skipDemos = true;
 					}
 				}
 
 				// ボス演出 -> イントロダクション -> スキル発動の順番は変わらないと思うので、
 				// ターン数 1 回目のときだけ例外ステート移行.
-				if (isBoss && !isResupe)
+				if (isBoss && !skipDemos)
 				{ 	// ボス演出.
 					owner.StateMachine.ChangeState(owner.StateList[(int)EState.Demo]);
 				}
-				else if (owner.CheckIntroductionDisplay() && !isResupe)
+				else if (owner.CheckIntroductionDisplay() && !skipDemos)
 				{	// 第一波演出(イントロ画面表示あり)
 					owner.StateMachine.ChangeState(owner.StateList[(int)EState.Introduce]);
 				}
