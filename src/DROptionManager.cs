@@ -68,9 +68,9 @@ public class DROptionManager : MonoBehaviour
   public void OnActivateEffectButtonClick()
   {
     // Flips the stored value: Enable becomes Disable, and anything else becomes Enable.
-    int num = (DRPlayerPrefs.GetInt(DRCommonUIUtility.IsCreateBattleEffectSaveKey) == (int)DRCommonUIUtility.EIsCreateBattleEffectData.Enable) ? (int)DRCommonUIUtility.EIsCreateBattleEffectData.Disable : (int)DRCommonUIUtility.EIsCreateBattleEffectData.Enable;
+    int newValue = (DRPlayerPrefs.GetInt(DRCommonUIUtility.IsCreateBattleEffectSaveKey) == (int)DRCommonUIUtility.EIsCreateBattleEffectData.Enable) ? (int)DRCommonUIUtility.EIsCreateBattleEffectData.Disable : (int)DRCommonUIUtility.EIsCreateBattleEffectData.Enable;
 
-    DRPlayerPrefs.SetInt(DRCommonUIUtility.IsCreateBattleEffectSaveKey, num);
+    DRPlayerPrefs.SetInt(DRCommonUIUtility.IsCreateBattleEffectSaveKey, newValue);
 
     RefEffectButtonSprite.spriteName = (DRPlayerPrefs.GetInt(DRCommonUIUtility.IsCreateBattleEffectSaveKey) == (int)DRCommonUIUtility.EIsCreateBattleEffectData.Enable) ? "Option_Checkbox_On" : "Option_Checkbox_Off";
   }
@@ -93,9 +93,9 @@ public class DROptionManager : MonoBehaviour
 
   public void OnActivateLobiButtonClick()
   {
-    int num = (DRPlayerPrefs.GetInt(DRCommonUIUtility.VideoCapturingSettingSaveKey) == (int)DRCommonUIUtility.EIsLobiVideoSetting.Enable) ? (int)DRCommonUIUtility.EIsLobiVideoSetting.Disable : (int)DRCommonUIUtility.EIsLobiVideoSetting.Enable;
+    int newValue = (DRPlayerPrefs.GetInt(DRCommonUIUtility.VideoCapturingSettingSaveKey) == (int)DRCommonUIUtility.EIsLobiVideoSetting.Enable) ? (int)DRCommonUIUtility.EIsLobiVideoSetting.Disable : (int)DRCommonUIUtility.EIsLobiVideoSetting.Enable;
 
-    DRPlayerPrefs.SetInt(DRCommonUIUtility.VideoCapturingSettingSaveKey, num);
+    DRPlayerPrefs.SetInt(DRCommonUIUtility.VideoCapturingSettingSaveKey, newValue);
 
     RefVideoCapturingButtonSprite.spriteName = (DRPlayerPrefs.GetInt(DRCommonUIUtility.VideoCapturingSettingSaveKey) == (int)DRCommonUIUtility.EIsLobiVideoSetting.Enable) ? "Option_Checkbox_On" : "Option_Checkbox_Off";
 

@@ -120,8 +120,8 @@ public class DRPlayerContinuouslySlashShot : DRPlayerShotBase
 
 		// Each hit adds another component, so repeated hits on the same target stack their
 		// multi-hits.
-		DRPlayerContinuouslySlashDamageShot component = enemy.gameObject.AddComponent<DRPlayerContinuouslySlashDamageShot>();
-		component.Initialize(this, enemy, isCleanHit);
+		DRPlayerContinuouslySlashDamageShot damageShot = enemy.gameObject.AddComponent<DRPlayerContinuouslySlashDamageShot>();
+		damageShot.Initialize(this, enemy, isCleanHit);
 
 		Hit(enemy);
 	}
@@ -149,8 +149,8 @@ public class DRPlayerContinuouslySlashShot : DRPlayerShotBase
             return;
         }
 
-        DRPlayerContinuouslySlashDamageShot component = occurrenceShot.gameObject.AddComponent<DRPlayerContinuouslySlashDamageShot>();
-        component.Initialize(this, occurrenceShot, isCleanHit);
+        DRPlayerContinuouslySlashDamageShot damageShot = occurrenceShot.gameObject.AddComponent<DRPlayerContinuouslySlashDamageShot>();
+        damageShot.Initialize(this, occurrenceShot, isCleanHit);
 
         Hit(enemyShot);
 	}
@@ -170,8 +170,8 @@ public class DRPlayerContinuouslySlashShot : DRPlayerShotBase
         }
 
         //敵耐性に当たった場合
-        DRPlayerContinuouslySlashDamageShot component = barrier.TargetObject.AddComponent<DRPlayerContinuouslySlashDamageShot>();
-        component.Initialize(this, barrier, isCleanHit);
+        DRPlayerContinuouslySlashDamageShot damageShot = barrier.TargetObject.AddComponent<DRPlayerContinuouslySlashDamageShot>();
+        damageShot.Initialize(this, barrier, isCleanHit);
 
         Hit(barrier);
 	}

@@ -28,10 +28,10 @@ public class DRPlayerDamageLabel : MonoBehaviour
 			}
 		}
 
-		public void SetText(int num, bool isDamage)
+		public void SetText(int digit, bool isDamage)
 		{
 			// Each digit selects a sprite by name, so a sprite must exist for each digit 0-9.
-			RefSpriteObj.spriteName = "Battle_WaveNum" + num.ToString();
+			RefSpriteObj.spriteName = "Battle_WaveNum" + digit.ToString();
 			RefSpriteObj.color = ((!isDamage) ? DRConstant.RecoverColor : DRConstant.DamageColor);
 		}
 
@@ -175,7 +175,7 @@ public class DRPlayerDamageLabel : MonoBehaviour
 
 	private IEnumerator Play(int place)
 	{
-		int num = place;
+		int remainingDigits = place;
 		// Starts at 1 so the first (most significant) digit appears at once; the others follow
 		// every 0.1 s.
 		float waitTime = 1f;
@@ -184,10 +184,10 @@ public class DRPlayerDamageLabel : MonoBehaviour
 			waitTime += Time.deltaTime;
 			if (waitTime >= 0.1f)
 			{
-				RefDamageLabel[num - 1].Play();
+				RefDamageLabel[remainingDigits - 1].Play();
 				waitTime -= 0.1f;
-				num--;
-				if (num <= 0)
+				remainingDigits--;
+				if (remainingDigits <= 0)
 				{
 					break;
 				}

@@ -361,10 +361,10 @@ public class DRPlayerExplosionShot : DRPlayerShotBase
 		bool isDamageAmplifyEnable								= DRBattleUtility.Inst.IsDamageAmplifyEnable(this.Ctrl, enemy);
 		
 		// 敵へのダメージ
-		int damage1 = 0;
+		int damage = 0;
 		bool isCritical = false;
 		DRDamageUtility.PlayerShotDamage (
-			ref damage1, 
+			ref damage, 
 			ref isCritical, 
 			ShotExplosiveData.Damage, 
 			ShotExplosiveData.Element,
@@ -380,7 +380,7 @@ public class DRPlayerExplosionShot : DRPlayerShotBase
 		
 		enemy.TakeDamage(
 			this,
-			damage1,
+			damage,
 			isCritical,
 			0.1f,
 			attributeRelativeInfo,

@@ -343,17 +343,17 @@ public class DRPlayerFeverMoveCmd : DRPlayerCmdBase
 				if (length < 0f) {
 					float dTime = DRTime.deltaTime[(int)DRTime.Group.Item];
 
-					Vector3  unko = Vector3.Normalize(HistoryPosRot[i + 1].Position);
+					Vector3  pathPointDirection = Vector3.Normalize(HistoryPosRot[i + 1].Position);
 					Transform moveTrans = DRPlayerManager.Inst.FeverMoveTrackPlayer [j].PlayerObjTrans;
-					float newPosX = Mathf.MoveTowards(beforeUnit.x, unko.x, dTime);
-					float newPosZ = Mathf.MoveTowards(beforeUnit.z, unko.z, dTime);
-					Vector3 neko = new Vector3(newPosX, 0f, newPosZ);
+					float newPosX = Mathf.MoveTowards(beforeUnit.x, pathPointDirection.x, dTime);
+					float newPosZ = Mathf.MoveTowards(beforeUnit.z, pathPointDirection.z, dTime);
+					Vector3 stepTarget = new Vector3(newPosX, 0f, newPosZ);
 					// Followers close in at up to 30 units per second, which smooths their snap
 					// onto the path.
 					float speed = dTime * 30f; 
-					float xTest = Mathf.MoveTowards(moveTrans.localPosition.x, neko.x, speed);
-					float zTest = Mathf.MoveTowards(moveTrans.localPosition.z, neko.z, speed);
-					moveTrans.localPosition = new Vector3(xTest, 0f, zTest);
+					float movedX = Mathf.MoveTowards(moveTrans.localPosition.x, stepTarget.x, speed);
+					float movedZ = Mathf.MoveTowards(moveTrans.localPosition.z, stepTarget.z, speed);
+					moveTrans.localPosition = new Vector3(movedX, 0f, movedZ);
 
 					moveTrans.localRotation = HistoryPosRot[i + 1].Rotation;
 					beforeUnit = HistoryPosRot[i + 1].Position;

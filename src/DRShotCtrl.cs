@@ -364,9 +364,9 @@ public class DRShotCtrl
 	/// </summary>
 	private float GetAndResetAddicationalTimeError()
 	{
-		float Temp = _addicationalTimeError;
+		float timeError = _addicationalTimeError;
 		_addicationalTimeError = 0;
-		return Temp;
+		return timeError;
 	}
 
 	private void SaveAddicationalTimeError(float subTime)
