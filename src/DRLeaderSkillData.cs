@@ -443,7 +443,7 @@ public static class DRLeaderSkillUtility
 			// TargetCount multiplies the gain, so each counted target adds another full share.
 			// Example: Amount 50, Rate 0.1, Count 3 and a party factor of 200 give 50 × 0.1 × 3 ×
 			// 200 = 3000.
-			float gain = ((float)Amount) * Rate * Count * BuffPartyFactorRecover;
+			float gain = Amount * Rate * Count * BuffPartyFactorRecover;
 			gainAmount += gain;
 		}
 

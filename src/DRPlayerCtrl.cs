@@ -1292,8 +1292,7 @@ public class DRPlayerCtrl : DRCharacterCtrlBase
 
     private float GetBackTargetPosZ()
     {
-        float posZ = -9f;
-        return posZ;
+        return -9f;
     }
 
     /// <summary>

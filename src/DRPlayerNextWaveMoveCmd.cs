@@ -139,7 +139,7 @@ public class DRPlayerNextWaveMoveCmd : DRPlayerCmdBase
         {
             int comparandIndex = Random.Range(0, sortList.Count);
             int effectId = sortList[comparandIndex];
-            DRConstant.AnimType animType = (DRConstant.AnimType)(DRConstant.AnimType.Encourage01 + effectId);
+            DRConstant.AnimType animType = DRConstant.AnimType.Encourage01 + effectId;
 
             if(PlayerCtrl.AnimCtrl.RefAnim[PlayerCtrl.AnimCtrl.GetAnimName(animType)] == null)
             {

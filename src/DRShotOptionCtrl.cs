@@ -142,11 +142,11 @@ public class DRShotOptionCtrl : DRShotCtrl
 				// idx 0 moves 1.25 and idx 1 moves 2.5 from where it was created.
 				if( trans.localPosition.x < 0.0f )
 				{
-					trans.localPosition += new Vector3( ((float)OptionFollowDistance * ( idx + 1 )), 0.0f, 0.0f );
+					trans.localPosition += new Vector3( (OptionFollowDistance * ( idx + 1 )), 0.0f, 0.0f );
 				}
 				else
 				{
-					trans.localPosition += new Vector3( -((float)OptionFollowDistance * ( idx + 1 )), 0.0f, 0.0f );
+					trans.localPosition += new Vector3( -(OptionFollowDistance * ( idx + 1 )), 0.0f, 0.0f );
 				}
 
 				if( ShotObjList[idx].OptionObj != null )
@@ -498,7 +498,7 @@ public class DRShotOptionCtrl : DRShotCtrl
 		{
 			// This is the inverse of GetRatingIntPosition apart from the truncated part. 1250
 			// gives 1.25.
-			return (float)( value / POSITION_RATE );
+			return value / POSITION_RATE;
 		}
 
 		/// <summary>
