@@ -63,12 +63,12 @@ public class DROptionPushNotice : MonoBehaviour
 	/// </summary>
 	private UILabel GetUILabel(GameObject go)
 	{
-		UILabel src_child = null;
+		UILabel label = null;
 		Transform t = go.transform.Find("Label");
 		if(t)
 		{
-			src_child = t.GetComponent<UILabel>();	
+			label = t.GetComponent<UILabel>();	
 		}
-		return src_child;
+		return label;
 	}
 }

@@ -15,15 +15,15 @@ public class DROptionSceneGpgsController : MonoBehaviour
 
 	public void OnAchievementButtonClick()
 	{
-		DRGpgsModel rRefGpgsModel = DRGpgsUtility.Inst.RefGpgsModel;
+		DRGpgsModel gpgsModel = DRGpgsUtility.Inst.RefGpgsModel;
 		
-		if (rRefGpgsModel.isSignedIn() == true)
+		if (gpgsModel.isSignedIn() == true)
 		{
-			rRefGpgsModel.callBackShowAchievementButton();
+			gpgsModel.callBackShowAchievementButton();
 		}
 		else
 		{
-			rRefGpgsModel.callBackShowSigninButton();
+			gpgsModel.callBackShowSigninButton();
 			
 			StopCoroutine("WaitForSignin");
 			StartCoroutine(WaitForSignin());

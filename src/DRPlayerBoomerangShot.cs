@@ -621,8 +621,8 @@ public class DRPlayerBoomerangShot : DRPlayerShotBase
             , isCore, this.Ctrl, enemyShotClass, minimumDamage, leaderSkillValue, isCleanHit, isDamageAmplifyEnable);
 
         // ダメージを与える
-        DRConstant.AttributeRelativeMeritsType dmgType = DRUtility.AttributeCheck(m_ShotData.Element, enemyShotClass.Element);
-        enemyShotClass.TakeDamage(this, reducedDamage, isResisted, dmgType, isCleanHit, isDamageAmplifyEnable, false, false, false);
+        DRConstant.AttributeRelativeMeritsType attributeRelation = DRUtility.AttributeCheck(m_ShotData.Element, enemyShotClass.Element);
+        enemyShotClass.TakeDamage(this, reducedDamage, isResisted, attributeRelation, isCleanHit, isDamageAmplifyEnable, false, false, false);
 
         // ヒット演出を発生
         CreateDamageElementHitBlastEffectOnHitPosition(m_ShotData.DamageResistanceKind, attribute, m_ShotData.HitDamageEffectType, enemyShot.UseGunData.Shot.ResistanceValues
@@ -667,8 +667,8 @@ public class DRPlayerBoomerangShot : DRPlayerShotBase
             , isCore, this.Ctrl, enemyShotClass, minimumDamage, leaderSkillValue, isCleanHit, isDamageAmplifyEnable);
 
         // ダメージを与える
-        DRConstant.AttributeRelativeMeritsType dmgType = DRUtility.AttributeCheck(m_ShotData.Element, enemyShotClass.Element);
-        enemyShotClass.TakeDamage(this, reducedDamage, isResisted, dmgType, isCleanHit, isDamageAmplifyEnable, false, false, false);
+        DRConstant.AttributeRelativeMeritsType attributeRelation = DRUtility.AttributeCheck(m_ShotData.Element, enemyShotClass.Element);
+        enemyShotClass.TakeDamage(this, reducedDamage, isResisted, attributeRelation, isCleanHit, isDamageAmplifyEnable, false, false, false);
 
         // ヒット演出を発生
         CreateDamageElementHitBlastEffectOnHitPosition(m_ShotData.DamageResistanceKind, attribute, m_ShotData.HitDamageEffectType, enemyShot.UseGunData.Shot.ResistanceValues
@@ -773,7 +773,7 @@ public class DRPlayerBoomerangShot : DRPlayerShotBase
         }
         else
         {
-            DRConstant.AttributeRelativeMeritsType dmg = DRUtility.AttributeCheck(m_ShotData.Element, enemy.Element);
+            DRConstant.AttributeRelativeMeritsType attributeRelation = DRUtility.AttributeCheck(m_ShotData.Element, enemy.Element);
 
             float leaderSkillValue = IsNormalShot ? 1.0f : Ctrl.ReceivedLeaderSkillEffect.SkillDamageIncrease;
             var isDamageAmplifyEnable = DRBattleUtility.Inst.IsDamageAmplifyEnable(Ctrl, enemy);
@@ -786,7 +786,7 @@ public class DRPlayerBoomerangShot : DRPlayerShotBase
 
             // The enemy may already be dying; Hit checks IsDying after the damage is dealt to
             // choose which effect to show.
-            enemy.TakeDamage(this, damage, isResisted, 0.1f, dmg, isCleanHit, isDamageAmplifyEnable
+            enemy.TakeDamage(this, damage, isResisted, 0.1f, attributeRelation, isCleanHit, isDamageAmplifyEnable
                 , DRPlayerShotBase.GetDeathAnimation(enemy.EnemyUnitData.Size), true, false);
             if (IsNormalShot)
             {
@@ -956,7 +956,7 @@ public class DRPlayerBoomerangShot : DRPlayerShotBase
         {
             var info = DelayHitInfoList[0];
             
-            DRConstant.AttributeRelativeMeritsType dmg = DRUtility.AttributeCheck(m_ShotData.Element, info.Enemy.Element);
+            DRConstant.AttributeRelativeMeritsType attributeRelation = DRUtility.AttributeCheck(m_ShotData.Element, info.Enemy.Element);
 
             float leaderSkillValue = IsNormalShot ? 1.0f : Ctrl.ReceivedLeaderSkillEffect.SkillDamageIncrease;
 
@@ -966,7 +966,7 @@ public class DRPlayerBoomerangShot : DRPlayerShotBase
                 , m_ShotData.Damage, m_ShotData.Element, m_ShotData.DamageResistanceKind, false, Ctrl, info.Enemy, m_ShotData.MinimumDamage,
             leaderSkillValue, info.IsCleanHit, info.IsDamageAmplifyEnable);
 
-            info.Enemy.TakeDamage(this, damage, isResisted, 0.1f, dmg, info.IsCleanHit, info.IsDamageAmplifyEnable
+            info.Enemy.TakeDamage(this, damage, isResisted, 0.1f, attributeRelation, info.IsCleanHit, info.IsDamageAmplifyEnable
             , DRPlayerShotBase.GetDeathAnimation(info.Enemy.EnemyUnitData.Size), true, false);
             if (IsNormalShot)
             {

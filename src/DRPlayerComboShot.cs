@@ -24,9 +24,9 @@ public class DRPlayerComboShot : DRPlayerShotBase
         Ctrl = ownerCtrl;
         ShotData = shotData;
         // This direct cast throws if ShotData is not combo shot data, so Init requires that type.
-        var castShotData = (DRData.DRDataShotCombo)ShotData;
+        var comboShotData = (DRData.DRDataShotCombo)ShotData;
 
-        _effectShot = DRObjectRecycleManager.Inst.GetGradeShotEffect(castShotData.Effect);
+        _effectShot = DRObjectRecycleManager.Inst.GetGradeShotEffect(comboShotData.Effect);
         _effectShot.Setup(DRTime.Group.PlayerShot, _myTransform, _myTransform.position, _myTransform.rotation);
         _effectShot.Play();
         // The texture scroll is moved onto the player-shot time group so it pauses and scales
@@ -133,10 +133,10 @@ public class DRPlayerComboShot : DRPlayerShotBase
             int reducedDamage = DRDamageUtility.PlayerComboShotDamageEnemySpecialShot(ShotData.Damage, enemyShotClass, Ctrl.UnitData.Rank, ShotData.MinimumDamage);  // 軽減後のダメージ量
 
             // ダメージを与える
-            DRConstant.AttributeRelativeMeritsType dmg = DRUtility.AttributeCheck(ShotData.Element, enemyShotClass.Element);
+            DRConstant.AttributeRelativeMeritsType attributeRelation = DRUtility.AttributeCheck(ShotData.Element, enemyShotClass.Element);
             // The attribute merit is passed through, but the clean-hit and amplify flags are
             // always false for combo shots.
-            enemyShotClass.TakeDamage(this, reducedDamage, default(bool?), dmg, false, false, false, false, false);
+            enemyShotClass.TakeDamage(this, reducedDamage, default(bool?), attributeRelation, false, false, false, false, false);
 
             // ヒット演出
             CreateComboShotHitEffect(_myTransform.position);
@@ -210,18 +210,18 @@ public class DRPlayerComboShot : DRPlayerShotBase
         Transform parentTrans = DRBattleUtility.Inst.RefShotHitParentTrans;
 
         // 無効時は無効ヒットエフェクトを使用する
-        DRRecycleEffect effecetPrefab = isInvalid ? DRObjectRecycleManager.Inst.GetCommonShotEffect(DRObjectRecycleManager.CommonShotEffectID.HitEffectInvalid) : DRObjectRecycleManager.Inst.GetComboShotEffect(DRObjectRecycleManager.ComboShotEffectID.ShotHitEffect);
+        DRRecycleEffect hitEffect = isInvalid ? DRObjectRecycleManager.Inst.GetCommonShotEffect(DRObjectRecycleManager.CommonShotEffectID.HitEffectInvalid) : DRObjectRecycleManager.Inst.GetComboShotEffect(DRObjectRecycleManager.ComboShotEffectID.ShotHitEffect);
         // Effects are timed by the Other group, so they keep playing even when the player-shot
         // group is slowed or paused.
-        effecetPrefab.Setup(DRTime.Group.Other, parentTrans, effectPosition);
+        hitEffect.Setup(DRTime.Group.Other, parentTrans, effectPosition);
         if(isInvalid)
         {
             // Invalid hits are drawn with the neutral color so that no element tint shows on a
             // blocked hit.
-            effecetPrefab.EffectColor = DRConstant.NothingColor;
+            hitEffect.EffectColor = DRConstant.NothingColor;
         }
-        effecetPrefab.Play();
-        return effecetPrefab.Effect;
+        hitEffect.Play();
+        return hitEffect.Effect;
     }
 
     #endregion

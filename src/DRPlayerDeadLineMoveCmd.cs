@@ -96,8 +96,8 @@ public class DRPlayerDeadLineMoveCmd : DRPlayerCmdBase
 
 		// Phase speed is 2 rad/s until the peak and 1.5 rad/s after, so the return takes longer:
 		// π/4 ≈ 0.79 s out and π/3 ≈ 1.05 s back.
-		float a = ActTime > 1.5707964f ? 1.5f : 2f;
-		ActTime += a * deltaTime;
+		float phaseSpeed = ActTime > 1.5707964f ? 1.5f : 2f;
+		ActTime += phaseSpeed * deltaTime;
         if ( ActTime >= Mathf.PI )
         {
             ActTime = Mathf.PI;
@@ -105,12 +105,12 @@ public class DRPlayerDeadLineMoveCmd : DRPlayerCmdBase
         }
         // Only the change since last frame is applied, so the offset adds onto whatever the
         // transform already holds.
-        float val = Mathf.Sin(ActTime) * SlideValue - LastMove;
-        LastMove += val;
+        float slideStep = Mathf.Sin(ActTime) * SlideValue - LastMove;
+        LastMove += slideStep;
         if ( IsMove )
         {
             var nowPos = playerTransform.localPosition;
-            nowPos += Vector3.forward * val;
+            nowPos += Vector3.forward * slideStep;
             if ( horizontalMoveSpeed != 0.0f )
             {
                 nowPos.x += horizontalMoveSpeed * deltaTime;

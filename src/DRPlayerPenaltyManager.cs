@@ -352,10 +352,10 @@ public class DRPlayerPenaltyManager : MonoBehaviour {
             col.a = this.Icon.MainSprite.color.a;
             this.Icon.SubSprite.color = col;
 
-            bool ret = Icon.Anim.IsEnd;
+            bool isEnd = Icon.Anim.IsEnd;
 
             // 終了していればアイコンを回収する
-            if (true == ret)
+            if (true == isEnd)
             {
                 // Once the icon is despawned, Icon is null, so EndCheck must not be called again
                 // on the same object; LateUpdate removes it from the list straight away.
@@ -364,7 +364,7 @@ public class DRPlayerPenaltyManager : MonoBehaviour {
                 this.Icon = null;
             }
 
-            return ret;
+            return isEnd;
         }
 
         /// <summary>

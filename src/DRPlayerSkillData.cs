@@ -33,10 +33,10 @@ public class DRPlayerSkillData : MonoBehaviour {
 			RefSkillEffectCaptionLabel.text = skill.Description.Replace("\\n","\n");
 		}
 		
-		DRData.DRDataActiveSkillActionPlayerDamage a = skill.Action as DRData.DRDataActiveSkillActionPlayerDamage;
+		DRData.DRDataActiveSkillActionPlayerDamage damageAction = skill.Action as DRData.DRDataActiveSkillActionPlayerDamage;
 		// The summon label shows only for damage actions that summon and do not turn the summon
 		// image off.
-		if(a != null && a.IsSummon && !a.DisableSummonImage)
+		if(damageAction != null && damageAction.IsSummon && !damageAction.DisableSummonImage)
 		{
 			RefGodSummonLabelObj.SetActive(true);
 		}

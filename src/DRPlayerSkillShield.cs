@@ -230,7 +230,7 @@ public class DRPlayerSkillShield : DRPlayerSkillBase
     private bool CreateIcon()
     {
         DRShieldSkillManager shieldMg = DRShieldSkillManager.Inst;
-        bool explosion = false;
+        bool isIconCreated = false;
         for (int cnt = 0; cnt < TargetAttribute.Length; cnt++)
         {
             if (TargetAttribute[cnt] == false)
@@ -243,11 +243,11 @@ public class DRPlayerSkillShield : DRPlayerSkillBase
 
             // Array index cnt maps to element value cnt+1.
             shieldMg.CreatePlayerShieldIcon((DRData.EElement)(cnt+1), SkillShieldData.NumSeconds, SkillShieldData.ShieldAmount);
-            explosion = true;
+            isIconCreated = true;
         }
 
         // Target animation, sound and receive effects play once per call, not once per element.
-        if (explosion == true)
+        if (isIconCreated == true)
         {
             PlaySkillTargetAnim(DRConstant.AnimType.SkillInfluencePositive, true);
 
@@ -267,7 +267,7 @@ public class DRPlayerSkillShield : DRPlayerSkillBase
                 TargetList[cnt].FacialAnimCtrl.PlayHighPriorityAnim(DRConstant.FacialAnimType.Laugh, 0.7f);
             }
         }
-        return explosion;
+        return isIconCreated;
     }
 
     private void SetWaitTime(WaitType type)

@@ -73,20 +73,20 @@ public class DRShotStateMachine : DRStateMachine<DRShotCtrl>
 			}
 			// The timeline is matched against the player's LeftActiveTime, not against elapsed
 			// frame time.
-			float Time = PlayerCtrl.LeftActiveTime;
+			float LeftTime = PlayerCtrl.LeftActiveTime;
 
 			// 手動チェンジの場合
 			if(ShotStateList.Count == 0)
 			{
 				// An empty list gets a Finish entry, so the loop below always has something to
 				// match.
-				AddFinishState(Time);
+				AddFinishState(LeftTime);
 			}
 
 			for(int i = 0; i < ShotStateList.Count; i++)
 			{
 				// The first entry whose Delay has been reached is taken.
-				if(Time >= ShotStateList[i].Delay)
+				if(LeftTime >= ShotStateList[i].Delay)
 				{
 					ChangeShotStateIdx(i);
 					break;

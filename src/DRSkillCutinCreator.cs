@@ -183,8 +183,8 @@ public class DRSkillCutinCreator : MonoBehaviour
     private void ChangeEffectColor(GameObject eff)
     {
         // アクティブなキャラの属性を取得する。
-        var partyMemberTable = DRPlayerManager.Inst.ActivePlayerCtrl;
-        int partyMemberElement = (int)partyMemberTable.UnitData.Element;
+        var activePlayerCtrl = DRPlayerManager.Inst.ActivePlayerCtrl;
+        int partyMemberElement = (int)activePlayerCtrl.UnitData.Element;
 
         // パーティクルの色
         ParticleSystem[] particleSystems = eff.GetComponentsInChildren<ParticleSystem>();
