@@ -163,7 +163,7 @@ public class DRQuestStartDemoPhaseCtrl : DRPhaseCtrlBase
 
 		// Runs only when video capture is on; it clears the saved data from a previous retreat so
 		// stale information is not reused.
-		if ((int)DRTemporaryGameData.BattleStatusData.VideoCapturingType != 0)
+		if (DRTemporaryGameData.BattleStatusData.VideoCapturingType != DRTemporaryGameData.BattleStatusData.CapturingType.NoCapturing)
 		{
 			//戦闘開始時の、前回退却演出用の情報削除
 			if (DRPlayerPrefs.HasKey(DRCommonUIUtility.LobiVideoTitleSaveKey))
