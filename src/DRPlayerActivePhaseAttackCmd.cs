@@ -371,7 +371,7 @@ public class DRPlayerActivePhaseAttackCmd : DRPlayerCmdBase {
         // it.
         DRPlayerManager.Inst.RefActiveSliderCtrl.ManualUpdateSlider = true;
 
-        var deltaTime = DRTime.deltaTime[0];
+        var deltaTime = DRTime.deltaTime[(int)DRTime.Group.PlayerUnit];
 
         if (PlayerCtrl.IgnoreShotActive)
         {
@@ -403,7 +403,7 @@ public class DRPlayerActivePhaseAttackCmd : DRPlayerCmdBase {
 
 		// Horizontal movement runs in LateUpdate, after every shot controller has updated this
 		// frame.
-		MoveAttack(DRTime.deltaTime[0]);
+		MoveAttack(DRTime.deltaTime[(int)DRTime.Group.PlayerUnit]);
 
         activeSlider.UpdateSlider();
         activeSlider.ManualUpdateSlider = false;
@@ -552,7 +552,7 @@ public class DRPlayerActivePhaseAttackCmd : DRPlayerCmdBase {
             ShotCtrlList[i].ResetShotState();
 		}
 		
-		flashIntervalTime += DRTime.deltaTime[0];
+		flashIntervalTime += DRTime.deltaTime[(int)DRTime.Group.PlayerUnit];
 		// Visibility toggles on and off about every 0.05 s, giving roughly 10 full blinks per
 		// second.
 		if (flashIntervalTime <= 0.05f)

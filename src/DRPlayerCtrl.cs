@@ -1389,7 +1389,7 @@ public class DRPlayerCtrl : DRCharacterCtrlBase
         DREnemyManager enemyManager = DREnemyManager.Inst;
         while (true)
         {
-            effectLifeTime -= DRTime.deltaTime[0];
+            effectLifeTime -= DRTime.deltaTime[(int)DRTime.Group.PlayerUnit];
             // Fires only once the effect time is used up and the battle is in a state where
             // shooting counts: not paused, active phase, no enemy static skill, at least one enemy
             // appeared or escaped, and this unit attacking.
@@ -1572,7 +1572,7 @@ public class DRPlayerCtrl : DRCharacterCtrlBase
         // and slider are still recomputed every frame so they follow external changes.
         if (IsCanCalcActiveTime)
         {
-            _activeTimeRemaining -= DRTime.deltaTime[0];
+            _activeTimeRemaining -= DRTime.deltaTime[(int)DRTime.Group.PlayerUnit];
         }
         // アクティブゲージ計算 残時間 ÷ 上限
         if(0 < _activeTimeRemaining)
@@ -1601,7 +1601,7 @@ public class DRPlayerCtrl : DRCharacterCtrlBase
     {
         // Recovery runs at _usualActiveTimeMax / coolTime per second, so an empty gauge refills to
         // the usual maximum in coolTime seconds whatever the current maximum is.
-        _activeTimeRemaining += DRTime.deltaTime[0] * _recoverActiveTimeSpeed;
+        _activeTimeRemaining += DRTime.deltaTime[(int)DRTime.Group.PlayerUnit] * _recoverActiveTimeSpeed;
         // The return value of Mathf.Clamp is discarded here, so _activeTimeRemaining is not
         // limited by this call; only the 1.0 gauge check below ends the recovery.
         Mathf.Clamp(_activeTimeRemaining, 0.0f, _activeTimeMax);
@@ -1620,7 +1620,7 @@ public class DRPlayerCtrl : DRCharacterCtrlBase
     /// </summary>
     void CalcSmallRecoverActiveTime()
     {
-        _activeTimeRemaining += DRTime.deltaTime[0] * _smallRecoverActiveTimeSpeed;
+        _activeTimeRemaining += DRTime.deltaTime[(int)DRTime.Group.PlayerUnit] * _smallRecoverActiveTimeSpeed;
         // アクティブタイマー超過時補正
         if(_activeTimeMax < _activeTimeRemaining)
         {

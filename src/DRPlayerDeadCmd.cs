@@ -43,7 +43,7 @@ public class DRPlayerDeadCmd : DRPlayerCmdBase
 
 		// While the enemy counter runs, unscaled Unity time is used so the slide keeps moving
 		// whatever the DR time scale.
-		MovedTime += DREnemyManager.Inst.IsRunningCounter ? Time.deltaTime : DRTime.deltaTime[1];
+		MovedTime += DREnemyManager.Inst.IsRunningCounter ? Time.deltaTime : DRTime.deltaTime[(int)DRTime.Group.EnemyUnit];
 
         Move();
 

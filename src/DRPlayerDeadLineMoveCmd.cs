@@ -92,7 +92,7 @@ public class DRPlayerDeadLineMoveCmd : DRPlayerCmdBase
             return;
         }
 
-        var deltaTime = DRTime.deltaTime[0];
+        var deltaTime = DRTime.deltaTime[(int)DRTime.Group.PlayerUnit];
 
 		// Phase speed is 2 rad/s until the peak and 1.5 rad/s after, so the return takes longer:
 		// π/4 ≈ 0.79 s out and π/3 ≈ 1.05 s back.

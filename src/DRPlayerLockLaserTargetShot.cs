@@ -97,7 +97,7 @@ public class DRPlayerLockLaserTargetShot : DRPlayerShotBase
 
         // Index 2 is the delta-time slot used here for player shots, matching the time group the
         // effect was set up with.
-        float updateSeconds = DRTime.deltaTime[2];
+        float updateSeconds = DRTime.deltaTime[(int)DRTime.Group.PlayerShot];
 
         //移動量計算
         //移動量計算後、まとめて弾を移動させる。

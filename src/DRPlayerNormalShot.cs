@@ -96,7 +96,7 @@ public class DRPlayerNormalShot : DRPlayerShotBase
             DelayHit(false);
         }
 
-        float updateSeconds         = DRTime.deltaTime[2];
+        float updateSeconds         = DRTime.deltaTime[(int)DRTime.Group.PlayerShot];
 
         //移動量計算
         //移動量計算後、まとめて弾を移動させる。

@@ -93,7 +93,7 @@ public class DRPlayerQuestEndMoveCmd : DRPlayerCmdBase
             return;
         }
 
-        float dt = DRTime.deltaTime[0];
+        float dt = DRTime.deltaTime[(int)DRTime.Group.PlayerUnit];
         MovedTime += dt;
 
         // States only edit Rotation; it is applied after the state update so a state change within
@@ -119,7 +119,7 @@ public class DRPlayerQuestEndMoveCmd : DRPlayerCmdBase
 
     protected void UpdateRotationShadow()
     {
-        float dt = DRTime.deltaTime[0];
+        float dt = DRTime.deltaTime[(int)DRTime.Group.PlayerUnit];
 
         if (PlayerCtrl.ShadowObject != null)
         {
@@ -185,7 +185,7 @@ public class DRPlayerQuestEndMoveCmd : DRPlayerCmdBase
             owner.PlayerTrans.localPosition = new Vector3(x, 0.0f, z);
             
             // 前傾姿勢を戻す
-            owner.Rotation.x -= DRTime.deltaTime[0] * 60.0f;
+            owner.Rotation.x -= DRTime.deltaTime[(int)DRTime.Group.PlayerUnit] * 60.0f;
             if (owner.Rotation.x < 0.0f) owner.Rotation.x = 0.0f;
 
             // 指定時間になったら Turn へ移行
@@ -263,7 +263,7 @@ public class DRPlayerQuestEndMoveCmd : DRPlayerCmdBase
             DRCharacterAnimationCtrl animCtrl = owner.PlayerCtrl.AnimCtrl;
 
             // 一定時間ごとにアニメを差し替え
-            owner.AnimChangeWait -= DRTime.deltaTime[0];
+            owner.AnimChangeWait -= DRTime.deltaTime[(int)DRTime.Group.PlayerUnit];
 
             // AnimChangeWait still holds the ClearStart length from Turn; if ClearStart never
             // played it is 0 and ClearLoop starts at once.

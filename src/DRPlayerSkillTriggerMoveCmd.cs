@@ -42,7 +42,7 @@ public class DRPlayerSkillTriggerMoveCmd : DRPlayerCmdBase
             return;
         }
 
-        float dt = DRTime.deltaTime[0];
+        float dt = DRTime.deltaTime[(int)DRTime.Group.PlayerUnit];
         UnitMovedTime += dt;
         UnitMove();
 

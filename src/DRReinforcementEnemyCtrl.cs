@@ -539,7 +539,7 @@ public class DRReinforcementEnemyCtrl : DREnemyCtrlBase
 		// 射撃停止時間中は射撃を止める
 		if( 0 < ShotStopTime )
 		{
-			ShotStopTime -= DRTime.deltaTime[1];
+			ShotStopTime -= DRTime.deltaTime[(int)DRTime.Group.EnemyUnit];
 			if (ShotStopTime <= 0f)
 			{
 				Fire();
@@ -957,14 +957,14 @@ public class DRReinforcementEnemyCtrl : DREnemyCtrlBase
 			{
 				// Rest => 止まった基本状態 / Move => 移動状態
 				case EMoveState.Rest:
-					RemainingRestTime -= DRTime.deltaTime[1];
+					RemainingRestTime -= DRTime.deltaTime[(int)DRTime.Group.EnemyUnit];
 					
 					if( RemainingRestTime <= 0f ) {
 						ChangeMoveState( owner, EMoveState.Move );
 					}
 					break;
 				case EMoveState.Move:
-					RemainingMoveTime -= DRTime.deltaTime[1];
+					RemainingMoveTime -= DRTime.deltaTime[(int)DRTime.Group.EnemyUnit];
 					
 					if( RemainingMoveTime <= 0f ) {
 						ChangeMoveState( owner, EMoveState.Rest );
@@ -1100,7 +1100,7 @@ public class DRReinforcementEnemyCtrl : DREnemyCtrlBase
 			{
 				// Rest => 止まった基本状態 / Move => 移動状態
 				case EMoveState.Rest:{
-					RemainingRestTime -= DRTime.deltaTime[1];
+					RemainingRestTime -= DRTime.deltaTime[(int)DRTime.Group.EnemyUnit];
 					if( RemainingRestTime <= 0f ) {
 						// 移動方向をランダムで決める
 						var random			= Random.Range( 0, 2 );
@@ -1110,7 +1110,7 @@ public class DRReinforcementEnemyCtrl : DREnemyCtrlBase
 					}
 					}break;
 				case EMoveState.Move:
-					RemainingMoveTime -= DRTime.deltaTime[1];
+					RemainingMoveTime -= DRTime.deltaTime[(int)DRTime.Group.EnemyUnit];
 					
 					if( RemainingMoveTime <= 0f ) {
 						ChangeMoveState( owner, EMoveState.Rest );
@@ -1263,7 +1263,7 @@ public class DRReinforcementEnemyCtrl : DREnemyCtrlBase
 		private bool ChangeNextIdx( DRReinforcementEnemyCtrl owner )
 		{
 			// Distance covered this frame. Example: speed 2 and delta 0.016 give 0.032.
-			_nowMoveSpeed	= owner.EnemyUnitData.Speed.Value * DRTime.deltaTime[1];		//フレーム間移動距離
+			_nowMoveSpeed	= owner.EnemyUnitData.Speed.Value * DRTime.deltaTime[(int)DRTime.Group.EnemyUnit];		//フレーム間移動距離
 			
 			var distance	= owner._controlPointList[ _nextIdx ] - owner.MyTransform.localPosition;	// 目標制御点までの距離
 			

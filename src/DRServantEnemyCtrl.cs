@@ -202,7 +202,7 @@ public class DRServantEnemyCtrl : DREnemyCtrlBase
         {
             // Counts down on delta-time slot 1; when it reaches zero firing resumes in the same
             // frame.
-            ShotStopTime -= DRTime.deltaTime[1];
+            ShotStopTime -= DRTime.deltaTime[(int)DRTime.Group.EnemyUnit];
             if ( ShotStopTime <= 0.0f )
             {
                 Fire();
