@@ -124,11 +124,11 @@ public class DRPlayerSkillEnemyDefenseDown : DRPlayerSkillBase
 			// to all-true defaults, so this loop needs non-null skill data.
 			if (IsSkillTarget(EnemyManager.WaveInfo.AppearedInfos[i].Ctrl, SkillDefenseDownData.ConditionType, classFlags, elementFlags))
 			{
-				TargetList.Add(EnemyManager.WaveInfo.AppearedInfos[i].Ctrl as DRCharacterCtrlBase);
+				TargetList.Add(EnemyManager.WaveInfo.AppearedInfos[i].Ctrl);
 			}
 			if (IsSkillTarget(EnemyManager.WaveInfo.AppearedInfos[i].Ctrl, SkillDefenseDownData.DamageConditionType, damageClassFlags, damageElementFlags))
 			{
-				DamageTargetList.Add(EnemyManager.WaveInfo.AppearedInfos[i].Ctrl as DRCharacterCtrlBase);
+				DamageTargetList.Add(EnemyManager.WaveInfo.AppearedInfos[i].Ctrl);
 			}
 		}
 
@@ -136,11 +136,11 @@ public class DRPlayerSkillEnemyDefenseDown : DRPlayerSkillBase
 		{
 			if (IsSkillTarget(EnemyManager.WaveInfo.EscapeInfos[i], SkillDefenseDownData.ConditionType, classFlags, elementFlags))
 			{
-				TargetList.Add(EnemyManager.WaveInfo.EscapeInfos[i] as DRCharacterCtrlBase);
+				TargetList.Add(EnemyManager.WaveInfo.EscapeInfos[i]);
 			}
 			if (IsSkillTarget(EnemyManager.WaveInfo.EscapeInfos[i], SkillDefenseDownData.DamageConditionType, damageClassFlags, damageElementFlags))
 			{
-				DamageTargetList.Add(EnemyManager.WaveInfo.EscapeInfos[i] as DRCharacterCtrlBase);
+				DamageTargetList.Add(EnemyManager.WaveInfo.EscapeInfos[i]);
 			}
 		}
 
@@ -148,11 +148,11 @@ public class DRPlayerSkillEnemyDefenseDown : DRPlayerSkillBase
 		{
 			if (IsSkillTarget(EnemyManager.WaveInfo.AppearedServants[i].Ctrl, SkillDefenseDownData.ConditionType, classFlags, elementFlags))
 			{
-				TargetList.Add(EnemyManager.WaveInfo.AppearedServants[i].Ctrl as DRCharacterCtrlBase);
+				TargetList.Add(EnemyManager.WaveInfo.AppearedServants[i].Ctrl);
 			}
 			if (IsSkillTarget(EnemyManager.WaveInfo.AppearedServants[i].Ctrl, SkillDefenseDownData.DamageConditionType, damageClassFlags, damageElementFlags))
 			{
-				DamageTargetList.Add(EnemyManager.WaveInfo.AppearedServants[i].Ctrl as DRCharacterCtrlBase);
+				DamageTargetList.Add(EnemyManager.WaveInfo.AppearedServants[i].Ctrl);
 			}
 		}
 	}
@@ -265,8 +265,7 @@ public class DRPlayerSkillEnemyDefenseDown : DRPlayerSkillBase
 	private void TakeRateDamage()
 	{
 		// カメラアニメーション
-		DRSkillBase.CameraShakeType CameraShakeLevel = DRSkillBase.CameraShakeType.L;
-		StartCameraShake(CameraShakeLevel, 0.3f);
+		StartCameraShake(DRSkillBase.CameraShakeType.L, 0.3f);
 
 		GameObject HitEffect = (GameObject)Resources.Load("Effect/04_bullet/eff_04_000_hit_xx_01");
 		Color EffectColor = DRUtility.AttributeToColor(SkillUser.UnitData.Element);

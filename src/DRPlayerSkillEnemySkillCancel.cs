@@ -117,12 +117,12 @@ public class DRPlayerSkillEnemySkillCancel : DRPlayerSkillBase
 
 			if (IsSkillTarget(Ctrl, SkillCancelData.ConditionType, classFlags, elementFlags))
 			{
-				TargetList.Add(Ctrl as DRCharacterCtrlBase);
+				TargetList.Add(Ctrl);
 			}
 
 			if (IsSkillTarget(Ctrl, SkillCancelData.DelayConditionType, delayClassFlags, delayElementFlags))
 			{
-				DelayTargetList.Add(Ctrl as DRCharacterCtrlBase);
+				DelayTargetList.Add(Ctrl);
 			}
 		}
 
@@ -133,12 +133,12 @@ public class DRPlayerSkillEnemySkillCancel : DRPlayerSkillBase
 
 			if (IsSkillTarget(Ctrl, SkillCancelData.ConditionType, classFlags, elementFlags))
 			{
-				TargetList.Add(Ctrl as DRCharacterCtrlBase);
+				TargetList.Add(Ctrl);
 			}
 
 			if (IsSkillTarget(Ctrl, SkillCancelData.DelayConditionType, delayClassFlags, delayElementFlags))
 			{
-				DelayTargetList.Add(Ctrl as DRCharacterCtrlBase);
+				DelayTargetList.Add(Ctrl);
 			}
 		}
 	}
