@@ -287,10 +287,10 @@ public class DRPlayerFaceIconCtrl : MonoBehaviour
 	{
 		// This reduces to 0.7529412 - alpha. When alpha equals "to", the result is the same no
 		// matter what "to" is.
-		float TemporaryAlpha = toAlpha - alpha + (FALLGAUGEMAXALPHA_RATE - toAlpha);
+		float fallGaugeAlpha = toAlpha - alpha + (FALLGAUGEMAXALPHA_RATE - toAlpha);
 		for (int i = 0; i < RefFallGaugeEffectSprite.Count; i++)
 		{
-			RefFallGaugeEffectSprite[i].alpha = TemporaryAlpha;
+			RefFallGaugeEffectSprite[i].alpha = fallGaugeAlpha;
 		}
 	}
 }

@@ -55,11 +55,11 @@ public class DRPlayerFieldShot : DRPlayerShotBase
         {
             if (LoopEffect != null)
             {
-                foreach (var effect in LoopEffect.ParticleSystems)
+                foreach (var particle in LoopEffect.ParticleSystems)
                 {
-                    if (effect != null)
+                    if (particle != null)
                     {
-                        effect.Stop();
+                        particle.Stop();
                     }
                 }
             }
@@ -375,17 +375,17 @@ public class DRPlayerFieldShot : DRPlayerShotBase
         // look having exactly four entries.
         index += (int)Type;
 
-        var transform = ParentObject.transform;
+        var parentTransform = ParentObject.transform;
 
         DRRecycleEffect effect = DRObjectRecycleManager.Inst.GetShotFieldEffect(index);
-        effect.MyTransform.position = transform.position + Offs;
-        effect.MyTransform.rotation = transform.rotation;
+        effect.MyTransform.position = parentTransform.position + Offs;
+        effect.MyTransform.rotation = parentTransform.rotation;
         effect.TimeGroup = DRTime.Group.PlayerShot;
 
         //エフェクトの子供にする
         if (IsSetParent)
         {
-            effect.MyTransform.parent = transform;
+            effect.MyTransform.parent = parentTransform;
         }
 
         //フィールドの色をエフェクトに適応
@@ -561,14 +561,14 @@ public class DRPlayerFieldShot : DRPlayerShotBase
         // object under the shot root. An empty list fires nothing.
         for (int ReflectShotIDIndex = 0; ReflectShotIDIndex < FieldCtrl.ReflectHomingLaserGunDataList.Count; ++ReflectShotIDIndex)
         {
-            var ShotID = FieldCtrl.ReflectHomingLaserGunDataList[ReflectShotIDIndex];
+            var HomingGunData = FieldCtrl.ReflectHomingLaserGunDataList[ReflectShotIDIndex];
 
             //親オブジェクトを作る
             GameObject ParentObject = new GameObject("Shot");
             ParentObject.transform.parent = DRBattleUtility.Inst.RefShotParentTrans;
 
             //発射の起点
-            Vector3 StartPos = DRBattleUtility.Inst.CalcCharacterShootPosition(Ctrl, ShotID);
+            Vector3 StartPos = DRBattleUtility.Inst.CalcCharacterShootPosition(Ctrl, HomingGunData);
 
             //高さ補正
             StartPos.y = DRConstant.BattleShotHeight;
@@ -578,13 +578,13 @@ public class DRPlayerFieldShot : DRPlayerShotBase
 
             //レーザーを生成
             var HomingShot = ParentObject.AddComponent<DRPlayerHomingLaserShot>();
-            HomingShot.Init(Ctrl, ShotID);
+            HomingShot.Init(Ctrl, HomingGunData);
 
             //取得SPを使いたいのでフィールドから生成した弾として指定
             HomingShot.IsFieldShotHomingLaser = true;
 
             //コンボを操作するコントローラーに登録する
-            DRCollisionManager.Inst.AddPlayerShot(HomingShot, ShotID.Shot.Type);
+            DRCollisionManager.Inst.AddPlayerShot(HomingShot, HomingGunData.Shot.Type);
         }
 
     }
@@ -629,11 +629,11 @@ public class DRPlayerFieldShot : DRPlayerShotBase
         var Field = LoopEffect;
         if (Field != null)
         {
-            foreach (var effect in Field.ParticleSystems)
+            foreach (var particle in Field.ParticleSystems)
             {
-                if (effect != null)
+                if (particle != null)
                 {
-                    effect.Stop();
+                    particle.Stop();
                 }
             }
         }

@@ -322,7 +322,7 @@ public class DRPlayerSkillDamage : DRPlayerSkillBase
 
         if (SkillDamageData.IsSummon)
         {
-            int[] placeIds = SkillDamageData.PositionEffectiveLevels;
+            int[] damageLevels = SkillDamageData.PositionEffectiveLevels;
             float damageFactor = SkillDamageData.DamageFactor.Value;
 
             for (int i = 0; i < TargetList.Count; ++i)
@@ -339,7 +339,7 @@ public class DRPlayerSkillDamage : DRPlayerSkillBase
                 CreateHitEffect(resistanceValuesData, TargetList[i].MyTransform, attributeColor);
 
                 // ダメージ計算
-                float damageRate = GetGodDamageRate(placeIds, target.PlaceID, damageFactor);
+                float damageRate = GetGodDamageRate(damageLevels, target.PlaceID, damageFactor);
                 damageRate *= GetIncreaseAttackLeaderSkillRate();
                 // This overwrites the size-S default from the top of the method for each target.
                 dieAnimType = GetDieAnimType(target.EnemyUnitData.Size);
@@ -748,8 +748,8 @@ public class DRPlayerSkillDamage : DRPlayerSkillBase
 
         for (int i = 0; i < SkillDamageData.PositionEffectiveLevels.Length; ++i)
         {
-            int val = SkillDamageData.PositionEffectiveLevels[i];
-            if (val == 0)
+            int effectiveLevel = SkillDamageData.PositionEffectiveLevels[i];
+            if (effectiveLevel == 0)
             {
                 continue;
             }
@@ -776,8 +776,8 @@ public class DRPlayerSkillDamage : DRPlayerSkillBase
 
             // A cell value of n goes into bucket n - 1, so values must be 1 to DelayListCount
             // (15); a value of 0 was skipped above.
-            DelayDamageEffectObjList[val - 1].Add(dmgObj);
-            DelayAttributeEffectObjList[val - 1].Add(atrObj);
+            DelayDamageEffectObjList[effectiveLevel - 1].Add(dmgObj);
+            DelayAttributeEffectObjList[effectiveLevel - 1].Add(atrObj);
         }
 
         // ターゲット選定

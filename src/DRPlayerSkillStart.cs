@@ -336,12 +336,12 @@ public class DRPlayerSkillStart : DRPlayerSkillBase {
         // Reset first so that, without a cut-in controller, the attack voice is never skipped; the
         // cut-in result decides it when present.
         IsSkipSkillAttackVoice = false;
-        DRSkillCutinCreator cutinPrefab = ((DRActivePhaseCtrl)DRPhaseManager.Inst.NowPhaseCtrl).SkillCutin;
-        if(cutinPrefab != null)
+        DRSkillCutinCreator skillCutin = ((DRActivePhaseCtrl)DRPhaseManager.Inst.NowPhaseCtrl).SkillCutin;
+        if(skillCutin != null)
         {
-            cutinPrefab.ChangeCutinLabelName(SkillUser.NowSortOrder, SkillLabelName);
+            skillCutin.ChangeCutinLabelName(SkillUser.NowSortOrder, SkillLabelName);
             SysGame.Sound.PlaySE("SE_Btl_UI_SkillCutin", null);
-            IsSkipSkillAttackVoice = cutinPrefab.PlayCutin(SkillUser.NowSortOrder, IsCritical);
+            IsSkipSkillAttackVoice = skillCutin.PlayCutin(SkillUser.NowSortOrder, IsCritical);
         }
     }
 

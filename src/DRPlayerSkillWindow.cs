@@ -314,9 +314,9 @@ public class DRPlayerSkillWindow : MonoBehaviour
 		if (DREnemyManager.Inst.PlayerDamageSkillTargetSpecialShotList != null) {
 			// 各パネル状に存在するオプチオンのゲージを光らせる
 			for (int i = 0; i < DREnemyManager.Inst.PlayerDamageSkillTargetSpecialShotList.Count; i++) {
-				DREnemySpecialShot enemyCtrl = DREnemyManager.Inst.PlayerDamageSkillTargetSpecialShotList[i];
+				DREnemySpecialShot specialShot = DREnemyManager.Inst.PlayerDamageSkillTargetSpecialShotList[i];
 				
-				if (enemyCtrl == null || enemyCtrl.IsDying) {
+				if (specialShot == null || specialShot.IsDying) {
 					continue;
 				}
 				
@@ -325,11 +325,11 @@ public class DRPlayerSkillWindow : MonoBehaviour
 				} else {
 					this.DamageSkillTargetIconObjList[damageSkillTargetCount].SetActive (true);
 				}
-				this.DamageSkillTargetIconObjList[damageSkillTargetCount].transform.position = enemyCtrl.gameObject.transform.position;
+				this.DamageSkillTargetIconObjList[damageSkillTargetCount].transform.position = specialShot.gameObject.transform.position;
 				
 				if (damageSkillData.IsSummon) {
 					DRData.EDamageLevel damageLevel = DRData.EDamageLevel.None;
-					int[] optichonPlaceId = enemyCtrl.GetPlaceID();
+					int[] optichonPlaceId = specialShot.GetPlaceID();
 					
 					for (int j = 0; j < optichonPlaceId.Length; j++) {
 						if (damageLevel < (DRData.EDamageLevel) damageSkillData.PositionEffectiveLevels[optichonPlaceId[j]]) {
