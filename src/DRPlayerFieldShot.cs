@@ -363,11 +363,11 @@ public class DRPlayerFieldShot : DRPlayerShotBase
                 // The effect index is a base per field look (0 for Invalid, 4 for Imbibe) plus the
                 // EffectType value (0 to 3), matching the FieldEffect layout. For example, an
                 // Imbibe hit effect is 4 + 2 = 6.
-                index = 0;              //どのフィールドボール(0)かだけでなく、エフェクト(始、ループ、ヒット)も判別
+                index = (int)FieldEffect.Invalid_Start;              //どのフィールドボール(0)かだけでなく、エフェクト(始、ループ、ヒット)も判別
                 break;
 
             case DRData.EShotFieldEffect.Imbibe:
-                index = 4;
+                index = (int)FieldEffect.Imbibe_Start;
                 break;
         }
 

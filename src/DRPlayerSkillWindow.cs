@@ -256,7 +256,7 @@ public class DRPlayerSkillWindow : MonoBehaviour
 			if (damageSkillData.PositionEffectiveLevels[i] > 0) {
 				if (damageSkillData.IsSummon) {
 					this.DamageSkillRangeSpriteList[i].color =
-						damageSkillData.PositionEffectiveLevels[i] == 2 ? 
+						damageSkillData.PositionEffectiveLevels[i] == (int)DRData.EDamageLevel.Factor ? 
 							DRConstant.DamageSkillRangeCriticalColor : DRConstant.DamageSkillRangeNormalColor;
 				} else {
 					this.DamageSkillRangeSpriteList[i].color = DRConstant.DamageSkillRangeNormalColor;
