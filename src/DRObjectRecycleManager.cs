@@ -696,16 +696,16 @@ public class DRObjectRecycleManager : MonoBehaviour
     void ResetShotEffectReserveCount()
     {
         // 通常弾
-        RefNormalShotEffectData[4].ReserveCount = 0;
-        RefNormalShotEffectData[5].ReserveCount = 0;
-        RefNormalShotEffectData[6].ReserveCount = 0;
-        RefNormalShotEffectData[7].ReserveCount = 0;
-        RefNormalShotEffectData[8].ReserveCount = 0;
-        RefNormalShotEffectData[9].ReserveCount = 0;
-        RefNormalShotEffectData[10].ReserveCount = 0;
-        RefNormalShotEffectData[11].ReserveCount = 0;
-        RefNormalShotEffectData[12].ReserveCount = 0;
-        RefNormalShotEffectData[13].ReserveCount = 0;
+        RefNormalShotEffectData[(int)DRData.EShotNormalEffect.Knight].ReserveCount = 0;
+        RefNormalShotEffectData[(int)DRData.EShotNormalEffect.Wizard].ReserveCount = 0;
+        RefNormalShotEffectData[(int)DRData.EShotNormalEffect.Samurai].ReserveCount = 0;
+        RefNormalShotEffectData[(int)DRData.EShotNormalEffect.Ninja].ReserveCount = 0;
+        RefNormalShotEffectData[(int)DRData.EShotNormalEffect.Beast].ReserveCount = 0;
+        RefNormalShotEffectData[(int)DRData.EShotNormalEffect.Golem].ReserveCount = 0;
+        RefNormalShotEffectData[(int)DRData.EShotNormalEffect.Dragon].ReserveCount = 0;
+        RefNormalShotEffectData[(int)DRData.EShotNormalEffect.Angel].ReserveCount = 0;
+        RefNormalShotEffectData[(int)DRData.EShotNormalEffect.Devil].ReserveCount = 0;
+        RefNormalShotEffectData[(int)DRData.EShotNormalEffect.WizardDeathBall].ReserveCount = 0;
 
         // 敵通常弾
         foreach (EffectDataBase InitData in RefEnemyNormalShotEffectData)
@@ -830,8 +830,8 @@ public class DRObjectRecycleManager : MonoBehaviour
         }
 
         // ブーメラン
-        RefBoomerangShotEffectData[1].ReserveCount = 0;
-        RefBoomerangShotEffectData[2].ReserveCount = 0;
+        RefBoomerangShotEffectData[(int)DRData.EShotBoomerangEffect.Shot].ReserveCount = 0;
+        RefBoomerangShotEffectData[(int)DRData.EShotBoomerangEffect.Shuriken].ReserveCount = 0;
     }
 
     /// <summary>
@@ -1040,20 +1040,20 @@ public class DRObjectRecycleManager : MonoBehaviour
             // and 2 of the laser table, which match LaserEffectIndex Loop and End.
             if (data.IsSingleHitLaser)
             {
-                if (RefDemonLaserShotEffectData[1].ReserveCount < CountNum)
+                if (RefDemonLaserShotEffectData[(int)DRData.EDeamonShotLaserEffect.Common].ReserveCount < CountNum)
                 {
-                    RefDemonLaserShotEffectData[1].ReserveCount = CountNum;
+                    RefDemonLaserShotEffectData[(int)DRData.EDeamonShotLaserEffect.Common].ReserveCount = CountNum;
                 }
             }
             else
             {
-                if (RefLaserShotEffectData[1].ReserveCount < CountNum)
+                if (RefLaserShotEffectData[(int)LaserEffectIndex.Loop].ReserveCount < CountNum)
                 {
-                    RefLaserShotEffectData[1].ReserveCount = CountNum;
+                    RefLaserShotEffectData[(int)LaserEffectIndex.Loop].ReserveCount = CountNum;
                 }
-                if (RefLaserShotEffectData[2].ReserveCount < CountNum)
+                if (RefLaserShotEffectData[(int)LaserEffectIndex.End].ReserveCount < CountNum)
                 {
-                    RefLaserShotEffectData[2].ReserveCount = CountNum;
+                    RefLaserShotEffectData[(int)LaserEffectIndex.End].ReserveCount = CountNum;
                 }
             }
         }
@@ -1128,29 +1128,29 @@ public class DRObjectRecycleManager : MonoBehaviour
     {
         // Lock lasers always reserve indices 1 to 6, whatever the shot's effect setting is.
         int CountNum = countData.Count;
-        if (RefLockLaserShotEffectData[1].ReserveCount < CountNum)
+        if (RefLockLaserShotEffectData[(int)DRData.EShotLockLaserEffect.LockShot].ReserveCount < CountNum)
         {
-            RefLockLaserShotEffectData[1].ReserveCount = CountNum;
+            RefLockLaserShotEffectData[(int)DRData.EShotLockLaserEffect.LockShot].ReserveCount = CountNum;
         }
-        if (RefLockLaserShotEffectData[2].ReserveCount < CountNum)
+        if (RefLockLaserShotEffectData[(int)DRData.EShotLockLaserEffect.ExtinguishLockShot].ReserveCount < CountNum)
         {
-            RefLockLaserShotEffectData[2].ReserveCount = CountNum;
+            RefLockLaserShotEffectData[(int)DRData.EShotLockLaserEffect.ExtinguishLockShot].ReserveCount = CountNum;
         }
-        if (RefLockLaserShotEffectData[3].ReserveCount < CountNum)
+        if (RefLockLaserShotEffectData[(int)DRData.EShotLockLaserEffect.StartLockOn].ReserveCount < CountNum)
         {
-            RefLockLaserShotEffectData[3].ReserveCount = CountNum;
+            RefLockLaserShotEffectData[(int)DRData.EShotLockLaserEffect.StartLockOn].ReserveCount = CountNum;
         }
-        if (RefLockLaserShotEffectData[4].ReserveCount < CountNum)
+        if (RefLockLaserShotEffectData[(int)DRData.EShotLockLaserEffect.LockOn].ReserveCount < CountNum)
         {
-            RefLockLaserShotEffectData[4].ReserveCount = CountNum;
+            RefLockLaserShotEffectData[(int)DRData.EShotLockLaserEffect.LockOn].ReserveCount = CountNum;
         }
-        if (RefLockLaserShotEffectData[5].ReserveCount < CountNum)
+        if (RefLockLaserShotEffectData[(int)DRData.EShotLockLaserEffect.Laser].ReserveCount < CountNum)
         {
-            RefLockLaserShotEffectData[5].ReserveCount = CountNum;
+            RefLockLaserShotEffectData[(int)DRData.EShotLockLaserEffect.Laser].ReserveCount = CountNum;
         }
-        if (RefLockLaserShotEffectData[6].ReserveCount < CountNum)
+        if (RefLockLaserShotEffectData[(int)DRData.EShotLockLaserEffect.Explosion].ReserveCount < CountNum)
         {
-            RefLockLaserShotEffectData[6].ReserveCount = CountNum;
+            RefLockLaserShotEffectData[(int)DRData.EShotLockLaserEffect.Explosion].ReserveCount = CountNum;
         }
     }
 
