@@ -154,10 +154,10 @@ public class DRPlayerCtrl : DRCharacterCtrlBase
     public int UseSkillGaugeRequired {
         get
         {
-            int extension = ReceivedLeaderSkillEffect.SkillRequireReduction;
+            int reduction = ReceivedLeaderSkillEffect.SkillRequireReduction;
             // The cost falls by one per skill level above 1 and by the leader reduction. Nothing
             // here keeps it from reaching zero or below.
-            return SkillData.GaugeRequired.Value - (UnitData.SkillLevel - 1) - extension;
+            return SkillData.GaugeRequired.Value - (UnitData.SkillLevel - 1) - reduction;
         }
     }
     /// <summary>
@@ -958,9 +958,9 @@ public class DRPlayerCtrl : DRCharacterCtrlBase
     /// </summary>
     public void ReturnFromFever()
     {
-        Transform trans_mem = PlayerObjTrans;
+        Transform playerTrans = PlayerObjTrans;
         DRPlayerMoveRotateCmd cmd = PushCmd(DRConstant.PlayerCmdType.MoveRotate) as DRPlayerMoveRotateCmd;
-        Vector3 from = trans_mem.localPosition;
+        Vector3 from = playerTrans.localPosition;
         Vector3 to = new Vector3(DRConstant.PlayerUnitPosX[NowSortOrder], from.y, -7f);
         // 自動移動で現在地から移動したい位置(to)へのベクトルを計算
         Vector3 fromTo;
@@ -969,13 +969,13 @@ public class DRPlayerCtrl : DRCharacterCtrlBase
         fromTo.z = to.z - from.z;
         fromTo.Normalize();
         // ユニットの現在向いている方向
-        Vector3 nowDir = Quaternion.Inverse(DRConstant.InitialPlayerRotation) * trans_mem.forward;
+        Vector3 nowDir = Quaternion.Inverse(DRConstant.InitialPlayerRotation) * playerTrans.forward;
         nowDir.y = 0.0f;
         nowDir.Normalize();
         // toへの向きが現在向いている方向からどれだけの角度回転しているか求める
         // 回転方向を自動移動のベクトルから判定して右回転左回転を割り出す
         float angle = DRUtility.ClockwiseAngleBetweenVectors(nowDir, fromTo, Vector3.up);
-        Quaternion toRotate = trans_mem.localRotation * Quaternion.AngleAxis(angle, DRConstant.PlayerAxisUp);
+        Quaternion toRotate = playerTrans.localRotation * Quaternion.AngleAxis(angle, DRConstant.PlayerAxisUp);
 
         cmd.Init(from, to, autoMoveSpeedRegular, toRotate, 360.0f,
                 Quaternion.identity, 360.0f, OnFeverFinishedReturnPosition, gameObject);
@@ -1372,10 +1372,10 @@ public class DRPlayerCtrl : DRCharacterCtrlBase
                 yield return 0;
                 continue;
             }
-            int Extension = ReceivedLeaderSkillEffect.SkillRequireReduction;
+            int reduction = ReceivedLeaderSkillEffect.SkillRequireReduction;
             // For example, a gauge max of 10, skill level 3 and a reduction of 1 give 10 - 2 - 1 =
             // 7. The same formula with GaugeRequired drives UseSkillGaugeRequired.
-            SPMax = UnitData.SkillGaugeMax - (UnitData.SkillLevel - 1) - Extension;
+            SPMax = UnitData.SkillGaugeMax - (UnitData.SkillLevel - 1) - reduction;
             break;
         }
         PlayerSkillGuage.InitializeSkillGuageData(this, SPMax);

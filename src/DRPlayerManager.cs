@@ -1696,7 +1696,7 @@ public class DRPlayerManager : DRCharacterManager
 		bool IsLoop = true;
 		while(IsLoop)
 		{
-			bool getData = false;
+			bool foundDrop = false;
 
 			// Rebuilds the drop list in its recorded order. Each pass takes whichever unit,
 			// equipment or item entry carries the current sort index, and stops at the first index
@@ -1710,7 +1710,7 @@ public class DRPlayerManager : DRCharacterManager
 
 				++unitIdx;
 				++sortIdx;
-				getData = true;
+				foundDrop = true;
 			}
 
 			if(GetEquipCount > 0 && equipIdx < DRBattleResumeManager.GetItemData.EquipDropData.Count && DRBattleResumeManager.GetItemData.EquipDropData[equipIdx].GetSortIdx == sortIdx)
@@ -1722,7 +1722,7 @@ public class DRPlayerManager : DRCharacterManager
 
 				++equipIdx;
 				++sortIdx;
-				getData = true;
+				foundDrop = true;
 			}
 
 			if(GetItemCount > 0 && itemIdx < DRBattleResumeManager.GetItemData.ItemDropData.Count && DRBattleResumeManager.GetItemData.ItemDropData[itemIdx].GetSortIdx == sortIdx)
@@ -1734,10 +1734,10 @@ public class DRPlayerManager : DRCharacterManager
 
 				++itemIdx;
 				++sortIdx;
-				getData = true;
+				foundDrop = true;
 			}
 
-			if(!getData)
+			if(!foundDrop)
 			{
 				IsLoop = false;
 			}

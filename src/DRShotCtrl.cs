@@ -716,7 +716,7 @@ public class DRShotCtrl
 				return;
 			}
 
-			Quaternion m_Quaternion = Quaternion.Euler(new Vector3(0,owner.GunData.Angle,0));
+			Quaternion GunRotation = Quaternion.Euler(new Vector3(0,owner.GunData.Angle,0));
 			
 			if(owner.LaserForetasteEffect != null)
 			{
@@ -733,7 +733,7 @@ public class DRShotCtrl
 			}
 			
 			owner.LaserForetasteEffect = DRObjectRecycleManager.Inst.GetLaserShotForetasteEffect(EfectID);
-			owner.LaserForetasteEffect.Setup(DRTime.Group.PlayerShot, DRBattleUtility.Inst.RefShotEffectTrans, owner.PlayerCtrl.MyTransform.position, m_Quaternion);
+			owner.LaserForetasteEffect.Setup(DRTime.Group.PlayerShot, DRBattleUtility.Inst.RefShotEffectTrans, owner.PlayerCtrl.MyTransform.position, GunRotation);
 			owner.LaserForetasteEffect.EffectColor = DRUtility.AttributeToColor(owner.GunData.Shot.Element);
 			owner.LaserForetasteEffect.Play(false);
 
@@ -800,7 +800,7 @@ public class DRShotCtrl
 				return;
 			}
 
-			Transform m_Transform  = DRBattleUtility.Inst.RefShotEffectTrans;
+			Transform EffectParent  = DRBattleUtility.Inst.RefShotEffectTrans;
 			bool IsSpecial = false;
 			DRData.DRDataShotBreakableBullet Shot = owner.GunData.Shot as DRData.DRDataShotBreakableBullet;
 			if(Shot != null)
@@ -814,14 +814,14 @@ public class DRShotCtrl
 				// Unbreakable bullets use warning type 2, breakable ones type 1.
 				int EffectType = (Shot != null && Shot.IsUnbreakable) ? 2 : 1;
 				owner.ForetasteEffect = DRObjectRecycleManager.Inst.GetEnemySpecialForetasteEffect(EffectType);
-				owner.ForetasteEffect.Setup(DRTime.Group.EnemyShot, m_Transform, m_Transform.position, m_Transform.rotation);
+				owner.ForetasteEffect.Setup(DRTime.Group.EnemyShot, EffectParent, EffectParent.position, EffectParent.rotation);
 				owner.ForetasteEffect.Play(false);
 			}
 			// 共通予兆
 			else
 			{
 				owner.ForetasteEffect = DRObjectRecycleManager.Inst.GetEnemyForetasteEffect((DRConstant.EnemyForetasteEffect)owner.GunData.ChargeEffect);
-				owner.ForetasteEffect.Setup(DRTime.Group.EnemyShot, m_Transform, m_Transform.position, m_Transform.rotation);
+				owner.ForetasteEffect.Setup(DRTime.Group.EnemyShot, EffectParent, EffectParent.position, EffectParent.rotation);
 				owner.ForetasteEffect.Play(false);				
 			}
 

@@ -202,7 +202,7 @@ public class DRShotOptionCtrl : DRShotCtrl
 		{
 			ShotOptionObject ShotObj = ShotObjList[i];
 
-			Vector3 PlayerTrans = PlayerCtrl.PlayerObjTrans.localPosition;
+			Vector3 PlayerPos = PlayerCtrl.PlayerObjTrans.localPosition;
 
 			// i / 2 is integer division, so options pair up. Even indices go left and odd indices
 			// go right. i=0 gives -1.2, i=1 gives +1.2, i=2 gives -2.4, i=3 gives +2.4, each added
@@ -214,12 +214,12 @@ public class DRShotOptionCtrl : DRShotCtrl
 				x *= -1;
 			}
 
-			x += PlayerTrans.x;
+			x += PlayerPos.x;
 
 			Vector3 TargetPos = new Vector3(
 											x,
 											DRConstant.BattleShotHeight,
-											PlayerTrans.z);
+											PlayerPos.z);
 
 			if( ShotObj.OptionObj != null )
 			{

@@ -47,8 +47,8 @@ public class DRSkillUseCheck
 		}
 		case DRData.EPlayerSkillType.BreakSkillTime:
 		{
-			DRData.DRDataActiveSkillActionPlayerBreakSkillTime break_ = skill.Action as DRData.DRDataActiveSkillActionPlayerBreakSkillTime;
-			return PlayerEnemySkillCancelSkill(break_);
+			DRData.DRDataActiveSkillActionPlayerBreakSkillTime breakSkillTime = skill.Action as DRData.DRDataActiveSkillActionPlayerBreakSkillTime;
+			return PlayerEnemySkillCancelSkill(breakSkillTime);
 		}
 		case DRData.EPlayerSkillType.ChargeSkill:
 		{
@@ -715,8 +715,8 @@ public class DRSkillUseCheck
 	/// <returns>true:発動可能, false: 発動不可能</returns>
 	private static bool EnemyRecoverSkill(DRData.DRDataActiveSkillActionEnemyHeal skill)
 	{
-		List<DREnemyManager.EnemyCtrlInfo> transAppSet = DREnemyManager.Inst.WaveInfo.AppearedInfos;
-		foreach (DREnemyManager.EnemyCtrlInfo target in transAppSet)
+		List<DREnemyManager.EnemyCtrlInfo> appearedInfos = DREnemyManager.Inst.WaveInfo.AppearedInfos;
+		foreach (DREnemyManager.EnemyCtrlInfo target in appearedInfos)
 		{
 			if (null == target.Ctrl)
 			{
