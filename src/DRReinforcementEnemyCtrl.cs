@@ -278,7 +278,7 @@ public class DRReinforcementEnemyCtrl : DREnemyCtrlBase
 		IsCollision = true;
 		
 		// 現在の状態を登場状態する。
-		StateMachine.ChangeState( StateList[1] );
+		StateMachine.ChangeState( StateList[ ( int )DRConstant.ReinforcementEnemyState.Appear ] );
 
 
 		// UFO SE再生
@@ -329,7 +329,7 @@ public class DRReinforcementEnemyCtrl : DREnemyCtrlBase
 			{
 				// Index 8 is DRStateDead. This runs every frame while IsDying and the state is not
 				// yet Dead, so the death state always wins over whatever Update chose.
-				StateMachine.ChangeState( StateList[8] );
+				StateMachine.ChangeState( StateList[ ( int )DRConstant.ReinforcementEnemyState.Dead ] );
 			}
 		}
 	}
@@ -350,7 +350,7 @@ public class DRReinforcementEnemyCtrl : DREnemyCtrlBase
 		// 半円移動タイプの場合		=> 半円移動を行う位置にセットする。
 		if( Type == DRConstant.ReinforcementEnemyState.MoveSemicircle )
 		{
-			StateMachine.ChangeState( StateList[0] );
+			StateMachine.ChangeState( StateList[ ( int )DRConstant.ReinforcementEnemyState.Idle ] );
 		}
 		// その以外			=> すべて現在の種類に応じた挙動を行う
 		else
@@ -361,13 +361,13 @@ public class DRReinforcementEnemyCtrl : DREnemyCtrlBase
 				// 移動可能フラグが立ってれば移動を行う
 				if(IsCanActiveMove)
 				{
-					StateMachine.ChangeState( StateList[7] );
+					StateMachine.ChangeState( StateList[ ( int )DRConstant.ReinforcementEnemyState.WaveMove ] );
 					// 状態を移動WAVE状態に切り替える
 					ChangeWaveMoveType();
 				}
 				else
 				{
-					StateMachine.ChangeState( StateList[0] );
+					StateMachine.ChangeState( StateList[ ( int )DRConstant.ReinforcementEnemyState.Idle ] );
 					
 					// 状態を移動WAVE状態に切り替える
 					ChangeWaveMoveType();
@@ -375,7 +375,7 @@ public class DRReinforcementEnemyCtrl : DREnemyCtrlBase
 			}
 			else
 			{
-				StateMachine.ChangeState( StateList[0] );
+				StateMachine.ChangeState( StateList[ ( int )DRConstant.ReinforcementEnemyState.Idle ] );
 			}
 		}
 		
@@ -651,7 +651,7 @@ public class DRReinforcementEnemyCtrl : DREnemyCtrlBase
 	
 	private class DRStateIdle : DRState<DRReinforcementEnemyCtrl>
 	{
-		public DRStateIdle() : base( 0, "Idle" )
+		public DRStateIdle() : base( ( int )DRConstant.ReinforcementEnemyState.Idle, "Idle" )
 		{
 		}
 
@@ -711,7 +711,7 @@ public class DRReinforcementEnemyCtrl : DREnemyCtrlBase
 	
 	private class DRStateAppear : DRState<DRReinforcementEnemyCtrl>
 	{
-		public DRStateAppear() : base( 1, "Appear" )
+		public DRStateAppear() : base( ( int )DRConstant.ReinforcementEnemyState.Appear, "Appear" )
 		{
 		}
 
@@ -774,7 +774,7 @@ public class DRReinforcementEnemyCtrl : DREnemyCtrlBase
 	{
 		public DRConstant.Side	MoveVecSider			{ get; protected set; }	// 移動方向
 		
-		public DRStateRoundTrip() : base( 2, "RoundTrip" )
+		public DRStateRoundTrip() : base( ( int )DRConstant.ReinforcementEnemyState.RoundTrip, "RoundTrip" )
 		{
 		}
 
@@ -854,7 +854,7 @@ public class DRReinforcementEnemyCtrl : DREnemyCtrlBase
 	
 	private class DRStateStopCenetrX : DRState<DRReinforcementEnemyCtrl>
 	{
-		public DRStateStopCenetrX() : base( 3, "StopCenetrX" )
+		public DRStateStopCenetrX() : base( ( int )DRConstant.ReinforcementEnemyState.StopCenetrX, "StopCenetrX" )
 		{
 		}
 		
@@ -906,7 +906,7 @@ public class DRReinforcementEnemyCtrl : DREnemyCtrlBase
 			Move	= 1,
 		}
 		
-		public DRStatePeriodicStop() : base( 4, "PeriodicStop" )
+		public DRStatePeriodicStop() : base( ( int )DRConstant.ReinforcementEnemyState.PeriodicStop, "PeriodicStop" )
 		{
 		}
 
@@ -1050,7 +1050,7 @@ public class DRReinforcementEnemyCtrl : DREnemyCtrlBase
 			Move	= 1,
 		}
 		
-		public DRStateSpecialMove() : base( 5, "SpecialMove" )
+		public DRStateSpecialMove() : base( ( int )DRConstant.ReinforcementEnemyState.SpecialMove, "SpecialMove" )
 		{
 		}
 
@@ -1191,7 +1191,7 @@ public class DRReinforcementEnemyCtrl : DREnemyCtrlBase
 		private int			_endIdx;
 		private float		_beforeDeadlinePosZ;
 		
-		public DRStateMoveSemicircle() : base( 6, "MoveSemicircle" )
+		public DRStateMoveSemicircle() : base( ( int )DRConstant.ReinforcementEnemyState.MoveSemicircle, "MoveSemicircle" )
 		{
 		}
 		
@@ -1290,7 +1290,7 @@ public class DRReinforcementEnemyCtrl : DREnemyCtrlBase
 	private class DRStateWaveMove : DRState<DRReinforcementEnemyCtrl> {
 		private bool	firePaused					= false;
 
-		public DRStateWaveMove() : base( 7, "WaveMove" )
+		public DRStateWaveMove() : base( ( int )DRConstant.ReinforcementEnemyState.WaveMove, "WaveMove" )
 		{
 		}
 
@@ -1323,7 +1323,7 @@ public class DRReinforcementEnemyCtrl : DREnemyCtrlBase
 
 	private class DRStateDead : DRState<DRReinforcementEnemyCtrl>
 	{
-		public DRStateDead() : base( 8, "Dead" )
+		public DRStateDead() : base( ( int )DRConstant.ReinforcementEnemyState.Dead, "Dead" )
 		{
 		}
 
