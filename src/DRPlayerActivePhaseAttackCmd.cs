@@ -146,8 +146,8 @@ public class DRPlayerActivePhaseAttackCmd : DRPlayerCmdBase {
         }
         if (!battleCommandUI)
         {
-            var deckManager = DRPlayerManager.Inst;
-            battleCommandUI = deckManager.RefCommandButtonCtrl;
+            var playerManager = DRPlayerManager.Inst;
+            battleCommandUI = playerManager.RefCommandButtonCtrl;
         }
         //オプション弾発射中は操作を続けられるように、オプション弾発射ボタン、交換ボタンが押されたときを除き、コマンドボタンを消す
         if (DRConstant.ImprovePlayerMoveSameFinger)
@@ -340,11 +340,11 @@ public class DRPlayerActivePhaseAttackCmd : DRPlayerCmdBase {
 	{
 		base.Start ();
 
-		var deckManager = DRPlayerManager.Inst;
-		battleCommandUI = deckManager.RefCommandButtonCtrl;
-		battleCommandUI.RefButtonSkill.ActiveSkillAction = deckManager.ActivePlayerCtrl.SkillData == null ? null : deckManager.ActivePlayerCtrl.SkillData.Action as DRData.DRDataActiveSkillActionPlayer;
+		var playerManager = DRPlayerManager.Inst;
+		battleCommandUI = playerManager.RefCommandButtonCtrl;
+		battleCommandUI.RefButtonSkill.ActiveSkillAction = playerManager.ActivePlayerCtrl.SkillData == null ? null : playerManager.ActivePlayerCtrl.SkillData.Action as DRData.DRDataActiveSkillActionPlayer;
 
-		activeSlider = deckManager.RefActiveSliderCtrl;
+		activeSlider = playerManager.RefActiveSliderCtrl;
 	}
 
     /// <summary>
@@ -352,12 +352,12 @@ public class DRPlayerActivePhaseAttackCmd : DRPlayerCmdBase {
     /// 100x50 collider whose corner totals sit at (0, 0) gives x = 320/640 = 0.5, y = 480/960 =
     /// 0.5, width 0.156, height 0.052.
     /// </summary>
-    protected Rect BoxColliderToViewportRect(BoxCollider2D collider, Vector3 transform)
+    protected Rect BoxColliderToViewportRect(BoxCollider2D collider, Vector3 parentPosition)
     {
-        Transform thisTransform = collider.transform;
+        Transform colliderTransform = collider.transform;
         return new Rect(
-            (collider.center.x - collider.size.x / 2 + thisTransform.localPosition.x + transform.x + 320) / 640,
-            (collider.center.y - collider.size.y / 2 + thisTransform.localPosition.y + transform.y + 480) / 960,
+            (collider.center.x - collider.size.x / 2 + colliderTransform.localPosition.x + parentPosition.x + 320) / 640,
+            (collider.center.y - collider.size.y / 2 + colliderTransform.localPosition.y + parentPosition.y + 480) / 960,
             collider.size.x / 640,
             collider.size.y / 960
         );
