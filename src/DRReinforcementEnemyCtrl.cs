@@ -569,7 +569,7 @@ public class DRReinforcementEnemyCtrl : DREnemyCtrlBase
 	protected bool CheckShouldPopMove()
 	{
 		// 出現中なら移動しなくていい
-		if ( StateMachine.StateCurrent.ID == 1 ) {
+		if ( StateMachine.StateCurrent.ID == ( int )DRConstant.ReinforcementEnemyState.Appear ) {
 			return false;
 		}
 		if( Type == DRConstant.ReinforcementEnemyState.WaveMove )
