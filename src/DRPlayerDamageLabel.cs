@@ -142,11 +142,11 @@ public class DRPlayerDamageLabel : MonoBehaviour
 		int[] numBuff = new int[digit];
 		// Digits are stored least significant first: 345 becomes [5,4,3].
 		numBuff[0] = damage % 10;
-		int d = damage;
+		int remaining = damage;
 		for (int k = 1; k < digit; k++)
 		{
-			d /= 10;
-			numBuff[k] = d % 10;
+			remaining /= 10;
+			numBuff[k] = remaining % 10;
 		}
 		// Centers the number. With 3 digits and a slide of 60, the x positions are 60, 0 and -60,
 		// so the ones digit is on the right.

@@ -361,11 +361,11 @@ public class DRPlayerReflectShot : DRPlayerShotBase
 	/// <param name="Speed">移動速度.</param>
 	private void UpdateMove(float Speed)
 	{
-		var d = DRTime.deltaTime[(int)DRTime.Group.PlayerShot];
+		var deltaTime = DRTime.deltaTime[(int)DRTime.Group.PlayerShot];
 		// PrevPos must hold the start of the most recent step, because CheckLimitPosX measures the
 		// overshoot against it.
 		PrevPos = MyTransform.localPosition;
-		MyTransform.localPosition += MyTransform.forward * Speed * d;
+		MyTransform.localPosition += MyTransform.forward * Speed * deltaTime;
 	}
 
 	/// <summary>

@@ -196,10 +196,10 @@ public class DRPlayerSlashShot : DRPlayerShotBase
 
 			if (enemyShot.UseGunData.Shot.Type == DRData.EShotType.Explosive)
 			{
-				var s = enemyShot as DREnemyExplosionShot;
-				if (s != null)
+				var explosionShot = enemyShot as DREnemyExplosionShot;
+				if (explosionShot != null)
 				{
-					if (s.IsCreatedExplosionForetaste)
+					if (explosionShot.IsCreatedExplosionForetaste)
 					{
 						return;
 					}
@@ -208,8 +208,8 @@ public class DRPlayerSlashShot : DRPlayerShotBase
 
 			if (enemyShot.UseGunData.Shot.Type == DRData.EShotType.LockLaser)
 			{
-				var s = enemyShot as DREnemyLockLaserTargetShot;
-				if (s != null)
+				var targetShot = enemyShot as DREnemyLockLaserTargetShot;
+				if (targetShot != null)
 				{
 					return;
 				}
