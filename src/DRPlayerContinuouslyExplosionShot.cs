@@ -363,10 +363,10 @@ public class DRPlayerContinuouslyExplosionShot : DRPlayerShotBase
         //生成直後ヒットエフェクト（弾と同じもの）
         this.IsCollision = false;
 
-        Transform parentTransofrm = DRBattleUtility.Inst.RefShotHitParentTrans;
+        Transform parentTransform = DRBattleUtility.Inst.RefShotHitParentTrans;
         // CreateHitEffect places the effect at the parent transform. The next lines move it onto
         // the shot.
-        this._hitEffect = this.CreateHitEffect(parentTransofrm);
+        this._hitEffect = this.CreateHitEffect(parentTransform);
         
 		this._hitEffect.MyTransform.parent = DRBattleUtility.Inst.RefShotHitParentTrans;
 		this._hitEffect.MyTransform.position = this._myTransform.position;

@@ -339,9 +339,9 @@ public class DRPlayerCtrl : DRCharacterCtrlBase
             if (DRPlayerPrefs.HasKey(DRCommonUIUtility.ShotTimerTypeSaveKey))
             {
                 // bool.Parse throws if the stored string is not "True" or "False".
-                bool isHorisontalTimer = bool.Parse(DRPlayerPrefs.GetString(DRCommonUIUtility.ShotTimerTypeSaveKey));
-                DRConstant.ImproveSideActiveGauge = !isHorisontalTimer;
-                DRConstant.ImproveSideActiveGaugeHorizontal = isHorisontalTimer;
+                bool isHorizontalTimer = bool.Parse(DRPlayerPrefs.GetString(DRCommonUIUtility.ShotTimerTypeSaveKey));
+                DRConstant.ImproveSideActiveGauge = !isHorizontalTimer;
+                DRConstant.ImproveSideActiveGaugeHorizontal = isHorizontalTimer;
             }
             else
             {
@@ -1163,13 +1163,13 @@ public class DRPlayerCtrl : DRCharacterCtrlBase
         Vector3 worldPos = MyTransform.localPosition;
         Vector3 forward = ModelTrans.forward;
         Vector3 up = ModelTrans.up;
-        float collisionCanterY = DRDataManager.Instance.ParameterManager.BattleParameters.PlayerCollisionCenterY;
-        float collisionCanterZ = DRDataManager.Instance.ParameterManager.BattleParameters.PlayerCollisionCenterZ;
+        float collisionCenterY = DRDataManager.Instance.ParameterManager.BattleParameters.PlayerCollisionCenterY;
+        float collisionCenterZ = DRDataManager.Instance.ParameterManager.BattleParameters.PlayerCollisionCenterZ;
         // The centre is offset along the model's forward and up axes by the configured amounts. It
         // starts from localPosition, so the result is in the parent's space.
-        worldPos.x += (forward.x * collisionCanterZ) + (up.x * collisionCanterY);
-        worldPos.y += (forward.y * collisionCanterZ) + (up.y * collisionCanterY);
-        worldPos.z += (forward.z * collisionCanterZ) + (up.z * collisionCanterY);
+        worldPos.x += (forward.x * collisionCenterZ) + (up.x * collisionCenterY);
+        worldPos.y += (forward.y * collisionCenterZ) + (up.y * collisionCenterY);
+        worldPos.z += (forward.z * collisionCenterZ) + (up.z * collisionCenterY);
         CollisionPosition = worldPos;
     }
 

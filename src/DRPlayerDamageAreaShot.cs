@@ -316,10 +316,10 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
 		}
 		
 		// 対応したエネミーショットではなかったら終了
-		DREnemySpecialShot spacialShot = enemyShot as DREnemySpecialShot;
+		DREnemySpecialShot specialShot = enemyShot as DREnemySpecialShot;
 		// Only special enemy shots can be hit; any other enemy shot is ignored without triggering
 		// the impact.
-		if (spacialShot == null) {
+		if (specialShot == null) {
 			return;
 		}
 
@@ -329,7 +329,7 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
 		{
 			// Uses this shot's radius, not the enemy shot's, while the position pair comes from
 			// the special shot.
-			SetHitPosition (LastPosition, enemyShot.ShotRadius, spacialShot.LastPosition, spacialShot.MyTransform.localPosition);
+			SetHitPosition (LastPosition, enemyShot.ShotRadius, specialShot.LastPosition, specialShot.MyTransform.localPosition);
 
 			// 対象に当たった場合の処理（着弾処理）
 			this.StruckEnemy ();
@@ -351,7 +351,7 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
 			int damageResistanceKind			 = ShotDamageAreaData.DamageResistanceKind;
 			bool isDefenseIgnoring				 = false; // EnemyShot貫通は未定
 			float skillDamageIncrease			= IsNormalShot ? 1f : Ctrl.ReceivedLeaderSkillEffect.SkillDamageIncrease;
-			bool isDamageAmplifyEnable			 = DRBattleUtility.Inst.IsDamageAmplifyEnable(this.Ctrl, spacialShot);
+			bool isDamageAmplifyEnable			 = DRBattleUtility.Inst.IsDamageAmplifyEnable(this.Ctrl, specialShot);
 			int damage2							 = 0;
 			bool isCritical						 = false;
 
@@ -363,16 +363,16 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
 				damageResistanceKind,
 				isDefenseIgnoring,
 				Ctrl,
-				spacialShot,
+				specialShot,
 				minimumDamage,
 				skillDamageIncrease,
 				isCleanHit,
 				isDamageAmplifyEnable,
 				0.00f ); // EnemyShotには侵食は効かないので0を入れ固定
 
-			DRConstant.AttributeRelativeMeritsType attributeRelativeInfo	= DRUtility.AttributeCheck (ShotDamageAreaData.Element, spacialShot.Element);
+			DRConstant.AttributeRelativeMeritsType attributeRelativeInfo	= DRUtility.AttributeCheck (ShotDamageAreaData.Element, specialShot.Element);
 
-			spacialShot.TakeDamage (
+			specialShot.TakeDamage (
 				this,
 				damage2,
 				isCritical,
@@ -388,10 +388,10 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
 			CreateDamageElementHitBlastEffectOnHitPosition (ShotDamageAreaData.DamageResistanceKind,
 															ShotDamageAreaData.Element,
 															ShotDamageAreaData.HitDamageEffectType,
-															spacialShot.UseGunData.Shot.ResistanceValues,
-															spacialShot.MyTransform.position + spacialShot.CollisionOffset,
-															spacialShot.MyTransform.localPosition + spacialShot.CollisionOffset,
-															spacialShot.ShotRadius,
+															specialShot.UseGunData.Shot.ResistanceValues,
+															specialShot.MyTransform.position + specialShot.CollisionOffset,
+															specialShot.MyTransform.localPosition + specialShot.CollisionOffset,
+															specialShot.ShotRadius,
 															false);
 		}
 	}
@@ -414,8 +414,8 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
 		}
 
 		// 対応したエネミーショットではなかったら終了
-		DREnemySpecialShot spacialShot = enemyShot as DREnemySpecialShot;
-		if (spacialShot == null)
+		DREnemySpecialShot specialShot = enemyShot as DREnemySpecialShot;
+		if (specialShot == null)
 		{
 			return;
 		}
@@ -432,7 +432,7 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
 		int damageResistanceKind			 = ShotDamageAreaData.DamageResistanceKind;
 		bool isDefenseIgnoring				 = false; // EnemyShot貫通は未定
 		float skillDamageIncrease			= IsNormalShot ? 1f : Ctrl.ReceivedLeaderSkillEffect.SkillDamageIncrease;
-		bool isDamageAmplifyEnable			 = DRBattleUtility.Inst.IsDamageAmplifyEnable(this.Ctrl, spacialShot);
+		bool isDamageAmplifyEnable			 = DRBattleUtility.Inst.IsDamageAmplifyEnable(this.Ctrl, specialShot);
 		int damage2							 = 0;
 		bool isCritical						 = false;
 
@@ -444,16 +444,16 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
 			damageResistanceKind,
 			isDefenseIgnoring,
 			Ctrl,
-			spacialShot,
+			specialShot,
 			minimumDamage,
 			skillDamageIncrease,
 			isCleanHit,
 			isDamageAmplifyEnable,
 			0.00f ); // EnemyShotには侵食は効かないので0を入れ固定
 						
-		DRConstant.AttributeRelativeMeritsType attributeRelativeInfo	= DRUtility.AttributeCheck (ShotDamageAreaData.Element, spacialShot.Element);
+		DRConstant.AttributeRelativeMeritsType attributeRelativeInfo	= DRUtility.AttributeCheck (ShotDamageAreaData.Element, specialShot.Element);
 
-		spacialShot.TakeDamage (
+		specialShot.TakeDamage (
 			this,
 			damage2,
 			isCritical,
@@ -467,10 +467,10 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
 		CreateDamageElementHitBlastEffectOnHitPosition (ShotDamageAreaData.DamageResistanceKind,
 														ShotDamageAreaData.Element,
 														ShotDamageAreaData.HitDamageEffectType,
-														spacialShot.UseGunData.Shot.ResistanceValues,
-														spacialShot.MyTransform.position + spacialShot.CollisionOffset,
-														spacialShot.MyTransform.localPosition + spacialShot.CollisionOffset,
-														spacialShot.ShotRadius,
+														specialShot.UseGunData.Shot.ResistanceValues,
+														specialShot.MyTransform.position + specialShot.CollisionOffset,
+														specialShot.MyTransform.localPosition + specialShot.CollisionOffset,
+														specialShot.ShotRadius,
 														false);
 	}
 

@@ -216,9 +216,9 @@ public class DRPlayerExplosionShot : DRPlayerShotBase
 		}
 		
 		// 対応したエネミーショットではなかったら終了
-		DREnemySpecialShot spacialShot = enemyShot as DREnemySpecialShot;
+		DREnemySpecialShot specialShot = enemyShot as DREnemySpecialShot;
 		// Only special enemy shots are handled; other enemy shots are ignored.
-		if (spacialShot == null) {
+		if (specialShot == null) {
 			return;
 		}
 
@@ -226,7 +226,7 @@ public class DRPlayerExplosionShot : DRPlayerShotBase
 		// 発射している時は、指定し直す必要なし
 		if (!this.IsBulletHit)
 		{
-			SetHitPosition (LastPosition, enemyShot.ShotRadius, spacialShot.LastPosition, spacialShot.MyTransform.localPosition);
+			SetHitPosition (LastPosition, enemyShot.ShotRadius, specialShot.LastPosition, specialShot.MyTransform.localPosition);
 
 			// 対象に当たった場合の処理（着弾処理）
 			this.StruckEnemy ();
@@ -241,9 +241,9 @@ public class DRPlayerExplosionShot : DRPlayerShotBase
 			int damageResistanceKind			 = ShotExplosiveData.DamageResistanceKind;
 			// Unlike the damage area shot, this one honors the data's defense-ignoring flag.
 			bool isDefenseIgnoring				 = ShotExplosiveData.IsDefenseIgnoring;
-			DRConstant.AttributeRelativeMeritsType attributeRelativeInfo = DRUtility.AttributeCheck (ShotExplosiveData.Element, spacialShot.Element);
+			DRConstant.AttributeRelativeMeritsType attributeRelativeInfo = DRUtility.AttributeCheck (ShotExplosiveData.Element, specialShot.Element);
 			float skillDamageIncrease			= IsNormalShot ? 1f : Ctrl.ReceivedLeaderSkillEffect.SkillDamageIncrease;
-			bool isDamageAmplifyEnable			 = DRBattleUtility.Inst.IsDamageAmplifyEnable(this.Ctrl, spacialShot);
+			bool isDamageAmplifyEnable			 = DRBattleUtility.Inst.IsDamageAmplifyEnable(this.Ctrl, specialShot);
 			int damage2							 = 0;
 			bool isCritical						 = false;
 
@@ -255,14 +255,14 @@ public class DRPlayerExplosionShot : DRPlayerShotBase
 				damageResistanceKind,
 				isDefenseIgnoring,
 				Ctrl,
-				spacialShot,
+				specialShot,
 				minimumDamage,
 				skillDamageIncrease,
 				isCleanHit,
 				isDamageAmplifyEnable,
 				0.00f ); // EnemyShotには侵食は効かないので0を入れ固定
 			
-			spacialShot.TakeDamage (
+			specialShot.TakeDamage (
 				this,
 				damage2,
 				isCritical,
@@ -276,10 +276,10 @@ public class DRPlayerExplosionShot : DRPlayerShotBase
 			CreateDamageElementHitBlastEffectOnHitPosition (ShotExplosiveData.DamageResistanceKind,
 															ShotExplosiveData.Element,
 															ShotExplosiveData.HitDamageEffectType,
-															spacialShot.UseGunData.Shot.ResistanceValues,
-															spacialShot.MyTransform.position + spacialShot.CollisionOffset,
-															spacialShot.MyTransform.localPosition + spacialShot.CollisionOffset,
-															spacialShot.ShotRadius,
+															specialShot.UseGunData.Shot.ResistanceValues,
+															specialShot.MyTransform.position + specialShot.CollisionOffset,
+															specialShot.MyTransform.localPosition + specialShot.CollisionOffset,
+															specialShot.ShotRadius,
 															false);
 		}
 	}

@@ -251,7 +251,7 @@ public class DRPlayerNormalShot : DRPlayerShotBase
         }
 
         // ダメージ計算
-        float orgBassDamage             = this.ShotNormalData.Damage;                   // ダメージ元
+        float orgBaseDamage             = this.ShotNormalData.Damage;                   // ダメージ元
         int orgMinimumDamage            = this.ShotNormalData.MinimumDamage;            // ダメージ元（最低ダメージ）
         DRData.EElement orgElement      = this.ShotNormalData.Element;                  // ダメージ元属性
         int damageResistanceKind        = this.ShotNormalData.DamageResistanceKind;     // ダメージ元耐性種類
@@ -268,7 +268,7 @@ public class DRPlayerNormalShot : DRPlayerShotBase
         DRDamageUtility.PlayerShotDamageEnemySpecialShot(
             ref takeDamage,
             ref isInstantKill,
-            orgBassDamage,
+            orgBaseDamage,
             orgElement,
             damageResistanceKind,
             isDefenseIgnoring,
@@ -332,7 +332,7 @@ public class DRPlayerNormalShot : DRPlayerShotBase
         }
 
         // ダメージ計算
-        float orgBassDamage             = this.ShotNormalData.Damage;               // ダメージ元
+        float orgBaseDamage             = this.ShotNormalData.Damage;               // ダメージ元
         int orgMinimumDamage            = this.ShotNormalData.MinimumDamage;        // ダメージ元（最低ダメージ）
         DRData.EElement orgElement      = this.ShotNormalData.Element;              // ダメージ元属性
         int damageResistanceKind        = this.ShotNormalData.DamageResistanceKind; // ダメージ元耐性種類
@@ -346,7 +346,7 @@ public class DRPlayerNormalShot : DRPlayerShotBase
         DRDamageUtility.PlayerShotDamageEnemySpecialShot(
             ref takeDamage,
             ref isInstantKill,
-            orgBassDamage,
+            orgBaseDamage,
             orgElement,
             damageResistanceKind,
             isDefenseIgnoring,

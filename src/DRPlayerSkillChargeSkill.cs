@@ -64,13 +64,13 @@ public class DRPlayerSkillChargeSkill : DRPlayerSkillRecoverBase
 			if(target != null)
 			{
 				float maxValue = target.PlayerSkillGuage.SkillCountMax;
-				float lestValue = ChargeSkillData.ChargeAmount;
+				float chargeAmount = ChargeSkillData.ChargeAmount;
 				// This is the room left in the gauge, clamped so that a gauge already over its
 				// maximum gives 0 and not a negative value.
 				float recoverValue = Mathf.Clamp(maxValue - target.NowSPValue, 0f, maxValue);
 				// The shown number is the smaller of the charge and the room left, rounded up;
 				// with max 10, now 8.5 and charge 3 it shows 2.
-				int displayValue = (int)Mathf.Ceil(recoverValue > lestValue ? lestValue : recoverValue);
+				int displayValue = (int)Mathf.Ceil(recoverValue > chargeAmount ? chargeAmount : recoverValue);
 
 				// The full charge is added, not the clamped amount, so any capping of NowSPValue
 				// is left to its setter.
