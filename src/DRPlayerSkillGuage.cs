@@ -62,7 +62,7 @@ public class DRPlayerSkillGuage : MonoBehaviour
 	public void OnChangeSkillGaugeOption( GaugeType type )
 	{
 		_gaugeType = type;
-		RefleshSkillGauge();
+		RefreshSkillGauge();
 	}
 
 	public void InitializeSkillGuageData(DRPlayerCtrl playerCtrl , int maxSkillCount)
@@ -93,14 +93,14 @@ public class DRPlayerSkillGuage : MonoBehaviour
 	// スキルゲージリフレッシュ
 	public void RefreshNowSkillCount()
 	{
-		RefleshSkillGauge();
+		RefreshSkillGauge();
 	}
 
 	// スキルポイント加算
 	public void CountUpSkillPointValue()
 	{
 		PlayerCtrl.NowSPValue += 1;
-		RefleshSkillGauge();
+		RefreshSkillGauge();
 	}
 
 	// ゲージを増加させる呼び出し
@@ -108,12 +108,12 @@ public class DRPlayerSkillGuage : MonoBehaviour
 	void Update()
 	{
 		// スキルゲージ更新に必要な値がない場合かゲージに変更がなければ処理はしない
-		if(IsCanRefleshSkillGauge() == false)
+		if(IsCanRefreshSkillGauge() == false)
 		{
 			return;
 		}
 
-		RefleshSkillGauge();
+		RefreshSkillGauge();
 	}
 
 	//=====================================================================
@@ -121,7 +121,7 @@ public class DRPlayerSkillGuage : MonoBehaviour
 	//=====================================================================
 
 	// スキルゲージ更新に必要な値がある場合かスキルゲージに変更があるかのチェック
-	private bool IsCanRefleshSkillGauge()
+	private bool IsCanRefreshSkillGauge()
 	{
 		// スキルゲージ情報がない場合
 		if( PlayerCtrl == null)
@@ -142,7 +142,7 @@ public class DRPlayerSkillGuage : MonoBehaviour
 	}
 
 	// スキルゲージ更新
-	private void RefleshSkillGauge()
+	private void RefreshSkillGauge()
 	{
 		// Points at or above the maximum are clamped to the maximum and the full popup is shown;
 		// the slider is left as it was.

@@ -63,7 +63,7 @@ public class DRShotCtrl
     /// <summary> 発射が終了したか </summary>
     public bool IsFireEnd { get; protected set; }
 	/// <summary> 連射した時のタイムエラー誤差 </summary>
-	private float _addicationalTimeError = 0;
+	private float _additionalTimeError = 0;
 	/// <summary> レーザー発射した回数 </summary>
 	protected int LaserShootNum = 0;
 	/// <summary> プレイヤーのタップなどの操作したかどうか </summary>
@@ -362,18 +362,18 @@ public class DRShotCtrl
 	/// Reads the carried overshoot and clears it, so each overshoot is consumed by exactly one
 	/// timer subtraction.
 	/// </summary>
-	private float GetAndResetAddicationalTimeError()
+	private float GetAndResetAdditionalTimeError()
 	{
-		float timeError = _addicationalTimeError;
-		_addicationalTimeError = 0;
+		float timeError = _additionalTimeError;
+		_additionalTimeError = 0;
 		return timeError;
 	}
 
-	private void SaveAddicationalTimeError(float subTime)
+	private void SaveAdditionalTimeError(float subTime)
 	{
 		// subTime is zero or negative when called, so subtracting it adds the overshoot. Example:
 		// a timer that ends at -0.004 stores +0.004.
-		_addicationalTimeError -= subTime;
+		_additionalTimeError -= subTime;
 	}
 
 	private DREnemyCtrlBase GetNowEnemyCtrl()
@@ -575,7 +575,7 @@ public class DRShotCtrl
 			// Subtract this frame's delta plus any overshoot carried from the previous state, so
 			// timing stays on schedule across state changes. Example: with a 0.016 delta and a
 			// carried -0.004 overshoot, the value becomes 0.016 + (-0.004) = 0.012.
-			this.FirstShotTiming -= (DRTime.deltaTime[(int)owner.TimeGroup] + owner.GetAndResetAddicationalTimeError());
+			this.FirstShotTiming -= (DRTime.deltaTime[(int)owner.TimeGroup] + owner.GetAndResetAdditionalTimeError());
 
 			if(owner.IsPlayShotAnim)
 			{
@@ -585,7 +585,7 @@ public class DRShotCtrl
 			if (this.FirstShotTiming <= 0)
             {
 	            // 超過した分を保存
-	            owner.SaveAddicationalTimeError(FirstShotTiming);
+	            owner.SaveAdditionalTimeError(FirstShotTiming);
 	            owner.StateMachine.ChangeShotState(owner.StateList[((int)DRConstant.ShotStateType.ForetasteTime)]);
             }
 		}
@@ -655,7 +655,7 @@ public class DRShotCtrl
 
 			// Uses the same overshoot carry as the first-shot timer, so charge time continues
 			// straight on from the start delay.
-			this.chargeTime -= (DRTime.deltaTime[(int)owner.TimeGroup] + owner.GetAndResetAddicationalTimeError());
+			this.chargeTime -= (DRTime.deltaTime[(int)owner.TimeGroup] + owner.GetAndResetAdditionalTimeError());
 
 			if (owner.IsPlayShotAnim)
 			{
@@ -665,7 +665,7 @@ public class DRShotCtrl
 			if (this.chargeTime <= 0.0f)
 			{
 				// 超過した分を保存
-				owner.SaveAddicationalTimeError(this.chargeTime);
+				owner.SaveAdditionalTimeError(this.chargeTime);
 				owner.StateMachine.ChangeShotState(owner.StateList[((int)DRConstant.ShotStateType.RapidFire)]);
 			}
 
@@ -1005,7 +1005,7 @@ public class DRShotCtrl
 				// Only auto-changing enemies count down here; manual controllers keep
 				// BurstInterval at zero on Enter, so each ProcRapidShot call fires one shot at
 				// once.
-				this.BurstInterval -= (DRTime.deltaTime[(int)owner.TimeGroup] + owner.GetAndResetAddicationalTimeError());
+				this.BurstInterval -= (DRTime.deltaTime[(int)owner.TimeGroup] + owner.GetAndResetAdditionalTimeError());
 			}
 
             // The first shot after Enter fires immediately because BurstInterval was reset to
@@ -1014,7 +1014,7 @@ public class DRShotCtrl
             {
                 // On an immediate shot the interval is zero, so nothing is carried; a negative
                 // value carries the overshoot.
-                owner.SaveAddicationalTimeError(this.BurstInterval);
+                owner.SaveAdditionalTimeError(this.BurstInterval);
 
 				// Autoステートチェンジを利用してるエネミーの時
 				if (owner.StateMachine.IsAutoStateChange)
@@ -1084,12 +1084,12 @@ public class DRShotCtrl
 		/// </summary>
 		protected void UpdateAnimation(DRShotCtrl owner)
 		{
-			this.BurstInterval -= (DRTime.deltaTime[(int)owner.TimeGroup] + owner.GetAndResetAddicationalTimeError());
+			this.BurstInterval -= (DRTime.deltaTime[(int)owner.TimeGroup] + owner.GetAndResetAdditionalTimeError());
 
 			if (this.BurstInterval <= 0.0f)
 			{
 				// 超過した分を保存
-				owner.SaveAddicationalTimeError(this.BurstInterval);
+				owner.SaveAdditionalTimeError(this.BurstInterval);
 
 				this.BurstInterval = owner.GunData.BurstInterval;
 
@@ -1571,7 +1571,7 @@ public class DRShotCtrl
 		/// </summary>
 		private void ProcShotInterval(DRShotCtrl owner)
 		{
-			this.ShotIntervalTime -= (DRTime.deltaTime[(int)owner.TimeGroup] + owner.GetAndResetAddicationalTimeError());
+			this.ShotIntervalTime -= (DRTime.deltaTime[(int)owner.TimeGroup] + owner.GetAndResetAdditionalTimeError());
 
 			// プレイヤー発射 : 射撃アニメーションは履歴毎に再生
 			// エネミー発射 : 初発のみ射撃アニメーションを再生する
@@ -1602,7 +1602,7 @@ public class DRShotCtrl
             if (this.ShotIntervalTime <= 0.0f)
             {
 	            // 超過した分を保存
-	            owner.SaveAddicationalTimeError(ShotIntervalTime);
+	            owner.SaveAdditionalTimeError(ShotIntervalTime);
 	            // 発射回数が定義されているなら
 	            if (owner.GunData.FireCount != null && owner.FireCount >= owner.GunData.FireCount)
 	            {
