@@ -895,7 +895,7 @@ public class DRPlayerChainSkillCtrl : MonoBehaviour
         IsCameraShake = true;
 
         GameObject hitEffect = (GameObject)Resources.Load( "Effect/04_bullet/eff_04_000_hit_xx_01" );
-        Color nothingColor = DRUtility.AttributeToColor( SkillUser.UnitData.Element );
+        Color elementColor = DRUtility.AttributeToColor( SkillUser.UnitData.Element );
         for ( int i = 0; i < castTarget.Count; i++ )
         {
             if ( castTarget[ i ] == null )
@@ -909,12 +909,12 @@ public class DRPlayerChainSkillCtrl : MonoBehaviour
                 continue;
             }
 
-            CreateHitEffect( hitEffect, castTarget[ i ].MyTransform, nothingColor, 1f );
+            CreateHitEffect( hitEffect, castTarget[ i ].MyTransform, elementColor, 1f );
             // Damage equals the HP times DamageFactor, rounded up: with HP 1000 and DamageFactor
             // 0.3, 1000 - 1000 * 0.7 = 300. So the factor is the share of current HP taken, not of
             // max HP.
-            int currentHp = Mathf.CeilToInt( castTarget[ i ].InstanceData.Hp - castTarget[ i ].InstanceData.Hp * ( 1f - data.DamageFactor ) );
-            castTarget[ i ].TakeDamageSkill( currentHp, IsBattleItemSkill, GetDieAnimType( castTarget[ i ].EnemyUnitData.Size ) );
+            int damage = Mathf.CeilToInt( castTarget[ i ].InstanceData.Hp - castTarget[ i ].InstanceData.Hp * ( 1f - data.DamageFactor ) );
+            castTarget[ i ].TakeDamageSkill( damage, IsBattleItemSkill, GetDieAnimType( castTarget[ i ].EnemyUnitData.Size ) );
             castTarget[ i ].AnimCtrl.PlayMostPriorityAnim( DRConstant.AnimType.SkillInfluenceDamage, true );
         }
         return true;
