@@ -1127,7 +1127,7 @@ public class DRPlayerChainSkillCtrl : MonoBehaviour
     {
         while ( wait > 0 )
         {
-            wait -= DRTime.deltaTime[ 0 ];
+            wait -= DRTime.deltaTime[ (int)DRTime.Group.PlayerUnit ];
             // Yields one frame at a time until the time has run out. A wait of 0 or less returns
             // at once.
             yield return 0;
