@@ -495,9 +495,9 @@ public class DRPlayerHomingLaserShot : DRPlayerShotBase {
 		// 上下移動をしないので、垂直成分を0に。
 		vc.y = 0;
 		vc.Normalize();																			// 自身の前方向ベクトルの正規化
-		float aStr				= DRUtility.ClockwiseAngleBetweenVectors( vc, Directionvc, Vector3.up );	// 時計回りの角度を取得
+		float clockwiseAngle	= DRUtility.ClockwiseAngleBetweenVectors( vc, Directionvc, Vector3.up );	// 時計回りの角度を取得
 		// A clockwise angle of 0 to 180 degrees turns right, and anything above 180 turns left.
-		float sign				= (aStr <= 180) ? 1 : -1;												// 時計回りならば正の値を、逆時計回りならば負の値を入力
+		float sign				= (clockwiseAngle <= 180) ? 1 : -1;												// 時計回りならば正の値を、逆時計回りならば負の値を入力
 		float angle				= Vector3.Angle( vc, Directionvc );										// 自身の前方向ベクトルと、ターゲットベクトルの角度を取得
 		// 回転速度にホーミング係数を掛け、上限を超えないようにする。
 		RotationSpeed	*= HomingCoefficient;
