@@ -303,7 +303,7 @@ public abstract class DRPlayerShotBase : DRShotBase
 		// 左右どちらにズラすかの係数（右は+、左は-）.
 		var x = (playerShotLocalPosition.x + playerShotCollisionOffset.x) - targetCollisionPosition.x;
 		// When x is 0 the sign becomes -1, but the offset is then 0, so nothing shifts.
-		var t = x > 0.0f ? 1.0f : -1.0f;
+		var sign = x > 0.0f ? 1.0f : -1.0f;
 
 		// ターゲットに当たった時点の弾の位置が、左右どちらにどれだけずれているか.
 		var deltaX = x < 0.0f ? -x : x;
@@ -318,7 +318,7 @@ public abstract class DRPlayerShotBase : DRShotBase
 			result = targetCollisionRadius;
 		}
 
-		result *= t;
+		result *= sign;
 		return new Vector3(targetWorldPosition.x + result, targetWorldPosition.y, targetWorldPosition.z);
 	}
 
@@ -345,7 +345,7 @@ public abstract class DRPlayerShotBase : DRShotBase
 		}
 
 		var parentTrans = DRBattleUtility.Inst.RefShotHitParentTrans;
-		var hitTextDamageEffect = GetHitDamageEffect(damageElementType, isInvalid);
+		var hitDamageEffect = GetHitDamageEffect(damageElementType, isInvalid);
 
 		var effSize = 1.0f;
 		switch (compatibilityType)
@@ -363,12 +363,12 @@ public abstract class DRPlayerShotBase : DRShotBase
 				break;
 		}
 
-		hitTextDamageEffect.Setup(DRTime.Group.Other, parentTrans, effectPosition);
-		hitTextDamageEffect.EffectColor = color;
-		hitTextDamageEffect.SetParticleStartSize(effSize);
-		hitTextDamageEffect.Play();
+		hitDamageEffect.Setup(DRTime.Group.Other, parentTrans, effectPosition);
+		hitDamageEffect.EffectColor = color;
+		hitDamageEffect.SetParticleStartSize(effSize);
+		hitDamageEffect.Play();
 
-		return hitTextDamageEffect.Effect;
+		return hitDamageEffect.Effect;
 	}
 
 	protected GameObject CreateDamageElementHitBlastEffectOnHitPosition(
