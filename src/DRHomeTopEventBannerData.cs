@@ -17,11 +17,11 @@ public class DRHomeTopEventBannerData : MonoBehaviour
 
 	public void OnBannerTextureClick()
 	{
-		UITexture component = GetComponent<UITexture>();
-		if (component != null)
+		UITexture texture = GetComponent<UITexture>();
+		if (texture != null)
 		{
 			// Log the texture name only when this object has a UITexture.
-			JALMEVIOAnalytic.Log(JALMEVIOAnalytic.HOME_SCENE, "Banner", "ID : " + component.mainTexture.name);
+			JALMEVIOAnalytic.Log(JALMEVIOAnalytic.HOME_SCENE, "Banner", "ID : " + texture.mainTexture.name);
 		}
 		else
 		{
@@ -37,7 +37,7 @@ public class DRHomeTopEventBannerData : MonoBehaviour
 			case DRData.EHomeEventActionType.ChangeScene:
 			{
 				// The result is not used.
-				bool flag = DRCommonUIUtility.GameCommandExecuted(HomeEventData.SceneName);
+				DRCommonUIUtility.GameCommandExecuted(HomeEventData.SceneName);
 				break;
 			}
 			}

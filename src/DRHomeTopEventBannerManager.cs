@@ -56,8 +56,8 @@ public class DRHomeTopEventBannerManager : MonoBehaviour
 		EndAutoScroll();
 		StartCheckActiveEvent();
 		// Reset the scroll view only when there are active events to show.
-		bool flag = (DRData.DRDataManager.Instance.MiscManager.GetActiveHomeEvents().Count > 0) ? true : false;
-		if (flag)
+		bool hasActiveEvents = (DRData.DRDataManager.Instance.MiscManager.GetActiveHomeEvents().Count > 0) ? true : false;
+		if (hasActiveEvents)
 		{
 			InitializeListData();
 			RefScrollListData.ListScrollView.panel.clipOffset = Vector2.zero;
@@ -95,14 +95,14 @@ public class DRHomeTopEventBannerManager : MonoBehaviour
 		if (!RefScrollListData.ListScrollView.isDragging)
 		{
 			// Previous banner, wrapping from first to last.
-			int num = RefEventBannerDataElementList.IndexOf(RefUICenterOfChild.centeredObject.GetComponent<DRHomeTopEventBannerData>());
-			int num2 = num - 1;
-			if (num2 < 0)
+			int centeredIndex = RefEventBannerDataElementList.IndexOf(RefUICenterOfChild.centeredObject.GetComponent<DRHomeTopEventBannerData>());
+			int prevIndex = centeredIndex - 1;
+			if (prevIndex < 0)
 			{
-				num2 = RefEventBannerDataElementList.Count - 1;
+				prevIndex = RefEventBannerDataElementList.Count - 1;
 			}
 			EndAutoScroll();
-			RefUICenterOfChild.CenterOn(RefEventBannerDataElementList[num2].transform);
+			RefUICenterOfChild.CenterOn(RefEventBannerDataElementList[prevIndex].transform);
 		}
 	}
 
@@ -111,14 +111,14 @@ public class DRHomeTopEventBannerManager : MonoBehaviour
 		if (!RefScrollListData.ListScrollView.isDragging)
 		{
 			// Next banner, wrapping from last to first.
-			int num = RefEventBannerDataElementList.IndexOf(RefUICenterOfChild.centeredObject.GetComponent<DRHomeTopEventBannerData>());
-			int num2 = num + 1;
-			if (num2 >= RefEventBannerDataElementList.Count)
+			int centeredIndex = RefEventBannerDataElementList.IndexOf(RefUICenterOfChild.centeredObject.GetComponent<DRHomeTopEventBannerData>());
+			int nextIndex = centeredIndex + 1;
+			if (nextIndex >= RefEventBannerDataElementList.Count)
 			{
-				num2 = 0;
+				nextIndex = 0;
 			}
 			EndAutoScroll();
-			RefUICenterOfChild.CenterOn(RefEventBannerDataElementList[num2].transform);
+			RefUICenterOfChild.CenterOn(RefEventBannerDataElementList[nextIndex].transform);
 		}
 	}
 
@@ -127,8 +127,8 @@ public class DRHomeTopEventBannerManager : MonoBehaviour
 		TopEventDataList = DRData.DRDataManager.Instance.MiscManager.GetActiveHomeEvents();
 		BannerItemListCount = TopEventDataList.Count;
 		// Flag for no events, used to skip refreshing the list.
-		bool flag = BannerItemListCount <= 0;
-		float num = 0f;
+		bool noEvents = BannerItemListCount <= 0;
+		float elementX = 0f;
 		for (int i = 0; i < PageDotList.Count; i++)
 		{
 			DRPoolSystemUtility.DespawnObject("UIDataPool", PageDotList[i].gameObject);
@@ -137,26 +137,26 @@ public class DRHomeTopEventBannerManager : MonoBehaviour
 		for (int j = 0; j < RefEventBannerDataElementList.Count; j++)
 		{
 			// Show only as many element objects as there are events; the rest stay hidden.
-			bool flag2 = j <= BannerItemListCount - 1;
-			RefEventBannerDataElementList[j].gameObject.transform.localPosition = new Vector3(num, 0f, 0f);
-			RefEventBannerDataElementList[j].gameObject.SetActive(flag2);
-			num += RefScrollListData.WrapContent.itemSize;
+			bool hasEvent = j <= BannerItemListCount - 1;
+			RefEventBannerDataElementList[j].gameObject.transform.localPosition = new Vector3(elementX, 0f, 0f);
+			RefEventBannerDataElementList[j].gameObject.SetActive(hasEvent);
+			elementX += RefScrollListData.WrapContent.itemSize;
 		}
 		// Center the dots on zero, e.g. 3 dots at 35 spacing sit at -35, 0, 35.
-		float num2 = (TopEventDataList.Count > 0) ? (-((float)DotIconWidthInterval / 2f * (float)(TopEventDataList.Count - 1))) : 0f;
+		float dotX = (TopEventDataList.Count > 0) ? (-(DotIconWidthInterval / 2f * (TopEventDataList.Count - 1))) : 0f;
 		foreach (DRData.DRDataHomeEvent item in TopEventDataList)
 		{
-			Transform transform = DRPoolSystemUtility.SpawnObject("UIDataPool", RefDotIconObj.transform, RefDotIconParentTransform);
-			transform.localPosition = new Vector3(num2, -3f, -10f);
-			transform.localScale = Vector3.one;
-			transform.GetComponent<UISprite>().SetDimensions(14, 14);
+			Transform dotTransform = DRPoolSystemUtility.SpawnObject("UIDataPool", RefDotIconObj.transform, RefDotIconParentTransform);
+			dotTransform.localPosition = new Vector3(dotX, -3f, -10f);
+			dotTransform.localScale = Vector3.one;
+			dotTransform.GetComponent<UISprite>().SetDimensions(14, 14);
 			// Toggle active so a pooled dot starts fresh.
-			transform.gameObject.SetActive(false);
-			transform.gameObject.SetActive(true);
-			PageDotList.Add(transform.gameObject.GetComponent<UISprite>());
-			num2 += (float)DotIconWidthInterval;
+			dotTransform.gameObject.SetActive(false);
+			dotTransform.gameObject.SetActive(true);
+			PageDotList.Add(dotTransform.gameObject.GetComponent<UISprite>());
+			dotX += DotIconWidthInterval;
 		}
-		if (!flag)
+		if (!noEvents)
 		{
 			RefScrollListData.RefreshList(DRScrollListData.ListType.Horizontal, BannerItemListCount, OnBannerElementVisible);
 		}
@@ -166,29 +166,29 @@ public class DRHomeTopEventBannerManager : MonoBehaviour
 		{
 			StartLoopList();
 		}
-		int num3 = DotIconBackgroundWidth;
+		int backgroundWidth = DotIconBackgroundWidth;
 		// The background fits five dots; each extra dot adds one interval of width.
 		if (PageDotList.Count > 5)
 		{
-			num3 += (PageDotList.Count - 5) * DotIconWidthInterval;
+			backgroundWidth += (PageDotList.Count - 5) * DotIconWidthInterval;
 		}
-		RefDotIconBackgroundSprite.width = num3;
+		RefDotIconBackgroundSprite.width = backgroundWidth;
 	}
 
 	private void OnBannerElementVisible(GameObject elementObject, int wrapIndex, int realIndex)
 	{
-		DRHomeTopEventBannerData component = elementObject.GetComponent<DRHomeTopEventBannerData>();
-		if (component != null)
+		DRHomeTopEventBannerData bannerData = elementObject.GetComponent<DRHomeTopEventBannerData>();
+		if (bannerData != null)
 		{
 			// Map the wrapped index to an event, e.g. with 3 events, -1 gives 2 and 4 gives 1.
-			int num = (realIndex == 0) ? realIndex : (realIndex % TopEventDataList.Count);
-			if (num < 0)
+			int eventIndex = (realIndex == 0) ? realIndex : (realIndex % TopEventDataList.Count);
+			if (eventIndex < 0)
 			{
-				num = TopEventDataList.Count - Mathf.Abs(num);
+				eventIndex = TopEventDataList.Count - Mathf.Abs(eventIndex);
 			}
-			if (num <= TopEventDataList.Count - 1)
+			if (eventIndex <= TopEventDataList.Count - 1)
 			{
-				component.SettingBannerData(TopEventDataList[num], num);
+				bannerData.SettingBannerData(TopEventDataList[eventIndex], eventIndex);
 			}
 		}
 	}
@@ -231,42 +231,42 @@ public class DRHomeTopEventBannerManager : MonoBehaviour
 	{
 		if (!RefScrollListData.ListScrollView.isDragging)
 		{
-			int num = RefEventBannerDataElementList.IndexOf(RefUICenterOfChild.centeredObject.GetComponent<DRHomeTopEventBannerData>());
-			int num2 = num + 1;
-			if (num2 >= RefEventBannerDataElementList.Count)
+			int centeredIndex = RefEventBannerDataElementList.IndexOf(RefUICenterOfChild.centeredObject.GetComponent<DRHomeTopEventBannerData>());
+			int nextIndex = centeredIndex + 1;
+			if (nextIndex >= RefEventBannerDataElementList.Count)
 			{
-				num2 = 0;
+				nextIndex = 0;
 			}
-			RefUICenterOfChild.CenterOn(RefEventBannerDataElementList[num2].transform);
+			RefUICenterOfChild.CenterOn(RefEventBannerDataElementList[nextIndex].transform);
 		}
 	}
 
 	protected void RefreshPageUI()
 	{
-		int num = 0;
+		int centeredEventIndex = 0;
 		for (int i = 0; i < RefEventBannerDataElementList.Count; i++)
 		{
 			// Find the centered element and take its event index for the dot highlight; 0 is the
 			// default.
 			if (RefEventBannerDataElementList[i].gameObject == RefUICenterOfChild.centeredObject)
 			{
-				bool flag = false;
+				bool found = false;
 				for (int j = 0; j < TopEventDataList.Count; j++)
 				{
 					if (j != RefEventBannerDataElementList[i].GetNowIndex())
 					{
-						flag = true;
-						num = RefEventBannerDataElementList[i].GetNowIndex();
+						found = true;
+						centeredEventIndex = RefEventBannerDataElementList[i].GetNowIndex();
 						break;
 					}
 				}
-				if (flag)
+				if (found)
 				{
 					break;
 				}
 			}
 		}
-		UpdatePageDotIcon(num);
+		UpdatePageDotIcon(centeredEventIndex);
 	}
 
 	private void UpdatePageDotIcon(int index)
