@@ -124,30 +124,30 @@ public class DRSelectedUnitDataBanner : MonoBehaviour
 	public void Initialize(DRUnitSelectUIManager unitSelectUIManager)
 	{
 		UnitSelectUIManager = unitSelectUIManager;
-		bool active = false;
-		bool active2 = false;
-		bool active3 = false;
-		bool active4 = false;
+		bool showSoloPartyBanner = false;
+		bool showSaleBanner = false;
+		bool showSyntheticMaterialBanner = false;
+		bool showSelectEquipBanner = false;
 		// Any select type not listed leaves all four banners hidden.
 		switch (DRUnitSelectUIUtility.SelectType)
 		{
 		case DRUnitSelectUIUtility.SelectTypeID.SoloParty:
-			active = true;
+			showSoloPartyBanner = true;
 			break;
 		case DRUnitSelectUIUtility.SelectTypeID.Sale:
-			active2 = true;
+			showSaleBanner = true;
 			break;
 		case DRUnitSelectUIUtility.SelectTypeID.ReinforcedSyntheticMaterial:
-			active3 = true;
+			showSyntheticMaterialBanner = true;
 			break;
 		case DRUnitSelectUIUtility.SelectTypeID.AttachEquipmentBase:
-			active4 = true;
+			showSelectEquipBanner = true;
 			break;
 		}
-		SoloPartyBanner.PartyListObj.SetActive(active);
-		SaleUnitDataBanner.SaleUnitDataBannerObj.SetActive(active2);
-		SyntheticMaterialUnitDataBanner.SyntheticMaterialUnitDataBannerObj.SetActive(active3);
-		SelectEquipDataBanner.SelectEquipDataBannerObj.SetActive(active4);
+		SoloPartyBanner.PartyListObj.SetActive(showSoloPartyBanner);
+		SaleUnitDataBanner.SaleUnitDataBannerObj.SetActive(showSaleBanner);
+		SyntheticMaterialUnitDataBanner.SyntheticMaterialUnitDataBannerObj.SetActive(showSyntheticMaterialBanner);
+		SelectEquipDataBanner.SelectEquipDataBannerObj.SetActive(showSelectEquipBanner);
 	}
 
 	public void SettingSyntheticMaterialUnitDataBanner()
@@ -168,36 +168,36 @@ public class DRSelectedUnitDataBanner : MonoBehaviour
 			NeedCoinLabel.color = new Color(1f, 1f, 1f, 1f);
 		}
 		NeedCoinLabel.text = TotalNeedCoinValue.ToString();
-		int num = 0;
+		int totalExp = 0;
 		for (int i = 0; i < DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticMaterialUnitDataList.Count; i++)
 		{
 			// Material exp is multiplied by the same-element factor, then by any correction for
 			// this material against the base unit. The result is truncated per material. Example:
 			// 100 exp with factors 1.5 and 1.2 gives 180.
-			float num2 = DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticMaterialUnitDataList[i].CombineExperience;
+			float materialExp = DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticMaterialUnitDataList[i].CombineExperience;
 			if (DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.Element == DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticMaterialUnitDataList[i].Element)
 			{
-				num2 *= DRDataManager.Instance.ParameterManager.CombineParameters.ReinforceSameElementFactor;
+				materialExp *= DRDataManager.Instance.ParameterManager.CombineParameters.ReinforceSameElementFactor;
 			}
 			DRDataGrowthUpExpCorrectionUnit growthUpExpCorrectionUnitDict = DRDataManager.Instance.UnitManager.GetGrowthUpExpCorrectionUnitDict(DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticMaterialUnitDataList[i].PlayerUnitBase.ID);
-			DRDataDictionary<DRDataPlayerUnitBase, float> dRDataDictionary = (growthUpExpCorrectionUnitDict != null) ? growthUpExpCorrectionUnitDict.UnitCorrectionDict : null;
-			if (dRDataDictionary != null)
+			DRDataDictionary<DRDataPlayerUnitBase, float> unitCorrectionDict = (growthUpExpCorrectionUnitDict != null) ? growthUpExpCorrectionUnitDict.UnitCorrectionDict : null;
+			if (unitCorrectionDict != null)
 			{
-				if (dRDataDictionary.ContainsKey(DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.PlayerUnitBase))
+				if (unitCorrectionDict.ContainsKey(DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.PlayerUnitBase))
 				{
-					num2 *= dRDataDictionary[DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.PlayerUnitBase];
+					materialExp *= unitCorrectionDict[DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.PlayerUnitBase];
 				}
 			}
-			num += (int)num2;
+			totalExp += (int)materialExp;
 		}
-		SyntheticMaterialUnitDataBanner.GetExpLabel.text = num.ToString();
-		bool flag = false;
+		SyntheticMaterialUnitDataBanner.GetExpLabel.text = totalExp.ToString();
+		bool noMaterials = false;
 		// With no materials selected, the OK button is greyed out and the exp shows 0.
 		if (DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticMaterialUnitDataList.Count <= 0)
 		{
-			flag = true;
+			noMaterials = true;
 		}
-		DRCommonUIUtility.ChangeButtonGrayOut(flag, !flag, SyntheticMaterialUnitDataBanner.OkButtonObj);
+		DRCommonUIUtility.ChangeButtonGrayOut(noMaterials, !noMaterials, SyntheticMaterialUnitDataBanner.OkButtonObj);
 	}
 
 	public void SettingSaleUnitDataBanner()
@@ -208,19 +208,19 @@ public class DRSelectedUnitDataBanner : MonoBehaviour
 		{
 			NeedCoinLabel = SyntheticMaterialUnitDataBanner.NeedCoinLabel;
 		}
-		int num = 0;
-		int num2 = 0;
+		int totalPrice = 0;
+		int totalFragmentSoul = 0;
 		for (int i = 0; i < DRTemporaryGameData.SaleUnitData.SaleUnitDataList.Count; i++)
 		{
-			num += DRTemporaryGameData.SaleUnitData.SaleUnitDataList[i].Price;
-			num2 += DRTemporaryGameData.SaleUnitData.SaleUnitDataList[i].FragmentSoulSellValue;
+			totalPrice += DRTemporaryGameData.SaleUnitData.SaleUnitDataList[i].Price;
+			totalFragmentSoul += DRTemporaryGameData.SaleUnitData.SaleUnitDataList[i].FragmentSoulSellValue;
 		}
-		SaleUnitDataBanner.SellingPriceLabel.text = num.ToString();
-		SaleUnitDataBanner.FragmentNumLabel.text = num2.ToString();
+		SaleUnitDataBanner.SellingPriceLabel.text = totalPrice.ToString();
+		SaleUnitDataBanner.FragmentNumLabel.text = totalFragmentSoul.ToString();
 		// Shown as selected/limit, for example "3/10".
 		SaleUnitDataBanner.SelectNumLabel.text = DRTemporaryGameData.SaleUnitData.SaleUnitDataList.Count.ToString() + "/" + UnitSelectUIManager.PossibleSelectUnitNum.ToString();
-		bool flag = DRTemporaryGameData.SaleUnitData.SaleUnitDataList.Count <= 0;
-		DRCommonUIUtility.ChangeButtonGrayOut(flag, !flag, SaleUnitDataBanner.SaleButtonObj);
+		bool noSaleUnits = DRTemporaryGameData.SaleUnitData.SaleUnitDataList.Count <= 0;
+		DRCommonUIUtility.ChangeButtonGrayOut(noSaleUnits, !noSaleUnits, SaleUnitDataBanner.SaleButtonObj);
 	}
 
 	public void DisableAllOptionData()
