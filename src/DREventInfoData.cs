@@ -84,8 +84,8 @@ public class DREventInfoData : MonoBehaviour
 			else
 			{
 				// Under an hour, show at least 1 minute, never 0.
-				int num = (timeSpan.Minutes < 1) ? 1 : timeSpan.Minutes;
-				stringBuilder.Append(string.Format(Localization.Get("Event_RemainingTimeMinute"), num));
+				int minutes = (timeSpan.Minutes < 1) ? 1 : timeSpan.Minutes;
+				stringBuilder.Append(string.Format(Localization.Get("Event_RemainingTimeMinute"), minutes));
 				RefCountDownLabel.text = stringBuilder.ToString();
 			}
 		}

@@ -10,12 +10,12 @@ public class DRFriendPointChargeCommunicationController : DRUIMonoBehaviour
 
 	private void OnStartFriendPointChargeCommunication()
 	{
-		DRPutUserFriendPointChargeNetworkCtrl dRPutUserFriendPointChargeNetworkCtrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutUserFriendPointCharge) as DRPutUserFriendPointChargeNetworkCtrl;
-		DRNetworkEventDefault dRNetworkEventDefault = new DRNetworkEventDefault();
-		dRNetworkEventDefault.OnSuccess = OnSuccess;
+		DRPutUserFriendPointChargeNetworkCtrl networkCtrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutUserFriendPointCharge) as DRPutUserFriendPointChargeNetworkCtrl;
+		DRNetworkEventDefault networkEvent = new DRNetworkEventDefault();
+		networkEvent.OnSuccess = OnSuccess;
 		// Record the pre-charge total before the request, because the label computes from it.
 		refObserver.Content.PreCommunication(DRData.DRDataManager.Instance.EconomyManager.FriendPoints);
-		dRPutUserFriendPointChargeNetworkCtrl.Init(dRNetworkEventDefault);
+		networkCtrl.Init(networkEvent);
 		Log("StartCommunication FP = " + DRData.DRDataManager.Instance.EconomyManager.FriendPoints);
 	}
 

@@ -12,8 +12,8 @@ public class DRFriendPointChargeEffectFriendPointLabelSetter : DRObserverSyncCom
 		}
 		// Shows the pre-charge total plus the points animated so far, e.g. 100 before, 50 charged,
 		// 20 left to animate: 100 + (50 - 20) = 130.
-		int text = data.PreCommunicationFriendPoint + (currentChargedFriendPoint - data.ChargedPoint);
-		refContent.text = text.ToString();
+		int shownFriendPoint = data.PreCommunicationFriendPoint + (currentChargedFriendPoint - data.ChargedPoint);
+		refContent.text = shownFriendPoint.ToString();
 	}
 
 	private void OnStartFriendPointChargeEffect(DRFriendPointChargeObserver.Data data)
