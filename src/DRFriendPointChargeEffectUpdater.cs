@@ -42,7 +42,7 @@ public class DRFriendPointChargeEffectUpdater : DRUIMonoBehaviour
 		while (timer < currentEndTime)
 		{
 			// Points shown so far: the curve value times the max, rounded down.
-			data.UpdateEffect(Mathf.FloorToInt(curve.Evaluate(timer / currentEndTime) * (float)data.CurrentMaxChargedPoint));
+			data.UpdateEffect(Mathf.FloorToInt(curve.Evaluate(timer / currentEndTime) * data.CurrentMaxChargedPoint));
 			timer += Time.deltaTime;
 			// End the data on the last step so the final Content pushed is complete.
 			if (timer >= currentEndTime)

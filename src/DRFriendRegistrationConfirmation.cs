@@ -93,12 +93,12 @@ public class DRFriendRegistrationConfirmation : DRUserDataWindowBase
   private void CreateFriendLimitPopUp()
   {
     // The limit popup is created under this object, is not centered, and sits 5 units up.
-    var obj = (GameObject)DRUtility.Instantiate(FriendLimitPopUpObj, this.gameObject.transform);
+    var popUpObj = DRUtility.Instantiate(FriendLimitPopUpObj, this.gameObject.transform);
     var setting = DRPopUpUtility.GetDefaultOriginalPopupSettings();
-    setting.Panel = obj.GetComponent<UIPanel>();
+    setting.Panel = popUpObj.GetComponent<UIPanel>();
     setting.CenterPanel = false;
     setting.Location = new Vector2(0, 5);
-    obj.GetComponent<DRPopUpFriendRequestLimitManager>().Settings = setting;
+    popUpObj.GetComponent<DRPopUpFriendRequestLimitManager>().Settings = setting;
     DRPopUpUtility.Add(setting);
   }
 }

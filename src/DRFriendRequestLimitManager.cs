@@ -18,7 +18,7 @@ public class DRFriendRequestLimitManager : MonoBehaviour
     // The delay gives the scene entrance time to begin before the popup is added.
     yield return new WaitForSeconds(0.5f);
     GameObject PopUpObj =
-      (GameObject)DRUtility.Instantiate(FriendRequestLimitPopUpObj, this.gameObject.transform);
+      DRUtility.Instantiate(FriendRequestLimitPopUpObj, this.gameObject.transform);
     DRPopUpOriginalBox.Settings FriendRequestLimitPopupSettings = DRPopUpUtility.GetDefaultOriginalPopupSettings();
     FriendRequestLimitPopupSettings.Panel = PopUpObj.GetComponent<UIPanel>();
     FriendRequestLimitPopupSettings.CenterPanel = false;

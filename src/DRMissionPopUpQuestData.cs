@@ -351,7 +351,7 @@ public class DRMissionPopUpQuestData : DRQuestDataWindow
         if (availableQuestEvent != null)
         {
             // クエストイベント：スタミナ計算
-            float staminaSub = (float)(QuestData.StaminaRequired) * (1 - availableQuestEvent.Factor);
+            float staminaSub = QuestData.StaminaRequired * (1 - availableQuestEvent.Factor);
             // Only Stamina-type events lower the cost. For example, a cost of 15 with Factor 0.3
             // gives 15 × 0.7 = 10.5, floored to 10; other event types keep the full cost.
             staminaMpa = (availableQuestEvent.Type == DRData.EQuestEventType.Stamina) ?
