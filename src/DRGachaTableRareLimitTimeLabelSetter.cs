@@ -18,10 +18,10 @@ public class DRGachaTableRareLimitTimeLabelSetter : DRObserverSyncComponentBase<
         if (endDateTime != null)
         {
 			refContent.gameObject.SetActive(true);
-			DateTime tmp = (DateTime)endDateTime;
+			DateTime limitTime = (DateTime)endDateTime;
 			// Adds the local offset to the end date before formatting it.
-			tmp = GARVONO.JALMEVIOUtilities.LocalOffsetTimeAppend(tmp);
-            refContent.text = Localization.Format("Gacha_RareGacha_Limit", tmp.ToString("MM/dd HH:mm"));
+			limitTime = GARVONO.JALMEVIOUtilities.LocalOffsetTimeAppend(limitTime);
+            refContent.text = Localization.Format("Gacha_RareGacha_Limit", limitTime.ToString("MM/dd HH:mm"));
         }
         else
         {

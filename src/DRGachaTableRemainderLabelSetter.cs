@@ -16,8 +16,8 @@ public class DRGachaTableRemainderLabelSetter : DRObserverSyncComponentBase<UILa
 
 	void OnModifiedGachaTableData(DRData.DRDataGachaTable data)
 	{
-        int c = data.PossibleCount;
-        c = c > maxCount ? maxCount : c;
-        refContent.text = c > 1 ? Localization.Format(continuationSummonLocalizeKey, c) : Localization.Get(summonLocalizeKey);
+        int count = data.PossibleCount;
+        count = count > maxCount ? maxCount : count;
+        refContent.text = count > 1 ? Localization.Format(continuationSummonLocalizeKey, count) : Localization.Get(summonLocalizeKey);
     }
 }
