@@ -55,19 +55,19 @@ public class DREventInformationManager : MonoBehaviour
 
 		NowHeight = StartHeight;
 		HeightCount = 0;
-		Transform t;
+		Transform bannerTransform;
 		List<DRDataEvent> eventDataList = DRDataManager.Instance.MiscManager.GetActiveEvents();
 		for (int i = 0; i < eventDataList.Count; ++i)
 		{
 			// prefab生成.
-			t = EventBannerDataPool.Spawn(RefEventBannerDataObj.transform);
-			DREventInfoData eventInfoData = t.gameObject.GetComponent<DREventInfoData>();
+			bannerTransform = EventBannerDataPool.Spawn(RefEventBannerDataObj.transform);
+			DREventInfoData eventInfoData = bannerTransform.gameObject.GetComponent<DREventInfoData>();
 			eventInfoData.SettingEventInfoData(eventDataList[i], this);
 			
 			// 位置の調整.
-			t.localPosition = new Vector3(0.0f, NowHeight - ListHeight * HeightCount, 0.0f);
+			bannerTransform.localPosition = new Vector3(0.0f, NowHeight - ListHeight * HeightCount, 0.0f);
 
-			EventBannerList.Add(t);
+			EventBannerList.Add(bannerTransform);
 			EventInfoDataList.Add(eventDataList[i]);
 			HeightCount += 1;
 		}

@@ -13,10 +13,10 @@ public class DRFriendPointChargeScrollBarSizeSetter : DRObserverSyncComponentBas
 
 	void Update()
 	{
-		var t = target / DRData.DRDataManager.Instance.ParameterManager.EconomyParameters.MaxFriendPoints;
+		var chargedRatio = target / DRData.DRDataManager.Instance.ParameterManager.EconomyParameters.MaxFriendPoints;
 		// Multiplying by deltaTime times targetFrameRate keeps the speed steady when frames drop,
 		// e.g. 0.5 at a 30 target gives 1 for a 15 fps frame.
-		refContent.barSize += (1.0f - t - refContent.barSize) * velocity * (Time.deltaTime * Application.targetFrameRate);
+		refContent.barSize += (1.0f - chargedRatio - refContent.barSize) * velocity * (Time.deltaTime * Application.targetFrameRate);
 	}
 
 	void OnModifiedFriendPointChargeData(DRFriendPointChargeObserver.Data data)

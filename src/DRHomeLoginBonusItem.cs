@@ -29,7 +29,7 @@ public class DRHomeLoginBonusItem : MonoBehaviour
 	/// <summary>
 	/// スタンプを受け取ったアニメーションを再生する
 	/// </summary>
-	public bool StartPushStampAnimation(float scale = 1f, GameObject go = null, string callWhenScaleFinished = "")
+	public bool StartPushStampAnimation(float scale = 1f, GameObject eventReceiver = null, string callWhenScaleFinished = "")
 	{
 		// Returns false only when RefStamp is missing; the caller uses this to decide whether it
 		// has to wait for the stamp animation.
@@ -49,10 +49,10 @@ public class DRHomeLoginBonusItem : MonoBehaviour
 			// scale 3 starts the stamp at three times its size.
 			tweenScale.from = RefStamp.transform.localScale * scale;
 			tweenScale.to = RefStamp.transform.localScale;
-			// When the tween finishes it sends callWhenScaleFinished to go; the default empty name
-			// and null receiver mean no callback.
+			// When the tween finishes it sends callWhenScaleFinished to eventReceiver; the default empty
+			// name and null receiver mean no callback.
 			tweenScale.callWhenFinished = callWhenScaleFinished;
-			tweenScale.eventReceiver = go;
+			tweenScale.eventReceiver = eventReceiver;
 			tweenScale.enabled = true;
 			// The tween is reset before Play so that it runs again from its start values when it
 			// is reused.

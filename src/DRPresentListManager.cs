@@ -409,9 +409,9 @@ public class DRPresentListManager : MonoBehaviour
 			RefPresentItemDataElementList[i].gameObject.SetActive(isSet);
 			if (isSet == true)
 			{
-				Transform t = RefPresentItemDataElementList[i].RefTweenParentTransform;
-				Vector3 startPos = new Vector3(800.0f, t.localPosition.y, 0.0f);
-				Vector3 endPos = new Vector3(0.0f, t.localPosition.y, 0.0f);
+				Transform tweenParent = RefPresentItemDataElementList[i].RefTweenParentTransform;
+				Vector3 startPos = new Vector3(800.0f, tweenParent.localPosition.y, 0.0f);
+				Vector3 endPos = new Vector3(0.0f, tweenParent.localPosition.y, 0.0f);
 				
 				RefSlideFadeUIData.AddMoveUI(RefPresentItemDataElementList[i].RefTweenParentTransform.gameObject,
 				                             false,

@@ -93,7 +93,7 @@ public class DRProvideFriendsListPopUp : DRVariablePopUpList
         float startPosY = GetStartHeight();
         float posX = startPosX;
         float posY = startPosY;
-        int w = 0;
+        int column = 0;
 
         // Clears only the references; previously spawned items are not despawned here.
         ProvideFriendDataList.Clear();
@@ -102,11 +102,11 @@ public class DRProvideFriendsListPopUp : DRVariablePopUpList
         {
             // Wraps to a new row after WidthLimitCount items; rows go downward by DataHeight from
             // the start position.
-            if (w >= WidthLimitCount)
+            if (column >= WidthLimitCount)
             {
                 posX = startPosX;
                 posY -= DataHeight;
-                w = 0;
+                column = 0;
             }
 
             // Spawned without a parent argument, so position and scale are reset right after to
@@ -119,7 +119,7 @@ public class DRProvideFriendsListPopUp : DRVariablePopUpList
             ProvideFriendDataList.Add(item);
 
             posX += DataWidth;
-            ++w;
+            ++column;
         }
     }
 
