@@ -222,12 +222,12 @@ public class DRGachaTopPopupController : DRUIMonoBehaviour
 			string titleText = Localization.Get("Gacha_PopUpFriend_Title");		
 			
 			// 確認メッセージに出すために友情ポイント必要数を桁変換する.
-			string stones0 = DRData.DRDataManager.Instance.EconomyManager.ActiveGachaFriendPointTable.CostPerDraw.Amount.ToString();
+			string friendPointCostText = DRData.DRDataManager.Instance.EconomyManager.ActiveGachaFriendPointTable.CostPerDraw.Amount.ToString();
 			
 			// 友情ポイント所持数を桁変換する.
-			string stones1 = DRCommonUIUtility.CheckValueCountStop(DRCommonUIUtility.CountStopCheckType.FriendPoint, DRData.DRDataManager.Instance.EconomyManager.FriendPoints).ToString();
+			string ownedFriendPointText = DRCommonUIUtility.CheckValueCountStop(DRCommonUIUtility.CountStopCheckType.FriendPoint, DRData.DRDataManager.Instance.EconomyManager.FriendPoints).ToString();
 
-			string messageText = Localization.Format("Gacha_PopUpFriend_Message", stones0, stones1);
+			string messageText = Localization.Format("Gacha_PopUpFriend_Message", friendPointCostText, ownedFriendPointText);
 			CreateGachaCommunicationConfirmPopup(titleText, messageText);
 	}
 
@@ -241,16 +241,16 @@ public class DRGachaTopPopupController : DRUIMonoBehaviour
 			string titleText = Localization.Get("Gacha_PopUpFriend_Title");
 			
 			// 確認メッセージに出すために友情ポイントを桁変換する.
-			string stones0 = drawCount.ToString();
-			string stones1 = FriendPointCost.ToString();
+			string drawCountText = drawCount.ToString();
+			string friendPointCostText = FriendPointCost.ToString();
 			
 			// 友情ポイント所持数を桁変換する.
-			string stones2 = DRData.DRDataManager.Instance.EconomyManager.FriendPoints.ToString();
+			string ownedFriendPointText = DRData.DRDataManager.Instance.EconomyManager.FriendPoints.ToString();
 
 			string messageText = Localization.Format("Gacha_PopUpFriend_ContinuationMessage", 
-			                                          stones0, 
-			                                          stones1,
-			                                          stones2 );
+			                                          drawCountText, 
+			                                          friendPointCostText,
+			                                          ownedFriendPointText );
 			CreateGachaCommunicationConfirmPopup(titleText, messageText);
 	}
 
