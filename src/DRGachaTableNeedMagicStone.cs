@@ -34,8 +34,8 @@ public class DRGachaTableNeedMagicStone : DRObserverSyncComponentBase<UILabel>
 				DRData.DRDataManager.Instance.EconomyManager.CalculateGachaConsumptionAmount(data.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, 1, out dis, out cost, out dis1, out disdaily);
 				// Only the single draw uses the daily reset text; the multiple draw always shows
 				// the plain value.
-				string val = disdaily ? "Gacha_Rare_DailyReset" : "Common_Item_Value";
-				refContent.text = Localization.Format(val, cost);
+				string localizeKey = disdaily ? "Gacha_Rare_DailyReset" : "Common_Item_Value";
+				refContent.text = Localization.Format(localizeKey, cost);
 				break;
 			case DrawType.Continuation:
 				DRData.DRDataManager.Instance.EconomyManager.CalculateGachaConsumptionAmount(data.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, data.MaxDrawCount, out dis, out cost, out dis2, out dis3);

@@ -13,28 +13,28 @@ public class DRGachaUtility {
 	/// </summary>
 	public static int PossibleRareGachaCount {
 		get {
-			int gachaOneData = 0;
+			int costPerDraw = 0;
 
 			// Both the count and the division use magic stones, even when the selected consume
 			// type is coin. Only the per-draw cost changes with the type.
 			if(DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaTableData != null) {
 				switch(DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaConsumeType) {
 				case DRData.EGachaConsumptionAmountConsumeType.MagicCoin:
-					gachaOneData = DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaTableData.CoinCostPerDraw != null ? DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaTableData.CoinCostPerDraw.Amount : 0;
+					costPerDraw = DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaTableData.CoinCostPerDraw != null ? DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaTableData.CoinCostPerDraw.Amount : 0;
 					break;
 				case DRData.EGachaConsumptionAmountConsumeType.MagicStone:
-					gachaOneData = DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaTableData.CostPerDraw != null ? DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaTableData.CostPerDraw.Amount : 0;
+					costPerDraw = DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaTableData.CostPerDraw != null ? DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaTableData.CostPerDraw.Amount : 0;
 					break;
 				}
 			}
 
 			// This guards against division by zero when no table is selected, no cost is set, or
 			// the consume type is neither coin nor stone.
-			if(gachaOneData == 0) {
+			if(costPerDraw == 0) {
 				return 0;
 			}
 
-			return DRData.DRDataManager.Instance.EconomyManager.MagicStones / gachaOneData;
+			return DRData.DRDataManager.Instance.EconomyManager.MagicStones / costPerDraw;
 		}
 	}
 
@@ -58,8 +58,8 @@ public class DRGachaUtility {
 		get {
 			// There is no zero or null guard here, unlike the rare version. A zero cost per draw
 			// would throw.
-			int gachaOneData = DRData.DRDataManager.Instance.EconomyManager.ActiveGachaFriendPointTable.CostPerDraw.Amount;
-			return DRData.DRDataManager.Instance.EconomyManager.FriendPoints / gachaOneData;
+			int costPerDraw = DRData.DRDataManager.Instance.EconomyManager.ActiveGachaFriendPointTable.CostPerDraw.Amount;
+			return DRData.DRDataManager.Instance.EconomyManager.FriendPoints / costPerDraw;
 		}
 	}
 
