@@ -374,17 +374,17 @@ public class DRFriendGachaResultUnitData : MonoBehaviour
     /// </summary>
     protected void SwitchUnitDataLabel(string callWhenFinished)
     {
-        TweenAlpha Ta = UnitData.UnitDataLabelObj.GetComponent<TweenAlpha>();
-        if (Ta == null)
+        TweenAlpha labelTween = UnitData.UnitDataLabelObj.GetComponent<TweenAlpha>();
+        if (labelTween == null)
         {
             return;
         }
 
-        Ta.eventReceiver = this.gameObject;
-        Ta.callWhenFinished = callWhenFinished;
-        Ta.ResetToBeginning();
-        Ta.enabled = true;
-        Ta.Play(true);
+        labelTween.eventReceiver = this.gameObject;
+        labelTween.callWhenFinished = callWhenFinished;
+        labelTween.ResetToBeginning();
+        labelTween.enabled = true;
+        labelTween.Play(true);
     }
     #endregion
 

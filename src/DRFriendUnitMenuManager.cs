@@ -150,8 +150,8 @@ public class DRFriendUnitMenuManager : MonoBehaviour
 	/// </summary>
 	private void Start()
 	{
-		TweenPosition TweenScale = RefMenuObj.GetComponent<TweenPosition>();
-		TweenScale.ResetToBeginning();
+		TweenPosition menuTween = RefMenuObj.GetComponent<TweenPosition>();
+		menuTween.ResetToBeginning();
 	}
 	/// <summary>
 	/// Enable時処理
@@ -164,21 +164,21 @@ public class DRFriendUnitMenuManager : MonoBehaviour
 		RefMenuObj.transform.localPosition = new Vector3(800.0f,0.0f,0.0f);
 		RefDarkObj.SetActive(true);
 		SysGame.Sound.PlaySE("SE_UI_Slide", null);
-		TweenPosition TweenScale = RefMenuObj.GetComponent<TweenPosition>( );
-		TweenScale.delay = 0.1f;
-		TweenScale.from = new Vector3(800.0f,0.0f,0.0f);
-		TweenScale.to = new Vector3(0.0f,0.0f,0.0f);
-		TweenScale.ResetToBeginning();
-		TweenScale.Play(true);
-		TweenAlpha TweenDarkScale = RefDarkObj.GetComponent<TweenAlpha>( );
-		TweenDarkScale.from = 0.0f;
+		TweenPosition menuTween = RefMenuObj.GetComponent<TweenPosition>( );
+		menuTween.delay = 0.1f;
+		menuTween.from = new Vector3(800.0f,0.0f,0.0f);
+		menuTween.to = new Vector3(0.0f,0.0f,0.0f);
+		menuTween.ResetToBeginning();
+		menuTween.Play(true);
+		TweenAlpha darkTween = RefDarkObj.GetComponent<TweenAlpha>( );
+		darkTween.from = 0.0f;
 		// The dark overlay fades to 0.8 alpha. The finish callback is cleared so that a handler
 		// left over from a close does not fire after opening.
-		TweenDarkScale.to = 0.8f;
-		TweenDarkScale.eventReceiver = this.gameObject;
-		TweenDarkScale.callWhenFinished = string.Empty;
-		TweenDarkScale.ResetToBeginning();
-		TweenDarkScale.Play(true);
+		darkTween.to = 0.8f;
+		darkTween.eventReceiver = this.gameObject;
+		darkTween.callWhenFinished = string.Empty;
+		darkTween.ResetToBeginning();
+		darkTween.Play(true);
 
 		//------------------
 
@@ -281,21 +281,21 @@ public class DRFriendUnitMenuManager : MonoBehaviour
 	/// </summary>
 	public void OnReturnButton()
 	{
-		TweenPosition TweenScale = RefMenuObj.GetComponent<TweenPosition>( );
-		TweenScale.from = new Vector3(0.0f,0.0f,0.0f);
-		TweenScale.to = new Vector3(800.0f,0.0f,0.0f);
-		TweenScale.ResetToBeginning();
-		TweenScale.Play(true);
-		TweenAlpha TweenDarkScale = RefDarkObj.GetComponent<TweenAlpha>( );
-		TweenDarkScale.from = 0.8f;
-		TweenDarkScale.to = 0.0f;
-		TweenDarkScale.eventReceiver = this.gameObject;
+		TweenPosition menuTween = RefMenuObj.GetComponent<TweenPosition>( );
+		menuTween.from = new Vector3(0.0f,0.0f,0.0f);
+		menuTween.to = new Vector3(800.0f,0.0f,0.0f);
+		menuTween.ResetToBeginning();
+		menuTween.Play(true);
+		TweenAlpha darkTween = RefDarkObj.GetComponent<TweenAlpha>( );
+		darkTween.from = 0.8f;
+		darkTween.to = 0.0f;
+		darkTween.eventReceiver = this.gameObject;
 		// When the fade-out finishes, NGUI calls DisableMenu by name on this object, which
 		// deactivates the menu and triggers OnDisable. Renaming DisableMenu silently breaks
 		// closing.
-		TweenDarkScale.callWhenFinished = "DisableMenu";
-		TweenDarkScale.ResetToBeginning();
-		TweenDarkScale.Play(true);
+		darkTween.callWhenFinished = "DisableMenu";
+		darkTween.ResetToBeginning();
+		darkTween.Play(true);
 	}
 
 	/// <summary>
