@@ -51,7 +51,7 @@ public class DRGachaTopTabManager : DRUIMonoBehaviour
 				//タブの初期化位置
 				switch(DRTemporaryGameData.GachaTopData.StartSceneSelectGachaIndex)
 				{
-				case (0):
+				case (int)DRConstant.GachaFutterButtonType.Friend:
 					{
 						//ガチャ感謝結果画面から戻ってきた場合はそのまま遷移
 						//ユニット詳細/アイテム獲得不可能画面から戻ってきた場合も、そのまま遷移
@@ -63,10 +63,10 @@ public class DRGachaTopTabManager : DRUIMonoBehaviour
 						}
 					}
 					break;
-				case (1):
+				case (int)DRConstant.GachaFutterButtonType.RareList:
 					DRTemporaryGameData.GachaTopData.StartSceneSelectGachaIndex = (int) DRConstant.GachaFutterButtonType.RareList;
 					break;
-				case (2):
+				case (int)DRConstant.GachaFutterButtonType.RareGacha:
 					{
 						//常設ガチャの排出リストを取得する
 						if (DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaTableData != null)
@@ -105,7 +105,7 @@ public class DRGachaTopTabManager : DRUIMonoBehaviour
 						}
 					}
 					break;
-				case (3):
+				case (int)DRConstant.GachaFutterButtonType.Ticket:
 					//ガチャ感謝結果画面から戻ってきた場合はそのまま
 					//ユニット詳細/アイテム獲得不可能画面から戻ってきた場合も、そのまま遷移
 					if(DRTemporaryGameData.DRSceneNameHistory.PrevSceneName != "ContinuityGachaResultScene" && 
@@ -115,7 +115,7 @@ public class DRGachaTopTabManager : DRUIMonoBehaviour
 						DRTemporaryGameData.GachaTopData.StartSceneSelectGachaIndex = (int) DRConstant.GachaFutterButtonType.RareList;
 					}
 					break;
-				case (4):
+				case (int)DRConstant.GachaFutterButtonType.FragmentSoul:
 					//ユニット詳細/プレミアムガチャ購入から戻ってきた場合はそのまま
 					if(DRTemporaryGameData.DRSceneNameHistory.PrevSceneName != "UnitDetailScene" &&
 					 	DRTemporaryGameData.DRSceneNameHistory.PrevSceneName != "WebViewScene")

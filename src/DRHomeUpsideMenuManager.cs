@@ -97,7 +97,7 @@ public class DRHomeUpsideMenuManager : MonoBehaviour
 
 		GameObject PopUpObj							= DRUtility.Instantiate(RefEventPopUpObj, gameObject.transform);
 		DRPopUpAttachmentBox.Settings PopupSettings	= DRPopUpUtility.GetDefaultPopupAttachmentBoxSettings();
-		DRCommonPopUpUIBase.OnCloseDelegateType d	= delegate()
+		DRCommonPopUpUIBase.OnCloseDelegateType onClose	= delegate()
 		{
 			// The URL is read when the popup closes; its value picks a web page, a gacha tab, or a
 			// scene name.
@@ -112,18 +112,18 @@ public class DRHomeUpsideMenuManager : MonoBehaviour
 			{
 				if(WebPageURL.Equals("GachaTopScene_1"))
 				{
-					DRTemporaryGameData.GachaTopData.StartSceneSelectGachaIndex = 0;
+					DRTemporaryGameData.GachaTopData.StartSceneSelectGachaIndex = (int)DRConstant.GachaFutterButtonType.Friend;
 					DRTemporaryGameData.GachaTopData.IsForcingSelectGachaIndex = true;
 				}
 				else if(WebPageURL.Equals("GachaTopScene_2"))
 				{
-					DRTemporaryGameData.GachaTopData.StartSceneSelectGachaIndex = 1;
+					DRTemporaryGameData.GachaTopData.StartSceneSelectGachaIndex = (int)DRConstant.GachaFutterButtonType.RareList;
 					DRTemporaryGameData.GachaTopData.IsForcingSelectGachaIndex = true;
 				}
 				else if(WebPageURL.Equals("GachaTopScene_3"))
 				{
 					// The third gacha key maps to index 3, not 2.
-					DRTemporaryGameData.GachaTopData.StartSceneSelectGachaIndex = 3;
+					DRTemporaryGameData.GachaTopData.StartSceneSelectGachaIndex = (int)DRConstant.GachaFutterButtonType.Ticket;
 					DRTemporaryGameData.GachaTopData.IsForcingSelectGachaIndex = true;
 				}
 				DRCommonUIUtility.ChangeScene("GachaTopScene");
@@ -143,7 +143,7 @@ public class DRHomeUpsideMenuManager : MonoBehaviour
 		PopupSettings.SizeOverride					= new Vector2(593,901);
 		PopupSettings.PanelPadding					= new Vector4(30.0f, 70.0f, 30.0f, 30.0f);
 		PopupSettings.ButtonPadding					= new Vector4(42.0f, 0.0f, 42.0f, 28.0f);
-		PopupSettings.OnCloseDelegate				= d;
+		PopupSettings.OnCloseDelegate				= onClose;
 		PopUpObj.GetComponent<DREventInformationManager>().Settings	= PopupSettings;
 		DRPopUpUtility.Add(PopupSettings);
 	}
