@@ -160,14 +160,14 @@ public class DRPresentItemData : MonoBehaviour
         // お知らせの保存期間
         if (PresentItemData.TimeExpires != null)
         {
-            DateTime m_time = new DateTime();
-            m_time = (DateTime)PresentItemData.TimeExpires;
+            DateTime expiryTime = new DateTime();
+            expiryTime = (DateTime)PresentItemData.TimeExpires;
 
             // The expiry time is shifted by the local offset before display.
-            m_time = GARVONO.JALMEVIOUtilities.LocalOffsetTimeAppend(m_time);
+            expiryTime = GARVONO.JALMEVIOUtilities.LocalOffsetTimeAppend(expiryTime);
 
             // A null expiry shows the "none" text instead.
-            RefPresentData.RetentionPeriodLabel.text = string.Format(Localization.Get("Common_Period"), m_time.ToString("MM/dd HH:mm"));
+            RefPresentData.RetentionPeriodLabel.text = string.Format(Localization.Get("Common_Period"), expiryTime.ToString("MM/dd HH:mm"));
         }
         else
         {
@@ -320,10 +320,10 @@ public class DRPresentItemData : MonoBehaviour
         List<long> ids = new List<long>();
         ids.Add(PresentItemData.ID);
 
-        DRNetworkEvent<DRPutUserPresentReceiveNetworkCtrl.Result> eve = new DRNetworkEvent<DRPutUserPresentReceiveNetworkCtrl.Result>();
-        eve.OnSuccess = this.OnSuccess;
+        DRNetworkEvent<DRPutUserPresentReceiveNetworkCtrl.Result> networkEvent = new DRNetworkEvent<DRPutUserPresentReceiveNetworkCtrl.Result>();
+        networkEvent.OnSuccess = this.OnSuccess;
 
-        networkObj.Init(ids, eve);
+        networkObj.Init(ids, networkEvent);
     }
 
 	/// <summary>
