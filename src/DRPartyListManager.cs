@@ -73,18 +73,18 @@ public class DRPartyListManager : DRSelectPartyListManagerBase
     // Start value is a sentinel larger than any expected release level so the first slot always
     // replaces it. If there are no slots at all it stays 1000000 and that number is shown in the
     // caution text.
-    int num1 = 1000000;
+    int lowestReleaseLevel = 1000000;
     for (int index1 = 0; index1 < DRData.DRDataManager.Instance.UnitManager.PlayerMainParty.SupportSlots.Count; ++index1)
     {
       for (int index2 = 0; index2 < DRData.DRDataManager.Instance.UnitManager.PlayerMainParty.SupportSlots[index1].Count; ++index2)
       {
         // Finds the lowest ReleaseLevel over all main-party support slots, e.g. levels 10, 5 and
         // 20 give 5, the level quoted in the caution label.
-        if (num1 > DRData.DRDataManager.Instance.UnitManager.PlayerMainParty.SupportSlots[index1][index2].ReleaseLevel)
-          num1 = DRData.DRDataManager.Instance.UnitManager.PlayerMainParty.SupportSlots[index1][index2].ReleaseLevel;
+        if (lowestReleaseLevel > DRData.DRDataManager.Instance.UnitManager.PlayerMainParty.SupportSlots[index1][index2].ReleaseLevel)
+          lowestReleaseLevel = DRData.DRDataManager.Instance.UnitManager.PlayerMainParty.SupportSlots[index1][index2].ReleaseLevel;
       }
     }
-    this.RefSupportFormationButtonCautionLabel.text = !isSpComplete ? Localization.Format("Formation_Support_Release", (object) num1.ToString()) : string.Empty;
+    this.RefSupportFormationButtonCautionLabel.text = !isSpComplete ? Localization.Format("Formation_Support_Release", (object) lowestReleaseLevel.ToString()) : string.Empty;
     this.IsInitialized = true;
   }
 
@@ -114,16 +114,16 @@ public class DRPartyListManager : DRSelectPartyListManagerBase
     // Auto formation works on the focused party, so LastFocusPartyListID must already hold a valid
     // index, which UpdatePartyData sets once focus has settled.
     DRSupportUnitUtility.StartAutoFormation(this.PartyOrderedList[this.LastFocusPartyListID]);
-    int num = 0;
-    List<long> longList = new List<long>();
+    int totalCost = 0;
+    List<long> memberIDs = new List<long>();
     // Cost starts from the total cost of the non-null members; their IDs are also sent so the
     // member list is kept while support slots change.
     for (int index = 0; index < this.PartyOrderedList[this.LastFocusPartyListID].PlayerUnitList.Count; ++index)
     {
       if (this.PartyOrderedList[this.LastFocusPartyListID].PlayerUnitList[index] != null)
       {
-        num += this.PartyOrderedList[this.LastFocusPartyListID].PlayerUnitList[index].TotalCost;
-        longList.Add(this.PartyOrderedList[this.LastFocusPartyListID].PlayerUnitList[index].ID);
+        totalCost += this.PartyOrderedList[this.LastFocusPartyListID].PlayerUnitList[index].TotalCost;
+        memberIDs.Add(this.PartyOrderedList[this.LastFocusPartyListID].PlayerUnitList[index].ID);
       }
     }
     int slotCtgryType = 0;
@@ -136,34 +136,34 @@ public class DRPartyListManager : DRSelectPartyListManagerBase
       {
         if (DRTemporaryGameData.SelectPartyUnitData.SupportUnitDataList[this.LastFocusPartyListID][unitIndex].IsReleaseSlotList[slotCtgryType])
         {
-          DRTemporaryGameData.SelectPartyUnitData.SupportUnitDataList[this.LastFocusPartyListID][unitIndex].SupportUnitList[slotCtgryType] = DRSupportUnitUtility.GetAutoSelectUnitData(unitIndex, num);
+          DRTemporaryGameData.SelectPartyUnitData.SupportUnitDataList[this.LastFocusPartyListID][unitIndex].SupportUnitList[slotCtgryType] = DRSupportUnitUtility.GetAutoSelectUnitData(unitIndex, totalCost);
           // An empty pick adds no cost.
-          num += DRTemporaryGameData.SelectPartyUnitData.SupportUnitDataList[this.LastFocusPartyListID][unitIndex].SupportUnitList[slotCtgryType] != null ? DRTemporaryGameData.SelectPartyUnitData.SupportUnitDataList[this.LastFocusPartyListID][unitIndex].SupportUnitList[slotCtgryType].Cost : 0;
+          totalCost += DRTemporaryGameData.SelectPartyUnitData.SupportUnitDataList[this.LastFocusPartyListID][unitIndex].SupportUnitList[slotCtgryType] != null ? DRTemporaryGameData.SelectPartyUnitData.SupportUnitDataList[this.LastFocusPartyListID][unitIndex].SupportUnitList[slotCtgryType].Cost : 0;
         }
       }
       ++slotCtgryType;
     }
     while (slotCtgryType < 3);
     List<DRConstant.SupportSlot> slotInfoList = new List<DRConstant.SupportSlot>();
-    int num1 = 0;
-    int num2 = 0;
+    int rowNumber = 0;
+    int columnNumber = 0;
     // Every slot is sent, filled or empty, so the server gets the whole support layout for the
     // party.
     for (int index1 = 0; index1 < DRTemporaryGameData.SelectPartyUnitData.SupportUnitDataList[this.LastFocusPartyListID].Count; ++index1)
     {
       for (int index2 = 0; index2 < DRTemporaryGameData.SelectPartyUnitData.SupportUnitDataList[this.LastFocusPartyListID][index1].SupportUnitList.Count; ++index2)
       {
-        num1 = index2;
-        num2 = index1;
+        rowNumber = index2;
+        columnNumber = index1;
         // The constructor gets the inner index first and the outer index second; the dissolve
         // handlers pass the DB row and column numbers in the same positions.
-        slotInfoList.Add(new DRConstant.SupportSlot(DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[this.LastFocusPartyListID].ID, DRTemporaryGameData.SelectPartyUnitData.SupportUnitDataList[this.LastFocusPartyListID][index1].SupportUnitList[index2], num1, num2));
+        slotInfoList.Add(new DRConstant.SupportSlot(DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[this.LastFocusPartyListID].ID, DRTemporaryGameData.SelectPartyUnitData.SupportUnitDataList[this.LastFocusPartyListID][index1].SupportUnitList[index2], rowNumber, columnNumber));
       }
     }
     DRPutUserPartyNetworkCtrl partyNetworkCtrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutUserParty, false, false) as DRPutUserPartyNetworkCtrl;
     DRNetworkEventDefault networkEventDefault = new DRNetworkEventDefault();
     networkEventDefault.OnSuccess = new DRNetworkEventDefault.SuccessEvent(this.OnSuccessSupportFormationCommunication);
-    partyNetworkCtrl.SetPartyInfo(DRTemporaryGameData.SelectPartyUnitData.FocusPartyData.ID, longList);
+    partyNetworkCtrl.SetPartyInfo(DRTemporaryGameData.SelectPartyUnitData.FocusPartyData.ID, memberIDs);
     partyNetworkCtrl.SetSupportSlotInfo(slotInfoList);
     partyNetworkCtrl.Init(DRTemporaryGameData.SelectPartyUnitData.FocusPartyData.ID, networkEventDefault);
   }
@@ -234,15 +234,15 @@ public class DRPartyListManager : DRSelectPartyListManagerBase
 
   protected override void InitializeListData()
   {
-    float num = 0.0f;
+    float positionX = 0.0f;
     for (int index = 0; index < this.RefPartyList.Count; ++index)
     {
       // Items beyond the number of parties are hidden; items are laid out one itemSize apart
       // starting at x = 0, e.g. item size 400 gives x = 0, 400, 800.
-      bool flag = index <= this.PartyOrderedList.Count - 1;
-      this.RefPartyList[index].gameObject.transform.localPosition = new Vector3(num, 0.0f, 0.0f);
-      this.RefPartyList[index].gameObject.SetActive(flag);
-      num += this.RefScrollListData.WrapContent.itemSize;
+      bool isPartyShown = index <= this.PartyOrderedList.Count - 1;
+      this.RefPartyList[index].gameObject.transform.localPosition = new Vector3(positionX, 0.0f, 0.0f);
+      this.RefPartyList[index].gameObject.SetActive(isPartyShown);
+      positionX += this.RefScrollListData.WrapContent.itemSize;
     }
     // With no parties the wrap content is not rebuilt.
     if (this.PartyOrderedList.Count <= 0)
@@ -255,10 +255,10 @@ public class DRPartyListManager : DRSelectPartyListManagerBase
     // Wrap content can report negative real indices when scrolling past the start; the absolute
     // value maps them back onto party indices.
     realIndex = Mathf.Abs(realIndex);
-    DRPartyListData component = elementObject.GetComponent<DRPartyListData>();
-    if ((UnityEngine.Object) component == (UnityEngine.Object) null || realIndex > this.PartyOrderedList.Count - 1)
+    DRPartyListData partyListData = elementObject.GetComponent<DRPartyListData>();
+    if ((UnityEngine.Object) partyListData == (UnityEngine.Object) null || realIndex > this.PartyOrderedList.Count - 1)
       return;
-    component.SettingFormationPartyData(this.PartyOrderedList[realIndex], this.SlideFadeUIData, this, realIndex);
+    partyListData.SettingFormationPartyData(this.PartyOrderedList[realIndex], this.SlideFadeUIData, this, realIndex);
   }
 
   private void UpdatePartyData()
@@ -354,11 +354,11 @@ public class DRPartyListManager : DRSelectPartyListManagerBase
     if (buttonType == DRCommonPopUpUIBase.EButtonType.Button1)
     {
       // The current members are sent back unchanged so that only the support slots are cleared.
-      List<long> longList = new List<long>();
+      List<long> memberIDs = new List<long>();
       for (int index = 0; index < DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[this.LastFocusPartyListID].PlayerUnitList.Count; ++index)
       {
         if (DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[this.LastFocusPartyListID].PlayerUnitList[index] != null)
-          longList.Add(DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[this.LastFocusPartyListID].PlayerUnitList[index].ID);
+          memberIDs.Add(DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[this.LastFocusPartyListID].PlayerUnitList[index].ID);
       }
       List<DRConstant.SupportSlot> slotInfoList = new List<DRConstant.SupportSlot>();
       int rowNumber = 0;
@@ -378,7 +378,7 @@ public class DRPartyListManager : DRSelectPartyListManagerBase
       DRPutUserPartyNetworkCtrl partyNetworkCtrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutUserParty, false, false) as DRPutUserPartyNetworkCtrl;
       DRNetworkEventDefault networkEventDefault = new DRNetworkEventDefault();
       networkEventDefault.OnSuccess = new DRNetworkEventDefault.SuccessEvent(this.OnSuccessSupportFormationCommunication);
-      partyNetworkCtrl.SetPartyInfo(DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[this.LastFocusPartyListID].ID, longList);
+      partyNetworkCtrl.SetPartyInfo(DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[this.LastFocusPartyListID].ID, memberIDs);
       partyNetworkCtrl.SetSupportSlotInfo(slotInfoList);
       partyNetworkCtrl.Init(DRTemporaryGameData.SelectPartyUnitData.FocusPartyData.ID, networkEventDefault);
     }
