@@ -25,9 +25,9 @@ public class DRGiftItemData : MonoBehaviour
 		InitializeGiftData();
 		if (PresentData.TimeExpires.HasValue)
 		{
-			DateTime arg = PresentData.TimeExpires.Value;
-			arg = GARVONO.JALMEVIOUtilities.LocalOffsetTimeAppend(arg);
-			GiftRecieveLimitPeriodLabel.text = string.Format(Localization.Get("Common_Period"), arg.ToString("MM/dd HH:mm"));
+			DateTime expireTime = PresentData.TimeExpires.Value;
+			expireTime = GARVONO.JALMEVIOUtilities.LocalOffsetTimeAppend(expireTime);
+			GiftRecieveLimitPeriodLabel.text = string.Format(Localization.Get("Common_Period"), expireTime.ToString("MM/dd HH:mm"));
 		}
 		else
 		{
@@ -38,15 +38,15 @@ public class DRGiftItemData : MonoBehaviour
 	public void OnItemRecieveButtonClick()
 	{
 		// Unit storage is full already.
-		bool flag = DRData.DRDataManager.Instance.UnitManager.PlayerUnitOwnedDict.Count >= DRData.DRDataManager.Instance.UnitManager.UnitCountMyMax;
+		bool isUnitStorageFull = DRData.DRDataManager.Instance.UnitManager.PlayerUnitOwnedDict.Count >= DRData.DRDataManager.Instance.UnitManager.UnitCountMyMax;
 		int? equipmentCountMyMax = DRData.DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax;
 		// Full equipment storage, checked only when a maximum is set.
-		bool flag2 = equipmentCountMyMax.HasValue && DRData.DRDataManager.Instance.EquipmentManager.GetEquipedUnitCount(DRData.EEquipmentState.OFF) >= equipmentCountMyMax.Value;
+		bool isEquipmentStorageFull = equipmentCountMyMax.HasValue && DRData.DRDataManager.Instance.EquipmentManager.GetEquipedUnitCount(DRData.EEquipmentState.OFF) >= equipmentCountMyMax.Value;
 		// The receive would go over the limit: a hard stop if already full, otherwise a warning
 		// before receiving.
 		if (PresentData.Reward.Type == DRData.ERewardType.Unit && DRCommonUIUtility.CheckGetUnitNumOver(PresentData.Reward.Amount))
 		{
-			if (flag)
+			if (isUnitStorageFull)
 			{
 				DRPopUpUtility.CreateAlertPopup(string.Empty, Localization.Get("GiftBox_Already_UnitOver"), Localization.Get("Common_Yes"), DRCommonPopUpFrameBase.EButtonStyle.Green, DRCommonPopUpUIBase.EPriorityLevel.System, null);
 				return;
@@ -63,7 +63,7 @@ public class DRGiftItemData : MonoBehaviour
 		}
 		else if (PresentData.Reward.Type == DRData.ERewardType.Equipment && DRCommonUIUtility.CheckGetEquipmentNumOver(PresentData.Reward.Amount))
 		{
-			if (flag2)
+			if (isEquipmentStorageFull)
 			{
 				DRPopUpUtility.CreateAlertPopup(string.Empty, Localization.Get("GiftBox_Already_EquipmentOver"), Localization.Get("Common_Yes"), DRCommonPopUpFrameBase.EButtonStyle.Green, DRCommonPopUpUIBase.EPriorityLevel.System, null);
 				return;
@@ -105,13 +105,13 @@ public class DRGiftItemData : MonoBehaviour
 
 	private void OnCommunicationGetPresent()
 	{
-		DRPutUserPresentReceiveNetworkCtrl obj = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutUserPresentsReceive) as DRPutUserPresentReceiveNetworkCtrl;
-		List<long> list = new List<long>();
-		list.Add(PresentData.ID);
-		DRNetworkEvent<DRPutUserPresentReceiveNetworkCtrl.Result> dRNetworkEvent = new DRNetworkEvent<DRPutUserPresentReceiveNetworkCtrl.Result>();
-		dRNetworkEvent.OnSuccess = OnSuccess;
-		dRNetworkEvent.OnCloseFatalPopUp = OnCloseFatalErrorPopUp;
-		obj.Init(list, dRNetworkEvent);
+		DRPutUserPresentReceiveNetworkCtrl presentReceiveCtrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutUserPresentsReceive) as DRPutUserPresentReceiveNetworkCtrl;
+		List<long> presentIDs = new List<long>();
+		presentIDs.Add(PresentData.ID);
+		DRNetworkEvent<DRPutUserPresentReceiveNetworkCtrl.Result> networkEvent = new DRNetworkEvent<DRPutUserPresentReceiveNetworkCtrl.Result>();
+		networkEvent.OnSuccess = OnSuccess;
+		networkEvent.OnCloseFatalPopUp = OnCloseFatalErrorPopUp;
+		presentReceiveCtrl.Init(presentIDs, networkEvent);
 	}
 
 	private void OnSuccess(DRPutUserPresentReceiveNetworkCtrl.Result result)
