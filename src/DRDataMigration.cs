@@ -77,7 +77,7 @@ public class DRDataMigration : MonoBehaviour {
     DRNetworkEvent<DRPutMigrateRegistNetworkCtrl.Result> ev = new DRNetworkEvent<DRPutMigrateRegistNetworkCtrl.Result>();
     ev.OnSuccess = OnSuccessPutMigrateRegist;
 
-    int num = 0;
+    int secretQuestionId = 0;
 
     // The popup list holds only question text, so the id is found by matching the chosen text
     // against the dictionary values. If nothing matches, id 0 is sent. If two ids share a text,
@@ -87,7 +87,7 @@ public class DRDataMigration : MonoBehaviour {
     {
       if (RefSecretQuestionPopUpList.value == DRData.DRDataManager.Instance.ParameterManager.UserParameters.SecretQuestionDict[keys[count]])
       {
-        num = keys[count];
+        secretQuestionId = keys[count];
       }
     }
 
@@ -96,7 +96,7 @@ public class DRDataMigration : MonoBehaviour {
     string email = DRUtility.EncodeJsonString(RefAddressInput.value);
     string answer = DRUtility.EncodeJsonString(RefSecretAnswerInput.value);
 
-    com.Init(email, num, answer, ev);
+    com.Init(email, secretQuestionId, answer, ev);
   }
 
   public void OnSupportLinkButtonClick()
