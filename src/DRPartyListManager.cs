@@ -31,7 +31,7 @@ public class DRPartyListManager : DRSelectPartyListManagerBase
   {
     // The panel may already be assigned; only fall back to the component on RefPartyListObj when
     // it is still null.
-    if (!((UnityEngine.Object) this.PartyListPanel == (UnityEngine.Object) null))
+    if (!(this.PartyListPanel == null))
       return;
     this.PartyListPanel = this.RefPartyListObj.GetComponent<UIPanel>();
   }
@@ -84,7 +84,7 @@ public class DRPartyListManager : DRSelectPartyListManagerBase
           lowestReleaseLevel = DRData.DRDataManager.Instance.UnitManager.PlayerMainParty.SupportSlots[index1][index2].ReleaseLevel;
       }
     }
-    this.RefSupportFormationButtonCautionLabel.text = !isSpComplete ? Localization.Format("Formation_Support_Release", (object) lowestReleaseLevel.ToString()) : string.Empty;
+    this.RefSupportFormationButtonCautionLabel.text = !isSpComplete ? Localization.Format("Formation_Support_Release", lowestReleaseLevel.ToString()) : string.Empty;
     this.IsInitialized = true;
   }
 
@@ -256,7 +256,7 @@ public class DRPartyListManager : DRSelectPartyListManagerBase
     // value maps them back onto party indices.
     realIndex = Mathf.Abs(realIndex);
     DRPartyListData partyListData = elementObject.GetComponent<DRPartyListData>();
-    if ((UnityEngine.Object) partyListData == (UnityEngine.Object) null || realIndex > this.PartyOrderedList.Count - 1)
+    if (partyListData == null || realIndex > this.PartyOrderedList.Count - 1)
       return;
     partyListData.SettingFormationPartyData(this.PartyOrderedList[realIndex], this.SlideFadeUIData, this, realIndex);
   }
@@ -270,7 +270,7 @@ public class DRPartyListManager : DRSelectPartyListManagerBase
     DRPartyListData partyListData = this.RefPartyList.Find((Predicate<DRPartyListData>) (data => data.GetPartyIndex() == this.LastFocusPartyListID));
     // If no item is bound to the new index yet, LastFocusPartyListID has already moved on, so this
     // change is not handled again until focus moves away and back.
-    if ((UnityEngine.Object) partyListData == (UnityEngine.Object) null)
+    if (partyListData == null)
       return;
     DRTemporaryGameData.SelectPartyUnitData.FocusPartyData = partyListData.GetPartyData();
     if (this.PartyOrderedList[this.LastFocusPartyListID] != null)
@@ -283,13 +283,13 @@ public class DRPartyListManager : DRSelectPartyListManagerBase
   {
     bool flag = true;
     base.CheckDisplayableParty();
-    bool parentArriveState = !((UnityEngine.Object) this.RefParentSlideMoveTweenPosition != (UnityEngine.Object) null) || !this.RefParentSlideMoveTweenPosition.enabled && (double) this.ParentSlideMoveObjTransform.localPosition.x == 0.0;
+    bool parentArriveState = !(this.RefParentSlideMoveTweenPosition != null) || !this.RefParentSlideMoveTweenPosition.enabled && (double) this.ParentSlideMoveObjTransform.localPosition.x == 0.0;
     bool arriveState = !this.RefSlideMoveTweenPosition.enabled && (double) this.SlideMoveObjTransform.localPosition.x == 0.0;
     for (int index = 0; index < this.RefPartyList.Count; ++index)
     {
       // The centered item always stays active; the others are shown only after both slide tweens
       // have stopped at x = 0, so the side parties stay hidden while the screen slides in.
-      bool state = (UnityEngine.Object) this.RefUICenterOfChild.centeredObject == (UnityEngine.Object) this.RefPartyList[index].gameObject || parentArriveState && arriveState == flag;
+      bool state = this.RefUICenterOfChild.centeredObject == this.RefPartyList[index].gameObject || parentArriveState && arriveState == flag;
       if (this.RefPartyList[index].gameObject.activeSelf != state)
         this.RefPartyList[index].gameObject.SetActive(state);
     }
