@@ -182,13 +182,12 @@ public class DRPartyListManager : DRSelectPartyListManagerBase
 
   public void ChangeFormationButtonState()
   {
-    bool flag = true;
     bool state1;
     // Party 0 and any party with a sortie status always keep dissolve grayed out; other parties
     // gray it out only when every member slot is null. A null focus party reaching this branch
     // throws on the member list read.
     if (this.LastFocusPartyListID != 0 && (DRTemporaryGameData.SelectPartyUnitData.FocusPartyData == null || !DRTemporaryGameData.SelectPartyUnitData.FocusPartyData.SortieStatus.HasValue))
-      state1 = DRTemporaryGameData.SelectPartyUnitData.FocusPartyData.PlayerUnitList.TrueForAll((Predicate<DRData.DRDataPlayerUnitInstance>) (data => data == null)) == flag;
+      state1 = DRTemporaryGameData.SelectPartyUnitData.FocusPartyData.PlayerUnitList.TrueForAll((Predicate<DRData.DRDataPlayerUnitInstance>) (data => data == null)) == true;
     else
       state1 = true;
     DRCommonUIUtility.ChangeButtonGrayOut(state1, !state1, this.RefPartyDissolveButtonObj);
@@ -281,7 +280,6 @@ public class DRPartyListManager : DRSelectPartyListManagerBase
 
   protected override void CheckDisplayableParty()
   {
-    bool flag = true;
     base.CheckDisplayableParty();
     bool parentArriveState = !(this.RefParentSlideMoveTweenPosition != null) || !this.RefParentSlideMoveTweenPosition.enabled && (double) this.ParentSlideMoveObjTransform.localPosition.x == 0.0;
     bool arriveState = !this.RefSlideMoveTweenPosition.enabled && (double) this.SlideMoveObjTransform.localPosition.x == 0.0;
@@ -289,7 +287,7 @@ public class DRPartyListManager : DRSelectPartyListManagerBase
     {
       // The centered item always stays active; the others are shown only after both slide tweens
       // have stopped at x = 0, so the side parties stay hidden while the screen slides in.
-      bool state = this.RefUICenterOfChild.centeredObject == this.RefPartyList[index].gameObject || parentArriveState && arriveState == flag;
+      bool state = this.RefUICenterOfChild.centeredObject == this.RefPartyList[index].gameObject || parentArriveState && arriveState == true;
       if (this.RefPartyList[index].gameObject.activeSelf != state)
         this.RefPartyList[index].gameObject.SetActive(state);
     }
