@@ -77,9 +77,9 @@ public class DRItemCreatePopUp : DRPopUpWindowBase
 	{
 		// Non-digits are stripped before parsing, so "1a2" becomes 12; if nothing is left,
 		// TryParse sets 0 and the clamp below raises it to 1.
-		string num = Regex.Replace(RefCollectivelyCreateNumInput.value, @"[^\d]", string.Empty);
+		string digits = Regex.Replace(RefCollectivelyCreateNumInput.value, @"[^\d]", string.Empty);
 
-		int.TryParse(num, out InputCreateNum);
+		int.TryParse(digits, out InputCreateNum);
 		InputCreateNum = (InputCreateNum < 1) ? 1 : InputCreateNum;
 		// The upper clamp runs after the lower one, so when CreatableItemNum is 0 the result ends
 		// at 0, not 1.
@@ -212,7 +212,7 @@ public class DRItemCreatePopUp : DRPopUpWindowBase
 		int magnification = 1;
 		do
 		{
-			bool flg = true;
+			bool isEnoughMaterial = true;
 			for (int i = 0; i < materialSetList.Count; i++)
 			{
 				// 必要材料個数 ＞ 所持素材
@@ -221,13 +221,13 @@ public class DRItemCreatePopUp : DRPopUpWindowBase
 				// held/needed ratio: 7 held with 3 needed gives 2.
 				if (needNum > materialSetList[i].Material.GetCurrentAmount())
 				{
-					flg = false;
+					isEnoughMaterial = false;
 				}
 			}
 
 			magnification++;
 
-			if (flg) itemNum++;
+			if (isEnoughMaterial) itemNum++;
 			else failure = true;
 
 
