@@ -39,8 +39,8 @@ public class DRBootTitleStartTap : MonoBehaviour
 			JALMEVIONotificationScript.IsSetNextScene = true;
 			// Assumes this object exists in the scene; Find returns null otherwise and the next
 			// line throws.
-			GameObject temp =  GameObject.Find("01_Default/TapCollision");
-			temp.GetComponent<DRBootTitleStartTap>().TapScreen();
+			GameObject tapCollisionObj =  GameObject.Find("01_Default/TapCollision");
+			tapCollisionObj.GetComponent<DRBootTitleStartTap>().TapScreen();
 		}
 
 	}

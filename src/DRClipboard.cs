@@ -7,8 +7,8 @@ public class DRClipboard {
 #elif UNITY_IOS
 		CopyText(text);
 #elif UNITY_ANDROID
-        AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject activity =  up.GetStatic<AndroidJavaObject>("currentActivity");      
+        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaObject activity =  unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");      
         activity.Call("runOnUiThread", new AndroidJavaRunnable(() => {
             AndroidJavaObject clipboard = activity.Call<AndroidJavaObject>("getSystemService", "clipboard");
             AndroidJavaClass clipDataClass = new AndroidJavaClass("android.content.ClipData");

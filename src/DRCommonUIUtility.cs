@@ -2436,18 +2436,18 @@ public class DRCommonUIUtility
         if ( !string.IsNullOrEmpty( hashStr ) )
         {
             // クエストの状態から種類を決める
-            int isOpenQuestKind = 1;
+            int openQuestKind = 1;
             // Statuses not listed keep kind 1, like New and NotCleared. Only the cleared statuses
             // send 2.
             switch ( questGroup.Status )
             {
                 case EQuestStatus.New:
                 case EQuestStatus.NotCleared:
-                    isOpenQuestKind = 1;
+                    openQuestKind = 1;
                     break;
                 case EQuestStatus.Cleared:
                 case EQuestStatus.SpecialCleared:
-                    isOpenQuestKind = 2;
+                    openQuestKind = 2;
                     break;
             }
 
@@ -2464,7 +2464,7 @@ public class DRCommonUIUtility
             }
 
             // 攻略情報ページの取得
-            Orca.GetRecommendPage( hashStr, isOpenQuestKind, orcaCallbackString );
+            Orca.GetRecommendPage( hashStr, openQuestKind, orcaCallbackString );
             if ( button != null )
             {
                 // Visibility follows what IsRecommendPage reports right after the request is made.
