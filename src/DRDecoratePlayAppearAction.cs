@@ -430,25 +430,24 @@ public class DRDecoratePlayAppearAction : DRDecorateSimpleUpdate
 
 	private GameObject PlayEffect(Transform transform, DRData.EUnitSize Size)
 	{
-		GameObject go = null;
+		GameObject effectPrefab = null;
 		switch (Size)
 		{
 			case DRData.EUnitSize.LL:
-				go = ActionEffect_LL;
+				effectPrefab = ActionEffect_LL;
 				break;
 			case DRData.EUnitSize.L:
-				go = ActionEffect_L;
+				effectPrefab = ActionEffect_L;
 				break;
 			case DRData.EUnitSize.M:
-				go = ActionEffect_M;
+				effectPrefab = ActionEffect_M;
 				break;
 			// Size S reuses the M effect.
 			case DRData.EUnitSize.S:
-				go = ActionEffect_M;
+				effectPrefab = ActionEffect_M;
 				break;
 		}
-		GameObject effectGo = DRUtility.Instantiate(go, transform);
-		return effectGo;
+		return DRUtility.Instantiate(effectPrefab, transform);
 	}
 
 	private bool IsMoveEnd(DREnemyCtrlBase ctrl, ActionType actionId)
