@@ -116,7 +116,7 @@ public class DRLockLaserCtrl : DRShotCtrl
 			StateMachine.InitShotTimeline(this);
 		}
 
-		StateMachine.ChangeShotState(StateList[4]);
+		StateMachine.ChangeShotState(StateList[(int)DRConstant.ShotStateType.WaitToShoot]);
 		LaserShootNum = (int)LaserDirectionRoot;
 	}
 
