@@ -43,15 +43,15 @@ public class DRItemCollisionComp : DRItemCompBase
 
         // ターゲットとの距離を取る
         Vector3 ipos = _myTransform.localPosition;
-        Vector2 itmePos = new Vector2(ipos.x, ipos.z);
+        Vector2 itemPos = new Vector2(ipos.x, ipos.z);
         Vector3 ppos = target.MyTransform.localPosition;
         Vector2 playerPos = new Vector2(ppos.x, ppos.z);
         
         // The distance is measured on the x-z plane only, using local positions, so the item and
         // the player are expected to share the same parent space.
-        float distance = Vector2.SqrMagnitude(playerPos - itmePos);
+        float sqrDistance = Vector2.SqrMagnitude(playerPos - itemPos);
         // 距離の判定、アイテムの取得判定距離はSqrで1.5の距離
-        if(distance < 2.25f)
+        if(sqrDistance < 2.25f)
         {
             RefObserver.NotifyHit(target);
             IsNotifyed = true;
