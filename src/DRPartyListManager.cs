@@ -67,7 +67,7 @@ public class DRPartyListManager : DRSelectPartyListManagerBase
     this.RepositionPartyList(focus);
     // Support formation is enabled once any slot in any category of the main party is released;
     // with no categories or no released slot the button stays grayed out.
-    bool isSpComplete = DRData.DRDataManager.Instance.UnitManager.PlayerMainParty.SupportSlots.Find((Predicate<List<DRData.DRDataSupportSlotInfo>>) (data => data.Find((Predicate<DRData.DRDataSupportSlotInfo>) (slot => slot.IsReleased == true)) != null)) != null;
+    bool isSpComplete = DRData.DRDataManager.Instance.UnitManager.PlayerMainParty.SupportSlots.Find(data => data.Find(slot => slot.IsReleased == true) != null) != null;
     DRCommonUIUtility.ChangeButtonGrayOut(!isSpComplete, isSpComplete, this.RefSupportFormationButtonObj);
     this.RefSupportFormationButtonCautionLabel.gameObject.SetActive(!isSpComplete);
     // Start value is a sentinel larger than any expected release level so the first slot always
@@ -95,7 +95,7 @@ public class DRPartyListManager : DRSelectPartyListManagerBase
 
   public void OnPartyDissolveButtonClick()
   {
-    DRCommonPopUpMessageBox.Settings settings = DRPopUpUtility.CreateYesNoPopupNotAdd(Localization.Get("Formation_Party_Dissolve_Title"), Localization.Get("Formation_Party_Dissolve_Description"), new DRCommonPopUpFrameBase.OnClickDelegateType(this.OnPartyDissolvePopUpButtonClick), (DRCommonPopUpUIBase.OnCloseDelegateType) null, DRCommonPopUpUIBase.EBackKeyButtonType.Button2);
+    DRCommonPopUpMessageBox.Settings settings = DRPopUpUtility.CreateYesNoPopupNotAdd(Localization.Get("Formation_Party_Dissolve_Title"), Localization.Get("Formation_Party_Dissolve_Description"), new DRCommonPopUpFrameBase.OnClickDelegateType(this.OnPartyDissolvePopUpButtonClick), null, DRCommonPopUpUIBase.EBackKeyButtonType.Button2);
     // The popup is built without being added so its message size can be changed first; Add then
     // shows it.
     settings.MessageSize = 24f;
@@ -104,7 +104,7 @@ public class DRPartyListManager : DRSelectPartyListManagerBase
 
   public void OnSupportDissolveButtonClick()
   {
-    DRCommonPopUpMessageBox.Settings settings = DRPopUpUtility.CreateYesNoPopupNotAdd(Localization.Get("Formation_Party_Support_Dissolve_Title"), Localization.Get("Formation_Party_Support_Dissolve_Description"), new DRCommonPopUpFrameBase.OnClickDelegateType(this.OnSupportDissolvePopUpButtonClick), (DRCommonPopUpUIBase.OnCloseDelegateType) null, DRCommonPopUpUIBase.EBackKeyButtonType.Button2);
+    DRCommonPopUpMessageBox.Settings settings = DRPopUpUtility.CreateYesNoPopupNotAdd(Localization.Get("Formation_Party_Support_Dissolve_Title"), Localization.Get("Formation_Party_Support_Dissolve_Description"), new DRCommonPopUpFrameBase.OnClickDelegateType(this.OnSupportDissolvePopUpButtonClick), null, DRCommonPopUpUIBase.EBackKeyButtonType.Button2);
     settings.MessageSize = 24f;
     DRPopUpUtility.Add(settings);
   }
@@ -173,7 +173,7 @@ public class DRPartyListManager : DRSelectPartyListManagerBase
     if (selectUnit == null)
       return;
     // A unit counts as in the current party when any party it belongs to has a sortie status set.
-    bool isCurrentParty = selectUnit.PartyList.Count > 0 && selectUnit.PartyList.Find((Predicate<DRData.DRDataParty>) (data => data.SortieStatus.HasValue == true)) != null;
+    bool isCurrentParty = selectUnit.PartyList.Count > 0 && selectUnit.PartyList.Find(data => data.SortieStatus.HasValue == true) != null;
     // Release is offered for sortie-party members, units with cost zero or less, and support-type
     // units.
     bool isRelease = isCurrentParty || selectUnit.Cost <= 0 || selectUnit.PlayerUnitBase.PartyUnitType == DRData.EPartyUnitType.Support;
@@ -187,12 +187,12 @@ public class DRPartyListManager : DRSelectPartyListManagerBase
     // gray it out only when every member slot is null. A null focus party reaching this branch
     // throws on the member list read.
     if (this.LastFocusPartyListID != 0 && (DRTemporaryGameData.SelectPartyUnitData.FocusPartyData == null || !DRTemporaryGameData.SelectPartyUnitData.FocusPartyData.SortieStatus.HasValue))
-      state1 = DRTemporaryGameData.SelectPartyUnitData.FocusPartyData.PlayerUnitList.TrueForAll((Predicate<DRData.DRDataPlayerUnitInstance>) (data => data == null)) == true;
+      state1 = DRTemporaryGameData.SelectPartyUnitData.FocusPartyData.PlayerUnitList.TrueForAll(data => data == null) == true;
     else
       state1 = true;
     DRCommonUIUtility.ChangeButtonGrayOut(state1, !state1, this.RefPartyDissolveButtonObj);
     // Support dissolve and auto support are grayed out only when the focused party has no members.
-    bool state2 = DRTemporaryGameData.SelectPartyUnitData.FocusPartyData.PlayerUnitList.TrueForAll((Predicate<DRData.DRDataPlayerUnitInstance>) (data => data == null));
+    bool state2 = DRTemporaryGameData.SelectPartyUnitData.FocusPartyData.PlayerUnitList.TrueForAll(data => data == null);
     DRCommonUIUtility.ChangeButtonGrayOut(state2, !state2, this.RefSupportDissolveButtonObj);
     DRCommonUIUtility.ChangeButtonGrayOut(state2, !state2, this.RefAutoSupportFormationButtonObj);
   }
@@ -266,7 +266,7 @@ public class DRPartyListManager : DRSelectPartyListManagerBase
     if (this.NowFocusPartyListID == this.LastFocusPartyListID || this.RefPartyList.Count <= 0 || this.PartyOrderedList.Count <= 0)
       return;
     this.LastFocusPartyListID = this.NowFocusPartyListID;
-    DRPartyListData partyListData = this.RefPartyList.Find((Predicate<DRPartyListData>) (data => data.GetPartyIndex() == this.LastFocusPartyListID));
+    DRPartyListData partyListData = this.RefPartyList.Find(data => data.GetPartyIndex() == this.LastFocusPartyListID);
     // If no item is bound to the new index yet, LastFocusPartyListID has already moved on, so this
     // change is not handled again until focus moves away and back.
     if (partyListData == null)
@@ -318,7 +318,7 @@ public class DRPartyListManager : DRSelectPartyListManagerBase
       DRNetworkEventDefault networkEventDefault = new DRNetworkEventDefault();
       networkEventDefault.OnSuccess = new DRNetworkEventDefault.SuccessEvent(this.OnSuccessPartyDissolve);
       // A null member list asks the server to remove every member along with the support units.
-      partyNetworkCtrl.SetPartyInfo(DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[this.LastFocusPartyListID].ID, (List<long>) null);
+      partyNetworkCtrl.SetPartyInfo(DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[this.LastFocusPartyListID].ID, null);
       partyNetworkCtrl.SetSupportSlotInfo(slotInfoList);
       partyNetworkCtrl.Init(DRTemporaryGameData.SelectPartyUnitData.FocusPartyData.ID, networkEventDefault);
     }
@@ -341,7 +341,7 @@ public class DRPartyListManager : DRSelectPartyListManagerBase
     // The lookup uses Find without a null check, so an item bound to LastFocusPartyListID must
     // exist here.
     if (DRTemporaryGameData.SelectPartyUnitData.FocusPartyData == null)
-      DRTemporaryGameData.SelectPartyUnitData.FocusPartyData = this.RefPartyList.Find((Predicate<DRPartyListData>) (data => data.GetPartyIndex() == this.LastFocusPartyListID)).GetPartyData();
+      DRTemporaryGameData.SelectPartyUnitData.FocusPartyData = this.RefPartyList.Find(data => data.GetPartyIndex() == this.LastFocusPartyListID).GetPartyData();
     if (this.PartyOrderedList[this.LastFocusPartyListID] != null)
       this.RefFormationTopPartyWindowData.RefreshPartyWindowData(DRTemporaryGameData.SelectPartyUnitData.FocusPartyData, DRData.DRDataManager.Instance.UserManager.Player.PartyCostMax);
     this.ChangeFormationButtonState();
@@ -394,7 +394,7 @@ public class DRPartyListManager : DRSelectPartyListManagerBase
       this.RefFormationTopPartyWindowData.RefreshPartyWindowData(this.PartyOrderedList[this.LastFocusPartyListID], DRData.DRDataManager.Instance.UserManager.Player.PartyCostMax);
     this.RepositionPartyList(this.LastFocusPartyListID);
     if (DRTemporaryGameData.SelectPartyUnitData.FocusPartyData == null)
-      DRTemporaryGameData.SelectPartyUnitData.FocusPartyData = this.RefPartyList.Find((Predicate<DRPartyListData>) (data => data.GetPartyIndex() == this.LastFocusPartyListID)).GetPartyData();
+      DRTemporaryGameData.SelectPartyUnitData.FocusPartyData = this.RefPartyList.Find(data => data.GetPartyIndex() == this.LastFocusPartyListID).GetPartyData();
     if (this.PartyOrderedList[this.LastFocusPartyListID] != null)
       this.RefFormationTopPartyWindowData.RefreshPartyWindowData(DRTemporaryGameData.SelectPartyUnitData.FocusPartyData, DRData.DRDataManager.Instance.UserManager.Player.PartyCostMax);
     this.ChangeFormationButtonState();
