@@ -74,14 +74,14 @@ public class DRPartyListManager : DRSelectPartyListManagerBase
     // replaces it. If there are no slots at all it stays 1000000 and that number is shown in the
     // caution text.
     int lowestReleaseLevel = 1000000;
-    for (int index1 = 0; index1 < DRData.DRDataManager.Instance.UnitManager.PlayerMainParty.SupportSlots.Count; ++index1)
+    for (int slotCtgryType = 0; slotCtgryType < DRData.DRDataManager.Instance.UnitManager.PlayerMainParty.SupportSlots.Count; ++slotCtgryType)
     {
-      for (int index2 = 0; index2 < DRData.DRDataManager.Instance.UnitManager.PlayerMainParty.SupportSlots[index1].Count; ++index2)
+      for (int unitIndex = 0; unitIndex < DRData.DRDataManager.Instance.UnitManager.PlayerMainParty.SupportSlots[slotCtgryType].Count; ++unitIndex)
       {
         // Finds the lowest ReleaseLevel over all main-party support slots, e.g. levels 10, 5 and
         // 20 give 5, the level quoted in the caution label.
-        if (lowestReleaseLevel > DRData.DRDataManager.Instance.UnitManager.PlayerMainParty.SupportSlots[index1][index2].ReleaseLevel)
-          lowestReleaseLevel = DRData.DRDataManager.Instance.UnitManager.PlayerMainParty.SupportSlots[index1][index2].ReleaseLevel;
+        if (lowestReleaseLevel > DRData.DRDataManager.Instance.UnitManager.PlayerMainParty.SupportSlots[slotCtgryType][unitIndex].ReleaseLevel)
+          lowestReleaseLevel = DRData.DRDataManager.Instance.UnitManager.PlayerMainParty.SupportSlots[slotCtgryType][unitIndex].ReleaseLevel;
       }
     }
     this.RefSupportFormationButtonCautionLabel.text = !isSpComplete ? Localization.Format("Formation_Support_Release", lowestReleaseLevel.ToString()) : string.Empty;
@@ -182,19 +182,19 @@ public class DRPartyListManager : DRSelectPartyListManagerBase
 
   public void ChangeFormationButtonState()
   {
-    bool state1;
+    bool isDissolveGrayOut;
     // Party 0 and any party with a sortie status always keep dissolve grayed out; other parties
     // gray it out only when every member slot is null. A null focus party reaching this branch
     // throws on the member list read.
     if (this.LastFocusPartyListID != 0 && (DRTemporaryGameData.SelectPartyUnitData.FocusPartyData == null || !DRTemporaryGameData.SelectPartyUnitData.FocusPartyData.SortieStatus.HasValue))
-      state1 = DRTemporaryGameData.SelectPartyUnitData.FocusPartyData.PlayerUnitList.TrueForAll(data => data == null) == true;
+      isDissolveGrayOut = DRTemporaryGameData.SelectPartyUnitData.FocusPartyData.PlayerUnitList.TrueForAll(data => data == null) == true;
     else
-      state1 = true;
-    DRCommonUIUtility.ChangeButtonGrayOut(state1, !state1, this.RefPartyDissolveButtonObj);
+      isDissolveGrayOut = true;
+    DRCommonUIUtility.ChangeButtonGrayOut(isDissolveGrayOut, !isDissolveGrayOut, this.RefPartyDissolveButtonObj);
     // Support dissolve and auto support are grayed out only when the focused party has no members.
-    bool state2 = DRTemporaryGameData.SelectPartyUnitData.FocusPartyData.PlayerUnitList.TrueForAll(data => data == null);
-    DRCommonUIUtility.ChangeButtonGrayOut(state2, !state2, this.RefSupportDissolveButtonObj);
-    DRCommonUIUtility.ChangeButtonGrayOut(state2, !state2, this.RefAutoSupportFormationButtonObj);
+    bool isPartyEmpty = DRTemporaryGameData.SelectPartyUnitData.FocusPartyData.PlayerUnitList.TrueForAll(data => data == null);
+    DRCommonUIUtility.ChangeButtonGrayOut(isPartyEmpty, !isPartyEmpty, this.RefSupportDissolveButtonObj);
+    DRCommonUIUtility.ChangeButtonGrayOut(isPartyEmpty, !isPartyEmpty, this.RefAutoSupportFormationButtonObj);
   }
 
   public void RefreshAllPartyData()
