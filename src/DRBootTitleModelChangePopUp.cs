@@ -57,9 +57,9 @@ public class DRBootTitleModelChangePopUp : DRPopUpWindowBase
     	// Server lookup runs first; the secret-question request starts only after it succeeds, so
     	// the popup stays open until both finish.
     	DRGetAvailableServerNetworkCtrl getAvailableNetCtrl = (DRGetAvailableServerNetworkCtrl)DRCommunicationManager.StartCommunication(ECommunicationType.GetAvailableServer, false, true);
-		DRNetworkEventFailed onFailed = new DRNetworkEventFailed();
-		onFailed.OnSuccess = OnSuccessGetServerURL;
-		getAvailableNetCtrl.Init(false, onFailed, 30f);
+		DRNetworkEventFailed availableServerEvent = new DRNetworkEventFailed();
+		availableServerEvent.OnSuccess = OnSuccessGetServerURL;
+		getAvailableNetCtrl.Init(false, availableServerEvent, 30f);
     }
 
     private void OnSuccessGetServerURL()

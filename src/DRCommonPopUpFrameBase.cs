@@ -204,7 +204,7 @@ public class DRCommonPopUpFrameBase : DRCommonPopUpUIBase
 		Vector3 pos = Vector3.zero;
 		// ボタンコントロールが必要ならここのボタン配置
 		// yが一定
-		float newy = -PopupSize.y / 2.0f + LayoutButtonSize.y / 2.0f + LayoutButtonPadding.w;
+		float buttonPosY = -PopupSize.y / 2.0f + LayoutButtonSize.y / 2.0f + LayoutButtonPadding.w;
 		
 		switch( PopupSettings.NumberOfButtons )
 		{
@@ -215,7 +215,7 @@ public class DRCommonPopUpFrameBase : DRCommonPopUpUIBase
 				// 一つボタンを中心に置く
 				pos = RefButton1.transform.localPosition;
 				pos.x = 0.0f;
-				pos.y = newy;
+				pos.y = buttonPosY;
 				RefButton1.transform.localPosition = pos;
 				// Sprite and collider use the same width so the tappable area matches what is
 				// drawn.
@@ -233,7 +233,7 @@ public class DRCommonPopUpFrameBase : DRCommonPopUpUIBase
 				// Button 1 goes to the right of centre and button 2 mirrors it on the left: with
 				// 160 width and 28 padding, x = +108 and -108.
 				pos.x = LayoutButtonSize.x / 2.0f + LayoutButtonPadding.x;
-				pos.y = newy;
+				pos.y = buttonPosY;
 				RefButton1.transform.localPosition = pos;
 				RefUISpriteButton1.width = Mathf.RoundToInt(PopupSettings.Button1WidthScale);
 				RefColliderButton1.size = new Vector3(PopupSettings.Button1WidthScale, RefUISpriteButton1.height, 1.0f);
@@ -241,7 +241,7 @@ public class DRCommonPopUpFrameBase : DRCommonPopUpUIBase
 				// もう一つ
 				pos = RefButton2.transform.localPosition;
 				pos.x = ( LayoutButtonSize.x / 2.0f + LayoutButtonPadding.z ) * -1.0f;
-				pos.y = newy;
+				pos.y = buttonPosY;
 				RefButton2.transform.localPosition = pos;
 				RefUISpriteButton2.width = Mathf.RoundToInt(PopupSettings.Button2WidthScale);
 				RefColliderButton2.size = new Vector3(PopupSettings.Button2WidthScale, RefUISpriteButton2.height, 1.0f);
