@@ -66,22 +66,22 @@ public class DRDatabaseInsertRecordsStatementBuilder
     /// </summary>
     private string CreateFirstRecordStatement(string record)
     {
-        StringBuilder b = new StringBuilder(FIRST_RECORD_STATEMENT_TOP);
+        StringBuilder statement = new StringBuilder(FIRST_RECORD_STATEMENT_TOP);
         string[] fields = DRUtility.Data.DBCsvToStringArray(record);
         for (int i = 0; i < _columns.Length; i++)
         {
             if (i > 0)
             {
-                b.Append(COMMA);
+                statement.Append(COMMA);
             }
-            b.AppendFormat(FIRST_RECORD_STATEMENT_AFTER, fields[i], _columns[i]);
+            statement.AppendFormat(FIRST_RECORD_STATEMENT_AFTER, fields[i], _columns[i]);
         }
-        return b.ToString();
+        return statement.ToString();
     }
 
     public string GetStatement()
     {
-        StringBuilder b = new StringBuilder().AppendLine(_topStatement).AppendLine(_firstRecordStatement);
+        StringBuilder statement = new StringBuilder().AppendLine(_topStatement).AppendLine(_firstRecordStatement);
         // Starts at 1 because record 0 is already the aliased SELECT. Blank records after it are
         // skipped.
         for (int i = 1; i < _records.Count; i++)
@@ -91,9 +91,9 @@ public class DRDatabaseInsertRecordsStatementBuilder
             {
                 continue;
             }
-            b.AppendLine(string.Format(OTHER_RECORD_STATEMENT, record));
+            statement.AppendLine(string.Format(OTHER_RECORD_STATEMENT, record));
         }
-        return b.ToString();
+        return statement.ToString();
     }
 
     /// <summary>
