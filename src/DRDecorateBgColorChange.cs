@@ -42,8 +42,8 @@ public class DRDecorateBgColorChange : DRDecorateSimpleUpdate
 			// Fixed count of 3: background objects 0 to 2 must exist.
 			for(int i = 0; i < 3; i++)
 			{
-				DRDecorateBgColorChangeCtrl tmpCtrl = DRBGCtrl.Inst.GetBgObject(i).AddComponent<DRDecorateBgColorChangeCtrl>();
-				tmpCtrl.Play(TwColor);
+				DRDecorateBgColorChangeCtrl bgColorCtrl = DRBGCtrl.Inst.GetBgObject(i).AddComponent<DRDecorateBgColorChangeCtrl>();
+				bgColorCtrl.Play(TwColor);
 			}
 			TwColor.Play(true);
 			IsPlay = true;

@@ -102,14 +102,14 @@ public class DRDecorateBgColorChangeCtrl : MonoBehaviour
 		
 		// GetComponentsInChildren includes this object, so a MeshRenderer on it can be added a
 		// second time.
-		MeshRenderer[] materialArray = transform.GetComponentsInChildren<MeshRenderer>();
-		if(materialArray != null)
+		MeshRenderer[] meshRendererArray = transform.GetComponentsInChildren<MeshRenderer>();
+		if(meshRendererArray != null)
 		{
-			for(int i = 0; i < materialArray.Length; i++)
+			for(int i = 0; i < meshRendererArray.Length; i++)
 			{
-				rendererList.Add(materialArray[i]);
-				UseMaterial.Add(materialArray[i].material);
-				DefaultColor.Add(materialArray[i].material.color);
+				rendererList.Add(meshRendererArray[i]);
+				UseMaterial.Add(meshRendererArray[i].material);
+				DefaultColor.Add(meshRendererArray[i].material.color);
 			}
 		}
 		

@@ -129,9 +129,9 @@ public class DRDecorateCreateMultiplePrefab2DCommon : DRCreatePrefab2DCommonBase
 			return false;
 		}
 		
-		foreach(GameObject genareteObj in CreatedObjects)
+		foreach(GameObject generatedObj in CreatedObjects)
 		{
-			if(genareteObj != null)
+			if(generatedObj != null)
 			{
 				result = false;
 				break;

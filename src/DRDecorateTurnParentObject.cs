@@ -39,16 +39,16 @@ public class DRDecorateTurnParentObject : DRDecorateSimpleUpdate
         Vector3 dirZNormal = VecTo.normalized;
         // The dot product lies in -1..1 and is added to Angle. For example, Angle 15 with the
         // parent straight above the center turns 16 degrees this frame.
-        float sign = (Vector3.Dot(dirZNormal, Vector3.up)) + Angle;
+        float turnAngle = (Vector3.Dot(dirZNormal, Vector3.up)) + Angle;
 
         // 回転方向によって角度を替える
         if (Type == TurnType.TurnLeft)
         {
-            sign *= -1;
+            turnAngle *= -1;
         }
 
         // 新規座標を生成
-        Vector3 TmpPos = Quaternion.AngleAxis(sign, new Vector3(0.0f, 0.0f, -1.0f)) * dirZNormal * VecTo.magnitude;
+        Vector3 TmpPos = Quaternion.AngleAxis(turnAngle, new Vector3(0.0f, 0.0f, -1.0f)) * dirZNormal * VecTo.magnitude;
 
         // 拡張
         if (IsSpread)
