@@ -164,11 +164,11 @@ public class DREquipmentItemData : MonoBehaviour
 		DRUtility.AsyncLoadAssetBundle( DRConstant.DetailedAssetBundleType.TexEquipmentIcon, EquipmentData.MasterEquipMent, RefEquipmentIconTexture );
 
 		// パラメータの設定.
-		int		itemActionTempValue	= 0;
-		DRCommonUIUtility.SettingCorrectionParameters( RefHpValueLabel, EquipmentData.MasterEquipMent.Hp,								itemActionTempValue, Color.white, isDefault );
-		DRCommonUIUtility.SettingCorrectionParameters( RefAttackValueLabel, EquipmentData.MasterEquipMent.Attack,						itemActionTempValue, Color.white, isDefault );
-		DRCommonUIUtility.SettingCorrectionParameters( RefRecoveryValueLabel, EquipmentData.MasterEquipMent.RecoveryCapacity,			itemActionTempValue, Color.white, isDefault );
-		DRCommonUIUtility.SettingCorrectionParameters( RefCostValueLabel, EquipmentData.MasterEquipMent.Cost,						itemActionTempValue, Color.white, isDefault, false );
+		int		originValue	= 0;
+		DRCommonUIUtility.SettingCorrectionParameters( RefHpValueLabel, EquipmentData.MasterEquipMent.Hp,								originValue, Color.white, isDefault );
+		DRCommonUIUtility.SettingCorrectionParameters( RefAttackValueLabel, EquipmentData.MasterEquipMent.Attack,						originValue, Color.white, isDefault );
+		DRCommonUIUtility.SettingCorrectionParameters( RefRecoveryValueLabel, EquipmentData.MasterEquipMent.RecoveryCapacity,			originValue, Color.white, isDefault );
+		DRCommonUIUtility.SettingCorrectionParameters( RefCostValueLabel, EquipmentData.MasterEquipMent.Cost,						originValue, Color.white, isDefault, false );
 
 		RefEquipmentLimitLabel.text				= EquipmentData.MasterEquipMent.LimitDescription;
 

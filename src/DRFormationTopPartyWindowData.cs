@@ -190,12 +190,12 @@ public class DRFormationTopPartyWindowData : MonoBehaviour
 		this.WindowData.TotalCostLabel.text = Localization.Format( "Formation_TotalCost_Small_Value" , DRCommonUIUtility.GetTotalCostAndMaxCostString( totalCost , maxCost ) );
 
 		//先頭のユニットのリーダースキルを設定
-		DRDataPlayerUnitInstance state = partyData.PlayerUnitList[ 0 ];
-		if( state != null && state.LeaderSkill != null )
+		DRDataPlayerUnitInstance leaderUnit = partyData.PlayerUnitList[ 0 ];
+		if( leaderUnit != null && leaderUnit.LeaderSkill != null )
 		{
-			this.WindowData.LeaderSkillNameLabel.text			= state.LeaderSkill.Name;
+			this.WindowData.LeaderSkillNameLabel.text			= leaderUnit.LeaderSkill.Name;
 			// Stored descriptions hold a literal backslash-n, turned into real line breaks here.
-			this.WindowData.LeaderSkillDescriptionLabel.text	= state.LeaderSkill.Description.Replace( "\\n" , "\n" );
+			this.WindowData.LeaderSkillDescriptionLabel.text	= leaderUnit.LeaderSkill.Description.Replace( "\\n" , "\n" );
 		}
 		else
 		{
