@@ -350,12 +350,12 @@ public class DRLockLaserTargetSetCtrl : MonoBehaviour {
 				Vector3 targetPos = target.transform.localPosition;
 				for (j=0; j<damageShots.Count; j++) {
 					// This compares against the shot's own local position, not its target's.
-					Vector3 filePos = damageShots[j].transform.localPosition;
-					if (targetPos.x < filePos.x - PositionError) {
+					Vector3 shotPos = damageShots[j].transform.localPosition;
+					if (targetPos.x < shotPos.x - PositionError) {
 						break;
 					}
-					else if (targetPos.x < filePos.x + PositionError) {
-						if (targetPos.y > filePos.y + PositionError) {
+					else if (targetPos.x < shotPos.x + PositionError) {
+						if (targetPos.y > shotPos.y + PositionError) {
 							break;
 						}
 					}
@@ -425,12 +425,12 @@ public class DRLockLaserTargetSetCtrl : MonoBehaviour {
 				int j = 0;
 				Vector3 targetPos = target.transform.localPosition;
 				for (j=0; j<damageShots.Count; j++) {
-					Vector3 filePos = damageShots[j].transform.localPosition;
-					if (targetPos.x < filePos.x - PositionError) {
+					Vector3 shotPos = damageShots[j].transform.localPosition;
+					if (targetPos.x < shotPos.x - PositionError) {
 						break;
 					}
-					else if (targetPos.x < filePos.x + PositionError) {
-						if (targetPos.y > filePos.y + PositionError) {
+					else if (targetPos.x < shotPos.x + PositionError) {
+						if (targetPos.y > shotPos.y + PositionError) {
 							break;
 						}
 					}
@@ -464,7 +464,7 @@ public class DRLockLaserTargetSetCtrl : MonoBehaviour {
 	private void SetDamageBonusLockCount() {
 		// Several list entries can point at the same target component; counting by its GameObject
 		// gives every entry the total locks on that target.
-		Dictionary<GameObject, int> dictionary = new Dictionary<GameObject, int>(_lockLaserTargets.Count);
+		Dictionary<GameObject, int> lockCounts = new Dictionary<GameObject, int>(_lockLaserTargets.Count);
 		// 各ターゲットと何発ロックオンしているか（ターゲット計数）
 		// まず、ダメージ計算に使用するボーナス情報を作るため、
 		// 全ロックオンターゲット数からダメージボーナス計算対象を作る
@@ -475,12 +475,12 @@ public class DRLockLaserTargetSetCtrl : MonoBehaviour {
 				continue;
 			}
 
-			GameObject key = _lockLaserTargets[i].gameObject;
-			int value;
-			if (dictionary.TryGetValue (key, out value)) {
-				dictionary[key] = value + 1;
+			GameObject targetObj = _lockLaserTargets[i].gameObject;
+			int lockCount;
+			if (lockCounts.TryGetValue (targetObj, out lockCount)) {
+				lockCounts[targetObj] = lockCount + 1;
 			} else {
-				dictionary.Add(key, 1);
+				lockCounts.Add(targetObj, 1);
 			}
 		}
 		for (int i=0; i<_lockLaserTargets.Count; i++) {
@@ -488,10 +488,10 @@ public class DRLockLaserTargetSetCtrl : MonoBehaviour {
 				continue;
 			}
 
-			DRLockLaserTarget ss = _lockLaserTargets[i];
+			DRLockLaserTarget target = _lockLaserTargets[i];
 			// Every entry for one target receives the same count, so each of its shots deals the
 			// squared bonus.
-			ss.DamageBonusLockCount = dictionary[ss.gameObject];
+			target.DamageBonusLockCount = lockCounts[target.gameObject];
 		}
 	}
 }
