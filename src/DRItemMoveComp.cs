@@ -30,13 +30,13 @@ using System.Collections.Generic;
 	{
 		get
 		{
-			var c = this.StateMachine.StateCurrent;
-			switch ((DRConstant.ItemMoveState)c.ID)
+			var currentState = this.StateMachine.StateCurrent;
+			switch ((DRConstant.ItemMoveState)currentState.ID)
 			{
 			case DRConstant.ItemMoveState.Homing:
-				return (c as DRStateHoming).TargetPlayer;
+				return (currentState as DRStateHoming).TargetPlayer;
 			case DRConstant.ItemMoveState.Fever:
-				return (c as DRStateFever).ActivePlayer;
+				return (currentState as DRStateFever).ActivePlayer;
 			}
 			return null;
 		}
@@ -487,8 +487,8 @@ using System.Collections.Generic;
 			if ( thita < dot )
 			{
 				// The sign of cross.y picks the turn direction around the y axis.
-				float			sx			= ( cross.y < 0 ) ? -1.0f : 1.0f;
-				DirVec						= Quaternion.Euler( 0, ItemFeverRotationMax * sx * deltaTime, 0 ) * DirVec;
+				float			turnSign			= ( cross.y < 0 ) ? -1.0f : 1.0f;
+				DirVec						= Quaternion.Euler( 0, ItemFeverRotationMax * turnSign * deltaTime, 0 ) * DirVec;
 			}
 			else
 			{
