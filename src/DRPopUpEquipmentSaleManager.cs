@@ -74,10 +74,10 @@ public class DRPopUpEquipmentSaleManager : DRPopUpWindowBase
 	{
 		// Assumes a pool named SaleEquipmentDataPool exists. Looking up a name that is missing
 		// throws an error.
-		SpawnPool tempSpawn = PoolManager.Pools["SaleEquipmentDataPool"];
+		SpawnPool saleEquipmentPool = PoolManager.Pools["SaleEquipmentDataPool"];
 		for (int i = 0; i < EquipmentDataList.Count; i++)
 		{
-			tempSpawn.Despawn(EquipmentDataList[i].transform);
+			saleEquipmentPool.Despawn(EquipmentDataList[i].transform);
 		}
 
 		// 合計売却金額などのセット.
@@ -85,7 +85,7 @@ public class DRPopUpEquipmentSaleManager : DRPopUpWindowBase
 		int totalFragmentValue = 0;
 		bool isRareEquipment = false;
 
-		Transform generateEquipmenetTransform;
+		Transform equipmentTransform;
 		// Rows start at y 248 and step down by 72 each time: 248, 176, 104, and so on.
 		float firstPositionY = 248.0f;
 		float intervalPositionY = 72.0f;
@@ -93,12 +93,12 @@ public class DRPopUpEquipmentSaleManager : DRPopUpWindowBase
 		for (int i = 0; i < DRTemporaryGameData.FormationEquipmentData.SaleEquipmentDataList.Count; i++)
 		{
 			// 生成してあるオブジェクトをリサイクル使用する.
-			generateEquipmenetTransform = tempSpawn.Spawn(RefSaleEquipmentDataObj.transform);
-			generateEquipmenetTransform.localPosition = new Vector3(0.0f, nextPositionY, 0.0f);
-			generateEquipmenetTransform.gameObject.GetComponent<DREquipmentData>().SettingEquipmentData(DRTemporaryGameData.FormationEquipmentData.SaleEquipmentDataList[i]);
+			equipmentTransform = saleEquipmentPool.Spawn(RefSaleEquipmentDataObj.transform);
+			equipmentTransform.localPosition = new Vector3(0.0f, nextPositionY, 0.0f);
+			equipmentTransform.gameObject.GetComponent<DREquipmentData>().SettingEquipmentData(DRTemporaryGameData.FormationEquipmentData.SaleEquipmentDataList[i]);
 
 			// 使用したデータをリストに登録しておく.
-			EquipmentDataList.Add(generateEquipmenetTransform.gameObject);
+			EquipmentDataList.Add(equipmentTransform.gameObject);
 
 			// 合計売却金額の計算.
 			totalPriceValue += DRTemporaryGameData.FormationEquipmentData.SaleEquipmentDataList[i].MasterEquipMent.Price;
