@@ -550,19 +550,19 @@ public class DRGateQuestSortiePartyListManager : MonoBehaviour
 	private string GetOpenSaveKeyString()
 	{
 		// A quest type outside the three cases leaves the key as an empty string.
-		string	answer	= string.Empty;
+		string	saveKey	= string.Empty;
 		switch( SaveType )
 		{
 		case ListOpenSaveType.MainQuest:
-			answer = DRCommonUIUtility.MainQuestSortiePartyListOpenSaveKey;
+			saveKey = DRCommonUIUtility.MainQuestSortiePartyListOpenSaveKey;
 			break;
 
 		case ListOpenSaveType.SpecialQuest:
-			answer = DRCommonUIUtility.SpecialQuestSortiePartyListOpenSaveKey;
+			saveKey = DRCommonUIUtility.SpecialQuestSortiePartyListOpenSaveKey;
 			break;
 			
 		case ListOpenSaveType.GateQuest:
-			answer = DRCommonUIUtility.GateQuestSortiePartyListOpenSaveKey;
+			saveKey = DRCommonUIUtility.GateQuestSortiePartyListOpenSaveKey;
 			break;
 
 		// クエスト開始時.
@@ -571,19 +571,19 @@ public class DRGateQuestSortiePartyListManager : MonoBehaviour
 			switch( DRTemporaryGameData.DRQuestSelectData.SelectQuestGroupData.Type )
 			{
 				case DRData.EQuestType.Main:
-					answer = DRCommonUIUtility.MainQuestSortiePartyListOpenSaveKey;
+					saveKey = DRCommonUIUtility.MainQuestSortiePartyListOpenSaveKey;
 					break;
 				
 				case DRData.EQuestType.Special:
-					answer = DRCommonUIUtility.SpecialQuestSortiePartyListOpenSaveKey;
+					saveKey = DRCommonUIUtility.SpecialQuestSortiePartyListOpenSaveKey;
 					break;
 					
 				case DRData.EQuestType.Gate:
-					answer = DRCommonUIUtility.GateQuestSortiePartyListOpenSaveKey;
+					saveKey = DRCommonUIUtility.GateQuestSortiePartyListOpenSaveKey;
 					break;
 			}
 			break;
 		}
-		return answer;
+		return saveKey;
 	}
 }
