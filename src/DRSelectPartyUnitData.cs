@@ -94,15 +94,14 @@ public class DRSelectPartyUnitData : DRSelectableUnitIconBase
 
 	public void SetUpUnitData(DRDataPlayerUnitInstance unitData, DRUIMoveSceneStart slideFadeUIData, int partyIndex, int partyUnitIndex, bool isNowSortie)
 	{
-		bool num = true;
 		PlayerUnitData = unitData;
 		SlideFadeUIData = slideFadeUIData;
 		PartyIndex = partyIndex;
 		PartyUnitIndex = partyUnitIndex;
 		IsNowPartySortie = isNowSortie;
-		bool flag = CheckEmptyUnitData();
-		UnitData.UnitIconTexture.gameObject.SetActive(!(flag == num));
-		UnitData.NoCardDataObj.SetActive(flag);
+		bool isEmpty = CheckEmptyUnitData();
+		UnitData.UnitIconTexture.gameObject.SetActive(!(isEmpty == true));
+		UnitData.NoCardDataObj.SetActive(isEmpty);
 		UnitIconButtonDataList.Clear();
 		ButtonMessageList.Clear();
 		UIButtonMessage[] items = UnitData.UnitSelectButtonObj.GetComponents<UIButtonMessage>();
@@ -122,8 +121,8 @@ public class DRSelectPartyUnitData : DRSelectableUnitIconBase
 		SettingSkillLevelLabel();
 		SettingEquipmentIcon();
 		SettingLimitBreakIcon(false);
-		string text = (PlayerUnitData != null) ? PlayerUnitData.TotalCost.ToString() : "0";
-		RefCostLabel.text = string.Format(Localization.Get("Formation_Cost"), text);
+		string costText = (PlayerUnitData != null) ? PlayerUnitData.TotalCost.ToString() : "0";
+		RefCostLabel.text = string.Format(Localization.Get("Formation_Cost"), costText);
 		SettingButtonMessage("OnUnitSelectButtonPress", UIButtonMessage.Trigger.OnPress);
 		SettingButtonMessage("OnUnitSelectButtonClick", UIButtonMessage.Trigger.OnClick);
 		SettingIconButton(UnitIconButtonDataList);
@@ -133,10 +132,10 @@ public class DRSelectPartyUnitData : DRSelectableUnitIconBase
 		// setup, so the final state follows the empty check whatever the setup calls changed.
 		if (UnitData.NoCardDataObj != null)
 		{
-			UnitData.NoCardDataObj.SetActive(flag);
+			UnitData.NoCardDataObj.SetActive(isEmpty);
 		}
-		UnitData.UnitIconTexture.gameObject.SetActive(!flag);
-		if (!flag)
+		UnitData.UnitIconTexture.gameObject.SetActive(!isEmpty);
+		if (!isEmpty)
 		{
 			base.SettingUnitAssetBundle(null);
 		}
@@ -314,37 +313,37 @@ public class DRSelectPartyUnitData : DRSelectableUnitIconBase
 	/// </summary>
 	private void SetUpOptionData()
 	{
-		bool flag = true;
+		bool isSelectable = true;
 		if (PlayerUnitData != null)
 		{
 			if (IsNowPartySortie)
 			{
 				DRCommonUIUtility.SwitchTextureColor(UnitData.UnitIconTexture, false);
 				IsIgnoreButton = true;
-				flag = false;
+				isSelectable = false;
 			}
 		}
 		int nowFocusPartyIndex = DRTemporaryGameData.SelectPartyUnitData.GetNowFocusPartyIndex();
 		if (nowFocusPartyIndex != PartyIndex)
 		{
-			flag = false;
+			isSelectable = false;
 		}
-		if (flag)
+		if (isSelectable)
 		{
 			if (DRTemporaryGameData.SelectPartyUnitData.SelectedUnitInPartyList == null)
 			{
 				if (DRTemporaryGameData.SelectPartyUnitData.SelectedUnitInUnitList != null)
 				{
-					int num = 0;
-					int num2 = DRDataManager.Instance.UserManager.Player.PartyCostMax;
-					List<DRDataPlayerUnitInstance> list = new List<DRDataPlayerUnitInstance>();
-					list = DRTemporaryGameData.SelectPartyUnitData.PartyUnitList[nowFocusPartyIndex];
-					num2 = DRDataManager.Instance.UserManager.Player.PartyCostMax;
-					for (int i = 0; i < list.Count; i++)
+					int totalCost = 0;
+					int partyCostMax = DRDataManager.Instance.UserManager.Player.PartyCostMax;
+					List<DRDataPlayerUnitInstance> partyUnitList = new List<DRDataPlayerUnitInstance>();
+					partyUnitList = DRTemporaryGameData.SelectPartyUnitData.PartyUnitList[nowFocusPartyIndex];
+					partyCostMax = DRDataManager.Instance.UserManager.Player.PartyCostMax;
+					for (int i = 0; i < partyUnitList.Count; i++)
 					{
-						if (list[i] != null)
+						if (partyUnitList[i] != null)
 						{
-							num += list[i].TotalCost;
+							totalCost += partyUnitList[i].TotalCost;
 						}
 					}
 					// Support-unit costs count toward the same cap as the main party units; null
@@ -355,37 +354,37 @@ public class DRSelectPartyUnitData : DRSelectableUnitIconBase
 						{
 							if (DRTemporaryGameData.SelectPartyUnitData.SupportUnitDataList[nowFocusPartyIndex][j].SupportUnitList[k] != null)
 							{
-								num += DRTemporaryGameData.SelectPartyUnitData.SupportUnitDataList[nowFocusPartyIndex][j].SupportUnitList[k].Cost;
+								totalCost += DRTemporaryGameData.SelectPartyUnitData.SupportUnitDataList[nowFocusPartyIndex][j].SupportUnitList[k].Cost;
 							}
 						}
 					}
 					DRDataPlayerUnitInstance selectedUnitInUnitList = DRTemporaryGameData.SelectPartyUnitData.SelectedUnitInUnitList;
 					if (selectedUnitInUnitList != null)
 					{
-						num += selectedUnitInUnitList.TotalCost;
+						totalCost += selectedUnitInUnitList.TotalCost;
 					}
-					int num3 = (PlayerUnitData != null) ? PlayerUnitData.TotalCost : 0;
+					int slotUnitCost = (PlayerUnitData != null) ? PlayerUnitData.TotalCost : 0;
 					// The projected total assumes the picked unit replaces this slot's unit, so
 					// the slot's own cost is taken back out. Example: party and support 40, picked
 					// unit 12, this slot 8, so 40 + 12 - 8 = 44, and the slot greys out only if
 					// the cap is below 44.
-					int num4 = num - num3;
+					int projectedCost = totalCost - slotUnitCost;
 					// Equal to the cap is still allowed; only a strictly greater total locks the
 					// slot.
-					if (num4 > num2)
+					if (projectedCost > partyCostMax)
 					{
 						DRCommonUIUtility.SwitchTextureColor(UnitData.UnitIconTexture, true);
 						RefCostOverIconObj.SetActive(true);
 						RefEmptyLabelSprite.gameObject.SetActive(false);
 						IsIgnoreButton = true;
-						flag = false;
+						isSelectable = false;
 					}
 				}
 			}
 		}
 		// Reached only when neither the sortie lock nor the cost check cleared the flag, so every
 		// earlier grey-out is undone here.
-		if (flag)
+		if (isSelectable)
 		{
 			DRCommonUIUtility.SwitchTextureColor(UnitData.UnitIconTexture, false);
 			RefCostOverIconObj.SetActive(false);
