@@ -75,19 +75,19 @@ public class DRSupportFormationPartyListManager : DRSelectPartyListManagerBase
 		}
 		
 		this.SettingSwitchButtonName();
-		bool flag = false;
+		bool isFormationMode = false;
 		switch( this.NowModeTypeID )
 		{
 		case DRSupportFormationPartyListManager.ModeTypeID.Detail:
 			// The height is set directly, and StartBackgroundTweenScale then replays the tween
 			// into the same mode. This is why the opening animation starts from the correct size.
 			this.RefBackgroundBackground.height = this.DetailModeBackgroundSize;
-			flag = false;
+			isFormationMode = false;
 			break;
 			
 		case DRSupportFormationPartyListManager.ModeTypeID.Formation:
 			this.RefBackgroundBackground.height = this.FormationModeBackgroundSize;
-			flag = true;
+			isFormationMode = true;
 			break;
 		}
 		
@@ -95,8 +95,8 @@ public class DRSupportFormationPartyListManager : DRSelectPartyListManagerBase
 		// used right away to index PartyOrderedList and SupportUnitDataList.
 		DRTemporaryGameData.SelectPartyUnitData.CachePartyListData();
 		this.StartBackgroundTweenScale();
-		this.SwitchSupportUnitDetailData( flag );
-		this.SwitchCorrectionData( flag );
+		this.SwitchSupportUnitDetailData( isFormationMode );
+		this.SwitchCorrectionData( isFormationMode );
 		int partyDataIndex = this.SettingPartyData( DRSelectPartyListManagerBase.PartyListTypeID.SupportFormation, null, this, null );
 		this.InitializeListData();
 		// The clip offset is reset and the clip region's x is zeroed, so the horizontal list
@@ -104,17 +104,17 @@ public class DRSupportFormationPartyListManager : DRSelectPartyListManagerBase
 		this.RefScrollListData.ListScrollView.panel.clipOffset = UnityEngine.Vector2.zero;
 		this.RefScrollListData.ListScrollView.panel.baseClipRegion = new UnityEngine.Vector4(0f, this.RefScrollListData.ListScrollView.panel.baseClipRegion.y, this.RefScrollListData.ListScrollView.panel.baseClipRegion.z, this.RefScrollListData.ListScrollView.panel.baseClipRegion.w);
 		DRTemporaryGameData.SelectPartyUnitData.FocusPartyData = this.PartyOrderedList[partyDataIndex];
-		List<DRDataPlayerUnitInstance> list = new List<DRDataPlayerUnitInstance>();
+		List<DRDataPlayerUnitInstance> supportUnitList = new List<DRDataPlayerUnitInstance>();
 		for( int i = 0; i < DRTemporaryGameData.SelectPartyUnitData.SupportUnitDataList[partyDataIndex].Count; i++ )
 		{
 			// Empty support slots are stored as null and are filtered out, so only assigned
 			// supports count towards the cost.
-			list.AddRange( DRTemporaryGameData.SelectPartyUnitData.SupportUnitDataList[partyDataIndex][i].SupportUnitList.FindAll( (DRDataPlayerUnitInstance unit) => {
+			supportUnitList.AddRange( DRTemporaryGameData.SelectPartyUnitData.SupportUnitDataList[partyDataIndex][i].SupportUnitList.FindAll( (DRDataPlayerUnitInstance unit) => {
 				return unit != null;
 			} ) );
 		}
 		
-		this.RefreshPartyCost( this.PartyOrderedList[partyDataIndex].PlayerUnitList, list );
+		this.RefreshPartyCost( this.PartyOrderedList[partyDataIndex].PlayerUnitList, supportUnitList );
 		this.RepositionPartyList( partyDataIndex );
 		this.RefreshSupportUnitDetailData( this.LastSelectUnitIndex );
 		this.RefreshSupportFormationPartyData();
@@ -451,15 +451,15 @@ public class DRSupportFormationPartyListManager : DRSelectPartyListManagerBase
 			return;
 		}
 		
-		List<DRDataPlayerUnitInstance> list = new List<DRDataPlayerUnitInstance>();
+		List<DRDataPlayerUnitInstance> supportUnitList = new List<DRDataPlayerUnitInstance>();
 		for( int i = 0; i < DRTemporaryGameData.SelectPartyUnitData.SupportUnitDataList[this.NowFocusPartyListID].Count; i++ )
 		{
-			list.AddRange( DRTemporaryGameData.SelectPartyUnitData.SupportUnitDataList[this.NowFocusPartyListID][i].SupportUnitList.FindAll( (DRDataPlayerUnitInstance unit) => {
+			supportUnitList.AddRange( DRTemporaryGameData.SelectPartyUnitData.SupportUnitDataList[this.NowFocusPartyListID][i].SupportUnitList.FindAll( (DRDataPlayerUnitInstance unit) => {
 				return unit != null;
 			} ) );
 		}
 		
-		this.RefreshPartyCost( partyListData.GetPartyData().PlayerUnitList, list );
+		this.RefreshPartyCost( partyListData.GetPartyData().PlayerUnitList, supportUnitList );
 		this.RefreshFormationButtons( this.LastFocusPartyListID );
 		if( this.NowModeTypeID == DRSupportFormationPartyListManager.ModeTypeID.Formation )
 		{
@@ -481,7 +481,6 @@ public class DRSupportFormationPartyListManager : DRSelectPartyListManagerBase
 
     protected override void CheckDisplayableParty()
     {
-        bool flag = true;
         base.CheckDisplayableParty();
         bool isParentSlideStopped = this.RefParentSlideMoveTweenPosition != null ? !this.RefParentSlideMoveTweenPosition.enabled && this.ParentSlideMoveObjTransform.localPosition.x == 0f : true;
 		bool isSlideStopped = !this.RefSlideMoveTweenPosition.enabled && this.SlideMoveObjTransform.localPosition.x == 0f;
@@ -490,7 +489,7 @@ public class DRSupportFormationPartyListManager : DRSelectPartyListManagerBase
             // The centred party is always shown. The other parties are shown only when both slide
             // tweens have stopped at x = 0, which hides the neighbouring parties while the screen
             // slides.
-            bool isActive = this.RefUICenterOfChild.centeredObject == RefPartyList[i].gameObject || isParentSlideStopped && isSlideStopped == flag;
+            bool isActive = this.RefUICenterOfChild.centeredObject == RefPartyList[i].gameObject || isParentSlideStopped && isSlideStopped == true;
             if (RefPartyList[i].gameObject.activeSelf != isActive)
             {
                 RefPartyList[i].gameObject.SetActive(isActive);
@@ -554,17 +553,16 @@ public class DRSupportFormationPartyListManager : DRSelectPartyListManagerBase
 	
 	private void RefreshFormationButtons( int partyIndex )
 	{
-		bool flag = true;
 		DRSupportFormationPartyListData partyListData = this.RefPartyList.Find( data => data.GetPartyIndex() == partyIndex );
 		if( partyListData == null )
 		{
 			return;
 		}
 		
-		bool flag2 =
-			!( partyListData.GetPartyData().PlayerUnitList.TrueForAll( (DRDataPlayerUnitInstance data) => { return data != null; } ) == flag );
-		DRCommonUIUtility.ChangeButtonGrayOut( flag2, !flag2, this.RefSupportDissolveButtonObj );
-		DRCommonUIUtility.ChangeButtonGrayOut( flag2, !flag2, this.RefAutoSupportFormationButtonObj );
+		bool hasEmptySlot =
+			!( partyListData.GetPartyData().PlayerUnitList.TrueForAll( (DRDataPlayerUnitInstance data) => { return data != null; } ) == true );
+		DRCommonUIUtility.ChangeButtonGrayOut( hasEmptySlot, !hasEmptySlot, this.RefSupportDissolveButtonObj );
+		DRCommonUIUtility.ChangeButtonGrayOut( hasEmptySlot, !hasEmptySlot, this.RefAutoSupportFormationButtonObj );
 	}
 	
 	private void StartBackgroundTweenScale()
