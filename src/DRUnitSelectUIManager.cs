@@ -97,11 +97,10 @@ public class DRUnitSelectUIManager : MonoBehaviour {
     }
 
     private void OnFinishScene() {
-        // Comparing with a local true just picks units still marked new; all of them are cleared
+        // Comparing with true just picks units still marked new; all of them are cleared
         // when the scene ends.
         List<DRData.DRDataPlayerUnitInstance> newUnitList = this.InstanceUnitDataList.FindAll((DRData.DRDataPlayerUnitInstance unit) => {
-            bool flag = true;
-            return unit.IsNew == flag;
+            return unit.IsNew == true;
         });
         if (newUnitList != null) {
             for (int i = 0; i < newUnitList.Count; i++) {
@@ -117,18 +116,18 @@ public class DRUnitSelectUIManager : MonoBehaviour {
     /// </summary>
     public int AddSelectedUnit(DRSelectUnitData data) {
         this.SelectedUnitIDList.Add(data.GetUnitData().ID);
-        int num = 0;
+        int selectedCount = 0;
         if (DRUnitSelectUIUtility.SelectType == DRUnitSelectUIUtility.SelectTypeID.ReinforcedSyntheticMaterial) {
             DRTemporaryGameData.ReinforcedSyntheticData.AddSelectUnitData(data.GetUnitData());
             this.SelectedUnitDataBanner.SettingSyntheticMaterialUnitDataBanner();
-            num = DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticMaterialUnitDataList.Count;
+            selectedCount = DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticMaterialUnitDataList.Count;
         } else
         if (DRUnitSelectUIUtility.SelectType == DRUnitSelectUIUtility.SelectTypeID.Sale) {
             DRTemporaryGameData.SaleUnitData.AddSelectSaleUnitData(data.GetUnitData());
             this.SelectedUnitDataBanner.SettingSaleUnitDataBanner();
-            num = DRTemporaryGameData.SaleUnitData.SaleUnitDataList.Count;
+            selectedCount = DRTemporaryGameData.SaleUnitData.SaleUnitDataList.Count;
         }
-        return num;
+        return selectedCount;
     }
 
     /// <summary>
@@ -360,14 +359,14 @@ public class DRUnitSelectUIManager : MonoBehaviour {
     /// </summary>
     public void RefreshUnitGroupListData() {
         for (int i = 0; i < this.UnitGroupDataList.Count; i++) {
-            int num = this.UnitGroupDataList[i].GetGroupIndex();
+            int groupIndex = this.UnitGroupDataList[i].GetGroupIndex();
             if (DRUnitSelectUIUtility.UIType == DRUnitSelectUIUtility.UITypeID.PictorialBook) {
-                if (num <= this.BaseUnitGroupDictionary.Count - 1) {
-                    this.UnitGroupDataList[i].SettingUnitIconData(num, this, this.BaseUnitGroupDictionary[num], this.RefSlideFadeUIData, this.RefSortWindowData);
+                if (groupIndex <= this.BaseUnitGroupDictionary.Count - 1) {
+                    this.UnitGroupDataList[i].SettingUnitIconData(groupIndex, this, this.BaseUnitGroupDictionary[groupIndex], this.RefSlideFadeUIData, this.RefSortWindowData);
                 }
             } else
-            if (num <= this.InstanceUnitGroupDictionary.Count - 1) {
-                this.UnitGroupDataList[i].SettingUnitIconData(num, this, this.InstanceUnitGroupDictionary[num], this.RefSlideFadeUIData, this.RefSortWindowData);
+            if (groupIndex <= this.InstanceUnitGroupDictionary.Count - 1) {
+                this.UnitGroupDataList[i].SettingUnitIconData(groupIndex, this, this.InstanceUnitGroupDictionary[groupIndex], this.RefSlideFadeUIData, this.RefSortWindowData);
             }
         }
     }
@@ -456,29 +455,29 @@ public class DRUnitSelectUIManager : MonoBehaviour {
     private void InitializeUnitSelect() {
         this.UnitListDataSave = false;
         this.InstanceUnitDataList.Clear();
-        List<DRData.DRDataPlayerUnitInstance> list = new List<DRData.DRDataPlayerUnitInstance>(DRData.DRDataManager.Instance.UnitManager.PlayerUnitOwnedDict.Values);
-        for (int i = 0; i < list.Count; i++) {
+        List<DRData.DRDataPlayerUnitInstance> ownedUnitList = new List<DRData.DRDataPlayerUnitInstance>(DRData.DRDataManager.Instance.UnitManager.PlayerUnitOwnedDict.Values);
+        for (int i = 0; i < ownedUnitList.Count; i++) {
             // Each nested check applies only to its own select type and passes every unit for the
             // others. Here the strengthening base unit is left out of its own material list.
-            if (DRUnitSelectUIUtility.SelectType != DRUnitSelectUIUtility.SelectTypeID.ReinforcedSyntheticMaterial || DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.ID != list[i].ID) {
+            if (DRUnitSelectUIUtility.SelectType != DRUnitSelectUIUtility.SelectTypeID.ReinforcedSyntheticMaterial || DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.ID != ownedUnitList[i].ID) {
                 // Party formation lists only units with cost above zero that are not support
                 // units.
-                if (DRUnitSelectUIUtility.SelectType != DRUnitSelectUIUtility.SelectTypeID.SoloParty || (list[i].Cost > 0 && list[i].PlayerUnitBase.PartyUnitType != global::DRData.EPartyUnitType.Support)) {
-                    if (DRUnitSelectUIUtility.SelectType != DRUnitSelectUIUtility.SelectTypeID.SupportUnit || list[i].Cost > 0) {
+                if (DRUnitSelectUIUtility.SelectType != DRUnitSelectUIUtility.SelectTypeID.SoloParty || (ownedUnitList[i].Cost > 0 && ownedUnitList[i].PlayerUnitBase.PartyUnitType != global::DRData.EPartyUnitType.Support)) {
+                    if (DRUnitSelectUIUtility.SelectType != DRUnitSelectUIUtility.SelectTypeID.SupportUnit || ownedUnitList[i].Cost > 0) {
                         // Evolution material must have the required base ID and must not be the
                         // evolution base itself.
-                        if (DRUnitSelectUIUtility.SelectType != DRUnitSelectUIUtility.SelectTypeID.EvolutionMaterial || (list[i].ID != DRTemporaryGameData.EvolutionData.SelectEvolutionBaseUnitData.ID && list[i].UnitBase.ID == DRTemporaryGameData.EvolutionData.SelectEvolutionMaterialUnitBaseID)) {
+                        if (DRUnitSelectUIUtility.SelectType != DRUnitSelectUIUtility.SelectTypeID.EvolutionMaterial || (ownedUnitList[i].ID != DRTemporaryGameData.EvolutionData.SelectEvolutionBaseUnitData.ID && ownedUnitList[i].UnitBase.ID == DRTemporaryGameData.EvolutionData.SelectEvolutionMaterialUnitBaseID)) {
                             // Equipment targets must accept the selected equipment, or any
                             // equipment when none is selected, and must have cost above zero and
                             // not be support units.
-                            if (DRUnitSelectUIUtility.SelectType != DRUnitSelectUIUtility.SelectTypeID.AttachEquipmentBase || (DRTemporaryGameData.FormationEquipmentData.SelectEquipmentData == null || DRTemporaryGameData.FormationEquipmentData.SelectEquipmentData.MasterEquipMent.isCanEquip(list[i].PlayerUnitBase)) && list[i].Cost > 0 && list[i].PlayerUnitBase.PartyUnitType != global::DRData.EPartyUnitType.Support) {
+                            if (DRUnitSelectUIUtility.SelectType != DRUnitSelectUIUtility.SelectTypeID.AttachEquipmentBase || (DRTemporaryGameData.FormationEquipmentData.SelectEquipmentData == null || DRTemporaryGameData.FormationEquipmentData.SelectEquipmentData.MasterEquipMent.isCanEquip(ownedUnitList[i].PlayerUnitBase)) && ownedUnitList[i].Cost > 0 && ownedUnitList[i].PlayerUnitBase.PartyUnitType != global::DRData.EPartyUnitType.Support) {
                                 // Each listed unit gets an empty placeholder material in the icon
                                 // cache. The cache keeps the first material per ID, so later icon
                                 // loads do not replace it.
                                 Material material = new Material(Shader.Find("Diffuse"));
                                 material.mainTexture = null;
-                                this.CacheLoadedUnitIconMaterial(list[i].ID, material);
-                                this.InstanceUnitDataList.Add(list[i]);
+                                this.CacheLoadedUnitIconMaterial(ownedUnitList[i].ID, material);
+                                this.InstanceUnitDataList.Add(ownedUnitList[i]);
                             }
                         }
                     }
@@ -525,28 +524,28 @@ public class DRUnitSelectUIManager : MonoBehaviour {
     }
 
     private void InitializeListData() {
-        float num = 0f;
+        float rowPosY = 0f;
         // Rows are built only once; later calls reuse the pool and just re-parent and re-space it
         // under the current list's wrap content.
         if (this.UnitGroupDataList.Count <= 0) {
             for (int i = 0; i < this.StartCreateUnitGroupDataNum; i++) {
-                GameObject gameObject = DRUtility.Instantiate(this.RefUnitIconGroupData.gameObject, this.NowUnitListData.ScrollListData.WrapContent.transform);
+                GameObject groupObj = DRUtility.Instantiate(this.RefUnitIconGroupData.gameObject, this.NowUnitListData.ScrollListData.WrapContent.transform);
                 // Only rows up to the real group count are shown; extra pooled rows stay hidden.
-                bool flag = i <= this.UnitGroupDataListCount - 1;
-                gameObject.transform.localPosition = new Vector3(0f, num, 0f);
-                gameObject.SetActive(flag);
-                this.UnitGroupDataList.Add(gameObject.GetComponent<DRUnitIconGroupData>());
+                bool active = i <= this.UnitGroupDataListCount - 1;
+                groupObj.transform.localPosition = new Vector3(0f, rowPosY, 0f);
+                groupObj.SetActive(active);
+                this.UnitGroupDataList.Add(groupObj.GetComponent<DRUnitIconGroupData>());
                 // Rows stack downward one item size apart, for example 0, -120, -240 with item
                 // size 120.
-                num -= (float)this.NowUnitListData.ScrollListData.WrapContent.itemSize;
+                rowPosY -= (float)this.NowUnitListData.ScrollListData.WrapContent.itemSize;
             }
         } else {
             for (int j = 0; j < this.UnitGroupDataList.Count; j++) {
                 bool active = j <= this.UnitGroupDataListCount - 1;
                 this.UnitGroupDataList[j].gameObject.SetActive(active);
                 this.UnitGroupDataList[j].transform.parent = this.NowUnitListData.ScrollListData.WrapContent.transform;
-                this.UnitGroupDataList[j].gameObject.transform.localPosition = new Vector3(0f, num, 0f);
-                num -= (float)this.NowUnitListData.ScrollListData.WrapContent.itemSize;
+                this.UnitGroupDataList[j].gameObject.transform.localPosition = new Vector3(0f, rowPosY, 0f);
+                rowPosY -= (float)this.NowUnitListData.ScrollListData.WrapContent.itemSize;
             }
         }
         // With no groups the scroll bar is hidden and RefreshList is not called.
@@ -565,8 +564,8 @@ public class DRUnitSelectUIManager : MonoBehaviour {
         // The wrap content can report negative real indices when scrolling vertically; the sign is
         // dropped so row N is looked up as N.
         realIndex = ((realIndex >= 0) ? realIndex : (-realIndex));
-        DRUnitIconGroupData component = elementObject.GetComponent<DRUnitIconGroupData>();
-        if (component == null) {
+        DRUnitIconGroupData groupData = elementObject.GetComponent<DRUnitIconGroupData>();
+        if (groupData == null) {
             return;
         }
         // Rows past the last group are left as they are rather than filled, so spare pooled rows
@@ -574,18 +573,18 @@ public class DRUnitSelectUIManager : MonoBehaviour {
         if (realIndex >= this.InstanceUnitGroupDictionary.Count) {
             return;
         }
-        if (component == null) {
+        if (groupData == null) {
             return;
         }
-        component.SettingUnitIconData(realIndex, this, this.InstanceUnitGroupDictionary[realIndex], this.RefSlideFadeUIData, this.RefSortWindowData);
+        groupData.SettingUnitIconData(realIndex, this, this.InstanceUnitGroupDictionary[realIndex], this.RefSlideFadeUIData, this.RefSortWindowData);
     }
 
     private void OnBaseUnitIconGroupElementVisible(GameObject elementObject, int wrapIndex, int realIndex) {
         // Negative real indices from the wrap content are folded to positive, matching the
         // instance-unit handler.
         realIndex = ((realIndex >= 0) ? realIndex : (-realIndex));
-        DRUnitIconGroupData component = elementObject.GetComponent<DRUnitIconGroupData>();
-        if (component == null) {
+        DRUnitIconGroupData groupData = elementObject.GetComponent<DRUnitIconGroupData>();
+        if (groupData == null) {
             return;
         }
         // Spare pooled rows beyond the last catalogue group keep their old content and are never
@@ -593,10 +592,10 @@ public class DRUnitSelectUIManager : MonoBehaviour {
         if (realIndex >= this.BaseUnitGroupDictionary.Count) {
             return;
         }
-        if (component == null) {
+        if (groupData == null) {
             return;
         }
-        component.SettingUnitIconData(realIndex, this, this.BaseUnitGroupDictionary[realIndex], this.RefSlideFadeUIData, this.RefSortWindowData);
+        groupData.SettingUnitIconData(realIndex, this, this.BaseUnitGroupDictionary[realIndex], this.RefSlideFadeUIData, this.RefSortWindowData);
     }
 
     private void SettingSwitchButtonData() {
@@ -638,14 +637,14 @@ public class DRUnitSelectUIManager : MonoBehaviour {
 
     private void CreateUnitSalePopup() {
         // The popup is created under this object and gets a reference back to this manager.
-        GameObject gameObject = DRUtility.Instantiate(this.RefUnitSalePopUpObj, base.gameObject.transform);
+        GameObject popUpObj = DRUtility.Instantiate(this.RefUnitSalePopUpObj, base.gameObject.transform);
         DRPopUpOriginalBox.Settings defaultOriginalPopupSettings = DRPopUpUtility.GetDefaultOriginalPopupSettings();
-        defaultOriginalPopupSettings.Panel = gameObject.GetComponent<UIPanel>();
+        defaultOriginalPopupSettings.Panel = popUpObj.GetComponent<UIPanel>();
         defaultOriginalPopupSettings.CenterPanel = false;
         defaultOriginalPopupSettings.Location = new Vector2(0f, 5f);
-        DRPopUpUnitSaleManager component = gameObject.GetComponent<DRPopUpUnitSaleManager>();
-        component.Settings = defaultOriginalPopupSettings;
-        component.UnitSelectUIManager = this;
+        DRPopUpUnitSaleManager unitSaleManager = popUpObj.GetComponent<DRPopUpUnitSaleManager>();
+        unitSaleManager.Settings = defaultOriginalPopupSettings;
+        unitSaleManager.UnitSelectUIManager = this;
         DRPopUpUtility.Add(defaultOriginalPopupSettings);
     }
 
@@ -668,11 +667,11 @@ public class DRUnitSelectUIManager : MonoBehaviour {
     /// included.
     /// </summary>
     private List<DRSelectUnitData> GetNowCreatedUnitDataList() {
-        List<DRSelectUnitData> list = new List<DRSelectUnitData>();
+        List<DRSelectUnitData> unitDataList = new List<DRSelectUnitData>();
         for (int i = 0; i < this.UnitGroupDataList.Count; i++) {
-            list.AddRange(this.UnitGroupDataList[i].GetActiveUnitDataList());
+            unitDataList.AddRange(this.UnitGroupDataList[i].GetActiveUnitDataList());
         }
-        return list;
+        return unitDataList;
     }
 
     /// <summary>
