@@ -33,7 +33,7 @@ public class DRShieldSkillManager : MonoBehaviour
     {
       if (this.EnemyShieldIconList[index].CheckIsDead())
       {
-        this.EndShieldIconList.Add((DRShieldSkillManager.DRShieldIconCtrl) this.EnemyShieldIconList[index]);
+        this.EndShieldIconList.Add(this.EnemyShieldIconList[index]);
         // The index steps back after RemoveAt so the entry that slides into this slot is not
         // skipped.
         this.EnemyShieldIconList.RemoveAt(index--);
@@ -62,19 +62,19 @@ public class DRShieldSkillManager : MonoBehaviour
 
   public void CreateEnemyShieldIcon(DREnemyCtrlBase user, DRData.EElement ele, float time, float ratio, bool isStatic = false)
   {
-    if ((UnityEngine.Object) user == (UnityEngine.Object) null)
+    if (user == null)
       return;
     // Any existing shield on this enemy is ended first; CheckUseShield below does the same job for
     // this manager's own list.
     DRDefenseDownSkillManager.Inst.CheckUseShield(user.MyNumber);
     for (int index = 0; index < this.EnemyShieldIconList.Count; ++index)
     {
-      if ((UnityEngine.Object) this.EnemyShieldIconList[index].User == (UnityEngine.Object) user)
+      if (this.EnemyShieldIconList[index].User == user)
       {
         // A second shield on the same enemy replaces the first; the old icon fades out instead of
         // vanishing.
         this.EnemyShieldIconList[index].Destroy();
-        this.EndShieldIconList.Add((DRShieldSkillManager.DRShieldIconCtrl) this.EnemyShieldIconList[index]);
+        this.EndShieldIconList.Add(this.EnemyShieldIconList[index]);
         this.EnemyShieldIconList.RemoveAt(index);
         break;
       }
@@ -91,7 +91,7 @@ public class DRShieldSkillManager : MonoBehaviour
     {
       this.PlayerShieldIcon[index].Destroy();
       this.EndShieldIconList.Add(this.PlayerShieldIcon[index]);
-      this.PlayerShieldIcon[index] = (DRShieldSkillManager.DRShieldIconCtrl) null;
+      this.PlayerShieldIcon[index] = null;
     }
     this.PlayerShieldIcon[index] = new DRShieldSkillManager.DRShieldIconCtrl(ele, time, ratio);
     DRPlayerManager.Inst.SetShield(ele, ratio);
@@ -112,11 +112,11 @@ public class DRShieldSkillManager : MonoBehaviour
 
   public void EnemyUseShield(DRData.EElement ele, DREnemyCtrlBase user)
   {
-    if ((UnityEngine.Object) user == (UnityEngine.Object) null || user.IsDying)
+    if (user == null || user.IsDying)
       return;
     for (int index = 0; index < this.EnemyShieldIconList.Count; ++index)
     {
-      if ((UnityEngine.Object) this.EnemyShieldIconList[index].User == (UnityEngine.Object) user)
+      if (this.EnemyShieldIconList[index].User == user)
       {
         this.EnemyShieldIconList[index].UseShield();
         break;
@@ -134,7 +134,7 @@ public class DRShieldSkillManager : MonoBehaviour
     {
       if (this.EnemyShieldIconList[index].SubTime(deltaTime))
       {
-        this.EndShieldIconList.Add((DRShieldSkillManager.DRShieldIconCtrl) this.EnemyShieldIconList[index]);
+        this.EndShieldIconList.Add(this.EnemyShieldIconList[index]);
         this.EnemyShieldIconList.RemoveAt(index--);
       }
     }
@@ -150,7 +150,7 @@ public class DRShieldSkillManager : MonoBehaviour
         this.EndShieldIconList.Add(this.PlayerShieldIcon[index]);
         // The shield ratio -1 marks the player's shield for this element as removed.
         DRPlayerManager.Inst.SetShield((DRData.EElement) (index + 1), -1f);
-        this.PlayerShieldIcon[index] = (DRShieldSkillManager.DRShieldIconCtrl) null;
+        this.PlayerShieldIcon[index] = null;
       }
     }
   }
@@ -179,12 +179,12 @@ public class DRShieldSkillManager : MonoBehaviour
     for (int index = 0; index < this.EnemyShieldIconList.Count; ++index)
     {
       // Dead or dying users are skipped so a stale icon cannot match a recycled number.
-      if (!((UnityEngine.Object) this.EnemyShieldIconList[index].User == (UnityEngine.Object) null) && !this.EnemyShieldIconList[index].User.IsDying && this.EnemyShieldIconList[index].User.MyNumber == myNumber)
+      if (!(this.EnemyShieldIconList[index].User == null) && !this.EnemyShieldIconList[index].User.IsDying && this.EnemyShieldIconList[index].User.MyNumber == myNumber)
       {
         // The 1000 subtracted is far more than any remaining time, so SubTime ends the shield and
         // starts the Out fade at once.
         this.EnemyShieldIconList[index].SubTime(1000f);
-        this.EndShieldIconList.Add((DRShieldSkillManager.DRShieldIconCtrl) this.EnemyShieldIconList[index]);
+        this.EndShieldIconList.Add(this.EnemyShieldIconList[index]);
         this.EnemyShieldIconList.RemoveAt(index);
         break;
       }
@@ -198,7 +198,7 @@ public class DRShieldSkillManager : MonoBehaviour
       if (this.PlayerShieldIcon[index] != null && this.PlayerShieldIcon[index].Icon != null)
       {
         this.PlayerShieldIcon[index].Icon.Despawn();
-        this.PlayerShieldIcon[index] = (DRShieldSkillManager.DRShieldIconCtrl) null;
+        this.PlayerShieldIcon[index] = null;
       }
     }
     for (int index = 0; index < this.EnemyShieldIconList.Count; ++index)
@@ -206,7 +206,7 @@ public class DRShieldSkillManager : MonoBehaviour
       if (this.EnemyShieldIconList[index] != null && this.EnemyShieldIconList[index].Icon != null)
       {
         this.EnemyShieldIconList[index].Icon.Despawn();
-        this.EnemyShieldIconList[index] = (DRShieldSkillManager.DREnemyShieldIconCtrl) null;
+        this.EnemyShieldIconList[index] = null;
       }
     }
     this.EnemyShieldIconList.Clear();
@@ -215,7 +215,7 @@ public class DRShieldSkillManager : MonoBehaviour
       if (this.EndShieldIconList[index] != null && this.EndShieldIconList[index].Icon != null)
       {
         this.EndShieldIconList[index].Icon.Despawn();
-        this.EndShieldIconList[index] = (DRShieldSkillManager.DRShieldIconCtrl) null;
+        this.EndShieldIconList[index] = null;
       }
     }
     this.EndShieldIconList.Clear();
@@ -227,7 +227,7 @@ public class DRShieldSkillManager : MonoBehaviour
     {
       this.PlayerShieldIcon[index].Destroy();
       this.EndShieldIconList.Add(this.PlayerShieldIcon[index]);
-      this.PlayerShieldIcon[index] = (DRShieldSkillManager.DRShieldIconCtrl) null;
+      this.PlayerShieldIcon[index] = null;
     }
     DRPlayerManager.Inst.SetShield((DRData.EElement) (index + 1), -1f);
   }
@@ -312,7 +312,7 @@ public class DRShieldSkillManager : MonoBehaviour
   {
     for (int index = 0; index < this.EnemyShieldIconList.Count; ++index)
     {
-      if (!((UnityEngine.Object) this.EnemyShieldIconList[index].User == (UnityEngine.Object) null) && !this.EnemyShieldIconList[index].User.IsDying && this.EnemyShieldIconList[index].User.MyNumber == myNumber)
+      if (!(this.EnemyShieldIconList[index].User == null) && !this.EnemyShieldIconList[index].User.IsDying && this.EnemyShieldIconList[index].User.MyNumber == myNumber)
       {
         ele = this.EnemyShieldIconList[index].Attribute;
         baseTime = this.EnemyShieldIconList[index].BaseTime;
@@ -335,8 +335,8 @@ public class DRShieldSkillManager : MonoBehaviour
   /// </summary>
   private float CeilDecimalPlace(float targetDecimal, float place)
   {
-    float num2 = Mathf.Pow(10f, place);
-    return (double) targetDecimal <= 0.0 ? (float) (Math.Floor((decimal) (targetDecimal * num2)) / (decimal) num2) : (float) (Math.Ceiling((decimal) (targetDecimal * num2)) / (decimal) num2);
+    float scale = Mathf.Pow(10f, place);
+    return (double) targetDecimal <= 0.0 ? (float) (Math.Floor((decimal) (targetDecimal * scale)) / (decimal) scale) : (float) (Math.Ceiling((decimal) (targetDecimal * scale)) / (decimal) scale);
   }
 
   /// <summary>
@@ -421,7 +421,7 @@ public class DRShieldSkillManager : MonoBehaviour
       if (isEnd)
       {
         this.Icon.Despawn();
-        this.Icon = (DRRecycleShieldIcon) null;
+        this.Icon = null;
       }
       return isEnd;
     }
@@ -475,7 +475,7 @@ public class DRShieldSkillManager : MonoBehaviour
 
     public void SetIconPosition()
     {
-      if ((UnityEngine.Object) this.User == (UnityEngine.Object) null || this.User.IsDying)
+      if (this.User == null || this.User.IsDying)
         return;
       Vector3 pos = DRUtility.GetPositionToScreen(DRPhaseManager.Inst.Ref3DCamera, this.User.MyTransform.position) + DRShieldSkillManager.DREnemyShieldIconCtrl.AddY;
       this.SetIconPosition(pos);
@@ -493,7 +493,7 @@ public class DRShieldSkillManager : MonoBehaviour
     public bool CheckIsDead()
     {
       // A missing user or one with zero or less HP counts as dead and starts the fade.
-      if (!((UnityEngine.Object) this.User == (UnityEngine.Object) null) && this.User.InstanceData.Hp > 0)
+      if (!(this.User == null) && this.User.InstanceData.Hp > 0)
         return false;
       this.Destroy();
       return true;
