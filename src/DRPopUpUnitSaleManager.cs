@@ -125,18 +125,18 @@ public class DRPopUpUnitSaleManager : DRPopUpWindowBase
 			for ( int jj = 0; jj < SaleUnitDataObjList.Count; jj++ ) 
 			{
 				{
-					float tmp = 0;
+					float row = 0;
 					{
 						// The 1-based row of tile jj is ceil((jj + 1) / 5); the integer division
 						// happens before the value becomes a float. For example, jj = 6 gives 7 /
 						// 5 = 1, and the remainder raises it to row 2.
-						tmp = ( jj + 1 ) / 5;
+						row = ( jj + 1 ) / 5;
 						if ( ( jj + 1 ) % 5 != 0 ) 
 						{
-							tmp += 1;
+							row += 1;
 						}
 					}
-					float posHeight = resultHeight - SaleUnitHeightInterval * ( tmp - 1 );
+					float posHeight = resultHeight - SaleUnitHeightInterval * ( row - 1 );
 
 					// タイルの列位置を計算
 					float resultWidth = 0;
@@ -230,16 +230,16 @@ public class DRPopUpUnitSaleManager : DRPopUpWindowBase
 		IsCreateAlert = false;
 		
 		// ユニットデータを生成
-		Transform tmp;
+		Transform saleUnitTrans;
 		for ( int kk = 0; kk < DRTemporaryGameData.SaleUnitData.SaleUnitDataList.Count; kk++ ) 
 		{
 			// ユニットオブジェクトを生成
-			tmp = unitDataPool.Spawn( RefSaleUnitObj.transform );
-			tmp.localPosition = new Vector3( 0, 0, 0 );
-			tmp.gameObject.GetComponent<DRSaleUnitData>().SetUpUnitData( DRTemporaryGameData.SaleUnitData.SaleUnitDataList[kk] );
+			saleUnitTrans = unitDataPool.Spawn( RefSaleUnitObj.transform );
+			saleUnitTrans.localPosition = new Vector3( 0, 0, 0 );
+			saleUnitTrans.gameObject.GetComponent<DRSaleUnitData>().SetUpUnitData( DRTemporaryGameData.SaleUnitData.SaleUnitDataList[kk] );
 			
 			// 表示しているタイルデータに追加
-			SaleUnitDataObjList.Add( tmp.gameObject );
+			SaleUnitDataObjList.Add( saleUnitTrans.gameObject );
 			
 			// 計算処理
 			unitTotalPrice += DRTemporaryGameData.SaleUnitData.SaleUnitDataList[kk].Price;

@@ -1019,13 +1019,13 @@ public class DRReinforcedSyntheticMaterialManager : UnityEngine.MonoBehaviour {
 
 	void CheckSyntheticButtonEnable() {
 		// 合成素材が存在しない場合はfalse
-		bool flag = false;
+		bool hasNoMaterial = false;
 		// Grays out the synthesize button when no materials are selected.
 		if(DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticMaterialUnitDataList.Count <= 0) {
-			flag = true;
+			hasNoMaterial = true;
 		}
 
-		DRCommonUIUtility.ChangeButtonGrayOut(flag, !flag, RefSyntheticButtonObj);
+		DRCommonUIUtility.ChangeButtonGrayOut(hasNoMaterial, !hasNoMaterial, RefSyntheticButtonObj);
 	}
 
 	void UpdateMoneyLabelTween() {

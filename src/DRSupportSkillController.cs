@@ -150,8 +150,8 @@ public class DRSupportSkillController : IDisposable
 	public float GetComboGaugeDecrementRate()
 	{
 		float result = 1f;
-		List<DRDataSupportSkill> list = getClearAllConditionalList();
-		foreach (DRDataSupportSkill item in list)
+		List<DRDataSupportSkill> supportSkills = getClearAllConditionalList();
+		foreach (DRDataSupportSkill item in supportSkills)
 		{
 			var dataDefault = item as DRDataSupportSkillDefault;
 			if (dataDefault == null)
@@ -173,32 +173,32 @@ public class DRSupportSkillController : IDisposable
 	/// </summary>
 	public List<DRDataSupportSkill> getClearAllConditionalList()
 	{
-		List<DRDataSupportSkill> list = new List<DRDataSupportSkill>();
+		List<DRDataSupportSkill> clearedSkills = new List<DRDataSupportSkill>();
 		foreach (DRDataSupportSkill item in _supportSkillList)
 		{
 			if (item == null)
 			{
 				continue;
 			}
-			bool flag = true;
+			bool isCleared = true;
 			if (item.Leader)
 			{
-				flag = ConditionalParentLeader(item);
+				isCleared = ConditionalParentLeader(item);
 			}
-			if (flag)
+			if (isCleared)
 			{
-				flag = ((0 >= item.UniqueUnitList.Count) ? ConditionalParentElementAndClass(item) : ConditionalParentUnitID(item));
+				isCleared = ((0 >= item.UniqueUnitList.Count) ? ConditionalParentElementAndClass(item) : ConditionalParentUnitID(item));
 			}
-			if (flag)
+			if (isCleared)
 			{
-				flag = ConditionalComboCount(item);
+				isCleared = ConditionalComboCount(item);
 			}
-			if (flag)
+			if (isCleared)
 			{
-				list.Add(item);
+				clearedSkills.Add(item);
 			}
 		}
-		return list;
+		return clearedSkills;
 	}
 
 	/// <summary>

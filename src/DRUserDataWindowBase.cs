@@ -93,16 +93,16 @@ public class DRUserDataWindowBase : MonoBehaviour
 		UserData.WordLabel.text = SB.ToString();
 
 		//ユニット人数設定とデータを上書き
-		for (int num = 0; num < UnitDataList.Count; num++)
+		for (int i = 0; i < UnitDataList.Count; i++)
 		{
 			//通常値をリセット
-			UnitDataList[num].UnitInstanceData = null;
+			UnitDataList[i].UnitInstanceData = null;
 
 			// Slots beyond the supplied leaders stay null and are drawn as empty.
-			if (num < inLeaderUnitData.Count)
+			if (i < inLeaderUnitData.Count)
 			{
 				//上書き
-				UnitDataList[num].UnitInstanceData = inLeaderUnitData[num];
+				UnitDataList[i].UnitInstanceData = inLeaderUnitData[i];
 			}
 		}
 
