@@ -24,7 +24,7 @@ public class DRRankUpBonusUIManager : MonoBehaviour {
 		SlideFadeUIData.InitializeMoveUI();
 		
 		// A null lookup for Level+1 is the signal that the player is already at the highest level.
-		DRDataLevelUp levelUp		= DRDataManager.Instance.TableManager.GetLevelUp((int)DRDataManager.Instance.UserManager.Player.Level+1);
+		DRDataLevelUp levelUp		= DRDataManager.Instance.TableManager.GetLevelUp(DRDataManager.Instance.UserManager.Player.Level+1);
 		
 		if(levelUp != null)
 		{

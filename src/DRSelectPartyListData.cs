@@ -384,7 +384,7 @@ public class DRSelectPartyListData : MonoBehaviour
 			{
 				// Matching needs both the unit reference and the index, because an empty slot
 				// reference is null and several empty slots would otherwise all match.
-				if (PlayerUnitDataList[i] == selectUnit.GetPlayerData() && i == (int)SelectPartyUnitIndex)
+				if (PlayerUnitDataList[i] == selectUnit.GetPlayerData() && i == SelectPartyUnitIndex)
 				{
 					// A confirmation is only needed when the slot holds at least one helper; Find
 					// returns null when every entry is null, so an empty helper list swaps
@@ -396,7 +396,7 @@ public class DRSelectPartyListData : MonoBehaviour
 						break;
 					}
 				}
-				else if (PlayerUnitDataList[i] == beforeUnitData  && i == (int)LastSelectPartyUnitIndex)
+				else if (PlayerUnitDataList[i] == beforeUnitData  && i == LastSelectPartyUnitIndex)
 				{
 					isCloseWindow = DRTemporaryGameData.SelectPartyUnitData.SupportUnitDataList[PartyIndex][i].SupportUnitList.Find(unit => unit != null) != null ? true : false;
 					if (isCloseWindow == true)
