@@ -751,7 +751,6 @@ public class DRSelectUnitData : DRSelectableUnitIconBase
 
 	private void SetUpOptionData()
 	{
-		bool FLAG = true;
 		if (IsBaseUnit == false)
 		{
 			if (PlayerUnitData != null && OptionUnitData.FavoriteSprite.gameObject.activeSelf != PlayerUnitData.Favorite)
@@ -786,8 +785,8 @@ public class DRSelectUnitData : DRSelectableUnitIconBase
 		switch (DRUnitSelectUIUtility.SelectType)
 		{
 		case DRUnitSelectUIUtility.SelectTypeID.SoloParty:
-			IsNowSortieUnit = (PlayerUnitData != null) ? (PlayerUnitData.PartyList.Find(data => data.SortieStatus.HasValue == FLAG) != null) : false;
-			IsNowFocusPartySortie = (PlayerUnitData != null) ? (PlayerUnitData.PartyList.Find(data => (data.ID == DRTemporaryGameData.SelectPartyUnitData.FocusPartyData.ID) && (data.SortieStatus.HasValue == FLAG)) != null) : false;
+			IsNowSortieUnit = (PlayerUnitData != null) ? (PlayerUnitData.PartyList.Find(data => data.SortieStatus.HasValue == true) != null) : false;
+			IsNowFocusPartySortie = (PlayerUnitData != null) ? (PlayerUnitData.PartyList.Find(data => (data.ID == DRTemporaryGameData.SelectPartyUnitData.FocusPartyData.ID) && (data.SortieStatus.HasValue == true)) != null) : false;
 			SetUpPartyOptionData();
 			if (UnitData.QuestionIconObj.activeSelf == true)
 			{
@@ -805,8 +804,8 @@ public class DRSelectUnitData : DRSelectableUnitIconBase
 			break;
 			
 		case DRUnitSelectUIUtility.SelectTypeID.SupportUnit:
-			IsNowSortieUnit = (PlayerUnitData != null) ? (PlayerUnitData.PartyList.Find(data => data.SortieStatus.HasValue == FLAG) != null) : false;
-			IsNowFocusPartySortie = (PlayerUnitData != null) ? (PlayerUnitData.PartyList.Find(data => (data.ID == DRTemporaryGameData.SelectPartyUnitData.FocusPartyData.ID) && (data.SortieStatus.HasValue == FLAG)) != null) : false;
+			IsNowSortieUnit = (PlayerUnitData != null) ? (PlayerUnitData.PartyList.Find(data => data.SortieStatus.HasValue == true) != null) : false;
+			IsNowFocusPartySortie = (PlayerUnitData != null) ? (PlayerUnitData.PartyList.Find(data => (data.ID == DRTemporaryGameData.SelectPartyUnitData.FocusPartyData.ID) && (data.SortieStatus.HasValue == true)) != null) : false;
 			SetUpSupportUnitOptionData();
 			if (UnitData.QuestionIconObj.activeSelf == true)
 			{
@@ -824,7 +823,7 @@ public class DRSelectUnitData : DRSelectableUnitIconBase
 			break;
 			
 		case DRUnitSelectUIUtility.SelectTypeID.AttachEquipmentBase:
-			IsNowSortieUnit = (PlayerUnitData != null) ? (PlayerUnitData.PartyList.Find(data => data.SortieStatus.HasValue == FLAG) != null) : false;
+			IsNowSortieUnit = (PlayerUnitData != null) ? (PlayerUnitData.PartyList.Find(data => data.SortieStatus.HasValue == true) != null) : false;
 			if (UnitData.QuestionIconObj.activeSelf == true)
 			{
 				UnitData.QuestionIconObj.SetActive(false);
@@ -846,11 +845,11 @@ public class DRSelectUnitData : DRSelectableUnitIconBase
 			// Deployed units, units with zero or negative Cost, and support-type units cannot take
 			// equipment.
 			IsIgnoreButton = (IsNowSortieUnit == true || ((PlayerUnitData != null) && (PlayerUnitData.Cost <= 0) || (PlayerUnitData != null) && (PlayerUnitData.PlayerUnitBase.PartyUnitType == EPartyUnitType.Support)));
-			DRCommonUIUtility.SwitchTextureColor(UnitData.UnitIconTexture, (IsIgnoreButton == true || IsFilterActive != FLAG));
+			DRCommonUIUtility.SwitchTextureColor(UnitData.UnitIconTexture, (IsIgnoreButton == true || IsFilterActive != true));
 			break;
 			
 		case DRUnitSelectUIUtility.SelectTypeID.ReinforcedSyntheticBase:
-			IsNowSortieUnit = (PlayerUnitData != null) ? (PlayerUnitData.PartyList.Find(data => data.SortieStatus.HasValue == FLAG) != null) : false;
+			IsNowSortieUnit = (PlayerUnitData != null) ? (PlayerUnitData.PartyList.Find(data => data.SortieStatus.HasValue == true) != null) : false;
 			if (UnitData.QuestionIconObj.activeSelf == true)
 			{
 				UnitData.QuestionIconObj.SetActive(false);
@@ -871,11 +870,11 @@ public class DRSelectUnitData : DRSelectableUnitIconBase
 			SwitchUnitSetIcon(CheckUnitAddedParty());
 
 			IsIgnoreButton = (IsNowSortieUnit == true || ((PlayerUnitData != null) && (PlayerUnitData.Cost <= 0)));
-			DRCommonUIUtility.SwitchTextureColor(UnitData.UnitIconTexture, (IsIgnoreButton == true || IsFilterActive != FLAG));
+			DRCommonUIUtility.SwitchTextureColor(UnitData.UnitIconTexture, (IsIgnoreButton == true || IsFilterActive != true));
 			break;
 			
 		case DRUnitSelectUIUtility.SelectTypeID.ReinforcedSyntheticMaterial:
-			IsNowSortieUnit = (PlayerUnitData.PartyList.Find(data => data.SortieStatus.HasValue == FLAG) != null);
+			IsNowSortieUnit = (PlayerUnitData.PartyList.Find(data => data.SortieStatus.HasValue == true) != null);
 			if (UnitData.QuestionIconObj.activeSelf == true)
 			{
 				UnitData.QuestionIconObj.SetActive(false);
@@ -895,12 +894,12 @@ public class DRSelectUnitData : DRSelectableUnitIconBase
 			
 			// Party members, favourites and event-sacrifice units cannot be used as synthesis
 			// material.
-			IsIgnoreButton = (CheckUnitAddedParty() == true || (PlayerUnitData.Favorite == FLAG) || PlayerUnitData.Class == EClass.EventSacrifice);
-			DRCommonUIUtility.SwitchTextureColor(UnitData.UnitIconTexture, (IsIgnoreButton == true || IsFilterActive != FLAG));
+			IsIgnoreButton = (CheckUnitAddedParty() == true || (PlayerUnitData.Favorite == true) || PlayerUnitData.Class == EClass.EventSacrifice);
+			DRCommonUIUtility.SwitchTextureColor(UnitData.UnitIconTexture, (IsIgnoreButton == true || IsFilterActive != true));
 			break;
 			
 		case DRUnitSelectUIUtility.SelectTypeID.EvolutionBase:
-			IsNowSortieUnit = (PlayerUnitData != null) ? (PlayerUnitData.PartyList.Find(data => data.SortieStatus.HasValue == FLAG) != null) : false;
+			IsNowSortieUnit = (PlayerUnitData != null) ? (PlayerUnitData.PartyList.Find(data => data.SortieStatus.HasValue == true) != null) : false;
 			if (UnitData.QuestionIconObj.activeSelf == true)
 			{
 				UnitData.QuestionIconObj.SetActive(false);
@@ -933,11 +932,11 @@ public class DRSelectUnitData : DRSelectableUnitIconBase
 			{
 				IsIgnoreButton = IsNowSortieUnit;
 			}
-			DRCommonUIUtility.SwitchTextureColor(UnitData.UnitIconTexture, (IsIgnoreButton == true || IsFilterActive != FLAG));
+			DRCommonUIUtility.SwitchTextureColor(UnitData.UnitIconTexture, (IsIgnoreButton == true || IsFilterActive != true));
 			break;
 			
 		case DRUnitSelectUIUtility.SelectTypeID.EvolutionMaterial:
-			IsNowSortieUnit = (PlayerUnitData != null) ? (PlayerUnitData.PartyList.Find(data => data.SortieStatus.HasValue == FLAG) != null) : false;
+			IsNowSortieUnit = (PlayerUnitData != null) ? (PlayerUnitData.PartyList.Find(data => data.SortieStatus.HasValue == true) != null) : false;
 			if (UnitData.QuestionIconObj.activeSelf == true)
 			{
 				UnitData.QuestionIconObj.SetActive(false);
@@ -955,7 +954,7 @@ public class DRSelectUnitData : DRSelectableUnitIconBase
 				OptionUnitData.CostOverIconSprite.gameObject.SetActive(false);
 			}
 
-			IsIgnoreButton = (CheckUnitAddedParty() == true || ((PlayerUnitData != null) && (PlayerUnitData.Favorite == FLAG)));
+			IsIgnoreButton = (CheckUnitAddedParty() == true || ((PlayerUnitData != null) && (PlayerUnitData.Favorite == true)));
 			for (int i = 0; i < DRTemporaryGameData.EvolutionData.SelectEvolutionMaterialUnitList.Count; ++i)
 			{
 				if (DRTemporaryGameData.EvolutionData.SelectEvolutionMaterialUnitList[i] == null)
@@ -973,11 +972,11 @@ public class DRSelectUnitData : DRSelectableUnitIconBase
 					IsIgnoreButton = true;
 				}
 			}
-			DRCommonUIUtility.SwitchTextureColor(UnitData.UnitIconTexture, (IsIgnoreButton == true || IsFilterActive != FLAG));
+			DRCommonUIUtility.SwitchTextureColor(UnitData.UnitIconTexture, (IsIgnoreButton == true || IsFilterActive != true));
 			break;
 			
 		case DRUnitSelectUIUtility.SelectTypeID.Sale:
-			IsNowSortieUnit = (PlayerUnitData != null) ? (PlayerUnitData.PartyList.Find(data => data.SortieStatus.HasValue == FLAG) != null) : false;
+			IsNowSortieUnit = (PlayerUnitData != null) ? (PlayerUnitData.PartyList.Find(data => data.SortieStatus.HasValue == true) != null) : false;
 			if (UnitData.QuestionIconObj.activeSelf == true)
 			{
 				UnitData.QuestionIconObj.SetActive(false);
@@ -995,8 +994,8 @@ public class DRSelectUnitData : DRSelectableUnitIconBase
 				OptionUnitData.CostOverIconSprite.gameObject.SetActive(false);
 			}
 			
-			IsIgnoreButton = (CheckUnitAddedParty() == true || ((PlayerUnitData != null) && (PlayerUnitData.Favorite == FLAG)));
-			DRCommonUIUtility.SwitchTextureColor(UnitData.UnitIconTexture, (IsIgnoreButton == true || IsFilterActive != FLAG));
+			IsIgnoreButton = (CheckUnitAddedParty() == true || ((PlayerUnitData != null) && (PlayerUnitData.Favorite == true)));
+			DRCommonUIUtility.SwitchTextureColor(UnitData.UnitIconTexture, (IsIgnoreButton == true || IsFilterActive != true));
 			break;
 
 		case DRUnitSelectUIUtility.SelectTypeID.Posession:
@@ -1018,7 +1017,7 @@ public class DRSelectUnitData : DRSelectableUnitIconBase
 			}
 			
 			SwitchUnitSetIcon(false);
-			DRCommonUIUtility.SwitchTextureColor(UnitData.UnitIconTexture, (IsFilterActive != FLAG));
+			DRCommonUIUtility.SwitchTextureColor(UnitData.UnitIconTexture, (IsFilterActive != true));
 			break;
 
 		case DRUnitSelectUIUtility.SelectTypeID.PictorialBook:
@@ -1060,7 +1059,7 @@ public class DRSelectUnitData : DRSelectableUnitIconBase
 				{
 					UnitData.QuestionIconObj.SetActive(false);
 				}
-				DRCommonUIUtility.SwitchTextureColor(UnitData.UnitIconTexture, (IsFilterActive != FLAG));
+				DRCommonUIUtility.SwitchTextureColor(UnitData.UnitIconTexture, (IsFilterActive != true));
 			}
 			break;
 		}
@@ -1068,7 +1067,6 @@ public class DRSelectUnitData : DRSelectableUnitIconBase
 
 	private void SetUpPartyOptionData()
 	{
-		bool FLAG = true;
 		int sumCostNum = 0;
 		bool isFormationPartyUnit = false;
 		bool isFormationSupportUnit = false;
@@ -1160,11 +1158,11 @@ public class DRSelectUnitData : DRSelectableUnitIconBase
 		// A card is greyed and ignored when its unit is already in this party as a main or support
 		// unit, is deployed from the focused party, or does not fit the cost. Deployment in any
 		// other party only adds the set icon.
-		IsIgnoreButton = (isFormationPartyUnit == true || isFormationSupportUnit == true || IsNowFocusPartySortie == true || isOverCost == FLAG);
+		IsIgnoreButton = (isFormationPartyUnit == true || isFormationSupportUnit == true || IsNowFocusPartySortie == true || isOverCost == true);
 		// The set or gate icon is hidden on over-cost cards, because the cost-over icon takes that
 		// place.
-		SwitchUnitSetIcon((isFormationPartyUnit == true || isFormationSupportUnit == true || IsNowSortieUnit == true) && (isOverCost != FLAG));
-		DRCommonUIUtility.SwitchTextureColor(UnitData.UnitIconTexture, (IsIgnoreButton == true || IsFilterActive != FLAG));
+		SwitchUnitSetIcon((isFormationPartyUnit == true || isFormationSupportUnit == true || IsNowSortieUnit == true) && (isOverCost != true));
+		DRCommonUIUtility.SwitchTextureColor(UnitData.UnitIconTexture, (IsIgnoreButton == true || IsFilterActive != true));
 		
 		if (OptionUnitData.CostOverIconSprite.gameObject.activeSelf != isOverCost)
 		{
@@ -1176,7 +1174,6 @@ public class DRSelectUnitData : DRSelectableUnitIconBase
 
 	private void SetUpSupportUnitOptionData()
 	{
-		bool FLAG = true;
 		int sumCostNum = 0;
 		DRDataParty nowDisplayPartyData = DRTemporaryGameData.SelectPartyUnitData.FocusPartyData;
 		int partyIndex = nowDisplayPartyData.Order - 1;
@@ -1256,7 +1253,7 @@ public class DRSelectUnitData : DRSelectableUnitIconBase
 		}
 
 		SwitchUnitSetIcon(isFormationSupportUnit);
-		DRCommonUIUtility.SwitchTextureColor(UnitData.UnitIconTexture, (IsIgnoreButton == true || IsFilterActive != FLAG));
+		DRCommonUIUtility.SwitchTextureColor(UnitData.UnitIconTexture, (IsIgnoreButton == true || IsFilterActive != true));
 		OptionUnitData.CostOverIconSprite.gameObject.SetActive(isOverCost);
 		OptionUnitData.CostLabel.color = ((sumCostNum > DRDataManager.Instance.UserManager.Player.PartyCostMax) ? new Color(1.0f, 0.31f, 0.31f) : Color.white);
 	}
@@ -1280,7 +1277,6 @@ public class DRSelectUnitData : DRSelectableUnitIconBase
 
 	private bool CheckPossibleEvolution()
 	{
-		bool FLAG = true;
 		if(PlayerUnitData == null)
 		{
 			return false;
@@ -1336,7 +1332,7 @@ public class DRSelectUnitData : DRSelectableUnitIconBase
 		}
 		// Evolution is only marked possible when the materials are found and the unit is at or
 		// above its level cap.
-		return (IsCollectionMaterial == true && IsLevelLimit == FLAG);
+		return (IsCollectionMaterial == true && IsLevelLimit == true);
 	}
 	
 	//UpdateUnitDataTweenのUIのみ
