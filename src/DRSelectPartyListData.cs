@@ -166,9 +166,9 @@ public class DRSelectPartyListData : MonoBehaviour
 		// shorter list throws here.
 		for (int i = 0; i < RefPartyUnitDataList.Count; i++)
 		{
-			DRSelectPartyUnitData cst = RefPartyUnitDataList[i].GetComponent<DRSelectPartyUnitData>();
-			cst.SetUpUnitData(PlayerUnitDataList[i], slideFadeUIData, PartyIndex, i, IsNowSortie);
-			cst.SettingSortManager(SortButtonManager);
+			DRSelectPartyUnitData partyUnitData = RefPartyUnitDataList[i].GetComponent<DRSelectPartyUnitData>();
+			partyUnitData.SetUpUnitData(PlayerUnitDataList[i], slideFadeUIData, PartyIndex, i, IsNowSortie);
+			partyUnitData.SettingSortManager(SortButtonManager);
 		}
 
 		// 出撃データ初期設定
@@ -261,9 +261,9 @@ public class DRSelectPartyListData : MonoBehaviour
 					PlayerUnitDataList[i] = DRTemporaryGameData.SelectPartyUnitData.SelectedUnitInUnitList;
 
 					// 各パーティ編成ユニットの更新
-					DRSelectPartyUnitData cst = RefPartyUnitDataList[i].GetComponent<DRSelectPartyUnitData>();
-					cst.SetUpUnitData(PlayerUnitDataList[i], SlideFadeUIData, PartyIndex, i, IsNowSortie);
-					cst.SettingSortManager(SortButtonManager);
+					DRSelectPartyUnitData partyUnitData = RefPartyUnitDataList[i].GetComponent<DRSelectPartyUnitData>();
+					partyUnitData.SetUpUnitData(PlayerUnitDataList[i], SlideFadeUIData, PartyIndex, i, IsNowSortie);
+					partyUnitData.SettingSortManager(SortButtonManager);
 
 					// ユニットリストの更新
 					UnitSelectUIManager.RefreshListUnit();
@@ -300,9 +300,9 @@ public class DRSelectPartyListData : MonoBehaviour
 	{
 		for (int i = 0; i < RefPartyUnitDataList.Count; i++)
 		{
-			DRSelectPartyUnitData cst = RefPartyUnitDataList[i].GetComponent<DRSelectPartyUnitData>();
+			DRSelectPartyUnitData partyUnitData = RefPartyUnitDataList[i].GetComponent<DRSelectPartyUnitData>();
 			// ユニットのオプション情報更新
-			cst.RefreshPartyUnitOptionData();
+			partyUnitData.RefreshPartyUnitOptionData();
 		}
 	}
 
@@ -313,9 +313,9 @@ public class DRSelectPartyListData : MonoBehaviour
 	{
 		for (int i = 0; i < RefPartyUnitDataList.Count; i++)
 		{
-			DRSelectPartyUnitData cst = RefPartyUnitDataList[i].GetComponent<DRSelectPartyUnitData>();
+			DRSelectPartyUnitData partyUnitData = RefPartyUnitDataList[i].GetComponent<DRSelectPartyUnitData>();
 			// ユニットのオプション情報更新
-			cst.RefreshSubDataValue();
+			partyUnitData.RefreshSubDataValue();
 		}
 	}
 
@@ -540,9 +540,9 @@ public class DRSelectPartyListData : MonoBehaviour
 		// 編成関連の情報を各シーンとも同期させる
 		for (int i = 0; i < RefPartyUnitDataList.Count; i++)
 		{
-			DRSelectPartyUnitData cst = RefPartyUnitDataList[i].GetComponent<DRSelectPartyUnitData>();
-			cst.SetUpUnitData(PlayerUnitDataList[i], SlideFadeUIData, PartyIndex, i, IsNowSortie);
-			cst.SettingSortManager(SortButtonManager);
+			DRSelectPartyUnitData partyUnitData = RefPartyUnitDataList[i].GetComponent<DRSelectPartyUnitData>();
+			partyUnitData.SetUpUnitData(PlayerUnitDataList[i], SlideFadeUIData, PartyIndex, i, IsNowSortie);
+			partyUnitData.SettingSortManager(SortButtonManager);
 
 		}
 		// ユニットの選択解除

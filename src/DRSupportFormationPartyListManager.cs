@@ -337,9 +337,9 @@ public class DRSupportFormationPartyListManager : DRSelectPartyListManagerBase
 
         // The arrows step through RefPartyList order and wrap at both ends. Moves are ignored
         // while the list is being dragged, so the centring does not fight the drag.
-        var sceondIdx = RefPartyList.IndexOf(RefUICenterOfChild.centeredObject.GetComponent<DRSupportFormationPartyListData>());
+        var centeredIndex = RefPartyList.IndexOf(RefUICenterOfChild.centeredObject.GetComponent<DRSupportFormationPartyListData>());
 
-        var index = sceondIdx - 1;
+        var index = centeredIndex - 1;
         if (index < 0)
         {
             index = RefPartyList.Count - 1;
@@ -355,9 +355,9 @@ public class DRSupportFormationPartyListManager : DRSelectPartyListManagerBase
             return;
         }
 
-        var sceondIdx = RefPartyList.IndexOf(RefUICenterOfChild.centeredObject.GetComponent<DRSupportFormationPartyListData>());
+        var centeredIndex = RefPartyList.IndexOf(RefUICenterOfChild.centeredObject.GetComponent<DRSupportFormationPartyListData>());
 
-        var index = sceondIdx + 1;
+        var index = centeredIndex + 1;
         if (index >= RefPartyList.Count)
         {
             index = 0;

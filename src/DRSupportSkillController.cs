@@ -31,8 +31,8 @@ public class DRSupportSkillController : IDisposable
 			{
 				return 0f;
 			}
-			DRDataUnitManager uManger = DRDataManager.Instance.UnitManager;
-			DRDataParty party = uManger.PlayerMainParty;
+			DRDataUnitManager unitManager = DRDataManager.Instance.UnitManager;
+			DRDataParty party = unitManager.PlayerMainParty;
 			return party.CalculateSupportUnitCorrectionSum(_partyIdx);
 		}
 	}
@@ -40,8 +40,8 @@ public class DRSupportSkillController : IDisposable
 	public DRSupportSkillController(DRPlayerCtrl owner)
 	{
 		_owner = owner;
-		DRDataUnitManager uManger = DRDataManager.Instance.UnitManager;
-		DRDataParty party = uManger.PlayerMainParty;
+		DRDataUnitManager unitManager = DRDataManager.Instance.UnitManager;
+		DRDataParty party = unitManager.PlayerMainParty;
 		_supportSkillList = new List<DRDataSupportSkill>();
 		// -1 when the owner is not in the player's main party; the support list then stays empty
 		// and every bonus is 0.

@@ -221,9 +221,9 @@ public class DRSupportUnitDetailData : DRSelectableUnitIconBase
         popUpOriginalSettings.PriorityLevel = DRCommonPopUpUIBase.EPriorityLevel.System;
 
         // ポップアップでスキルの説明を表示する
-        DRSupportSkillCheckPopUp component = obj.GetComponent<DRSupportSkillCheckPopUp>();
-        component.Settings = popUpOriginalSettings;
-        component.Initialize(this.PlayerUnitData.SupportSkill.Description);
+        DRSupportSkillCheckPopUp skillCheckPopUp = obj.GetComponent<DRSupportSkillCheckPopUp>();
+        skillCheckPopUp.Settings = popUpOriginalSettings;
+        skillCheckPopUp.Initialize(this.PlayerUnitData.SupportSkill.Description);
 
         DRPopUpUtility.Add(popUpOriginalSettings);
     }
