@@ -592,14 +592,14 @@ public class DRQuestDataWindow : DRQuestDataWindowBase
 		}
 
 		// The element background for every slot comes from the first treasure only.
-		DRDataTreasure td = QuestData.TreasureList != null && QuestData.TreasureList.Count > 0
+		DRDataTreasure firstTreasure = QuestData.TreasureList != null && QuestData.TreasureList.Count > 0
 			? QuestData.TreasureList[0]
 			: null;
-		if (td != null)
+		if (firstTreasure != null)
 		{
 			foreach (UISprite s in treasure.Icon_BG)
 			{
-				s.spriteName = DRCommonUIUtility.GetTreasureElementSpriteName(td.Element);
+				s.spriteName = DRCommonUIUtility.GetTreasureElementSpriteName(firstTreasure.Element);
 			}
 		}
 

@@ -142,13 +142,13 @@ public class DRReinforceAttackManager : MonoBehaviour
     /// </summary>
     public void AmplifyTargetPlayerReinforceAttackRatio(int index, float amplificationRatio)
     {
-        float rete = DRPlayerManager.Inst.GetReinforceAttackRate(index);
+        float rate = DRPlayerManager.Inst.GetReinforceAttackRate(index);
         // A rate of 0 or below means no buff; -1 is set when a buff ends.
-        if(rete <= 0f)
+        if(rate <= 0f)
         {
             return;
         }
-        float addRate = 1f + ((rete - 1f) * amplificationRatio);
+        float addRate = 1f + ((rate - 1f) * amplificationRatio);
         // 端数処理
         addRate = CeilDecimalPlace(addRate, 2);
         DRPlayerManager.Inst.SetReinforceAttackRate(index, addRate);

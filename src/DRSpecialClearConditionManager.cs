@@ -67,20 +67,20 @@ public class DRSpecialClearConditionManager
 			return false;
 		}
 		DRPlayerManager PM = DRPlayerManager.Inst;
-		int mathCnt = 0;
+		int matchCount = 0;
 		for(int i = 0 ; i<PM.RefPlayerCtrls.Length ; i++)
 		{
 			for (int j = 0; j < elementList.Count; j++ )
 			{
 				if( PM.RefPlayerCtrls[i].UnitData.Element == elementList[j] )
 				{
-					mathCnt++;
+					matchCount++;
 					break;
 				}
 			}
 		}
 		// Met only when every party member's element is in the list.
-		return (mathCnt == PM.RefPlayerCtrls.Length);
+		return (matchCount == PM.RefPlayerCtrls.Length);
 	}
 
 	private bool IsElementLeader(List<EElement> elementList)
@@ -113,19 +113,19 @@ public class DRSpecialClearConditionManager
 			return false;
 		}
 		DRPlayerManager PM = DRPlayerManager.Inst;
-		int mathCnt = 0;
+		int matchCount = 0;
 		for(int i = 0 ; i<PM.RefPlayerCtrls.Length ; i++)
 		{
 			for (int j = 0; j < classList.Count; j++ )
 			{
 				if( PM.RefPlayerCtrls[i].UnitData.Class == classList[j] )
 				{
-					mathCnt++;
+					matchCount++;
 					break;
 				}
 			}
 		}
-		return (mathCnt == PM.RefPlayerCtrls.Length);
+		return (matchCount == PM.RefPlayerCtrls.Length);
 	}
 
 	private bool IsClassLeader(List<EClass> classList)

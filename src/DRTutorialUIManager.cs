@@ -728,10 +728,10 @@ public class DRTutorialUIManager : MonoBehaviour
         }
 
         // コンポーネント削除
-        PreRuntimePoolItem prp = Obj.GetComponent<PreRuntimePoolItem>();
-        if ( prp ) {
+        PreRuntimePoolItem poolItem = Obj.GetComponent<PreRuntimePoolItem>();
+        if ( poolItem ) {
             // The pool item component is removed so the copy is not treated as a pooled object.
-            Destroy(prp);
+            Destroy(poolItem);
         }
 
         // ドラッグスクロールしてしまうと　オブジェクトの座標が戻ってしまうのでここでは不許可

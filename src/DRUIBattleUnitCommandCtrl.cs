@@ -279,10 +279,10 @@ public class DRUIBattleUnitCommandCtrl : MonoBehaviour
             Vector3 playerPos = owner._targetPlayerUnit.PlayerObjTrans.position;
             // The unit's world position is converted to UI space, and X is clamped to MinX..MaxX
             // so the buttons stay inside the allowed range.
-            Vector3 wldToScrPl = DRUtility.GetPositionToScreen(DRPhaseManager.Inst.Ref3DCamera, playerPos);
+            Vector3 playerScreenPos = DRUtility.GetPositionToScreen(DRPhaseManager.Inst.Ref3DCamera, playerPos);
             Vector3 lTransPos = owner.gameObject.transform.localPosition;
 
-            float plPosX = Mathf.Clamp(wldToScrPl.x, owner.MinX, owner.MaxX);
+            float plPosX = Mathf.Clamp(playerScreenPos.x, owner.MinX, owner.MaxX);
             owner.RefButtonSkill.transform.localPosition = new Vector3(plPosX, owner.SKILL_POSITION_Y, lTransPos.z);
 
             // Center follows the unit horizontally; any value other than Center or Left falls to

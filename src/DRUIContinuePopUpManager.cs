@@ -53,8 +53,8 @@ public class DRUIContinuePopUpManager : MonoBehaviour
 		// タイトルを消す
 		if (Title != null)
 		{
-			TweenPosition tp = Title.GetComponent<TweenPosition>();
-			tp.Play(false);
+			TweenPosition titleTween = Title.GetComponent<TweenPosition>();
+			titleTween.Play(false);
 		}
 	}
 

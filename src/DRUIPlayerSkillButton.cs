@@ -95,9 +95,9 @@ public class DRUIPlayerSkillButton : MonoBehaviour
                 {
                     case DRData.EPlayerSkillType.Damage:
                         {
-                            DRData.DRDataActiveSkillActionPlayerDamage aa = _activeSkillAction as DRData.DRDataActiveSkillActionPlayerDamage;
+                            DRData.DRDataActiveSkillActionPlayerDamage damageAction = _activeSkillAction as DRData.DRDataActiveSkillActionPlayerDamage;
                             // A summon shows the summon icon unless its image is disabled.
-                            RefSkillSprite.spriteName = (aa.IsSummon && aa.DisableSummonImage == false) ? SkillSpriteNameSummon : SkillSpriteNameDamage;
+                            RefSkillSprite.spriteName = (damageAction.IsSummon && damageAction.DisableSummonImage == false) ? SkillSpriteNameSummon : SkillSpriteNameDamage;
                         }
                         break;
 

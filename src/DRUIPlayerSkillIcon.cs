@@ -46,8 +46,8 @@ public class DRUIPlayerSkillIcon : MonoBehaviour
                 {
                     case DRData.EPlayerSkillType.Damage:
                         {
-                            DRData.DRDataActiveSkillActionPlayerDamage aa = _activeSkillAction as DRData.DRDataActiveSkillActionPlayerDamage;
-                            SkillSprite.spriteName = aa.IsSummon ? SkillSpriteNameSummon : SkillSpriteNameDamage;
+                            DRData.DRDataActiveSkillActionPlayerDamage damageAction = _activeSkillAction as DRData.DRDataActiveSkillActionPlayerDamage;
+                            SkillSprite.spriteName = damageAction.IsSummon ? SkillSpriteNameSummon : SkillSpriteNameDamage;
                         }
                         break;
 

@@ -42,14 +42,14 @@ public abstract class DRUIPopUpContinueBase : DRPopUpWindowBase
 		// 生成先
 		GameObject popUpObject = DRUtility.Instantiate(prefab, null);
 
-		DRUIPopUpContinueBase umbc = popUpObject.GetComponent<DRUIPopUpContinueBase>();
+		DRUIPopUpContinueBase continuePopUp = popUpObject.GetComponent<DRUIPopUpContinueBase>();
 
 		// 失敗した場合
-		if (umbc == null)
+		if (continuePopUp == null)
 			return null;
 
-		var settings = umbc.GetOriginalPopUpSettings(popUpObject);
-		umbc.Init(ctrl, settings);
+		var settings = continuePopUp.GetOriginalPopUpSettings(popUpObject);
+		continuePopUp.Init(ctrl, settings);
 		// The manager's close callback is set last, so that it replaces any callback the default
 		// settings contained.
 		settings.OnCloseDelegate = ctrl.OnCloseDelegate;
