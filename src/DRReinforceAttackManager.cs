@@ -95,7 +95,7 @@ public class DRReinforceAttackManager : MonoBehaviour
     /// </summary>
     public void UpdatePlayerReinforceAttackTime()
     {
-        float diffTime = DRTime.deltaTime[0];
+        float diffTime = DRTime.deltaTime[(int)DRTime.Group.PlayerUnit];
         for (int i = 0; i < PlayerReinforceAttackIcon.Length; ++i)
         {
             if (PlayerReinforceAttackIcon[i] == null)

@@ -129,7 +129,7 @@ public class DRShieldSkillManager : MonoBehaviour
     if (this.EnemyShieldIconList.Count == 0)
       return;
     // Enemies use time channel 1 and the player channel 0, so each side can run at its own speed.
-    float deltaTime = DRTime.deltaTime[1];
+    float deltaTime = DRTime.deltaTime[(int)DRTime.Group.EnemyUnit];
     for (int index = 0; index < this.EnemyShieldIconList.Count; ++index)
     {
       if (this.EnemyShieldIconList[index].SubTime(deltaTime))
@@ -142,7 +142,7 @@ public class DRShieldSkillManager : MonoBehaviour
 
   public void UpdatePlayerShieldTime()
   {
-    float deltaTime = DRTime.deltaTime[0];
+    float deltaTime = DRTime.deltaTime[(int)DRTime.Group.PlayerUnit];
     for (int index = 0; index < this.PlayerShieldIcon.Length; ++index)
     {
       if (this.PlayerShieldIcon[index] != null && this.PlayerShieldIcon[index].SubTime(deltaTime))
