@@ -316,12 +316,12 @@ public class DRUnitSelectUIManager : MonoBehaviour {
         if (this.InstanceUnitDataList.Count <= unitIndex) {
             return null;
         }
-        DRUnitIconGroupData dRUnitIconGroupData = this.UnitGroupDataList.Find((DRUnitIconGroupData data) => {
+        DRUnitIconGroupData groupData = this.UnitGroupDataList.Find((DRUnitIconGroupData data) => {
             return data.GetGroupIndex() == groupIndex;
         });
         GameObject result = null;
-        if (dRUnitIconGroupData != null) {
-            result = dRUnitIconGroupData.RefUnitIconList[unitIndex].gameObject;
+        if (groupData != null) {
+            result = groupData.RefUnitIconList[unitIndex].gameObject;
         }
         return result;
     }
@@ -339,8 +339,8 @@ public class DRUnitSelectUIManager : MonoBehaviour {
     /// The first material stored for an ID wins; later calls for that ID are ignored.
     /// </summary>
     public void CacheLoadedUnitIconMaterial(long unitID, Material material) {
-        Material material2 = null;
-        if (!this.CacheUnitIconTexture.TryGetValue(unitID, out material2)) {
+        Material cachedMaterial = null;
+        if (!this.CacheUnitIconTexture.TryGetValue(unitID, out cachedMaterial)) {
             this.CacheUnitIconTexture.Add(unitID, material);
         }
     }
@@ -719,10 +719,10 @@ public class DRUnitSelectUIManager : MonoBehaviour {
     /// </summary>
     private void SettingNowScrollData(DRUnitSelectUIManager.UseScrollListType type) {
         this.NowUnitListData = new DRUnitSelectUIManager.UnitListData();
-        bool active = false;
-        bool active2 = false;
-        bool active3 = false;
-        bool active4 = false;
+        bool isNormalActive = false;
+        bool isPartyActive = false;
+        bool isSelectActive = false;
+        bool isEquipmentActive = false;
         // Eight pooled rows are made on first build, replacing the field's starting value of 10.
         this.StartCreateUnitGroupDataNum = 8;
         // Cancelled before scheduling again so a second call does not run two repeating refreshes
@@ -734,34 +734,34 @@ public class DRUnitSelectUIManager : MonoBehaviour {
             case DRUnitSelectUIManager.UseScrollListType.Normal: {
                     this.NowUnitListData.ListObj = this.RefNormalUnitListObj;
                     this.NowUnitListData.ScrollListData = this.RefNormalUnitListData;
-                    active = true;
+                    isNormalActive = true;
                     break;
                 }
             case DRUnitSelectUIManager.UseScrollListType.Party: {
                     this.NowUnitListData.ListObj = this.RefPartyUnitListObj;
                     this.NowUnitListData.ScrollListData = this.RefPartyUnitListData;
-                    active2 = true;
+                    isPartyActive = true;
                     break;
                 }
             case DRUnitSelectUIManager.UseScrollListType.Select: {
                     this.NowUnitListData.ListObj = this.RefSelectUnitListObj;
                     this.NowUnitListData.ScrollListData = this.RefSelectUnitListData;
-                    active3 = true;
+                    isSelectActive = true;
                     break;
                 }
             case DRUnitSelectUIManager.UseScrollListType.Equipment: {
                     this.NowUnitListData.ListObj = this.RefEquipmentUnitListObj;
                     this.NowUnitListData.ScrollListData = this.RefEquipmentUnitListData;
-                    active4 = true;
+                    isEquipmentActive = true;
                     break;
                 }
         }
         // Re-wraps the list every 0.1 seconds while this scroll list is the current one.
         base.InvokeRepeating("RefreshWrapContent", 0.1f, 0.1f);
-        this.RefNormalUnitListObj.SetActive(active);
-        this.RefPartyUnitListObj.SetActive(active2);
-        this.RefSelectUnitListObj.SetActive(active3);
-        this.RefEquipmentUnitListObj.SetActive(active4);
+        this.RefNormalUnitListObj.SetActive(isNormalActive);
+        this.RefPartyUnitListObj.SetActive(isPartyActive);
+        this.RefSelectUnitListObj.SetActive(isSelectActive);
+        this.RefEquipmentUnitListObj.SetActive(isEquipmentActive);
     }
 
     private void RefreshWrapContent() {
