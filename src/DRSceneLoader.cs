@@ -86,8 +86,8 @@ public class DRSceneLoader : MonoBehaviour
         }
         // Relies on the loaded scene having a root object named sceneName plus "Root".
         // GameObject.Find returns null if that object is missing.
-        var cashScene = GameObject.Find(sceneName + "Root");
-        DRSceneCachesCtrl.Inst.Cache(sceneName, cashScene);
+        var sceneRootObj = GameObject.Find(sceneName + "Root");
+        DRSceneCachesCtrl.Inst.Cache(sceneName, sceneRootObj);
 
         Destroy(this);
     }

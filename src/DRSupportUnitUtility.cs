@@ -28,10 +28,10 @@ public class DRSupportUnitUtility
 
 		for( int i = 0; i < NowPartyData.UnitList.Count; ++i )
 		{
-			CacheAvailableData cashData = new CacheAvailableData();
-			cashData.AvailableUnitDataList = new List<AvailableUnitData>( PickUpAvailableUnit( NowPartyData.UnitList[i] ) );
+			CacheAvailableData cacheData = new CacheAvailableData();
+			cacheData.AvailableUnitDataList = new List<AvailableUnitData>( PickUpAvailableUnit( NowPartyData.UnitList[i] ) );
 
-			CachePartyAvailableDataList.Add( cashData );
+			CachePartyAvailableDataList.Add( cacheData );
 		}
 	}
 
