@@ -227,10 +227,6 @@ public class DRQuestHelperUserDataWindow : DRUserDataWindowBase
 	/// <param name="nowIndex">現在の編成スロット番号.</param>
 	public void SetUpHelperData( DRQuestHelperSelectListManager manager, DRAssistUser assistUser, int nowIndex )
 	{
-		// Gives a name to the true value compared against below; a filter flag that is not equal
-		// to it dims the icon.
-		const bool Success = true;
-
 		//データ設定
 		SelectPlayerData = assistUser.Player;
 		// A press saved for the previous helper is dropped, so a long press cannot open the
@@ -275,11 +271,11 @@ public class DRQuestHelperUserDataWindow : DRUserDataWindowBase
 			if ( i >= this.UnitDataList.Count ) { continue; }
 
 			//リストになかった場合は暗く表示する
-			DRCommonUIUtility.SwitchTextureColor( UnitDataList[i].UnitIcon, ( FilterFlag != Success ) );
+			DRCommonUIUtility.SwitchTextureColor( UnitDataList[i].UnitIcon, ( FilterFlag != true ) );
 		}
 
 		//リーダーユニットの上にGUIを表示させるかどうか
-		RefLeaderUnitCautionObj.SetActive( IsFriend != Success );
+		RefLeaderUnitCautionObj.SetActive( IsFriend != true );
 
 		//フレンド、冒険者ラインを切り替える
 		RefFriendPointSprite.spriteName = ( IsFriend ) ? "Quest_Txt_Point_Friend" : "Quest_Txt_Point_Adventurer";

@@ -102,10 +102,6 @@ public class DRSupportUnitData : DRSelectableUnitIconBase
         int unlockRank,
         bool isUnlock)
     {
-        // BASE_PARTY_UNIT is just true; each comparison with it is the same as testing isEmptyUnit
-        // directly.
-        const bool BASE_PARTY_UNIT = true;
-
         this.PlayerUnitData = unitData;
         this.SlideFadeUIData = slideFadeUIData;
         this.SupportFormationPartyListManager = manager;
@@ -138,15 +134,15 @@ public class DRSupportUnitData : DRSelectableUnitIconBase
         // Emptiness is checked after the labels are set, and the result then hides the level and
         // skill labels of an empty slot.
         bool isEmptyUnit = CheckEmptyUnitData();
-        this.UnitData.UnitDataLabel.gameObject.SetActive(!(isEmptyUnit == BASE_PARTY_UNIT));
-        this.UnitData.UnitSkillLevelLabel.gameObject.SetActive(!(isEmptyUnit == BASE_PARTY_UNIT));
+        this.UnitData.UnitDataLabel.gameObject.SetActive(!(isEmptyUnit == true));
+        this.UnitData.UnitSkillLevelLabel.gameObject.SetActive(!(isEmptyUnit == true));
         if (this.UnitData.NoCardDataObj != null)
         {
             this.UnitData.NoCardDataObj.SetActive(isEmptyUnit);
         }
-        this.UnitData.UnitIconTexture.gameObject.SetActive(!(isEmptyUnit == BASE_PARTY_UNIT));
+        this.UnitData.UnitIconTexture.gameObject.SetActive(!(isEmptyUnit == true));
 
-        this.RefBackgroundIconSprite.gameObject.SetActive((isEmptyUnit == BASE_PARTY_UNIT));
+        this.RefBackgroundIconSprite.gameObject.SetActive((isEmptyUnit == true));
         // For an empty slot, the add mark and the unlock rank label are never shown together: one
         // or the other is visible depending on IsUnlock.
         if (isEmptyUnit == true)
