@@ -143,34 +143,34 @@ public class DRUIGaugeTrail : MonoBehaviour
 			float diffChase = RefUISliderTarget.value - RefUISliderMine.value;
 			// Rate is in slider units per second. For example, 50 × 0.016 s = 0.8, which is more
 			// than the full 0 to 1 range, so arrival usually happens within a frame.
-			float have = Mathf.Sign(diffChase) * Rate * Time.deltaTime;
+			float stepChase = Mathf.Sign(diffChase) * Rate * Time.deltaTime;
 			// 変化量のほうが目標位置までの距離よりも大きくなってしまったら
 			// 到着させて待機ステートへ。
-			if( ((diffChase > 0) ? diffChase : -diffChase) <= ((have > 0) ? have : -have)  )
+			if( ((diffChase > 0) ? diffChase : -diffChase) <= ((stepChase > 0) ? stepChase : -stepChase)  )
 			{
 				RefUISliderMine.value = RefUISliderTarget.value;
 				_state = EState.Idle;
 			}
 			else
 			{
-				RefUISliderMine.value += have;
+				RefUISliderMine.value += stepChase;
 			}
 			break;
 		case EState.ChaseRecover:
 			// 移動中
 			// 変化量を計算して……
 			float diffChaseRecover = RefUISliderMine.value - RefUISliderTarget.value;
-			float haveRecover = Mathf.Sign(diffChaseRecover) * Rate * Time.deltaTime;
+			float stepChaseRecover = Mathf.Sign(diffChaseRecover) * Rate * Time.deltaTime;
 			// 変化量のほうが目標位置までの距離よりも大きくなってしまったら
 			// 到着させて待機ステートへ。
-			if( ((diffChaseRecover > 0) ? diffChaseRecover : -diffChaseRecover) <= ((haveRecover > 0) ? haveRecover : -haveRecover)  )
+			if( ((diffChaseRecover > 0) ? diffChaseRecover : -diffChaseRecover) <= ((stepChaseRecover > 0) ? stepChaseRecover : -stepChaseRecover)  )
 			{
 				RefUISliderTarget.value = RefUISliderMine.value;
 				_state = EState.Idle;
 			}
 			else
 			{
-				RefUISliderTarget.value += haveRecover;
+				RefUISliderTarget.value += stepChaseRecover;
 			}
 			break;
 		}

@@ -54,10 +54,10 @@ public class DRUnitDetailLevelDataUI : MonoBehaviour
 			RefNextLevelExpLabel.SetDimensions(20, 20);
 
             float _currentLevelExp = _playerUnitData.ExpsTable.ValueDict.DRGetValue(_playerUnitData.Level);
-            float _nextLevelExp2 = _playerUnitData.ExpsTable.ValueDict.DRGetValue(_playerUnitData.Level + 1);
+            float _nextLevelTableExp = _playerUnitData.ExpsTable.ValueDict.DRGetValue(_playerUnitData.Level + 1);
 			// Progress inside the current level; with table values 1000 and 1500 and 1200
 			// experience the bar is at 0.4.
-			float _nextLevelExpValue = Mathf.InverseLerp((float)_currentLevelExp,(float)_nextLevelExp2, _playerUnitData.Experience);
+			float _nextLevelExpValue = Mathf.InverseLerp(_currentLevelExp,_nextLevelTableExp, _playerUnitData.Experience);
 
 			RefExpSlider.value = _nextLevelExpValue;
 		}
