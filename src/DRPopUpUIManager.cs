@@ -49,11 +49,9 @@ public class DRPopUpUIManager : MonoBehaviour
 			this.PopUpStackList[i].PrefabPopUpAttachmentBox = this.PrefabPopupAttachmentBox;
 		}
 
-		// This assumes Game, System and Communication map to 0, 1 and 2; reordering the enum sends
-		// popups to the wrong root.
-		this.PopUpStackList[0].RefPopupLayerRoot = this.RefPopupRootGame.gameObject;
-		this.PopUpStackList[1].RefPopupLayerRoot = this.RefPopupRootSystem.gameObject;
-		this.PopUpStackList[2].RefPopupLayerRoot = this.RefPopupRootCommunication.gameObject;
+		this.PopUpStackList[(int)DRCommonPopUpUIBase.EPriorityLevel.Game].RefPopupLayerRoot = this.RefPopupRootGame.gameObject;
+		this.PopUpStackList[(int)DRCommonPopUpUIBase.EPriorityLevel.System].RefPopupLayerRoot = this.RefPopupRootSystem.gameObject;
+		this.PopUpStackList[(int)DRCommonPopUpUIBase.EPriorityLevel.Communication].RefPopupLayerRoot = this.RefPopupRootCommunication.gameObject;
 	}
 
 	private void Start()
