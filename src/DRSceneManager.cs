@@ -123,8 +123,7 @@ public class DRSceneManager : MonoBehaviour
             SysGame.Sound.LoadSound("Common");
 			
 			//DB
-			DRDatabaseManager instance = DRDatabaseManager.Instance;
-			instance.Start();
+			DRDatabaseManager.Instance.Start();
 			
             //環境
             if(SysGame.CommunicationEnabled == false)

@@ -191,7 +191,7 @@ public class DRSelectEvolutionNeedMaterialUnitData : DRSelectableUnitIconBase
 
         // Press and click messages are reassigned on the existing UIButtonMessage components of
         // the select button.
-        ButtonMessageList.AddRange(UnitData.UnitSelectButtonObj.GetComponents<UIButtonMessage>() as UIButtonMessage[]);
+        ButtonMessageList.AddRange(UnitData.UnitSelectButtonObj.GetComponents<UIButtonMessage>());
         // 通常クラスのユニットじゃない時はボタン長押しを禁止する
         if (IsNormalClassUnit)
         {
@@ -213,7 +213,7 @@ public class DRSelectEvolutionNeedMaterialUnitData : DRSelectableUnitIconBase
         ButtonMessageList.Clear();
 
         // ユニットアイコンボタンの追加
-        ButtonMessageList.AddRange(UnitData.UnitSelectButtonObj.GetComponents<UIButtonMessage>() as UIButtonMessage[]);
+        ButtonMessageList.AddRange(UnitData.UnitSelectButtonObj.GetComponents<UIButtonMessage>());
         SettingButtonMessage(string.Empty, UIButtonMessage.Trigger.OnPress);
         SettingButtonMessage(string.Empty, UIButtonMessage.Trigger.OnClick);
 

@@ -55,7 +55,7 @@ public class DRSelectSyntheticMaterialUnitData : DRSelectableUnitIconBase
         // ボタンデータ
         UnitIconButtonDataList.Clear();
         ButtonMessageList.Clear();
-        ButtonMessageList.AddRange(UnitData.UnitSelectButtonObj.GetComponents<UIButtonMessage>() as UIButtonMessage[]);
+        ButtonMessageList.AddRange(UnitData.UnitSelectButtonObj.GetComponents<UIButtonMessage>());
 
         // ユニット情報
         SettingLevelLabel();
@@ -98,7 +98,7 @@ public class DRSelectSyntheticMaterialUnitData : DRSelectableUnitIconBase
         UnitData.UnitDataLabel.text = string.Empty;
         UnitIconButtonDataList.Clear();
         ButtonMessageList.Clear();
-        ButtonMessageList.AddRange(UnitData.UnitSelectButtonObj.GetComponents<UIButtonMessage>() as UIButtonMessage[]);
+        ButtonMessageList.AddRange(UnitData.UnitSelectButtonObj.GetComponents<UIButtonMessage>());
 
         // The label and icon setters run with PlayerUnitData already null, so the slot shows its
         // empty state.

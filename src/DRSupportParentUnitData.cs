@@ -134,12 +134,10 @@ public class DRSupportParentUnitData : DRSelectableUnitIconBase
 
     private void InitializeDetailData()
     {
-        const bool UNSET_PARTY_UNIT = true;
-
         bool isEmptyUnit = CheckEmptyUnitData();
         // Clicks on an empty icon are ignored, so the detail screen never opens with a null unit.
         this.IsIgnoreButton = isEmptyUnit;
-        this.UnitData.UnitIconTexture.gameObject.SetActive(!(isEmptyUnit == UNSET_PARTY_UNIT));
+        this.UnitData.UnitIconTexture.gameObject.SetActive(!(isEmptyUnit == true));
 
         // アセットバンドルを設定する
         if (isEmptyUnit == false)
