@@ -193,14 +193,14 @@ public class DRRankUpBonusItemData : MonoBehaviour
 			return;
 		}
 
-		TweenAlpha script = this.ItemIconTextureObj.GetComponent<TweenAlpha>();
-		script.eventReceiver = this.gameObject;
+		TweenAlpha tweenAlpha = this.ItemIconTextureObj.GetComponent<TweenAlpha>();
+		tweenAlpha.eventReceiver = this.gameObject;
 		// TweenAlpha calls this method by name when it finishes; renaming FinishItemIconView
 		// breaks SwitchViewFinish being reset.
-		script.callWhenFinished = callWhenFinished;
+		tweenAlpha.callWhenFinished = callWhenFinished;
 		// Resetting before Play(true) makes each cycle start from the tween's first value.
-		script.ResetToBeginning();
-		script.enabled = true;
-		script.Play(true);
+		tweenAlpha.ResetToBeginning();
+		tweenAlpha.enabled = true;
+		tweenAlpha.Play(true);
 	}
 }

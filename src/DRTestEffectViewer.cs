@@ -139,12 +139,12 @@ public class DRTestEffectViewer : MonoBehaviour
 		if (string.IsNullOrEmpty(path))
 			return;
 
-		GameObject obj = Resources.Load(path) as GameObject;
-		if (obj == null)
+		GameObject effectPrefab = Resources.Load(path) as GameObject;
+		if (effectPrefab == null)
 			return;
 
 		DefaultScaleEffect = new EffectData();
-		DefaultScaleEffect.EffectObject = DRUtility.Instantiate(obj, RefDefaultScaleEffectTransform);
+		DefaultScaleEffect.EffectObject = DRUtility.Instantiate(effectPrefab, RefDefaultScaleEffectTransform);
 		DefaultScaleEffect.ParticleSystemArray = DefaultScaleEffect.EffectObject.GetComponentsInChildren<ParticleSystem>();
 		DefaultScaleEffect.DefaultScaleList.Clear();
 		for (int i = 0; i < DefaultScaleEffect.ParticleSystemArray.Length; i++)
@@ -155,7 +155,7 @@ public class DRTestEffectViewer : MonoBehaviour
 		}
 
 		ChangeScaleEffect = new EffectData();
-		ChangeScaleEffect.EffectObject = DRUtility.Instantiate(obj, RefChangeScaleEffectTransform);
+		ChangeScaleEffect.EffectObject = DRUtility.Instantiate(effectPrefab, RefChangeScaleEffectTransform);
 		ChangeScaleEffect.ParticleSystemArray = ChangeScaleEffect.EffectObject.GetComponentsInChildren<ParticleSystem>();
 		ChangeScaleEffect.DefaultScaleList.Clear();
 		for (int i = 0; i < ChangeScaleEffect.ParticleSystemArray.Length; i++)

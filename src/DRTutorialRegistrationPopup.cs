@@ -34,8 +34,8 @@ public class DRTutorialRegistrationPopup : DRPopUpWindowBase
 	{
 		DRPopUpUtility.Close(Settings);
 		// White restores the tutorial window colour that was dimmed when this popup opened.
-		Color DarkColor = new Color(1.0f,1.0f,1.0f);
-		DRTutorialUtility.SetTutorialWindowColor(DarkColor);
+		Color NormalColor = new Color(1.0f,1.0f,1.0f);
+		DRTutorialUtility.SetTutorialWindowColor(NormalColor);
 	}
 
 	/// <summary>

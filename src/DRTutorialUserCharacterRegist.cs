@@ -142,8 +142,8 @@ public class DRTutorialUserCharacterRegist : MonoBehaviour
 
 	public void OnClosePopup()
 	{
-		Color DarkColor = new Color(1.0f,1.0f,1.0f);
-		DRTutorialUtility.SetTutorialWindowColor(DarkColor);
+		Color NormalColor = new Color(1.0f,1.0f,1.0f);
+		DRTutorialUtility.SetTutorialWindowColor(NormalColor);
 	}
 	#endregion
 	//--------------------------------------------
