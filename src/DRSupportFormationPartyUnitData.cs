@@ -113,15 +113,13 @@ public class DRSupportFormationPartyUnitData : DRSelectableUnitIconBase
         DRSupportFormationPartyListManager manager,
         int partyUnitIndex)
     {
-        const bool UNSET_PARTY_UNIT = true;
-
         this.PlayerUnitData = unitData;
         this.SlideFadeUIData = slideFadeUIData;
         this.SupportFormationPartyListManager = manager;
         this.PartyUnitIndex = partyUnitIndex;
 
         bool isEmptyUnit = CheckEmptyUnitData();
-        this.UnitData.UnitIconTexture.gameObject.SetActive(!(isEmptyUnit == UNSET_PARTY_UNIT));
+        this.UnitData.UnitIconTexture.gameObject.SetActive(!(isEmptyUnit == true));
         this.UnitData.NoCardDataObj.SetActive(isEmptyUnit);
 
         this.UnitIconButtonDataList.Clear();

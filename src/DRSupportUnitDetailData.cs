@@ -124,8 +124,6 @@ public class DRSupportUnitDetailData : DRSelectableUnitIconBase
         bool isUnlock,
         bool isUnsetPartyUnit)
     {
-        const bool UNSET_PARTY_UNIT = true;
-
         this.PlayerUnitData = unitData;
         this.SlideFadeUIData = slideFadeUIData;
         this.SupportFormationPartyListManager = manager;
@@ -144,7 +142,7 @@ public class DRSupportUnitDetailData : DRSelectableUnitIconBase
         SettingLevelLabel();
         SettingSkillLevelLabel();
 
-        bool isUnsetUnitInfo = (isUnsetPartyUnit == UNSET_PARTY_UNIT);
+        bool isUnsetUnitInfo = (isUnsetPartyUnit == true);
         
         bool isEmptyUnit = (this.PlayerUnitData == null);
 
@@ -241,20 +239,18 @@ public class DRSupportUnitDetailData : DRSelectableUnitIconBase
 
     private void InitializeDetailData()
     {
-        const bool UNSET_PARTY_UNIT = true;
-
         bool isEmptyUnit = CheckEmptyUnitData();
         // Clicks on an empty slot are ignored, so the detail scene is never opened with a null
         // unit.
         this.IsIgnoreButton = isEmptyUnit;
-        this.UnitData.UnitIconTexture.gameObject.SetActive(!(isEmptyUnit == UNSET_PARTY_UNIT));
+        this.UnitData.UnitIconTexture.gameObject.SetActive(!(isEmptyUnit == true));
         
-        bool isEmptyData = (isEmptyUnit == UNSET_PARTY_UNIT);
+        bool isEmptyData = (isEmptyUnit == true);
         this.RefBackgroundIconSprite.gameObject.SetActive(isEmptyData);
 
         // Empty slot: the art turns gray and the unlock rank is shown only while the slot is
         // locked, and the skill button is always grayed out.
-        if (isEmptyData == UNSET_PARTY_UNIT)
+        if (isEmptyData == true)
         {
             this.RefBackgroundSprite.color = (this.IsUnlock == true) ? Color.white : Color.gray;
             this.RefBackgroundIconSprite.color = (this.IsUnlock == true) ? Color.white : Color.gray;
