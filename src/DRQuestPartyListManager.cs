@@ -220,7 +220,7 @@ public class DRQuestPartyListManager : DRSelectPartyListManagerBase
 		}
 
 		//現在の編成リストの位置を取得
-		int NowIndex = RefPartyList.IndexOf( ( ( GameObject )RefUICenterOfChild.centeredObject ).GetComponent<DRPartyListData>() );
+		int NowIndex = RefPartyList.IndexOf( RefUICenterOfChild.centeredObject.GetComponent<DRPartyListData>() );
 
 		//0より値が小さくなったがどうか
 		int NewIndex = NowIndex - 1;
@@ -251,7 +251,7 @@ public class DRQuestPartyListManager : DRSelectPartyListManagerBase
 		}
 
 		//現在の編成リストの位置を取得
-		int NowIndex = RefPartyList.IndexOf( ( ( GameObject )RefUICenterOfChild.centeredObject ).GetComponent<DRPartyListData>() );
+		int NowIndex = RefPartyList.IndexOf( RefUICenterOfChild.centeredObject.GetComponent<DRPartyListData>() );
 
 		//編成リスト数より値が大きくなったかどうか
 		int NewIndex = NowIndex + 1;
