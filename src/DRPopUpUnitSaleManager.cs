@@ -282,9 +282,9 @@ public class DRPopUpUnitSaleManager : DRPopUpWindowBase
 		}
 
 		// メッセージ情報を出力さる
-		string procOverriddenTunable = Localization.Get("Formation_UnitSale_PopupMessage");
-		string sub = string.Format(procOverriddenTunable, unitTotalPrice.ToString(), unitTotalFragmentSoul.ToString());
-		RefMessageLabelObj.GetComponent<UILabel>().text = sub;
+		string messageFormat = Localization.Get("Formation_UnitSale_PopupMessage");
+		string message = string.Format(messageFormat, unitTotalPrice.ToString(), unitTotalFragmentSoul.ToString());
+		RefMessageLabelObj.GetComponent<UILabel>().text = message;
 	}
 
 	/// <summary>

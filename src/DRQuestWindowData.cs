@@ -372,13 +372,13 @@ public class DRQuestWindowData : MonoBehaviour
         settings.UseDarkFade = true;
         settings.PriorityLevel = DRCommonPopUpUIBase.EPriorityLevel.System;
 
-        DRSpecialClearConditionListPopUp special = popup.GetComponent<DRSpecialClearConditionListPopUp>();
+        DRSpecialClearConditionListPopUp specialPopUp = popup.GetComponent<DRSpecialClearConditionListPopUp>();
 
         // Settings have to be assigned before SettingQuestData and Add, because the pop-up reads
         // them.
-        special.Settings = settings;
+        specialPopUp.Settings = settings;
         // 特殊クリアのデータを入れる.
-        special.SettingQuestData(DRTemporaryGameData.DRQuestSelectData.SelectQuestData);
+        specialPopUp.SettingQuestData(DRTemporaryGameData.DRQuestSelectData.SelectQuestData);
 
         DRPopUpUtility.Add(settings);
     }
@@ -397,11 +397,11 @@ public class DRQuestWindowData : MonoBehaviour
         settings.Location = new Vector2(0f, 0f + 36f);
         settings.PriorityLevel = DRCommonPopUpUIBase.EPriorityLevel.Game;
 
-        DRClearCountRewardConditionPopUp top = popup.GetComponent<DRClearCountRewardConditionPopUp>();
+        DRClearCountRewardConditionPopUp clearCountPopUp = popup.GetComponent<DRClearCountRewardConditionPopUp>();
 
-        top.Settings = settings;
-        top.SettingClearCountRewardCondition(DRTemporaryGameData.DRQuestSelectData.SelectQuestData, false);
-        top.SettingPopUpLayer(settings.PriorityLevel);
+        clearCountPopUp.Settings = settings;
+        clearCountPopUp.SettingClearCountRewardCondition(DRTemporaryGameData.DRQuestSelectData.SelectQuestData, false);
+        clearCountPopUp.SettingPopUpLayer(settings.PriorityLevel);
 
         DRPopUpUtility.Add(settings);
     }

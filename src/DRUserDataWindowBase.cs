@@ -294,10 +294,10 @@ public class DRUserDataWindowBase : MonoBehaviour
 
 		// Only the first slot is probed to decide for every slot; it must hold a unit for the
 		// check to be meaningful.
-		int check = DRSortUtility.GetSortByUnitData(SortButtonManager.NowSortType, UnitDataList[0].UnitInstanceData);
+		int firstSortValue = DRSortUtility.GetSortByUnitData(SortButtonManager.NowSortType, UnitDataList[0].UnitInstanceData);
 
 		//ソート値が取得できる場合
-		if (check >= 0)
+		if (firstSortValue >= 0)
 		{
 			// All labels follow one shared tween alpha so the cards fade in step.
 			UnitDataList.ForEach((data) =>
