@@ -18,16 +18,16 @@ public static class WebViewMargin
         if (widthScaleRatio < heightScaleRatio)
         {
             actualScaleRatio = widthScaleRatio;
-            float scaledNativeWidth = nativeHeight * actualScaleRatio;
+            float scaledNativeHeight = nativeHeight * actualScaleRatio;
             // Example: 640x1136 screen gives ratio 1, scaled height 960, so 88 pixels are added
             // top and bottom.
-            offset.y = System.Math.Abs(scaledHeight - scaledNativeWidth) / 2;
+            offset.y = System.Math.Abs(scaledHeight - scaledNativeHeight) / 2;
         }
         else if (heightScaleRatio < widthScaleRatio)
         {
             actualScaleRatio = heightScaleRatio;
-            float scaledNativeHeight = nativeWidth * actualScaleRatio;
-            offset.x = System.Math.Abs(scaledWidth - scaledNativeHeight) / 2;
+            float scaledNativeWidth = nativeWidth * actualScaleRatio;
+            offset.x = System.Math.Abs(scaledWidth - scaledNativeWidth) / 2;
         }
 
         return new RectOffset(
