@@ -236,16 +236,16 @@ public class DRUnitModelViewer : MonoBehaviour {
 
 		// The results include the controller's own transform. Only objects named exactly "Model"
 		// are spared, so any other children under "Model" are destroyed as well.
-		Transform[] components = RefUnitDetailModelCtrl.gameObject.GetComponentsInChildren<Transform>();
-		for (int i = 0; i < components.Length; i++) 
+		Transform[] childTransforms = RefUnitDetailModelCtrl.gameObject.GetComponentsInChildren<Transform>();
+		for (int i = 0; i < childTransforms.Length; i++) 
 		{
 			// 念のためModelだけ残しておく
-			if(components[i].gameObject.name == "Model")
+			if(childTransforms[i].gameObject.name == "Model")
 			{
 				continue;
 			}
 
-			Object.Destroy(components[i].gameObject);
+			Object.Destroy(childTransforms[i].gameObject);
 		}
 	}
 }
