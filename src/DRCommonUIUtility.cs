@@ -1358,10 +1358,10 @@ public class DRCommonUIUtility
                 // ポップアップを閉じてからシーン遷移
                 if ( settings != null ) { DRPopUpUtility.Close( settings ); }
                 // ガチャ
-                DRTemporaryGameData.GachaTopData.StartSceneSelectGachaIndex = 1;
+                DRTemporaryGameData.GachaTopData.StartSceneSelectGachaIndex = (int)DRConstant.GachaFutterButtonType.RareList;
                 // The gacha tab index is forced before the cap checks, so it is already set if the
-                // player is diverted to an over screen. Plain and Rare both select index 1, Friend
-                // selects 0 and Ticket selects 3.
+                // player is diverted to an over screen. Plain and Rare both select RareList, Friend
+                // selects Friend and Ticket selects Ticket.
                 DRTemporaryGameData.GachaTopData.IsForcingSelectGachaIndex = true;
                 // ユニット所持数上限がいた場合はシーン遷移が中断されるので条件分岐
                 if ( ChangeSceneWithUnitOverCheck( "GachaTopScene" ) ) { }
@@ -1381,7 +1381,7 @@ public class DRCommonUIUtility
                 // ポップアッフを閉じてから画面遷移
                 if ( settings != null ) { DRPopUpUtility.Close( settings ); }
                 // ガチャ
-                DRTemporaryGameData.GachaTopData.StartSceneSelectGachaIndex = 0;
+                DRTemporaryGameData.GachaTopData.StartSceneSelectGachaIndex = (int)DRConstant.GachaFutterButtonType.Friend;
                 DRTemporaryGameData.GachaTopData.IsForcingSelectGachaIndex = true;
                 // ユニット所持数上限がいた場合はシーン遷移が中断されるので条件分岐
                 if ( ChangeSceneWithUnitOverCheck( "GachaTopScene" ) ) { }
@@ -1401,7 +1401,7 @@ public class DRCommonUIUtility
                 // ポップアッフを閉じてから画面遷移
                 if ( settings != null ) { DRPopUpUtility.Close( settings ); }
                 // ガチャ
-                DRTemporaryGameData.GachaTopData.StartSceneSelectGachaIndex = 1;
+                DRTemporaryGameData.GachaTopData.StartSceneSelectGachaIndex = (int)DRConstant.GachaFutterButtonType.RareList;
                 DRTemporaryGameData.GachaTopData.IsForcingSelectGachaIndex = true;
                 // ユニット所持数上限がいた場合はシーン遷移が中断されるので条件分岐
                 if ( ChangeSceneWithUnitOverCheck( "GachaTopScene" ) ) { }
@@ -1421,7 +1421,7 @@ public class DRCommonUIUtility
                 // ポップアッフを閉じてから画面遷移
                 if ( settings != null ) { DRPopUpUtility.Close( settings ); }
                 // ガチャ
-                DRTemporaryGameData.GachaTopData.StartSceneSelectGachaIndex = 3;
+                DRTemporaryGameData.GachaTopData.StartSceneSelectGachaIndex = (int)DRConstant.GachaFutterButtonType.Ticket;
                 DRTemporaryGameData.GachaTopData.IsForcingSelectGachaIndex = true;
                 // ユニット所持数上限がいた場合はシーン遷移が中断されるので条件分岐
                 if ( ChangeSceneWithUnitOverCheck( "GachaTopScene" ) ) { }
