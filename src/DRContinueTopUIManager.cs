@@ -89,7 +89,7 @@ public class DRContinueTopUIManager : MonoBehaviour
             RefContinueDescriptionLabel.text = Localization.Format("Battle_Continue_Text01",
                 DRData.DRDataManager.Instance.EconomyManager.MagicStones.ToString());
         }
-		#region [Bugfix/DDOG#080][7] DM12-2296: label to help button
+		#region label to help button
 
         RefHintsAndTipsButtonObj.SetActive(
                !string.IsNullOrEmpty(DRBattleUtility.Inst.HintsAndTipsPageHash)
@@ -176,7 +176,7 @@ public class DRContinueTopUIManager : MonoBehaviour
     {
         RefContinueUIManager.OnGiveUpButtonClick(); 
     }
-	#region [Bugfix/DDOG#080][7] DM12-2296: label to help button
+	#region label to help button
 
     public void OnHintsAndTipsButtonClick()
     {

@@ -98,7 +98,7 @@ public class DRGachaTableSummonButtons : MonoBehaviour
 		SwitchGachaNeedData(this.OnceGachaNeedData, isOnceBoth, !isOnceBoth, false, disdaily);
 		SwitchGachaNeedData(this.ContinuationGachaNeedData, isContinuationBoth, !isContinuationBoth, false, false);
 
-		// [main/#46338]割引メッセージの小メッセージ追加
+		// 割引メッセージの小メッセージ追加
 		// マジックストーン消費のみの場合は丸いメッセージが右寄り
 		this.OnceGachaNeedData.MagicStoneDiscountIconTransform.localPosition = (isOnceBoth && !disdaily) ? new Vector3(27f, 50f, -10f) : new Vector3(-53f, 50f, -10f);
 		// With both currencies the icons sit apart at x 27 and -110; otherwise both sit at -53.
