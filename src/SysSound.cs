@@ -414,83 +414,83 @@ public class SysSound : MonoBehaviour
 			{
 				continue;
 			}
-			string[] array = lines[i].Split(new char[]
+			string[] columns = lines[i].Split(new char[]
 			{
 				','
 			});
-			int num = 0;
+			int column = 0;
 			float dryLevel = 0f;
-			if (!float.TryParse(array[num++], out dryLevel))
+			if (!float.TryParse(columns[column++], out dryLevel))
 			{
 				SdDebug.LogError("TryParse Failed. (Reverb DryLevel)");
 			}
 			float room = 0f;
-			if (!float.TryParse(array[num++], out room))
+			if (!float.TryParse(columns[column++], out room))
 			{
 				SdDebug.LogError("TryParse Failed. (Reverb Room)");
 			}
 			float roomHF = 0f;
-			if (!float.TryParse(array[num++], out roomHF))
+			if (!float.TryParse(columns[column++], out roomHF))
 			{
 				SdDebug.LogError("TryParse Failed. (Reverb RoomHF)");
 			}
 			float roomLF = 250f;
-			if (!float.TryParse(array[num++], out roomLF))
+			if (!float.TryParse(columns[column++], out roomLF))
 			{
 				SdDebug.LogError("TryParse Failed. (Reverb RoomLF)");
 			}
 			float roomRolloff = 10f;
-			if (!float.TryParse(array[num++], out roomRolloff))
+			if (!float.TryParse(columns[column++], out roomRolloff))
 			{
 				SdDebug.LogError("TryParse Failed. (Reverb RoomRolloff)");
 			}
 			float decayTime = 1f;
-			if (!float.TryParse(array[num++], out decayTime))
+			if (!float.TryParse(columns[column++], out decayTime))
 			{
 				SdDebug.LogError("TryParse Failed. (Reverb DecayTime)");
 			}
 			float decayHFRatio = 0.5f;
-			if (!float.TryParse(array[num++], out decayHFRatio))
+			if (!float.TryParse(columns[column++], out decayHFRatio))
 			{
 				SdDebug.LogError("TryParse Failed. (Reverb DecayHFRatio)");
 			}
 			float reflectionsLevel = -10000f;
-			if (!float.TryParse(array[num++], out reflectionsLevel))
+			if (!float.TryParse(columns[column++], out reflectionsLevel))
 			{
 				SdDebug.LogError("TryParse Failed. (Reverb ReflectionsLevel)");
 			}
 			float reflectionsDelay = 0f;
-			if (!float.TryParse(array[num++], out reflectionsDelay))
+			if (!float.TryParse(columns[column++], out reflectionsDelay))
 			{
 				SdDebug.LogError("TryParse Failed. (Reverb ReflectionsDelay)");
 			}
 			float reverbLevel = 0f;
-			if (!float.TryParse(array[num++], out reverbLevel))
+			if (!float.TryParse(columns[column++], out reverbLevel))
 			{
 				SdDebug.LogError("TryParse Failed. (Reverb ReverbLevel)");
 			}
 			float reverbDelay = 0.04f;
-			if (!float.TryParse(array[num++], out reverbDelay))
+			if (!float.TryParse(columns[column++], out reverbDelay))
 			{
 				SdDebug.LogError("TryParse Failed. (Reverb ReverbDelay)");
 			}
 			float hFReference = 5000f;
-			if (!float.TryParse(array[num++], out hFReference))
+			if (!float.TryParse(columns[column++], out hFReference))
 			{
 				SdDebug.LogError("TryParse Failed. (Reverb HFReference)");
 			}
 			float lFReference = 250f;
-			if (!float.TryParse(array[num++], out lFReference))
+			if (!float.TryParse(columns[column++], out lFReference))
 			{
 				SdDebug.LogError("TryParse Failed. (Reverb LFReference)");
 			}
 			float diffusion = 100f;
-			if (!float.TryParse(array[num++], out diffusion))
+			if (!float.TryParse(columns[column++], out diffusion))
 			{
 				SdDebug.LogError("TryParse Failed. (Reverb Diffusion)");
 			}
 			float density = 100f;
-			if (!float.TryParse(array[num++], out density))
+			if (!float.TryParse(columns[column++], out density))
 			{
 				SdDebug.LogError("TryParse Failed. (Reverb Density)");
 			}
@@ -509,43 +509,43 @@ public class SysSound : MonoBehaviour
 			{
 				continue;
 			}
-			string[] array = lines[i].Split(new char[]
+			string[] columns = lines[i].Split(new char[]
 			{
 				','
 			});
-			int num = 0;
+			int column = 0;
 			float dryMix = 0.5f;
-			if (!float.TryParse(array[num++], out dryMix))
+			if (!float.TryParse(columns[column++], out dryMix))
 			{
 				SdDebug.LogError("TryParse Failed. (Chorus DryMix)");
 			}
 			float wetMix = 0.5f;
-			if (!float.TryParse(array[num++], out wetMix))
+			if (!float.TryParse(columns[column++], out wetMix))
 			{
 				SdDebug.LogError("TryParse Failed. (Chorus WetMix1)");
 			}
 			float wetMix2 = 0.5f;
-			if (!float.TryParse(array[num++], out wetMix2))
+			if (!float.TryParse(columns[column++], out wetMix2))
 			{
 				SdDebug.LogError("TryParse Failed. (Chorus WetMix2)");
 			}
 			float wetMix3 = 0.5f;
-			if (!float.TryParse(array[num++], out wetMix3))
+			if (!float.TryParse(columns[column++], out wetMix3))
 			{
 				SdDebug.LogError("TryParse Failed. (Chorus WetMix3)");
 			}
 			float delay = 40f;
-			if (!float.TryParse(array[num++], out delay))
+			if (!float.TryParse(columns[column++], out delay))
 			{
 				SdDebug.LogError("TryParse Failed. (Chorus Delay)");
 			}
 			float rate = 0.8f;
-			if (!float.TryParse(array[num++], out rate))
+			if (!float.TryParse(columns[column++], out rate))
 			{
 				SdDebug.LogError("TryParse Failed. (Chorus Rate)");
 			}
 			float depth = 0.03f;
-			if (!float.TryParse(array[num++], out depth))
+			if (!float.TryParse(columns[column++], out depth))
 			{
 				SdDebug.LogError("TryParse Failed. (Chorus Depth)");
 			}
@@ -565,28 +565,28 @@ public class SysSound : MonoBehaviour
 			{
 				continue;
 			}
-			string[] array = lines[i].Split(new char[]
+			string[] columns = lines[i].Split(new char[]
 			{
 				','
 			});
-			int num = 0;
+			int column = 0;
 			float dryMix = 1f;
-			if (!float.TryParse(array[num++], out dryMix))
+			if (!float.TryParse(columns[column++], out dryMix))
 			{
 				SdDebug.LogError("TryParse Failed. (Echo DryMix)");
 			}
 			float wetMix = 1f;
-			if (!float.TryParse(array[num++], out wetMix))
+			if (!float.TryParse(columns[column++], out wetMix))
 			{
 				SdDebug.LogError("TryParse Failed. (Echo WetMix)");
 			}
 			float delay = 500f;
-			if (!float.TryParse(array[num++], out delay))
+			if (!float.TryParse(columns[column++], out delay))
 			{
 				SdDebug.LogError("TryParse Failed. (Echo Delay)");
 			}
 			float decayRatio = 0.5f;
-			if (!float.TryParse(array[num++], out decayRatio))
+			if (!float.TryParse(columns[column++], out decayRatio))
 			{
 				SdDebug.LogError("TryParse Failed. (Echo DelayRatio)");
 			}
@@ -601,13 +601,13 @@ public class SysSound : MonoBehaviour
 		this.m_DistortionNum = lines.Length;
 		for (int i = 0; i < this.m_DistortionNum; i++)
 		{
-			string[] array = lines[i].Split(new char[]
+			string[] columns = lines[i].Split(new char[]
 			{
 				','
 			});
-			int num = 0;
+			int column = 0;
 			float distortionLevel = 0.5f;
-			if (!float.TryParse(array[num++], out distortionLevel))
+			if (!float.TryParse(columns[column++], out distortionLevel))
 			{
 				SdDebug.LogError("TryParse Failed. (Distortion DistortionLevel)");
 			}
@@ -626,23 +626,23 @@ public class SysSound : MonoBehaviour
 			{
 				continue;
 			}
-			string[] array = lines[i].Split(new char[]
+			string[] columns = lines[i].Split(new char[]
 			{
 				','
 			});
-			int num = 0;
+			int column = 0;
 			float cutoffFrequency = 5000f;
-			if (!float.TryParse(array[num++], out cutoffFrequency))
+			if (!float.TryParse(columns[column++], out cutoffFrequency))
 			{
 				SdDebug.LogError("TryParse Failed. (EQ CutOffFrequency)");
 			}
 			float hPResonaceQ = 1f;
-			if (!float.TryParse(array[num++], out hPResonaceQ))
+			if (!float.TryParse(columns[column++], out hPResonaceQ))
 			{
 				SdDebug.LogError("TryParse Failed. (EQ HPResonaceQ)");
 			}
 			float lPResonaceQ = 1f;
-			if (!float.TryParse(array[num++], out lPResonaceQ))
+			if (!float.TryParse(columns[column++], out lPResonaceQ))
 			{
 				SdDebug.LogError("TryParse Failed. (EQ LPResonaceQ)");
 			}
