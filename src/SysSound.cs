@@ -1033,15 +1033,15 @@ public class SysSound : MonoBehaviour
 
 	private SysSound.IsPlayableResult isPlayableNotBGM(SoundParam.Cue cue, int ctrlID)
 	{
-		int num = 0;
-		ControlBlock controlBlock = null;
+		int activeCount = 0;
+		ControlBlock oldestControlBlock = null;
 		int sourceObjectID = -1;
 		if (cue.m_UseObjInstID)
 		{
-			ControlBlock controlBlock2 = ControlBlockManager.GetControlBlock(ctrlID);
-			if (controlBlock2 != null && controlBlock2.m_SourceObject != null)
+			ControlBlock newControlBlock = ControlBlockManager.GetControlBlock(ctrlID);
+			if (newControlBlock != null && newControlBlock.m_SourceObject != null)
 			{
-				sourceObjectID = controlBlock2.m_SourceObject.GetInstanceID();
+				sourceObjectID = newControlBlock.m_SourceObject.GetInstanceID();
 			}
 		}
 		List<ControlBlock> controlBlocks = ControlBlockManager.GetControlBlocks(cue.m_Label, sourceObjectID);
@@ -1049,36 +1049,36 @@ public class SysSound : MonoBehaviour
 		{
 			return SysSound.IsPlayableResult.Play;
 		}
-		foreach (ControlBlock controlBlock3 in controlBlocks)
+		foreach (ControlBlock sameCueControlBlock in controlBlocks)
 		{
-			if (controlBlock3.m_State != ControlBlock.State.Reserved && controlBlock3.m_State != ControlBlock.State.Prestop && controlBlock3.m_State != ControlBlock.State.Stopped && controlBlock3.m_State != ControlBlock.State.Stopping)
+			if (sameCueControlBlock.m_State != ControlBlock.State.Reserved && sameCueControlBlock.m_State != ControlBlock.State.Prestop && sameCueControlBlock.m_State != ControlBlock.State.Stopped && sameCueControlBlock.m_State != ControlBlock.State.Stopping)
 			{
-				if (controlBlock3.m_ParentObject == null)
+				if (sameCueControlBlock.m_ParentObject == null)
 				{
 					SdDebug.Log(" WARNING : CtrlBlk.m_ParentObject is already Destroyed.");
 				}
 				else
 				{
-					AudioSource[] components = controlBlock3.m_ParentObject.GetComponents<AudioSource>();
+					AudioSource[] components = sameCueControlBlock.m_ParentObject.GetComponents<AudioSource>();
 					if (components.Length == 0 || components == null)
 					{
 						continue;
 					}
-					if (num == 0)
+					if (activeCount == 0)
 					{
-						controlBlock = controlBlock3;
+						oldestControlBlock = sameCueControlBlock;
 					}
-					else if (controlBlock.m_CreatedTime > controlBlock3.m_CreatedTime)
+					else if (oldestControlBlock.m_CreatedTime > sameCueControlBlock.m_CreatedTime)
 					{
-						controlBlock = controlBlock3;
+						oldestControlBlock = sameCueControlBlock;
 					}
-					num++;
+					activeCount++;
 				}
 			}
 		}
 		SysSound.IsPlayableResult result = SysSound.IsPlayableResult.Play;
 		// With a limit of 0, every play counts as over the limit.
-		if (num >= (int)cue.m_Limit)
+		if (activeCount >= (int)cue.m_Limit)
 		{
 			switch (cue.m_PlayType)
 			{
@@ -1089,9 +1089,9 @@ public class SysSound : MonoBehaviour
 			default:
 				// Once the voice limit is reached, the oldest matching instance is silenced and
 				// stopped, making room for the new one.
-				if (controlBlock != null)
+				if (oldestControlBlock != null)
 				{
-					SysSound.preStopCue(controlBlock.m_ID);
+					SysSound.preStopCue(oldestControlBlock.m_ID);
 				}
 				result = SysSound.IsPlayableResult.PlayStopNoWait;
 				break;
