@@ -782,8 +782,8 @@ public class SysSound : MonoBehaviour
 				AudioSource[] array = components;
 				for (int i = 0; i < array.Length; i++)
 				{
-					AudioSource o = array[i];
-					UnityEngine.Object.Destroy(o);
+					AudioSource audioSource = array[i];
+					UnityEngine.Object.Destroy(audioSource);
 				}
 			}
 			UnityEngine.Object.Destroy(controlBlock.m_ParentObject.GetComponent<AudioReverbFilter>());
@@ -1569,13 +1569,13 @@ public class SysSound : MonoBehaviour
 							// frequency gives seconds already played. For example, a 1.0 s delay
 							// with 22050 samples played at 44100 Hz gives 0.5 s. The result is
 							// clamped at zero.
-							float num = ctrlBlk.m_Cue.m_Delay - (float)ctrlBlk.m_PlayPosition / (float)audioSource.clip.frequency;
-							if (num < 0f)
+							float delay = ctrlBlk.m_Cue.m_Delay - (float)ctrlBlk.m_PlayPosition / (float)audioSource.clip.frequency;
+							if (delay < 0f)
 							{
-								num = 0f;
+								delay = 0f;
 							}
-							SysSound.playAudioSource(audioSource, num);
-							SdDebug.Log("resume: " + audioSource.name + ", Delay = " + num.ToString());
+							SysSound.playAudioSource(audioSource, delay);
+							SdDebug.Log("resume: " + audioSource.name + ", Delay = " + delay.ToString());
 						}
 						else if (audioSource.timeSamples > 0)
 						{
@@ -1587,15 +1587,15 @@ public class SysSound : MonoBehaviour
 			}
 			else
 			{
-				AudioSource[] components2 = ctrlBlk.m_ParentObject.GetComponents<AudioSource>();
-				if (components2.Length > 0 && components2 != null)
+				AudioSource[] components = ctrlBlk.m_ParentObject.GetComponents<AudioSource>();
+				if (components.Length > 0 && components != null)
 				{
-					AudioSource[] array = components2;
+					AudioSource[] array = components;
 					for (int i = 0; i < array.Length; i++)
 					{
-						AudioSource audioSource2 = array[i];
-						audioSource2.Play();
-						SdDebug.Log("resume: " + audioSource2.name);
+						AudioSource audioSource = array[i];
+						audioSource.Play();
+						SdDebug.Log("resume: " + audioSource.name);
 					}
 				}
 			}
@@ -1612,8 +1612,8 @@ public class SysSound : MonoBehaviour
 		}
 		for (int i = 0; i < controlBlocks.Count; i++)
 		{
-			float num = controlBlocks[i].m_Cue.m_Volume.m_Value * volume;
-			this.setFade(controlBlocks[i].m_ID, num, fadeTime, false, 0);
+			float targetVolume = controlBlocks[i].m_Cue.m_Volume.m_Value * volume;
+			this.setFade(controlBlocks[i].m_ID, targetVolume, fadeTime, false, 0);
 		}
 	}
 
@@ -2276,23 +2276,23 @@ public class SysSound : MonoBehaviour
 			AudioSource audioSource = audioSrcs[i];
 			// The product here matches setPlayParameterForAudioSource but is not clamped. Pitch
 			// also multiplies the output bus pitch with bus 0's pitch.
-			float num = ctrlBlk.m_Params[0] * this.m_Bus[(int)ctrlBlk.m_Cue.m_OutputBus].m_Volume;
+			float volume = ctrlBlk.m_Params[0] * this.m_Bus[(int)ctrlBlk.m_Cue.m_OutputBus].m_Volume;
 			if (ctrlBlk.m_Cue.m_OutputBus != 0)
 			{
-				num *= this.m_Bus[0].m_Volume;
+				volume *= this.m_Bus[0].m_Volume;
 			}
 			if (this.m_Bus[(int)ctrlBlk.m_Cue.m_OutputBus].m_Category != SoundParam.Bus.Category.None)
 			{
-				num *= this.m_CategoryVolume[(int)this.m_Bus[(int)ctrlBlk.m_Cue.m_OutputBus].m_Category];
+				volume *= this.m_CategoryVolume[(int)this.m_Bus[(int)ctrlBlk.m_Cue.m_OutputBus].m_Category];
 			}
-			audioSource.volume = num;
+			audioSource.volume = volume;
 			audioSource.mute = this.m_Bus[(int)ctrlBlk.m_Cue.m_OutputBus].m_IsMuted;
-			float num2 = ctrlBlk.m_Params[1] * this.m_Bus[(int)ctrlBlk.m_Cue.m_OutputBus].m_Pitch;
+			float pitch = ctrlBlk.m_Params[1] * this.m_Bus[(int)ctrlBlk.m_Cue.m_OutputBus].m_Pitch;
 			if (ctrlBlk.m_Cue.m_OutputBus != 0)
 			{
-				num2 *= this.m_Bus[0].m_Pitch;
+				pitch *= this.m_Bus[0].m_Pitch;
 			}
-			audioSource.pitch = num2;
+			audioSource.pitch = pitch;
 			// Pan is left alone for 3D sources, where position sets the stereo placement.
 			if (!ctrlBlk.m_Cue.m_Is3DSound)
 			{
@@ -2336,45 +2336,45 @@ public class SysSound : MonoBehaviour
 
 	private void updateIsPlayingSeqLoop(ControlBlock ctrlBlk, AudioSource[] audioSrcs)
 	{
-		int num = 0;
+		int fileIndex = 0;
 		switch (ctrlBlk.m_Cue.m_PlayMode)
 		{
 		case SoundParam.Cue.PlayMode.Random:
-			num = UnityEngine.Random.Range(0, (int)ctrlBlk.m_Cue.m_FileNum);
+			fileIndex = UnityEngine.Random.Range(0, (int)ctrlBlk.m_Cue.m_FileNum);
 			SysSound.calcRandomParameter(ctrlBlk.m_Cue, ref ctrlBlk.m_Params, 1f, 1f, 0f);
-			this.setPlayParameterForAudioSource(audioSrcs[num], ctrlBlk.m_Cue, ctrlBlk.m_Params);
+			this.setPlayParameterForAudioSource(audioSrcs[fileIndex], ctrlBlk.m_Cue, ctrlBlk.m_Params);
 			break;
 		case SoundParam.Cue.PlayMode.Shuffle:
-			num = UnityEngine.Random.Range(0, (int)ctrlBlk.m_Cue.m_FileNum);
+			fileIndex = UnityEngine.Random.Range(0, (int)ctrlBlk.m_Cue.m_FileNum);
 			if (ctrlBlk.m_CurrentFileIndex >= 0)
 			{
 				// Shuffle picks again until it gets a file other than the current one. A cue with
 				// a single file would never leave this loop.
-				while (num == ctrlBlk.m_CurrentFileIndex)
+				while (fileIndex == ctrlBlk.m_CurrentFileIndex)
 				{
-					num = UnityEngine.Random.Range(0, (int)ctrlBlk.m_Cue.m_FileNum);
+					fileIndex = UnityEngine.Random.Range(0, (int)ctrlBlk.m_Cue.m_FileNum);
 				}
 			}
 			SysSound.calcRandomParameter(ctrlBlk.m_Cue, ref ctrlBlk.m_Params, 1f, 1f, 0f);
-			this.setPlayParameterForAudioSource(audioSrcs[num], ctrlBlk.m_Cue, ctrlBlk.m_Params);
+			this.setPlayParameterForAudioSource(audioSrcs[fileIndex], ctrlBlk.m_Cue, ctrlBlk.m_Params);
 			break;
 		case SoundParam.Cue.PlayMode.Continuous:
-			num = ctrlBlk.m_CurrentFileIndex;
+			fileIndex = ctrlBlk.m_CurrentFileIndex;
 			// Continuous play wraps to zero only once the index goes past FileNum, so it can equal
 			// FileNum for one step.
-			if (++num > (int)ctrlBlk.m_Cue.m_FileNum)
+			if (++fileIndex > (int)ctrlBlk.m_Cue.m_FileNum)
 			{
-				num = 0;
+				fileIndex = 0;
 			}
 			break;
 		case SoundParam.Cue.PlayMode.Layer:
-			num = -1;
+			fileIndex = -1;
 			break;
 		}
-		ctrlBlk.m_CurrentFileIndex = num;
+		ctrlBlk.m_CurrentFileIndex = fileIndex;
 		for (int i = 0; i < (int)ctrlBlk.m_Cue.m_FileNum; i++)
 		{
-			if (ctrlBlk.m_Cue.m_PlayMode != SoundParam.Cue.PlayMode.BGM && (num < 0 || i == num))
+			if (ctrlBlk.m_Cue.m_PlayMode != SoundParam.Cue.PlayMode.BGM && (fileIndex < 0 || i == fileIndex))
 			{
 				AudioClip audioClip = LoadManager.GetAudioClip(ctrlBlk.m_Cue.m_Files[i]);
 				if (audioClip != null)
@@ -2590,10 +2590,10 @@ public class SysSound : MonoBehaviour
 			prgVolume
 		}));
 		bool bypassFlag = true;
-		int num = this.Play(cueName, null, prgVolume);
+		int controlID = this.Play(cueName, null, prgVolume);
 		// BGM always bypasses effects after it starts, whatever the cue's own setting is.
 		this.setCueBypassEffect(cueName, bypassFlag);
-		return num;
+		return controlID;
 	}
 
 	public int PlaySE(string cueName, GameObject parentObj = null)
