@@ -2190,10 +2190,10 @@ public class SysSound : MonoBehaviour
 		// Each bus starts the frame with its ducking flagged as ended. Any cue still holding that
 		// bus ducked clears its flag, and the buses that are still flagged are released after the
 		// loop.
-		bool[] array = new bool[this.m_DuckingInfo.Count];
+		bool[] isDuckingEnd = new bool[this.m_DuckingInfo.Count];
 		for (int i = 0; i < this.m_DuckingInfo.Count; i++)
 		{
-			array[i] = true;
+			isDuckingEnd[i] = true;
 		}
 		// Control blocks are cleaned up before the list is read, so this update only sees the
 		// blocks that remain.
@@ -2216,10 +2216,10 @@ public class SysSound : MonoBehaviour
 							this.updateControlBlockStateReserved(controlBlock);
 							break;
 						case ControlBlock.State.Preplay:
-							this.updateControlBlockStatePrePlay(controlBlock, components, array);
+							this.updateControlBlockStatePrePlay(controlBlock, components, isDuckingEnd);
 							break;
 						case ControlBlock.State.Playing:
-							this.updateControlBlockStatePlay(controlBlock, components, array);
+							this.updateControlBlockStatePlay(controlBlock, components, isDuckingEnd);
 							break;
 						case ControlBlock.State.Prestop:
 							this.updateControlBlockStatePreStop(controlBlock);
@@ -2240,7 +2240,7 @@ public class SysSound : MonoBehaviour
 		}
 		for (int k = 0; k < this.m_DuckingInfo.Count; k++)
 		{
-			if (array[k])
+			if (isDuckingEnd[k])
 			{
 				this.endDucking(k);
 			}
@@ -2547,22 +2547,22 @@ public class SysSound : MonoBehaviour
 		{
 			DRPlayerPrefs.SetFloat(DRCommonUIUtility.BGMSaveKey, 1f);
 		}
-		float @float = DRPlayerPrefs.GetFloat(DRCommonUIUtility.BGMSaveKey);
-		if (@float < 0f || @float > 1f)
+		float bgmVolume = DRPlayerPrefs.GetFloat(DRCommonUIUtility.BGMSaveKey);
+		if (bgmVolume < 0f || bgmVolume > 1f)
 		{
-			@float = 1f;
+			bgmVolume = 1f;
 		}
-		SysGame.Sound.SetBGMVolume(@float);
+		SysGame.Sound.SetBGMVolume(bgmVolume);
 		if (!DRPlayerPrefs.HasKey(DRCommonUIUtility.SESaveKey))
 		{
 			DRPlayerPrefs.SetFloat(DRCommonUIUtility.SESaveKey, 1f);
 		}
-		float float2 = DRPlayerPrefs.GetFloat(DRCommonUIUtility.SESaveKey);
-		if (float2 < 0f || float2 > 1f)
+		float seVolume = DRPlayerPrefs.GetFloat(DRCommonUIUtility.SESaveKey);
+		if (seVolume < 0f || seVolume > 1f)
 		{
-			float2 = 1f;
+			seVolume = 1f;
 		}
-		SysGame.Sound.SetSEVolume(float2);
+		SysGame.Sound.SetSEVolume(seVolume);
 	}
 
 	public int PlayBGM(int bgmID)
@@ -2718,7 +2718,7 @@ public class SysSound : MonoBehaviour
 
 	public void StartBattle()
 	{
-		int[] array = new int[]
+		int[] busNos = new int[]
 		{
 			this.getBusNo("SE_BTL"),
 			this.getBusNo("SE"),
@@ -2726,9 +2726,9 @@ public class SysSound : MonoBehaviour
 			this.getBusNo("VOICE_ENM"),
 			this.getBusNo("VOICE_PLY")
 		};
-		foreach (int num in array)
+		foreach (int busNo in busNos)
 		{
-			this.setBusVolume(num, this.GetBus(num).m_Volume, 0f);
+			this.setBusVolume(busNo, this.GetBus(busNo).m_Volume, 0f);
 		}
 	}
 
@@ -2739,7 +2739,7 @@ public class SysSound : MonoBehaviour
 
 	public void GiveupBattle()
 	{
-		int[] array = new int[]
+		int[] busNos = new int[]
 		{
 			this.getBusNo("SE_BTL"),
 			this.getBusNo("SE"),
@@ -2747,10 +2747,10 @@ public class SysSound : MonoBehaviour
 			this.getBusNo("VOICE_ENM"),
 			this.getBusNo("VOICE_PLY")
 		};
-		foreach (int num in array)
+		foreach (int busNo in busNos)
 		{
-			this.setBusVolume(num, 0f, 0f);
-			this.stopBus(num, 0f);
+			this.setBusVolume(busNo, 0f, 0f);
+			this.stopBus(busNo, 0f);
 		}
 		this.SetMusicFilter(false);
 	}
