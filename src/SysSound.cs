@@ -774,7 +774,7 @@ public class SysSound : MonoBehaviour
 		}
 		// Static objects are kept for reuse, so only their sources and filters are removed.
 		// Dynamic objects are destroyed outright.
-		if (controlBlock.m_ParentObject.layer == 1)
+		if (controlBlock.m_ParentObject.layer == (int)SysSound.LayerType.StaticObject)
 		{
 			AudioSource[] components = controlBlock.m_ParentObject.GetComponents<AudioSource>();
 			if (components.Length > 0 && components != null)
@@ -1134,7 +1134,7 @@ public class SysSound : MonoBehaviour
 					gameObject = this.m_StaticObject[i];
 					// Layer 1 marks a reused static object. destroySoundObject strips its
 					// components instead of destroying it.
-					gameObject.layer = 1;
+					gameObject.layer = (int)SysSound.LayerType.StaticObject;
 					break;
 				}
 			}
@@ -1142,7 +1142,7 @@ public class SysSound : MonoBehaviour
 		else
 		{
 			gameObject = new GameObject(string.Empty);
-			gameObject.layer = 0;
+			gameObject.layer = (int)SysSound.LayerType.DynamicObject;
 			gameObject.transform.parent = this.m_SoundRootObject.transform;
 			if (sourceObject != null)
 			{
