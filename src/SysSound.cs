@@ -1848,10 +1848,10 @@ public class SysSound : MonoBehaviour
 		default:
 			// Ducking fades the target bus to its current volume times the cue's ratio, then
 			// records the release time and ratio for endDucking.
-			if (this.setBusVolume((int)ducking.m_TargetBus, this.m_Bus[(int)ducking.m_TargetBus].m_Volume * ducking.m_TargetVolume, (float)ducking.m_FadeInTime))
+			if (this.setBusVolume((int)ducking.m_TargetBus, this.m_Bus[(int)ducking.m_TargetBus].m_Volume * ducking.m_TargetVolume, ducking.m_FadeInTime))
 			{
 				this.m_DuckingInfo[(int)ducking.m_TargetBus].m_State = Ducking.State.VolumeDown;
-				this.m_DuckingInfo[(int)ducking.m_TargetBus].m_ReleaseTime = (float)ducking.m_FadeOutTime;
+				this.m_DuckingInfo[(int)ducking.m_TargetBus].m_ReleaseTime = ducking.m_FadeOutTime;
 				this.m_DuckingInfo[(int)ducking.m_TargetBus].m_TargetVolume = ducking.m_TargetVolume;
 			}
 			break;
@@ -1869,8 +1869,8 @@ public class SysSound : MonoBehaviour
 				{
 					return;
 				}
-				fade.m_TargetValue = bus.m_Volume * (float)ducking.m_TargetVolume;
-				fade.m_Time = (float)ducking.m_FadeInTime;
+				fade.m_TargetValue = bus.m_Volume * ducking.m_TargetVolume;
+				fade.m_Time = ducking.m_FadeInTime;
 				this.m_DuckingInfo[(int)ducking.m_TargetBus].m_State = Ducking.State.VolumeDown;
 			}
 			break;
@@ -2316,7 +2316,7 @@ public class SysSound : MonoBehaviour
 		{
 			// When the last counted loop begins, looping is switched off so the clip ends on its
 			// own. For example, with m_Loop 3 this happens when m_LoopCount reaches 2.
-			if (ctrlBlk.m_LoopCount == (int)(ctrlBlk.m_Cue.m_Loop - 1))
+			if (ctrlBlk.m_LoopCount == ctrlBlk.m_Cue.m_Loop - 1)
 			{
 				audioSrcs[num].loop = false;
 			}
@@ -2465,7 +2465,7 @@ public class SysSound : MonoBehaviour
 	{
 		if (!SysSound.isPlayingCue(ctrlBlk.m_ID))
 		{
-			if (ctrlBlk.m_Cue.m_FileNum > (byte)1 && ctrlBlk.m_Cue.m_Loop == -1)
+			if (ctrlBlk.m_Cue.m_FileNum > 1 && ctrlBlk.m_Cue.m_Loop == -1)
 			{
 				this.updateIsPlayingSeqLoop(ctrlBlk, audioSrcs);
 			}
