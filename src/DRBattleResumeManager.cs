@@ -994,10 +994,10 @@ public static class DRBattleResumeManager
 		DRDefenseDownSkillManager dd = DRDefenseDownSkillManager.Inst;
 		DREnemySkillBlackCurtainEffect blackCurtainEffComp = DREnemyManager.Inst.BlackCurtainEffectComp;
 		
-		int edCount = 0;	//シールド数
+		int shieldCount = 0;	//シールド数
 		int elmCount = 0;	//EnemyLesser数
 		int skCount  = 0;	//スキル数
-		int skMyNum = -1;	//coop親myNum
+		int coopParentMyNumber = -1;	//coop親myNum
 		int cmCount = 0;	//coopメンバ数
 		int ddCount = 0;	//防御デバフ数
 		bool isLeaveSupport = (em.WaveInfo.AppearedSupportInfo != null);
@@ -1048,7 +1048,7 @@ public static class DRBattleResumeManager
 					{
 						// A coop parent is recorded by number only and is not counted among the
 						// members.
-						skMyNum = ec.MyNumber;
+						coopParentMyNumber = ec.MyNumber;
 					}
 					else if (ec.IsCoopMember)
 					{
@@ -1111,13 +1111,13 @@ public static class DRBattleResumeManager
 				// are not enemy indexes. The link back to an enemy is MyNumber.
 				if (ss.GetEnemyShieldData(ec.MyNumber, out element, out sSB, out sSR, out sSRR))
 				{
-					string sKeyIndex = edCount.ToString();
+					string sKeyIndex = shieldCount.ToString();
 					PlayerPrefs.SetInt(  EnemyResumeData.EnemyShieldResumeData.KeyMyNumber          + sKeyIndex,   ec.MyNumber);
 					PlayerPrefs.SetInt(  EnemyResumeData.EnemyShieldResumeData.KeyShieldElement    + sKeyIndex, (int)element);
 					PlayerPrefs.SetFloat(EnemyResumeData.EnemyShieldResumeData.KeyShieldBaseTime   + sKeyIndex,   sSB);
 					PlayerPrefs.SetFloat(EnemyResumeData.EnemyShieldResumeData.KeyShieldRemainTime + sKeyIndex,   sSR);
 					PlayerPrefs.SetFloat(EnemyResumeData.EnemyShieldResumeData.KeyShieldReduceRatio + sKeyIndex,   sSRR);
-					edCount++;
+					shieldCount++;
 				}
 
 				// 防御デバフ関連.
@@ -1166,13 +1166,13 @@ public static class DRBattleResumeManager
 					{
 						// The support enemy's shield and debuff continue the same counters after
 						// the lesser enemies, so they share one index range and one total count.
-						string sKeyIndex = edCount.ToString();
+						string sKeyIndex = shieldCount.ToString();
 						PlayerPrefs.SetInt(  EnemyResumeData.EnemyShieldResumeData.KeyMyNumber          + sKeyIndex,   ac.MyNumber);
 						PlayerPrefs.SetInt(  EnemyResumeData.EnemyShieldResumeData.KeyShieldElement    + sKeyIndex, (int)element);
 						PlayerPrefs.SetFloat(EnemyResumeData.EnemyShieldResumeData.KeyShieldBaseTime   + sKeyIndex,   sSB);
 						PlayerPrefs.SetFloat(EnemyResumeData.EnemyShieldResumeData.KeyShieldRemainTime + sKeyIndex,   sSR);
 						PlayerPrefs.SetFloat(EnemyResumeData.EnemyShieldResumeData.KeyShieldReduceRatio + sKeyIndex,  sSRR);
-						edCount++;
+						shieldCount++;
 					}
 					
 					// 防御デバフ関連.
@@ -1191,12 +1191,12 @@ public static class DRBattleResumeManager
 
 		if (BattleResumeType == DRConstant.BattleResumeType.WaitPhase || BattleResumeType == DRConstant.BattleResumeType.Deadline)
 		{
-			// Always written for these types. -1, the start value of skMyNum, means no coop parent
-			// was waiting on a skill.
-			PlayerPrefs.SetInt(DRBattleResumeManager.EnemyResumeData.KeyCoopParentMyNumber, skMyNum);
+			// Always written for these types. -1, the start value of coopParentMyNumber, means no
+			// coop parent was waiting on a skill.
+			PlayerPrefs.SetInt(DRBattleResumeManager.EnemyResumeData.KeyCoopParentMyNumber, coopParentMyNumber);
 			// The member count is written only when a coop parent exists. LoadEnemy reads it only
 			// when the parent number is at least 0, so the two checks must stay in step.
-			if (skMyNum >= 0)	// coop親がいるなら、coopメンバーもいるだろう(checkしなくていい。)
+			if (coopParentMyNumber >= 0)	// coop親がいるなら、coopメンバーもいるだろう(checkしなくていい。)
 			{
 				PlayerPrefs.SetInt(DRBattleResumeManager.EnemyResumeData.KeyCoopMemberCount, cmCount);
 			}
@@ -1215,7 +1215,7 @@ public static class DRBattleResumeManager
 
 		// The totals are written after both the lesser enemies and the support enemy have been
 		// counted. The load loops take their length from these values.
-		PlayerPrefs.SetInt(DRBattleResumeManager.EnemyResumeData.KeyShieldCount, edCount);
+		PlayerPrefs.SetInt(DRBattleResumeManager.EnemyResumeData.KeyShieldCount, shieldCount);
 		PlayerPrefs.SetInt(DRBattleResumeManager.EnemyResumeData.KeyDefenseDownCount, ddCount);
 		PlayerPrefs.SetInt(DRBattleResumeManager.EnemyResumeData.KeySkillCount, skCount);
 	}
