@@ -196,14 +196,14 @@ public static class DRBattleResumeManager
 		/// Adds one value to each parallel list. Index i in every list refers to the same enemy,
 		/// and GetIndex returns that i.
 		/// </summary>
-		public void AddEnemyResumeData(int myNumber, int hp, float posx, float posz, long abId, int useAbilityId, List<long> abilityId, List<int> priority, List<int> count, bool isBossHelper, int element)
+		public void AddEnemyResumeData(int myNumber, int hp, float posx, float posz, long abId, int useAbilityIndex, List<long> abilityId, List<int> priority, List<int> count, bool isBossHelper, int element)
 		{
 			this.MyNumber.Add(    myNumber);
 			this.Hp.Add(          hp);
 			this.PosX.Add(        posx);
 			this.PosZ.Add(        posz);
 			this.AbilityID.Add(   abId);
-			this.UseAbilityIndex.Add( useAbilityId );
+			this.UseAbilityIndex.Add( useAbilityIndex );
 			// Null lot lists are stored as null entries, not skipped, so every per-enemy list
 			// stays aligned by index with MyNumber.
 			this.LotAbilityIdArray.Add(abilityId == null ? null : abilityId.ToArray() );
@@ -1644,9 +1644,9 @@ public static class DRBattleResumeManager
 		{
 			string keyIndex = i.ToString("D3");
 			long   abilityId = -1L;
-			int useAbilityId = -1;
-			float bossPosX = 0.0F;
-			float bossPosZ = 0.0F;
+			int useAbilityIndex = -1;
+			float posX = 0.0F;
+			float posZ = 0.0F;
 			List<long> bLotId = null;
 			List<int>  bLotPr = null;
 			List<int>  bLotCt = null;
@@ -1661,7 +1661,7 @@ public static class DRBattleResumeManager
 			// 0.
 			if (BattleResumeType != DRConstant.BattleResumeType.WaveStart)
 			{
-				useAbilityId = PlayerPrefs.GetInt( DRBattleResumeManager.EnemyResumeData.KeyUseAbilityIndex + keyIndex);	//boss縦横planでなければ0.
+				useAbilityIndex = PlayerPrefs.GetInt( DRBattleResumeManager.EnemyResumeData.KeyUseAbilityIndex + keyIndex);	//boss縦横planでなければ0.
 				
 				int lotCount = PlayerPrefs.GetInt(DRBattleResumeManager.EnemyResumeData.KeyAbilityLotCount + keyIndex);
 				// A lot count of 0 leaves the three lists null, which AddEnemyResumeData stores as
@@ -1680,17 +1680,17 @@ public static class DRBattleResumeManager
 					}
 				}
 
-				bossPosX = PlayerPrefs.GetFloat(DRBattleResumeManager.EnemyResumeData.KeyPosX + keyIndex);
-				bossPosZ = PlayerPrefs.GetFloat(DRBattleResumeManager.EnemyResumeData.KeyPosZ + keyIndex);
+				posX = PlayerPrefs.GetFloat(DRBattleResumeManager.EnemyResumeData.KeyPosX + keyIndex);
+				posZ = PlayerPrefs.GetFloat(DRBattleResumeManager.EnemyResumeData.KeyPosZ + keyIndex);
 			}
 			
 			EnemyData.AddEnemyResumeData(
 				PlayerPrefs.GetInt(DRBattleResumeManager.EnemyResumeData.KeyMyNumber + keyIndex),
 				PlayerPrefs.GetInt(DRBattleResumeManager.EnemyResumeData.KeyHp + keyIndex),
-				bossPosX,
-				bossPosZ,
+				posX,
+				posZ,
 				abilityId,
-				useAbilityId,
+				useAbilityIndex,
 				bLotId,
 				bLotPr,
 				bLotCt,
@@ -1912,10 +1912,10 @@ public static class DRBattleResumeManager
 					for(int j = 0; j < edcCount; j++)
 					{
 						string dataKey = (keyIndex + j.ToString("D4"));
-						RequestActionLog.Wave_enemy tempEnemyData2 = new RequestActionLog.Wave_enemy();
-						tempEnemyData2.damage = PlayerPrefs.GetInt(ActionlogResumeData.KeyEnemyDamage + dataKey);
-						tempEnemyData2.enemy_grid = PlayerPrefs.GetInt(ActionlogResumeData.KeyEnemyGrid + dataKey);
-						tempEnemyData.Damage.Add(tempEnemyData2);
+						RequestActionLog.Wave_enemy enemyDamage = new RequestActionLog.Wave_enemy();
+						enemyDamage.damage = PlayerPrefs.GetInt(ActionlogResumeData.KeyEnemyDamage + dataKey);
+						enemyDamage.enemy_grid = PlayerPrefs.GetInt(ActionlogResumeData.KeyEnemyGrid + dataKey);
+						tempEnemyData.Damage.Add(enemyDamage);
 					}
 				}
 				DRTemporaryGameData.DRActionLogData.EnemyDatas.Add(tempEnemyData);
