@@ -2932,7 +2932,7 @@ public class SysSound : MonoBehaviour
 
 	public string LoadQuestSound(int bgmID_Normal, int bgmID_Boss, int[] bossDirectID_Warning, int[] bossDirectID_Appear, int[] godSkillID, int[] skillCutinID, int[] skillAttackID, int[] moveWaveID)
 	{
-		string text = string.Empty;
+		string loadLabel = string.Empty;
 		SdDebug.Log(string.Concat(new object[]
 		{
 			"LoadQuestSound: BGMID_Normal=",
@@ -3022,8 +3022,8 @@ public class SysSound : MonoBehaviour
 		{
 			SdDebug.Log("LoadQuestSound: GodSkillID = null");
 		}
-		// text is still empty here, so the empty label is what gets unloaded.
-		SysSound.unloadAssetBundle(text);
+		// loadLabel is still empty here, so the empty label is what gets unloaded.
+		SysSound.unloadAssetBundle(loadLabel);
 		List<string> list = new List<string>();
 		if (bgmID_Normal >= 0)
 		{
@@ -3077,15 +3077,15 @@ public class SysSound : MonoBehaviour
 		}
 		// Paths are sorted so the same set of IDs always gives the same list in the same order.
 		list.Sort();
-		text = SysSound.prepareLoadAssetBundle(list.ToArray());
-		base.StartCoroutine(this.replaceAssetBundle(text));
-		return text;
+		loadLabel = SysSound.prepareLoadAssetBundle(list.ToArray());
+		base.StartCoroutine(this.replaceAssetBundle(loadLabel));
+		return loadLabel;
 	}
 
 	public string LoadUnitVoice(int[] voiceID)
 	{
-		string text = string.Empty;
-		SysSound.unloadAssetBundle(text);
+		string loadLabel = string.Empty;
+		SysSound.unloadAssetBundle(loadLabel);
 		List<string> list = new List<string>();
 		if (voiceID != null)
 		{
@@ -3095,9 +3095,9 @@ public class SysSound : MonoBehaviour
 			}
 		}
 		list.Sort();
-		text = SysSound.prepareLoadAssetBundle(list.ToArray());
-		base.StartCoroutine(this.replaceAssetBundle(text));
-		return text;
+		loadLabel = SysSound.prepareLoadAssetBundle(list.ToArray());
+		base.StartCoroutine(this.replaceAssetBundle(loadLabel));
+		return loadLabel;
 	}
 
 	private IEnumerator replaceAssetBundle(string loadLabel)
