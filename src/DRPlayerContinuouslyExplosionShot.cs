@@ -282,9 +282,9 @@ public class DRPlayerContinuouslyExplosionShot : DRPlayerShotBase
         bool isDamageAmplify = DRBattleUtility.Inst.IsDamageAmplifyEnable(this.Ctrl, occurrenceShot);
 
         int calcDamage = 0;
-        bool isKillerEffect = false;
+        bool isMinimumDamage = false;
 
-        DRDamageUtility.PlayerShotDamageEnemySpecialShot(ref calcDamage, ref isKillerEffect,
+        DRDamageUtility.PlayerShotDamageEnemySpecialShot(ref calcDamage, ref isMinimumDamage,
                                    damage, element, resistanceKind,
                                    isDefenceIgnoring, Ctrl, occurrenceShot,
                                    minimumDamage, skillDamageRate, isCleanHit,
@@ -292,7 +292,7 @@ public class DRPlayerContinuouslyExplosionShot : DRPlayerShotBase
 
         // Unlike the enemy path, no death animation or skill timer slowdown is applied to enemy
         // shots.
-        occurrenceShot.TakeDamage(this, calcDamage, isKillerEffect, attribute, isCleanHit, isDamageAmplify);
+        occurrenceShot.TakeDamage(this, calcDamage, isMinimumDamage, attribute, isCleanHit, isDamageAmplify);
 
         //ヒットエフェクトの再生
         CreateDamageElementHitBlastEffectOnHitPosition(ShotExplosiveData.DamageResistanceKind,
@@ -396,9 +396,9 @@ public class DRPlayerContinuouslyExplosionShot : DRPlayerShotBase
 
 		//ダメージ量をこっちで決定
         int calcDamage = 0;
-        bool isKillerEffect = false;
+        bool isMinimumDamage = false;
 
-        DRDamageUtility.PlayerShotDamage(ref calcDamage, ref isKillerEffect,
+        DRDamageUtility.PlayerShotDamage(ref calcDamage, ref isMinimumDamage,
                                          ShotExplosiveData.Damage,
                                          ShotExplosiveData.Element,
                                          ShotExplosiveData.DamageResistanceKind,
@@ -408,7 +408,7 @@ public class DRPlayerContinuouslyExplosionShot : DRPlayerShotBase
                                          isDamageAmplify);
 
 		enemy.TakeDamage(this, calcDamage, 
-                         isKillerEffect,
+                         isMinimumDamage,
                          0.1f,
 		                 attribute, isCleanHit, isDamageAmplify,
                          DRPlayerShotBase.GetDeathAnimation(enemy.EnemyUnitData.Size),

@@ -353,11 +353,11 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
 			float skillDamageIncrease			= IsNormalShot ? 1f : Ctrl.ReceivedLeaderSkillEffect.SkillDamageIncrease;
 			bool isDamageAmplifyEnable			 = DRBattleUtility.Inst.IsDamageAmplifyEnable(this.Ctrl, specialShot);
 			int damage2							 = 0;
-			bool isCritical						 = false;
+			bool isMinimumDamage				 = false;
 
 			DRDamageUtility.PlayerShotDamageEnemySpecialShot (
 				ref damage2,
-				ref isCritical,
+				ref isMinimumDamage,
 				damage,
 				playerShotAttribute,
 				damageResistanceKind,
@@ -375,7 +375,7 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
 			specialShot.TakeDamage (
 				this,
 				damage2,
-				isCritical,
+				isMinimumDamage,
 				attributeRelativeInfo,
 				isCleanHit,
 				isDamageAmplifyEnable,
@@ -434,11 +434,11 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
 		float skillDamageIncrease			= IsNormalShot ? 1f : Ctrl.ReceivedLeaderSkillEffect.SkillDamageIncrease;
 		bool isDamageAmplifyEnable			 = DRBattleUtility.Inst.IsDamageAmplifyEnable(this.Ctrl, specialShot);
 		int damage2							 = 0;
-		bool isCritical						 = false;
+		bool isMinimumDamage				 = false;
 
 		DRDamageUtility.PlayerShotDamageEnemySpecialShot (
 			ref damage2,
-			ref isCritical,
+			ref isMinimumDamage,
 			damage,
 			playerShotAttribute,
 			damageResistanceKind,
@@ -456,7 +456,7 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
 		specialShot.TakeDamage (
 			this,
 			damage2,
-			isCritical,
+			isMinimumDamage,
 			attributeRelativeInfo,
 			isCleanHit,
 			isDamageAmplifyEnable,
@@ -598,8 +598,8 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
 			
 		// 敵へのダメージ
 		int damage1		= 0;
-		bool isCritical = false;
-		DRDamageUtility.PlayerShotDamage (ref damage1, ref isCritical, ShotDamageAreaData.Damage, ShotDamageAreaData.Element,
+		bool isMinimumDamage = false;
+		DRDamageUtility.PlayerShotDamage (ref damage1, ref isMinimumDamage, ShotDamageAreaData.Damage, ShotDamageAreaData.Element,
 									ShotDamageAreaData.DamageResistanceKind,
 									false, // ダメージエリアショットは防御無視が未設定で作成されているので貫通不可
 									Ctrl, enemy, ShotDamageAreaData.MinimumDamage, skillDamageIncrease, isCleanHit, isDamageAmplifyEnable, 0.0f);
@@ -607,7 +607,7 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
 		enemy.TakeDamage(
 			this,
 			damage1,
-			isCritical,
+			isMinimumDamage,
 			0.1f,
 			attributeRelativeInfo,
 			isCleanHit,
@@ -813,8 +813,8 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
 
 			// 敵へのダメージ
 			int damage1		= 0;
-			bool isCritical = false;
-			DRDamageUtility.PlayerShotDamage (ref damage1, ref isCritical, ShotDamageAreaData.Damage, ShotDamageAreaData.Element, 
+			bool isMinimumDamage = false;
+			DRDamageUtility.PlayerShotDamage (ref damage1, ref isMinimumDamage, ShotDamageAreaData.Damage, ShotDamageAreaData.Element, 
 										ShotDamageAreaData.DamageResistanceKind,
 										false, // ダメージエリアショットは防御無視が未設定で作成されているので貫通不可
 										Ctrl, delayHitInfo.Enemy, ShotDamageAreaData.MinimumDamage, skillDamageIncrease, delayHitInfo.IsCleanHit, delayHitInfo.IsDamageAmplifyEnable, 0.0f);
@@ -822,7 +822,7 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
 			delayHitInfo.Enemy.TakeDamage(
 				this,
 				damage1,
-				isCritical,
+				isMinimumDamage,
 				0.1f,
 				attributeRelativeInfo,
 				delayHitInfo.IsCleanHit,

@@ -245,11 +245,11 @@ public class DRPlayerExplosionShot : DRPlayerShotBase
 			float skillDamageIncrease			= IsNormalShot ? 1f : Ctrl.ReceivedLeaderSkillEffect.SkillDamageIncrease;
 			bool isDamageAmplifyEnable			 = DRBattleUtility.Inst.IsDamageAmplifyEnable(this.Ctrl, specialShot);
 			int damage2							 = 0;
-			bool isCritical						 = false;
+			bool isMinimumDamage				 = false;
 
 			DRDamageUtility.PlayerShotDamageEnemySpecialShot (
 				ref damage2,
-				ref isCritical,
+				ref isMinimumDamage,
 				damage,
 				playerShotAttribute,
 				damageResistanceKind,
@@ -265,7 +265,7 @@ public class DRPlayerExplosionShot : DRPlayerShotBase
 			specialShot.TakeDamage (
 				this,
 				damage2,
-				isCritical,
+				isMinimumDamage,
 				attributeRelativeInfo,
 				isCleanHit,
 				isDamageAmplifyEnable,
@@ -362,10 +362,10 @@ public class DRPlayerExplosionShot : DRPlayerShotBase
 		
 		// 敵へのダメージ
 		int damage = 0;
-		bool isCritical = false;
+		bool isMinimumDamage = false;
 		DRDamageUtility.PlayerShotDamage (
 			ref damage, 
-			ref isCritical, 
+			ref isMinimumDamage, 
 			ShotExplosiveData.Damage, 
 			ShotExplosiveData.Element,
 			ShotExplosiveData.DamageResistanceKind,
@@ -381,7 +381,7 @@ public class DRPlayerExplosionShot : DRPlayerShotBase
 		enemy.TakeDamage(
 			this,
 			damage,
-			isCritical,
+			isMinimumDamage,
 			0.1f,
 			attributeRelativeInfo,
 			isCleanHit,

@@ -363,16 +363,16 @@ public class DRPlayerLaserShot : DRPlayerShotBase
         bool isDamageAmplifyEnable = DRBattleUtility.Inst.IsDamageAmplifyEnable(Ctrl, specialShot);
 
         int outputDamage = 0;
-        bool isCritical = false;
+        bool isMinimumDamage = false;
         // Unlike enemies, special shots take damage at once and do not go through the delay queue.
         DRDamageUtility.PlayerShotDamageEnemySpecialShot(
-            ref outputDamage, ref isCritical,
+            ref outputDamage, ref isMinimumDamage,
             damage, element, resistanceKind, isDefenseIgnoring, Ctrl, specialShot,
             minDamage, leaderSkillEffect, isCleanHit, isDamageAmplifyEnable);
 
         DRConstant.AttributeRelativeMeritsType meritsType = DRUtility.AttributeCheck(ShotLaserData.Element, specialShot.Element);
 
-        specialShot.TakeDamage(this, outputDamage, isCritical, meritsType, isCleanHit, 
+        specialShot.TakeDamage(this, outputDamage, isMinimumDamage, meritsType, isCleanHit, 
             isDamageAmplifyEnable);
 
         CreateDamageElementHitBlastEffectOnHitPosition( ShotLaserData.DamageResistanceKind,
@@ -429,15 +429,15 @@ public class DRPlayerLaserShot : DRPlayerShotBase
         bool isDamageAmplifyEnable = DRBattleUtility.Inst.IsDamageAmplifyEnable(Ctrl, specialShot);
 
         int outputDamage = 0;
-        bool isCritical = false;
+        bool isMinimumDamage = false;
         DRDamageUtility.PlayerShotDamageEnemySpecialShot(
-            ref outputDamage, ref isCritical,
+            ref outputDamage, ref isMinimumDamage,
             damage, element, resistanceKind, isDefenseIgnoring, Ctrl, specialShot,
             minDamage, leaderSkillEffect, isCleanHit, isDamageAmplifyEnable);
 
         DRConstant.AttributeRelativeMeritsType meritsType = DRUtility.AttributeCheck(ShotLaserData.Element, specialShot.Element);
 
-        specialShot.TakeDamage(this, outputDamage, isCritical, meritsType, isCleanHit,
+        specialShot.TakeDamage(this, outputDamage, isMinimumDamage, meritsType, isCleanHit,
             isDamageAmplifyEnable);
 
         CreateDamageElementHitBlastEffectOnHitPosition( ShotLaserData.DamageResistanceKind,
@@ -666,16 +666,16 @@ public class DRPlayerLaserShot : DRPlayerShotBase
             float leaderSkillEffect = !IsNormalShot ? Ctrl.ReceivedLeaderSkillEffect.SkillDamageIncrease : 1;
 
             int outputDamage = 0;
-            bool isCritical = false;
+            bool isMinimumDamage = false;
             DRDamageUtility.PlayerShotDamage(
-                ref outputDamage, ref isCritical,
+                ref outputDamage, ref isMinimumDamage,
                 ShotLaserData.Damage, ShotLaserData.Element, ShotLaserData.DamageResistanceKind,
                 ShotLaserData.IsDefenseIgnoring, Ctrl, info.Enemy, ShotLaserData.MinimumDamage, leaderSkillEffect, info.IsCleanHit,
                 info.IsDamageAmplifyEnable);
 
             // The 0.1f and the trailing true are passed as they stand and are the same for every
             // laser hit.
-            info.Enemy.TakeDamage( this, outputDamage, isCritical, 0.1f, meritsType,
+            info.Enemy.TakeDamage( this, outputDamage, isMinimumDamage, 0.1f, meritsType,
                 info.IsCleanHit, info.IsDamageAmplifyEnable, GetDeathAnimation( info.Enemy.EnemyUnitData.Size ), true );
 
             // ノーマル攻撃は敵1体につき1回までしか効果がないので、ここでセットする
