@@ -352,11 +352,11 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
 			bool isDefenseIgnoring				 = false; // EnemyShot貫通は未定
 			float skillDamageIncrease			= IsNormalShot ? 1f : Ctrl.ReceivedLeaderSkillEffect.SkillDamageIncrease;
 			bool isDamageAmplifyEnable			 = DRBattleUtility.Inst.IsDamageAmplifyEnable(this.Ctrl, specialShot);
-			int damage2							 = 0;
+			int outputDamage					 = 0;
 			bool isMinimumDamage				 = false;
 
 			DRDamageUtility.PlayerShotDamageEnemySpecialShot (
-				ref damage2,
+				ref outputDamage,
 				ref isMinimumDamage,
 				damage,
 				playerShotAttribute,
@@ -374,7 +374,7 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
 
 			specialShot.TakeDamage (
 				this,
-				damage2,
+				outputDamage,
 				isMinimumDamage,
 				attributeRelativeInfo,
 				isCleanHit,
@@ -433,11 +433,11 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
 		bool isDefenseIgnoring				 = false; // EnemyShot貫通は未定
 		float skillDamageIncrease			= IsNormalShot ? 1f : Ctrl.ReceivedLeaderSkillEffect.SkillDamageIncrease;
 		bool isDamageAmplifyEnable			 = DRBattleUtility.Inst.IsDamageAmplifyEnable(this.Ctrl, specialShot);
-		int damage2							 = 0;
+		int outputDamage					 = 0;
 		bool isMinimumDamage				 = false;
 
 		DRDamageUtility.PlayerShotDamageEnemySpecialShot (
-			ref damage2,
+			ref outputDamage,
 			ref isMinimumDamage,
 			damage,
 			playerShotAttribute,
@@ -455,7 +455,7 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
 
 		specialShot.TakeDamage (
 			this,
-			damage2,
+			outputDamage,
 			isMinimumDamage,
 			attributeRelativeInfo,
 			isCleanHit,
@@ -597,16 +597,16 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
 		bool isDamageAmplifyEnable								= DRBattleUtility.Inst.IsDamageAmplifyEnable(this.Ctrl, enemy);
 			
 		// 敵へのダメージ
-		int damage1		= 0;
+		int outputDamage = 0;
 		bool isMinimumDamage = false;
-		DRDamageUtility.PlayerShotDamage (ref damage1, ref isMinimumDamage, ShotDamageAreaData.Damage, ShotDamageAreaData.Element,
+		DRDamageUtility.PlayerShotDamage (ref outputDamage, ref isMinimumDamage, ShotDamageAreaData.Damage, ShotDamageAreaData.Element,
 									ShotDamageAreaData.DamageResistanceKind,
 									false, // ダメージエリアショットは防御無視が未設定で作成されているので貫通不可
 									Ctrl, enemy, ShotDamageAreaData.MinimumDamage, skillDamageIncrease, isCleanHit, isDamageAmplifyEnable, 0.0f);
 		
 		enemy.TakeDamage(
 			this,
-			damage1,
+			outputDamage,
 			isMinimumDamage,
 			0.1f,
 			attributeRelativeInfo,
@@ -812,16 +812,16 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
 			float skillDamageIncrease								= IsNormalShot ? 1f : Ctrl.ReceivedLeaderSkillEffect.SkillDamageIncrease;
 
 			// 敵へのダメージ
-			int damage1		= 0;
+			int outputDamage = 0;
 			bool isMinimumDamage = false;
-			DRDamageUtility.PlayerShotDamage (ref damage1, ref isMinimumDamage, ShotDamageAreaData.Damage, ShotDamageAreaData.Element, 
+			DRDamageUtility.PlayerShotDamage (ref outputDamage, ref isMinimumDamage, ShotDamageAreaData.Damage, ShotDamageAreaData.Element, 
 										ShotDamageAreaData.DamageResistanceKind,
 										false, // ダメージエリアショットは防御無視が未設定で作成されているので貫通不可
 										Ctrl, delayHitInfo.Enemy, ShotDamageAreaData.MinimumDamage, skillDamageIncrease, delayHitInfo.IsCleanHit, delayHitInfo.IsDamageAmplifyEnable, 0.0f);
 
 			delayHitInfo.Enemy.TakeDamage(
 				this,
-				damage1,
+				outputDamage,
 				isMinimumDamage,
 				0.1f,
 				attributeRelativeInfo,

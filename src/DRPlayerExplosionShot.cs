@@ -244,11 +244,11 @@ public class DRPlayerExplosionShot : DRPlayerShotBase
 			DRConstant.AttributeRelativeMeritsType attributeRelativeInfo = DRUtility.AttributeCheck (ShotExplosiveData.Element, specialShot.Element);
 			float skillDamageIncrease			= IsNormalShot ? 1f : Ctrl.ReceivedLeaderSkillEffect.SkillDamageIncrease;
 			bool isDamageAmplifyEnable			 = DRBattleUtility.Inst.IsDamageAmplifyEnable(this.Ctrl, specialShot);
-			int damage2							 = 0;
+			int outputDamage					 = 0;
 			bool isMinimumDamage				 = false;
 
 			DRDamageUtility.PlayerShotDamageEnemySpecialShot (
-				ref damage2,
+				ref outputDamage,
 				ref isMinimumDamage,
 				damage,
 				playerShotAttribute,
@@ -264,7 +264,7 @@ public class DRPlayerExplosionShot : DRPlayerShotBase
 			
 			specialShot.TakeDamage (
 				this,
-				damage2,
+				outputDamage,
 				isMinimumDamage,
 				attributeRelativeInfo,
 				isCleanHit,
