@@ -384,9 +384,9 @@ public class DRPlayerNormalShot : DRPlayerShotBase
     #endregion EnemyShot
 
     #region Barrier
-    public override void TriggerEnter(DREnemyBarrierManager.BarrierObject barrier, bool isCleanHita)
+    public override void TriggerEnter(DREnemyBarrierManager.BarrierObject barrier, bool isCleanHit)
     {
-        base.TriggerEnter(barrier, isCleanHita);
+        base.TriggerEnter(barrier, isCleanHit);
         if (this.IsNowFrameHitTarget(barrier.MyInstanceID) == true)
         {
             return;
@@ -405,7 +405,7 @@ public class DRPlayerNormalShot : DRPlayerShotBase
         }
 
         //ダメージ
-        this.DamageEnemyBarrier(barrier, isCleanHita);
+        this.DamageEnemyBarrier(barrier, isCleanHit);
     }
 
     public override void TriggerStay(DREnemyBarrierManager.BarrierObject barrier, bool isCleanHit)
