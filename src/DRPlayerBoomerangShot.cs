@@ -607,7 +607,7 @@ public class DRPlayerBoomerangShot : DRPlayerShotBase
         int minimumDamage = m_ShotData.MinimumDamage;
         DRData.EElement attribute = m_ShotData.Element;
         int resistanceKind = m_ShotData.DamageResistanceKind;
-        bool isCore = false;
+        bool isDefenseIgnoring = false;
         // Normal shots ignore the leader skill; other shots use the player's skill damage
         // increase.
         float leaderSkillValue = IsNormalShot ? 1.0f : Ctrl.ReceivedLeaderSkillEffect.SkillDamageIncrease;
@@ -618,7 +618,7 @@ public class DRPlayerBoomerangShot : DRPlayerShotBase
         bool isResisted = false;  // 耐性を満たしているか
 
         DRDamageUtility.PlayerShotDamageEnemySpecialShot(ref reducedDamage, ref isResisted, damage, attribute, resistanceKind
-            , isCore, this.Ctrl, enemyShotClass, minimumDamage, leaderSkillValue, isCleanHit, isDamageAmplifyEnable);
+            , isDefenseIgnoring, this.Ctrl, enemyShotClass, minimumDamage, leaderSkillValue, isCleanHit, isDamageAmplifyEnable);
 
         // ダメージを与える
         DRConstant.AttributeRelativeMeritsType attributeRelation = DRUtility.AttributeCheck(m_ShotData.Element, enemyShotClass.Element);
@@ -655,7 +655,7 @@ public class DRPlayerBoomerangShot : DRPlayerShotBase
         int minimumDamage = m_ShotData.MinimumDamage;
         DRData.EElement attribute = m_ShotData.Element;
         int resistanceKind = m_ShotData.DamageResistanceKind;
-        bool isCore = false;
+        bool isDefenseIgnoring = false;
         float leaderSkillValue = IsNormalShot ? 1.0f : Ctrl.ReceivedLeaderSkillEffect.SkillDamageIncrease;
         bool isDamageAmplifyEnable = DRBattleUtility.Inst.IsDamageAmplifyEnable(Ctrl, enemyShotClass);
 
@@ -664,7 +664,7 @@ public class DRPlayerBoomerangShot : DRPlayerShotBase
         bool isResisted = false;  // 耐性を満たしているか
 
         DRDamageUtility.PlayerShotDamageEnemySpecialShot(ref reducedDamage, ref isResisted, damage, attribute, resistanceKind
-            , isCore, this.Ctrl, enemyShotClass, minimumDamage, leaderSkillValue, isCleanHit, isDamageAmplifyEnable);
+            , isDefenseIgnoring, this.Ctrl, enemyShotClass, minimumDamage, leaderSkillValue, isCleanHit, isDamageAmplifyEnable);
 
         // ダメージを与える
         DRConstant.AttributeRelativeMeritsType attributeRelation = DRUtility.AttributeCheck(m_ShotData.Element, enemyShotClass.Element);
