@@ -380,22 +380,22 @@ public class DRSkillUseCheck
 			return false;
 		}
 
-		bool isSkillGaugeMax = false;
+		bool isSkillGaugeNotFull = false;
 		
 		if (skill.IsUserOnly)
 		{	// 自身が使用者なら、自分のゲージをチェック.
-			// Despite its name, isSkillGaugeMax becomes true when some target's SP is below the
-			// maximum, meaning the skill can still charge.
+			// isSkillGaugeNotFull becomes true when some target's SP is below the maximum, meaning
+			// the skill can still charge.
 			if (PlayerCtrl.NowSPValue < PlayerCtrl.PlayerSkillGuage.SkillCountMax)
 			{
-				isSkillGaugeMax = true;
+				isSkillGaugeNotFull = true;
 			}
 		}
 		else
 		{	// 対象を探して、スキルゲージ満タンチェック.
 			if ((skill.TargetClassFlags == null) || (skill.TargetElementFlags == null))
 			{
-				isSkillGaugeMax = false;
+				isSkillGaugeNotFull = false;
 			}
 			else
 			{
@@ -412,14 +412,14 @@ public class DRSkillUseCheck
 					{	// スキルゲージ満タンチェック.
 						if (playerCtrl.NowSPValue < playerCtrl.PlayerSkillGuage.SkillCountMax)
 						{
-							isSkillGaugeMax = true;
+							isSkillGaugeNotFull = true;
 						}
 					}
 				}
 			}
 		}
 
-		return isSkillGaugeMax;
+		return isSkillGaugeNotFull;
 	}
 
 	/// <summary>敵スキルキャンセルスキル効果チェック</summary>
