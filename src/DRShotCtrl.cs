@@ -724,15 +724,15 @@ public class DRShotCtrl
 				owner.LaserForetasteEffect = null;
 			}
 			
-			DRObjectRecycleManager.LaserEffectID EfectID = DRObjectRecycleManager.LaserEffectID.PlayerLaserForetaste;
+			DRObjectRecycleManager.LaserEffectID EffectID = DRObjectRecycleManager.LaserEffectID.PlayerLaserForetaste;
 			// ビーム効果だったら
 			DRData.DRDataShotLaser ShotLaser = owner.GunData.Shot as DRData.DRDataShotLaser;
 			if(ShotLaser != null && ShotLaser.IsSingleHitLaser)
 			{
-				EfectID = DRObjectRecycleManager.LaserEffectID.PlayerBeamForetaste;
+				EffectID = DRObjectRecycleManager.LaserEffectID.PlayerBeamForetaste;
 			}
 			
-			owner.LaserForetasteEffect = DRObjectRecycleManager.Inst.GetLaserShotForetasteEffect(EfectID);
+			owner.LaserForetasteEffect = DRObjectRecycleManager.Inst.GetLaserShotForetasteEffect(EffectID);
 			owner.LaserForetasteEffect.Setup(DRTime.Group.PlayerShot, DRBattleUtility.Inst.RefShotEffectTrans, owner.PlayerCtrl.MyTransform.position, GunRotation);
 			owner.LaserForetasteEffect.EffectColor = DRUtility.AttributeToColor(owner.GunData.Shot.Element);
 			owner.LaserForetasteEffect.Play(false);
