@@ -1497,26 +1497,26 @@ public class DRObjectRecycleManager : MonoBehaviour
     /// </summary>
     void ResetSkillEffectReserveCount()
     {
-        RefSkillEffectData[1].ReserveCount  = 0;
-        RefSkillEffectData[4].ReserveCount  = 0;
-        RefSkillEffectData[10].ReserveCount = 0;
-        RefSkillEffectData[11].ReserveCount = 0;
-        RefSkillEffectData[12].ReserveCount = 0;
-        RefSkillEffectData[13].ReserveCount = 0;
-        RefSkillEffectData[14].ReserveCount = 0;
-        RefSkillEffectData[15].ReserveCount = 0;
-        RefSkillEffectData[16].ReserveCount = 0;
-        RefSkillEffectData[17].ReserveCount = 0;
-        RefSkillEffectData[18].ReserveCount = 0;
-        RefSkillEffectData[19].ReserveCount = 0;
-        RefSkillEffectData[20].ReserveCount = 0;
-        RefSkillEffectData[21].ReserveCount = 0;
-        RefSkillEffectData[22].ReserveCount = 0;
-        RefSkillEffectData[23].ReserveCount = 0;
-        RefSkillEffectData[24].ReserveCount = 0;
-        RefSkillEffectData[25].ReserveCount = 0;
-        RefSkillEffectData[26].ReserveCount = 0;
-        RefSkillEffectData[32].ReserveCount = 0;
+        RefSkillEffectData[(int)SkillEffectID.RecoverSendCritical].ReserveCount = 0;
+        RefSkillEffectData[(int)SkillEffectID.ShieldSendCritical].ReserveCount = 0;
+        RefSkillEffectData[(int)SkillEffectID.EnemySkillCancelSendNormal].ReserveCount = 0;
+        RefSkillEffectData[(int)SkillEffectID.EnemySkillCancelSendCritical].ReserveCount = 0;
+        RefSkillEffectData[(int)SkillEffectID.EnemyDefenseDownSendNormal].ReserveCount = 0;
+        RefSkillEffectData[(int)SkillEffectID.EnemyDefenseDownSendCritical].ReserveCount = 0;
+        RefSkillEffectData[(int)SkillEffectID.EnemyDefenseDownReceive].ReserveCount = 0;
+        RefSkillEffectData[(int)SkillEffectID.RecoverShotTimeSendNormal].ReserveCount = 0;
+        RefSkillEffectData[(int)SkillEffectID.RecoverShotTimeSendCritical].ReserveCount = 0;
+        RefSkillEffectData[(int)SkillEffectID.RecoverShotTimeReceive].ReserveCount = 0;
+        RefSkillEffectData[(int)SkillEffectID.RecoverShotTimeIconReceive].ReserveCount = 0;
+        RefSkillEffectData[(int)SkillEffectID.ChargeSkillSendNormal].ReserveCount = 0;
+        RefSkillEffectData[(int)SkillEffectID.ChargeSkillSendCritical].ReserveCount = 0;
+        RefSkillEffectData[(int)SkillEffectID.ChargeSkillReceive].ReserveCount = 0;
+        RefSkillEffectData[(int)SkillEffectID.ChargeSkillIconReceive].ReserveCount = 0;
+        RefSkillEffectData[(int)SkillEffectID.ReinforceAttackSkillSendNormal].ReserveCount = 0;
+        RefSkillEffectData[(int)SkillEffectID.ReinforceAttackSkillSendCritical].ReserveCount = 0;
+        RefSkillEffectData[(int)SkillEffectID.ReinforceAttackSkillReceive].ReserveCount = 0;
+        RefSkillEffectData[(int)SkillEffectID.ReinforceAttackSkillIconReceive].ReserveCount = 0;
+        RefSkillEffectData[(int)SkillEffectID.ShotChange].ReserveCount = 0;
     }
 
     /// <summary>
@@ -1537,47 +1537,47 @@ public class DRObjectRecycleManager : MonoBehaviour
             switch (Ctrl.SkillData.Type)
             {
                 case DRData.EPlayerSkillType.Recover:
-                    RefSkillEffectData[1].ReserveCount = 1;
+                    RefSkillEffectData[(int)SkillEffectID.RecoverSendCritical].ReserveCount = 1;
                     break;
 
                 case DRData.EPlayerSkillType.Shield:
-                    RefSkillEffectData[4].ReserveCount = 1;
+                    RefSkillEffectData[(int)SkillEffectID.ShieldSendCritical].ReserveCount = 1;
                     break;
 
                 case DRData.EPlayerSkillType.ShotChange:
-                    RefSkillEffectData[32].ReserveCount = 1;
+                    RefSkillEffectData[(int)SkillEffectID.ShotChange].ReserveCount = 1;
                     break;
 
                 case DRData.EPlayerSkillType.RecoverShotTime:
-                    RefSkillEffectData[15].ReserveCount = 1;
-                    RefSkillEffectData[16].ReserveCount = 1;
-                    RefSkillEffectData[17].ReserveCount = 1;
-                    RefSkillEffectData[18].ReserveCount = 1;
+                    RefSkillEffectData[(int)SkillEffectID.RecoverShotTimeSendNormal].ReserveCount = 1;
+                    RefSkillEffectData[(int)SkillEffectID.RecoverShotTimeSendCritical].ReserveCount = 1;
+                    RefSkillEffectData[(int)SkillEffectID.RecoverShotTimeReceive].ReserveCount = 1;
+                    RefSkillEffectData[(int)SkillEffectID.RecoverShotTimeIconReceive].ReserveCount = 1;
                     break;
 
                 case DRData.EPlayerSkillType.BreakSkillTime:
-                    RefSkillEffectData[10].ReserveCount = 1;
-                    RefSkillEffectData[11].ReserveCount = 1;
+                    RefSkillEffectData[(int)SkillEffectID.EnemySkillCancelSendNormal].ReserveCount = 1;
+                    RefSkillEffectData[(int)SkillEffectID.EnemySkillCancelSendCritical].ReserveCount = 1;
                     break;
 
                 case DRData.EPlayerSkillType.ChargeSkill:
-                    RefSkillEffectData[19].ReserveCount = 1;
-                    RefSkillEffectData[20].ReserveCount = 1;
-                    RefSkillEffectData[21].ReserveCount = 1;
-                    RefSkillEffectData[22].ReserveCount = 1;
+                    RefSkillEffectData[(int)SkillEffectID.ChargeSkillSendNormal].ReserveCount = 1;
+                    RefSkillEffectData[(int)SkillEffectID.ChargeSkillSendCritical].ReserveCount = 1;
+                    RefSkillEffectData[(int)SkillEffectID.ChargeSkillReceive].ReserveCount = 1;
+                    RefSkillEffectData[(int)SkillEffectID.ChargeSkillIconReceive].ReserveCount = 1;
                     break;
 
                 case DRData.EPlayerSkillType.ReinforceAttack:
-                    RefSkillEffectData[23].ReserveCount = 1;
-                    RefSkillEffectData[24].ReserveCount = 1;
-                    RefSkillEffectData[25].ReserveCount = 1;
-                    RefSkillEffectData[26].ReserveCount = 1;
+                    RefSkillEffectData[(int)SkillEffectID.ReinforceAttackSkillSendNormal].ReserveCount = 1;
+                    RefSkillEffectData[(int)SkillEffectID.ReinforceAttackSkillSendCritical].ReserveCount = 1;
+                    RefSkillEffectData[(int)SkillEffectID.ReinforceAttackSkillReceive].ReserveCount = 1;
+                    RefSkillEffectData[(int)SkillEffectID.ReinforceAttackSkillIconReceive].ReserveCount = 1;
                     break;
 
                 case DRData.EPlayerSkillType.ReducedDefenseHalf:
-                    RefSkillEffectData[12].ReserveCount = 1;
-                    RefSkillEffectData[13].ReserveCount = 1;
-                    RefSkillEffectData[14].ReserveCount = 1;
+                    RefSkillEffectData[(int)SkillEffectID.EnemyDefenseDownSendNormal].ReserveCount = 1;
+                    RefSkillEffectData[(int)SkillEffectID.EnemyDefenseDownSendCritical].ReserveCount = 1;
+                    RefSkillEffectData[(int)SkillEffectID.EnemyDefenseDownReceive].ReserveCount = 1;
                     break;
             }
         }
