@@ -789,9 +789,9 @@ public class DRPlayerManager : DRCharacterManager
 		while(true)
 		{
 			// Rebuilds the party HP total from zero on each pass. If the first controller has no
-			// unit data the loop breaks at once, isNUllData stays true and the whole pass is
+			// unit data the loop breaks at once, isNullData stays true and the whole pass is
 			// retried next frame.
-			bool isNUllData = true;
+			bool isNullData = true;
 			PlayerHP = 0;
 			PlayerHPMax = 0;
 
@@ -806,7 +806,7 @@ public class DRPlayerManager : DRCharacterManager
 					break;
 				}
 
-				isNUllData = false;
+				isNullData = false;
 
 				SetLeaderSkillSingleEffect(ctrl);
 				int dataHp					= ctrl.UnitData.HP;
@@ -821,7 +821,7 @@ public class DRPlayerManager : DRCharacterManager
 				PlayerHP += unitHp;
 			}
 
-			if(isNUllData)
+			if(isNullData)
 			{
 				yield return 0;
 				continue;
@@ -1575,8 +1575,8 @@ public class DRPlayerManager : DRCharacterManager
 	{
 		IsAttackUnitSelectEnd = true;
 
-		DRPlayerCtrl knockbackCtrl = Inst.ActivePlayerCtrl;
-		knockbackCtrl.OnPlayerActivePhaseShotChangeStart(playerObj);
+		DRPlayerCtrl activeCtrl = Inst.ActivePlayerCtrl;
+		activeCtrl.OnPlayerActivePhaseShotChangeStart(playerObj);
 
 		WaitPhaseOnPlayerActivePhaseStart(playerObj);
 	}
