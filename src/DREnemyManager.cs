@@ -847,15 +847,15 @@ public class DREnemyManager : DRCharacterManager
 		// The lists are copied first because ForceDead can remove entries from the live lists
 		// during the loops.
 		List<EnemyCtrlInfo> appearInfos = new List<EnemyCtrlInfo> ();
-		foreach(EnemyCtrlInfo ctrl in WaveInfo.AppearedInfos)
+		foreach(EnemyCtrlInfo info in WaveInfo.AppearedInfos)
 		{
-			appearInfos.Add(ctrl);
+			appearInfos.Add(info);
 		}
 
 		List<EnemyCtrlInfo> servantInfos = new List<EnemyCtrlInfo>();
-		foreach(EnemyCtrlInfo ctrl in WaveInfo.AppearedServants)
+		foreach(EnemyCtrlInfo info in WaveInfo.AppearedServants)
 		{
-			servantInfos.Add(ctrl);
+			servantInfos.Add(info);
 		}
 
 		List<DREnemyCtrlBase> escapeInfos = new List<DREnemyCtrlBase>();
@@ -899,9 +899,9 @@ public class DREnemyManager : DRCharacterManager
 		}
 
 		List<EnemyCtrlInfo> servantInfos = new List<EnemyCtrlInfo>();
-		foreach(EnemyCtrlInfo ctrl in WaveInfo.AppearedServants)
+		foreach(EnemyCtrlInfo info in WaveInfo.AppearedServants)
 		{
-			servantInfos.Add(ctrl);
+			servantInfos.Add(info);
 		}
 
 		for(int i = 0; i < servantInfos.Count; i++)
