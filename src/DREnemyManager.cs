@@ -1006,12 +1006,12 @@ public class DREnemyManager : DRCharacterManager
 
 	public void AddNewSkillUser(List<DREnemyCtrlBase> list, string skillName, int motionType)
 	{
-		NewSkillData tData = new NewSkillData();
-		tData.User = list;
-		tData.SkillName = skillName;
-		tData.MosionType = motionType;
+		NewSkillData newSkillData = new NewSkillData();
+		newSkillData.User = list;
+		newSkillData.SkillName = skillName;
+		newSkillData.MotionType = motionType;
 
-		NewSkillDatalist.Add(tData);
+		NewSkillDatalist.Add(newSkillData);
 	}
 	public void RemoveNewSkillUser()
 	{
@@ -1036,8 +1036,8 @@ public class DREnemyManager : DRCharacterManager
 
 		// Motion 1 and 2 map to their own animations. Any other value uses ActiveSkill3.
 		DRConstant.AnimType motionType = 
-			NewSkillDatalist [0].MosionType == 1 ? DRConstant.AnimType.ActiveSkill1 :
-				NewSkillDatalist [0].MosionType == 2 ? DRConstant.AnimType.ActiveSkill2 : DRConstant.AnimType.ActiveSkill3;
+			NewSkillDatalist [0].MotionType == 1 ? DRConstant.AnimType.ActiveSkill1 :
+				NewSkillDatalist [0].MotionType == 2 ? DRConstant.AnimType.ActiveSkill2 : DRConstant.AnimType.ActiveSkill3;
 		for (int i = 0; i < NewSkillDatalist[0].User.Count; i++) {
 			if (NewSkillDatalist[0].User[i].IsDying) {
 				continue;
@@ -1828,8 +1828,8 @@ public class DREnemyManager : DRCharacterManager
 			}
 
 			// その中から乱数を使って発動するスケジュールを決める
-			int FileNameChooser = UnityEngine.Random.Range(0, RestList.Count);
-			DRDataBattleSchedule TakeSchedule = RestList[FileNameChooser];
+			int ScheduleIndex = UnityEngine.Random.Range(0, RestList.Count);
+			DRDataBattleSchedule TakeSchedule = RestList[ScheduleIndex];
 			UsedBattleScheduleMasterIDs.Add(TakeSchedule.ID);
 
 
@@ -3246,7 +3246,7 @@ public class NewSkillData
 {
     public List<DREnemyCtrlBase>        User;
     public string                       SkillName;
-    public int                          MosionType;
+    public int                          MotionType;
 
  public NewSkillData()
     {
