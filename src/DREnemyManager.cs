@@ -2470,7 +2470,7 @@ public class DREnemyManager : DRCharacterManager
 			
 			Ctrl.Init(WaveEnemys[i], this, HeightCount, WidthCount);
 			Ctrl.MyNumber = i;
-			loadEnemyList.Add(Ctrl as DREnemyCtrlBase);
+			loadEnemyList.Add(Ctrl);
 			WaveInfo.AddAppearEnemy(HeightCount, WidthCount, Ctrl);
 			
 			if(100 < InstantiateCount)
@@ -2616,7 +2616,7 @@ public class DREnemyManager : DRCharacterManager
             Ctrl.MyNumber = i;
 			Ctrl.IsBossHelper = true;
 			Ctrl.IsBossHelperMove = true;
-			loadEnemyList.Add(Ctrl as DREnemyCtrlBase);
+			loadEnemyList.Add(Ctrl);
             WaveInfo.AddAppearEnemy(HeightCount, WidthCount, Ctrl);
 			// A filled slot is marked alive again, so a later fill-up will not pick it.
 			IsDeadWaveEnemyList[i] = false;
