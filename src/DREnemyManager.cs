@@ -207,8 +207,7 @@ public class DREnemyManager : DRCharacterManager
 			// 一度も敵を作っていない
 			if (LoadCount == 0) { return false; }
 
-			bool endLoad = (LoadCount == LoadedCount);
-			return endLoad;
+			return (LoadCount == LoadedCount);
 		}
 		protected set
 		{
