@@ -680,7 +680,7 @@ public class DRPlayerChainSkillCtrl : MonoBehaviour
             }
 
             float skillMax = player.PlayerSkillGuage.SkillCountMax;
-            float amount = (float)data.ChargeAmount;
+            float amount = data.ChargeAmount;
             float remain = Mathf.Clamp( skillMax - player.NowSPValue, 0, skillMax );
             // Only the part that actually fits in the gauge is shown: with SkillCountMax 100,
             // NowSPValue 95 and ChargeAmount 10, remain is 5 and the label shows 5.
