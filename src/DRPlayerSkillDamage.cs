@@ -813,7 +813,7 @@ public class DRPlayerSkillDamage : DRPlayerSkillBase
         }
 
         // ダメージ反映エフェクト
-        int order = 11;
+        int layerNo = 11;
         for (int i = 0; i < playerMgr.RefPlayerCtrls.Length; ++i)
         {
             playerMgr.RefPlayerCtrls[i].AnimCtrl.PlayMostPriorityAnim(DRConstant.AnimType.SkillInfluencePositive);
@@ -823,7 +823,7 @@ public class DRPlayerSkillDamage : DRPlayerSkillBase
                 parent: playerMgr.RefPlayerCtrls[i].MyTransform,
                 pos: playerMgr.RefPlayerCtrls[i].MyTransform.position,
                 rotation: DRConstant.PlayerSkillEffectRotation);
-            recycleEffect.SetLayer(order);
+            recycleEffect.SetLayer(layerNo);
             recycleEffect.Play(false);
         }
         Sound.PlaySE("SE_Btl_Skill_Heal_FX", null);
