@@ -722,9 +722,7 @@ public class DRPlayerLaserShot : DRPlayerShotBase
 
     protected DRRecycleEffect CreateLaserEndEffect( EClass unitClass )
     {
-        DRRecycleEffect effect = null;
-        effect = DRObjectRecycleManager.Inst.GetELaserShotEffect(DRObjectRecycleManager.LaserEffectIndex.End);
-        return effect;
+        return DRObjectRecycleManager.Inst.GetELaserShotEffect(DRObjectRecycleManager.LaserEffectIndex.End);
     }
 
     /// <summary>
