@@ -215,8 +215,8 @@ public class DRIntroductionWaveManager : MonoBehaviour
 
 			foreach(DRIntroductionWaveCtrlBase ctrl in owner.IntroductionCtrls)
 			{
-				DRIntroductionWaveMsgWindowCtrl ctrlDerived = ctrl as DRIntroductionWaveMsgWindowCtrl;
-				if(ctrlDerived != null && ctrlDerived.IsDisped == true)
+				DRIntroductionWaveMsgWindowCtrl msgWindowCtrl = ctrl as DRIntroductionWaveMsgWindowCtrl;
+				if(msgWindowCtrl != null && msgWindowCtrl.IsDisped == true)
 				{
 					// This fires once the message window has finished its Enter. The window's Exit
 					// then clears IsDisped.
@@ -412,10 +412,10 @@ public class DRIntroductionWaveManager : MonoBehaviour
 
 		foreach(DRIntroductionWaveCtrlBase ctrl in IntroductionCtrls)
 		{
-			DRIntroductionWaveEnemyCtrl ctrlTemp = ctrl as DRIntroductionWaveEnemyCtrl;
-			if(ctrlTemp != null)
+			DRIntroductionWaveEnemyCtrl enemyCtrl = ctrl as DRIntroductionWaveEnemyCtrl;
+			if(enemyCtrl != null)
 			{
-				ctrlTemp.ResetLayer();
+				enemyCtrl.ResetLayer();
 			}
 		}
 
@@ -443,12 +443,12 @@ public class DRIntroductionWaveManager : MonoBehaviour
 
 		foreach(DRIntroductionWaveCtrlBase ctrl in IntroductionCtrls)
 		{
-			DRIntroductionWaveEnemyCtrl ctrlTemp = ctrl as DRIntroductionWaveEnemyCtrl;
-			if(ctrlTemp != null)
+			DRIntroductionWaveEnemyCtrl enemyCtrl = ctrl as DRIntroductionWaveEnemyCtrl;
+			if(enemyCtrl != null)
 			{
 				// If the enemy controller allows another type, IntroduceEnemy is re-entered.
 				// Otherwise the introduction ends and the buttons are hidden.
-				if(ctrlTemp.IsCanNextIntroduction == true)
+				if(enemyCtrl.IsCanNextIntroduction == true)
 				{
 					StateMachine.ChangeState(StateList[3]);
 				}
