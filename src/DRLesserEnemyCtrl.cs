@@ -24,7 +24,7 @@ public class DRLesserEnemyCtrl :
 	protected DREnemyCmdBase CmdCallHelper;
 	#endregion
 
-	private DRData.DRDataGunSet TempGunSetData;
+	private DRData.DRDataGunSet PendingGunSetData;
 
 	public Vector3 StartMoveFrom { get; set; }
 	public Vector3 StartMoveTo { get; set; }
@@ -152,7 +152,7 @@ public class DRLesserEnemyCtrl :
 				if ( LaserCtrl != null && !IsEndLaserCtrl( LaserCtrl ) ) {
 					LaserCtrl.OnCheckTarggeting = IsNotAbleChangeShot;
 
-					TempGunSetData = gunSet;
+					PendingGunSetData = gunSet;
 					return false;
 				}
 			}
@@ -184,7 +184,7 @@ public class DRLesserEnemyCtrl :
 	}
 
 	protected void IsNotAbleChangeShot() {
-		if ( ChangeShot( TempGunSetData ) ) {
+		if ( ChangeShot( PendingGunSetData ) ) {
 			Fire();
 		}
 	}
