@@ -232,8 +232,8 @@ public class DRPlayerNormalShot : DRPlayerShotBase
             return;
         }
 
-        DREnemySpecialShot enemySpecialShotBase = enemyShot as DREnemySpecialShot;
-        if (enemySpecialShotBase == null)
+        DREnemySpecialShot specialShot = enemyShot as DREnemySpecialShot;
+        if (specialShot == null)
         {
             return;
         }
@@ -261,7 +261,7 @@ public class DRPlayerNormalShot : DRPlayerShotBase
         float reduceDamageRate          = this.CalcDamageReduce();    //ダメージ減衰率（ショット貫通の威力減衰）
         float skillDamageIncrease       = (!this.IsNormalShot) ? this.Ctrl.ReceivedLeaderSkillEffect.SkillDamageIncrease : 1.0f;
 
-        bool isDamageAmplifyEnable      = DRBattleUtility.Inst.IsDamageAmplifyEnable(this.Ctrl, enemySpecialShotBase);
+        bool isDamageAmplifyEnable      = DRBattleUtility.Inst.IsDamageAmplifyEnable(this.Ctrl, specialShot);
 
         int  takeDamage                 = 0;            // 最後のダメージ値と
         bool isInstantKill              = false;        // 即死フラグ
@@ -273,29 +273,29 @@ public class DRPlayerNormalShot : DRPlayerShotBase
             damageResistanceKind,
             isDefenseIgnoring,
             this.Ctrl,
-            enemySpecialShotBase,
+            specialShot,
             orgMinimumDamage,
             reduceDamageRate * skillDamageIncrease,
             isCleanHit,
             isDamageAmplifyEnable,
             0.0f);
 
-        DRConstant.AttributeRelativeMeritsType type = DRUtility.AttributeCheck(this.ShotNormalData.Element, enemySpecialShotBase.Element);
+        DRConstant.AttributeRelativeMeritsType type = DRUtility.AttributeCheck(this.ShotNormalData.Element, specialShot.Element);
         // The last argument is true only for a non-piercing shot.
-        enemySpecialShotBase.TakeDamage(this, takeDamage, isInstantKill, type, isCleanHit, isDamageAmplifyEnable, !this.IsPenetrating);
+        specialShot.TakeDamage(this, takeDamage, isInstantKill, type, isCleanHit, isDamageAmplifyEnable, !this.IsPenetrating);
 
         this.CreateDamageElementHitBlastEffectOnHitPosition(
             damageResistanceKind,
             orgElement,
             this.ShotNormalData.HitDamageEffectType,
-            enemySpecialShotBase.UseGunData.Shot.ResistanceValues,
-            enemySpecialShotBase.MyTransform.position + enemySpecialShotBase.CollisionOffset,
-            enemySpecialShotBase.MyTransform.localPosition + enemySpecialShotBase.CollisionOffset,
-            enemySpecialShotBase.ShotRadius,
+            specialShot.UseGunData.Shot.ResistanceValues,
+            specialShot.MyTransform.position + specialShot.CollisionOffset,
+            specialShot.MyTransform.localPosition + specialShot.CollisionOffset,
+            specialShot.ShotRadius,
             false);
 
         // Hit count and shake happen only for special shots without default collision.
-        if (!enemySpecialShotBase.IsDefaultCollision)
+        if (!specialShot.IsDefaultCollision)
         {
             this.AddHitCount();
             //hitのシェイク演出
@@ -319,8 +319,8 @@ public class DRPlayerNormalShot : DRPlayerShotBase
             return;
         }
 
-        DREnemySpecialShot enemySpecialShotBase = enemyShot as DREnemySpecialShot;
-        if (enemySpecialShotBase == null)
+        DREnemySpecialShot specialShot = enemyShot as DREnemySpecialShot;
+        if (specialShot == null)
         {
             return;
         }
@@ -339,7 +339,7 @@ public class DRPlayerNormalShot : DRPlayerShotBase
         bool isDefenseIgnoring          = this.ShotNormalData.IsDefenseIgnoring;    // ダメージ（無視）
         float skillDamageIncrease       = (!this.IsNormalShot) ? this.Ctrl.ReceivedLeaderSkillEffect.SkillDamageIncrease : 1.0f;
 
-        bool isDamageAmplifyEnable      = DRBattleUtility.Inst.IsDamageAmplifyEnable(this.Ctrl, enemySpecialShotBase);
+        bool isDamageAmplifyEnable      = DRBattleUtility.Inst.IsDamageAmplifyEnable(this.Ctrl, specialShot);
 
         int  takeDamage                 = 0;            // 最後のダメージ値と
         bool isInstantKill              = false;        // 即死フラグ
@@ -351,27 +351,27 @@ public class DRPlayerNormalShot : DRPlayerShotBase
             damageResistanceKind,
             isDefenseIgnoring,
             this.Ctrl,
-            enemySpecialShotBase,
+            specialShot,
             orgMinimumDamage,
             skillDamageIncrease,
             isCleanHit,
             isDamageAmplifyEnable,
             0.0f);
 
-        DRConstant.AttributeRelativeMeritsType type = DRUtility.AttributeCheck(this.ShotNormalData.Element, enemySpecialShotBase.Element);
-        enemySpecialShotBase.TakeDamage(this, takeDamage, isInstantKill, type, isCleanHit, isDamageAmplifyEnable, false);
+        DRConstant.AttributeRelativeMeritsType type = DRUtility.AttributeCheck(this.ShotNormalData.Element, specialShot.Element);
+        specialShot.TakeDamage(this, takeDamage, isInstantKill, type, isCleanHit, isDamageAmplifyEnable, false);
 
         this.CreateDamageElementHitBlastEffectOnHitPosition(
             damageResistanceKind,
             orgElement,
             this.ShotNormalData.HitDamageEffectType,
-            enemySpecialShotBase.UseGunData.Shot.ResistanceValues,
-            enemySpecialShotBase.MyTransform.position + enemySpecialShotBase.CollisionOffset,
-            enemySpecialShotBase.MyTransform.localPosition + enemySpecialShotBase.CollisionOffset,
-            enemySpecialShotBase.ShotRadius,
+            specialShot.UseGunData.Shot.ResistanceValues,
+            specialShot.MyTransform.position + specialShot.CollisionOffset,
+            specialShot.MyTransform.localPosition + specialShot.CollisionOffset,
+            specialShot.ShotRadius,
             false);
 
-        if (!enemySpecialShotBase.IsDefaultCollision)
+        if (!specialShot.IsDefaultCollision)
         {
             this.AddHitCount();
             //hitのシェイク演出
