@@ -673,8 +673,8 @@ public class DRPlayerLaserShot : DRPlayerShotBase
                 ShotLaserData.IsDefenseIgnoring, Ctrl, info.Enemy, ShotLaserData.MinimumDamage, leaderSkillEffect, info.IsCleanHit,
                 info.IsDamageAmplifyEnable);
 
-            // The 0.1f and the trailing true are passed as they stand and are the same for every
-            // laser hit.
+            // Every laser hit passes the same combo gauge of 0.1f and the same trailing
+            // isSpecialAction of true.
             info.Enemy.TakeDamage( this, outputDamage, isMinimumDamage, 0.1f, meritsType,
                 info.IsCleanHit, info.IsDamageAmplifyEnable, GetDeathAnimation( info.Enemy.EnemyUnitData.Size ), true );
 
