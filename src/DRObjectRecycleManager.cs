@@ -1330,13 +1330,13 @@ public class DRObjectRecycleManager : MonoBehaviour
     void SetHomingLaserShotReserveCount(ShotCountData countData)
     {
         int CountNum = countData.Count;
-        if (RefHomingLaserShotEffectData[2].ReserveCount < CountNum)
+        if (RefHomingLaserShotEffectData[(int)DRData.EShotHomingLaserEffect.Explosion].ReserveCount < CountNum)
         {
-            RefHomingLaserShotEffectData[2].ReserveCount = CountNum;
+            RefHomingLaserShotEffectData[(int)DRData.EShotHomingLaserEffect.Explosion].ReserveCount = CountNum;
         }
-        if (RefHomingLaserShotEffectData[1].ReserveCount < CountNum)
+        if (RefHomingLaserShotEffectData[(int)DRData.EShotHomingLaserEffect.LockShot].ReserveCount < CountNum)
         {
-            RefHomingLaserShotEffectData[1].ReserveCount = CountNum;
+            RefHomingLaserShotEffectData[(int)DRData.EShotHomingLaserEffect.LockShot].ReserveCount = CountNum;
         }
     }
 
@@ -1347,21 +1347,21 @@ public class DRObjectRecycleManager : MonoBehaviour
     {
         // Bullet time always reserves one of each of slots 1 to 4, whatever the gun's count is.
         int CountNum = 1;
-        if (RefBulletTimeEffectData[1].ReserveCount < CountNum)
+        if (RefBulletTimeEffectData[(int)DRData.EShotBulletTimeEffect.Start].ReserveCount < CountNum)
         {
-            RefBulletTimeEffectData[1].ReserveCount = CountNum;
+            RefBulletTimeEffectData[(int)DRData.EShotBulletTimeEffect.Start].ReserveCount = CountNum;
         }
-        if (RefBulletTimeEffectData[2].ReserveCount < CountNum)
+        if (RefBulletTimeEffectData[(int)DRData.EShotBulletTimeEffect.Loop].ReserveCount < CountNum)
         {
-            RefBulletTimeEffectData[2].ReserveCount = CountNum;
+            RefBulletTimeEffectData[(int)DRData.EShotBulletTimeEffect.Loop].ReserveCount = CountNum;
         }
-        if (RefBulletTimeEffectData[3].ReserveCount < CountNum)
+        if (RefBulletTimeEffectData[(int)DRData.EShotBulletTimeEffect.End].ReserveCount < CountNum)
         {
-            RefBulletTimeEffectData[3].ReserveCount = CountNum;
+            RefBulletTimeEffectData[(int)DRData.EShotBulletTimeEffect.End].ReserveCount = CountNum;
         }
-        if (RefBulletTimeEffectData[4].ReserveCount < CountNum)
+        if (RefBulletTimeEffectData[(int)DRData.EShotBulletTimeEffect.Coerce].ReserveCount < CountNum)
         {
-            RefBulletTimeEffectData[4].ReserveCount = CountNum;
+            RefBulletTimeEffectData[(int)DRData.EShotBulletTimeEffect.Coerce].ReserveCount = CountNum;
         }
     }
 
