@@ -274,7 +274,7 @@ public class DRPlayerContinuouslyExplosionShot : DRPlayerShotBase
         int resistanceKind = ShotExplosiveData.DamageResistanceKind;
         bool isDefenceIgnoring = ShotExplosiveData.IsDefenseIgnoring;
 
-        DRConstant.AttributeRelativeMeritsType attribute = DRUtility.AttributeCheck(ShotExplosiveData.Element, occurrenceShot.Element);
+        DRConstant.AttributeRelativeMeritsType meritsType = DRUtility.AttributeCheck(ShotExplosiveData.Element, occurrenceShot.Element);
 
         float skillDamageRate = IsNormalShot == false ? Ctrl.ReceivedLeaderSkillEffect.SkillDamageIncrease : 1.0f;
 
@@ -292,7 +292,7 @@ public class DRPlayerContinuouslyExplosionShot : DRPlayerShotBase
 
         // Unlike the enemy path, no death animation or skill timer slowdown is applied to enemy
         // shots.
-        occurrenceShot.TakeDamage(this, calcDamage, isMinimumDamage, attribute, isCleanHit, isDamageAmplify);
+        occurrenceShot.TakeDamage(this, calcDamage, isMinimumDamage, meritsType, isCleanHit, isDamageAmplify);
 
         //ヒットエフェクトの再生
         CreateDamageElementHitBlastEffectOnHitPosition(ShotExplosiveData.DamageResistanceKind,
@@ -384,7 +384,7 @@ public class DRPlayerContinuouslyExplosionShot : DRPlayerShotBase
 	private void DamageEnemy(DREnemyCtrlBase enemy, bool isCleanHit)
 	{
 		//敵に当たった場合
-		DRConstant.AttributeRelativeMeritsType attribute =
+		DRConstant.AttributeRelativeMeritsType meritsType =
             DRUtility.AttributeCheck(this.ShotExplosiveData.Element, enemy.Element);
 
 		// The leader skill bonus only applies to shots that are not normal shots. Normal shots use
@@ -410,7 +410,7 @@ public class DRPlayerContinuouslyExplosionShot : DRPlayerShotBase
 		enemy.TakeDamage(this, calcDamage, 
                          isMinimumDamage,
                          0.1f,
-		                 attribute, isCleanHit, isDamageAmplify,
+		                 meritsType, isCleanHit, isDamageAmplify,
                          DRPlayerShotBase.GetDeathAnimation(enemy.EnemyUnitData.Size),
                          true);
 
