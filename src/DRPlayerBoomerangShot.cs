@@ -592,10 +592,10 @@ public class DRPlayerBoomerangShot : DRPlayerShotBase
         if (IsNowFrameHitTarget(enemyShot.MyInstanceID)) return;
 
         // 敵の遠隔攻撃のみを対象にする
-        var enemyShotClass = enemyShot as DREnemySpecialShot;
+        var specialShot = enemyShot as DREnemySpecialShot;
         // Only special shots can take damage; other enemy shot types are passed through without
         // effect.
-        if (enemyShotClass == null) return;
+        if (specialShot == null) return;
 
         if (CheckHitEnemyShot(enemyShot)) return;
 
@@ -611,18 +611,18 @@ public class DRPlayerBoomerangShot : DRPlayerShotBase
         // Normal shots ignore the leader skill; other shots use the player's skill damage
         // increase.
         float leaderSkillValue = IsNormalShot ? 1.0f : Ctrl.ReceivedLeaderSkillEffect.SkillDamageIncrease;
-        bool isDamageAmplifyEnable = DRBattleUtility.Inst.IsDamageAmplifyEnable(Ctrl, enemyShotClass);
+        bool isDamageAmplifyEnable = DRBattleUtility.Inst.IsDamageAmplifyEnable(Ctrl, specialShot);
 
         // ダメージ計算
         int reducedDamage = 0;  // 軽減後のダメージ量
         bool isResisted = false;  // 耐性を満たしているか
 
         DRDamageUtility.PlayerShotDamageEnemySpecialShot(ref reducedDamage, ref isResisted, damage, attribute, resistanceKind
-            , isDefenseIgnoring, this.Ctrl, enemyShotClass, minimumDamage, leaderSkillValue, isCleanHit, isDamageAmplifyEnable);
+            , isDefenseIgnoring, this.Ctrl, specialShot, minimumDamage, leaderSkillValue, isCleanHit, isDamageAmplifyEnable);
 
         // ダメージを与える
-        DRConstant.AttributeRelativeMeritsType attributeRelation = DRUtility.AttributeCheck(m_ShotData.Element, enemyShotClass.Element);
-        enemyShotClass.TakeDamage(this, reducedDamage, isResisted, attributeRelation, isCleanHit, isDamageAmplifyEnable, false, false, false);
+        DRConstant.AttributeRelativeMeritsType attributeRelation = DRUtility.AttributeCheck(m_ShotData.Element, specialShot.Element);
+        specialShot.TakeDamage(this, reducedDamage, isResisted, attributeRelation, isCleanHit, isDamageAmplifyEnable, false, false, false);
 
         // ヒット演出を発生
         CreateDamageElementHitBlastEffectOnHitPosition(m_ShotData.DamageResistanceKind, attribute, m_ShotData.HitDamageEffectType, enemyShot.UseGunData.Shot.ResistanceValues
@@ -644,8 +644,8 @@ public class DRPlayerBoomerangShot : DRPlayerShotBase
         if (!m_ShotData.IsMultihit) return;
 
         // 敵の遠隔攻撃のみを対象にする
-        var enemyShotClass = enemyShot as DREnemySpecialShot;
-        if (enemyShotClass == null) return;
+        var specialShot = enemyShot as DREnemySpecialShot;
+        if (specialShot == null) return;
 
         // タイマーのチェック
         if (!IsHitTiming(enemyShot.MyInstanceID, m_ShotData.MultihitInterval)) return;
@@ -657,18 +657,18 @@ public class DRPlayerBoomerangShot : DRPlayerShotBase
         int resistanceKind = m_ShotData.DamageResistanceKind;
         bool isDefenseIgnoring = false;
         float leaderSkillValue = IsNormalShot ? 1.0f : Ctrl.ReceivedLeaderSkillEffect.SkillDamageIncrease;
-        bool isDamageAmplifyEnable = DRBattleUtility.Inst.IsDamageAmplifyEnable(Ctrl, enemyShotClass);
+        bool isDamageAmplifyEnable = DRBattleUtility.Inst.IsDamageAmplifyEnable(Ctrl, specialShot);
 
         // ダメージ計算
         int reducedDamage = 0;  // 軽減後のダメージ量
         bool isResisted = false;  // 耐性を満たしているか
 
         DRDamageUtility.PlayerShotDamageEnemySpecialShot(ref reducedDamage, ref isResisted, damage, attribute, resistanceKind
-            , isDefenseIgnoring, this.Ctrl, enemyShotClass, minimumDamage, leaderSkillValue, isCleanHit, isDamageAmplifyEnable);
+            , isDefenseIgnoring, this.Ctrl, specialShot, minimumDamage, leaderSkillValue, isCleanHit, isDamageAmplifyEnable);
 
         // ダメージを与える
-        DRConstant.AttributeRelativeMeritsType attributeRelation = DRUtility.AttributeCheck(m_ShotData.Element, enemyShotClass.Element);
-        enemyShotClass.TakeDamage(this, reducedDamage, isResisted, attributeRelation, isCleanHit, isDamageAmplifyEnable, false, false, false);
+        DRConstant.AttributeRelativeMeritsType attributeRelation = DRUtility.AttributeCheck(m_ShotData.Element, specialShot.Element);
+        specialShot.TakeDamage(this, reducedDamage, isResisted, attributeRelation, isCleanHit, isDamageAmplifyEnable, false, false, false);
 
         // ヒット演出を発生
         CreateDamageElementHitBlastEffectOnHitPosition(m_ShotData.DamageResistanceKind, attribute, m_ShotData.HitDamageEffectType, enemyShot.UseGunData.Shot.ResistanceValues
