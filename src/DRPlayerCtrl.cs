@@ -1857,9 +1857,9 @@ public class DRPlayerCtrl : DRCharacterCtrlBase
     /// アクティブゲージ復帰
     /// 中央ボタンを押下していない状態を処理する
     /// </summary>
-    public void ResumeActiveGauge(float val, bool isAct)
+    public void ResumeActiveGauge(float activeGauge, bool isAct)
     {
-        _activeTimeGauge = val;
+        _activeTimeGauge = activeGauge;
         _activeTimeMax = _usualActiveTimeMax;
         _activeTimeRemaining = _usualActiveTimeMax;
         _activeTimerState = EActiveTimerState.Pending;
