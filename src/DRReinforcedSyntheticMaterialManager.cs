@@ -316,9 +316,9 @@ public class DRReinforcedSyntheticMaterialManager : UnityEngine.MonoBehaviour {
 		// confirmation inside RunSynthetic. Each popup ends that step, so the request is sent only
 		// after every check has passed.
 		if(ReinforcedMoney > DRDataManager.Instance.EconomyManager.Gold) {
-			string msg = Localization.Get("Formation_Reinforced_InsufficientGoldPopUp_Message");
-			string b1 = Localization.Get("Common_Close");
-			CreateMessagePopUp(string.Empty, msg, b1, OnMessagePopUpCloseButtonClick, OnMessagePopUpClose);
+			string message = Localization.Get("Formation_Reinforced_InsufficientGoldPopUp_Message");
+			string closeButtonText = Localization.Get("Common_Close");
+			CreateMessagePopUp(string.Empty, message, closeButtonText, OnMessagePopUpCloseButtonClick, OnMessagePopUpClose);
 			return;
 		}
 		if(SkillLevelUpChanceNum > 0) {
@@ -1113,11 +1113,11 @@ public class DRReinforcedSyntheticMaterialManager : UnityEngine.MonoBehaviour {
 			StartReinforcedSynthetic();
 			return;
 		} else {
-			string msg1 = Localization.Get("Formation_Reinforced_ContainRare_PopUpTitle");
-			string msg2 = Localization.Get("Formation_Reinforced_ContainRare_PopUpMessage");
-			string b1 = Localization.Get("Formation_Reinforced_ContainRare_PopUpBtn_Yes");
-			string b2 = Localization.Get("Formation_Reinforced_ContainRare_PopUpBtn_No");
-			CreateContainRarePopUp(msg1, msg2, b1, b2, DRCommonPopUpUIBase.EBackKeyButtonType.Button2, OnInsufficientPopUpButtonClick, OnInsufficientPopUpClose);
+			string title = Localization.Get("Formation_Reinforced_ContainRare_PopUpTitle");
+			string message = Localization.Get("Formation_Reinforced_ContainRare_PopUpMessage");
+			string yesButtonText = Localization.Get("Formation_Reinforced_ContainRare_PopUpBtn_Yes");
+			string noButtonText = Localization.Get("Formation_Reinforced_ContainRare_PopUpBtn_No");
+			CreateContainRarePopUp(title, message, yesButtonText, noButtonText, DRCommonPopUpUIBase.EBackKeyButtonType.Button2, OnInsufficientPopUpButtonClick, OnInsufficientPopUpClose);
 		}
 	}
 
