@@ -603,12 +603,12 @@ public class DRTutorialUIManager : MonoBehaviour
             }
 
             // 次へボタンが押された時の処理を登録
-            UIButtonMessage comp = SpawnFocusButtonObj.AddComponent<UIButtonMessage>();
-            comp.target = this.gameObject;
-            comp.functionName = "OnClickNextButtonByFocusObj";
+            UIButtonMessage nextButtonMessage = SpawnFocusButtonObj.AddComponent<UIButtonMessage>();
+            nextButtonMessage.target = this.gameObject;
+            nextButtonMessage.functionName = "OnClickNextButtonByFocusObj";
             // The trigger matches the original button, so a press-style button advances on press
             // and not only on release.
-            comp.trigger = IsUsePress ? UIButtonMessage.Trigger.OnPress : UIButtonMessage.Trigger.OnClick;
+            nextButtonMessage.trigger = IsUsePress ? UIButtonMessage.Trigger.OnPress : UIButtonMessage.Trigger.OnClick;
 
             // 空ColliderにUIWidgetコンポーネントがないとメソッドが実行できない
             // Use ColliderがチェックされていないためResetFocusArrow()内での処置が出来ないための措置
@@ -680,29 +680,29 @@ public class DRTutorialUIManager : MonoBehaviour
     {
         // コピー対象がスライダーであった場合値を変えずに複製した後で元に戻す
         UISlider slider = srcObj.GetComponent<UISlider>();
-        float backup = 1f;
+        float savedSliderValue = 1f;
         if ( slider ) {
-            backup = slider.value;
+            savedSliderValue = slider.value;
             // The source slider is set to 1 before copying, so the copy starts full. The source
             // value is put back afterwards.
             slider.value = 1f;
         }
 
         // 複製
-        GameObject Obj = DRUtility.Instantiate(srcObj, srcTransform);
+        GameObject copyObj = DRUtility.Instantiate(srcObj, srcTransform);
 
         // レイヤーを「System」にして表示されるようにする
         int SystemLayer = LayerMask.NameToLayer( "System" );
         // NameToLayer returns -1 when no layer has that name, so the "System" layer must exist.
-        Obj.layer = SystemLayer;
-        ChangeAllTreeLayer( Obj.transform, SystemLayer );
+        copyObj.layer = SystemLayer;
+        ChangeAllTreeLayer( copyObj.transform, SystemLayer );
 
         // 戻す
         if ( slider ) {
-            slider.value = backup;
-            if( Obj.GetComponent<UISlider>() ) {
+            slider.value = savedSliderValue;
+            if( copyObj.GetComponent<UISlider>() ) {
                 // The copy gets the saved value too, so it shows the same fill as the source.
-                Obj.GetComponent<UISlider>().value = backup;
+                copyObj.GetComponent<UISlider>().value = savedSliderValue;
             }
         }
 
@@ -718,29 +718,29 @@ public class DRTutorialUIManager : MonoBehaviour
                 calcCamera = DRPhaseManager.Inst.Ref2DCommonUICamera;
             }
 
-            Vector3 wpos = calcCamera.WorldToScreenPoint(srcObj.transform.position);
+            Vector3 screenPos = calcCamera.WorldToScreenPoint(srcObj.transform.position);
             // The source's screen position is mapped through the tutorial camera, so the copy
             // covers the source even when the two cameras differ.
-            Obj.transform.position = RefTutorialCamera.ScreenToWorldPoint(wpos);
+            copyObj.transform.position = RefTutorialCamera.ScreenToWorldPoint(screenPos);
             // Local z is forced to -300 after the screen mapping. The arrows use -500 and the
             // frame uses -1000.
-            Obj.transform.localPosition = new Vector3(Obj.transform.localPosition.x, Obj.transform.localPosition.y, -300);
+            copyObj.transform.localPosition = new Vector3(copyObj.transform.localPosition.x, copyObj.transform.localPosition.y, -300);
         }
 
         // コンポーネント削除
-        PreRuntimePoolItem poolItem = Obj.GetComponent<PreRuntimePoolItem>();
+        PreRuntimePoolItem poolItem = copyObj.GetComponent<PreRuntimePoolItem>();
         if ( poolItem ) {
             // The pool item component is removed so the copy is not treated as a pooled object.
             Destroy(poolItem);
         }
 
         // ドラッグスクロールしてしまうと　オブジェクトの座標が戻ってしまうのでここでは不許可
-        UIDragScrollView dsv = Obj.GetComponent<UIDragScrollView>();
+        UIDragScrollView dragScrollView = copyObj.GetComponent<UIDragScrollView>();
 
-        if ( dsv ) {
-            Destroy(dsv);
+        if ( dragScrollView ) {
+            Destroy(dragScrollView);
         }
-        return Obj;
+        return copyObj;
     }
 
     /// <summary>
