@@ -109,53 +109,53 @@ public class DRPopUpLayerDisplayStack
 	{
 		// Each "as" cast gives null for the other kinds, so at most one branch runs; settings of
 		// any other type show nothing and push nothing.
-		DRCommonPopUpMessageBox.Settings tSettings = messageSettings as DRCommonPopUpMessageBox.Settings;
-		DRPopUpAttachmentBox.Settings aSettings = messageSettings as DRPopUpAttachmentBox.Settings;
-		DRPopUpOriginalBox.Settings oSettings = messageSettings as DRPopUpOriginalBox.Settings;
+		DRCommonPopUpMessageBox.Settings messageBoxSettings = messageSettings as DRCommonPopUpMessageBox.Settings;
+		DRPopUpAttachmentBox.Settings attachmentSettings = messageSettings as DRPopUpAttachmentBox.Settings;
+		DRPopUpOriginalBox.Settings originalSettings = messageSettings as DRPopUpOriginalBox.Settings;
 
-		if (tSettings != null)
+		if (messageBoxSettings != null)
 		{
-			GameObject obj = DRUtility.Instantiate(this.GetMessagePopUpObject(), this.RefPopupLayerRoot.transform);
-			DRCommonPopUpMessageBox boxClass = obj.GetComponent<DRCommonPopUpMessageBox>();
+			GameObject popUpObj = DRUtility.Instantiate(this.GetMessagePopUpObject(), this.RefPopupLayerRoot.transform);
+			DRCommonPopUpMessageBox boxClass = popUpObj.GetComponent<DRCommonPopUpMessageBox>();
 			// Depth is fixed by layer, so boxes on one layer share a depth and boxes on a higher
 			// layer draw above lower ones.
-			boxClass.gameObject.GetComponent<UIPanel>().depth = this.GetPopUpDepth(tSettings.PriorityLevel);
+			boxClass.gameObject.GetComponent<UIPanel>().depth = this.GetPopUpDepth(messageBoxSettings.PriorityLevel);
 
 			// The close callback has to be wired before Show so the box can report back and be
 			// popped from this stack.
 			boxClass.OnCloseDelegate += this.OnPopUpCloseDelegate;
-			boxClass.Setup(tSettings);
+			boxClass.Setup(messageBoxSettings);
 			boxClass.Show();
 
 			this.PopUpStack.Push(boxClass);
 		}
-		else if (aSettings != null)
+		else if (attachmentSettings != null)
 		{
-			GameObject obj = DRUtility.Instantiate(this.GetAttachmentPopUpObject(), this.RefPopupLayerRoot.transform);
-			DRPopUpAttachmentBox boxClass = obj.GetComponent<DRPopUpAttachmentBox>();
-			boxClass.gameObject.GetComponent<UIPanel>().depth = this.GetPopUpDepth(aSettings.PriorityLevel);
+			GameObject popUpObj = DRUtility.Instantiate(this.GetAttachmentPopUpObject(), this.RefPopupLayerRoot.transform);
+			DRPopUpAttachmentBox boxClass = popUpObj.GetComponent<DRPopUpAttachmentBox>();
+			boxClass.gameObject.GetComponent<UIPanel>().depth = this.GetPopUpDepth(attachmentSettings.PriorityLevel);
 
 			boxClass.OnCloseDelegate += this.OnPopUpCloseDelegate;
 
-			boxClass.Setup(aSettings);
+			boxClass.Setup(attachmentSettings);
 			// The embedded panel gets the same depth again after Setup, because Setup reparents it
 			// under the box.
-			boxClass.SetPanelDepth(this.GetPopUpDepth(aSettings.PriorityLevel));
+			boxClass.SetPanelDepth(this.GetPopUpDepth(attachmentSettings.PriorityLevel));
 
 			boxClass.Show();
 
 			this.PopUpStack.Push(boxClass);
 		}
-		else if (oSettings != null)
+		else if (originalSettings != null)
 		{
-			GameObject obj = DRUtility.Instantiate(this.GetOriginalPopUpObject(), this.RefPopupLayerRoot.transform);
-			DRPopUpOriginalBox boxClass = obj.GetComponent<DRPopUpOriginalBox>();
-			boxClass.gameObject.GetComponent<UIPanel>().depth = this.GetPopUpDepth(oSettings.PriorityLevel);
+			GameObject popUpObj = DRUtility.Instantiate(this.GetOriginalPopUpObject(), this.RefPopupLayerRoot.transform);
+			DRPopUpOriginalBox boxClass = popUpObj.GetComponent<DRPopUpOriginalBox>();
+			boxClass.gameObject.GetComponent<UIPanel>().depth = this.GetPopUpDepth(originalSettings.PriorityLevel);
 
 			boxClass.OnCloseDelegate += this.OnPopUpCloseDelegate;
 
-			boxClass.Setup(oSettings);
-			boxClass.SetPanelDepth(this.GetPopUpDepth(oSettings.PriorityLevel));
+			boxClass.Setup(originalSettings);
+			boxClass.SetPanelDepth(this.GetPopUpDepth(originalSettings.PriorityLevel));
 
 			boxClass.Show();
 
@@ -251,16 +251,16 @@ public class DRPopUpLayerDisplayStack
 	/// <param name="messageSettings">設定情報.</param>
 	private void DeactivatePanel(DRCommonPopUpUIBase.Settings messageSettings)
 	{
-		DRPopUpAttachmentBox.Settings aSettings = messageSettings as DRPopUpAttachmentBox.Settings;
-		DRPopUpOriginalBox.Settings oSettings = messageSettings as DRPopUpOriginalBox.Settings;
+		DRPopUpAttachmentBox.Settings attachmentSettings = messageSettings as DRPopUpAttachmentBox.Settings;
+		DRPopUpOriginalBox.Settings originalSettings = messageSettings as DRPopUpOriginalBox.Settings;
 
-		if (aSettings != null)
+		if (attachmentSettings != null)
 		{
-			aSettings.Panel.gameObject.SetActive(false);
+			attachmentSettings.Panel.gameObject.SetActive(false);
 		}
-		else if (oSettings != null)
+		else if (originalSettings != null)
 		{
-			oSettings.Panel.gameObject.SetActive(false);
+			originalSettings.Panel.gameObject.SetActive(false);
 		}
 	}
 
