@@ -156,10 +156,10 @@ public class DRPrivilegeManager : MonoBehaviour {
 			
 			if(isActive)
 			{
-				Transform tf	= RefVeteranRewardDataElementList[i].RefTweenParentTransform;
+				Transform tweenParentTransform	= RefVeteranRewardDataElementList[i].RefTweenParentTransform;
 				
-				Vector3 startVec	= new Vector3(800,tf.localPosition.y,0);
-				Vector3 endVec		= new Vector3(0,tf.localPosition.y,0);
+				Vector3 startVec	= new Vector3(800,tweenParentTransform.localPosition.y,0);
+				Vector3 endVec		= new Vector3(0,tweenParentTransform.localPosition.y,0);
 				
 				RefSlideFadeUIData.AddMoveUI(RefVeteranRewardDataElementList[i].RefTweenParentTransform.gameObject,false,startVec,endVec,RefVeteranRewardDataElementList[i].gameObject,"OnFinishSlideInMove",yMoveOffset);
 				yMoveOffset		-= RefScrollListData.WrapContent.itemSize;
