@@ -178,12 +178,12 @@ public class DRSharedUIUtility
         double nowStamina = DRDataManager.Instance.UserManager.Player.Stamina;
         if(DRDataManager.Instance.UserManager.Player.Stamina < DRDataManager.Instance.UserManager.Player.StaminaMax)
         {
-            TimeSpan ts = DRServerTime.Time - DRDataManager.Instance.UserManager.Player.StaminaLastUpdate;
+            TimeSpan elapsedTime = DRServerTime.Time - DRDataManager.Instance.UserManager.Player.StaminaLastUpdate;
             // Each StaminaRecoverySecond of elapsed time restores one point. For example, with a
             // 300 s interval, 1,000 s elapsed and a stored stamina of 10, the result is floor(10 +
             // 3.33) = 13, capped at StaminaMax.
-            double value = ts.TotalSeconds / DRDataManager.Instance.ParameterManager.UserParameters.StaminaRecoverySecond;
-            nowStamina = Math.Floor(DRDataManager.Instance.UserManager.Player.Stamina + value);
+            double recoveredStamina = elapsedTime.TotalSeconds / DRDataManager.Instance.ParameterManager.UserParameters.StaminaRecoverySecond;
+            nowStamina = Math.Floor(DRDataManager.Instance.UserManager.Player.Stamina + recoveredStamina);
             if(nowStamina > DRDataManager.Instance.UserManager.Player.StaminaMax)
                 nowStamina = DRDataManager.Instance.UserManager.Player.StaminaMax;
         }
