@@ -101,7 +101,7 @@ public class DRMissionDataWindow : MonoBehaviour {
 	/// <summary>
 	/// クエストミッションデータを作る
 	/// </summary>
-	public void SetUpQuestMissionData(DRMissionDataListManager manager, int no, DRData.DRDataTreasureSet treasureSetData) {
+	public void SetUpQuestMissionData(DRMissionDataListManager manager, int missionNumber, DRData.DRDataTreasureSet treasureSetData) {
 		this.RefConditionMissionData.ConditionMissionDataObj.SetActive(false);
 		this.RefQuestMissionData.QuestMissionDataObj.SetActive(true);
 		
@@ -112,8 +112,8 @@ public class DRMissionDataWindow : MonoBehaviour {
 		
 		// Every treasure slot is hidden first, so a reused row does not show slots left over from
 		// an earlier set.
-		for(int TreasueIndex = 0; TreasueIndex < this.RefQuestMissionData.TreasureList.Count; TreasueIndex++) {
-			this.RefQuestMissionData.TreasureList[TreasueIndex].RefMissionTreasureObj.SetActive(false);
+		for(int TreasureIndex = 0; TreasureIndex < this.RefQuestMissionData.TreasureList.Count; TreasureIndex++) {
+			this.RefQuestMissionData.TreasureList[TreasureIndex].RefMissionTreasureObj.SetActive(false);
 		}
 		
 		// Expects at least as many treasure slots as the set has treasures, or indexing throws.
@@ -164,7 +164,7 @@ public class DRMissionDataWindow : MonoBehaviour {
 		this.RefRewardItem.MissionData = this;
 		this.RefRewardItem.SettingMissionRewardData(this.TreasureSetData.RewardSet.RewardList[0]);
 		
-		this.NumberLabel.text = string.Format(Localization.Get("MissionData_Number"), no);
+		this.NumberLabel.text = string.Format(Localization.Get("MissionData_Number"), missionNumber);
 	}
 	
 	//=====================================================================
@@ -201,11 +201,11 @@ public class DRMissionDataWindow : MonoBehaviour {
 		}
 		
 		if(this.IsQuestMissionNew) {
-			List<DRData.DRDataTreasure>		TestSetDataTreasureList	= this.TreasureSetData.TreasureList;
-			for(int TreasureList = 0; TreasureList < TestSetDataTreasureList.Count; TreasureList++) {
+			List<DRData.DRDataTreasure>		treasureList	= this.TreasureSetData.TreasureList;
+			for(int TreasureIndex = 0; TreasureIndex < treasureList.Count; TreasureIndex++) {
 				// Clears the new flag on each treasure of the set, which is how the set stops
 				// counting as new.
-				DRData.DRDataManager.Instance.EconomyManager.SetTreasureIsNew(TestSetDataTreasureList[TreasureList], false);
+				DRData.DRDataManager.Instance.EconomyManager.SetTreasureIsNew(treasureList[TreasureIndex], false);
 			}
 			IsQuestMissionNew = false;
 		}
