@@ -340,11 +340,11 @@ public class DRUnitDetailTopUI : MonoBehaviour
 			else
 			{
 				// 壊れたデータはレアリティ(1000000の桁)から表示するクラス名を取得する
-				long number = (TempData.UnitBase.ID / 1000000);
+				long classNumber = (TempData.UnitBase.ID / 1000000);
 				// For example, ID 305000123 / 1000000 is 305, and 305 % 100 is 5, giving class
 				// value 5.
-				number %= 100;	// 高桁を切り捨てて下2桁だけ取り出す
-				this.SettingClassData((DRData.EClass)number);
+				classNumber %= 100;	// 高桁を切り捨てて下2桁だけ取り出す
+				this.SettingClassData((DRData.EClass)classNumber);
 			}
 			
 			// フレーバーテキストを設定する
@@ -402,11 +402,11 @@ public class DRUnitDetailTopUI : MonoBehaviour
 		else
 		{
 			// 壊れたデータはレアリティ(1000000の桁)から表示するクラス名を取得する
-			long number = (TempData.UnitBase.ID / 1000000);
+			long classNumber = (TempData.UnitBase.ID / 1000000);
 			// Same derivation as the player path: the millions digit pair of the base ID, e.g.
 			// 305000123 gives 5.
-			number %= 100;	// 高桁を切り捨てて下2桁だけ取り出す
-			this.SettingClassData((DRData.EClass)number);
+			classNumber %= 100;	// 高桁を切り捨てて下2桁だけ取り出す
+			this.SettingClassData((DRData.EClass)classNumber);
 		}
 
 		// フレーバーテキストを設定する
