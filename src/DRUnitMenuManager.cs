@@ -127,23 +127,23 @@ public class DRUnitMenuManager : MonoBehaviour {
 		InitializeParameter();
 
 		// True means the synthetic button is greyed out, not active.
-		bool syntheticEnable = false;
+		bool isSyntheticDisabled = false;
 		switch (DRUnitSelectUIUtility.SelectType) {
 		case DRUnitSelectUIUtility.SelectTypeID.ReinforcedSyntheticBase:
 			// With strengthening as the base mode, the button switches to evolution, which needs
 			// at least one evolution pattern.
-			syntheticEnable = this.SelectUnitData.EvolutionTable == null;
-			if (!syntheticEnable) {
-				syntheticEnable = this.SelectUnitData.EvolutionTable.EvolutionList.Count <= 0;
+			isSyntheticDisabled = this.SelectUnitData.EvolutionTable == null;
+			if (!isSyntheticDisabled) {
+				isSyntheticDisabled = this.SelectUnitData.EvolutionTable.EvolutionList.Count <= 0;
 			}
 			break;
 		case DRUnitSelectUIUtility.SelectTypeID.EvolutionBase:
 			// With evolution as the base mode, the button switches to strengthening. It is blocked
 			// for classes that are not usable, except EventSacrifice, and for usable units whose
 			// Cost is 0 or less.
-			syntheticEnable = !DRCommonUIUtility.CheckUsableUnitClass(this.SelectUnitData.Class) && this.SelectUnitData.Class != DRData.EClass.EventSacrifice;
-			if (!syntheticEnable) {
-				syntheticEnable = DRCommonUIUtility.CheckUsableUnitClass(this.SelectUnitData.Class) && this.SelectUnitData.Cost <= 0;
+			isSyntheticDisabled = !DRCommonUIUtility.CheckUsableUnitClass(this.SelectUnitData.Class) && this.SelectUnitData.Class != DRData.EClass.EventSacrifice;
+			if (!isSyntheticDisabled) {
+				isSyntheticDisabled = DRCommonUIUtility.CheckUsableUnitClass(this.SelectUnitData.Class) && this.SelectUnitData.Cost <= 0;
 			}
 			break;
 		default:
@@ -151,10 +151,10 @@ public class DRUnitMenuManager : MonoBehaviour {
 		}
 
 		if (RefSyntheticButton != null)
-		{	RefSyntheticButton.isEnabled = !syntheticEnable;
+		{	RefSyntheticButton.isEnabled = !isSyntheticDisabled;
 			// This line sits inside the RefSyntheticButton check but also uses
 			// RefSyntheticButtonLabel.
-			RefSyntheticButtonLabel.color = syntheticEnable ? Color.gray : Color.white;
+			RefSyntheticButtonLabel.color = isSyntheticDisabled ? Color.gray : Color.white;
 		}
 		if (RefSyntheticButtonLabel != null)
 		{
@@ -540,21 +540,21 @@ public class DRUnitMenuManager : MonoBehaviour {
 		DRData.EElement element = (DRData.EElement)0;
 		element = DRData.DRDataManager.Instance.UserManager.Player.LeaderUnit.Element;
 
-		Dictionary<DRData.EElement, long> dic = new Dictionary<DRData.EElement, long>();
+		Dictionary<DRData.EElement, long> unitIdByElement = new Dictionary<DRData.EElement, long>();
 		// Only Fire, Water and Wood have entries. Any other leader element throws
-		// KeyNotFoundException at dic[element].
-		dic.Add(DRData.EElement.Fire, 113100334);
-		dic.Add(DRData.EElement.Water, 113200337);
-		dic.Add(DRData.EElement.Wood, 114300325);
+		// KeyNotFoundException at unitIdByElement[element].
+		unitIdByElement.Add(DRData.EElement.Fire, 113100334);
+		unitIdByElement.Add(DRData.EElement.Water, 113200337);
+		unitIdByElement.Add(DRData.EElement.Wood, 114300325);
 
 		string[] sql = new[] { string.Empty, string.Empty };
 		sql[0] = 
 			"INSERT INTO user_unit_records VALUES ( 1," + DRData.DRDataUserManager.PlayerID.ToString() + ",112600349,3 );";
 		Debug.Log(sql[0]);
 		sql[1] = 
-			"INSERT INTO user_unit_records VALUES ( 2," + DRData.DRDataUserManager.PlayerID.ToString() + "," + dic[element].ToString() + ",3 );";
+			"INSERT INTO user_unit_records VALUES ( 2," + DRData.DRDataUserManager.PlayerID.ToString() + "," + unitIdByElement[element].ToString() + ",3 );";
 		Debug.Log(sql[1]);
-		string strData = string.Empty;
+		string formattedSql = string.Empty;
 		foreach (string data in sql)
 		{
 			if (string.IsNullOrEmpty(data))
@@ -564,9 +564,9 @@ public class DRUnitMenuManager : MonoBehaviour {
 
 			// Each statement is reformatted before being passed to ReplaceRecord on
 			// user_unit_records.
-			strData = DRUtility.Data.TutorialDeleteSQLFormat(data);
+			formattedSql = DRUtility.Data.TutorialDeleteSQLFormat(data);
 
-			DRData.DRDataManager.Instance.UnitManager.ReplaceRecord("user_unit_records", strData);
+			DRData.DRDataManager.Instance.UnitManager.ReplaceRecord("user_unit_records", formattedSql);
 		}
 	}
 	
