@@ -353,14 +353,14 @@ public class DRSharedUIManager : MonoBehaviour
 
     public void ChangeQuestBadge()
     {
-        List<DRDataQuestGroup> tempQuestGroupList = new List<DRDataQuestGroup>();
-        tempQuestGroupList.AddRange(DRDataManager.Instance.QuestManager.GetActiveMainQuestGroupList());
-        tempQuestGroupList.AddRange(DRDataManager.Instance.QuestManager.GetActiveSpecialQuestGroupList());
+        List<DRDataQuestGroup> activeQuestGroupList = new List<DRDataQuestGroup>();
+        activeQuestGroupList.AddRange(DRDataManager.Instance.QuestManager.GetActiveMainQuestGroupList());
+        activeQuestGroupList.AddRange(DRDataManager.Instance.QuestManager.GetActiveSpecialQuestGroupList());
 
         bool isEnableQuestBadge = false;
-        for (int i = 0; i < tempQuestGroupList.Count; i++)
+        for (int i = 0; i < activeQuestGroupList.Count; i++)
         {
-            if (tempQuestGroupList[i].Status == EQuestStatus.New)
+            if (activeQuestGroupList[i].Status == EQuestStatus.New)
             {
                 isEnableQuestBadge = true;
                 break;
@@ -386,16 +386,16 @@ public class DRSharedUIManager : MonoBehaviour
     public bool CheckActiveStartRareGacha()
     {
         bool isSucceed = false;
-        List<DRDataGachaTable> tempDataList = new List<DRDataGachaTable>(DRDataManager.Instance.EconomyManager.ActiveGachaPaidTableList);
+        List<DRDataGachaTable> paidGachaTableList = new List<DRDataGachaTable>(DRDataManager.Instance.EconomyManager.ActiveGachaPaidTableList);
         string lastGachaCheckDateStr = DRPlayerPrefs.HasKey(DRCommonUIUtility.LastRareGachaCheckDateSaveKey) ? DRPlayerPrefs.GetString(DRCommonUIUtility.LastRareGachaCheckDateSaveKey) : string.Empty;
         DateTime lastGachaCheckDateTime;
         bool isDateConvertSuccess = DateTime.TryParse(lastGachaCheckDateStr, out lastGachaCheckDateTime);
 
-        for (int i = 0; i < tempDataList.Count; i++)
+        for (int i = 0; i < paidGachaTableList.Count; i++)
         {
             // Every paid gacha counts as new when no check date was saved or the date fails to
             // parse.
-            if (isDateConvertSuccess && tempDataList[i].IsActive(lastGachaCheckDateTime))
+            if (isDateConvertSuccess && paidGachaTableList[i].IsActive(lastGachaCheckDateTime))
                 continue;
             else
             {
@@ -531,7 +531,7 @@ public class DRSharedUIManager : MonoBehaviour
     private void FastTweenMoveScrollMessage()
     {
         TweenPosition tween = ScrollMessageData.ScrollMessageObj.GetComponent<TweenPosition>();
-        UILabel tempLabel = ScrollMessageData.ScrollMessageObj.GetComponent<UILabel>();
+        UILabel scrollMessageLabel = ScrollMessageData.ScrollMessageObj.GetComponent<UILabel>();
 
         tween.method = UITweener.Method.EaseInOut;
         tween.style = UITweener.Style.Once;
@@ -542,7 +542,7 @@ public class DRSharedUIManager : MonoBehaviour
         tween.eventReceiver = gameObject;
         // Only labels wider than 634 go on to the slow scroll. Shorter ones stop after the fast
         // move.
-        tween.callWhenFinished = tempLabel.width >= 634 ? "SlowTweenMoveScrollMessage" : string.Empty;
+        tween.callWhenFinished = scrollMessageLabel.width >= 634 ? "SlowTweenMoveScrollMessage" : string.Empty;
 
         tween.ResetToBeginning();
         tween.Play(true);
