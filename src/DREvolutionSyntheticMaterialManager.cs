@@ -138,10 +138,10 @@ public class DREvolutionSyntheticMaterialManager : MonoBehaviour
 			bool isAlreadySetUnit = false;
 
 			// 手持ちユニットをチェック
-			foreach (DRDataPlayerUnitInstance Data in DRDataManager.Instance.UnitManager.PlayerUnitOwnedDict.Values)
+			foreach (DRDataPlayerUnitInstance ownedUnit in DRDataManager.Instance.UnitManager.PlayerUnitOwnedDict.Values)
 			{
 				// ベースユニットならば処理しない
-				if (DRTemporaryGameData.EvolutionData.SelectEvolutionBaseUnitData.ID == Data.ID)
+				if (DRTemporaryGameData.EvolutionData.SelectEvolutionBaseUnitData.ID == ownedUnit.ID)
 				{
 					continue;
 				}
@@ -149,7 +149,7 @@ public class DREvolutionSyntheticMaterialManager : MonoBehaviour
 				else
 				{
 					// IDが違うならば処理しない
-					if (DRTemporaryGameData.EvolutionData.NeedEvolutionMaterialUnitList[i].ID != Data.PlayerUnitBase.ID)
+					if (DRTemporaryGameData.EvolutionData.NeedEvolutionMaterialUnitList[i].ID != ownedUnit.PlayerUnitBase.ID)
 					{
 						continue;
 					}
@@ -159,7 +159,7 @@ public class DREvolutionSyntheticMaterialManager : MonoBehaviour
 					EvolutionNeedMaterialUnitHaveCountList[i]++;
 
 					// 確認済の場合
-					if (isCheckSingleUnitClass && DRTemporaryGameData.EvolutionData.SelectEvolutionMaterialUnitList.Find((DRDataPlayerUnitInstance unit) => { return (unit != null && unit.ID == Data.ID); }) != null)
+					if (isCheckSingleUnitClass && DRTemporaryGameData.EvolutionData.SelectEvolutionMaterialUnitList.Find((DRDataPlayerUnitInstance unit) => { return (unit != null && unit.ID == ownedUnit.ID); }) != null)
 					{
 						// 選択しないように設定
 						isFoundUnit = true;
@@ -175,10 +175,10 @@ public class DREvolutionSyntheticMaterialManager : MonoBehaviour
 					else
 					{
 						// 既に選択中のユニットがある、お気に入りに登録されている、パーティユニットにチェックされている場合はスキップ
-						if (DRTemporaryGameData.EvolutionData.SelectEvolutionMaterialUnitList.Find((DRDataPlayerUnitInstance data) => { return (data != null && data.ID == Data.ID); }) != null ||
-							Data.Favorite ||
-							Data.PartyList.Count > 0 ||
-							Data.SupportUnitPartyList.Count > 0)
+						if (DRTemporaryGameData.EvolutionData.SelectEvolutionMaterialUnitList.Find((DRDataPlayerUnitInstance data) => { return (data != null && data.ID == ownedUnit.ID); }) != null ||
+							ownedUnit.Favorite ||
+							ownedUnit.PartyList.Count > 0 ||
+							ownedUnit.SupportUnitPartyList.Count > 0)
 						{
 							continue;
 						}
@@ -188,7 +188,7 @@ public class DREvolutionSyntheticMaterialManager : MonoBehaviour
 						{
 							// Only the first eligible unit in dictionary order is taken; the order
 							// of PlayerUnitOwnedDict decides which duplicate becomes the default.
-							DRTemporaryGameData.EvolutionData.SelectEvolutionMaterialUnitList[i] = Data;
+							DRTemporaryGameData.EvolutionData.SelectEvolutionMaterialUnitList[i] = ownedUnit;
 						}
 
 						// 初期選択したので以後は初期選択しない
@@ -540,7 +540,7 @@ public class DREvolutionSyntheticMaterialManager : MonoBehaviour
 		// 現在のパーティリスト、サポートユニットリストから進化前ユニットのコストの合計を算出する
 		int nowTeamCostTotal = 0;
 		// チームにベースユニットが含まれているかどうかのフラグ
-		bool isContaintBaseUnitByParty = false;
+		bool isContainBaseUnitBySupport = false;
 		for (int i = 0; i < partyUnitList.Count; ++i)
 		{
 			if (partyUnitList[i] == null)
@@ -562,13 +562,13 @@ public class DREvolutionSyntheticMaterialManager : MonoBehaviour
 				nowTeamCostTotal += supportUnitList[i].Cost;
 				if (supportUnitList[i].ID == DRTemporaryGameData.EvolutionData.SelectEvolutionBaseUnitData.ID)
 				{
-					isContaintBaseUnitByParty = true;
+					isContainBaseUnitBySupport = true;
 				}
 			}
 		}
 
 		// 進化前コストの合計から、進化前ベースユニットのコストを減算し、進化後ユニットのコストを加算する
-		nowTeamCostTotal -= isContaintBaseUnitByParty ? DRTemporaryGameData.EvolutionData.SelectEvolutionBaseUnitData.Cost : DRTemporaryGameData.EvolutionData.SelectEvolutionBaseUnitData.TotalCost;
+		nowTeamCostTotal -= isContainBaseUnitBySupport ? DRTemporaryGameData.EvolutionData.SelectEvolutionBaseUnitData.Cost : DRTemporaryGameData.EvolutionData.SelectEvolutionBaseUnitData.TotalCost;
 		nowTeamCostTotal += DRTemporaryGameData.EvolutionData.EvolutionUnitData.Cost;
 
 		// 進化前コストの合計と進化後コスト合計が編成可能コスト以上であるかどうか
@@ -599,7 +599,7 @@ public class DREvolutionSyntheticMaterialManager : MonoBehaviour
 	private void StartEvolutionCommunication()
 	{
 		// 進化通信
-		DRPutUnitsEvolvedNetworkCtrl networkCtlr =
+		DRPutUnitsEvolvedNetworkCtrl networkCtrl =
 			DRCommunicationManager.StartCommunication(ECommunicationType.PutUnitsEvolved) as DRPutUnitsEvolvedNetworkCtrl;
 
 		// ベースユニットのIDを用意
@@ -625,7 +625,7 @@ public class DREvolutionSyntheticMaterialManager : MonoBehaviour
 		DRNetworkEvent<DRData.DRDataPlayerUnitInstance> resultDataEvent = new DRNetworkEvent<DRData.DRDataPlayerUnitInstance>();
 		resultDataEvent.OnSuccess = OnPutUnitsEvolvedSuccess;
 
-		networkCtlr.Init(baseUnitID, DRTemporaryGameData.EvolutionData.SelectEvolutionPatternId, MaterialUnitId, resultDataEvent);
+		networkCtrl.Init(baseUnitID, DRTemporaryGameData.EvolutionData.SelectEvolutionPatternId, MaterialUnitId, resultDataEvent);
 	}
 	#endregion
 }
