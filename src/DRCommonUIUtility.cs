@@ -422,11 +422,11 @@ public class DRCommonUIUtility
         // NGUIカメラコンポーネントの、当たり判定の範囲をGuiと一緒にした
         uiCameraComponent.eventReceiverMask = layerMask;
         // NGUIカメラの幅・高さ補正するコンポーネントの参照取得
-        SysCamViewportCtrl sysCamExControllerComponent = cameraObj.GetComponent<SysCamViewportCtrl>();
+        SysCamViewportCtrl viewportCtrlComponent = cameraObj.GetComponent<SysCamViewportCtrl>();
         // 端末上の高さ基準
-        sysCamExControllerComponent.targetHeight = 960f;
+        viewportCtrlComponent.targetHeight = 960f;
         // 端末上の幅基準
-        sysCamExControllerComponent.targetWidth = 640f;
+        viewportCtrlComponent.targetWidth = 640f;
         // 生成したオブジェクトを戻り値に設定して返却
         return cameraObj;
     }
@@ -1670,8 +1670,8 @@ public class DRCommonUIUtility
     {
         // Over means strictly above the cap. For example, 98 owned with a max of 100: getting 2 is
         // allowed, getting 3 is over.
-        int maxCount = getUnitNum + DRDataManager.Instance.UnitManager.PlayerUnitOwnedDict.Count;
-        return maxCount > DRDataManager.Instance.UnitManager.UnitCountMyMax;
+        int totalCount = getUnitNum + DRDataManager.Instance.UnitManager.PlayerUnitOwnedDict.Count;
+        return totalCount > DRDataManager.Instance.UnitManager.UnitCountMyMax;
     }
 
     /// <summary>
@@ -1681,9 +1681,9 @@ public class DRCommonUIUtility
     /// <returns>超えてるか</returns>
     public static bool CheckGetEquipmentNumOver( int getEquipmentNum )
     {
-        int maxCount = getEquipmentNum + DRDataManager.Instance.EquipmentManager.GetEquipedUnitCount( EEquipmentState.OFF );
+        int totalCount = getEquipmentNum + DRDataManager.Instance.EquipmentManager.GetEquipedUnitCount( EEquipmentState.OFF );
         // With no EquipmentCountMyMax value, this never reports over.
-        return DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax.HasValue && maxCount > DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax.Value;
+        return DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax.HasValue && totalCount > DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax.Value;
     }
 
     /// <summary>
