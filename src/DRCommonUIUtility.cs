@@ -1974,8 +1974,7 @@ public class DRCommonUIUtility
     public static void SwitchTextureColor( UITexture texture, bool isGray )
     {
         // スプライトのグレーアウト処理
-        Color color = isGray ? Color.gray : Color.white;
-        texture.color = color;
+        texture.color = isGray ? Color.gray : Color.white;
     }
 
     /// <summary>
@@ -2318,8 +2317,7 @@ public class DRCommonUIUtility
         if ( isLimitBreak == true )
         {
             // レアリティ毎の間隔から高さを設定する
-            int iconSpace = overRank * intervalSize;
-            icon.height = iconSpace;
+            icon.height = overRank * intervalSize;
         }
     }
 
