@@ -104,12 +104,12 @@ public class DRItemCreateComp : DRItemCompBase
         }
 
         // 接触処理
-        TweenScale ts = DRBattleUtility.Inst.RefUnitSoulIconObj.GetComponent<TweenScale>();
-        if (ts)
+        TweenScale tweenScale = DRBattleUtility.Inst.RefUnitSoulIconObj.GetComponent<TweenScale>();
+        if (tweenScale)
         {
-            ts.enabled = true;
-            ts.ResetToBeginning();
-            ts.Play(true);
+            tweenScale.enabled = true;
+            tweenScale.ResetToBeginning();
+            tweenScale.Play(true);
         }
 
         this.CatchEffectFinished();
@@ -129,12 +129,12 @@ public class DRItemCreateComp : DRItemCompBase
         }
 
         // 接触処理
-        TweenScale ts = DRBattleUtility.Inst.RefEquipItemIconObj.GetComponent<TweenScale>();
-        if (ts)
+        TweenScale tweenScale = DRBattleUtility.Inst.RefEquipItemIconObj.GetComponent<TweenScale>();
+        if (tweenScale)
         {
-            ts.enabled = true;
-            ts.ResetToBeginning();
-            ts.Play(true);
+            tweenScale.enabled = true;
+            tweenScale.ResetToBeginning();
+            tweenScale.Play(true);
         }
 
         this.CatchEffectFinished();
@@ -154,12 +154,12 @@ public class DRItemCreateComp : DRItemCompBase
         }
 
         // 接触処理
-        TweenScale ts = DRBattleUtility.Inst.RefEquipItemIconObj.GetComponent<TweenScale>();
-        if (ts)
+        TweenScale tweenScale = DRBattleUtility.Inst.RefEquipItemIconObj.GetComponent<TweenScale>();
+        if (tweenScale)
         {
-            ts.enabled = true;
-            ts.ResetToBeginning();
-            ts.Play(true);
+            tweenScale.enabled = true;
+            tweenScale.ResetToBeginning();
+            tweenScale.Play(true);
         }
 
         this.CatchEffectFinished();
@@ -239,14 +239,14 @@ public class DRItemCreateComp : DRItemCompBase
         yield return new WaitForSeconds(0.333333f);
 
 
-        DRPlayerManager pm = this.PlayerManager;
-        for (int i = 0; i < pm.RefPlayerCtrls.Length; ++i)
+        DRPlayerManager playerManager = this.PlayerManager;
+        for (int i = 0; i < playerManager.RefPlayerCtrls.Length; ++i)
         {
-            if (pm.RefPlayerCtrls[i] == playerCtrl)
+            if (playerManager.RefPlayerCtrls[i] == playerCtrl)
                 continue;
 
-            pm.RefPlayerCtrls[i].AnimCtrl.PlayAnim(DRConstant.AnimType.Natual, false);
-            pm.RefPlayerCtrls[i].AnimCtrl.PlayMostPriorityAnim(DRConstant.AnimType.SkillStartEnemyCoop, false);
+            playerManager.RefPlayerCtrls[i].AnimCtrl.PlayAnim(DRConstant.AnimType.Natual, false);
+            playerManager.RefPlayerCtrls[i].AnimCtrl.PlayMostPriorityAnim(DRConstant.AnimType.SkillStartEnemyCoop, false);
         }
         SysGame.Sound.UnMuteLoopSE(0.25f);
         // With the reduction option on, the catch effect's despawn callback finishes the item
@@ -494,9 +494,9 @@ public class DRItemCreateComp : DRItemCompBase
             if (IsFever)
             {
                 // With no catch effect the sound is played without an object.
-                GameObject go = (this.CatchEffect != null) ? this.CatchEffect.Effect : null;
+                GameObject catchEffectObj = (this.CatchEffect != null) ? this.CatchEffect.Effect : null;
 
-                SysGame.Sound.PlaySE("SE_Btl_Get_Item_Fever", go);
+                SysGame.Sound.PlaySE("SE_Btl_Get_Item_Fever", catchEffectObj);
 
                 this.StartCoroutine(this.PlayGetFeverSoulAnim(playerCtrl));
 
