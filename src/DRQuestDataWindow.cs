@@ -337,7 +337,7 @@ public class DRQuestDataWindow : DRQuestDataWindowBase
 	public void OnSelectSortieCondition()
 	{
 		// Created with NotAdd so size and pivot can be set before the popup is shown.
-		var data = DRPopUpUtility.CreateAlertPopupNotAdd(
+		var settings = DRPopUpUtility.CreateAlertPopupNotAdd(
 			Localization.Get("QuestData_SortieCondition"),
 			QuestData.SortieConditionSet.Description.Replace("\\n", "\n"),
 			Localization.Get("Common_Close"),
@@ -345,10 +345,10 @@ public class DRQuestDataWindow : DRQuestDataWindowBase
 			DRCommonPopUpUIBase.EPriorityLevel.System,
 			null);
 
-		data.MessageSize = 23f;
-		data.MessagePivotType = DRCommonPopUpMessageBox.EPivotType.Left;
+		settings.MessageSize = 23f;
+		settings.MessagePivotType = DRCommonPopUpMessageBox.EPivotType.Left;
 
-		DRPopUpUtility.Add(data);
+		DRPopUpUtility.Add(settings);
 	}
 
 	/// <summary>
@@ -597,9 +597,9 @@ public class DRQuestDataWindow : DRQuestDataWindowBase
 			: null;
 		if (firstTreasure != null)
 		{
-			foreach (UISprite s in treasure.Icon_BG)
+			foreach (UISprite iconBgSprite in treasure.Icon_BG)
 			{
-				s.spriteName = DRCommonUIUtility.GetTreasureElementSpriteName(firstTreasure.Element);
+				iconBgSprite.spriteName = DRCommonUIUtility.GetTreasureElementSpriteName(firstTreasure.Element);
 			}
 		}
 
@@ -948,11 +948,11 @@ public class DRQuestDataWindow : DRQuestDataWindowBase
 				isSetTimeAttackAndTimeLimitData = true;
 				// TimeLimit is taken as seconds. Only Minutes and Seconds are printed, so 3725
 				// seconds shows "02 : 05" and drops the hour.
-				TimeSpan ts = new TimeSpan(0, 0, (int)QuestData.TimeLimit);
+				TimeSpan timeLimit = new TimeSpan(0, 0, (int)QuestData.TimeLimit);
 				if (RefTimeAttackAndTimeLimitData.TimeLimitHeadLabel != null)
 				{
-					RefTimeAttackAndTimeLimitData.TimeLimitHeadLabel.text = ts.Minutes.ToString("D2") + " : " +
-						ts.Seconds.ToString("D2");
+					RefTimeAttackAndTimeLimitData.TimeLimitHeadLabel.text = timeLimit.Minutes.ToString("D2") + " : " +
+						timeLimit.Seconds.ToString("D2");
 				}
 
 				if (RefTimeAttackAndTimeLimitData.TimeLimitBackLabel != null)
@@ -985,10 +985,10 @@ public class DRQuestDataWindow : DRQuestDataWindowBase
 			if (QuestData.TimeLimit != null)
 			{
 				isSetTimeLimitData = true;
-				TimeSpan ts = new TimeSpan(0, 0, (int)QuestData.TimeLimit);
+				TimeSpan timeLimit = new TimeSpan(0, 0, (int)QuestData.TimeLimit);
 				if (RefTimeLimitData.TimeLimitHeadLabel != null)
 				{
-					RefTimeLimitData.TimeLimitHeadLabel.text = ts.Minutes.ToString("D2") + " : " + ts.Seconds.ToString("D2");
+					RefTimeLimitData.TimeLimitHeadLabel.text = timeLimit.Minutes.ToString("D2") + " : " + timeLimit.Seconds.ToString("D2");
 				}
 
 				if (RefTimeLimitData.TimeLimitBackLabel != null)
@@ -1071,11 +1071,11 @@ public class DRQuestDataWindow : DRQuestDataWindowBase
 		PopupSettings.UseDarkFade = true;
 		PopupSettings.PriorityLevel = DRCommonPopUpUIBase.EPriorityLevel.System;
 
-		DRSpecialClearConditionListPopUp SPSettings = popup.GetComponent<DRSpecialClearConditionListPopUp>();
-		SPSettings.Settings = PopupSettings;
+		DRSpecialClearConditionListPopUp specialClearConditionPopUp = popup.GetComponent<DRSpecialClearConditionListPopUp>();
+		specialClearConditionPopUp.Settings = PopupSettings;
 
 		//特定クエストデータのセッティング関数を呼ぶ
-		SPSettings.SettingQuestData(QuestData);
+		specialClearConditionPopUp.SettingQuestData(QuestData);
 		DRPopUpUtility.Add(PopupSettings);
 	}
 
@@ -1087,22 +1087,22 @@ public class DRQuestDataWindow : DRQuestDataWindowBase
 			return;
 		}
 
-		GameObject Popup = DRUtility.Instantiate(
+		GameObject popup = DRUtility.Instantiate(
 			RefClearCountRewardConditionData.PopUpObj,
 			gameObject.transform);
 
 		DRPopUpOriginalBox.Settings PopupSettings = DRPopUpUtility.GetDefaultOriginalPopupSettings();
-		PopupSettings.Panel = Popup.GetComponent<UIPanel>();
+		PopupSettings.Panel = popup.GetComponent<UIPanel>();
 		PopupSettings.CenterPanel = false;
 		// Offset 36 on Y, with a priority layer from the inspector, is applied both to the
 		// settings and to the popup itself.
 		PopupSettings.Location = new Vector2(0, 36);
 		PopupSettings.PriorityLevel = ClearCountUpPopUpPriorityLevel;
-		DRClearCountRewardConditionPopUp SPSettings = Popup.GetComponent<DRClearCountRewardConditionPopUp>();
-		SPSettings.Settings = PopupSettings;
+		DRClearCountRewardConditionPopUp clearCountPopUp = popup.GetComponent<DRClearCountRewardConditionPopUp>();
+		clearCountPopUp.Settings = PopupSettings;
 
-		SPSettings.SettingClearCountRewardCondition(QuestData, false);
-		SPSettings.SettingPopUpLayer(ClearCountUpPopUpPriorityLevel);
+		clearCountPopUp.SettingClearCountRewardCondition(QuestData, false);
+		clearCountPopUp.SettingPopUpLayer(ClearCountUpPopUpPriorityLevel);
 		DRPopUpUtility.Add(PopupSettings);
 	}
 
@@ -1140,25 +1140,25 @@ public class DRQuestDataWindow : DRQuestDataWindowBase
 		DRTemporaryGameData.PreviousScrollData.ResetPreviousScrollData(
 			DRTemporaryGameData.PreviousScrollData.ScrollType.UnitDetail);
 		// A hidden scroll view is saved as 0 instead of the scrollbar value.
-		var quest =
+		var scrollValue =
 			RefListManager.RefScrollData.alpha > 0
 				? RefListManager.RefScrollView.verticalScrollBar.value
 				: 0f;
 		DRTemporaryGameData.PreviousScrollData.SettingPreviousScrollValue(
-			quest,
+			scrollValue,
 			DRTemporaryGameData.PreviousScrollData.ScrollType.QuestSelect);
 		// マップの移動を行う
-		Vector2 moveVer = QuestData.MapPosition;
+		Vector2 moveVector = QuestData.MapPosition;
 		// Shifts the quest's map position by 512 on each axis and mirrors X before it goes to
 		// MoveMapAnimation. Example: MapPosition (600, 300) becomes (-88, -212).
-		moveVer.x -= 512;
-		moveVer.y -= 512;
-		moveVer.x *= -1;
+		moveVector.x -= 512;
+		moveVector.y -= 512;
+		moveVector.x *= -1;
 		RefSceneChanger.NextSceneName = "QuestHelperSelectScene";
 		DRBackgroundUIUtility.MapMover.MoveMapAnimation(
 			RefSceneChanger,
 			RefSceneChanger.SlideFadeUIData,
-			moveVer,
+			moveVector,
 			true);
 	}
 
