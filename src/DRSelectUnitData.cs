@@ -91,9 +91,9 @@ public class DRSelectUnitData : DRSelectableUnitIconBase
 	#endregion
 	
 	#region Swipe
-	private void OnDragging(DragInfo di)
+	private void OnDragging(DragInfo dragInfo)
 	{
-		float deltaMagnitude = di.delta.magnitude;
+		float deltaMagnitude = dragInfo.delta.magnitude;
 		// Vector2.magnitude is never negative, so this line never changes the value. Drags of 4
 		// units or less per frame do not count as dragging, so small jitter still lets a long
 		// press through.
