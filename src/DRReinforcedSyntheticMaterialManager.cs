@@ -225,17 +225,17 @@ public class DRReinforcedSyntheticMaterialManager : UnityEngine.MonoBehaviour {
 			RefAfterSyntheticData.AfterSyntheticDataObj.SetActive(false);
 			RefAfterSyntheticData.LimitBreakEffectTweenAlpha.gameObject.SetActive(false);
 
-			string ReinforcedMoneyColor = string.Empty;
+			string ReinforcedMoneyText = string.Empty;
 			// Both branches produce the same plain text here. The insufficient-gold color comes
 			// from UpdateMoneyLabelTween every frame.
 			if(ReinforcedMoney > DRDataManager.Instance.EconomyManager.Gold) {
-				ReinforcedMoneyColor = ReinforcedMoney.ToString();
+				ReinforcedMoneyText = ReinforcedMoney.ToString();
 			} else {
-				ReinforcedMoneyColor = ReinforcedMoney.ToString();
+				ReinforcedMoneyText = ReinforcedMoney.ToString();
 				RefMoneyLabel.alpha = 1.0f;
 				RefMoneyLabel.color = UnityEngine.Color.white;
 			}
-			RefMoneyLabel.text = ReinforcedMoneyColor;
+			RefMoneyLabel.text = ReinforcedMoneyText;
 
 			CheckSyntheticButtonEnable();
 			
@@ -264,8 +264,8 @@ public class DRReinforcedSyntheticMaterialManager : UnityEngine.MonoBehaviour {
 			RefAfterSyntheticData.AfterSyntheticDataObj.SetActive(true);
 
 			// Buttons
-			bool IsMaxLevel = DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitLevel < DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.LevelMax;
-			this.RefAfterSyntheticData.ButtonsObj.SetActive(IsMaxLevel);
+			bool IsBelowMaxLevel = DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitLevel < DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.LevelMax;
+			this.RefAfterSyntheticData.ButtonsObj.SetActive(IsBelowMaxLevel);
 			TweenPosition ButtonsObjTweenPosition = RefAfterSyntheticData.ButtonsObj.GetComponent<TweenPosition>();
 			ButtonsObjTweenPosition.ResetToBeginning();
 			ButtonsObjTweenPosition.Play(true);
@@ -605,7 +605,7 @@ public class DRReinforcedSyntheticMaterialManager : UnityEngine.MonoBehaviour {
 			return;
 		}
 		
-		long CompareSkillGroupID = BaseUnitData.ActiveSkill.ID;
+		long CompareSkillID = BaseUnitData.ActiveSkill.ID;
 		// A material counts toward the chance when it is a wildcard. Otherwise it counts when its
 		// skill ID matches the base skill ID in cases where either side lacks a group ID, or when
 		// both group IDs are present and equal.
@@ -616,7 +616,7 @@ public class DRReinforcedSyntheticMaterialManager : UnityEngine.MonoBehaviour {
 				}
 				if((!BaseUnitData.ActiveSkill.UnitSkillGroupID.HasValue) || 
 				   (!MaterialUnitList[i].ActiveSkill.UnitSkillGroupID.HasValue)) {
-					if(CompareSkillGroupID != MaterialUnitList[i].ActiveSkill.ID) {
+					if(CompareSkillID != MaterialUnitList[i].ActiveSkill.ID) {
 						continue;
 					}
 				}
@@ -670,15 +670,15 @@ public class DRReinforcedSyntheticMaterialManager : UnityEngine.MonoBehaviour {
 		// 資金の更新
 		ReinforcedMoney = DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.CombineGoldTable.ValueDict.DRGetValue(DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitLevel, true);
 		
-		string ReinforcedMoneyColor = string.Empty;
+		string ReinforcedMoneyText = string.Empty;
 		if(ReinforcedMoney > DRDataManager.Instance.EconomyManager.Gold) {
 			// The NGUI color tags show the cost in red when gold is short.
-			ReinforcedMoneyColor = "[c][FF0000]" + ReinforcedMoney.ToString() + "[-][/c]";
+			ReinforcedMoneyText = "[c][FF0000]" + ReinforcedMoney.ToString() + "[-][/c]";
 		} else {
-			ReinforcedMoneyColor = ReinforcedMoney.ToString();
+			ReinforcedMoneyText = ReinforcedMoney.ToString();
 			RefMoneyLabel.alpha = 1.0f;
 		}
-		RefMoneyLabel.text = ReinforcedMoneyColor;
+		RefMoneyLabel.text = ReinforcedMoneyText;
 		
 		// UI初期設定
 		BaseUnitManager.AddExpData();
