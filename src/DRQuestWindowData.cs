@@ -637,21 +637,21 @@ public class DRQuestWindowData : MonoBehaviour
             return false;
         }
 
-        var popUp = DRPopUpUtility.GetDefaultPopupMessageBoxSettings();
+        var settings = DRPopUpUtility.GetDefaultPopupMessageBoxSettings();
 
-        popUp.NumberOfButtons = DRCommonPopUpUIBase.EButtonNumber.One;
-        popUp.Title = title;
-        popUp.Message = message;
-        popUp.MessageSize = 22f;
-        popUp.MessagePivotType = messagePivotType;
-        popUp.Button1Style = DRCommonPopUpFrameBase.EButtonStyle.Blue;
-        popUp.Button1Text = Localization.Get("Common_Close");
-        popUp.BackButtonType = DRCommonPopUpUIBase.EBackKeyButtonType.Button1;
-        popUp.OnCloseDelegate = popupClose;
+        settings.NumberOfButtons = DRCommonPopUpUIBase.EButtonNumber.One;
+        settings.Title = title;
+        settings.Message = message;
+        settings.MessageSize = 22f;
+        settings.MessagePivotType = messagePivotType;
+        settings.Button1Style = DRCommonPopUpFrameBase.EButtonStyle.Blue;
+        settings.Button1Text = Localization.Get("Common_Close");
+        settings.BackButtonType = DRCommonPopUpUIBase.EBackKeyButtonType.Button1;
+        settings.OnCloseDelegate = popupClose;
 
         // The save key is written right after the pop-up is queued, so the caution is treated as
         // seen even if the pop-up is never dismissed.
-        DRPopUpUtility.Add(popUp);
+        DRPopUpUtility.Add(settings);
 
         // チェック用の保存作成.
         DRPlayerPrefs.SetString(checkSaveKey, Boolean.TrueString);
