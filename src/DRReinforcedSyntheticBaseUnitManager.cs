@@ -74,8 +74,8 @@ public class DRReinforcedSyntheticBaseUnitManager : MonoBehaviour
 		}
 
 		// 顔画像設定
-		UITexture unitIconSprite = ReinforcedSyntheticBaseUnitIconData.UnitIconObj.GetComponent<UITexture>();
-		DRUtility.AsyncLoadAssetBundle(DRConstant.DetailedAssetBundleType.TexUnitFace, SelectBaseUnitData.PlayerUnitBase, unitIconSprite);
+		UITexture unitIconTexture = ReinforcedSyntheticBaseUnitIconData.UnitIconObj.GetComponent<UITexture>();
+		DRUtility.AsyncLoadAssetBundle(DRConstant.DetailedAssetBundleType.TexUnitFace, SelectBaseUnitData.PlayerUnitBase, unitIconTexture);
 
 		// 装備スプライト設定
 		ReinforcedSyntheticBaseUnitIconData.UnitEquipmentSprite.gameObject.SetActive(SelectBaseUnitData.UserEquipment == null ? false : true);
@@ -307,13 +307,13 @@ public class DRReinforcedSyntheticBaseUnitManager : MonoBehaviour
 				additionalExp *= DRDataManager.Instance.ParameterManager.CombineParameters.ReinforceSameElementFactor;
 			}
 
-			DRDataGrowthUpExpCorrectionUnit growthUpExp = DRDataManager.Instance.UnitManager.GetGrowthUpExpCorrectionUnitDict(DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticMaterialUnitDataList[i].PlayerUnitBase.ID);
-			DRDataDictionary<DRDataPlayerUnitBase, float> dict = growthUpExp != null ? growthUpExp.UnitCorrectionDict : null;
+			DRDataGrowthUpExpCorrectionUnit expCorrectionUnit = DRDataManager.Instance.UnitManager.GetGrowthUpExpCorrectionUnitDict(DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticMaterialUnitDataList[i].PlayerUnitBase.ID);
+			DRDataDictionary<DRDataPlayerUnitBase, float> correctionDict = expCorrectionUnit != null ? expCorrectionUnit.UnitCorrectionDict : null;
 
 			// The correction only applies when the material's table lists this exact base unit.
 			// Without an entry the factor is effectively 1.
-			if (dict != null && dict.ContainsKey(DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.PlayerUnitBase)) {
-				additionalExp *= dict[DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.PlayerUnitBase];
+			if (correctionDict != null && correctionDict.ContainsKey(DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.PlayerUnitBase)) {
+				additionalExp *= correctionDict[DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.PlayerUnitBase];
 			}
 			wholeAdditionalExp += (int)additionalExp;
 		}
@@ -350,21 +350,21 @@ public class DRReinforcedSyntheticBaseUnitManager : MonoBehaviour
 			ReinforcedSyntheticBaseUnitLevelData.NextLevelLabel.text = level.ToString();
 			DRDataGrowthUpTable hpTable = DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.HPTable;
 			ReinforcedSyntheticBaseUnitHpData.NextHpObj.SetActive(isLevelUp);
-			int turnHp = DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.HPBase;
-			turnHp += hpTable.ValueDict.DRGetValue(level);
-			ReinforcedSyntheticBaseUnitHpData.NextHpLabel.text = (turnHp + equipmentHp).ToString();
+			int nextHp = DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.HPBase;
+			nextHp += hpTable.ValueDict.DRGetValue(level);
+			ReinforcedSyntheticBaseUnitHpData.NextHpLabel.text = (nextHp + equipmentHp).ToString();
 
 			DRDataGrowthUpTable attackTable = DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.AttackTable;
 			ReinforcedSyntheticBaseUnitAttackPowerData.NextAttackPowerObj.SetActive(isLevelUp);
-			int turnAttack = DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.AttackBase;
-			turnAttack += attackTable.ValueDict.DRGetValue(level);
-			ReinforcedSyntheticBaseUnitAttackPowerData.NextAttackPowerLabel.text = (turnAttack + equipmentAttack).ToString();
+			int nextAttack = DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.AttackBase;
+			nextAttack += attackTable.ValueDict.DRGetValue(level);
+			ReinforcedSyntheticBaseUnitAttackPowerData.NextAttackPowerLabel.text = (nextAttack + equipmentAttack).ToString();
 
 			DRDataGrowthUpTable recoveryTable = DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.RecoveryTable;
 			ReinforcedSyntheticBaseUnitRecoveryData.NextRecoveryObj.SetActive(isLevelUp);
-			int turnRecovery = DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.RecoveryBase;
-			turnRecovery += recoveryTable.ValueDict.DRGetValue(level);
-			ReinforcedSyntheticBaseUnitRecoveryData.NextRecoveryLabel.text = (turnRecovery + equipmentRecovery).ToString();
+			int nextRecovery = DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.RecoveryBase;
+			nextRecovery += recoveryTable.ValueDict.DRGetValue(level);
+			ReinforcedSyntheticBaseUnitRecoveryData.NextRecoveryLabel.text = (nextRecovery + equipmentRecovery).ToString();
 		}
 		// レベルMAXの場合は演出を行わない
 		else {
@@ -410,7 +410,7 @@ public class DRReinforcedSyntheticBaseUnitManager : MonoBehaviour
 
 	private int AfterSynthesisUnitLevel()
 	{
-		int maxLevel = SelectBaseUnitData.Level;
+		int afterLevel = SelectBaseUnitData.Level;
 		int wholeAdditionalExp = 0;
 		// This sum must stay identical to the one in AddExpData. Otherwise the "+exp" label and
 		// the predicted level would disagree.
@@ -420,11 +420,11 @@ public class DRReinforcedSyntheticBaseUnitManager : MonoBehaviour
 				additionalExp *= DRDataManager.Instance.ParameterManager.CombineParameters.ReinforceSameElementFactor;
 			}
 
-			DRDataGrowthUpExpCorrectionUnit growthUpExp = DRDataManager.Instance.UnitManager.GetGrowthUpExpCorrectionUnitDict(DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticMaterialUnitDataList[i].PlayerUnitBase.ID);
-			DRDataDictionary<DRDataPlayerUnitBase, float> dict = growthUpExp != null ? growthUpExp.UnitCorrectionDict : null;
+			DRDataGrowthUpExpCorrectionUnit expCorrectionUnit = DRDataManager.Instance.UnitManager.GetGrowthUpExpCorrectionUnitDict(DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticMaterialUnitDataList[i].PlayerUnitBase.ID);
+			DRDataDictionary<DRDataPlayerUnitBase, float> correctionDict = expCorrectionUnit != null ? expCorrectionUnit.UnitCorrectionDict : null;
 
-			if (dict != null && dict.ContainsKey(DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.PlayerUnitBase)) {
-				additionalExp *= dict[DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.PlayerUnitBase];
+			if (correctionDict != null && correctionDict.ContainsKey(DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.PlayerUnitBase)) {
+				additionalExp *= correctionDict[DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.PlayerUnitBase];
 			}
 			wholeAdditionalExp += (int)additionalExp;
 		}
@@ -438,14 +438,14 @@ public class DRReinforcedSyntheticBaseUnitManager : MonoBehaviour
 		// next threshold is never reached, the current level is returned.
 		for (int i = SelectBaseUnitData.Level; i <= SelectBaseUnitData.LevelMax; i++) {
 			if (SelectBaseUnitData.ExpsTable.ValueDict.DRGetValue(i) <= afterExp) {
-				maxLevel = i;
+				afterLevel = i;
 			}
 			else {
 				break;
 			}
 		}
 
-		return maxLevel;
+		return afterLevel;
 	}
 
 	/// <summary>
