@@ -548,18 +548,18 @@ public class DRTutorialUIManager : MonoBehaviour
             UIButton uiButton = SpawnFocusButtonObj.GetComponent<UIButton>();
             DRUISendMessage uiSendMessageComponent = SpawnFocusButtonObj.GetComponent<DRUISendMessage>();
             UIEventTrigger uiEventTrigger = SpawnFocusButtonObj.GetComponent<UIEventTrigger>();
-            UIButtonMessage[] uiButtonMessage = SpawnFocusButtonObj.GetComponents<UIButtonMessage>();
+            UIButtonMessage[] uiButtonMessages = SpawnFocusButtonObj.GetComponents<UIButtonMessage>();
 
             //　UIButtonMessage Onpressでメソッドを上書きしていた場合Trueにする
             int ClickButtonCount = 0;
             int PressButtonCount = 0;
-            for(int i = 0; i<uiButtonMessage.Length;i++)
+            for(int i = 0; i<uiButtonMessages.Length;i++)
             {
-                if (uiButtonMessage[i].trigger == UIButtonMessage.Trigger.OnClick)
+                if (uiButtonMessages[i].trigger == UIButtonMessage.Trigger.OnClick)
                 {
                     ClickButtonCount++;
                 }
-                if (uiButtonMessage[i].trigger == UIButtonMessage.Trigger.OnPress)
+                if (uiButtonMessages[i].trigger == UIButtonMessage.Trigger.OnPress)
                 {
                     PressButtonCount++;
                 }
@@ -575,12 +575,12 @@ public class DRTutorialUIManager : MonoBehaviour
             }
 
             // ボタン オブジェクトに設定されている処理をいったん鎮火
-            foreach(UIButtonMessage lComp in uiButtonMessage)
+            foreach(UIButtonMessage buttonMessage in uiButtonMessages)
             {
                 // The copied messages are cleared rather than removed, so the copy does not run
                 // the scene's own actions a second time.
-                lComp.target = null;
-				lComp.functionName = string.Empty;
+                buttonMessage.target = null;
+				buttonMessage.functionName = string.Empty;
 			}
 
             // 複製したオブジェクトに登録されている動作も鎮火
@@ -749,9 +749,9 @@ public class DRTutorialUIManager : MonoBehaviour
     private void ChangeAllTreeLayer( Transform srcTransform, int layerNo )
     {
         // Only the children are changed here. The caller sets the root's layer itself.
-        foreach( Transform pos in srcTransform ) {
-            pos.gameObject.layer = layerNo;
-            ChangeAllTreeLayer( pos, layerNo );
+        foreach( Transform child in srcTransform ) {
+            child.gameObject.layer = layerNo;
+            ChangeAllTreeLayer( child, layerNo );
         }
     }
 
