@@ -497,19 +497,19 @@ public class DRSortPopUpWindow : MonoBehaviour
         this.NowWidth = this.ListStartPos.x;
         this.NowHeight = this.ListStartPos.y;
 
-        PathologicalGames.SpawnPool _spawnPool = PathologicalGames.PoolManager.Pools[ this.SortButtonPoolName ];
+        PathologicalGames.SpawnPool spawnPool = PathologicalGames.PoolManager.Pools[ this.SortButtonPoolName ];
 
         // ボタンを全部未使用にする
-        _spawnPool.DespawnAll();
+        spawnPool.DespawnAll();
 
         // ボタン表示リストを初期化
         this.SortButtonList.Clear();
 
-        Transform _spawnedTransform;
+        Transform spawnedTransform;
         for ( int i = 0; i < this.SortButtonManager.SortActiveButtonList.Count; ++i )
         {
             // ボタンを生成
-            _spawnedTransform = _spawnPool.Spawn( this.RefSortButtonTransform );
+            spawnedTransform = spawnPool.Spawn( this.RefSortButtonTransform );
 
             // 横に3つ並んだら改行し、座標をリセットする
             if ( this.WidthCount >= 3 )
@@ -520,13 +520,13 @@ public class DRSortPopUpWindow : MonoBehaviour
             }
 
             // セットする
-            _spawnedTransform.localPosition = new Vector3( this.NowWidth + ( this.ListWidth * this.WidthCount ), this.NowHeight - ( this.ListHeight * this.HeightCount ), 0.0f );
+            spawnedTransform.localPosition = new Vector3( this.NowWidth + ( this.ListWidth * this.WidthCount ), this.NowHeight - ( this.ListHeight * this.HeightCount ), 0.0f );
 
             // データ設定に移行
-            SetButtonData( _spawnedTransform.gameObject, this.SortButtonManager.SortActiveButtonList[ i ] );
+            SetButtonData( spawnedTransform.gameObject, this.SortButtonManager.SortActiveButtonList[ i ] );
 
             // ボタンを表示リストに追加する
-            this.SortButtonList.Add( _spawnedTransform.gameObject );
+            this.SortButtonList.Add( spawnedTransform.gameObject );
 
             // 横カウント上昇
             ++this.WidthCount;
@@ -679,11 +679,11 @@ public class DRSortPopUpWindow : MonoBehaviour
                 break;
         }
 
-        UIButtonMessage _buttonMessage = buttonObj.GetComponent<UIButtonMessage>();	// ボタンのエレメント取得
+        UIButtonMessage buttonMessage = buttonObj.GetComponent<UIButtonMessage>();	// ボタンのエレメント取得
         // Clicks are sent to this panel, so the handlers above run with this panel's
         // SortButtonManager.
-        _buttonMessage.target = this.gameObject;	// クリックイベントを受け取るゲームオブジェクト
-        _buttonMessage.functionName = functionName;	// クリックイベントを受け取ったゲームオブジェクトが実行する関数名
+        buttonMessage.target = this.gameObject;	// クリックイベントを受け取るゲームオブジェクト
+        buttonMessage.functionName = functionName;	// クリックイベントを受け取ったゲームオブジェクトが実行する関数名
     }
 
     /*************************
