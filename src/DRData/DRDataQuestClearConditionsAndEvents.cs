@@ -125,9 +125,9 @@ namespace DRData
             // 編成指定 クラス
             allowedTypes = JsonKeyToIntListValue(conditionValue, "2");
             UnitAllowedClassTypes.Clear();
-            foreach (int cl in allowedTypes)
+            foreach (int classType in allowedTypes)
             {
-                UnitAllowedClassTypes.Add((EClass)cl);
+                UnitAllowedClassTypes.Add((EClass)classType);
             }
 
             // Each flag is true only when its key is present, holds a string, and parses to a
@@ -156,9 +156,9 @@ namespace DRData
             // リーダー編成指定 クラス
             allowedTypes = JsonKeyToIntListValue(conditionValue, "12");
             LeaderAllowedClassTypes.Clear();
-            foreach (int cl in allowedTypes)
+            foreach (int classType in allowedTypes)
             {
-                LeaderAllowedClassTypes.Add((EClass)cl);
+                LeaderAllowedClassTypes.Add((EClass)classType);
             }
 
             NoLimitLeaderRarity = JsonKeyToBoolValue(conditionValue, "13");
@@ -177,12 +177,12 @@ namespace DRData
         {
             bool value = false;
 
-            object get = null;
+            object rawValue = null;
             // Only string values are accepted. A JSON number such as {"3":1} is not a string, so
             // the flag stays false.
-            if (jsonDict.TryGetValue(jsonKey, out get) == true)
+            if (jsonDict.TryGetValue(jsonKey, out rawValue) == true)
             {
-                string str = get as string;
+                string str = rawValue as string;
                 if (str != null)
                 {
                     // int.Parse throws on non-numeric text such as "true", so every flag value
@@ -204,10 +204,10 @@ namespace DRData
         {
             int? value = null;
 
-            object get = null;
-            if (jsonDict.TryGetValue(jsonKey, out get) == true)
+            object rawValue = null;
+            if (jsonDict.TryGetValue(jsonKey, out rawValue) == true)
             {
-                string str = get as string;
+                string str = rawValue as string;
                 if (str != null)
                 {
                     // Null means the key is absent or its value is not a string; any parsable
@@ -229,10 +229,10 @@ namespace DRData
         {
             List<int> value = new List<int>();
 
-            object get = null;
-            if (jsonDict.TryGetValue(jsonKey, out get) == true)
+            object rawValue = null;
+            if (jsonDict.TryGetValue(jsonKey, out rawValue) == true)
             {
-                string str = get as string;
+                string str = rawValue as string;
                 if (str != null)
                 {
                     // The list is a comma-separated string such as "1,3,5", giving [1,3,5]. An
@@ -405,8 +405,8 @@ namespace DRData
 
             // All user clear counts are loaded once, keyed by quest id and then condition id, so
             // each reward row is matched in memory instead of by a query per row.
-            DRDataDictionary<long, DRDataDictionary<long, int>> temp_question_conditionInfo = new DRDataDictionary<long, DRDataDictionary<long, int>>();
-            LoadQuestConditionClearCountFromDB(ref temp_question_conditionInfo);
+            DRDataDictionary<long, DRDataDictionary<long, int>> questConditionClearCounts = new DRDataDictionary<long, DRDataDictionary<long, int>>();
+            LoadQuestConditionClearCountFromDB(ref questConditionClearCounts);
 
             try
             {
@@ -425,12 +425,12 @@ namespace DRData
 
                             int? conditionCount = null;
 
-                            DRDataDictionary<long, int> _conditionInfo = temp_question_conditionInfo.DRGetValue(questID, false);
+                            DRDataDictionary<long, int> conditionClearCounts = questConditionClearCounts.DRGetValue(questID, false);
                             // ContainsKey is checked first so that a quest with no count for this
                             // condition keeps a null count, which is distinct from a stored 0.
-                            if (_conditionInfo != null && _conditionInfo.ContainsKey(conditionID))
+                            if (conditionClearCounts != null && conditionClearCounts.ContainsKey(conditionID))
                             {
-                                conditionCount = _conditionInfo.DRGetValue(conditionID, true);
+                                conditionCount = conditionClearCounts.DRGetValue(conditionID, true);
                             }
 
 
