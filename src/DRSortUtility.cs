@@ -1071,12 +1071,12 @@ public class DRSortUtility
 						compareValue = equipment2.IsCanEquip().CompareTo( equipment1.IsCanEquip() );
 						// Parsed as eq1.IsCanEquip() && (eq2.IsCanEquip() == true): true only when
 						// both can be equipped. Within that group the date key takes over again.
-						bool thisIsCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flagIsTrue;
+						bool bothCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flagIsTrue;
 						// Parsed as !eq1.IsCanEquip() && (eq2.IsCanEquip() != true): true only
 						// when neither can be equipped. Within that group, too, the date decides.
-						bool thisIsNotEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flagIsTrue;
-						compareValue = thisIsCanEquip ? eq2Date.CompareTo( eq1Date ) : compareValue;
-						compareValue = thisIsNotEquip ? eq2Date.CompareTo( eq1Date ) : compareValue;
+						bool neitherCanEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flagIsTrue;
+						compareValue = bothCanEquip ? eq2Date.CompareTo( eq1Date ) : compareValue;
+						compareValue = neitherCanEquip ? eq2Date.CompareTo( eq1Date ) : compareValue;
 					}
 					return compareValue;
 				} );
@@ -1350,10 +1350,10 @@ public class DRSortUtility
 						// Overwritten by the equippable grouping, as in the date sort. Mixed pairs
 						// keep this grouping result, and same-group pairs go back to HP.
 						compareValue = equipment2.IsCanEquip().CompareTo( equipment1.IsCanEquip() );
-						bool thisIsCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flagIsTrue;
-						bool thisIsNotEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flagIsTrue;
-						compareValue = thisIsCanEquip ? eq2.UserEquip.MasterEquipMent.Hp.CompareTo( eq1.UserEquip.MasterEquipMent.Hp ) : compareValue;
-						compareValue = thisIsNotEquip ? eq2.UserEquip.MasterEquipMent.Hp.CompareTo( eq1.UserEquip.MasterEquipMent.Hp ) : compareValue;
+						bool bothCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flagIsTrue;
+						bool neitherCanEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flagIsTrue;
+						compareValue = bothCanEquip ? eq2.UserEquip.MasterEquipMent.Hp.CompareTo( eq1.UserEquip.MasterEquipMent.Hp ) : compareValue;
+						compareValue = neitherCanEquip ? eq2.UserEquip.MasterEquipMent.Hp.CompareTo( eq1.UserEquip.MasterEquipMent.Hp ) : compareValue;
 					}
 					return compareValue == 0 ? equipment1.UserEquip.MasterEquipMent.SortOrder.CompareTo( equipment2.UserEquip.MasterEquipMent.SortOrder ) : compareValue;
 				} );
@@ -1430,10 +1430,10 @@ public class DRSortUtility
 					if ( DRSortUtility.IsEquippableSort )
 					{
 						compareValue = equipment2.IsCanEquip().CompareTo( equipment1.IsCanEquip() );
-						bool thisIsCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flagIsTrue;
-						bool thisIsNotEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flagIsTrue;
-						compareValue = thisIsCanEquip ? eq2.UserEquip.MasterEquipMent.RecoveryCapacity.CompareTo( eq1.UserEquip.MasterEquipMent.RecoveryCapacity ) : compareValue;
-						compareValue = thisIsNotEquip ? eq2.UserEquip.MasterEquipMent.RecoveryCapacity.CompareTo( eq1.UserEquip.MasterEquipMent.RecoveryCapacity ) : compareValue;
+						bool bothCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flagIsTrue;
+						bool neitherCanEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flagIsTrue;
+						compareValue = bothCanEquip ? eq2.UserEquip.MasterEquipMent.RecoveryCapacity.CompareTo( eq1.UserEquip.MasterEquipMent.RecoveryCapacity ) : compareValue;
+						compareValue = neitherCanEquip ? eq2.UserEquip.MasterEquipMent.RecoveryCapacity.CompareTo( eq1.UserEquip.MasterEquipMent.RecoveryCapacity ) : compareValue;
 					}
 					return compareValue == 0 ? equipment1.UserEquip.MasterEquipMent.SortOrder.CompareTo( equipment2.UserEquip.MasterEquipMent.SortOrder ) : compareValue;
 				} );
@@ -1510,10 +1510,10 @@ public class DRSortUtility
 					if ( DRSortUtility.IsEquippableSort )
 					{
 						compareValue = equipment2.IsCanEquip().CompareTo( equipment1.IsCanEquip() );
-						bool thisIsCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flagIsTrue;
-						bool thisIsNotEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flagIsTrue;
-						compareValue = thisIsCanEquip ? eq2.UserEquip.MasterEquipMent.Attack.CompareTo( eq1.UserEquip.MasterEquipMent.Attack ) : compareValue;
-						compareValue = thisIsNotEquip ? eq2.UserEquip.MasterEquipMent.Attack.CompareTo( eq1.UserEquip.MasterEquipMent.Attack ) : compareValue;
+						bool bothCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flagIsTrue;
+						bool neitherCanEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flagIsTrue;
+						compareValue = bothCanEquip ? eq2.UserEquip.MasterEquipMent.Attack.CompareTo( eq1.UserEquip.MasterEquipMent.Attack ) : compareValue;
+						compareValue = neitherCanEquip ? eq2.UserEquip.MasterEquipMent.Attack.CompareTo( eq1.UserEquip.MasterEquipMent.Attack ) : compareValue;
 					}
 					return compareValue == 0 ? equipment1.UserEquip.MasterEquipMent.SortOrder.CompareTo( equipment2.UserEquip.MasterEquipMent.SortOrder ) : compareValue;
 				} );
@@ -1590,10 +1590,10 @@ public class DRSortUtility
 					if ( DRSortUtility.IsEquippableSort )
 					{
 						compareValue = equipment2.IsCanEquip().CompareTo( equipment1.IsCanEquip() );
-						bool thisIsCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flagIsTrue;
-						bool thisIsNotEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flagIsTrue;
-						compareValue = thisIsCanEquip ? eq2.UserEquip.MasterEquipMent.Cost.CompareTo( eq1.UserEquip.MasterEquipMent.Cost ) : compareValue;
-						compareValue = thisIsNotEquip ? eq2.UserEquip.MasterEquipMent.Cost.CompareTo( eq1.UserEquip.MasterEquipMent.Cost ) : compareValue;
+						bool bothCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flagIsTrue;
+						bool neitherCanEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flagIsTrue;
+						compareValue = bothCanEquip ? eq2.UserEquip.MasterEquipMent.Cost.CompareTo( eq1.UserEquip.MasterEquipMent.Cost ) : compareValue;
+						compareValue = neitherCanEquip ? eq2.UserEquip.MasterEquipMent.Cost.CompareTo( eq1.UserEquip.MasterEquipMent.Cost ) : compareValue;
 					}
 					return compareValue == 0 ? equipment1.UserEquip.MasterEquipMent.SortOrder.CompareTo( equipment2.UserEquip.MasterEquipMent.SortOrder ) : compareValue;
 				} );
@@ -1670,10 +1670,10 @@ public class DRSortUtility
 					if ( DRSortUtility.IsEquippableSort )
 					{
 						compareValue = equipment2.IsCanEquip().CompareTo( equipment1.IsCanEquip() );
-						bool thisIsCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flagIsTrue;
-						bool thisIsNotEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flagIsTrue;
-						compareValue = thisIsCanEquip ? eq2.UserEquip.MasterEquipMent.Rarity.CompareTo( eq1.UserEquip.MasterEquipMent.Rarity ) : compareValue;
-						compareValue = thisIsNotEquip ? eq2.UserEquip.MasterEquipMent.Rarity.CompareTo( eq1.UserEquip.MasterEquipMent.Rarity ) : compareValue;
+						bool bothCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flagIsTrue;
+						bool neitherCanEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flagIsTrue;
+						compareValue = bothCanEquip ? eq2.UserEquip.MasterEquipMent.Rarity.CompareTo( eq1.UserEquip.MasterEquipMent.Rarity ) : compareValue;
+						compareValue = neitherCanEquip ? eq2.UserEquip.MasterEquipMent.Rarity.CompareTo( eq1.UserEquip.MasterEquipMent.Rarity ) : compareValue;
 					}
 					return compareValue == 0 ? equipment1.UserEquip.MasterEquipMent.SortOrder.CompareTo( equipment2.UserEquip.MasterEquipMent.SortOrder ) : compareValue;
 				} );
@@ -1850,10 +1850,10 @@ public class DRSortUtility
 					if ( DRSortUtility.IsEquippableSort )
 					{
 						compareValue = equipment2.IsCanEquip().CompareTo( equipment1.IsCanEquip() );
-						bool thisIsCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flagIsTrue;
-						bool thisIsNotEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flagIsTrue;
-						compareValue = thisIsCanEquip ? eq2.UserEquip.MasterEquipMent.Price.CompareTo( eq1.UserEquip.MasterEquipMent.Price ) : compareValue;
-						compareValue = thisIsNotEquip ? eq2.UserEquip.MasterEquipMent.Price.CompareTo( eq1.UserEquip.MasterEquipMent.Price ) : compareValue;
+						bool bothCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flagIsTrue;
+						bool neitherCanEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flagIsTrue;
+						compareValue = bothCanEquip ? eq2.UserEquip.MasterEquipMent.Price.CompareTo( eq1.UserEquip.MasterEquipMent.Price ) : compareValue;
+						compareValue = neitherCanEquip ? eq2.UserEquip.MasterEquipMent.Price.CompareTo( eq1.UserEquip.MasterEquipMent.Price ) : compareValue;
 					}
 					return compareValue == 0 ? equipment1.UserEquip.MasterEquipMent.SortOrder.CompareTo( equipment2.UserEquip.MasterEquipMent.SortOrder ) : compareValue;
 				} );
@@ -1973,10 +1973,10 @@ public class DRSortUtility
 					if ( DRSortUtility.IsEquippableSort )
 					{
 						compareValue = equipment2.IsCanEquip().CompareTo( equipment1.IsCanEquip() );
-						bool thisIsCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flagIsTrue;
-						bool thisIsNotEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flagIsTrue;
-						compareValue = thisIsCanEquip ? eq1.UserEquip.MasterEquipMent.EquipmentType.CompareTo( eq2.UserEquip.MasterEquipMent.EquipmentType ) : compareValue;
-						compareValue = thisIsNotEquip ? eq1.UserEquip.MasterEquipMent.EquipmentType.CompareTo( eq2.UserEquip.MasterEquipMent.EquipmentType ) : compareValue;
+						bool bothCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flagIsTrue;
+						bool neitherCanEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flagIsTrue;
+						compareValue = bothCanEquip ? eq1.UserEquip.MasterEquipMent.EquipmentType.CompareTo( eq2.UserEquip.MasterEquipMent.EquipmentType ) : compareValue;
+						compareValue = neitherCanEquip ? eq1.UserEquip.MasterEquipMent.EquipmentType.CompareTo( eq2.UserEquip.MasterEquipMent.EquipmentType ) : compareValue;
 					}
 					return compareValue == 0 ? equipment1.UserEquip.MasterEquipMent.SortOrder.CompareTo( equipment2.UserEquip.MasterEquipMent.SortOrder ) : compareValue;
 				} );
