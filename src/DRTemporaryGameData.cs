@@ -1189,13 +1189,13 @@ public static class DRTemporaryGameData  {
 				// party that is not found leaves its index at 0.
 				List<DRDataParty>	plPartys = DRDataManager.Instance.UnitManager.PlayerPartyOrderedList;
 				
-				int nowPlayerParty		= 0;	// プレイヤーズパーティのタブ順
+				int mainPartyIndex		= 0;	// プレイヤーズパーティのタブ順
 				int nowFocusPartyIndex	= 0;	// ユーザが見ていたパーティのタブ順
 				for (int i = 0; i < plPartys.Count; i++)
 				{
 					if (DRDataManager.Instance.UnitManager.PlayerMainParty.ID == plPartys[i].ID)
 					{
-						nowPlayerParty = i;
+						mainPartyIndex = i;
 					}
 					if (FocusPartyData.ID == plPartys[i].ID)
 					{
@@ -1204,7 +1204,7 @@ public static class DRTemporaryGameData  {
 				}
 				
 				// タブの配置が変わっていたら差分アリ
-				if (nowPlayerParty != nowFocusPartyIndex)
+				if (mainPartyIndex != nowFocusPartyIndex)
 				{
 					isDifference = true;
 				}
