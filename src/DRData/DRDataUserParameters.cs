@@ -119,11 +119,11 @@ namespace DRData
         /// </summary>
         public string ParametersToString()
         {
-            string secrettype = string.Empty;
+            string secretQuestionsText = string.Empty;
             foreach (var secret in this.SecretQuestionDict)
             {
-                secrettype += string.Format("{0}{1}:{{{2}}}",
-                                            secrettype.Length > 0 ? "," : string.Empty, 
+                secretQuestionsText += string.Format("{0}{1}:{{{2}}}",
+                                            secretQuestionsText.Length > 0 ? "," : string.Empty, 
                                             secret.Key, secret.Value);
             }
 
