@@ -1164,8 +1164,8 @@ public class DRDebugSetting
 			}
 			// Index 0 shows a "none" label. Other indexes show their raw number rather than the
 			// name of the result type.
-			string text = node.selIdx == 0 ? "なし" : node.selIdx.ToString();
-			node.selState = System.Environment.NewLine + " = " + text;
+			string dummyResultLabel = node.selIdx == 0 ? "なし" : node.selIdx.ToString();
+			node.selState = System.Environment.NewLine + " = " + dummyResultLabel;
 		}
 	}
 	#endregion
@@ -1202,7 +1202,7 @@ public class DRDebugSetting
 	{
 		if(act == SysDebug.DebugFuncAct.Act)
 		{
-			string question = string.Empty;
+			string resumeErrorLabel = string.Empty;
 			// Each case writes a deliberately malformed value into a saved resume key. Case 3
 			// writes nothing and only sets the label.
 			switch (node.selIdx)
@@ -1210,24 +1210,24 @@ public class DRDebugSetting
 				case 0:
 					// "1," gives the helper list a trailing empty entry.
 					DRPlayerPrefs.SetString("LastQuestAssistUserCsv", "1,");
-					question = "助っ人データ破損";
+					resumeErrorLabel = "助っ人データ破損";
 				break;
 				case 1:
 					DRPlayerPrefs.SetString("LastQuestUserPartyId", "10000000");
-					question = "パーティID不正";
+					resumeErrorLabel = "パーティID不正";
 				break;
 				case 2:
 					// -1 is written as the last quest key.
 					DRPlayerPrefs.SetInt("LastQuestQuestKey", -1);
-					question = "クエストキー相違";
+					resumeErrorLabel = "クエストキー相違";
 				break;
 				case 3:
-					question = "通信後強制エラー";
+					resumeErrorLabel = "通信後強制エラー";
 				break;
 			}
 			// The save runs for every index, including the one that writes nothing.
 			DRPlayerPrefs.Save();
-			node.selState = System.Environment.NewLine + " = " + question;
+			node.selState = System.Environment.NewLine + " = " + resumeErrorLabel;
 		}
 	}
 	#endregion
