@@ -305,7 +305,7 @@ public class DRDebugSetting
 		}
 		// This runs on every call, including Init, so the toggle always shows the saved value.
 		// Only a stored value of exactly 1 counts as on.
-		node.toggle = DRPlayerPrefs.GetInt(DRCommonUIUtility.IsCreateBattleEffectSaveKey) == 1;
+		node.toggle = DRPlayerPrefs.GetInt(DRCommonUIUtility.IsCreateBattleEffectSaveKey) == (int)DRCommonUIUtility.EIsCreateBattleEffectData.Enable;
 	}
 	
 	void CacheClear(SysDebugNode node, SysDebug.DebugFuncAct act){

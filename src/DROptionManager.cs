@@ -192,7 +192,7 @@ public class DROptionManager : MonoBehaviour
   private void InitializePushNotificationButton()
   {
     // Any non-zero value counts as enabled.
-    bool isPushNotificationEnabled = (DRData.DRDataManager.Instance.MiscManager.PlayerOptionSettingDict[DRData.EOptionSettingType.PushNotification].Value != 0) ? true : false;
+    bool isPushNotificationEnabled = (DRData.DRDataManager.Instance.MiscManager.PlayerOptionSettingDict[DRData.EOptionSettingType.PushNotification].Value != (int)DRData.EOptionSettingValue.Disable) ? true : false;
 
     RefPushNoticeButtonSprite.spriteName = (isPushNotificationEnabled) ? "Option_Checkbox_On" : "Option_Checkbox_Off";
     RefPushNoticeCautionLabelObj.SetActive(!isPushNotificationEnabled);
