@@ -444,13 +444,13 @@ public class WWWTemplete : ScriptableObject
 	//
 	public class UserRingAmount : BaseTemplate
 	{
-		public WWW GetWWW(long fragment_soul_exchange_reward_id, bool isRetry = false)
+		public WWW GetWWW(long ring_exchange_reward_id, bool isRetry = false)
 		{
 			string endPoint = "user/ring_amount";
 			RequestMethod method = RequestMethod.put;
 
 			JSONObject jsonObject = new JSONObject ();
-			jsonObject.Add ("ring_exchange_reward_id", (double)fragment_soul_exchange_reward_id);
+			jsonObject.Add ("ring_exchange_reward_id", (double)ring_exchange_reward_id);
 			jsonObject.Add ("transaction_id", GetTransactionID (isRetry));
 
 			return HttpRequest.Build (method, endPoint,jsonObject);
