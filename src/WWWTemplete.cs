@@ -824,10 +824,10 @@ public class WWWTemplete : ScriptableObject
 			Boomlagoon.JSON.JSONArray battleItemsArray = new Boomlagoon.JSON.JSONArray ();
 			// Here the ids and amounts are written as strings, for example "12" and "3". The quest
 			// result and disposal requests send them as numbers.
-			foreach (KeyValuePair<long, int> args in formationItems) {
+			foreach (KeyValuePair<long, int> battleItem in formationItems) {
 				Boomlagoon.JSON.JSONObject battleItemObject = new Boomlagoon.JSON.JSONObject ();
-				battleItemObject.Add ("id", args.Key.ToString ());
-				battleItemObject.Add ("amount", args.Value.ToString ());
+				battleItemObject.Add ("id", battleItem.Key.ToString ());
+				battleItemObject.Add ("amount", battleItem.Value.ToString ());
 				battleItemsArray.Add (battleItemObject);
 			}
 			jsonObject.Add ("battle_items", battleItemsArray);
@@ -1213,11 +1213,11 @@ public class WWWTemplete : ScriptableObject
 			for (int i = 0; i < user_partiesList.Count; i++) {
 
 				JSONObject user_partiesObject = new JSONObject ();
-				JSONArray enemy_unit_idsArray = new JSONArray ();
+				JSONArray user_unit_idsArray = new JSONArray ();
 				JSONArray user_support_slot_unitsArray = new JSONArray ();
 				
 				for (int j = 0; j < user_partiesList[i].user_unit_ids.Count; j++) {
-					enemy_unit_idsArray.Add ((double)user_partiesList [i].user_unit_ids [j]);
+					user_unit_idsArray.Add ((double)user_partiesList [i].user_unit_ids [j]);
 				}
 				
 				for (int j = 0; j < user_partiesList[i].user_support_slot_units.Count; j++) {
@@ -1236,7 +1236,7 @@ public class WWWTemplete : ScriptableObject
 				}
 				
 				user_partiesObject.Add ("user_party_id", (double)user_partiesList [i].user_party_id);
-				user_partiesObject.Add ("user_unit_ids", enemy_unit_idsArray);
+				user_partiesObject.Add ("user_unit_ids", user_unit_idsArray);
 				user_partiesObject.Add ("user_support_slot_units", user_support_slot_unitsArray);
 				user_partiesArray.Add (user_partiesObject);
 			}
@@ -1721,11 +1721,11 @@ public class WWWTemplete : ScriptableObject
 	{
 		public WWW GetWWW (long option_id, string value)
 		{
-			string format = string.Format ("user_options/{0}", option_id);
+			string endPoint = string.Format ("user_options/{0}", option_id);
 			JSONObject jsonObject = new JSONObject ();
 			jsonObject.Add ("value", value);
 
-			return HttpRequest.Build (RequestMethod.put, format, jsonObject);
+			return HttpRequest.Build (RequestMethod.put, endPoint, jsonObject);
 		}
 
 		public HttpResponse DeserializeJSON (WWW www)
@@ -1833,10 +1833,10 @@ public class WWWTemplete : ScriptableObject
 			
 			Boomlagoon.JSON.JSONObject jsonObject = new Boomlagoon.JSON.JSONObject ();
 			Boomlagoon.JSON.JSONArray battleItemsArray = new Boomlagoon.JSON.JSONArray ();
-			foreach (KeyValuePair<long, int> args in battleItemDict) {
+			foreach (KeyValuePair<long, int> battleItem in battleItemDict) {
 				Boomlagoon.JSON.JSONObject dictObject = new Boomlagoon.JSON.JSONObject ();
-				dictObject.Add ("id", (double)args.Key);
-				dictObject.Add ("amount", (double)args.Value);
+				dictObject.Add ("id", (double)battleItem.Key);
+				dictObject.Add ("amount", (double)battleItem.Value);
 				battleItemsArray.Add (dictObject);
 			}
 			jsonObject.Add ("battle_items", battleItemsArray);
@@ -1944,9 +1944,9 @@ public class WWWTemplete : ScriptableObject
 			
 			// The placeholders are msg, url, appid, appver and appname, in that order. The url
 			// argument is put in as given, without escaping.
-			string urlUnit = string.Format (urlFormat, msg, url, appid, appver, appname);
+			string kakaoLinkUrl = string.Format (urlFormat, msg, url, appid, appver, appname);
 			
-			Application.OpenURL (urlUnit);
+			Application.OpenURL (kakaoLinkUrl);
 		}
 	}
 
@@ -2024,15 +2024,15 @@ public class WWWTemplete : ScriptableObject
 		{
 			string content;
 			Dictionary<string,object> response;
-			string content_encoding;
+			string responseText;
 
 			// A reply is gunzipped only when the header key is exactly "CONTENT-ENCODING", because
 			// ContainsKey on this dictionary is case sensitive as written. Otherwise the text is
 			// used as it is.
-			content_encoding = responseHeaders.ContainsKey ("CONTENT-ENCODING") ? GetDecompressData (bytes,text) : text;
+			responseText = responseHeaders.ContainsKey ("CONTENT-ENCODING") ? GetDecompressData (bytes,text) : text;
 			// The outer JSON has to be an object with string members "content" and "iv". If it is
 			// any other shape, the cast gives null and the indexer below throws.
-			response = (Json.Deserialize (content_encoding)) as Dictionary<string,object>;
+			response = (Json.Deserialize (responseText)) as Dictionary<string,object>;
 
 			// The iv is sent in each reply, so every reply is decrypted with its own iv. The
 			// result is the inner JSON text that HttpResponse.Parse reads.
@@ -2045,8 +2045,8 @@ public class WWWTemplete : ScriptableObject
 		{
 			Dictionary<string,object> response;
 			
-			string content_encoding = responseHeaders.ContainsKey ("CONTENT-ENCODING") ? GetDecompressData (bytes,text) : text;
-			response = (Json.Deserialize (content_encoding)) as Dictionary<string,object>;
+			string responseText = responseHeaders.ContainsKey ("CONTENT-ENCODING") ? GetDecompressData (bytes,text) : text;
+			response = (Json.Deserialize (responseText)) as Dictionary<string,object>;
 			// In a plain reply "content" is already a JSON object, not an encrypted string. If it
 			// is a string or missing, this returns null.
 			return response ["content"] as Dictionary<string,object>;
