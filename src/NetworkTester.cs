@@ -1942,11 +1942,11 @@ public class NetworkTester : MonoBehaviour
 		{
 			// Entries are read by index, so the list should not be changed while the batch is
 			// running.
-			var uuid = uuids[i];
-			if(uuid.check)
+			var uuidEntry = uuids[i];
+			if(uuidEntry.check)
 			{
 				// Waits for one account's whole tutorial before it starts the next one.
-				yield return StartCoroutine(AutoCompleteTutorial(uuid.uuid, uuid.name));
+				yield return StartCoroutine(AutoCompleteTutorial(uuidEntry.uuid, uuidEntry.name));
 			}
 		}
 		yield break;
@@ -1981,13 +1981,13 @@ public class NetworkTester : MonoBehaviour
 				var columns = line.Split(',');
 				if(2 <= columns.Length)
 				{
-					var uuid = new UUIDCheck();
-					uuid.name = columns[0];
-					uuid.uuid = columns[1];
+					var uuidEntry = new UUIDCheck();
+					uuidEntry.name = columns[0];
+					uuidEntry.uuid = columns[1];
 					// Entries start unchecked, so the batch run does nothing until an entry is
 					// checked.
-					uuid.check = false;
-					this.uuids.Add(uuid);
+					uuidEntry.check = false;
+					this.uuids.Add(uuidEntry);
 				}
 			}
 		}
