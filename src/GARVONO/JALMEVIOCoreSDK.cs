@@ -243,12 +243,12 @@ namespace GARVONO
 			} else {
 				return;
 			}
-			JALMEVIOCoreSDKResult r = new JALMEVIOCoreSDKResult ();
+			JALMEVIOCoreSDKResult result = new JALMEVIOCoreSDKResult ();
 			if (!isInitSDK) 
 			{
-				r.Error = "sdk-error";
-				r.Message = "SDK has not initiated yet";
-				LoginCallback (r);
+				result.Error = "sdk-error";
+				result.Message = "SDK has not initiated yet";
+				LoginCallback (result);
 				return;
 			}
 
@@ -258,14 +258,14 @@ namespace GARVONO
 			switch (state) 
 			{
 			case JALMEVIOAuthenState.EMPTY:
-				r.Error = "sdk-error";
-				r.Message = GARVONOMultilangObject.GetText(18);
-				LoginCallback(r);
+				result.Error = "sdk-error";
+				result.Message = GARVONOMultilangObject.GetText(18);
+				LoginCallback(result);
 				return;
 			case JALMEVIOAuthenState.SPACIAL_CHARACTER:
-				r.Error = "sdk-error";
-				r.Message = GARVONOMultilangObject.GetText(8);
-				LoginCallback(r);
+				result.Error = "sdk-error";
+				result.Message = GARVONOMultilangObject.GetText(8);
+				LoginCallback(result);
 				return;
 			}
 
@@ -273,14 +273,14 @@ namespace GARVONO
 			switch (state) 
 			{
 			case JALMEVIOAuthenState.EMPTY:
-				r.Error = "sdk-error";
-				r.Message = GARVONOMultilangObject.GetText(18);
-				LoginCallback(r);
+				result.Error = "sdk-error";
+				result.Message = GARVONOMultilangObject.GetText(18);
+				LoginCallback(result);
 				return;
 			case JALMEVIOAuthenState.NOT_MATCH_LENGTH:
-				r.Error = "sdk-error";
-				r.Message = GARVONOMultilangObject.GetText(10);
-				LoginCallback(r);
+				result.Error = "sdk-error";
+				result.Message = GARVONOMultilangObject.GetText(10);
+				LoginCallback(result);
 				return;
 			}
 
@@ -320,12 +320,12 @@ namespace GARVONO
 			} else {
 				return;
 			}
-			JALMEVIOCoreSDKResult r = new JALMEVIOCoreSDKResult ();
+			JALMEVIOCoreSDKResult result = new JALMEVIOCoreSDKResult ();
 			if (!isInitSDK) 
 			{
-				r.Error = "sdk-error";
-				r.Message = "SDK has not initiated yet";
-				SignupCallback (r);
+				result.Error = "sdk-error";
+				result.Message = "SDK has not initiated yet";
+				SignupCallback (result);
 				return;
 			}
 
@@ -336,14 +336,14 @@ namespace GARVONO
 			switch (state) 
 			{
 			case JALMEVIOAuthenState.EMPTY:
-				r.Error = "sdk-error";
-				r.Message = GARVONOMultilangObject.GetText(18);
-				SignupCallback (r);
+				result.Error = "sdk-error";
+				result.Message = GARVONOMultilangObject.GetText(18);
+				SignupCallback (result);
 				return;
 			case JALMEVIOAuthenState.SPACIAL_CHARACTER:
-				r.Error = "sdk-error";
-				r.Message = GARVONOMultilangObject.GetText(8);
-				SignupCallback (r);
+				result.Error = "sdk-error";
+				result.Message = GARVONOMultilangObject.GetText(8);
+				SignupCallback (result);
 				return;
 			}
 			// Password Validate
@@ -351,14 +351,14 @@ namespace GARVONO
 			switch (state) 
 			{
 			case JALMEVIOAuthenState.EMPTY:
-				r.Error = "sdk-error";
-				r.Message = GARVONOMultilangObject.GetText(18);
-				SignupCallback (r);
+				result.Error = "sdk-error";
+				result.Message = GARVONOMultilangObject.GetText(18);
+				SignupCallback (result);
 				return;
 			case JALMEVIOAuthenState.NOT_MATCH_LENGTH:
-				r.Error = "sdk-error";
-				r.Message = GARVONOMultilangObject.GetText(10);
-				SignupCallback (r);
+				result.Error = "sdk-error";
+				result.Message = GARVONOMultilangObject.GetText(10);
+				SignupCallback (result);
 				return;
 			}
 
@@ -367,21 +367,21 @@ namespace GARVONO
 			switch (state) 
 			{
 			case JALMEVIOAuthenState.EMPTY:
-				r.Error = "sdk-error";
-				r.Message = GARVONOMultilangObject.GetText(11);
-				SignupCallback (r);
+				result.Error = "sdk-error";
+				result.Message = GARVONOMultilangObject.GetText(11);
+				SignupCallback (result);
 				return;
 			case JALMEVIOAuthenState.NOT_MATCH_LENGTH:
-				r.Error = "sdk-error";
-				r.Message = GARVONOMultilangObject.GetText(12);
-				SignupCallback (r);
+				result.Error = "sdk-error";
+				result.Message = GARVONOMultilangObject.GetText(12);
+				SignupCallback (result);
 				return;
 			}
 			if (passWord  != confirmPassword )
 			{
-				r.Error = "sdk-error";
-				r.Message = GARVONOMultilangObject.GetText(13);
-				SignupCallback (r); 
+				result.Error = "sdk-error";
+				result.Message = GARVONOMultilangObject.GetText(13);
+				SignupCallback (result); 
 				return;
 			}
 			//-----------------
@@ -393,9 +393,9 @@ namespace GARVONO
 			}
 			else
 			{
-				r.Error = "sdk-error";
-				r.Message = GARVONOMultilangObject.GetText(15);
-				SignupCallback(r);
+				result.Error = "sdk-error";
+				result.Message = GARVONOMultilangObject.GetText(15);
+				SignupCallback(result);
 				return;
 			}
 
@@ -406,25 +406,25 @@ namespace GARVONO
 			}
 			else
 			{
-				r.Error = "sdk-error";
-				r.Message = GARVONOMultilangObject.GetText(16);
-				SignupCallback(r);
+				result.Error = "sdk-error";
+				result.Message = GARVONOMultilangObject.GetText(16);
+				SignupCallback(result);
 				return;
 			}
 
 			if(email == string.Empty && confirmEmail != string.Empty|| email != string.Empty && confirmEmail == string.Empty)
 			{
-				r.Error = "sdk-error";
-				r.Message = GARVONOMultilangObject.GetText(14);
-				SignupCallback(r);
+				result.Error = "sdk-error";
+				result.Message = GARVONOMultilangObject.GetText(14);
+				SignupCallback(result);
 				return;
 			}
 
 			if(email != confirmEmail)
 			{
-				r.Error = "sdk-error";
-				r.Message = GARVONOMultilangObject.GetText(17);
-				SignupCallback(r);
+				result.Error = "sdk-error";
+				result.Message = GARVONOMultilangObject.GetText(17);
+				SignupCallback(result);
 				return;
 			}
 			//-----------
@@ -473,12 +473,12 @@ namespace GARVONO
 			} else {
 				return;
 			}
-			JALMEVIOCoreSDKResult r = new JALMEVIOCoreSDKResult ();
+			JALMEVIOCoreSDKResult result = new JALMEVIOCoreSDKResult ();
 			if (!isInitSDK) 
 			{
-				r.Error = "sdk-error";
-				r.Message = "SDK has not initiated yet";
-				BindingAccountCallback (r);
+				result.Error = "sdk-error";
+				result.Message = "SDK has not initiated yet";
+				BindingAccountCallback (result);
 				return;
 			}
 
@@ -489,14 +489,14 @@ namespace GARVONO
 			switch (state) 
 			{
 			case JALMEVIOAuthenState.EMPTY:
-				r.Error = "sdk-error";
-				r.Message = GARVONOMultilangObject.GetText(18);
-				BindingAccountCallback (r);
+				result.Error = "sdk-error";
+				result.Message = GARVONOMultilangObject.GetText(18);
+				BindingAccountCallback (result);
 				return;
 			case JALMEVIOAuthenState.SPACIAL_CHARACTER:
-				r.Error = "sdk-error";
-				r.Message = GARVONOMultilangObject.GetText(8);
-				BindingAccountCallback (r);
+				result.Error = "sdk-error";
+				result.Message = GARVONOMultilangObject.GetText(8);
+				BindingAccountCallback (result);
 				return;
 			}
 
@@ -507,9 +507,9 @@ namespace GARVONO
 			}
 			else
 			{
-				r.Error = "sdk-error";
-				r.Message = GARVONOMultilangObject.GetText(15);
-				BindingAccountCallback(r);
+				result.Error = "sdk-error";
+				result.Message = GARVONOMultilangObject.GetText(15);
+				BindingAccountCallback(result);
 				return;
 			}
 			
@@ -520,25 +520,25 @@ namespace GARVONO
 			}
 			else
 			{
-				r.Error = "sdk-error";
-				r.Message = GARVONOMultilangObject.GetText(16);
-				BindingAccountCallback(r);
+				result.Error = "sdk-error";
+				result.Message = GARVONOMultilangObject.GetText(16);
+				BindingAccountCallback(result);
 				return;
 			}
 			
 			if(email == string.Empty && confirmEmail != string.Empty|| email != string.Empty && confirmEmail == string.Empty)
 			{
-				r.Error = "sdk-error";
-				r.Message = GARVONOMultilangObject.GetText(14);
-				BindingAccountCallback(r);
+				result.Error = "sdk-error";
+				result.Message = GARVONOMultilangObject.GetText(14);
+				BindingAccountCallback(result);
 				return;
 			}
 			
 			if(email != confirmEmail)
 			{
-				r.Error = "sdk-error";
-				r.Message = GARVONOMultilangObject.GetText(17);
-				BindingAccountCallback(r);
+				result.Error = "sdk-error";
+				result.Message = GARVONOMultilangObject.GetText(17);
+				BindingAccountCallback(result);
 				return;
 			}
 
@@ -578,12 +578,12 @@ namespace GARVONO
 
 
 
-			JALMEVIOCoreSDKResult r = new JALMEVIOCoreSDKResult ();
+			JALMEVIOCoreSDKResult result = new JALMEVIOCoreSDKResult ();
 			if (!isInitSDK) 
 			{
-				r.Error = "sdk-error";
-				r.Message = "SDK has not initiated yet";
-				BindingAccountCallback (r);
+				result.Error = "sdk-error";
+				result.Message = "SDK has not initiated yet";
+				BindingAccountCallback (result);
 				return;
 			}
 			
@@ -1389,12 +1389,12 @@ namespace GARVONO
 
 		public void LoginWithFacebook()
 		{
-			JALMEVIOCoreSDKResult r = new JALMEVIOCoreSDKResult ();
+			JALMEVIOCoreSDKResult result = new JALMEVIOCoreSDKResult ();
 			if (!isInitSDK) 
 			{
-				r.Error = "sdk-error";
-				r.Message = "SDK has not initiated yet";
-				FacebookLoginCallback (r);
+				result.Error = "sdk-error";
+				result.Message = "SDK has not initiated yet";
+				FacebookLoginCallback (result);
 				return;
 			}
 
@@ -1517,9 +1517,9 @@ namespace GARVONO
 			}
 			else
 			{
-				JALMEVIOCoreSDKResult r = new JALMEVIOCoreSDKResult ();
-				r.Error = "fb-error";
-				r.Message = "Facebook Login : Failed";
+				JALMEVIOCoreSDKResult sdkResult = new JALMEVIOCoreSDKResult ();
+				sdkResult.Error = "fb-error";
+				sdkResult.Message = "Facebook Login : Failed";
 				if(PlayerPrefs.HasKey("crv"))
 				{
 					PlayerPrefs.DeleteKey("crv");
@@ -1527,7 +1527,7 @@ namespace GARVONO
 					LoginWithFacebook();
 					return;
 				}
-				CoreSDKDelegate.FacebookLoginCallback (r);
+				CoreSDKDelegate.FacebookLoginCallback (sdkResult);
 				return;
 			}
 		}
