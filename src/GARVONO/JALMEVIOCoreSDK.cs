@@ -1315,22 +1315,22 @@ namespace GARVONO
 
 		private void SaveUserName (string userNameParam, string passwordParam)
 		{
-			Dictionary<string, string> dic = new Dictionary<string, string> ();
-			 dic.Add("username", userNameParam);
-			 dic.Add("password", passwordParam);
+			Dictionary<string, string> credentials = new Dictionary<string, string> ();
+			 credentials.Add("username", userNameParam);
+			 credentials.Add("password", passwordParam);
 
-            string json = Json.Serialize(dic);
+            string json = Json.Serialize(credentials);
             JALMEVIOCryptoEncoder encoder = new JALMEVIOCryptoEncoder();
             PlayerPrefs.SetString("crv", encoder.OldEncrypt(json));
             PlayerPrefs.Save();
 		}
 		private Dictionary<string, object> LoadUserName ()
 		{
-			string str = PlayerPrefs.GetString ("crv");
+			string credentialsText = PlayerPrefs.GetString ("crv");
             JALMEVIOCryptoEncoder encoder = new JALMEVIOCryptoEncoder();
-            str = encoder.Decrypt(str);
+            credentialsText = encoder.Decrypt(credentialsText);
 			
-			return Json.Deserialize (str) as Dictionary<string,object>;
+			return Json.Deserialize (credentialsText) as Dictionary<string,object>;
 		}
 
 		private Dictionary<string, string> GetDeviceInfo (Dictionary<string,string> parameters)
@@ -1476,11 +1476,11 @@ namespace GARVONO
 			{
 				if(PlayerPrefs.HasKey("crv"))
 				{
-					Dictionary <string, object> fbResult = LoadUserName();
+					Dictionary <string, object> savedCredentials = LoadUserName();
 					var credentials = new Dictionary<string, string>
 						{
-							{ "user_id", fbResult["username"].ToString() },
-							{ "access_token", fbResult["password"].ToString() }
+							{ "user_id", savedCredentials["username"].ToString() },
+							{ "access_token", savedCredentials["password"].ToString() }
 						};
 					string jsonStr = Json.Serialize(credentials);
 					EvranexLoginWithFacebook(jsonStr);
