@@ -679,10 +679,7 @@ namespace DRData
             long rewardSetID = reader.GetInt64(i); i++;
 
 
-            DRDataQuestClearCountReward clearCountReward = new DRDataQuestClearCountReward(id, questID, clearCount, isLooping, loopPoint, rewardSetID);
-
-
-            return clearCountReward;
+            return new DRDataQuestClearCountReward(id, questID, clearCount, isLooping, loopPoint, rewardSetID);
         }
 
     }
