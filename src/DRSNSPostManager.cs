@@ -210,19 +210,19 @@ public class DRSNSPostManager : MonoBehaviour {
 	/// 投稿ポップアップ作成
 	/// </summary>
 	private void CreatePopUpWindow(string message, bool isBackScene){
-		DRCommonPopUpMessageBox.Settings CompletePopUp = DRPopUpUtility.GetDefaultPopupMessageBoxSettings ();
+		DRCommonPopUpMessageBox.Settings popUpSettings = DRPopUpUtility.GetDefaultPopupMessageBoxSettings ();
 		DRCommonPopUpFrameBase.OnClickDelegateType callback = (DRCommonPopUpFrameBase popupBox, DRCommonPopUpUIBase.EButtonType buttonType) =>{
-			DRPopUpUtility.Close( CompletePopUp );
+			DRPopUpUtility.Close( popUpSettings );
 		};
-		CompletePopUp.CenterPanel = false;
-		CompletePopUp.NumberOfButtons = DRCommonPopUpUIBase.EButtonNumber.One;
+		popUpSettings.CenterPanel = false;
+		popUpSettings.NumberOfButtons = DRCommonPopUpUIBase.EButtonNumber.One;
 		// The message is localized here, so callers pass keys. Callers that pass already localized
 		// text have it looked up a second time.
-		CompletePopUp.Message = Localization.Get(message);
-		CompletePopUp.Button1Style = DRCommonPopUpFrameBase.EButtonStyle.Blue;
-		CompletePopUp.Button1Text = Localization.Get ("Common_Close");
-		CompletePopUp.BackButtonType = DRCommonPopUpUIBase.EBackKeyButtonType.Button1;
-		CompletePopUp.OnClickDelegate = callback;
+		popUpSettings.Message = Localization.Get(message);
+		popUpSettings.Button1Style = DRCommonPopUpFrameBase.EButtonStyle.Blue;
+		popUpSettings.Button1Text = Localization.Get ("Common_Close");
+		popUpSettings.BackButtonType = DRCommonPopUpUIBase.EBackKeyButtonType.Button1;
+		popUpSettings.OnClickDelegate = callback;
 
 		//投稿成功した時は戻る処理
 		if (isBackScene) {
@@ -235,9 +235,9 @@ public class DRSNSPostManager : MonoBehaviour {
 				//マザーページへ戻る
 				DRCommonUIUtility.ChangeScene("SNSLinkageScene", this.SlideMoveUI);
 			};
-			CompletePopUp.OnCloseDelegate = close_callback;
+			popUpSettings.OnCloseDelegate = close_callback;
 		}
-		DRPopUpUtility.Add (CompletePopUp);
+		DRPopUpUtility.Add (popUpSettings);
 	}
 
 	/// <summary>
