@@ -93,10 +93,10 @@ public class DRLockLaserTarget : MonoBehaviour {
 			bool isDamageAmplifyEnable = DRBattleUtility.Inst.IsDamageAmplifyEnable(shot.Ctrl, TargetEnemy);
 
 			int overKillDamage = 0;
-			bool isOverDamage = false;
-			DRDamageUtility.PlayerShotDamage(ref overKillDamage, ref isOverDamage, data.Damage, data.Element, data.DamageResistanceKind,
+			bool isMinimumDamage = false;
+			DRDamageUtility.PlayerShotDamage(ref overKillDamage, ref isMinimumDamage, data.Damage, data.Element, data.DamageResistanceKind,
 				data.IsDefenseIgnoring, shot.Ctrl, TargetEnemy, data.MinimumDamage, skillDamageNumer, CleanHit, isDamageAmplifyEnable, multi);
-			TargetEnemy.TakeDamage(this, overKillDamage, isOverDamage, 0.1f, aType, CleanHit, isDamageAmplifyEnable, DRPlayerShotBase.GetDeathAnimation(TargetEnemy.EnemyUnitData.Size));
+			TargetEnemy.TakeDamage(this, overKillDamage, isMinimumDamage, 0.1f, aType, CleanHit, isDamageAmplifyEnable, DRPlayerShotBase.GetDeathAnimation(TargetEnemy.EnemyUnitData.Size));
 		}
 		else if (TargetBarrier != null) {
 			int overKillDamage = DRDamageUtility.PlayerShotDamageEnemyBarrier(data.Damage, data.IsDefenseIgnoring, shot.Ctrl, data.MinimumDamage, TargetBarrier, skillDamageNumer, CleanHit, multi);
@@ -105,13 +105,13 @@ public class DRLockLaserTarget : MonoBehaviour {
 		else if(TargetSpecialShot != null) {
 			bool isDamageAmplifyEnable = DRBattleUtility.Inst.IsDamageAmplifyEnable(shot.Ctrl, TargetSpecialShot);
 			int overKillDamage = 0;
-			bool isOverDamage = false;
-			DRDamageUtility.PlayerShotDamageEnemySpecialShot(ref overKillDamage, ref isOverDamage, data.Damage, data.Element, data.DamageResistanceKind,
+			bool isMinimumDamage = false;
+			DRDamageUtility.PlayerShotDamageEnemySpecialShot(ref overKillDamage, ref isMinimumDamage, data.Damage, data.Element, data.DamageResistanceKind,
 				data.IsDefenseIgnoring, shot.Ctrl, TargetSpecialShot, data.MinimumDamage, skillDamageNumer, CleanHit, isDamageAmplifyEnable, multi);
 
 			DRConstant.AttributeRelativeMeritsType aType = DRUtility.AttributeCheck(data.Element, TargetSpecialShot.Element);
 
-			TargetSpecialShot.TakeDamage(shot, overKillDamage, isOverDamage, aType, CleanHit, isDamageAmplifyEnable);
+			TargetSpecialShot.TakeDamage(shot, overKillDamage, isMinimumDamage, aType, CleanHit, isDamageAmplifyEnable);
 		}
 	}
 	/// <summary>

@@ -298,15 +298,15 @@ public class DRPlayerContinuouslySlashDamageShot : DRPlayerShotBase
 
 		//ダメージ量をこっちで決定
 		int calcDamage = 0;
-		bool isKillerEffect = false;
-		DRDamageUtility.PlayerShotDamage(ref calcDamage, ref isKillerEffect,
+		bool isMinimumDamage = false;
+		DRDamageUtility.PlayerShotDamage(ref calcDamage, ref isMinimumDamage,
 		                                 this.ShotData.Damage, this.ShotData.Element,
 		                                 this.ShotData.DamageResistanceKind, this.ShotData.IsDefenseIgnoring,
 		                                 Ctrl, this._enemyTarget,
 		                                 this.ShotData.MinimumDamage, skillDamageRate, this._isCleanHit, isDamageAmplify);
 		
 		this._enemyTarget.TakeDamage(this, calcDamage,
-                                     isKillerEffect,
+                                     isMinimumDamage,
                                      0.1f,
 		                             attribute, this._isCleanHit, isDamageAmplify,
                                      DRPlayerShotBase.GetDeathAnimation(this._enemyTarget.EnemyUnitData.Size),
@@ -334,15 +334,15 @@ public class DRPlayerContinuouslySlashDamageShot : DRPlayerShotBase
 		bool isDamageAmplify = DRBattleUtility.Inst.IsDamageAmplifyEnable(this.Ctrl, this._specialShotTarget);
 
 		int calcDamage = 0;
-		bool isKillerEffect = false;
-		DRDamageUtility.PlayerShotDamageEnemySpecialShot(ref calcDamage, ref isKillerEffect,
+		bool isMinimumDamage = false;
+		DRDamageUtility.PlayerShotDamageEnemySpecialShot(ref calcDamage, ref isMinimumDamage,
 		                                                 damage, element, damageResistanceKind,
 		                                                 isDefenceIgnoring, Ctrl, this._specialShotTarget,
 		                                                 minimumDamage, skillDamageRate, this._isCleanHit, isDamageAmplify);
 
 		DRConstant.AttributeRelativeMeritsType attribute = DRUtility.AttributeCheck(ShotData.Element, this._specialShotTarget.Element);
 		// A null source is passed here, whereas the explosion shot passes itself.
-		this._specialShotTarget.TakeDamage(null, calcDamage, isKillerEffect, attribute, _isCleanHit, isDamageAmplify);
+		this._specialShotTarget.TakeDamage(null, calcDamage, isMinimumDamage, attribute, _isCleanHit, isDamageAmplify);
 
 		PlayHitEffect();
 	}
