@@ -109,7 +109,7 @@ public class DRClearCountRewardConditionPopUp : DRVariablePopUpList
 		bool isAllRewardEnable = true;
 		bool isNextReward = false;
 		bool isLoopingReward = false;
-		int heightNum = 0;
+		int rowItemCount = 0;
 		DRData.DRDataQuestGroupSpecialPointTable.PointReward lastEarnedReward = null;
 
 		for( int i = 0; i < ListItemNum; ++i )
@@ -120,11 +120,11 @@ public class DRClearCountRewardConditionPopUp : DRVariablePopUpList
 				continue;
 			}
 
-			if( heightNum >= WidthLimitCount )
+			if( rowItemCount >= WidthLimitCount )
 			{
 				moveX = posX;
 				moveY -= DataHeight;
-				heightNum = 0;
+				rowItemCount = 0;
 			}
 
 			GameObject popupItemObj = ListItemPoolData.Spawn( RefListItemTransform ).gameObject;
@@ -164,7 +164,7 @@ public class DRClearCountRewardConditionPopUp : DRVariablePopUpList
 			itemData.SettingLayer( PopUpPriorityLevel );
 
 			moveX += DataWidth;
-			heightNum++;
+			rowItemCount++;
 		}
 
 		if( IsAchieved == true && lastEarnedReward != null )

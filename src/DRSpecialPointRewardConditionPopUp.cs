@@ -140,7 +140,7 @@ public class DRSpecialPointRewardConditionPopUp : DRVariablePopUpList
 		bool IsLoopingReward = false;
 		GameObject popupItemObj;
 
-		int heightNum = 0;
+		int rowItemCount = 0;
 
 		SpecialPointRewardItemDataList.Clear();
 		for ( int i=0; i < ListItemNum; ++i )
@@ -152,13 +152,13 @@ public class DRSpecialPointRewardConditionPopUp : DRVariablePopUpList
 				continue;
 			}
 
-			// heightNum counts cells in the current row; after WidthLimitCount items the next item
+			// rowItemCount counts cells in the current row; after WidthLimitCount items the next item
 			// wraps to a new row one DataHeight lower.
-			if (heightNum >= WidthLimitCount)
+			if (rowItemCount >= WidthLimitCount)
 			{
 				moveX = posX;
 				moveY -= DataHeight;
-				heightNum = 0;
+				rowItemCount = 0;
 			}
 			
 			popupItemObj = ListItemPoolData.Spawn( RefListItemTransform ).gameObject;
@@ -215,7 +215,7 @@ public class DRSpecialPointRewardConditionPopUp : DRVariablePopUpList
 			SpecialPointRewardItemDataList.Add( itemData );
 
 			moveX += DataWidth;
-			heightNum++;
+			rowItemCount++;
 		}
 
 		// The all-earned message is shown only when every reward was reached and none loops; an
