@@ -81,7 +81,7 @@ public class DRUnitDataDetail : MonoBehaviour {
 		// The clip switch runs last because SetShotName rewrites the label text that the width
 		// check then measures.
 		InitializePlayerUnitDetail();
-		InitializePictorialBoolUnitDetail();
+		InitializePictorialBookUnitDetail();
 		SwitchShotScrollClipRange(ShotScrollType.Normal);
 	}
 
@@ -186,7 +186,7 @@ public class DRUnitDataDetail : MonoBehaviour {
 	/// <summary>
 	/// ユニット詳細図鑑の初期化
 	/// </summary>
-	private void InitializePictorialBoolUnitDetail() {
+	private void InitializePictorialBookUnitDetail() {
 		// Runs after the player-unit init, so when both details exist this overwrites the texture,
 		// stats and shot text set there.
 		PlayerUnitBaseData = DRTemporaryGameData.SelectDetailUnitData.GetPictorialBookUnitDetail();

@@ -106,7 +106,7 @@ public class DRUnitDetailArousalAbilityManager : MonoBehaviour {
 
 		// The pictorial init runs second and replaces the ability list when both sources exist.
 		InitializePlayerUnitDetail();
-		InitializePictorialBoolUnitDetail();
+		InitializePictorialBookUnitDetail();
 	}
 	#endregion
 
@@ -170,7 +170,7 @@ public class DRUnitDetailArousalAbilityManager : MonoBehaviour {
 	/// <summary>
 	/// [プレイヤーユニットデータ](ユニット詳細-図鑑)の初期化
 	/// </summary>
-	private void InitializePictorialBoolUnitDetail() {
+	private void InitializePictorialBookUnitDetail() {
 		DRData.DRDataPlayerUnitBase playerUnitBaseData = DRTemporaryGameData.SelectDetailUnitData.GetPictorialBookUnitDetail();
 		if ( playerUnitBaseData == null ) { return; }
 

@@ -34,7 +34,7 @@ public class DRUnitDetailExtremeSkillManager : MonoBehaviour
 		BaseUnitData = null;
 
 		InitializePlayerUnitDetail();
-		InitializePictorialBoolUnitDetail();
+		InitializePictorialBookUnitDetail();
 	}
 
 	public void OnExtremeSkillButtonClick()
@@ -87,7 +87,7 @@ public class DRUnitDetailExtremeSkillManager : MonoBehaviour
 		InstanceUnitData = DRTemporaryGameData.SelectDetailUnitData.GetPlayerUnitDetail();
 	}
 
-	private void InitializePictorialBoolUnitDetail()
+	private void InitializePictorialBookUnitDetail()
 	{
 		BaseUnitData = DRTemporaryGameData.SelectDetailUnitData.GetPictorialBookUnitDetail();
 	}

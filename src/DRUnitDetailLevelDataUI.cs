@@ -17,7 +17,7 @@ public class DRUnitDetailLevelDataUI : MonoBehaviour
 	void OnStartScene()
 	{
 		InitializePlayerUnitDetail();
-		InitializePictorialBoolUnitDetail();
+		InitializePictorialBookUnitDetail();
 	}
 
 	public void OnSceneChange()
@@ -71,7 +71,7 @@ public class DRUnitDetailLevelDataUI : MonoBehaviour
 		}
 	}
 
-	private void InitializePictorialBoolUnitDetail()
+	private void InitializePictorialBookUnitDetail()
 	{
 		DRDataPlayerUnitBase _playerUnitBaseDetail = DRTemporaryGameData.SelectDetailUnitData.GetPictorialBookUnitDetail();
 

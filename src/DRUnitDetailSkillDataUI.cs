@@ -25,13 +25,13 @@ public class DRUnitDetailSkillDataUI : MonoBehaviour
 	void OnEnable()
 	{
 		InitializePlayerUnitDetail();
-		InitializePictorialBoolUnitDetail();
+		InitializePictorialBookUnitDetail();
 	}
 
     void OnStartScene()
     {
 		InitializePlayerUnitDetail();
-		InitializePictorialBoolUnitDetail();
+		InitializePictorialBookUnitDetail();
     }
 
 	private void InitializePlayerUnitDetail()
@@ -63,7 +63,7 @@ public class DRUnitDetailSkillDataUI : MonoBehaviour
 		RefShotNamePanel.baseClipRegion = ShotMessageRange;
 	}
 
-	private void InitializePictorialBoolUnitDetail()
+	private void InitializePictorialBookUnitDetail()
 	{
 		DRDataPlayerUnitBase _playerUnitBaseDetail = DRTemporaryGameData.SelectDetailUnitData.GetPictorialBookUnitDetail();
 		if(_playerUnitBaseDetail == null)

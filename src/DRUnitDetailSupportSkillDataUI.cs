@@ -17,13 +17,13 @@ public class DRUnitDetailSupportSkillDataUI : MonoBehaviour
 	void OnEnable()
 	{
 		InitializePlayerUnitDetail();
-		InitializePictorialBoolUnitDetail();
+		InitializePictorialBookUnitDetail();
 	}
 
     void OnStartScene()
 	{
 		InitializePlayerUnitDetail();
-		InitializePictorialBoolUnitDetail();
+		InitializePictorialBookUnitDetail();
 	}
 
 	private void InitializePlayerUnitDetail()
@@ -50,7 +50,7 @@ public class DRUnitDetailSupportSkillDataUI : MonoBehaviour
 		RefShotNamePanel.baseClipRegion = ShotMessageRange;
 	}
 
-	private void InitializePictorialBoolUnitDetail()
+	private void InitializePictorialBookUnitDetail()
 	{
 		DRDataPlayerUnitBase _playerUnitBaseDetail = DRTemporaryGameData.SelectDetailUnitData.GetPictorialBookUnitDetail();
 		if(_playerUnitBaseDetail == null)

@@ -18,7 +18,7 @@ public class DRUnitDetailTitleBar : MonoBehaviour
         PreviousSceneName = DRTemporaryGameData.SelectDetailUnitData.PreviousSceneName;
 
         InitializePlayerUnitDetail();
-		InitializePictorialBoolUnitDetail();
+		InitializePictorialBookUnitDetail();
 	}
 
 	public void OnSceneChange()
@@ -49,7 +49,7 @@ public class DRUnitDetailTitleBar : MonoBehaviour
 		SettingUnitData(_playerUnitData.Name, _playerUnitData.SortOrder, _playerUnitData.Rank);
 	}
 
-	private void InitializePictorialBoolUnitDetail()
+	private void InitializePictorialBookUnitDetail()
 	{
 		DRDataPlayerUnitBase _playerUnitBaseDetail = DRTemporaryGameData.SelectDetailUnitData.GetPictorialBookUnitDetail();
 		if(_playerUnitBaseDetail == null)

@@ -139,7 +139,7 @@ public class DRUnitDetailTopUI : MonoBehaviour
 
 		// メンバ変数の初期化
 		this.InitializePlayerUnitDetail();
-		this.InitializePictorialBoolUnitDetail();
+		this.InitializePictorialBookUnitDetail();
 		// The voice list is read only after both initializers have run, so the IDs come from
 		// whichever one filled it last.
 		List<int> loadIDs = new List<int>();
@@ -355,7 +355,7 @@ public class DRUnitDetailTopUI : MonoBehaviour
 	/// <summary>
 	/// メンバ変数の初期化
 	/// </summary>
-	private void InitializePictorialBoolUnitDetail()
+	private void InitializePictorialBookUnitDetail()
 	{
 		// ユニットのデータを取得する
 		DRData.DRDataPlayerUnitBase TempData = DRTemporaryGameData.SelectDetailUnitData.GetPictorialBookUnitDetail();

@@ -55,7 +55,7 @@ public class DRUnitModelViewer : MonoBehaviour {
 		InitializePlayerUnitDetail();
 		// Runs after the player-unit check, so when both sources return data the encyclopedia one
 		// sets IsPictorialBook and decides the button state.
-		InitializePictorialBoolUnitDetail();
+		InitializePictorialBookUnitDetail();
 	}
 
 	private void OnFinishScene()
@@ -160,7 +160,7 @@ public class DRUnitModelViewer : MonoBehaviour {
 	}
 
 	/* 図鑑の情報を獲得してモデルビューワーのチェック */
-	private void InitializePictorialBoolUnitDetail()
+	private void InitializePictorialBookUnitDetail()
 	{
 		DRData.DRDataPlayerUnitBase pictorialBookUnitData = DRTemporaryGameData.SelectDetailUnitData.GetPictorialBookUnitDetail();
 		if ( pictorialBookUnitData == null )
