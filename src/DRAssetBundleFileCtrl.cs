@@ -55,6 +55,15 @@ public class DRAssetBundleFileCtrl : MonoBehaviour
             {
                 File.Delete(manifFullPath);
 
+                foreach (string path in DLPathDatas.Keys)
+                {
+                    string staleFullPath = SysGame.File.FileContentPath + path;
+                    if (File.Exists(staleFullPath) && IsUnderContentPath(staleFullPath))
+                    {
+                        File.Delete(staleFullPath);
+                    }
+                }
+
                 datas = Encoding.Default.GetBytes(jsonData);
                 datas = Crypto.Encryptor(datas, key);
                 File.WriteAllBytes(manifFullPath, datas);
