@@ -202,7 +202,7 @@ public class DRAssetBundleUtility : MonoBehaviour
         }
     }
     //  ※シェーダーのbackCullOff はtransaparent Materialで対応
-    private Shader _materialShader = Shader.Find("Unlit/Transparent Colored");
+    private Shader _materialShader;
     public Shader MaterialShader { get { return _materialShader; } }
 
     private List<LoadData> NowDownLoadingDataList = new List<LoadData>();
@@ -233,6 +233,7 @@ public class DRAssetBundleUtility : MonoBehaviour
 
     private void Awake()
     {
+        this._materialShader = Shader.Find("Unlit/Transparent Colored");
         this.LoadingFullTex = Resources.Load("UI/Loading/Loading_Big") as Texture2D;                                //  おりじなる
         this.LoadingFaceTex = Resources.Load("UI/Loading/Loading_Icon") as Texture2D;                               //  おりじなる
         this.LoadingSkillTex = Resources.Load("UI/Loading/Loading_Bnr") as Texture2D;                               //  おりじなる
@@ -407,7 +408,7 @@ public class DRAssetBundleUtility : MonoBehaviour
                 if (castLoadPrefabData != null)
                 {
                     FilePrefab FilePref = data.Bundle as FilePrefab;
-                    if (FilePref != null)
+                    if (FilePref != null && castLoadPrefabData.DummyParentObj != null)
                     {
                         this.ReAttachmentShader(FilePref.Prefab);
                         // Each request creates its own instance under its own dummy parent,
@@ -1263,8 +1264,8 @@ public class DRAssetBundleUtility : MonoBehaviour
                 DRData.DRDataUnit dataUnit = data as DRData.DRDataUnit;
                 if (dataUnit != null)
                 {
-                    // The lookup uses ImageSkillPath for all three unit texture types.
-                    string pathStr = dataUnit.ImageSkillPath.ToString();
+                    // The lookup uses the image path that matches the given unit texture type.
+                    string pathStr = GetImagePath(type, dataUnit).ToString();
                     LoadData loadedData = null;
                     if (this.LoadedDataDictionary.TryGetValue(pathStr, out loadedData))
                     {
@@ -1406,7 +1407,7 @@ public class DRAssetBundleUtility : MonoBehaviour
     /// <summary> AssetBundleの破棄を実行するが。dummyObjが破棄されてisDoneがチェックできないため、DummyとRetObj両方のnullチェックを実施する </summary>
     private IEnumerator TryDisposePrefabWithoutModel(List<LoadData> loadedDataList, System.Action onFinishedDispose)
     {
-        while(loadedDataList.Find(v => v != null) != null)
+        while(loadedDataList.Find(v => (v as LoadPrefabData).DummyParentObj != null) != null)
         {
             foreach (LoadData data in loadedDataList)
             {
