@@ -279,6 +279,8 @@ public class DRBattleResultTreasureBoxRenditionGroup : MonoBehaviour
             yield return 0;
         }
      
+        this.RefSkipButtonObj.SetActive(false);
+
         if (effectData.IsGetTreasure)
         {
             CreateGetTreasurePopUp();
