@@ -908,7 +908,7 @@ public static class DRBattleResumeManager
 	{
 		if (PlayerPrefs.IsExists)
 		{
-			Delete();
+			PlayerPrefs.DeleteFile();
 		}
 		PlayerPrefs.SetInt("wBRT", (int)BattleResumeType);
 		SaveBattleResumeKey();
@@ -1143,7 +1143,7 @@ public static class DRBattleResumeManager
 		PlayerPrefs.SetBool(DRBattleResumeManager.EnemyResumeData.KeyIsActiveSupport, isLeaveSupport);
 		// HP is 0 when no support enemy has appeared. The flag written above tells the loader
 		// whether this value is meaningful.
-		PlayerPrefs.SetInt(DRBattleResumeManager.EnemyResumeData.KeyActiveSupportEnemyHp, isLeaveSupport ? em.WaveInfo.AppearedSupportInfo.Ctrl.InstanceData.Hp : 0);
+		PlayerPrefs.SetInt(DRBattleResumeManager.EnemyResumeData.KeyActiveSupportEnemyHp, (isLeaveSupport && em.WaveInfo.AppearedSupportInfo.Ctrl != null) ? em.WaveInfo.AppearedSupportInfo.Ctrl.InstanceData.Hp : 0);
 		// The reserve count is saved whether or not a support enemy is on the field.
 		PlayerPrefs.SetInt(DRBattleResumeManager.EnemyResumeData.KeyReserveSupportCount, em.WaveInfo.ReserveSupports.Count);
 		

@@ -27,12 +27,14 @@ public class QuestBattleJobsTests
 	}
 
 	/// <summary>J18 as DRQuestSortieBottomMenu starts it: the quest's prepare with the current party and no helper.</summary>
-	internal static void Prepare(long questId)
+	internal static void Prepare(long questId, bool overSaved = false)
 	{
 		// The sortie of a player past the tutorial (the tutorial's own sortie sends nothing), with no sortie of
-		// an earlier test saved (a resume file already there makes the new one's type None).
+		// an earlier test saved unless asked to sortie over it.
 		GameHarness.FinishTutorial();
-		DRNetworkUtility.Quest.DeleteQuestParams();
+		if (!overSaved) {
+			DRNetworkUtility.Quest.DeleteQuestParams();
+		}
 		// The helper as the helper select screen hands it on: another player's record and leader unit.
 		GameServer.GameState s = GameHarness.Server.State;
 		GameServer.User helper = s.Users.FirstOrDefault(u => u.Uuid == "helper") ?? s.CreateUser("helper", "Helper");
@@ -200,6 +202,20 @@ public class QuestBattleJobsTests
 		Assert.Equal(items + 2, DRDataManager.Instance.BattleItemManager.GetBattleItemOwned(1).Amount);
 		Assert.Equal(materials + 1, DRDataManager.Instance.BattleItemManager.GetBattleItemMaterialOwned(1).Amount);
 	}
+	/// <summary>J18, J23: a sortie over the saved data of one never finished saves its own start, as a cut-off battle resumes it.</summary>
+	[Fact]
+	public void SortieOverUnfinishedSavedDataSavesItsStart()
+	{
+		GameHarness.LogIn();
+		GameHarness.Me.Set("stamina", 50L);
+		Prepare(1);
+		Assert.True(DRBattleResumeManager.IsExists);
+		Prepare(1, true);
+		DRBattleResumeManager.Load();
+		Assert.Equal(DRConstant.BattleResumeType.New, DRBattleResumeManager.BattleResumeType);
+		Result(1, 0, DRPutQuestResultNetworkCtrl.ResultType.GiveUp);
+	}
+
 	/// <summary>
 	/// J23: after a sortie cut off, the loading screen finds its saved data, prepares the quest again from it and
 	/// queues the save data check scene after the notices; its "resume" reads the battle data back.
