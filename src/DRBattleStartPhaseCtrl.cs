@@ -49,13 +49,13 @@ public class DRBattleStartPhaseCtrl : DRPhaseCtrlBase {
 
         // Tweens are destroyed on disable so a later battle start does not reuse tweens left over
         // from the last opening.
-        TweenAlpha[] tweenAlphaArray = RefPhaseUIObj.GetComponentsInChildren<TweenAlpha>();
+        TweenAlpha[] tweenAlphaArray = RefPhaseUIObj.GetComponentsInChildren<TweenAlpha>(true);
         foreach (TweenAlpha alpha in tweenAlphaArray)
         {
             Object.Destroy(alpha);
         }
         
-        TweenScale[] tweenArray = RefPhaseUIObj.GetComponentsInChildren<TweenScale>();
+        TweenScale[] tweenArray = RefPhaseUIObj.GetComponentsInChildren<TweenScale>(true);
         foreach (TweenScale tween in tweenArray)
         {
             Object.Destroy(tween);
