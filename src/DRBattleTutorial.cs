@@ -348,9 +348,8 @@ public class DRBattleTutorial : DRTutorialStarter
 			RefPlayerManager.RefPlayerCtrls[i].RefActiveTimerSlider.GetComponent<UISlider>().value = RefPlayerManager.RefPlayerCtrls[i].ActiveTimeGauge;
 		}
 		RefPlayerManager.RefPlayerCtrls[2].ResetActiveGauge( false );
-		// The slider takes unit 0's gauge value, which matches unit 2's only while every unit
-		// shares the same reset gauge.
-		RefPlayerManager.RefPlayerCtrls[2].RefActiveTimerSlider.GetComponent<UISlider>().value = RefPlayerManager.RefPlayerCtrls[0].ActiveTimeGauge;
+		// The slider takes unit 2's own refilled gauge value.
+		RefPlayerManager.RefPlayerCtrls[2].RefActiveTimerSlider.GetComponent<UISlider>().value = RefPlayerManager.RefPlayerCtrls[2].ActiveTimeGauge;
 		SetPlayerIconCopy(2);
 	}
 	/// <summary>
@@ -365,7 +364,7 @@ public class DRBattleTutorial : DRTutorialStarter
 			RefPlayerManager.RefPlayerCtrls[i].RefActiveTimerSlider.GetComponent<UISlider>().value = RefPlayerManager.RefPlayerCtrls[i].ActiveTimeGauge;
 		}
 		RefPlayerManager.RefPlayerCtrls[3].ResetActiveGauge( false );
-		RefPlayerManager.RefPlayerCtrls[3].RefActiveTimerSlider.GetComponent<UISlider>().value = RefPlayerManager.RefPlayerCtrls[0].ActiveTimeGauge;
+		RefPlayerManager.RefPlayerCtrls[3].RefActiveTimerSlider.GetComponent<UISlider>().value = RefPlayerManager.RefPlayerCtrls[3].ActiveTimeGauge;
 		SetPlayerIconCopy(3);
 	}
 	/// <summary>
@@ -380,7 +379,7 @@ public class DRBattleTutorial : DRTutorialStarter
 			RefPlayerManager.RefPlayerCtrls[i].RefActiveTimerSlider.GetComponent<UISlider>().value = RefPlayerManager.RefPlayerCtrls[i].ActiveTimeGauge;
 		}
 		RefPlayerManager.RefPlayerCtrls[4].ResetActiveGauge( false );
-		RefPlayerManager.RefPlayerCtrls[4].RefActiveTimerSlider.GetComponent<UISlider>().value = RefPlayerManager.RefPlayerCtrls[0].ActiveTimeGauge;
+		RefPlayerManager.RefPlayerCtrls[4].RefActiveTimerSlider.GetComponent<UISlider>().value = RefPlayerManager.RefPlayerCtrls[4].ActiveTimeGauge;
 		SetPlayerIconCopy(4);
 	}
 
@@ -505,7 +504,7 @@ public class DRBattleTutorial : DRTutorialStarter
 		// The helper unit is index 5, so RefPlayerCtrls and RefUnitIcons must both hold at least
 		// six entries.
 		RefPlayerManager.RefPlayerCtrls[5].ResetActiveGauge( false );
-		RefPlayerManager.RefPlayerCtrls[5].RefActiveTimerSlider.GetComponent<UISlider>().value = RefPlayerManager.RefPlayerCtrls[0].ActiveTimeGauge;
+		RefPlayerManager.RefPlayerCtrls[5].RefActiveTimerSlider.GetComponent<UISlider>().value = RefPlayerManager.RefPlayerCtrls[5].ActiveTimeGauge;
 		SetPlayerIconCopy(5);
 	}
 
@@ -991,7 +990,10 @@ public class DRBattleTutorial : DRTutorialStarter
 		// Stops a still-pending wait first, so it cannot turn invincibility back on after it is
 		// disabled here.
 		StopCoroutine( "EnableSupportEnemyInvisibleCoroutine" );
-		RefEnemyManager.WaveInfo.AppearedSupportInfo.Ctrl.IsInvincible = false;	
+		if	( RefEnemyManager.WaveInfo != null && RefEnemyManager.WaveInfo.AppearedSupportInfo != null && RefEnemyManager.WaveInfo.AppearedSupportInfo.Ctrl != null )
+		{
+			RefEnemyManager.WaveInfo.AppearedSupportInfo.Ctrl.IsInvincible = false;	
+		}
 	}
 
 	/// <summary>
