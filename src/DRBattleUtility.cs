@@ -445,8 +445,7 @@ public class DRBattleUtility : MonoBehaviour
 	public Transform	GetItemTransformbyType(DRConstant.ItemType	Type)
 	{
 		Transform t = null;
-		// If no child matches, the loop ends with t still holding the last child checked, so the
-		// result is non-null whenever any item exists. Callers cannot treat non-null as a match.
+		// If no child matches, the result is null, so callers can treat non-null as a match.
 		// With zero children it returns null.
 		for( int i = 0 ; i < RefRootItemParentTrans.childCount ; i ++)
 		{
@@ -456,11 +455,11 @@ public class DRBattleUtility : MonoBehaviour
 				DRItemObserver ob = t.GetComponent<DRItemObserver>();
 				if( ob && ob.ItemType == Type)
 				{
-					break;
+					return t;
 				}
 			}
 		}
-		return t;
+		return null;
 	}
 	
 	public Transform	GetGreadShotItem()
