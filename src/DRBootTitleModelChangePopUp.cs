@@ -34,7 +34,7 @@ public class DRBootTitleModelChangePopUp : DRPopUpWindowBase
 
 	public string GetPassword()
 	{
-	    return RefPasswordInput.label.text;
+	    return RefPasswordInput.value;
 	}
     
     public void OnMailSendButtonClick()
