@@ -105,7 +105,7 @@ public class DRClearRewardConditionsUIManager : MonoBehaviour {
 
 		// Only the first reward in the list is shown and loaded; an empty but non-null list throws
 		// here.
-		if(ConditionData.RewardSet.RewardList != null)
+		if(ConditionData.RewardSet != null && ConditionData.RewardSet.RewardList != null)
 		{
 			// フィギュアなりを今取得しているなり
 			SetClearRewardData (ConditionData.RewardSet.RewardList [0]);
