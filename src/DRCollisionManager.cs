@@ -28,7 +28,7 @@ public partial class DRCollisionManager : MonoBehaviour {
 	/// never run the collision passes.
 	/// </summary>
 	private void Awake() {
-		if (Inst != null) { return; }
+		if (Inst != null) { enabled = false; return; }
 
 		Inst = this;
 
@@ -119,11 +119,11 @@ public partial class DRCollisionManager : MonoBehaviour {
 	}
 
 	private void OnFinishScene() {
-		Reset();
+		if (Inst == this) { Reset(); }
 	}
 
 	private void OnDestroy() {
-		Inst = null;
+		if (Inst == this) { Inst = null; }
 	}
 
 	private void SetUp() {
@@ -250,9 +250,10 @@ public partial class DRCollisionManager : MonoBehaviour {
 			}
 		}
 
-		// Exit checks run after every sample, so a target missed by any one of the three samples
-		// gets an exit and a fresh enter later.
+		// Exit checks run after every sample a shot is tested at, so a target missed by any one of
+		// those samples gets an exit and a fresh enter later.
 		for (int i = 0; i < PlayerShotList.Count; i++) {
+			if (PlayerShotList[i].Type == DRData.EShotType.Laser && ratio < 1) { continue; }
 			PlayerShotList[i].CheckExitHitEnemyShot();
 			PlayerShotList[i].CheckExitHitEnemy();
 		}
@@ -310,6 +311,7 @@ public partial class DRCollisionManager : MonoBehaviour {
 		}
 
 		for (int i = 0; i < PlayerShotList.Count; i++) {
+			if (PlayerShotList[i].Type == DRData.EShotType.Laser && ratio < 1) { continue; }
 			PlayerShotList[i].CheckExitHitEnemyBarrier();
 		}
 	}
