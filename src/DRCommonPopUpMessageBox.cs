@@ -96,8 +96,7 @@ public class DRCommonPopUpMessageBox : DRCommonPopUpFrameBase
 		
 		// サイズ変更
 		TitleLabel.fontSize = Mathf.RoundToInt(PopupSettings.TitleSize);
-		// Message font is always 22, so MessageSize has no effect here.
-		MessageLabel.fontSize = 22;
+		MessageLabel.fontSize = Mathf.RoundToInt(PopupSettings.MessageSize);
 		
 		// ボタン補正
 		float BottomAdjust = MessageLabel.height / 2.0f;
