@@ -61,7 +61,6 @@ public class DRCommonPopUpUIBase : MonoBehaviour
 		// オブジェクトコピーコンストラクタ(これが他の継承クラスを呼ぶ役割)
 		public Settings( Settings original )
 		{
-			// PlayShowSound is not copied, so a clone always gets the default of true.
 			Location = original.Location;
 			UseScaleFade = original.UseScaleFade;
 			DarkFadeLocation = original.DarkFadeLocation;
@@ -71,6 +70,7 @@ public class DRCommonPopUpUIBase : MonoBehaviour
 			PriorityLevel = original.PriorityLevel;
 			OnCloseDelegate = original.OnCloseDelegate;
 			CenterPanel = original.CenterPanel;
+			PlayShowSound = original.PlayShowSound;
 		}
 
 		public OnCloseDelegateType OnCloseDelegate;
@@ -197,8 +197,11 @@ public class DRCommonPopUpUIBase : MonoBehaviour
 	
 	public virtual void Show()
 	{
-		// The open sound plays on every Show, whatever PlayShowSound is set to.
-		SysGame.Sound.PlaySE( "SE_Cmn_Popup", null );
+		// The open sound plays on Show only when PlayShowSound is set.
+		if( PopupSettings.PlayShowSound )
+		{
+			SysGame.Sound.PlaySE( "SE_Cmn_Popup", null );
+		}
 		RefRootAll.SetActive( true );
 		RefRootContents.SetActive( true );
 		
@@ -299,6 +302,12 @@ public class DRCommonPopUpUIBase : MonoBehaviour
 	/// </summary>
 	public void Setup( Settings Settings )
 	{
+		// 前回の終了時リスナを外す
+		if( PopupSettings != null )
+		{
+			OnCloseDelegate -= PopupSettings.OnCloseDelegate;
+		}
+
 		// 画面表示設定コピー
 		PopupSettings = Settings;
 		
