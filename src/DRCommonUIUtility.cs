@@ -586,7 +586,7 @@ public class DRCommonUIUtility
     public static bool ChangeSceneWithEquipmentOverCheck( string nextSceneName )
     {
         // 装備品数が上限値を超えていないかチェック
-        if ( DRDataManager.Instance.EquipmentManager.GetEquipedUnitCount( EEquipmentState.OFF ) < DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax ) { return false; }
+        if ( !DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax.HasValue || DRDataManager.Instance.EquipmentManager.GetEquipedUnitCount( EEquipmentState.OFF ) < DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax.Value ) { return false; }
 
         // 装備品所持数上限画面の後遷移するシーン名を設定
         DRTemporaryGameData.UnitCheckData.UnitOverNextSceneName = nextSceneName;
@@ -1818,7 +1818,7 @@ public class DRCommonUIUtility
                 continue;
             }
             // 同一スキルの場合は対象外
-            if ( materialUnitList[i].ActiveSkill != null && baseUnit.ActiveSkill.ID == materialUnitList[i].ActiveSkill.ID )
+            if ( materialUnitList[i].ActiveSkill != null && baseUnit.ActiveSkill != null && baseUnit.ActiveSkill.ID == materialUnitList[i].ActiveSkill.ID )
             {
                 // A material with the same skill ID as the base is also skipped. This check runs
                 // only after the group check above has failed.
