@@ -383,7 +383,7 @@ public class DRContinueTopUIManager : MonoBehaviour
     )
     {
         var www = new WWW(url, null, header);
-        yield return www;
+        yield return null;
 
         // The 15-second limit is measured from the point execution resumes after the first yield.
         float startTime = Time.time;
@@ -420,7 +420,15 @@ public class DRContinueTopUIManager : MonoBehaviour
             yield break;
         }
 
-        RequestProductIDFromJALMEVIOPlatformCallback("success", www.text);
+        try
+        {
+            RequestProductIDFromJALMEVIOPlatformCallback("success", www.text);
+        }
+        catch (System.Exception)
+        {
+            DRCommunicationPopUpUtility.Inst.OnNowPopUpClose();
+            DRCommunicationPopUpUtility.Inst.CreateCommonErrorPopUp("Request Product list error\nPlease try again.");
+        }
         yield break;
     }
 
@@ -484,8 +492,8 @@ public class DRContinueTopUIManager : MonoBehaviour
                 Dictionary<string, object> DRRHB_Shop = itmes_item as Dictionary<string, object>;
 
                 string product_Id = DRRHB_Shop["product_id"].ToString();
-                // Dictionary.Add throws if the same product_id appears twice in the response.
-                productIDList.Add(product_Id, DRRHB_Shop);
+                // A product_id that appears twice in the response keeps its last entry.
+                productIDList[product_Id] = DRRHB_Shop;
 
                 string RHBShopID = string.Empty;
 

@@ -116,9 +116,8 @@ public class DRSceneChange : MonoBehaviour
 	/// </summary>
 	private IEnumerator Connection(string url, Dictionary<string, string> header){
 		var www = new WWW( url, null, header );
-        // Yielding the WWW object resumes only after the request has finished, so the timeout loop
-        // below normally exits on its first pass.
-        yield return www;
+        // The timeout is measured from the point execution resumes after the first yield.
+        yield return null;
         
         float startTime = Time.time;
         bool bTimeout = false;
@@ -190,8 +189,7 @@ public class DRSceneChange : MonoBehaviour
 					// already closed by then, and the shop never opens.
 					var resultData = responseData["result"] as Dictionary<string, object>;
 					var dataArray = resultData["shop_items"] as List<object>;
-					// Dictionary.Add throws on a duplicate product_id, so every product_id in the
-					// list must be unique.
+					// A product_id that appears twice keeps its last entry.
 					var result__ = new Dictionary<string, object>();
 
 					string outputFileName = "shop_items";
@@ -202,7 +200,7 @@ public class DRSceneChange : MonoBehaviour
 					foreach(var item in dataArray){
 						var row = item as Dictionary<string, object>;
 						var product_id = row["product_id"].ToString();
-						result__.Add(product_id, row);
+						result__[product_id] = row;
 
 						{
 							var id = int.Parse(row["id"].ToString());

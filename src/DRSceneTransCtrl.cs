@@ -165,9 +165,8 @@ public class DRSceneTransCtrl : MonoBehaviour
 	{
 		WWW www = new WWW(url, null, header);
 
-		// Yielding the WWW object already waits until the request is done. The 15-second loop
-		// below therefore rarely, if ever, triggers a timeout.
-		yield return (www);
+		// The 15-second limit is measured from the point execution resumes after the first yield.
+		yield return null;
 
 		float startTime = Time.time;
 		bool bTimeout = false;
@@ -197,7 +196,15 @@ public class DRSceneTransCtrl : MonoBehaviour
 			yield break;
 		}
 		
-		RequestProductIDFromJALMEVIOPlatformCallback("success", www.text);
+		try
+		{
+			RequestProductIDFromJALMEVIOPlatformCallback("success", www.text);
+		}
+		catch(System.Exception)
+		{
+			DRCommunicationPopUpUtility.Inst.OnNowPopUpClose();
+			DRCommunicationPopUpUtility.Inst.CreateCommonErrorPopUp("Request Product list error\nPlease try again.");
+		}
 		yield break;
 	}
 
@@ -249,14 +256,14 @@ public class DRSceneTransCtrl : MonoBehaviour
 		
 		string shopItemName = "shop_items";
 		// The header row fixes the column order used in each line below. Text fields are written
-		// in quotes, numbers are not. Any value that fails int.Parse throws, and the rest of this
-		// callback does not run.
+		// in quotes, numbers are not. A value that fails int.Parse ends the callback with the
+		// request error popup.
 		string shopItemData = "id,shop_id,platform_type,name,consume_type,consume_amount,product_id\n";
 		foreach(var data in shopItems)
 		{
 			Dictionary<string, object> childData = data as Dictionary<string, object>;
-			// Add throws if two items share a product_id.
-			localShopItems.Add(childData["product_id"].ToString(), childData);
+			// A product_id that appears twice keeps its last entry.
+			localShopItems[childData["product_id"].ToString()] = childData;
 			
 			int id = int.Parse(childData["id"].ToString());
 			int shopID = int.Parse(childData["shop_id"].ToString());
