@@ -147,8 +147,8 @@ public class DRContinuityGachaResultManager : MonoBehaviour
         // The finish counter is shared by unit and equipment results, so it is compared against
         // whichever list the IsUnitGacha flag selects. Leaving is allowed only once every icon has
         // turned.
-        if ((DRTemporaryGameData.GachaResultData.IsUnitGacha && DRTemporaryGameData.GachaResultData.FinishRotateUnitIconCount >= DRTemporaryGameData.GachaResultData.GachaResultUnitList.Count) ||
-            (!DRTemporaryGameData.GachaResultData.IsUnitGacha && DRTemporaryGameData.GachaResultData.FinishRotateUnitIconCount >= DRTemporaryGameData.GachaResultData.GachaResultEquipmentList.Count))
+        if ((DRTemporaryGameData.GachaResultData.IsUnitGacha && DRTemporaryGameData.GachaResultData.FinishRotateUnitIconCount >= Mathf.Min(DRTemporaryGameData.GachaResultData.GachaResultUnitList.Count, RefGetUnitObjList.Count)) ||
+            (!DRTemporaryGameData.GachaResultData.IsUnitGacha && DRTemporaryGameData.GachaResultData.FinishRotateUnitIconCount >= Mathf.Min(DRTemporaryGameData.GachaResultData.GachaResultEquipmentList.Count, RefGetEquipmentObjList.Count)))
         {
             // ユニット所持数超過チェック
             if (DRCommonUIUtility.ChangeSceneWithUnitOverCheck("GachaTopScene")) { return ; }
@@ -368,7 +368,7 @@ public class DRContinuityGachaResultManager : MonoBehaviour
         }
 
         // The buttons are re-enabled every frame once all icons have finished. This is idempotent.
-        if (DRTemporaryGameData.GachaResultData.FinishRotateUnitIconCount >= DRTemporaryGameData.GachaResultData.GachaResultUnitList.Count)
+        if (DRTemporaryGameData.GachaResultData.FinishRotateUnitIconCount >= Mathf.Min(DRTemporaryGameData.GachaResultData.GachaResultUnitList.Count, RefGetUnitObjList.Count))
         {
             DRSharedUIUtility.SetSharedBottomButtonEnable(true);
             RefBackButtonObj.GetComponent<BoxCollider2D>().enabled = true;
@@ -393,7 +393,7 @@ public class DRContinuityGachaResultManager : MonoBehaviour
         
         // Unlike the unit path, the buttons are not enabled here. They come back when the popup
         // closes.
-        if (DRTemporaryGameData.GachaResultData.FinishRotateUnitIconCount >= DRTemporaryGameData.GachaResultData.GachaResultEquipmentList.Count)
+        if (DRTemporaryGameData.GachaResultData.FinishRotateUnitIconCount >= Mathf.Min(DRTemporaryGameData.GachaResultData.GachaResultEquipmentList.Count, RefGetEquipmentObjList.Count))
         {
             // 装備一覧表示のポップアップ生成
             CreateGetEquipmentListPopUp();
@@ -412,10 +412,15 @@ public class DRContinuityGachaResultManager : MonoBehaviour
         {
             float AddDelay = 0f;
 
-            // This indexes RefGetUnitObjList by the result count without the slot-count guard used
+            // This indexes RefGetUnitObjList by the result count with the same slot-count guard used
             // in initialisation.
             for (int Loop = 0; Loop < DRTemporaryGameData.GachaResultData.GachaResultUnitList.Count; ++Loop)
             {
+                if (Loop > RefGetUnitObjList.Count-1)
+                {
+                    break;
+                }
+
                 TweenRotation Tween = RefGetUnitObjList[Loop].UnitData.IconTweenRotation;
 
                 if (!DRTemporaryGameData.GachaResultData.StopUnitIconRotate)
@@ -470,6 +475,11 @@ public class DRContinuityGachaResultManager : MonoBehaviour
 
             for (int Loop = 0; Loop < DRTemporaryGameData.GachaResultData.GachaResultEquipmentList.Count; ++Loop)
             {
+                if (Loop > RefGetEquipmentObjList.Count-1)
+                {
+                    break;
+                }
+
                 TweenRotation Tween = RefGetEquipmentObjList[Loop].EquipmentData.gameObject.GetComponent<TweenRotation>();
 
                 if (!DRTemporaryGameData.GachaResultData.StopUnitIconRotate)
