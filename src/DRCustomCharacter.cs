@@ -319,18 +319,22 @@ public class DRCustomCharacter
 			
 			// ベースになるスケルトンを作る
 			GameObject baseModel = InstantiateSkinnedmeshBaseModel(customInfo.BoneID);
-			// When the bone ID is excluded or the skeleton resource is missing, m_character stays
-			// unset while both parts are still destroyed below.
+			// When the bone ID is excluded or the skeleton resource is missing, the body is used
+			// as the character and the head is kept under it.
 			if(baseModel != null)
 			{
 				m_character = CombineSkinnedMeshRenderer(baseModel, new GameObject[]{bodyObj, headObj});
 				// After combining, the face animation targets the skeleton's first child, which
 				// holds the combined renderer.
 				m_meshLocator = m_character.transform.GetChild(0);
+				GameObject.Destroy(headObj);
+				GameObject.Destroy(bodyObj);
 			}
-
-			GameObject.Destroy(headObj);
-			GameObject.Destroy(bodyObj);
+			else
+			{
+				m_character = bodyObj;
+				LinkObject(bodyObj.transform, headObj);
+			}
 			
 			yield return 0;
 		}
