@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System;
 using UnityEngine;
@@ -222,12 +223,12 @@ public class SysSound : MonoBehaviour
 					SdDebug.LogError("TryParse Failed. (Cue RollOffMode)");
 				}
 				float minDistance = 0f;
-				if (!float.TryParse(columns[column++], out minDistance))
+				if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out minDistance))
 				{
 					SdDebug.LogError("TryParse Failed. (Cue MinDistance)");
 				}
 				float maxDistance = 0f;
-				if (!float.TryParse(columns[column++], out maxDistance))
+				if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out maxDistance))
 				{
 					SdDebug.LogError("TryParse Failed. (Cue MaxDistance)");
 				}
@@ -242,7 +243,7 @@ public class SysSound : MonoBehaviour
 					SdDebug.LogError("TryParse Failed. (Cue StopMode)");
 				}
 				float delay = 0f;
-				if (!float.TryParse(columns[column++], out delay))
+				if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out delay))
 				{
 					SdDebug.LogError("TryParse Failed. (Cue Delay)");
 				}
@@ -275,21 +276,21 @@ public class SysSound : MonoBehaviour
 				float range = 0f;
 				// Each random parameter is a base value followed by a range, and the range is
 				// skipped when the value fails to parse.
-				if (!float.TryParse(columns[column++], out value) || !float.TryParse(columns[column++], out range))
+				if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out value) || !float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out range))
 				{
 					SdDebug.LogError("TryParse Failed. (Cue Volume)");
 				}
 				SoundParam.Cue.Rand volume = new SoundParam.Cue.Rand(value, range);
 				value = 1f;
 				range = 0f;
-				if (!float.TryParse(columns[column++], out value) || !float.TryParse(columns[column++], out range))
+				if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out value) || !float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out range))
 				{
 					SdDebug.LogError("TryParse Failed. (Cue Pitch)");
 				}
 				SoundParam.Cue.Rand pitch = new SoundParam.Cue.Rand(value, range);
 				value = 0f;
 				range = 0f;
-				if (!float.TryParse(columns[column++], out value) || !float.TryParse(columns[column++], out range))
+				if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out value) || !float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out range))
 				{
 					SdDebug.LogError("TryParse Failed. (Cue Pan)");
 				}
@@ -298,7 +299,7 @@ public class SysSound : MonoBehaviour
 				float targetVolume = 1f;
 				float fadeInTime = 0f;
 				float fadeOutTime = 0f;
-				if (!sbyte.TryParse(columns[column++], out targetBus) || !float.TryParse(columns[column++], out targetVolume) || !float.TryParse(columns[column++], out fadeInTime) || !float.TryParse(columns[column++], out fadeOutTime))
+				if (!sbyte.TryParse(columns[column++], out targetBus) || !float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out targetVolume) || !float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out fadeInTime) || !float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out fadeOutTime))
 				{
 					SdDebug.LogError("TryParse Failed. (Cue Ducking)");
 				}
@@ -335,12 +336,12 @@ public class SysSound : MonoBehaviour
 				int column = 0;
 				string name = columns[column++];
 				float volume = 1f;
-				if (!float.TryParse(columns[column++], out volume))
+				if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out volume))
 				{
 					SdDebug.LogError("TryParse Failed. (Bus Volume)");
 				}
 				float pitch = 1f;
-				if (!float.TryParse(columns[column++], out pitch))
+				if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out pitch))
 				{
 					SdDebug.LogError("TryParse Failed. (Bus Pitch)");
 				}
@@ -420,77 +421,77 @@ public class SysSound : MonoBehaviour
 			});
 			int column = 0;
 			float dryLevel = 0f;
-			if (!float.TryParse(columns[column++], out dryLevel))
+			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out dryLevel))
 			{
 				SdDebug.LogError("TryParse Failed. (Reverb DryLevel)");
 			}
 			float room = 0f;
-			if (!float.TryParse(columns[column++], out room))
+			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out room))
 			{
 				SdDebug.LogError("TryParse Failed. (Reverb Room)");
 			}
 			float roomHF = 0f;
-			if (!float.TryParse(columns[column++], out roomHF))
+			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out roomHF))
 			{
 				SdDebug.LogError("TryParse Failed. (Reverb RoomHF)");
 			}
 			float roomLF = 250f;
-			if (!float.TryParse(columns[column++], out roomLF))
+			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out roomLF))
 			{
 				SdDebug.LogError("TryParse Failed. (Reverb RoomLF)");
 			}
 			float roomRolloff = 10f;
-			if (!float.TryParse(columns[column++], out roomRolloff))
+			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out roomRolloff))
 			{
 				SdDebug.LogError("TryParse Failed. (Reverb RoomRolloff)");
 			}
 			float decayTime = 1f;
-			if (!float.TryParse(columns[column++], out decayTime))
+			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out decayTime))
 			{
 				SdDebug.LogError("TryParse Failed. (Reverb DecayTime)");
 			}
 			float decayHFRatio = 0.5f;
-			if (!float.TryParse(columns[column++], out decayHFRatio))
+			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out decayHFRatio))
 			{
 				SdDebug.LogError("TryParse Failed. (Reverb DecayHFRatio)");
 			}
 			float reflectionsLevel = -10000f;
-			if (!float.TryParse(columns[column++], out reflectionsLevel))
+			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out reflectionsLevel))
 			{
 				SdDebug.LogError("TryParse Failed. (Reverb ReflectionsLevel)");
 			}
 			float reflectionsDelay = 0f;
-			if (!float.TryParse(columns[column++], out reflectionsDelay))
+			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out reflectionsDelay))
 			{
 				SdDebug.LogError("TryParse Failed. (Reverb ReflectionsDelay)");
 			}
 			float reverbLevel = 0f;
-			if (!float.TryParse(columns[column++], out reverbLevel))
+			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out reverbLevel))
 			{
 				SdDebug.LogError("TryParse Failed. (Reverb ReverbLevel)");
 			}
 			float reverbDelay = 0.04f;
-			if (!float.TryParse(columns[column++], out reverbDelay))
+			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out reverbDelay))
 			{
 				SdDebug.LogError("TryParse Failed. (Reverb ReverbDelay)");
 			}
 			float hFReference = 5000f;
-			if (!float.TryParse(columns[column++], out hFReference))
+			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out hFReference))
 			{
 				SdDebug.LogError("TryParse Failed. (Reverb HFReference)");
 			}
 			float lFReference = 250f;
-			if (!float.TryParse(columns[column++], out lFReference))
+			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out lFReference))
 			{
 				SdDebug.LogError("TryParse Failed. (Reverb LFReference)");
 			}
 			float diffusion = 100f;
-			if (!float.TryParse(columns[column++], out diffusion))
+			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out diffusion))
 			{
 				SdDebug.LogError("TryParse Failed. (Reverb Diffusion)");
 			}
 			float density = 100f;
-			if (!float.TryParse(columns[column++], out density))
+			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out density))
 			{
 				SdDebug.LogError("TryParse Failed. (Reverb Density)");
 			}
@@ -515,37 +516,37 @@ public class SysSound : MonoBehaviour
 			});
 			int column = 0;
 			float dryMix = 0.5f;
-			if (!float.TryParse(columns[column++], out dryMix))
+			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out dryMix))
 			{
 				SdDebug.LogError("TryParse Failed. (Chorus DryMix)");
 			}
 			float wetMix = 0.5f;
-			if (!float.TryParse(columns[column++], out wetMix))
+			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out wetMix))
 			{
 				SdDebug.LogError("TryParse Failed. (Chorus WetMix1)");
 			}
 			float wetMix2 = 0.5f;
-			if (!float.TryParse(columns[column++], out wetMix2))
+			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out wetMix2))
 			{
 				SdDebug.LogError("TryParse Failed. (Chorus WetMix2)");
 			}
 			float wetMix3 = 0.5f;
-			if (!float.TryParse(columns[column++], out wetMix3))
+			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out wetMix3))
 			{
 				SdDebug.LogError("TryParse Failed. (Chorus WetMix3)");
 			}
 			float delay = 40f;
-			if (!float.TryParse(columns[column++], out delay))
+			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out delay))
 			{
 				SdDebug.LogError("TryParse Failed. (Chorus Delay)");
 			}
 			float rate = 0.8f;
-			if (!float.TryParse(columns[column++], out rate))
+			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out rate))
 			{
 				SdDebug.LogError("TryParse Failed. (Chorus Rate)");
 			}
 			float depth = 0.03f;
-			if (!float.TryParse(columns[column++], out depth))
+			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out depth))
 			{
 				SdDebug.LogError("TryParse Failed. (Chorus Depth)");
 			}
@@ -571,22 +572,22 @@ public class SysSound : MonoBehaviour
 			});
 			int column = 0;
 			float dryMix = 1f;
-			if (!float.TryParse(columns[column++], out dryMix))
+			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out dryMix))
 			{
 				SdDebug.LogError("TryParse Failed. (Echo DryMix)");
 			}
 			float wetMix = 1f;
-			if (!float.TryParse(columns[column++], out wetMix))
+			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out wetMix))
 			{
 				SdDebug.LogError("TryParse Failed. (Echo WetMix)");
 			}
 			float delay = 500f;
-			if (!float.TryParse(columns[column++], out delay))
+			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out delay))
 			{
 				SdDebug.LogError("TryParse Failed. (Echo Delay)");
 			}
 			float decayRatio = 0.5f;
-			if (!float.TryParse(columns[column++], out decayRatio))
+			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out decayRatio))
 			{
 				SdDebug.LogError("TryParse Failed. (Echo DelayRatio)");
 			}
@@ -607,7 +608,7 @@ public class SysSound : MonoBehaviour
 			});
 			int column = 0;
 			float distortionLevel = 0.5f;
-			if (!float.TryParse(columns[column++], out distortionLevel))
+			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out distortionLevel))
 			{
 				SdDebug.LogError("TryParse Failed. (Distortion DistortionLevel)");
 			}
@@ -632,17 +633,17 @@ public class SysSound : MonoBehaviour
 			});
 			int column = 0;
 			float cutoffFrequency = 5000f;
-			if (!float.TryParse(columns[column++], out cutoffFrequency))
+			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out cutoffFrequency))
 			{
 				SdDebug.LogError("TryParse Failed. (EQ CutOffFrequency)");
 			}
 			float hPResonaceQ = 1f;
-			if (!float.TryParse(columns[column++], out hPResonaceQ))
+			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out hPResonaceQ))
 			{
 				SdDebug.LogError("TryParse Failed. (EQ HPResonaceQ)");
 			}
 			float lPResonaceQ = 1f;
-			if (!float.TryParse(columns[column++], out lPResonaceQ))
+			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out lPResonaceQ))
 			{
 				SdDebug.LogError("TryParse Failed. (EQ LPResonaceQ)");
 			}

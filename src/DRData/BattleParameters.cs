@@ -17,21 +17,21 @@ namespace DRData
 				if( value != null )
 				{
 					// 属性優位補正値.
-					ElementCriticalDamageFactor = System.Convert.ToSingle( value );
+					ElementCriticalDamageFactor = System.Convert.ToSingle( value, System.Globalization.CultureInfo.InvariantCulture );
 				}
 			
 				value = SettingsDict.DRGetValue( "damage_correction_on_disadvantage", true);
 				if( value != null )
 				{
 					// 属性不利補正値.
-					ElementResistDamageFactor = System.Convert.ToSingle( value );
+					ElementResistDamageFactor = System.Convert.ToSingle( value, System.Globalization.CultureInfo.InvariantCulture );
 				}
 			
 				value = SettingsDict.DRGetValue( "damage_correction_by_shield_skill", true);
 				if( value != null )
 				{
 					// シールド補正値.
-					ShieldDamageReductionFactor = System.Convert.ToSingle( value );
+					ShieldDamageReductionFactor = System.Convert.ToSingle( value, System.Globalization.CultureInfo.InvariantCulture );
 				}
 			
 				value = SettingsDict.DRGetValue( "player_shot_hit_action_per_frame", true);
@@ -45,34 +45,34 @@ namespace DRData
 				if( value != null )
 				{
 					// プレイヤーシューター プレイヤーシューター 当たり判定中心Y.
-					PlayerCollisionCenterY = System.Convert.ToSingle( value );
+					PlayerCollisionCenterY = System.Convert.ToSingle( value, System.Globalization.CultureInfo.InvariantCulture );
 				}
 			
 				value = SettingsDict.DRGetValue( "player_collision_center_z", true);
 				if( value != null )
 				{
 					// プレイヤーシューター プレイヤーシューター 当たり判定中心Z.
-					PlayerCollisionCenterZ = System.Convert.ToSingle( value );
+					PlayerCollisionCenterZ = System.Convert.ToSingle( value, System.Globalization.CultureInfo.InvariantCulture );
 				}
 			
 				value = SettingsDict.DRGetValue( "player_collision_radius", true);
 				if( value != null )
 				{                                     
 					// プレイヤーシューター プレイヤーシューター 当たり判定半径.
-					PlayerCollisionRadius = System.Convert.ToSingle( value );
+					PlayerCollisionRadius = System.Convert.ToSingle( value, System.Globalization.CultureInfo.InvariantCulture );
 				}
 			
 				value = SettingsDict.DRGetValue( "player_field_shot_shield_collision_radius", true);
 				if( value != null )
 				{
 					// プレイヤーシューター 当たり判定半径(シールド用).
-					PlayerFieldShotShieldCollisionRadius = System.Convert.ToSingle( value );
+					PlayerFieldShotShieldCollisionRadius = System.Convert.ToSingle( value, System.Globalization.CultureInfo.InvariantCulture );
 				}
 				value = SettingsDict.DRGetValue( "player_field_shot_life_on_hit_collision_radius", true);
 				if( value != null )
 				{
 					// 自機電撃用 当たり判定半径.
-					PlayerFieldShotLifeOnHitCollisionRadius = System.Convert.ToSingle( value );
+					PlayerFieldShotLifeOnHitCollisionRadius = System.Convert.ToSingle( value, System.Globalization.CultureInfo.InvariantCulture );
 				}
 
 				value = SettingsDict.DRGetValue( "battle_skill_penalty_end", true);
