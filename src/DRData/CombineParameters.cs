@@ -23,9 +23,9 @@ namespace DRData
 				value = settingsDict.DRGetValue("composition_growth_congeneric_rate", true);
 				if (value != null)
 				{
-					// float.Parse uses the current culture, so the decimal separator depends on
-					// the device locale.
-					ReinforceSameElementFactor = float.Parse(value);
+					// float.Parse uses the invariant culture, so the decimal separator does not
+					// depend on the device locale.
+					ReinforceSameElementFactor = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
 				}
 				
 				value = settingsDict.DRGetValue("composition_skill_up_probability_min", true);
