@@ -75,7 +75,7 @@ namespace DRData
 					if(normalValue.HasValue || comboBaseValue.HasValue || comboValue.HasValue) {
 						// is fixed?
 						this.AmountType				= EAmountType.Fixed;
-						this.AmountChainless			= normalValue.Value;
+						this.AmountChainless			= normalValue.GetValueOrDefault();
 						this.AmountChainBase			= comboBaseValue;
 						this.AmountChainFactor		= comboValue;
 					} else {
