@@ -170,7 +170,7 @@ public class DRPlayerSkillShield : DRPlayerSkillBase
         int idx = 0;
         // The send effect colour comes from the first flagged element; with no flags it falls back
         // to index 0.
-        for (int cnt = 0; cnt < SkillShieldData.ElementFlags.Length; ++cnt)
+        for (int cnt = 0; SkillShieldData.ElementFlags != null && cnt < SkillShieldData.ElementFlags.Length; ++cnt)
         {
             if (SkillShieldData.ElementFlags[cnt] == true)
             {

@@ -101,9 +101,8 @@ namespace DRData
 					recover = reader.IsDBNull (i) ? null : (int?)reader.GetInt32 (i); i++;
 					recoverPercentage = reader.IsDBNull (i) ? null : (float?)Data.DBIntegerToFloat (reader.GetInt32 (i)); i++;
 					this.NumSeconds = Data.DBIntegerToFloat (reader.GetInt32 (i)); i++;
-					// target_trademark has no NULL check; a NULL throws and leaves ShieldAmount
-					// and AmountType unset.
-					this.ElementFlags = Data.BoolListStringToArray (reader.GetString (i)); i++;
+					// target_trademark may be NULL; ElementFlags is then left null.
+					this.ElementFlags = reader.IsDBNull (i) ? null : Data.BoolListStringToArray (reader.GetString (i)); i++;
 					// dec_percentage is the damage reduction rate, from 0 to 1; NULL gives 0.
 					this.ShieldAmount = reader.IsDBNull (i) ? 0 : Data.DBIntegerToFloat (reader.GetInt32 (i)); i++;
 					//回復量種類の算出
