@@ -114,7 +114,7 @@ namespace DRData
 		
 		/// <summary>
 		/// The name and icon columns are read without null checks, so a null value throws and ends
-		/// the whole load silently. A duplicate id makes Add throw the same way.
+		/// the whole load, and the exception is logged. A duplicate id makes Add throw the same way.
 		/// </summary>
 		public static void LoadFromDB ( ref DRDataDictionary<long , DRDataBattleItem> battleItemDict ) {
 
@@ -153,7 +153,8 @@ namespace DRData
 						}
 					}
 				}
-			} catch ( System.Exception ) {
+			} catch ( System.Exception e ) {
+				UnityEngine.Debug.LogException( e );
 			}
 		}
 		
