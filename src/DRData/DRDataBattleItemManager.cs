@@ -13,7 +13,7 @@ namespace DRData {
 
 			public FormationItem(long battle_item_id, int amount) {
 				// The item is looked up by ID at construction, so a saved ID with no master record
-				// gives a null Item; later code reads Item.ID without a null check.
+				// gives a null Item; the loaders below then leave that entry empty.
 				Item = DRDataManager.Instance.BattleItemManager.GetBattleItem(battle_item_id);
 				Amount = amount;
 			}
@@ -259,6 +259,9 @@ namespace DRData {
 						long itemId = long.Parse(objId.ToString());
 						int amount = int.Parse(objAmount.ToString());
 						formationItems[i] = new FormationItem(itemId, amount); 
+						if (formationItems[i].Item == null) {
+							formationItems[i] = null;
+						}
 					}
 				}
 			} catch {
@@ -287,6 +290,9 @@ namespace DRData {
 						long itemId = long.Parse(objId.ToString());
 						int amount = int.Parse(objAmount.ToString());
 						formationItem = new FormationItem(itemId, amount); 
+						if (formationItem.Item == null) {
+							formationItem = null;
+						}
 					}
 					formationItems.Add(formationItem);
 				}

@@ -278,4 +278,25 @@ public class QuestBattleJobsTests
 		Assert.Empty(items.UsedFormationItems);
 		items.SaveItemFormation(new DRDataBattleItemManager.FormationItem[DRConstant.BattleItemFormationCount]);
 	}
+
+	/// <summary>
+	/// J25: a saved formation naming an item the masters no longer hold loads, after the loading screen's data
+	/// initialization, with that slot empty, and the formation screen saves it again.
+	/// </summary>
+	[Fact]
+	public void SavedFormationWithAnItemNoLongerInTheMastersSaves()
+	{
+		GameHarness.LogIn();
+		DRPlayerPrefs.SetString("BattleItemFormation", "{\"data\":[{\"id\":2,\"amount\":1},{},{}]}");
+		bool initialized = false;
+		GameObject host = new GameObject("DataInitializer");
+		host.AddComponent<GameHarness.CoroutineHost>().StartCoroutine(DRDataManager.Instance.InitializeThreaded(() => initialized = true));
+		Assert.True(GameHarness.RunUntil(() => initialized), GameHarness.Log());
+		UnityEngine.Object.Destroy(host);
+
+		DRDataBattleItemManager items = DRDataManager.Instance.BattleItemManager;
+		items.SaveItemFormation(items.CurrentFormationItems);
+		Assert.Null(items.CurrentFormationItems[0]);
+		Assert.Equal("{\"data\":[{},{},{}]}", DRPlayerPrefs.GetString("BattleItemFormation"));
+	}
 }
