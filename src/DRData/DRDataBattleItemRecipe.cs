@@ -117,8 +117,8 @@ namespace DRData
             // The list is built in the same order as the stored ids. A missing set adds a null
             // entry rather than being skipped.
             _battleItemMaterialSets = new List<DRDataBattleItemMaterialSet>();
-            // Throws when the recipe had no material rows, because the id list is then null.
-            for(int i = 0; i < _battleItemMaterialSetIds.Count; i++)
+            // A recipe with no material rows has a null id list and gets an empty list.
+            for(int i = 0; _battleItemMaterialSetIds != null && i < _battleItemMaterialSetIds.Count; i++)
             {
                 _battleItemMaterialSets.Add(bsManager.GetBattleItemMaterialSet(_battleItemMaterialSetIds[i]));
             }
