@@ -2116,10 +2116,10 @@ namespace DRData
 		public void UpdateUserData (long id, DRDataDictionary<string, string> data)
 		{
 			long pid = DRDataUserManager.PlayerID;
-			// The player's own row is ignored here. Only gold and magic stone values for another
-			// ID are applied.
-			if (pid == id) {
-				// 自分の情報の場合、受け取らない
+			// Rows for other IDs are ignored here. Only gold and magic stone values for the
+			// player's own row are applied.
+			if (pid != id) {
+				// 他人の情報の場合、受け取らない
 				return;
 			}
 			
