@@ -114,8 +114,8 @@ namespace DRData {
         } }
 
         /// <summary>
-        /// Unlike IsHolding, this does not check for a null time condition set.
+        /// Like IsHolding, a missing time condition set counts as always holding.
         /// </summary>
-        public bool IsActive( System.DateTime time ) { return TimeConditionGroupSet.IsConditionMet( time ); }
+        public bool IsActive( System.DateTime time ) { return ( ( IsAlwaysHolding ) || ( TimeConditionGroupSet.IsConditionMet( time ) ) ); }
     }
 }
