@@ -183,12 +183,12 @@ namespace DRData {
         public int PossibleCount { get { return ( CostPerDraw == null ) ? ( 0 ) : ( NeededCount / CostPerDraw.Amount ); } }
         public int PossibleCountByCoin { get { return ( CoinCostPerDraw == null ) ? ( 0 ) : ( DRDataManager.Instance.EconomyManager.MagicCoins / CoinCostPerDraw.Amount ); } }
         /// <summary>
-        /// Types other than Paid and friend point types are treated as ticket gachas, which
+        /// Types other than Paid, Tutorial and friend point types are treated as ticket gachas, which
         /// requires CostPerDraw to be a ticket reward.
         /// </summary>
         public int NeededCount {
             get {
-                if ( Type == EGachaType.Paid ) { return DRDataManager.Instance.EconomyManager.MagicStones; }
+                if ( ( Type == EGachaType.Paid ) || ( Type == EGachaType.Tutorial ) ) { return DRDataManager.Instance.EconomyManager.MagicStones; }
                 if ( ( Type == EGachaType.FriendPoint ) || ( Type == EGachaType.HighFriendPoint ) ) { return DRDataManager.Instance.EconomyManager.FriendPoints; }
                 return DRDataManager.Instance.EconomyManager.GetTicketOwned( (int)CostPerDrawAsRewardTicket.Ticket.Type , false ).Amount;
             }
