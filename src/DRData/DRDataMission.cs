@@ -61,7 +61,7 @@ namespace DRData
 		}
 
 		/// <summary>
-		/// Adds every mission to missionDict; any exception, including a duplicate id, is swallowed
+		/// Adds every mission to missionDict; any exception, including a duplicate id, is logged
 		/// and leaves the dictionary partly filled.
 		/// </summary>
 		public static void LoadFromDB(ref DRDataDictionary<long, DRDataMission> missionDict)
@@ -116,8 +116,9 @@ namespace DRData
 					}
 				}
 			}
-			catch (Exception)
+			catch (Exception e)
 			{
+				UnityEngine.Debug.LogException(e);
 			}
 		}
 	}
