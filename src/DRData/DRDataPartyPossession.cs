@@ -37,7 +37,7 @@ namespace DRData
 				CommandStatementBuilder.Append("WHERE id = ");
 				CommandStatementBuilder.Append(ID);
 
-				SqliteDataReader reader = manager.ExecuteQuery(CommandStatementBuilder.ToString());
+				using (SqliteDataReader reader = manager.ExecuteQuery(CommandStatementBuilder.ToString()))
 				if (reader.HasRows == true)
 				{
 					int col = 0;
