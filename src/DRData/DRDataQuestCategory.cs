@@ -175,7 +175,8 @@ namespace DRData
 						}
 					}
 				}
-			} catch( Exception ) {
+			} catch( Exception e ) {
+				UnityEngine.Debug.LogException( e );
 			}
 		}
 
@@ -199,7 +200,8 @@ namespace DRData
 						}
 					}
 				}
-			} catch( Exception ) {
+			} catch( Exception e ) {
+				UnityEngine.Debug.LogException( e );
 			}
 		}
 	}
