@@ -82,8 +82,8 @@ namespace DRData {
 					{
 						var quest = list[i];
 						// Entries in FullQuestList can be null when the quest manager has no quest
-						// for an ID, and this dereference does not check for that.
-						if( quest.IsAvailable( DRServerTime.Time ) && quest.Status == EQuestStatus.New )
+						// for an ID, so those are skipped.
+						if( quest != null && quest.IsAvailable( DRServerTime.Time ) && quest.Status == EQuestStatus.New )
 						{
 							result = EQuestStatus.New;
 							break;
@@ -105,7 +105,7 @@ namespace DRData {
 				var result = new List< DRDataQuest >();
 				foreach( var quest in FullQuestList )
 				{
-					if(! quest.IsAvailable( DRServerTime.Time )){continue;}
+					if( quest == null || ! quest.IsAvailable( DRServerTime.Time )){continue;}
 					result.Add( quest );
 				}
 				return result;

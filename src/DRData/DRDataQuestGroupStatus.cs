@@ -27,7 +27,7 @@ public EQuestStatus Status
 		// Only quests open at the current server time are counted; closed ones leave every flag
 		// unchanged, so a group with none open reports Unavailable.
 		foreach( var quest in QuestGroup.FullQuestList ) {
-			if( quest.IsAvailable( DRServerTime.Time ) == false ) { continue; }
+			if( quest == null || quest.IsAvailable( DRServerTime.Time ) == false ) { continue; }
 			
 			var questStatus = quest.Status;
 			
