@@ -1223,6 +1223,7 @@ namespace DRData
                     // When the row is missing, quest stays null and nothing is reloaded.
                     Debug.LogWarning("Record not found in user_quest_reward_conditions ( ID=" + user_quest_reward_condition_id);
                 }
+                reader.Dispose();
             }
             catch
             {
