@@ -88,7 +88,8 @@ public class DRDataQuestOpenCondition : ADRDatabaseInitializedData
 					}
 				}
 			}
-		} catch (System.Exception) {
+		} catch (System.Exception e) {
+			Debug.LogException(e);
 		}
 	}
 }
