@@ -88,7 +88,8 @@ namespace DRData
 				CommandStatementBuilder.Append("SELECT exchange_count , total_consume_ring ");
 				CommandStatementBuilder.Append("FROM user_ring_exchange_rewards ");
 				CommandStatementBuilder.Append("WHERE ring_exchange_reward_id = ").Append(ID);
-				// The first reader is not disposed before this one replaces it.
+				// The first reader is disposed before this one replaces it.
+				reader.Dispose();
 				reader = manager.ExecuteQuery(CommandStatementBuilder.ToString());
 				if (reader.HasRows == true)
 				{
@@ -152,10 +153,14 @@ namespace DRData
 		}
 
 		/// <summary>
-		/// Calls through TimeConditionGroupSet without the null check IsHolding makes.
+		/// True when there is no time condition set, as IsHolding does; otherwise checked against the given time.
 		/// </summary>
 		public bool IsActive(DateTime time)
 		{
+			if (IsAlwaysHolding)
+			{
+				return true;
+			}
 			var isOpen = TimeConditionGroupSet.IsConditionMet(time);
 			return isOpen;
 		}
