@@ -172,12 +172,13 @@ namespace DRData
 		}
 		/// <summary>
 		/// Must run after the unit manager has loaded the enemy resistance values, because each
-		/// stored id is looked up there. Calling it twice appends the entries again.
+		/// stored id is looked up there. Calling it again rebuilds the entries from the stored ids.
 		/// </summary>
 		public override void LinkDataReferences()
 		{
 			DRDataManager		dropManager = DRDataManager.Instance;
 			DRDataUnitManager	unitManager	=	dropManager.UnitManager;
+			this._resistanceValues.Clear();
 			foreach ( long id in this._resistanceIDs )
 			{
 				this._resistanceValues.Add( unitManager.GetEnemyResistanceValuesDict( id ) );
