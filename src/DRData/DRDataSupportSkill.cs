@@ -153,7 +153,7 @@ namespace DRData
 		#region Static, Public
 		/// <summary>
 		/// This loads every support skill. CreateInstance returns null for unmapped types, and
-		/// newInstance.ID then throws. The catch swallows it and stops loading the remaining rows.
+		/// those rows are skipped.
 		/// </summary>
 		public static void LoadFromDB( ref DRDataDictionary<Int64, DRDataSupportSkill> supportSkillDict )
 		{
@@ -172,6 +172,10 @@ namespace DRData
 							ESupportSkillType supportSkillType	= (ESupportSkillType)supportSkillReader.GetInt32(1);
 							
 							DRDataSupportSkill newInstance = CreateInstance(id,supportSkillType);
+							if( newInstance == null )
+							{
+								continue;
+							}
 							supportSkillDict.Add(newInstance.ID, newInstance);
 						}
 					}

@@ -125,8 +125,11 @@ namespace DRData
                             // extra columns get read.
                             EWaveType type = (EWaveType)reader.GetInt32(1);
                             DRDataWave wave = CreateInstance( id, type );
-                            // A type that CreateInstance does not handle gives null, and reading
-                            // wave.ID then throws, ending the load at that row.
+                            // A type that CreateInstance does not handle gives null; that row
+                            // is skipped.
+                            if( wave == null ) {
+                                continue;
+                            }
                             waveDict.Add( wave.ID, wave );
                         }
                     }
