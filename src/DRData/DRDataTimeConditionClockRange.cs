@@ -91,13 +91,21 @@ namespace DRData
                 TimeSpan targetTime = (boundaryType == EPeriodBoundaryType.Start) ? this.StartTime : this.EndTime;
 
                 boundary = new DateTime(queryTime.Year, queryTime.Month, queryTime.Day);
-                // For a wrapped range the end falls on the next day even when the query comes
-                // after midnight. For 23:00 to 2:00 queried at 1:00 on the 5th, this gives 2:00 on
-                // the 6th, and the start gives 23:00 on the 5th rather than the 4th.
-                if ((boundaryType == EPeriodBoundaryType.End) && (EndTime <= StartTime))
+                // For a wrapped range the boundaries depend on which side of midnight the query
+                // falls. For 23:00 to 2:00 queried at 1:00 on the 5th, this gives 2:00 on the 5th,
+                // and the start gives 23:00 on the 4th.
+                if (EndTime <= StartTime)
                 {
-                    // 終了日時が開始日時よりも前か同じ場合は、定義上翌日の終了時刻を指すとする
-                    boundary = boundary.Value.AddDays(1);
+                    var clockTime = new TimeSpan(queryTime.Hour, queryTime.Minute, queryTime.Second);
+                    if ((boundaryType == EPeriodBoundaryType.End) && (clockTime >= EndTime))
+                    {
+                        // 日をまたぐ設定で対象時刻が日付変更前の場合は、翌日の終了時刻を指すとする
+                        boundary = boundary.Value.AddDays(1);
+                    }
+                    else if ((boundaryType == EPeriodBoundaryType.Start) && (clockTime < EndTime))
+                    {
+                        boundary = boundary.Value.AddDays(-1);
+                    }
                 }
                 boundary = new DateTime(boundary.Value.Year, boundary.Value.Month, boundary.Value.Day, targetTime.Hours, targetTime.Minutes, targetTime.Seconds);
             }
