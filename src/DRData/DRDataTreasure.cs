@@ -143,8 +143,8 @@ namespace DRData
 			DRDatabaseManager db = DRDatabaseManager.Instance;
 
 			#region Size-Zero Reduction
-			// Any exception is swallowed and the fields keep their earlier values, yet the object
-			// is still marked initialized, so a failed load is never retried.
+			// Any exception is logged and the fields keep their earlier values; the object stays
+			// uninitialized, so a later access retries the load.
 			try
 			{
 				// Get the TreasureData
@@ -195,12 +195,14 @@ namespace DRData
 				}
 				reader.Dispose();
 			}
-			catch (Exception)
+			catch (Exception e)
 			{
+				Debug.LogException(e);
+				return;
 			}
 			#endregion  Size-Zero Reduction
 
-			// Set even after a failed or partial load so getters do not query again on every
+			// Set after a load, even one with missing rows, so getters do not query again on every
 			// access.
 			this._initialized = true;
 		}
