@@ -252,8 +252,7 @@ namespace DRData
     {
       // DBにアクセスしてデータを取得
       var database = DRDatabaseManager.Instance;
-      // Left empty if the query fails or finds no row; int.Parse below then throws, and this is
-      // outside the try.
+      // Left empty if the query fails or finds no row; SkeletonID then keeps its default value.
       string skeletonIDTmp = string.Empty; // スケルトンIDの文字列
       try
       {
@@ -298,7 +297,9 @@ namespace DRData
 
       // The stored skeleton_id format depends on CommunicationEnabled: when it is on, the first
       // character is removed before parsing.
-      if ( SysGame.CommunicationEnabled ) {
+      if ( string.IsNullOrEmpty(skeletonIDTmp) ) {
+        // 取得できなかった場合は既定値のまま
+      } else if ( SysGame.CommunicationEnabled ) {
         // 先頭の1文字を取り除き、残りをint型に変換してIDとして格納
         skeletonIDTmp = skeletonIDTmp.Remove(0, 1);
         this.SkeletonID = int.Parse(skeletonIDTmp);
