@@ -956,12 +956,16 @@ namespace DRData
                 FriendDict.Add(user_id, friend);
             }
 
-            // Once the user is a friend, the player's own request to them is removed, which also
-            // drops them from AllPlayerDict through DeleteUserFriendRequest.
+            // Once the user is a friend, the player's own request to them is removed;
+            // DeleteUserFriendRequest drops them from AllPlayerDict, so they are added back.
             DRDataFriendRequest foundFriend = FriendRequestIncomingList.Find(v => v.Player.ID == user_id);
             if (foundFriend != null)
             {
                 DeleteUserFriendRequest(foundFriend.ID);
+                if (AllPlayerDict.ContainsKey(user_id) == false)
+                {
+                    AllPlayerDict.Add(user_id, allPlayer);
+                }
             }
         }
 

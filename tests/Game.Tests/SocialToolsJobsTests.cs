@@ -111,6 +111,33 @@ public class SocialToolsJobsTests
 	}
 
 	/// <summary>
+	/// J37 and J36: a request this player sent to a player found by invite code is accepted by that player; when the
+	/// friend list next comes (with the acceptance of another's request), that player is a friend and still a known
+	/// player.
+	/// </summary>
+	[Fact]
+	public void SentRequestAcceptedByTheOtherKeepsThePlayer()
+	{
+		GameHarness.LogIn();
+		GameServer.User other = NewPlayer(), second = NewPlayer();
+		DRDataPlayer found = null;
+		DRNetworkEvent<DRDataPlayer> search = new DRNetworkEvent<DRDataPlayer>();
+		search.OnSuccess = p => found = p;
+		(DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.GetUserSearchByInviteCode, false, false) as DRGetUserSearchByInviteCodeNetworkCtrl)
+			.Init((string)other.Row["invite_code"], search);
+		Assert.True(GameHarness.RunUntil(() => found != null, 600), GameHarness.Log());
+		Assert.True(RunFriend<DRPostFriendRequestNetworkCtrl>(DRConstant.ECommunicationType.PostFriendRequest, (c, e) => c.Init(other.Id, e)), GameHarness.Log());
+		long sent = Convert.ToInt64(other["user_friend_requests"].Rows.Single()["id"]);
+		GameServer.Friends.Call(State, other, "put user_friend_requests/{}/accept", "user_friend_requests/" + sent + "/accept", sent, null);
+
+		long accept = Request(second);
+		Assert.True(RunFriend<DRPutFriendRequestAcceptNetworkCtrl>(DRConstant.ECommunicationType.PutFriendRequestAccept, (c, e) => c.Init(accept, e)), GameHarness.Log());
+		DRDataUserManager users = DRDataManager.Instance.UserManager;
+		Assert.NotNull(users.GetFriend(other.Id));
+		Assert.NotNull(users.GetPlayer(other.Id));
+	}
+
+	/// <summary>
 	/// J44: the profile window's name and greeting go to the server percent-encoded, as the window sends them;
 	/// the player's name reads back plain, and so another player reads it.
 	/// </summary>
