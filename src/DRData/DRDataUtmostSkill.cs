@@ -113,10 +113,13 @@ namespace DRData
                             EUtmostSkillType type = (EUtmostSkillType)reader.GetInt32(index);
                             ++index;
 
-                            // CreateInstance returns null for a kind it does not know, and the
-                            // next line then throws on skill.ID. The catch ends the load there, so
-                            // later rows are not loaded.
+                            // CreateInstance returns null for a kind it does not know; such a row
+                            // is skipped and the load continues with the later rows.
                             DRDataUtmostSkill skill = CreateInstance(id,type);
+                            if (skill == null)
+                            {
+                                continue;
+                            }
                             // A duplicate ID makes Add throw, and that also stops the rest of the
                             // load.
                             utmostSkillDict.Add(skill.ID, skill);
