@@ -317,6 +317,8 @@ public class DRDataMigration : MonoBehaviour {
     yield return 0;
 
     // Make it appear in gallery
+    try
+    {
     using (AndroidJavaClass jcUnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
     {
       // Each Java handle is disposed by its using block when the scan call returns.
@@ -338,6 +340,12 @@ public class DRDataMigration : MonoBehaviour {
           }
         }
       }
+    }
+    }
+    catch (Exception e)
+    {
+      OnSaveImageToPhotoAlbumFailed(e.Message);
+      yield break;
     }
 
     // Reached whenever the coroutine runs to the end. The shown code does not check that the file
