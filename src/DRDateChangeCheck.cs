@@ -48,8 +48,9 @@ public class DRDateChangeCheck : MonoBehaviour {
         // The debug flag skips both the date test and the hour test and forces a date change on
         // every call.
         if ( DRTemporaryGameData.DateChangeCheck.DebugDateChange == false ) {
-	        //出現時刻オーバー？年月日
-	        if ( NowDate.Year > SceneOpenTime.Year || NowDate.Month > SceneOpenTime.Month || NowDate.Day > SceneOpenTime.Day )
+	        //出現時刻オーバー？本日のリセット時刻より前に開いたか
+	        DateTime resetTime = NowDate.Date.AddHours(DRData.DRDataManager.Instance.EconomyManager.ActiveLoginBonusTable.DateRange.StartDate.Hour);
+	        if ( SceneOpenTime < resetTime )
 	        {
 	            //出現時刻チェック(時分秒)　
 	            if (NowDate.Hour >= DRData.DRDataManager.Instance.EconomyManager.ActiveLoginBonusTable.DateRange.StartDate.Hour)
