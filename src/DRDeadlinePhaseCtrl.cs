@@ -124,6 +124,7 @@ public class DRDeadlinePhaseCtrl : DRPhaseCtrlBase
             if (DREnemyManager.Inst.WaveInfo.AppearedCount <= 0)
             {
                 owner.StateMachine.ChangeState(owner.StateList[(int)DRConstant.DeadlinePhaseState.Idle]);
+                return;
             }
 
             owner.StateMachine.ChangeState(owner.StateList[(int)DRConstant.DeadlinePhaseState.DeadlineWordIn]);
