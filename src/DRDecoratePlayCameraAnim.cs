@@ -74,6 +74,7 @@ public class DRDecoratePlayCameraAnim : DRDecorateSimpleUpdate
 			{
 				case CameraType.Camera3D:
 					SetLoop(DRBattleUtility.Inst.Ref3DCameraObj, WrapMode.Loop);
+					SetLoop(DRBattleUtility.Inst.Ref3DBackgroundCameraObj, WrapMode.Loop);
 					break;
 				case CameraType.Camera3DMiddle:
 					SetLoop(DRBattleUtility.Inst.Ref3DMiddleCameraObj, WrapMode.Loop);
@@ -109,6 +110,7 @@ public class DRDecoratePlayCameraAnim : DRDecorateSimpleUpdate
 		{
 			case CameraType.Camera3D:
 				SetLoop(DRBattleUtility.Inst.Ref3DCameraObj, WrapMode.Default /*戻す*/);
+				SetLoop(DRBattleUtility.Inst.Ref3DBackgroundCameraObj, WrapMode.Default /*戻す*/);
 				break;
 			case CameraType.Camera3DMiddle:
 				SetLoop(DRBattleUtility.Inst.Ref3DMiddleCameraObj, WrapMode.Default /*戻す*/);
