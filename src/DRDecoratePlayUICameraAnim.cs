@@ -109,7 +109,8 @@ public class DRDecoratePlayUICameraAnim : DRDecorateSimpleUpdate
     /// </summary>
     private void SetLoop(GameObject cameraObj, WrapMode wrap)
     {
-        DRCameraAnimCtrl CamAnimCtrl = cameraObj.GetComponent<DRCameraAnimCtrl>();
+        DRCameraAnimCtrl[] CamAnimCtrls = cameraObj.GetComponents<DRCameraAnimCtrl>();
+        DRCameraAnimCtrl CamAnimCtrl = CamAnimCtrls.Length > 0 ? CamAnimCtrls[CamAnimCtrls.Length - 1] : null;
         if (CamAnimCtrl != null && CamAnimCtrl.Anim != null)
         {
             CamAnimCtrl.Anim.wrapMode = wrap;
