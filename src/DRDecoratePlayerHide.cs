@@ -8,6 +8,8 @@ public class DRDecoratePlayerHide : DRDecorateSimpleUpdate
 
     Vector3 DefaultPos;
 
+    private bool IsPlay;
+
     private void Awake()
     {
         // Captured before any offset so Hide can restore it.
@@ -16,6 +18,8 @@ public class DRDecoratePlayerHide : DRDecorateSimpleUpdate
 
     protected override void LatterAction()
     {
+        if (IsPlay) return;
+        IsPlay = true;
         DRBattleUtility.Inst.RefPlayerParentObj.transform.localPosition = DRBattleUtility.Inst.RefPlayerParentObj.transform.localPosition + Vector3.back * 10;
         StartCoroutine(Hide());
     }
