@@ -415,10 +415,10 @@ public class DRDefenseDownSkillManager : MonoBehaviour
 	//=========================================================================================
 	public void Resume(DREnemyCtrlBase user, float baseTime, float remainTime, float ratio)
 	{
-		// The index is taken before the call, so the new entry is found at the end of the list. If
-		// user is null nothing is added, and the lookup throws.
-		int index							= IconList.Count;
+		// The index is taken after the call, so the new entry is found at the end of the list. If
+		// user is null nothing is added, so user must not be null.
 		CreateIcon(user, baseTime, ratio);
+		int index							= IconList.Count - 1;
 		IconList[index].ResumeRemainTime(remainTime);
 	}
 
