@@ -107,6 +107,13 @@ public class DREnemyBattleAbilityLotManager {
 			}
 		}
 
+		if (lots.Count == 0)
+		{
+			if (choiceLots.Count == 0)
+				return 0;
+			lots = choiceLots;
+		}
+
 		var target = lots[Random.Range(0, lots.Count)];
 		CheckLot(target);
 
