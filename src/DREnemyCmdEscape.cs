@@ -228,6 +228,7 @@ public class DREnemyCmdEscape : DREnemyCmdBase
 		SecendForReachTargetPos	= dis / speed;
 
 		CanMovePosition = true;
+		Arrived			= false;
 		ActTime			= 0.0f;
 		MovedTime		= 0.0f;
 		RotValue		= 0.0f;
