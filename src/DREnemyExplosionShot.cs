@@ -88,6 +88,12 @@ public class DREnemyExplosionShot : DREnemyShotBase
 			_explosionBulletEffect.Despawn();
 			_explosionBulletEffect = null;
 		}
+
+		if (_explosionForetasteEffect != null)
+		{
+			_explosionForetasteEffect.Despawn();
+			_explosionForetasteEffect = null;
+		}
 	}
 
 	protected override void Update()
