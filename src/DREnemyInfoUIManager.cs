@@ -242,6 +242,15 @@ public class DREnemyInfoUIManager : MonoBehaviour
 	/// </summary>
 	private void SetActive()
 	{
+		// 使用していないオブジェクトを非表示
+		for( int i=Index ; i<InfoList.Count ; i++ )
+		{
+			if( InfoList[i] != null )
+			{
+				InfoList[i].SetActive( false );
+			}
+		}
+
 		// アクティブ状態の変更
 		if( Type == InfoType.None )
 		{
@@ -249,8 +258,8 @@ public class DREnemyInfoUIManager : MonoBehaviour
 		}
 		else if( Type == InfoType.Level )
 		{
-			// Only the first Index slots are shown; leftovers from a larger wave keep their last
-			// active state.
+			// Only the first Index slots are shown; leftovers from a larger wave are hidden
+			// above.
 			for( int i=0 ; i<Index ; i++ )
 			{
 				if( InfoList[i] == null )
