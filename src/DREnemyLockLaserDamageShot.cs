@@ -155,7 +155,10 @@ public class DREnemyLockLaserDamageShot : DREnemyShotBase
 			// プレイヤーの位置に(-6)になったら弾を消して、着弾エフェクトを出す
 			_myTransform.localPosition = new Vector3(_myTransform.localPosition.x, _myTransform.localPosition.y, -6f);
 
-			LockLaserTarget.Detonate(this);
+			if (LockLaserTarget != null)
+			{
+				LockLaserTarget.Detonate(this);
+			}
 
 			DRRecycleEffect effect = DRObjectRecycleManager.Inst.GetLockLaserShotEffect(EShotLockLaserEffect.EnemyExplosion);
 			effect.Setup(DRTime.Group.PlayerShot, DRBattleUtility.Inst.RefShotHitParentTrans, _myTransform.position, _myTransform.rotation);
@@ -185,6 +188,7 @@ public class DREnemyLockLaserDamageShot : DREnemyShotBase
 			StopPlayerShot(player);
 			Hit();
 			LockLaserTarget.Detonate(this);
+			enabled = false;
 			Destroy(gameObject, 0.5f);
 		}
 	}
