@@ -735,7 +735,9 @@ public class DREnemyManager : DRCharacterManager
 			Destroy (info.Ctrl.gameObject);
 		}
 
-		WaveInfo = null;
+		int waveInfoIndex = DRPhaseManager.Inst.NowTournament;
+		waveInfoIndex = waveInfoIndex < 0 ? 0 : waveInfoIndex;
+		WaveInfoList[waveInfoIndex] = new EnemyWaveInfo();
 	}
 
 	/// <summary>
@@ -2171,8 +2173,8 @@ public class DREnemyManager : DRCharacterManager
 				if (skill != null && enemy != null)
 				{
 					Inst.CreateBlackCurtainSkillEffect(skill, enemy);
+					Inst.BlackCurtainEffectComp.Resume(DRBattleResumeManager.EnemyData.EnemyBlackCurtainData.SkillActTime);
 				}
-				Inst.BlackCurtainEffectComp.Resume(DRBattleResumeManager.EnemyData.EnemyBlackCurtainData.SkillActTime);
 				DRBattleResumeManager.IsResumeEnemyBlackCurtainSkill = false;
 			}
 
@@ -2568,6 +2570,9 @@ public class DREnemyManager : DRCharacterManager
 
 		if (InPlace.Count == 0)
 		{
+		    DRTime.SetTimeScale(DRTime.Group.EnemyUnit, 1.0f);
+		    IsCreatedWave = true;
+		    DRPlayerManager.Inst.RefActiveSliderCtrl.Show(true);
 		    yield break;
 		}
 
