@@ -101,11 +101,14 @@ public class DREnemySkillBattleSchedule : DREnemySkillBase
 	/// </summary>
 	protected override void Finish()
 	{
-		//敵の特殊行動フラグをオフにする
-		SkillUser.ResetSpecialActionFlag();
+		if ( SkillUser != null )
+		{
+			//敵の特殊行動フラグをオフにする
+			SkillUser.ResetSpecialActionFlag();
 
-        //スキルアイコンの非表示
-        SkillUser.SkillIconAnim.PlayEndAnim(false);
+			//スキルアイコンの非表示
+			SkillUser.SkillIconAnim.PlayEndAnim(false);
+		}
 		base.Finish();
 	}
 
