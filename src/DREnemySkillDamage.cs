@@ -135,7 +135,11 @@ public class DREnemySkillDamage : DREnemySkillBase
 				GameObject.Destroy( effectObject, 3.0f );
 			}
 
-			// Unlike the attribute loop below, this has no null guard on effectObject.
+			// Like the attribute loop below, a null effectObject is skipped.
+			if ( effectObject == null )
+			{
+				continue;
+			}
 			ParticleSystem[] particle = effectObject.GetComponentsInChildren<ParticleSystem>();
 			foreach(ParticleSystem singleParticle in particle) {
 				singleParticle.gameObject.layer = damageLayer;

@@ -317,10 +317,11 @@ public class DRPlayerSkillEnemyDefenseDown : DRPlayerSkillBase
 	{
 		// Each hit effect is destroyed after 3 seconds, so effects do not build up across uses.
 		GameObject CreatedEffect = Create(DrawPlace.Draw3D, effect, parent, Side.Enemy);
-		if (CreatedEffect != null)
+		if (CreatedEffect == null)
 		{
-			Destroy(CreatedEffect, 3.0f);
+			return;
 		}
+		Destroy(CreatedEffect, 3.0f);
 		ParticleSystem[] ps = CreatedEffect.GetComponentsInChildren<ParticleSystem>();
 		foreach (ParticleSystem p in ps)
 		{
