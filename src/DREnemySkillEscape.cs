@@ -122,8 +122,9 @@ public class DREnemySkillEscape : DREnemySkillBase
 			{
 				if ( ( SkillUser.RefCmdList == null ) || ( SkillUser.RefCmdList.Count == 0 ) )
 				{
-					// An empty or null command list returns here, so it never reaches Finish from
-					// this branch.
+					// An empty or null command list means no escape or helper command is running,
+					// so the skill finishes here.
+					Finish();
 					return;
 				}
 
