@@ -681,9 +681,11 @@ public class DRBattleUtility : MonoBehaviour
 		//	現在ウェーブ出現中と敵のアイコンやレイヤーを変更
 		for (int i = 0; i < man.WaveInfo.EscapeInfos.Count; i++)
 		{
-			// Escaping enemies are moved without any null check on SkillIconAnim, unlike the
-			// servant loop below.
-			man.WaveInfo.EscapeInfos[i].SkillIconAnim.SetLayer(parent, outPanel, inPanel);
+			// Escaping enemies without a skill icon are skipped, as in the servant loop below.
+			if(man.WaveInfo.EscapeInfos[i].SkillIconAnim != null)
+			{
+				man.WaveInfo.EscapeInfos[i].SkillIconAnim.SetLayer(parent, outPanel, inPanel);
+			}
 		}
 
 		// 期間限定対応の召喚コマンド用

@@ -275,7 +275,10 @@ public class DREnemySkillPrevAction : DREnemySkillBase
                 {
                     DREnemyCtrlBase ctrl = enemyMng.WaveInfo.EscapeInfos[i];
                     ctrl.IsIgnoreTimeScale = false;
-                    ctrl.SkillIconAnim.SetLayer(iconParent, foreground, background);
+                    if (ctrl.SkillIconAnim != null)
+                    {
+                        ctrl.SkillIconAnim.SetLayer(iconParent, foreground, background);
+                    }
                     SetLayer(ctrl.ModelTrans, false);
                 }
             }
