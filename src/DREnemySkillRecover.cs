@@ -120,7 +120,7 @@ public class DREnemySkillRecover : DREnemySkillBase
             var decValueList = new List<int>();
 
             //対象数が0なら制限なしなら登場敵全て、制限ありなら最大HPに対して最も少なく回復されている敵を取得
-            if (SkillHealData.TargetCount.Value == 0)
+            if (SkillHealData.TargetCount.GetValueOrDefault() == 0)
             {
                 foreach (var enemyCtrlInfo in enemyMgr.WaveInfo.AppearedInfos)
                 {
