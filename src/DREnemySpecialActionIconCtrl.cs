@@ -282,10 +282,10 @@ public class DREnemySpecialActionIconCtrl : MonoBehaviour
 			return;
 		}
 
-		RefEndScale.ResetToBeginning();
 		// The shrink starts from the icon's current scale, so it plays smoothly after a stopped
 		// loop or an appeal.
-		RefEndScale.to = RefIconObj.transform.localScale;
+		RefEndScale.from = RefIconObj.transform.localScale;
+		RefEndScale.ResetToBeginning();
 
 		if( RefStartScale.enabled == true )
 		{
