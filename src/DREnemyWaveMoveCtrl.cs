@@ -718,9 +718,10 @@ public class DREnemyWaveMoveCtrl : MonoBehaviour
 			}
 			if (walkCmd == null)
 				return;
-			// A unit with no speed value walks at 10 here, while RareEnemyChangeSpeed uses 1 for
-			// the same case.
-			float speed = enemy.EnemyUnitData.Speed.HasValue ? enemy.EnemyUnitData.Speed.Value : 10.0f;
+			// A unit with no speed value walks at 1 here, as in RareEnemyChangeSpeed for the
+			// same case.
+			float speed = enemy.EnemyUnitData.Speed.HasValue ? enemy.EnemyUnitData.Speed.Value : 1.0f;
+			speed = (speed + owner.SpeedUpSkillAddValue) * owner.SpeedRateByBulletTime;
 			walkCmd.DoMovePosition(speed, currentPos, move_to, null, DRConstant.AnimType.SkillWalk, true, false);
 		}
 
