@@ -393,12 +393,17 @@ public class DREquipmentSelectManager : MonoBehaviour
 		// is left untouched.
 		for (int i = 0; i < RefEquipmentDataList.Count; i++)
 		{
-			bool isEquippable = RefEquipmentDataList[i].CheckEquippable();
 			int elementIndex = RefEquipmentDataList[i].GetNowIndex();
 
 			if (elementIndex > UserEquipmentDataList.Count - 1)
 			{
 				continue;
+			}
+
+			bool isEquippable = true;
+			if (DREquipmentSelectUIUtility.ListType == DREquipmentSelectUIUtility.ListTypeID.SelectAttachEquipment)
+			{
+				isEquippable = UserEquipmentDataList[elementIndex].IsCanEquip();
 			}
 
 			RefEquipmentDataList[i].SetEquipmentData(UserEquipmentDataList[elementIndex].UserEquip, isEquippable, this, elementIndex);
