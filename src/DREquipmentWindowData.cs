@@ -95,7 +95,10 @@ public class DREquipmentWindowData : MonoBehaviour
 		EquipmentData = equipmentData;
 
 		// ボタン情報を取得しておく.
-		IconButtonDataList.Clear();
+		if (IconButtonDataList != iconButtonDataList)
+		{
+			IconButtonDataList.Clear();
+		}
 		IconButtonDataList = iconButtonDataList;
 
 		if (RefEquipmentParameterData.ParameterTweenAlpha != null)
@@ -358,7 +361,10 @@ public class DREquipmentWindowData : MonoBehaviour
 		}
 
 		// それぞれのラベルの透明度を変更する.
-		RefEquipmentParameterData.EquipmentNameLabel.alpha   = RefEquipmentParameterData.ParameterTweenAlpha.value;
+		if (RefEquipmentParameterData.EquipmentNameLabel != null)
+		{
+			RefEquipmentParameterData.EquipmentNameLabel.alpha   = RefEquipmentParameterData.ParameterTweenAlpha.value;
+		}
 		RefEquipmentParameterData.HpValueLabel.alpha   = RefEquipmentParameterData.ParameterTweenAlpha.value;
 		RefEquipmentParameterData.AttackValueLabel.alpha = RefEquipmentParameterData.ParameterTweenAlpha.value;
 		RefEquipmentParameterData.RecoveryValueLabel.alpha = RefEquipmentParameterData.ParameterTweenAlpha.value;
