@@ -40,6 +40,10 @@ public class DREventInfoData : MonoBehaviour
 		{
 			RefCountDownLabel.gameObject.SetActive(false);
 		}
+		else
+		{
+			RefCountDownLabel.gameObject.SetActive(true);
+		}
 		DRUtility.AsyncLoadAssetBundle(DRConstant.DetailedAssetBundleType.TexEvent, EventData, RefEventBanner);
 		DateTime dateTime = EventData.GetEndDate();
 		// Convert the end date to local offset time for display.
