@@ -361,9 +361,8 @@ public class DRFriendApprovalAndRequestPendingManager : MonoBehaviour
             return;
         }
 
-        // Reads from the manager's live incoming list instead of the snapshot. The bounds check
-        // above only covers the snapshot's length.
-        friendApprovalUserData.SetUpFriendData(RefSlideFadeUIData, DRData.DRDataManager.Instance.UserManager.FriendRequestIncomingList[realIndex], this);
+        // Reads from the snapshot, which the bounds check above covers.
+        friendApprovalUserData.SetUpFriendData(RefSlideFadeUIData, FriendRequestPendingUserDataList[realIndex], this);
 
         RefSlideFadeUIData.RefreshAdditionalUIDataPosition(elementObject);
     }
