@@ -141,9 +141,6 @@ public class DRFriendGachaResultUnitData : MonoBehaviour
         PlayerUnitData = null;
         UnitData.UnitIconObj.SetActive(false);
 
-        SettingUnitDataLabel();
-        SettingUnitAssetBundle();
-
         FinishRotate = false;
 
         IsPlaySE = false;
