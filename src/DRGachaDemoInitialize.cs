@@ -124,9 +124,9 @@ public class DRGachaDemoInitialize : MonoBehaviour {
 		else {
 			resultNum = DRTemporaryGameData.GachaResultData.GachaResultEquipmentList.Count;
 		}
-		// DemoObjArray.Count is the index of the result this icon shows. The check lets Count
-		// equal resultNum, which would index one past the list in SetIconDataRank.
-		if( resultNum >= DemoObjArray.Count) {
+		// DemoObjArray.Count is the index of the result this icon shows. The check keeps Count
+		// below resultNum, so SetIconDataRank stays within the list.
+		if( resultNum > DemoObjArray.Count) {
 			//前から出てくる順にする
 			SetIconDataRank( iconData );
 			//スプライトの設定
