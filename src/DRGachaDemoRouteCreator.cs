@@ -483,16 +483,22 @@ public class DRGachaDemoRouteCreator : MonoBehaviour {
 		if (cameraObj == null) {
 			return;
 		}
-		// Each call adds new DRCameraAnimCtrl and Animation components to the camera. If Animation
-		// already exists, AddComponent returns null and this method returns early.
-		CameraAnimationCtrl = cameraObj.AddComponent<DRCameraAnimCtrl>();
-		CameraAnimationCtrl.Anim = cameraObj.AddComponent<Animation>();
+		// DRCameraAnimCtrl and Animation components are reused if the camera already has them,
+		// and added only when missing.
+		CameraAnimationCtrl = cameraObj.GetComponent<DRCameraAnimCtrl>();
+		if( CameraAnimationCtrl == null ) {
+			CameraAnimationCtrl = cameraObj.AddComponent<DRCameraAnimCtrl>();
+		}
+		CameraAnimationCtrl.Anim = cameraObj.GetComponent<Animation>();
+		if( CameraAnimationCtrl.Anim == null ) {
+			CameraAnimationCtrl.Anim = cameraObj.AddComponent<Animation>();
+		}
 		if( CameraAnimationCtrl.Anim == null ) {
 			return;
 		}
 		CameraAnimationCtrl.Anim.AddClip( clip, clip.name );
 		CameraAnimationCtrl.Anim.wrapMode = WrapMode.Once;
-		// StopAll halts any clip playing on this new Animation before the given clip starts.
+		// StopAll halts any clip playing on this Animation before the given clip starts.
 		CameraAnimationCtrl.Anim.Play( clip.name, PlayMode.StopAll );
 	}
 
