@@ -274,9 +274,9 @@ public class DRGachaRecommendListManager : MonoBehaviour
         else if (realIndex < 0)
         {
             idx = Mathf.Abs(realIndex) % NowRareGachaData.FeaturedUnitList.Count;
-            // Negative indexes count back from the end, e.g. realIndex -1 with 3 units gives 1;
+            // Negative indexes count back from the end, e.g. realIndex -1 with 3 units gives 2;
             // the count is never 0 here because RefreshList is skipped when empty.
-            idx = (NowRareGachaData.FeaturedUnitList.Count - 1) - idx;
+            idx = (NowRareGachaData.FeaturedUnitList.Count - idx) % NowRareGachaData.FeaturedUnitList.Count;
         }
 
         if (elementObjectData == null)

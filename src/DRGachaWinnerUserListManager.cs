@@ -221,14 +221,14 @@ public class DRGachaWinnerUserListManager : MonoBehaviour {
 		
 		if (realIndex > 0)
 		{
-			// Example: with 4 winners, realIndex 5 maps to 1 and realIndex -1 maps to 2. A
+			// Example: with 4 winners, realIndex 5 maps to 1 and realIndex -1 maps to 3. A
 			// negative index counts back from the end of the list.
 			infoIndex = Mathf.Abs(realIndex) % this.WinnerUserDataList.Count;
 		}
 		else if (realIndex < 0)
 		{
 			infoIndex = Mathf.Abs(realIndex) % this.WinnerUserDataList.Count;
-			infoIndex = (this.WinnerUserDataList.Count - 1) - infoIndex;
+			infoIndex = (this.WinnerUserDataList.Count - infoIndex) % this.WinnerUserDataList.Count;
 		}
 
 		DRGachaWinnerUserData winnerUserData = elementObject.GetComponent<DRGachaWinnerUserData>();
