@@ -178,9 +178,8 @@ public class DRGachaTopPopupController : DRUIMonoBehaviour
 			// 魔法石/魔法石で１０連召喚をする時に必要な消費数を取得.
 			data.EconomyManager.CalculateGachaConsumptionAmount(gachaData.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, drawCount, out missingMasterData, out someDrawConsumeMagicStones, out isInitialCost, out isDailyOrFromRepresentativeUnitCost);
 			data.EconomyManager.CalculateGachaConsumptionAmount(gachaData.ID, DRData.EGachaConsumptionAmountConsumeType.MagicCoin, drawCount, out missingMasterData, out someDrawConsumeMagicCoins, out isInitialCost, out isDailyOrFromRepresentativeUnitCost);
-			// The popup is told MaxDrawCount while the costs were calculated with
-			// RareGachaMaxDrawCount; both values feed this one call.
-			CreateUseSelectPopup( gachaData, gachaData.MaxDrawCount, someDrawConsumeMagicStones, someDrawConsumeMagicCoins );
+			// The popup is told the same draw count the costs were calculated with.
+			CreateUseSelectPopup( gachaData, drawCount, someDrawConsumeMagicStones, someDrawConsumeMagicCoins );
 		}
 		else
 		{
