@@ -20,9 +20,9 @@ public class DRGetGachaWinnersNetworkCtrl : DRNetworkCtrl
 	public void Init(DRNetworkEventFailed eventData)
 	{
 		EventData = eventData;
-		// This branch runs when the check returns true and skips the request, so the names do not
-		// match the behaviour.
-		if(HasPassedCertainPeriodOfTime()){
+		// This branch runs when the check returns false and skips the request until the interval
+		// has passed.
+		if(!HasPassedCertainPeriodOfTime()){
 			(EventData as DRNetworkEventFailed).OnSuccess();
 			OnSuccess(false, false, false);
 		}else{
