@@ -65,8 +65,9 @@ public class DRGetItemDataManager : MonoBehaviour
 		if (ContinueButtonTransform != null && SpecialContinueButtonTransform != null
 				&& NoContinueButtonTransform != null && SpecialContinueButtonLabel != null)
 		{
-			// Unlike the title check above, this reads PlayerCurrentQuest without a null check.
-			if (DRData.DRDataManager.Instance.QuestManager.PlayerCurrentQuest.Quest.IsSpecialContinueImpossible == false)
+			// Like the title check above, this checks PlayerCurrentQuest for null before reading it.
+			if (DRData.DRDataManager.Instance.QuestManager.PlayerCurrentQuest != null &&
+				DRData.DRDataManager.Instance.QuestManager.PlayerCurrentQuest.Quest.IsSpecialContinueImpossible == false)
 			{
 				SpecialContinueButtonTransform.gameObject.SetActive(true);
 				
