@@ -337,7 +337,8 @@ public class DRHitComboManager : MonoBehaviour
 
         UpdateComboCount(DRHitComboUtility.HitComboCount, (int)NowRank);
         // The gauge drains only while some enemy is still alive.
-        if (DREnemyManager.Inst != null && !DREnemyManager.Inst.AreAllEnemiesDead) 
+        if (DREnemyManager.Inst != null && !DREnemyManager.Inst.AreAllEnemiesDead &&
+            DRPlayerManager.Inst.ActivePlayerCtrl != null) 
         {
             DecreaseGauge(Time.deltaTime, (int)NowRank);
         }
