@@ -19,12 +19,12 @@ public abstract class DRIntroductionWaveUISyncCompBase<T> : MonoBehaviour where 
 
 	private void Awake()
 	{
-		RefContent = RefContent ?? GetComponent<T>();
+		RefContent = RefContent != null ? RefContent : GetComponent<T>();
 	}
 
 	protected virtual void OnIntroductionWaveSync(System.Collections.Generic.List<DREnemyCtrlBase> ctrls)
 	{
 		// Resolved again here in case the sync message arrives before Awake has run.
-		RefContent = RefContent ?? GetComponent<T>();
+		RefContent = RefContent != null ? RefContent : GetComponent<T>();
 	}
 }
