@@ -208,6 +208,7 @@ public class DRItemCreatePopUp : DRPopUpWindowBase
 
 		// 製造できなくなるまでＬｏｏｐ
 		bool failure = false;
+		bool limited = false;
 		int itemNum = 0;
 		int magnification = 1;
 		do
@@ -217,6 +218,7 @@ public class DRItemCreatePopUp : DRPopUpWindowBase
 			{
 				// 必要材料個数 ＞ 所持素材
 				int needNum = materialSetList[i].Amount * magnification;
+				if (materialSetList[i].Amount > 0) limited = true;
 				// One short material fails the whole multiple, so the result is the smallest
 				// held/needed ratio: 7 held with 3 needed gives 2.
 				if (needNum > materialSetList[i].Material.GetCurrentAmount())
@@ -229,12 +231,13 @@ public class DRItemCreatePopUp : DRPopUpWindowBase
 
 			if (isEnoughMaterial) itemNum++;
 			else failure = true;
+			if (!limited && itemNum >= ItemRecipeOwnedData.Recipe.BattleItem.MaxAmount) failure = true;
 
 
 		} while (!failure);
 		
-		// Returns 0 when even a single item cannot be made; a recipe with no materials never
-		// fails, so the loop has no end.
+		// Returns 0 when even a single item cannot be made; a recipe whose materials need none
+		// stops at the item's MaxAmount.
 		return itemNum;
 	}
 
