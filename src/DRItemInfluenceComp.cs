@@ -133,6 +133,9 @@ public class DRItemInfluenceComp : DRItemCompBase
 
         for (int i = 0; i < playerManager.RefPlayerCtrls.Length; ++i)
         {
+            if (playerManager.RefPlayerCtrls[i] == null)
+                continue;
+
             // SP is given even when the party is defeated; only the HP gain below is skipped.
             playerManager.RefPlayerCtrls[i].NowSPValue += skillValue;
         }
@@ -172,6 +175,9 @@ public class DRItemInfluenceComp : DRItemCompBase
         EComboShotType type = (EComboShotType)((int)RefItemMaster.Amount);
         for (int i = 0; i < playerManager.RefPlayerCtrls.Length; i++)
         {
+            if (playerManager.RefPlayerCtrls[i] == null)
+                continue;
+
             // Every player starts the shot, using 0.4 as the argument.
             playerManager.RefPlayerCtrls[i].StartComboShot(type, 0.4f);
         }

@@ -421,6 +421,7 @@ public static class DRLeaderSkillUtility
 		float BuffPartyFactorRecover = 0f;
 		foreach (DRPlayerCtrl ctrl in playerCtrls)
 		{
+			if (ctrl == null) continue;
 			// The party recover buff scales the unit's recovery after support correction, while
 			// the leader recover buff is added flat. Example: Recovery 100, ratio 0.2 and party
 			// buff 1.5 give 100 × 1.2 × 1.5 = 180. A leader buff of 10 then adds 10.
