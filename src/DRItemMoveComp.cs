@@ -561,9 +561,10 @@ using System.Collections.Generic;
 			}
 
 			_moveSpeed += ACCELERATION * deltaTime;
-			// Speed is multiplied by the time scale again on every step, then clamped to ±40 per
-			// step.
-			_moveSpeed = Mathf.Clamp(_moveSpeed * DRTime.GetTimeScale(DRTime.Group.Item), -40.0f, +40.0f);
+			// Speed is kept at normal time scale; the distance for this step is scaled by the
+			// time scale, and both are clamped to ±40 per step.
+			_moveSpeed = Mathf.Clamp(_moveSpeed, -40.0f, +40.0f);
+			float stepSpeed = Mathf.Clamp(_moveSpeed * DRTime.GetTimeScale(DRTime.Group.Item), -40.0f, +40.0f);
 
 			// 位置情報 X,Y,Z
 			Vector3 Pos = TargetPlayer.MyTransform.localPosition;
@@ -575,13 +576,13 @@ using System.Collections.Generic;
 
 			// If the target is within one step, the item lands exactly on it rather than
 			// overshooting.
-			if ( sqrLen < _moveSpeed * _moveSpeed )
+			if ( sqrLen < stepSpeed * stepSpeed )
 			{
 				owner._myTransform.localPosition			= TargetPlayer.MyTransform.localPosition;
 			}
 			else
 			{
-				owner._nowMoveVec						= targetDir * _moveSpeed;
+				owner._nowMoveVec						= targetDir * stepSpeed;
 				owner._myTransform.localPosition			= owner._nowMoveVec + owner._myTransform.localPosition;
 			}
 
