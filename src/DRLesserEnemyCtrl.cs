@@ -113,7 +113,7 @@ public class DRLesserEnemyCtrl :
 
 			int idx = 0;
 			foreach ( var gun in EnemyUnitData.GunSet.GunList ) {
-				var shotCtrl = new DRShotCtrl();
+				DRShotCtrl shotCtrl = gun.Shot.Type == DRData.EShotType.LockLaser ? new DRLockLaserCtrl() : new DRShotCtrl();
 				shotCtrl.SetLaserShotDirection( idx );
 				shotCtrl.InitializeController( this, gun );
 				ShotCtrl.Add( shotCtrl );
@@ -378,7 +378,7 @@ public class DRLesserEnemyCtrl :
 			}
 			// Only the last lock laser in the list is kept, so with several lasers only the final
 			// one's end triggers the pending gun-set change.
-			LaserCtrl = shotCtrl as DRLockLaserCtrl;
+			LaserCtrl = shotCtrl as DRLockLaserCtrl ?? LaserCtrl;
 		}
 
 		if ( LaserCtrl != null && IsEndLaserCtrl( LaserCtrl ) ) {
