@@ -223,10 +223,13 @@ public class DRPlayerChainSkillCtrl : MonoBehaviour
         // constant.
         int layerNo = 11;
         DRObjectRecycleManager objectManager = DRObjectRecycleManager.Inst;
-        // Every slot is used here without a null check. The shield target code skips null slots,
-        // but this loop does not.
+        // Empty slots are skipped, as in the shield target code.
         for ( int count = 0; count < playerManager.RefPlayerCtrls.Length; count++ )
         {
+            if ( playerManager.RefPlayerCtrls[ count ] == null )
+            {
+                continue;
+            }
             playerManager.RefPlayerCtrls[ count ].AnimCtrl.PlayMostPriorityAnim( DRConstant.AnimType.SkillInfluencePositive, false );
 
             DRRecycleEffect effect = objectManager.GetSkillEffect( DRObjectRecycleManager.SkillEffectID.RecoverReceive );
