@@ -1675,7 +1675,7 @@ public class DRPlayerCtrl : DRCharacterCtrlBase
     {
         // Units whose skill is not ShotChange get -1. This is only safe as long as that maximum is
         // never applied to such units.
-        if(UnitData.ActiveSkill.Type != DRData.EPlayerSkillType.ShotChange)
+        if(UnitData.ActiveSkill == null || UnitData.ActiveSkill.Type != DRData.EPlayerSkillType.ShotChange)
         {
             return -1;
         }
