@@ -537,9 +537,9 @@ public class DRPlayerHomingLaserShot : DRPlayerShotBase {
 		// 各種座標から、自機への距離を取得する。
 		// TargetEnemy, TargetSpecialShot, TargetBarrier などは、発射時犯位置に生存していないケースがある為、距離計算直前に生存チェックをして、生存していない場合は距離にfloat.MaxValueをセットしておく。
 		float[]	transformArrayDistance	= new float[]{
-			( TargetEnemy != null ) ? Vector3.SqrMagnitude( TargetEnemy.MyTransform.localPosition - myPosition ) : float.MaxValue,
-			( TargetSpecialShot != null ) ? Vector3.SqrMagnitude( TargetSpecialShot.MyTransform.localPosition - myPosition ) : float.MaxValue,
-			( TargetBarrier != null ) ? Vector3.SqrMagnitude( TargetBarrier.LocalPosition - myPosition ) : float.MaxValue,
+			( TargetEnemy != null && TargetEnemy.InstanceData.Hp > 0 ) ? Vector3.SqrMagnitude( TargetEnemy.MyTransform.localPosition - myPosition ) : float.MaxValue,
+			( TargetSpecialShot != null && !TargetSpecialShot.IsDying && TargetSpecialShot.IsCollision ) ? Vector3.SqrMagnitude( TargetSpecialShot.MyTransform.localPosition - myPosition ) : float.MaxValue,
+			( TargetBarrier != null && TargetBarrier.IsActive ) ? Vector3.SqrMagnitude( TargetBarrier.LocalPosition - myPosition ) : float.MaxValue,
 		};
 		// 各種座標から、自機への距離で最も小さなインデックスを取得
 		int minIndex			= 0;
