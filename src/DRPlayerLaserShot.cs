@@ -50,11 +50,14 @@ public class DRPlayerLaserShot : DRPlayerShotBase
 
         IsOnlyOneFrameForHitCheck = ShotLaserData.IsSingleHitLaser;
 
-        // When there is no active player, _shotEffect stays null and the Setup call below will
-        // throw.
+        // When there is no active player, the effect is created from the shooter's own class.
         if ( _playerManager.ActivePlayerCtrl != null )
         {
             _shotEffect = CreateLaserEffect( _playerManager.ActivePlayerCtrl.UnitData.Class );
+        }
+        else
+        {
+            _shotEffect = CreateLaserEffect( Ctrl.UnitData.Class );
         }
         _shotEffect.Setup( DRTime.Group.PlayerShot, _myTransform, _myTransform.position, _myTransform.rotation );
         _shotEffect.TimeGroup = DRTime.Group.PlayerShot;
