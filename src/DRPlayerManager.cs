@@ -1966,7 +1966,7 @@ public class DRPlayerManager : DRCharacterManager
 	{
 		SysGame.Sound.PlaySE("SE_Btl_Skill_Atk_DeadLine");
 
-		if(TakeDamage(null, deadlineDamage, false, DRConstant.AnimType.SkillInfluenceDamage, false))
+		if(TakeDamage(null, deadlineDamage, false, DRConstant.AnimType.SkillInfluenceDamage, false) || PlayerHP <= 0)
 		{
 			foreach(DREnemyManager.EnemyCtrlInfo enemyInfo in DREnemyManager.Inst.WaveInfo.AppearedLesserInfos)
 			{
