@@ -26,7 +26,7 @@ public class DRPlayerNormalShot : DRPlayerShotBase
     float PenetratingSubRate = 1.0f;
     /// <summary>
     /// Shared by all instances: counts delayed hits resolved this frame and is reset in LateUpdate,
-    /// so at most one shot starts resolving its queue per frame.
+    /// so at most one shot starts resolving its queue per frame, apart from full flushes.
     /// </summary>
     static int DelayCreateEffectNum = 0;
     public static int InstantKillDamage
@@ -416,6 +416,11 @@ public class DRPlayerNormalShot : DRPlayerShotBase
             return;
         }
 
+        if (!this.ShotNormalData.IsMultihit)
+        {
+            return;
+        }
+
         //ダメージ間隔用のTimerであたり判定チェック
         if (!this.IsHitTiming(barrier.MyInstanceID, this.ShotNormalData.MultihitInterval))
         {
@@ -588,8 +593,8 @@ public class DRPlayerNormalShot : DRPlayerShotBase
         }
 
         // Once any shot has resolved a delayed hit this frame, every other shot waits for the next
-        // frame, even with isAll.
-        if (DelayCreateEffectNum >= 1)
+        // frame, unless isAll is set.
+        if (!isAll && DelayCreateEffectNum >= 1)
         {
             return;
         }
@@ -735,7 +740,7 @@ public class DRPlayerNormalShot : DRPlayerShotBase
         if (this.IsDelayCreate)
         {
             // Queued hits are resolved before the shot goes away so damage already earned is not
-            // lost; this can still be held off by the shared per-frame budget.
+            // lost, regardless of the shared per-frame budget.
             DelayHit(true);
         }
 
