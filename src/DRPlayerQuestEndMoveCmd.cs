@@ -177,9 +177,9 @@ public class DRPlayerQuestEndMoveCmd : DRPlayerCmdBase
             base.Update(owner);
 
             // 目的地まで Lerp
-            float t = owner.MovedTime / owner.TurnEndTime;
-            // The easing takes elapsed time and duration, so t here is a ratio passed where
-            // elapsed time is expected; position follows whatever the helper returns for it.
+            float t = owner.MovedTime;
+            // The easing takes elapsed time and duration, so t here is the elapsed time;
+            // position follows whatever the helper returns for it.
             float x = DRUtility.QuadraticEaseInOut(t, owner.From.x, owner.To.x - owner.From.x, owner.TurnEndTime);
             float z = DRUtility.QuadraticEaseInOut(t, owner.From.z, owner.To.z - owner.From.z, owner.TurnEndTime);
             owner.PlayerTrans.localPosition = new Vector3(x, 0.0f, z);
@@ -223,7 +223,7 @@ public class DRPlayerQuestEndMoveCmd : DRPlayerCmdBase
             if (owner.MovedTime < owner.TurnEndTime)
             {
                 // 目的地まで Lerp
-                float t = owner.MovedTime / owner.TurnEndTime;
+                float t = owner.MovedTime;
                 float x = DRUtility.QuadraticEaseInOut(t, owner.From.x, owner.To.x - owner.From.x, owner.TurnEndTime);
                 float z = DRUtility.QuadraticEaseInOut(t, owner.From.z, owner.To.z - owner.From.z, owner.TurnEndTime);
                 owner.PlayerTrans.localPosition = new Vector3(x, 0.0f, z);
