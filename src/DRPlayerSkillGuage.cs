@@ -209,9 +209,9 @@ public class DRPlayerSkillGuage : MonoBehaviour
 			string decimalPointStr = (decimalPoint % 1).ToString();
 			int decimalPointPos = decimalPointStr.ToString().IndexOf('.');
 
-			// Keeps the first three digits after the point, or "000" when fewer than three exist:
-			// 0.25 has only two digits and shows as "000", while 0.125 shows as "125".
-			decimalPointStr = decimalPointPos >= 0 && decimalPointStr.Length >= decimalPointPos + 4 ? decimalPointStr.Substring(decimalPointPos + 1, 3) : "000";
+			// Keeps the first three digits after the point, padding with zeros when fewer exist:
+			// 0.25 has only two digits and shows as "250", while 0.125 shows as "125".
+			decimalPointStr = decimalPointPos >= 0 ? (decimalPointStr + "000").Substring(decimalPointPos + 1, 3) : "000";
 
 			RefSkillCountIntegerLabel.text = integer.ToString() + ".";
 			RefSkillCountDecimalPointLabel.text = decimalPointStr;
