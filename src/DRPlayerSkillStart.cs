@@ -69,6 +69,9 @@ public class DRPlayerSkillStart : DRPlayerSkillBase {
                     // next line would throw on a null user.
                     if (SkillUser == null)
                     {
+                        DRBattleUtility.Inst.BroadcastMessageForControllers("OnPlayerSkillFinished", SendMessageOptions.DontRequireReceiver);
+                        Destroy(gameObject);
+                        State = 5;
                         return;
                     }
                     // 中央移動が終わったらスキル名出して演出再生
@@ -253,7 +256,8 @@ public class DRPlayerSkillStart : DRPlayerSkillBase {
     }
 
     /// <summary>
-    /// A super action that is a summon damage skill is always super; otherwise the chance is 10%
+    /// A super action that is a summon damage skill is always super; a skill without a super action
+    /// is never super; otherwise the chance is 10%
     /// plus the leader skill rate in percent, for example 0.15 gives 25%.
     /// </summary>
     private void SetIsCritical(DRData.DRDataActiveSkillPlayer skill, DRCharacterCtrlBase user)
@@ -280,7 +284,7 @@ public class DRPlayerSkillStart : DRPlayerSkillBase {
         // The cast assumes the user is a DRPlayerCtrl; any other type throws here.
         float leaderSkillRate = ((DRPlayerCtrl)user).ReceivedLeaderSkillEffect.SkillSuperRiseProbability * 100f;
         int probability = Random.Range(0, 100);
-        IsCritical = probability < 10 + leaderSkillRate;
+        IsCritical = skill.SuperAction != null && probability < 10 + leaderSkillRate;
     }
 
     void PlayAnimation()
