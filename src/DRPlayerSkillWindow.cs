@@ -275,7 +275,7 @@ public class DRPlayerSkillWindow : MonoBehaviour
 				continue;
 			}
 
-			if (this.DamageSkillTargetIconObjList.Count - 1 < i) {
+			if (this.DamageSkillTargetIconObjList.Count - 1 < damageSkillTargetCount) {
 				this.DamageSkillTargetIconObjList.Add (DRUtility.Instantiate (this.RefDamageSkillTargetIconPf, DRBattleUtility.Inst.RefTargetIconParentTrans));
 			} else {
 				this.DamageSkillTargetIconObjList[damageSkillTargetCount].SetActive (true);
@@ -308,9 +308,6 @@ public class DRPlayerSkillWindow : MonoBehaviour
 			damageSkillTargetCount++;
 		}
 
-		// 特性がライジングショットのオプチオンは出現コマ調整
-		int damageSkillTargetOptichonCount = damageSkillTargetCount;
-		
 		if (DREnemyManager.Inst.PlayerDamageSkillTargetSpecialShotList != null) {
 			// 各パネル状に存在するオプチオンのゲージを光らせる
 			for (int i = 0; i < DREnemyManager.Inst.PlayerDamageSkillTargetSpecialShotList.Count; i++) {
@@ -320,7 +317,7 @@ public class DRPlayerSkillWindow : MonoBehaviour
 					continue;
 				}
 				
-				if (this.DamageSkillTargetIconObjList.Count - 1 < i + damageSkillTargetOptichonCount) {
+				if (this.DamageSkillTargetIconObjList.Count - 1 < damageSkillTargetCount) {
 					this.DamageSkillTargetIconObjList.Add (DRUtility.Instantiate (this.RefDamageSkillTargetIconPf, DRBattleUtility.Inst.RefTargetIconParentTrans));
 				} else {
 					this.DamageSkillTargetIconObjList[damageSkillTargetCount].SetActive (true);
