@@ -190,6 +190,10 @@ public class DRPooledEffect : DRPooledObject
 		TimeGroup = DRTime.Group.Other;
 		
 		_despawned = false;
+		if( _despawnOnFinish ) {
+			CancelInvoke( CheckDespawnFunctionName );
+			InvokeRepeating( CheckDespawnFunctionName, CheckDespawnStartDelay, CheckDespawnInterval );
+		}
 		ParticleSystems = this.gameObject.GetComponentsInChildren<ParticleSystem>();
 		// Default start sizes are captured once, on the first spawn, so later rescales always
 		// start from the prefab values.
