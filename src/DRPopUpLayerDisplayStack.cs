@@ -90,10 +90,10 @@ public class DRPopUpLayerDisplayStack
 	/// </summary>
 	public void Clear()
 	{
-		// Only the top box is closed, and only when more than one is stacked; PopUpStack is then
+		// Only the top box is closed, when any is stacked; PopUpStack is then
 		// emptied, so boxes below the top lose their stack entry and queued SettingsStack entries
 		// are kept.
-		if (this.PopUpStack.Count > 1)
+		if (this.PopUpStack.Count > 0)
 		{
 			this.Close();
 		}
