@@ -422,6 +422,8 @@ public class DRPreResourceDownloadSceneCommunication
 		DRNetworkEventDefault putUserInformationEventData = new DRNetworkEventDefault();
 		//	成功したとき「OnSuccess」のイベントロードが始まる
 		putUserInformationEventData.OnSuccess = OnSuccessPutUserInfo;
+		//	情報通信に失敗したときにインジケータとか消すのに使う
+		putUserInformationEventData.OnClickNoticePopUpButton = OnFailed;
 		//	通信開始
 		putUserInformationNetworkCtrl.Init(putUserInformationEventData);
 	}
