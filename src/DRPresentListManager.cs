@@ -136,17 +136,8 @@ public class DRPresentListManager : MonoBehaviour
 
 	public void OnBackButtonClick()
 	{
-		// ListType values not listed here leave Back doing nothing.
-		switch (DREquipmentSelectUIUtility.ListType)
-		{
-		case DREquipmentSelectUIUtility.ListTypeID.SelectAttachEquipment:
-		    DRCommonUIUtility.ChangeScene("AttachEquipScene", RefSlideFadeUIData);
-		    break;
-		case DREquipmentSelectUIUtility.ListTypeID.EquipmentSale:
-		case DREquipmentSelectUIUtility.ListTypeID.PossessionEquipment:
-		    DRCommonUIUtility.ChangeScene("FormationTopScene", RefSlideFadeUIData);
-		    break;
-		}
+		// Back returns to the scene stored in OnStartScene.
+		DRCommonUIUtility.ChangeScene(RefSceneChange.NextSceneName, RefSlideFadeUIData);
 	}
 
 	public void ReCreatePresentList()

@@ -406,6 +406,36 @@ public class TitleHomeJobsTests
 		UnityEngine.Object.Destroy(box.gameObject);
 	}
 
+	/// <summary>J14: the present box opened from the home screen goes back to it, whatever the equipment screens last listed.</summary>
+	[Fact]
+	public void PresentBoxBackReturnsToTheSceneItWasOpenedFrom()
+	{
+		GameHarness.LogIn();
+		GameHarness.CommonSystemUI();
+		GameObject title = new GameObject("BootTitleSceneRoot");
+		title.AddComponent<DRSceneRootComp>();
+		Assert.True(GameHarness.RunUntil(() => DRSceneTransCtrl.Inst.NowSceneName == "BootTitleScene", 100), GameHarness.Log());
+		GameObject home = new GameObject("HomeSceneRoot");
+		home.AddComponent<DRSceneRootComp>();
+		DRSceneTransCtrl.Inst.PushScene("HomeScene");
+		Assert.True(GameHarness.RunUntil(() => DRSceneTransCtrl.Inst.NowSceneName == "HomeScene", 200), GameHarness.Log());
+		GameHarness.RunUntil(() => false, 60);
+		// The scene file would bring its root with the box.
+		GameObject root = new GameObject("PresentBoxSceneRoot");
+		root.AddComponent<DRSceneRootComp>();
+		DRPresentListManager box = PresentBox();
+		box.transform.parent = root.transform;
+		DRSceneTransCtrl.Inst.PushScene("PresentBoxScene");
+		Assert.True(GameHarness.RunUntil(() => DRSceneTransCtrl.Inst.NowSceneName == "PresentBoxScene", 200), GameHarness.Log());
+		GameHarness.RunUntil(() => false, 60);
+
+		box.OnBackButtonClick();
+		Assert.Equal("HomeScene", DRSceneTransCtrl.Inst.NextSceneName);
+		UnityEngine.Object.Destroy(root);
+		UnityEngine.Object.Destroy(home);
+		UnityEngine.Object.Destroy(title);
+	}
+
 	/// <summary>The present box scene's list manager, its references (the tabs' and the scroll list's parts too) filled as the scene data fills them.</summary>
 	static DRPresentListManager PresentBox()
 	{
