@@ -17,7 +17,7 @@ public class DRPurchaseMagicStoneListBase : MonoBehaviour
 	protected  List<GameObject> WindowList  = new List<GameObject>();
 	protected  List<DRDataShopProduct> ShopProductList = new List<DRDataShopProduct>();
 
-	void OnEnable()
+	protected virtual void OnEnable()
 	{
 		RefScrollListData.AddDragNotification();
 	}

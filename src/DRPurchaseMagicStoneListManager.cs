@@ -9,8 +9,10 @@ public class DRPurchaseMagicStoneListManager : DRPurchaseMagicStoneListBase
 {
 	public bool IsContinueMode = false;
 
-	void OnEnable()
+	protected override void OnEnable()
 	{
+		base.OnEnable();
+
 		if(!IsContinueMode)
 		{
 			return;
