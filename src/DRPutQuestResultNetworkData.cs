@@ -417,7 +417,7 @@ public class DRPutQuestResultNetworkData
         // ClearQuest.ClearCount is read live, so this must run after the server result has updated
         // the quest. A reward is found only when the new count exactly equals a threshold.
         var clearCountReward = ClearQuest.QuestClearCountRewardList.Find(q => q.ClearCount == ClearQuest.ClearCount);
-        if (clearCountReward != null)
+        if (Cleared && clearCountReward != null)
         {
             // This replaces the list with the reward set's own list rather than copying it, so the
             // next Clear() empties the master data's list.
