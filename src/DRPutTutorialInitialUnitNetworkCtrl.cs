@@ -194,9 +194,12 @@ public class DRPutTutorialInitialUnitNetworkCtrl : DRNetworkCtrl
 		// トレードマークを選んだユニットに更新する
 		var values = new DRData.DRDataDictionary< string, string >();
 		values.Add( "trademark", trademark.ToString() );
-		dataManager.UserManager.UpdateRecord(
-			"users",
-			DRData.DRDataUserManager.PlayerID,
-			values );
+		if ( dataManager.UserManager != null )
+		{
+			dataManager.UserManager.UpdateRecord(
+				"users",
+				DRData.DRDataUserManager.PlayerID,
+				values );
+		}
 	}
 }
