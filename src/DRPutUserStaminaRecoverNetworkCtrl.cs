@@ -77,8 +77,8 @@ public class DRPutUserStaminaRecoverNetworkCtrl : DRNetworkCtrl
 	// WWWデータ取得
 	protected override WWW GetWWW()
 	{
-		// The flag is always false, even on a retry.
-		return template.GetWWW(false);
+		// The flag is true when the request is a retry.
+		return template.GetWWW(IsRetry);
 	}
 	// デシリアライズ
 	protected override WebApi.HttpResponse DeserializeJSON(WWW www)
