@@ -59,7 +59,6 @@ public class DRGateQuestGroupDataWindow : DRQuestGroupDataWindow
 		// Groups with no time condition set are never grayed out by this check.
 		if(!this.IsInitialized) return;
 		if(this.QuestGroupData == null) return;
-		if(this.QuestGroupData.TimeConditionGroupSet == null) return;
 
 		bool isAvailable = this.QuestGroupData.IsAvailable( DRServerTime.Time );
 		// Once the group is unavailable the label shows the limit text, both buttons are disabled

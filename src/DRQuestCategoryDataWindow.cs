@@ -99,6 +99,7 @@ public class DRQuestCategoryDataWindow : DRQuestDataWindowBase
 
         if (QuestCategoryData.TimeConditionGroupSet == null)
         {
+            RefQuestUIButton.isEnabled = true;
             return;
         }
 

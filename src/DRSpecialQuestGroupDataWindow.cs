@@ -163,12 +163,6 @@ public class DRSpecialQuestGroupDataWindow : DRQuestGroupDataWindow
 			return;
 		}
 
-		//制限条件が無ければ何もしない
-		if(QuestGroupData.TimeConditionGroupSet == null)
-		{
-			return;
-		}
-
 		//ボタン活性監視
 		bool	IsState		= QuestGroupData.IsAvailable(DRServerTime.Time);
 		// Once the group is unavailable at server time, the remaining time label is replaced with
