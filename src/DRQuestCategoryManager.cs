@@ -93,16 +93,16 @@ public class DRQuestCategoryManager : DRQuestDataListManagerBase
             return;
         }
 
-        CreateAchievementMissionPopUp(OnAchievementMissionPopUpClose);
+        OnFinishedSortiePartyListTween();
     }
 
     /// <summary>
-    /// Reopens while achieved mission IDs remain; the chain ends once CreateAchievementMissionPopUp
-    /// returns false.
+    /// Reopens while achieved mission IDs remain; once CreateAchievementMissionPopUp returns false,
+    /// the gate pop-ups follow.
     /// </summary>
     private void OnAchievementMissionPopUpClose()
     {
-        CreateAchievementMissionPopUp(OnAchievementMissionPopUpClose);
+        OnFinishedSortiePartyListTween();
     }
 
     /// <summary>
