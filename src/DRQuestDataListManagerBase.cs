@@ -301,7 +301,6 @@ public abstract class DRQuestDataListManagerBase : MonoBehaviour
     {
         Transform poolItem;
         SpawnPool pool = PoolManager.Pools[PoolName];
-        int idx = 0;
         float questPosY = ListStartHeight;
 
         for (int ckNo = questList.Count - 1; ckNo >= 0; ckNo--)
@@ -315,15 +314,16 @@ public abstract class DRQuestDataListManagerBase : MonoBehaviour
             float DefListHeight;
             if (questList[ckNo].QuestGroup.IsTimeAttackQuest() || questList[ckNo].TimeLimit != null)
             {
-                // Time attack or time limited quests get 17 more units per step; the step size
-                // changes the spacing of every row, not just taller ones.
+                // Time attack or time limited quests get 17 more units per step; only the step
+                // below such a row grows.
                 DefListHeight = ListHeight + 17;
             }
             else
             {
                 DefListHeight = ListHeight;
             }
-            float dataHeight = questPosY - DefListHeight * (idx);
+            float dataHeight = questPosY;
+            questPosY -= DefListHeight;
 
             poolItem = pool.Spawn(RefQuestDataObj.transform);
             poolItem.localPosition = new Vector3(-800, dataHeight, 0);
@@ -333,9 +333,6 @@ public abstract class DRQuestDataListManagerBase : MonoBehaviour
             QuestDataList.Add(poolItem.gameObject);
             float specialMovePosX = questData.CalculateSpecialMovePosition();
             RefSlideFadeUIData.AddMoveUI(poolItem.gameObject, false, poolItem.localPosition, new Vector3(specialMovePosX, dataHeight, 0), dataHeight);
-
-            // 要素を追加してる場合のみインデックスを追加
-            idx++;
         }
     }
 
