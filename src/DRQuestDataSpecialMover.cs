@@ -86,6 +86,8 @@ public class DRQuestDataSpecialMover : MonoBehaviour
 
         // 負数の場合補正
         TransCalc = TransCalc < 0 ? -TransCalc : TransCalc;
+        if (TransCalc == 0)
+            return 0f;
 
         //計算した x に次の式を使用して座標系を求めるのに必要なデータを取得する
         //y=0.011ln(x)
