@@ -684,11 +684,14 @@ public class DRQuestDataWindow : DRQuestDataWindowBase
 
 		RefQuestTypeIconSprite.MakePixelPerfect();
 
+		DRGlobalCalculateManager.OnQuestTypeIconTweenStart -= SwitchQuestTypeIcon;
+		DRGlobalCalculateManager.OnQuestTypeIconTweenStart -= SwitchBestTimeRecord;
+
 		if (IsSwitchQuestTypeIcon)
 		{
 			// Subscribes to a static event. OnFinishScene unsubscribes using the same
-			// IsSwitchQuestTypeIcon and IsEntriedRanking flags. If SetQuestData runs again on this
-			// instance, the handlers are added again and the unsubscribe removes only one copy.
+			// IsSwitchQuestTypeIcon and IsEntriedRanking flags. Handlers from any earlier
+			// SetQuestData on this instance are removed above, so at most one copy is held.
 			DRGlobalCalculateManager.OnQuestTypeIconTweenStart += SwitchQuestTypeIcon;
 		}
 
