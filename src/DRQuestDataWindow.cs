@@ -704,7 +704,7 @@ public class DRQuestDataWindow : DRQuestDataWindowBase
 			DRGlobalCalculateManager.OnQuestTypeIconTweenStart += SwitchBestTimeRecord;
 		}
 
-		RefQuestNameLabel.text = QuestData.Name;
+		SettingQuestNameData(QuestData.Name);
 		var namePos = RefQuestNameLabel.transform.localPosition;
 		var nameWide = RefQuestHeadNameLabel.transform.localPosition.x + RefQuestHeadNameLabel.width;
 

@@ -188,7 +188,8 @@ public class DRQuestDataWindowBase : MonoBehaviour
 
 		kTextWithoutHead = kTextWithoutHead.Remove( 0, 1 );
 
-		RefQuestNameLabel.text = questName;
+		RefQuestHeadNameLabel.text = kTextHead;
+		RefQuestNameLabel.text = kTextWithoutHead;
 
 		Vector3 kLabelPos = RefQuestHeadNameLabel.transform.localPosition;
 		float offset = kLabelPos.x + RefQuestHeadNameLabel.width;
