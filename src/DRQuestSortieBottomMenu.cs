@@ -490,9 +490,10 @@ public class DRQuestSortieBottomMenu : MonoBehaviour {
 
 	private void OnStoreReviewCheckPopUpClose()
 	{
-		// そのまま閉じたら実行しない
+		// Closed without the review: the sortie goes on without sending the review version.
 		if (!IsStoreReview)
 		{
+			StartBeforeBattleCommunication();
 			return;
 		}
 
