@@ -21,8 +21,8 @@ public class DRQuestStartTitle : MonoBehaviour {
     void SetQuestTitleName()
     {
         var phaseMng = DRPhaseManager.Inst;
-        // The assert condition is inverted, so do not read it as a null guard.
-        DRDebug.Assert(phaseMng == null);
+        // Asserts that the phase manager instance exists.
+        DRDebug.Assert(phaseMng != null);
 
         QuestName = phaseMng.QuestData.Name;
     }
