@@ -72,7 +72,9 @@ public class DRRecommendUnitModelCtrl : DRUnitModelUIViewControlBase {
 		}
 
 		//再生ができないアニメーションならインデックスをスルーさせる
-		while(AnimCtrl.RefAnim[AnimCtrl.GetAnimName(PlayAnimationList[AnimationPlayCount])] == null) {
+		int skipCount = 0;
+		while(skipCount < PlayAnimationList.Count && AnimCtrl.RefAnim[AnimCtrl.GetAnimName(PlayAnimationList[AnimationPlayCount])] == null) {
+			skipCount++;
 			AnimationPlayCount++;
 			if(AnimationPlayCount >= PlayAnimationList.Count) {
 				AnimationPlayCount = 0;
