@@ -80,13 +80,15 @@ public class DRReinforceAttackManager : MonoBehaviour
     /// <param name="ele"></param>
 	public void PlayerUseShield(DRData.EElement ele)
     {
-        // Element values are treated as 1-based, so element 1 maps to slot 0.
-        int idx = (int)ele - 1;
-        if(PlayerReinforceAttackIcon[idx] == null)
+        // Icons are stored by party slot, so the slots holding this element are searched.
+        for (int idx = 0; idx < PlayerReinforceAttackIcon.Length; ++idx)
         {
-            return;
+            if(PlayerReinforceAttackIcon[idx] == null || PlayerReinforceAttackIcon[idx].Attribute != ele)
+            {
+                continue;
+            }
+            PlayerReinforceAttackIcon[idx].ReinforceAttack.Anim.SetAnimState(DRShieldSkillIconAnim.AnimState.Effect);
         }
-        PlayerReinforceAttackIcon[idx].ReinforceAttack.Anim.SetAnimState(DRShieldSkillIconAnim.AnimState.Effect);
     }
 
     /// <summary>
