@@ -344,12 +344,11 @@ public class DRReinforcedSyntheticMaterialManager : UnityEngine.MonoBehaviour {
 		}
 	
 		UnitExp = UnitAfterExp;
-		// Snaps the display to the server result. The level comes from
-		// ReinforcedSyntheticBaseUnitData, which holds the post-synthesis unit only once it has
-		// been replaced, either by the limit-break effect or during the tutorial.
-		int BeforeLevel  = DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.Level;
-		UnitNextLevelFromExp = DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.ExpsTable.ValueDict.DRGetValue(BeforeLevel, true);
-		UnitNextLevelToExp   = DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.ExpsTable.ValueDict.DRGetValue(BeforeLevel+1, true);
+		// Snaps the display to the server result. The level and experience bounds come from
+		// ReinforcedSyntheticAfterBaseUnitData, which always holds the post-synthesis unit.
+		int BeforeLevel  = DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticAfterBaseUnitData.Level;
+		UnitNextLevelFromExp = DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticAfterBaseUnitData.ExpsTable.ValueDict.DRGetValue(BeforeLevel, true);
+		UnitNextLevelToExp   = DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticAfterBaseUnitData.ExpsTable.ValueDict.DRGetValue(BeforeLevel+1, true);
 		
 		DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitLevel = BeforeLevel;
 		SetExpGaugeValue(UnitNextLevelFromExp, UnitNextLevelToExp, UnitExp);
