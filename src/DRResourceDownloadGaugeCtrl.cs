@@ -56,8 +56,7 @@ public class DRResourceDownloadGaugeCtrl : MonoBehaviour
 
 	void Update()
 	{
-		// The gauge moves only on frames after SetStep, one interpolation step per call, so it may
-		// never reach Progress without further SetStep calls.
+		// The gauge moves only after SetStep, one interpolation step per frame, until it reaches Progress.
 		if (!isModified)
 		{
 			return;
@@ -77,7 +76,7 @@ public class DRResourceDownloadGaugeCtrl : MonoBehaviour
 
 		UpdateProgressText();
 
-		isModified = false;
+		isModified = DownloadGauge.value != Progress;
 	}
 
 	void OnStartScene()
