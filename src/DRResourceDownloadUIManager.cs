@@ -342,8 +342,8 @@ public class DRResourceDownloadUIManager : MonoBehaviour {
         // batch.
         this.MasterDownloadedCount = -1;
 
-        // Assumes MasterTableNames is not null here, unlike the null-checked uses in OnStartScene.
-        if (DRTemporaryGameData.DownloadData.MasterTableNames.Count > 0)
+        // A null MasterTableNames is treated as empty, like the null-checked uses in OnStartScene.
+        if (DRTemporaryGameData.DownloadData.MasterTableNames != null && DRTemporaryGameData.DownloadData.MasterTableNames.Count > 0)
         {
             List<string> masterNames = new List<string>(DRTemporaryGameData.DownloadData.MasterTableNames);
 
