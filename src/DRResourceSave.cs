@@ -49,7 +49,7 @@ public class DRResourceSave : MonoBehaviour
         if (savePath.EndsWith(".zip"))
         {
             SaveResourceDataQueue.Enqueue(saveResourceData);
-            StartCoroutine(Decompress(saveResourceData));
+            StartCoroutine(CheckDecompress());
         }
         else
         {
@@ -193,10 +193,9 @@ public class DRResourceSave : MonoBehaviour
         saveFile.Append(SysGame.File.FileContentPath);
         saveFile.Append(filePath);
 
-        CreateDirectory(saveFile.ToString());
-
         try
         {
+            CreateDirectory(saveFile.ToString());
             File.WriteAllBytes(saveFile.ToString(), saveData);
         }
         catch (ArgumentNullException)
