@@ -72,9 +72,15 @@ public class DRResultPhaseCtrl : DRPhaseCtrlBase
 
 		// ここで初期化しないと、味方との当たり判定により  アクティブゲージ上昇時にダメージが発生することも
 		DRPlayerManager playerManager = DRPlayerManager.Inst;
-		// Unlike the loops around it, this one does not skip null entries.
+		// Like the loops around it, this one skips null entries.
 		for (int i = 0; i < playerManager.RefPlayerCtrls.Length; ++i)
 		{
+			if (playerManager.RefPlayerCtrls[i] == null)
+			{
+				// skip
+				continue;
+			}
+
 			// Resetting the gauge here stops contact with allies from causing damage while the
 			// gauge rises.
 			playerManager.RefPlayerCtrls[i].ResetActiveGauge(false);
