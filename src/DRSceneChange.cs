@@ -698,7 +698,29 @@ public class DRSceneChange : MonoBehaviour
         {
             return;
         }
-        CheckPartyUnitDifference();
+        if (CheckPartyUnitDifference() == true)
+        {
+            return;
+        }
+
+        if (IsUnitOverCheck == true)
+        {
+            if (DRCommonUIUtility.ChangeSceneWithUnitOverCheck(NextSceneName) == true)
+            {
+                return;
+            }
+
+            if (DRCommonUIUtility.ChangeSceneWithEquipmentOverCheck(NextSceneName) == true)
+            {
+                return;
+            }
+        }
+
+        if (FadeType == DRFadeManager.FadeType.SlideFade)
+        {
+            DRFadeUtility.SetSlideFadeTargetData(SlideFadeUIData);
+        }
+        DRSceneTransCtrl.Inst.PushScene(NextSceneName, FadeType, true);
     }
 
     /// <summary>
