@@ -504,15 +504,21 @@ public class DRSceneTransCtrl : MonoBehaviour
 	protected void SetNowScene(string loadedSceneName, GameObject newSceneObj)
 	{
 		DRDebug.SceneNameError = (newSceneObj == null);
-		// This runs before the null check in ClearAssetData, so a missing root object throws here.
-		newSceneObj.transform.parent = DRSceneManager.Inst.NowSceneObj.transform;
+		// A missing root object is skipped here, as it is in ClearAssetData.
+		if(newSceneObj != null)
+		{
+			newSceneObj.transform.parent = DRSceneManager.Inst.NowSceneObj.transform;
+		}
 		this.ClearAssetData(newSceneObj);
 		DRBottomScrollMessageUI.Inst.ChangeScrollMessage();
 		if(this._onStartScene != null)
 		{
 			this._onStartScene(loadedSceneName);
 		}
-		newSceneObj.BroadcastMessage("OnStartScene", SendMessageOptions.DontRequireReceiver);
+		if(newSceneObj != null)
+		{
+			newSceneObj.BroadcastMessage("OnStartScene", SendMessageOptions.DontRequireReceiver);
+		}
 	}
 
 	protected void CacheScene()

@@ -38,6 +38,10 @@ public class TitleHomeJobsTests
 		Assert.True(DRSceneCachesCtrl.Inst.IsCached("BootTitleScene"));
 		Assert.False(title.activeSelf);
 		Assert.Equal("MissionScene", DRTemporaryGameData.DRSceneNameHistory.NowSceneName);
+
+		// A scene whose root the load does not find (a misnamed root) still ends its push.
+		DRSceneTransCtrl.Inst.PushScene("FriendScene");
+		Assert.True(GameHarness.RunUntil(() => DRSceneTransCtrl.Inst.NowSceneName == "FriendScene", 200), GameHarness.Log());
 	}
 
 	/// <summary>
