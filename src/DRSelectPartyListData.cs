@@ -465,6 +465,7 @@ public class DRSelectPartyListData : MonoBehaviour
             default:
                 break;
         }
+        TempSelectUnitData = null;
         DRPopUpUtility.Close(ExchangeCheckPopUpSetting);
     }
 
