@@ -193,9 +193,12 @@ public class DRSelectPartyListManager : DRSelectPartyListManagerBase
 			return;
 		}
 
-		// Find returns null when no page holds this party index, and the next line would then
-		// throw.
+		// Find returns null when no page holds this party index, and then there is nothing to
+		// rebuild.
 		DRSelectPartyListData partyListData = RefPartyList.Find( data => data.GetPartyIndex( ) == partyIndex );
+		if( null == partyListData ) {
+			return;
+		}
 		partyListData.SettingPartyData( partyListData.GetSoloPartyData( ), SlideFadeUIData, RefUnitSelectUIManager, 
 		                               this, RefSortButtonManager, partyIndex );
 
