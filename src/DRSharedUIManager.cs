@@ -734,9 +734,8 @@ public class DRSharedUIManager : MonoBehaviour
             return;
 
         cachedHeaderUIData.data.EquipmentNum = equipmentNum;
-        // Value throws when the maximum is null. The HasValue check below comes too late to guard
-        // this line.
-        cachedHeaderUIData.data.EquipmentMaxNum = DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax.Value;
+        // A missing maximum is stored as -1, the same value the cache starts with.
+        cachedHeaderUIData.data.EquipmentMaxNum = DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax.GetValueOrDefault(-1);
 
         string equipmentCount = DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax.HasValue && equipmentNum >= DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax.Value ? "[c][FF0000]" + equipmentNum.ToString() + "[-][/c]" : equipmentNum.ToString();
         EquipmentData.EquipmentNumLabel.text = equipmentCount.ToString() + "/" + DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax.ToString();
