@@ -261,8 +261,9 @@ public class DRSharedUIUtility
 	public static void SetSharedBottomButtonEnable(bool enable)
 	{
         IsEnableBottomTapRange = enable;
-		// Unlike the other wrappers, this call has no null guard on the manager, so the flag is
-		// stored before the collider call runs.
+		// The flag is stored before the null guard on the manager, so it is kept even when the
+		// manager is absent.
+		if(SharedUIManager == null) return;
 		SharedUIManager.SwitchBottomButtonCollider( enable );
 	}
 	public static bool GetIsEnableBottomTapRange()
