@@ -125,7 +125,7 @@ public class DRShieldSkillIconAnim : MonoBehaviour
         break;
       case DRShieldSkillIconAnim.AnimState.Out:
         // Out stops the Update pulse so it cannot keep changing alpha while the fade plays.
-        this.UpdateAlpha.enabled = isSet;
+        this.UpdateAlpha.enabled = false;
         this.OutAlpha.enabled = isSet;
         this.OutScale.enabled = isSet;
         if (!isSet)
