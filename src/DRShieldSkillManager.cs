@@ -256,11 +256,12 @@ public class DRShieldSkillManager : MonoBehaviour
 
   public void ResumeEnemyShieldIcon(DREnemyCtrlBase user, DRData.EElement ele, float baseTime, float remainTime, float ratio)
   {
-    // The new icon is appended, so the old count is its index even when a previous icon for this
+    if (user == null)
+      return;
+    // The new icon is appended, so it is the last entry even when a previous icon for this
     // user was removed first.
-    int count = this.EnemyShieldIconList.Count;
     this.CreateEnemyShieldIcon(user, ele, baseTime, ratio, false);
-    this.EnemyShieldIconList[count].ResumeRemainTime(remainTime);
+    this.EnemyShieldIconList[this.EnemyShieldIconList.Count - 1].ResumeRemainTime(remainTime);
   }
 
   public float[] GetPlayerShieldRemainTime()
