@@ -623,12 +623,12 @@ public class DRShotCtrl
 
 			this.chargeTime = owner.GunData.ChargeTime;
 
-			// With no charge time the state jumps to RapidFire at once, but Enter keeps running
-			// afterward, so the warning effects below are still created and must be despawned by
-			// this state's Exit.
+			// With no charge time the state jumps to RapidFire at once and Enter stops there, so
+			// no warning effects are created.
 			if (this.chargeTime <= 0.0f)
 			{
 				owner.StateMachine.ChangeShotState(owner.StateList[((int)DRConstant.ShotStateType.RapidFire)]);
+				return;
 			}
 
 			// プレイヤー : 発射予兆エフェクト生成
