@@ -32,7 +32,7 @@ public class DRSkillCutinCreator : MonoBehaviour
     GameObject CreatedEff = null;
 
     /// <summary>
-    /// One entry per player controller that has an active skill, in controller order.
+    /// One entry per player controller, in controller order; players without an active skill get an empty entry.
     /// </summary>
     List<SkillCutinObjectElem> CutinObjectList = new List<SkillCutinObjectElem>();
 
@@ -41,14 +41,15 @@ public class DRSkillCutinCreator : MonoBehaviour
     {
         // CutinObjectListにデータを追加する。
         int loop = DRPlayerManager.Inst.RefPlayerCtrls.Length;
-        // Players without an active skill are skipped, so list indexes can fall behind controller
-        // indexes after such a player.
+        // Players without an active skill get an empty entry, so list indexes match controller
+        // indexes.
         for (int i = 0; i < loop; ++i)
         {
             var unitData = DRPlayerManager.Inst.RefPlayerCtrls[i].UnitData;
 
             if (unitData.ActiveSkill == null)
             {
+                CutinObjectList.Add(new SkillCutinObjectElem());
                 continue;
             }
 
