@@ -86,6 +86,11 @@ public class DRSmallUnitDataWindow : MonoBehaviour
                 ButtonReleaseMessage.target = this.gameObject;
                 ButtonReleaseMessage.functionName = "OnUnitSelectButtonClick";
                 ButtonReleaseMessage.trigger = UIButtonMessage.Trigger.OnClick;
+
+                ButtonMouseOutMessage = UnitIconData.UnitSelectButtonObj.AddComponent<UIButtonMessage>();
+                ButtonMouseOutMessage.target = this.gameObject;
+                ButtonMouseOutMessage.functionName = "OnUnitSelectButtonRelease";
+                ButtonMouseOutMessage.trigger = UIButtonMessage.Trigger.OnRelease;
                 break;
         }
 
@@ -124,6 +129,12 @@ public class DRSmallUnitDataWindow : MonoBehaviour
         // Unlike the icon base, this does not reset WaitCounter. UnitButtonKeepPress has already
         // kept it at zero while no press was pending.
         IsWaitStartButtonPress = true;
+    }
+
+    // The press has ended, with or without a click.
+    private void OnUnitSelectButtonRelease()
+    {
+        IsWaitStartButtonPress = false;
     }
 
     // ボタンが離れた時の挙動処理

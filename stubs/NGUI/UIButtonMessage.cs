@@ -1,4 +1,4 @@
-// Part of the NGUI stand-in: sends a message by name to a target object on click or press.
+// Part of the NGUI stand-in: sends a message by name to a target object on click, press or release.
 using UnityEngine;
 
 /// <summary>
@@ -11,6 +11,7 @@ public class UIButtonMessage : MonoBehaviour
 	{
 		OnClick,
 		OnPress,
+		OnRelease,
 	}
 
 	public GameObject target;
@@ -19,7 +20,7 @@ public class UIButtonMessage : MonoBehaviour
 
 	void OnClick () { if (enabled && trigger == Trigger.OnClick) Send(); }
 
-	void OnPress (bool isPressed) { if (enabled && isPressed && trigger == Trigger.OnPress) Send(); }
+	void OnPress (bool isPressed) { if (enabled && (isPressed ? trigger == Trigger.OnPress : trigger == Trigger.OnRelease)) Send(); }
 
 	void Send ()
 	{
