@@ -284,6 +284,7 @@ public class DRSortieGateQuestRewardPopUp : DRPopUpWindowBase
 		case DRForceReturnTypeSelectPopUp.SelectType.UseGold:
 			// 必要金額からゴールドを消費してパーティ強制帰還(リザルトでのUI表示に遷移)
 			int tempUseGoldNum = DRTemporaryGameData.BattleClearResultData.ClearData.BeforeUserInfo.Gold - DRTemporaryGameData.BattleClearResultData.ClearData.AfterUserInfo.Gold;
+			IsGetResultData = true;
 			if (tempUseGoldNum > 0)
 			{
 				DRPopUpUtility.CreateAlertPopup(
