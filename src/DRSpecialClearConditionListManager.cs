@@ -44,7 +44,7 @@ public class DRSpecialClearConditionListManager : MonoBehaviour
 	{
 		ConditionDataList.Clear();
 		// Copies the quest's list, so later changes to it do not reach this display.
-		ConditionDataList = new List<DRDataQuestClearConditionReward>(questData.SpecialClearConditionRewardList);
+		ConditionDataList = (questData.SpecialClearConditionRewardList != null) ? new List<DRDataQuestClearConditionReward>(questData.SpecialClearConditionRewardList) : new List<DRDataQuestClearConditionReward>();
 		ConditionDataListCount = ConditionDataList.Count;
 		
 		int completeConditionNum = ConditionDataList.FindAll(data => data.Status == DRDataQuest.ESpecialClearConditionStatus.Cleared).Count;
