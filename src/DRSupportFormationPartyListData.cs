@@ -120,9 +120,9 @@ public class DRSupportFormationPartyListData : MonoBehaviour
 	/// </summary>
 	public void RefreshSupportUnitList()
 	{
-		// Each unit starts at a multiplier of 0.1 and every support unit adds its level and skill
+		// Each unit starts at a multiplier of 1.0 and every support unit adds its level and skill
 		// corrections, using decimal so small ratios add without float drift.
-		decimal RatioCorrection = 0.1m;
+		decimal RatioCorrection = 1.0m;
 		// The percent is never reset per unit, so it sums over every support unit in the party.
 		decimal RatioCorrectionPercent = 0m;
 
@@ -134,7 +134,7 @@ public class DRSupportFormationPartyListData : MonoBehaviour
 		// RefSupportUnitsList and PlayerUnitList must be at least as long as this list.
 		for(int i = 0; i < DRTemporaryGameData.SelectPartyUnitData.SupportUnitDataList[this.PartyIndex].Count; i++)
 		{
-			RatioCorrection = 0.1m;
+			RatioCorrection = 1.0m;
 			for(int j = 0; j < DRTemporaryGameData.SelectPartyUnitData.SupportUnitDataList[PartyIndex][i].SupportUnitList.Count; j++)
 			{
 				// 開放したランクのスロットと、サポート可能スロットかどうかを伝える
