@@ -29,6 +29,7 @@ public class DRSyntheticDirectionMaterialData
     {
         // Marked as not loaded until OnLoaded counts every expected callback.
         IsLoadedUnitMaterials = false;
+        FinishedLoadUnitMaterialNum = 0;
 
         if (MaterialUnitIcons == null)
         {
@@ -98,8 +99,7 @@ public class DRSyntheticDirectionMaterialData
 
     private static void OnLoaded()
     {
-        // FinishedLoadUnitMaterialNum resets only on an exact match. If a new load starts before
-        // the old callbacks finish, the count carries over.
+        // FinishedLoadUnitMaterialNum resets when the expected count is reached and when a new load starts.
         FinishedLoadUnitMaterialNum++;
         if (FinishedLoadUnitMaterialNum == LoadUnitMaterialNum)
         {
