@@ -76,7 +76,8 @@ public class DRTestEffectViewer : MonoBehaviour
 	public void OnDecisionButtonClick()
 	{
 		if (DefaultScaleEffect == null ||
-			ChangeScaleEffect == null)
+			ChangeScaleEffect == null ||
+			ChangeScaleEffect.ParticleSystemArray == null)
 			return;
 
 		// Text that does not parse falls back to 1, so the changed copy returns to its authored
