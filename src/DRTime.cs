@@ -80,7 +80,7 @@ public class DRTime : MonoBehaviour
 	#region functions
 	
 	/// <summary>
-	/// Only sets up the ramp; the lerper is not started here, and does nothing before Initialize.
+	/// Sets up and starts the ramp; does nothing before Initialize.
 	/// </summary>
 	public static void LerpTimeScale( DRTime.Group timeGroup, float start, float end, float duration, DRTime.Lerper.OnFinishedDelegateType onFinished)
 	{
@@ -90,6 +90,7 @@ public class DRTime : MonoBehaviour
 		}
 		
 		_lerperArray[(int)timeGroup].Initialize( start, end, duration, onFinished );
+		_lerperArray[(int)timeGroup].Start();
 	}
 	
 	#endregion
