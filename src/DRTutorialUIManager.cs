@@ -771,7 +771,7 @@ public class DRTutorialUIManager : MonoBehaviour
         }
         else {
             if( SceneTutorialProgress[NowSceneTutorial][0].StopPlayerUnit ) {
-                DRTime.SetTimeScale(DRTime.Group.PlayerShot, 0.0f);
+                DRTime.SetTimeScale(DRTime.Group.PlayerUnit, 0.0f);
             }
             if ( SceneTutorialProgress[NowSceneTutorial][0].StopEnemyUnit ) {
                 DRTime.SetTimeScale(DRTime.Group.EnemyUnit, 0.0f);
@@ -808,7 +808,7 @@ public class DRTutorialUIManager : MonoBehaviour
         }
         else {
             if( SceneTutorialProgress[NowSceneTutorial][0].StopPlayerUnit ) {
-                DRTime.SetTimeScale(DRTime.Group.PlayerShot, 1.0f);
+                DRTime.SetTimeScale(DRTime.Group.PlayerUnit, 1.0f);
             }
             if ( SceneTutorialProgress[NowSceneTutorial][0].StopEnemyUnit ) {
                 DRTime.SetTimeScale(DRTime.Group.EnemyUnit, 1.0f);
