@@ -108,6 +108,8 @@ public class DRUnitDataDetail : MonoBehaviour {
 		// Stop and rewind the running scroll before changing the range, otherwise a chained tween
 		// could keep moving the label with the old settings.
 		RefShotNameScrollTweenPosition.enabled = false;
+		RefShotNameScrollTweenPosition.from = new Vector3( 0.0f, 0.0f, -50.0f );
+		RefShotNameScrollTweenPosition.to = new Vector3( 0.0f, 0.0f, -50.0f );
 		RefShotNameScrollTweenPosition.ResetToBeginning();
 		switch ( NowShotScrollType ) {
 		case ShotScrollType.Normal:
