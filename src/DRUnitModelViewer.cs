@@ -133,8 +133,10 @@ public class DRUnitModelViewer : MonoBehaviour {
 		}
 
 		// アニメーションが存在しない間はCountを進める
-		while (RefUnitDetailModelCtrl.AnimCtrl.RefAnim [RefUnitDetailModelCtrl.AnimCtrl.GetAnimName (PlayAnimationList [AnimationPlayCount])] == null) 
+		int checkedCount = 0;
+		while (checkedCount < PlayAnimationList.Count && RefUnitDetailModelCtrl.AnimCtrl.RefAnim [RefUnitDetailModelCtrl.AnimCtrl.GetAnimName (PlayAnimationList [AnimationPlayCount])] == null) 
 		{
+			checkedCount ++;
 			AnimationPlayCount ++;
 			if (AnimationPlayCount >= PlayAnimationList.Count)
 			{
