@@ -81,7 +81,7 @@ public class DRUtmostSkillDamageAmplifyFieldCtrl : MonoBehaviour
 	void OnTouchDown(Vector2 pos)
 	{
 		DRPlayerCtrl playerCtrl = DRPlayerManager.Inst.ActivePlayerCtrl;
-		if (playerCtrl != null && playerCtrl.GetIsStunned())
+		if (playerCtrl == null || playerCtrl.GetIsStunned())
 		{
 			// スタン中はワールド位置計算しない
 			return;
@@ -89,9 +89,8 @@ public class DRUtmostSkillDamageAmplifyFieldCtrl : MonoBehaviour
 
 		// カメラからスクリーン座標へ伸びる線を作成
 		Camera camera = DRBattleUtility.Inst.Ref3DDefaultCamera;
-		// The tap is projected onto the horizontal plane at the active player's height. This
-		// dereferences ActivePlayerCtrl without the null check above, so a tap with no active
-		// player throws.
+		// The tap is projected onto the horizontal plane at the active player's height. A tap
+		// with no active player has already returned above.
 		Plane plane = new Plane(new Vector3(0f, 1f, 0f), DRPlayerManager.Inst.ActivePlayerCtrl.gameObject.transform.position.y);
 
 		// 近クリップ面から遠クリップ面に向けて伸びる線を作成
