@@ -39,7 +39,7 @@ public class DRWaitPhaseCtrl : DRPhaseCtrlBase {
             // チュートリアル中は表示しない
             var tutorialData = DRDataManager.Instance.MiscManager;
             // Compared to true so the description is shown only when the tutorial is finished.
-            RefAttackDescriptionObj.SetActive(!(tutorialData.Tutorial.IsFinishedTutorial == IS_TRUE));
+            RefAttackDescriptionObj.SetActive(tutorialData.Tutorial.IsFinishedTutorial == IS_TRUE);
         }
 
         // Buttons are disabled here but enabled again when the Idle state's Enter runs below.
