@@ -15,7 +15,7 @@ namespace GARVONO
 	
 		/// <summary>
 		/// The layout targets a 640x960 portrait design. When height/width is below 1.5 the values
-		/// are fitted to height first, but the width-fit block then always overwrites them.
+		/// are fitted to height; otherwise they are fitted to width.
 		/// Example: 1080x1920 gives scale 1.6875, height 1620 and a Y offset of 150.
 		/// </summary>
 		static EvranexUIScale ()
@@ -32,7 +32,7 @@ namespace GARVONO
 				aspect_addY = 0;
 				aspect_rawX = width;
 				aspect_rawY = screen_height;
-			}
+			} else {
 
 			float height = screen_width * 960.0f / 640.0f;
 			float addY = (screen_height - height) / 2.0f;
@@ -43,6 +43,7 @@ namespace GARVONO
 			aspect_addY = addY;
 			aspect_rawX = screen_width;
 			aspect_rawY = height;
+			}
 		}
 
 		public static Vector2 Origin {
