@@ -180,7 +180,7 @@ namespace GARVONO
             sa.Key = Encoding.ASCII.GetBytes("CHANGEME");
             using (var ms = new MemoryStream(Convert.FromBase64String(encryptedString)))
             using (var cs = new CryptoStream(ms, sa.CreateDecryptor(), CryptoStreamMode.Read))
-            using (var sr = new StreamReader(cs, Encoding.ASCII))
+            using (var sr = new StreamReader(cs, Encoding.Default))
             {
                 return sr.ReadToEnd();
             }

@@ -56,6 +56,7 @@ public class UtilityTests
 		Assert.Equal(Hex(MD5.HashData(Encoding.UTF8.GetBytes(sha))), form["s2"]);
 		Assert.Equal("42", form["game_id"]);
 		Assert.Equal("saved account", encoder.Decrypt(encoder.OldEncrypt("saved account")));
+		Assert.Equal("ユーザー", encoder.Decrypt(encoder.OldEncrypt("ユーザー")));
 	}
 
 	static string Hex(byte[] bytes)
