@@ -713,18 +713,18 @@ public static class DRDamageUtility
         int maxHp,
         int coopNum)
     {
-        // Base and factor are each truncated to int before the sum, so fractional values are lost.
-        // For example, 0.5 + 0.5 × 2 players gives 0 + 0 = 0.
-        int amountChain = (int)skillMaster.AmountChainBase.Value + (int)skillMaster.AmountChainFactor.Value * coopNum;
+        // Base and factor are summed as fractions before any truncation; a missing factor (Ratio
+        // skills load none) counts as 0. For example, 0.25 + 0.25 × 2 players gives 0.75.
+        float amountChain = skillMaster.AmountChainBase.Value + skillMaster.AmountChainFactor.GetValueOrDefault() * coopNum;
         if(skillMaster.AmountType == EAmountType.Ratio)
         {
             // 合計サイズをclamp
-            amountChain = amountChain > 10 ? 10 : amountChain;
-            return maxHp * amountChain;
+            amountChain = amountChain > 1.0f ? 1.0f : amountChain;
+            return (int)(maxHp * amountChain);
 
         }
 
-        return amountChain;
+        return (int)amountChain;
     }
 
     /// <summary>
