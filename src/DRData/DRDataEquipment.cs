@@ -252,7 +252,7 @@ namespace DRData
             if (CheckPlayerUnitBase == null) return true;
 
             // The cached flag is read again through DRGetValue; cachedCanEquip itself is not used.
-            if (cachedUnitList.TryGetValue(CheckPlayerUnitBase.UnitBase.ID, out cachedCanEquip)) //ユニットがキャッシュ済みである
+            if (CheckPlayerUnitBase.EquipmentLimitID == null && cachedUnitList.TryGetValue(CheckPlayerUnitBase.UnitBase.ID, out cachedCanEquip)) //ユニットがキャッシュ済みである
             {
                 return cachedUnitList.DRGetValue(CheckPlayerUnitBase.UnitBase.ID, true);
             }
@@ -304,8 +304,9 @@ namespace DRData
                 check = this.TargetBaseUnitIDList.Contains(CheckPlayerUnitBase.UnitBase.ID);
 
             }
-            // Add is reached only after a cache miss, so the key is not yet present.
-            cachedUnitList.Add(CheckPlayerUnitBase.UnitBase.ID, check);
+            // Only units without a limit ID are cached, as only then is the result the same for every
+            // unit of the base unit ID.
+            if (CheckPlayerUnitBase.EquipmentLimitID == null) cachedUnitList.Add(CheckPlayerUnitBase.UnitBase.ID, check);
             return check;
         }
 
