@@ -203,11 +203,13 @@ namespace DRData
 			catch (System.Exception)
 			{
 			}
-			// Runs even when the query failed or returned no row; effecArray then stays null and
-			// this line throws outside the try. Needs at least two CSV entries: lock-on effect
-			// first, laser effect second.
-			this.EffectLockOn = (EShotLockLaserEffect)effecArray[0];
-			this.EffectLaser = (EShotLockLaserEffect)effecArray[1];
+			// Skipped when the query failed or returned no row, because effecArray then stays null.
+			// Needs at least two CSV entries: lock-on effect first, laser effect second.
+			if (effecArray != null)
+			{
+				this.EffectLockOn = (EShotLockLaserEffect)effecArray[0];
+				this.EffectLaser = (EShotLockLaserEffect)effecArray[1];
+			}
 		}
 		public override void LinkDataReferences()
 		{
@@ -368,9 +370,9 @@ namespace DRData
 			_gunSetList = new List<DRDataGunSet>();
 
 			DRDataWeaponManager dataMgr = DRDataManager.Instance.WeaponManager;
-			// Throws if InitializeFromDB found no row or failed, because _gunSetIDArray then stays
-			// null.
-			for (int i = 0; i < _gunSetIDArray.Length; i++)
+			// The list stays empty if InitializeFromDB found no row or failed, because
+			// _gunSetIDArray then stays null.
+			for (int i = 0; _gunSetIDArray != null && i < _gunSetIDArray.Length; i++)
 			{
 				// Order and duplicates from shot_setting are kept; an unknown ID adds whatever
 				// GetGunSet returns for it.
