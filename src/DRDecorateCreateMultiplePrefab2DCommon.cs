@@ -110,7 +110,12 @@ public class DRDecorateCreateMultiplePrefab2DCommon : DRCreatePrefab2DCommonBase
 			Destroy(obj, data.DestroyTime);
 		}
 		
-		CreatedObjects.Add(obj);
+		int index = System.Array.IndexOf(DataArray, data);
+		while(CreatedObjects.Count <= index)
+		{
+			CreatedObjects.Add(null);
+		}
+		CreatedObjects[index] = obj;
 		data.IsCreated = true;
 		IsPlayed = true;
 	}
@@ -127,6 +132,14 @@ public class DRDecorateCreateMultiplePrefab2DCommon : DRCreatePrefab2DCommonBase
 		if(!IsPlayed)
 		{
 			return false;
+		}
+		
+		foreach(CreateInfoForArray data in DataArray)
+		{
+			if(!data.IsCreated)
+			{
+				return false;
+			}
 		}
 		
 		foreach(GameObject generatedObj in CreatedObjects)
