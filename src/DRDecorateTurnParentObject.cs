@@ -48,7 +48,7 @@ public class DRDecorateTurnParentObject : DRDecorateSimpleUpdate
         }
 
         // 新規座標を生成
-        Vector3 TmpPos = Quaternion.AngleAxis(turnAngle, new Vector3(0.0f, 0.0f, -1.0f)) * dirZNormal * VecTo.magnitude;
+        Vector3 TmpPos = TurnCenterPos + Quaternion.AngleAxis(turnAngle, new Vector3(0.0f, 0.0f, -1.0f)) * dirZNormal * VecTo.magnitude;
 
         // 拡張
         if (IsSpread)
