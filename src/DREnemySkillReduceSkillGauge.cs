@@ -117,6 +117,10 @@ public class DREnemySkillReduceSkillGauge : DREnemySkillBase
         for (int i = 0; i < playerMgr.RefPlayerCtrls.Length; ++i)
         {
             var player = playerMgr.RefPlayerCtrls[i];
+            if (player == null)
+            {
+                continue;
+            }
             // Skips players whose class lies beyond the flag array, which keeps the Class - 1
             // index below in range.
             if (DRUtility.IsOverTargetClassLength(playerMgr.RefPlayerCtrls[i].UnitData.Class, classFlags.Length))
@@ -243,9 +247,8 @@ public class DREnemySkillReduceSkillGauge : DREnemySkillBase
                 Destroy(effectIns, 3.0f);
             }
 
-            // Reached even when Create returned null. Setting layer 11 keeps the effect on one
-            // layer.
-            var particleSystems = effectIns.GetComponentsInChildren<ParticleSystem>();
+            // Setting layer 11 keeps the effect on one layer.
+            var particleSystems = effectIns != null ? effectIns.GetComponentsInChildren<ParticleSystem>() : new ParticleSystem[0];
             foreach (var ps in particleSystems)
             {
                 ps.gameObject.layer = layer;
