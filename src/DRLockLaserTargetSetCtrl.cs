@@ -349,8 +349,8 @@ public class DRLockLaserTargetSetCtrl : MonoBehaviour {
 				int j = 0;
 				Vector3 targetPos = target.transform.localPosition;
 				for (j=0; j<damageShots.Count; j++) {
-					// This compares against the shot's own local position, not its target's.
-					Vector3 shotPos = damageShots[j].transform.localPosition;
+					// This compares against the target of each already sorted shot.
+					Vector3 shotPos = damageShots[j].LockLaserTarget.transform.localPosition;
 					if (targetPos.x < shotPos.x - PositionError) {
 						break;
 					}
@@ -425,7 +425,7 @@ public class DRLockLaserTargetSetCtrl : MonoBehaviour {
 				int j = 0;
 				Vector3 targetPos = target.transform.localPosition;
 				for (j=0; j<damageShots.Count; j++) {
-					Vector3 shotPos = damageShots[j].transform.localPosition;
+					Vector3 shotPos = damageShots[j].LockLaserTarget.transform.localPosition;
 					if (targetPos.x < shotPos.x - PositionError) {
 						break;
 					}
