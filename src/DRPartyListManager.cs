@@ -184,15 +184,15 @@ public class DRPartyListManager : DRSelectPartyListManagerBase
   {
     bool isDissolveGrayOut;
     // Party 0 and any party with a sortie status always keep dissolve grayed out; other parties
-    // gray it out only when every member slot is null. A null focus party reaching this branch
-    // throws on the member list read.
-    if (this.LastFocusPartyListID != 0 && (DRTemporaryGameData.SelectPartyUnitData.FocusPartyData == null || !DRTemporaryGameData.SelectPartyUnitData.FocusPartyData.SortieStatus.HasValue))
+    // gray it out only when every member slot is null. A null focus party keeps it grayed out as
+    // well.
+    if (this.LastFocusPartyListID != 0 && (DRTemporaryGameData.SelectPartyUnitData.FocusPartyData != null && !DRTemporaryGameData.SelectPartyUnitData.FocusPartyData.SortieStatus.HasValue))
       isDissolveGrayOut = DRTemporaryGameData.SelectPartyUnitData.FocusPartyData.PlayerUnitList.TrueForAll(data => data == null) == true;
     else
       isDissolveGrayOut = true;
     DRCommonUIUtility.ChangeButtonGrayOut(isDissolveGrayOut, !isDissolveGrayOut, this.RefPartyDissolveButtonObj);
     // Support dissolve and auto support are grayed out only when the focused party has no members.
-    bool isPartyEmpty = DRTemporaryGameData.SelectPartyUnitData.FocusPartyData.PlayerUnitList.TrueForAll(data => data == null);
+    bool isPartyEmpty = DRTemporaryGameData.SelectPartyUnitData.FocusPartyData == null || DRTemporaryGameData.SelectPartyUnitData.FocusPartyData.PlayerUnitList.TrueForAll(data => data == null);
     DRCommonUIUtility.ChangeButtonGrayOut(isPartyEmpty, !isPartyEmpty, this.RefSupportDissolveButtonObj);
     DRCommonUIUtility.ChangeButtonGrayOut(isPartyEmpty, !isPartyEmpty, this.RefAutoSupportFormationButtonObj);
   }
