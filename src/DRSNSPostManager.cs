@@ -59,10 +59,10 @@ public class DRSNSPostManager : MonoBehaviour {
 					string facebookText = message + " " + link + " " + string.Format( Localization.Get("Friend_SNS_Invite"), DRData.DRDataManager.Instance.UserManager.Player.InviteCode.ToString() );
 					// Only the message is shortened, so the link and invite code stay whole.
 					// Example: a 150-character text removes 10 characters from the end of the
-					// message. If the overflow is longer than the message, Remove throws.
+					// message. If the overflow is longer than the message, the message becomes empty.
 					if (facebookText.Length > MaxInputNum) {
 						int remove = (facebookText.Length - MaxInputNum);
-						message = message.Remove(message.Length-remove);
+						message = message.Substring(0, Math.Max(0, message.Length-remove));
 					}
 					RefUIInput.value = message + " " + link + " " + string.Format( Localization.Get("Friend_SNS_Invite"), DRData.DRDataManager.Instance.UserManager.Player.InviteCode.ToString() );
 					break;
@@ -75,7 +75,7 @@ public class DRSNSPostManager : MonoBehaviour {
 					string twitterText = message + " " + DRData.DRDataManager.Instance.ParameterManager.SNSParameters.TwitterHashtag + " " + link + " " + string.Format( Localization.Get("Friend_SNS_Invite"), DRData.DRDataManager.Instance.UserManager.Player.InviteCode.ToString() );
 					if (twitterText.Length > MaxInputNum) {
 						int remove = (twitterText.Length - MaxInputNum);
-						message = message.Remove(message.Length-remove);
+						message = message.Substring(0, Math.Max(0, message.Length-remove));
 					}
 					// This is rebuilt from the possibly shortened message and matches twitterText in
 					// layout.
