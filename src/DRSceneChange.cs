@@ -520,6 +520,14 @@ public class DRSceneChange : MonoBehaviour
             }
         }
 
+        ChangeSceneWithOverCheck();
+    }
+
+    /// <summary>
+    /// The unit and equipment over checks when IsUnitOverCheck is set, then the scene change.
+    /// </summary>
+    private void ChangeSceneWithOverCheck()
+    {
         //ユニットオーバーチェック
         if (IsUnitOverCheck == true)
         {
@@ -702,25 +710,7 @@ public class DRSceneChange : MonoBehaviour
         {
             return;
         }
-
-        if (IsUnitOverCheck == true)
-        {
-            if (DRCommonUIUtility.ChangeSceneWithUnitOverCheck(NextSceneName) == true)
-            {
-                return;
-            }
-
-            if (DRCommonUIUtility.ChangeSceneWithEquipmentOverCheck(NextSceneName) == true)
-            {
-                return;
-            }
-        }
-
-        if (FadeType == DRFadeManager.FadeType.SlideFade)
-        {
-            DRFadeUtility.SetSlideFadeTargetData(SlideFadeUIData);
-        }
-        DRSceneTransCtrl.Inst.PushScene(NextSceneName, FadeType, true);
+        ChangeSceneWithOverCheck();
     }
 
     /// <summary>
