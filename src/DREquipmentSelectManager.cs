@@ -384,6 +384,19 @@ public class DREquipmentSelectManager : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Items are greyed out for "can't equip" only while picking for a unit. In other modes
+	/// every item shows as equippable.
+	/// </summary>
+	private bool IsEquippable(int index)
+	{
+		if (DREquipmentSelectUIUtility.ListType == DREquipmentSelectUIUtility.ListTypeID.SelectAttachEquipment)
+		{
+			return UserEquipmentDataList[index].IsCanEquip();
+		}
+		return true;
+	}
+
+	/// <summary>
 	/// 装備品一覧リストデータを更新する.
 	/// </summary>
 	public void RefreshEquipmentListData()
@@ -400,13 +413,7 @@ public class DREquipmentSelectManager : MonoBehaviour
 				continue;
 			}
 
-			bool isEquippable = true;
-			if (DREquipmentSelectUIUtility.ListType == DREquipmentSelectUIUtility.ListTypeID.SelectAttachEquipment)
-			{
-				isEquippable = UserEquipmentDataList[elementIndex].IsCanEquip();
-			}
-
-			RefEquipmentDataList[i].SetEquipmentData(UserEquipmentDataList[elementIndex].UserEquip, isEquippable, this, elementIndex);
+			RefEquipmentDataList[i].SetEquipmentData(UserEquipmentDataList[elementIndex].UserEquip, IsEquippable(elementIndex), this, elementIndex);
 		}
 	}
 
@@ -604,16 +611,8 @@ public class DREquipmentSelectManager : MonoBehaviour
 			return;
 		}
 
-		// Items are greyed out for "can't equip" only while picking for a unit. In other modes
-		// every item shows as equippable.
-		bool isEquippable = true;
-		if (DREquipmentSelectUIUtility.ListType == DREquipmentSelectUIUtility.ListTypeID.SelectAttachEquipment)
-		{
-			isEquippable = UserEquipmentDataList[realIndex].IsCanEquip();
-		}
-
 		// ユーザーが保持している装備品の場合はデータを更新する.
-		ownerEquipmentData.SetEquipmentData(UserEquipmentDataList[realIndex].UserEquip, isEquippable, this, realIndex);
+		ownerEquipmentData.SetEquipmentData(UserEquipmentDataList[realIndex].UserEquip, IsEquippable(realIndex), this, realIndex);
 
 		// アイコンの位置を設定する.
 		RefSlideFadeUIData.RefreshAdditionalUIDataPosition(elementObject);
