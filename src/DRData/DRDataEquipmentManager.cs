@@ -33,22 +33,22 @@ namespace DRData
         /// <summary>
         /// 装備データ
         /// </summary>
-        private DRDataDictionary<long, DRDataEquipment> _allEquipumentDict;
+        private DRDataDictionary<long, DRDataEquipment> _allEquipmentDict;
 
         /// <summary>
         /// ユーザー装備
         /// </summary>
-        private DRDataDictionary<long, DRDataUserEquipment> _userAllEquipumentDict;
+        private DRDataDictionary<long, DRDataUserEquipment> _userAllEquipmentDict;
 
         /// <summary>
         /// 自身のユーザー装備
         /// </summary>
-        private DRDataDictionary<long, DRDataUserEquipment> _myUserAllEquipumentDict;
+        private DRDataDictionary<long, DRDataUserEquipment> _myUserAllEquipmentDict;
 
         /// <summary>
         /// 他人のユーザー装備
         /// </summary>
-        private DRDataDictionary<long, DRDataUserEquipment> _otherUserAllEquipumentDict;
+        private DRDataDictionary<long, DRDataUserEquipment> _otherUserAllEquipmentDict;
 
         /// <summary>
         /// ユーザーが所持している装備のレア度やIDを記憶しているもの。
@@ -66,11 +66,11 @@ namespace DRData
         /// </summary>
         public DRDataEquipmentManager()
         {
-            _allEquipumentDict = new DRDataDictionary<long, DRDataEquipment>();
+            _allEquipmentDict = new DRDataDictionary<long, DRDataEquipment>();
             _userAllEquipmentRecordDict = new DRDataDictionary<long, DRDataUserEquipmentRecords>();
-            _userAllEquipumentDict = new DRDataDictionary<long, DRDataUserEquipment>();
-            _myUserAllEquipumentDict = new DRDataDictionary<long, DRDataUserEquipment>();
-            _otherUserAllEquipumentDict = new DRDataDictionary<long, DRDataUserEquipment>();
+            _userAllEquipmentDict = new DRDataDictionary<long, DRDataUserEquipment>();
+            _myUserAllEquipmentDict = new DRDataDictionary<long, DRDataUserEquipment>();
+            _otherUserAllEquipmentDict = new DRDataDictionary<long, DRDataUserEquipment>();
         }
 
         /// <summary>
@@ -80,7 +80,7 @@ namespace DRData
         /// <returns>装備データがあればそれを、なければnullを返す</returns>
         public DRDataEquipment GetEquipment(long id, bool isWarning = false)
         {
-            return this._allEquipumentDict.DRGetValue(id, isWarning);
+            return this._allEquipmentDict.DRGetValue(id, isWarning);
         }
 
         /// <summary>
@@ -90,7 +90,7 @@ namespace DRData
         /// <returns>装備データがあればそれを、なければnullを返す</returns>
         public DRDataUserEquipment GetUserEquipment(long id, bool isWarning = false)
         {
-            return this._userAllEquipumentDict.DRGetValue(id, isWarning);
+            return this._userAllEquipmentDict.DRGetValue(id, isWarning);
         }
 
         /// <summary>
@@ -99,12 +99,12 @@ namespace DRData
         /// </summary>
         public DRDataUserEquipment GetMyUserEquipment(long id, bool isWarning = false)
         {
-            return this._myUserAllEquipumentDict.DRGetValue(id, isWarning);
+            return this._myUserAllEquipmentDict.DRGetValue(id, isWarning);
         }
 
         public DRDataUserEquipment GetOtherUserEquipment(long id, bool isWarning = false)
         {
-            return this._otherUserAllEquipumentDict.DRGetValue(id, isWarning);
+            return this._otherUserAllEquipmentDict.DRGetValue(id, isWarning);
         }
 
         /// <summary>
@@ -202,12 +202,12 @@ namespace DRData
                 data.LinkDataReferences();
             }
 
-            foreach (DRDataEquipment data in this._allEquipumentDict.Values)
+            foreach (DRDataEquipment data in this._allEquipmentDict.Values)
             {
                 data.LinkDataReferences();
             }
 
-            foreach (DRDataUserEquipment data in _userAllEquipumentDict.Values)
+            foreach (DRDataUserEquipment data in _userAllEquipmentDict.Values)
             {
                 data.LinkDataReferences();
             }
@@ -216,17 +216,17 @@ namespace DRData
             // above; a null player would throw here.
             long myPlayerID = DRDataUserManager.PlayerID;
 
-            foreach (DRDataUserEquipment userEquipmentData in _userAllEquipumentDict.Values)
+            foreach (DRDataUserEquipment userEquipmentData in _userAllEquipmentDict.Values)
             {
                 if (userEquipmentData.UsePlayer.ID == myPlayerID)
                 {
                     // Add is called on dictionaries not cleared in this method, so running link
                     // twice would meet existing keys.
-                    this._myUserAllEquipumentDict.Add(userEquipmentData.ID, userEquipmentData);
+                    this._myUserAllEquipmentDict.Add(userEquipmentData.ID, userEquipmentData);
                 }
                 else
                 {
-                    this._otherUserAllEquipumentDict.Add(userEquipmentData.ID, userEquipmentData);
+                    this._otherUserAllEquipmentDict.Add(userEquipmentData.ID, userEquipmentData);
                 }
             }
         }
@@ -237,14 +237,14 @@ namespace DRData
 
         private void InitializeFromDBEquipment()
         {
-            this._allEquipumentDict.Clear();
-            DRDataEquipment.LoadFromDB(ref _allEquipumentDict);
+            this._allEquipmentDict.Clear();
+            DRDataEquipment.LoadFromDB(ref _allEquipmentDict);
         }
 
         private void InitializeFromDBAllUserEquipment()
         {
-            this._userAllEquipumentDict.Clear();
-            DRDataUserEquipment.LoadFromDB(ref _userAllEquipumentDict);
+            this._userAllEquipmentDict.Clear();
+            DRDataUserEquipment.LoadFromDB(ref _userAllEquipmentDict);
         }
 
         /// <summary>
@@ -286,12 +286,12 @@ namespace DRData
         private List<DRDataUserEquipment> GetMyEquipedList(EEquipmentState equipState)
         {
             List<DRDataUserEquipment> retList = new List<DRDataUserEquipment>();
-            foreach (DRDataUserEquipment equipment in this._myUserAllEquipumentDict.Values)
+            foreach (DRDataUserEquipment equipment in this._myUserAllEquipmentDict.Values)
             {
                 if (equipment.EquipmentState == equipState)
                 {
                     // Re-reads the same object by ID; equivalent to adding equipment directly.
-                    retList.Add(this._myUserAllEquipumentDict[equipment.ID]);
+                    retList.Add(this._myUserAllEquipmentDict[equipment.ID]);
                 }                
             }
             return retList;
@@ -322,7 +322,7 @@ namespace DRData
         public int GetEquipedUnitCount(EEquipmentState equipState)
         {
             // 装備統合対応のため、常に自分の全装備数を返す
-            return this._myUserAllEquipumentDict.Values.Count;
+            return this._myUserAllEquipmentDict.Values.Count;
         }
 
 
@@ -346,7 +346,7 @@ namespace DRData
 
             // The record ID is taken from the CSV; isMine picks which dictionary is searched, so a
             // record held in the other one is treated as new and Add may collide in
-            // _userAllEquipumentDict.
+            // _userAllEquipmentDict.
             long equipmentId = userEquipmentCsv.GetIDFromCsv();
             DRDataUserEquipment userEquipment = null;
             if (isMine)
@@ -366,9 +366,9 @@ namespace DRData
             else
             {
                 userEquipment = new DRDataUserEquipment(equipmentId);
-                this._userAllEquipumentDict.Add(equipmentId, userEquipment);
+                this._userAllEquipmentDict.Add(equipmentId, userEquipment);
 
-                var targetDict = isMine ? this._myUserAllEquipumentDict : this._otherUserAllEquipumentDict;
+                var targetDict = isMine ? this._myUserAllEquipmentDict : this._otherUserAllEquipmentDict;
                 targetDict.Add(equipmentId, userEquipment);
 
                 userEquipment.LinkDataReferences();
@@ -389,15 +389,15 @@ namespace DRData
             }
 
             // Removal only touches the dictionary chosen by isMine plus the combined one.
-            var dict = isMine ? this._myUserAllEquipumentDict : this._otherUserAllEquipumentDict;
+            var dict = isMine ? this._myUserAllEquipmentDict : this._otherUserAllEquipmentDict;
             if (dict.DRGetValue(userEquipmentID, false) != null)
             {
                 dict.Remove(userEquipmentID);
             }
 
-            if ( this._userAllEquipumentDict.DRGetValue(userEquipmentID, false) != null )
+            if ( this._userAllEquipmentDict.DRGetValue(userEquipmentID, false) != null )
             {
-                this._userAllEquipumentDict.Remove(userEquipmentID);
+                this._userAllEquipmentDict.Remove(userEquipmentID);
             }
             CheckedUserEquipments(DREquipData.NowUnit);
         }
