@@ -68,13 +68,13 @@ namespace DRData
 
             //  {Material, Element}
             // 全進化レシピ情報をDBから取得.
-            DRDataDictionary<long, List<long>> pettenIdAndElementIdDic = LoadElementsFromDB();
+            DRDataDictionary<long, List<long>> patternIdAndElementIdDic = LoadElementsFromDB();
 
             // 要素生成
-            foreach (KeyValuePair<long, DRDataDictionary<long, long>> patternId_Evolution_Pair in evolutionTableIdAndEvolutionIdDic)
+            foreach (KeyValuePair<long, DRDataDictionary<long, long>> evolutionTableId_Evolution_Pair in evolutionTableIdAndEvolutionIdDic)
             {
-                long patternId = patternId_Evolution_Pair.Key;
-                DRDataDictionary<long, long> Evolution = patternId_Evolution_Pair.Value;
+                long evolutionTableId = evolutionTableId_Evolution_Pair.Key;
+                DRDataDictionary<long, long> Evolution = evolutionTableId_Evolution_Pair.Value;
 
                 List<DRDataEvolution> drEvolutionList = new List<DRDataEvolution>();
 
@@ -84,13 +84,13 @@ namespace DRData
                     long evolveUnitId = ev.Value;
                     // A pattern with no material rows can leave the list null; that case depends
                     // on DRGetValue.
-                    List<long> unitId = pettenIdAndElementIdDic.DRGetValue(evolutionId, true);
+                    List<long> materialUnitIDs = patternIdAndElementIdDic.DRGetValue(evolutionId, true);
 
-                    DRDataEvolution drDataEvolution = new DRDataEvolution(evolutionId, evolveUnitId, unitId);
+                    DRDataEvolution drDataEvolution = new DRDataEvolution(evolutionId, evolveUnitId, materialUnitIDs);
                     drEvolutionList.Add(drDataEvolution);
                 }
 
-                DRDataEvolutionTable evolutionTable = new DRDataEvolutionTable(patternId, drEvolutionList);
+                DRDataEvolutionTable evolutionTable = new DRDataEvolutionTable(evolutionTableId, drEvolutionList);
                 // One table per source unit. Keys are unique because the pattern pass grouped by
                 // unit_id.
                 evolutionTableDict.Add(evolutionTable.ID, evolutionTable);
@@ -104,7 +104,7 @@ namespace DRData
         static DRDataDictionary<long, DRDataDictionary<long, long>> LoadPatternsFromDB()
         {
             DRDatabaseManager ddm = DRDatabaseManager.Instance;
-            DRDataDictionary<long, DRDataDictionary<long, long>> elementDict = new DRDataDictionary<long, DRDataDictionary<long, long>>();
+            DRDataDictionary<long, DRDataDictionary<long, long>> evolutionTableIdAndEvolutionIdDic = new DRDataDictionary<long, DRDataDictionary<long, long>>();
             /*
              * { id, unit_id, evolution_unit_id }
              */
@@ -129,14 +129,14 @@ namespace DRData
                             long evolveUnitId = reader.GetInt64(index++);
 
                             // Dicから、
-                            DRDataDictionary<long, long> EvolutionUnitIndex = elementDict.DRGetValue(unitId, false);
+                            DRDataDictionary<long, long> EvolutionUnitIndex = evolutionTableIdAndEvolutionIdDic.DRGetValue(unitId, false);
 
                             // もしデータなかったら
                             if (EvolutionUnitIndex == null)
                             {
                                 // ディクショナリを追加する
                                 EvolutionUnitIndex = new DRDataDictionary<long, long>();
-                                elementDict.Add(unitId, EvolutionUnitIndex);
+                                evolutionTableIdAndEvolutionIdDic.Add(unitId, EvolutionUnitIndex);
                             }
                             // A pattern ID is the primary id column, so each occurs once per unit.
                             EvolutionUnitIndex.Add(patternId, evolveUnitId);
@@ -152,13 +152,13 @@ namespace DRData
             {
             }
             // 完了、返す
-            return elementDict;
+            return evolutionTableIdAndEvolutionIdDic;
         }
 
         static DRDataDictionary<long, List<long>> LoadElementsFromDB()
         {
             DRDatabaseManager ddm = DRDatabaseManager.Instance;
-            DRDataDictionary<long, List<long>> materialdict = new DRDataDictionary<long, List<long>>();
+            DRDataDictionary<long, List<long>> materialDict = new DRDataDictionary<long, List<long>>();
             /*
              * { evolution_pattern_id, element_unit_id }
             */
@@ -175,13 +175,13 @@ namespace DRData
                             long evolutionPatternId = reader.GetInt64(index++);
                             long materialUnitId = reader.GetInt64(index++);                           
 
-                            List<long> materialList = materialdict.DRGetValue(evolutionPatternId, false);
+                            List<long> materialList = materialDict.DRGetValue(evolutionPatternId, false);
                             if(materialList == null)
                             {
                                 materialList = new List<long>();
                                 // First material for this pattern: create the list, then append to
                                 // it.
-                                materialdict.Add(evolutionPatternId, materialList);
+                                materialDict.Add(evolutionPatternId, materialList);
                             }
 
                             materialList.Add(materialUnitId);
@@ -197,7 +197,7 @@ namespace DRData
             {
             }
             // 完了、返す
-            return materialdict;
+            return materialDict;
         }
     }
 }
