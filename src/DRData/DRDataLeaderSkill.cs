@@ -120,11 +120,11 @@ namespace DRData
 					
 				foreach( var conditionId in _conditionIds )
 				{
-					DRDataLeaderSkillCondition CSCond = SkillMgr.GetLeaderSkillCondition(conditionId);
+					DRDataLeaderSkillCondition condition = SkillMgr.GetLeaderSkillCondition(conditionId);
 					
-					if( CSCond != null )
+					if( condition != null )
 					{
-						_conditions.Add(CSCond);
+						_conditions.Add(condition);
 					}
 					
 				}

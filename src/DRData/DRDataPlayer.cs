@@ -296,9 +296,9 @@ namespace DRData{
             this.leaderUnitList.Clear();
 
             foreach (long userUnitId in user_unit_ids) {
-                var DUU = DRDataManager.Instance.UnitManager.GetOtherPlayerUnit(userUnitId, true);
-                if (DUU != null) {
-					this.leaderUnitList.Add (DUU);
+                var leaderUnit = DRDataManager.Instance.UnitManager.GetOtherPlayerUnit(userUnitId, true);
+                if (leaderUnit != null) {
+					this.leaderUnitList.Add (leaderUnit);
 				}
             }
         }
