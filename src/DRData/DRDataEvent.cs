@@ -165,10 +165,10 @@ namespace DRData
 							EPlatformType platform = DRUtility.Data.PlatformTypeFromString( platformCode );
 
 							//生成と登録
-							DRDataEvent dRDataEvent = new DRDataEvent( id, bannerId, description, url, timeConditionSetId, platform,isHideTime ,priority );
+							DRDataEvent eventData = new DRDataEvent( id, bannerId, description, url, timeConditionSetId, platform,isHideTime ,priority );
 							// A duplicate id is handled by DRDataDictionary.Add, and under the
 							// catch above it would end the load.
-							eventDict.Add( dRDataEvent.ID, dRDataEvent );
+							eventDict.Add( eventData.ID, eventData );
 						}
 					}
 					else

@@ -128,10 +128,10 @@ namespace DRData
 								nameStr = actionValue;
 							}
 							// 生成
-							DRDataHomeEvent dRDataHomeEvent = new DRDataHomeEvent( id, bannerId, actionType, urlStr, nameStr, timeConditionSetId, platform, priority );
+							DRDataHomeEvent homeEvent = new DRDataHomeEvent( id, bannerId, actionType, urlStr, nameStr, timeConditionSetId, platform, priority );
 
 							// 登録
-							homeEventDict.Add( dRDataHomeEvent.ID, dRDataHomeEvent );
+							homeEventDict.Add( homeEvent.ID, homeEvent );
 						}
 					}
 					else
