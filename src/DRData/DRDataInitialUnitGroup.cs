@@ -108,16 +108,14 @@ namespace DRData
         {
             DRDataUnitManager unitManager = DRDataManager.Instance.UnitManager;
 
-            // LeaderUnit is assigned the result of GetPlayerUnitBase directly, while UnitList
-            // entries are cast explicitly to DRDataUnit.
+            // LeaderUnit and the UnitList entries are the results of GetPlayerUnitBase as they are.
             LeaderUnit = unitManager.GetPlayerUnitBase(_leaderUnitID);
 
             UnitList.Clear();
             for (int i = 0; i < _unitIDList.Count; i++)
             {
-                // The explicit cast throws if a unit base is not a DRDataUnit; a null lookup
-                // result passes through as a null entry.
-                UnitList.Add((DRDataUnit)unitManager.GetPlayerUnitBase(_unitIDList[i]));
+                // A null lookup result passes through as a null entry.
+                UnitList.Add(unitManager.GetPlayerUnitBase(_unitIDList[i]));
             }
         }
     }
