@@ -93,7 +93,7 @@ namespace DRData
 						    // whole load at that row.
 						    long[] gunIDArray = DRUtility.Data.StringCSVToLongArray( reader.GetString(index) ); ++index;
 						    // The description may be NULL; the cooldown columns may not.
-						    string description = reader.IsDBNull(index) ? (string)null : reader.GetString(index); ++index;
+						    string description = reader.IsDBNull(index) ? null : reader.GetString(index); ++index;
 						    float normalAttackCooldownTime = reader.GetInt32(index).DBIntegerToFloat(); ++index;
 						    float technicalAttackCooldownTime = reader.GetInt32(index).DBIntegerToFloat(); ++index;
 

@@ -307,7 +307,7 @@ namespace DRData {
                         this.Type = (EQuestType)reader.GetInt32( i ); ++i;
                         this.OrderNumber = reader.GetInt32( i ); ++i;
                         _clearRewardSetID = reader.IsDBNull( i ) ? (long?)null : reader.GetInt64( i ); ++i;
-                        this.SpecialWebViewURL = reader.IsDBNull( i ) ? (string)null : reader.GetString( i ); ++i;
+                        this.SpecialWebViewURL = reader.IsDBNull( i ) ? null : reader.GetString( i ); ++i;
                         this.Element = (EElement)reader.GetInt32( i ); ++i;
                         _timeConditionSetID = reader.IsDBNull( i ) ? (long?)null : reader.GetInt64( i ); ++i;
                         _specialQuestType = reader.IsDBNull( i ) ? (int?)null : reader.GetInt32( i ); ++i;
@@ -461,14 +461,14 @@ namespace DRData {
                             var kind = (EQuestType)reader.GetInt32( i ); ++i;
                             int orderNum = reader.GetInt32( i ); ++i;
                             long? rewardSetID = reader.IsDBNull( i ) ? (long?)null : reader.GetInt64( i ); ++i;
-                            string url = reader.IsDBNull( i ) ? (string)null : reader.GetString( i ); ++i;
+                            string url = reader.IsDBNull( i ) ? null : reader.GetString( i ); ++i;
                             var trademark = (EElement)reader.GetInt32( i ); ++i;
                             long? timeConditionSetID = reader.IsDBNull( i ) ? (long?)null : reader.GetInt64( i ); ++i;
                             int? specialQuestType = reader.IsDBNull( i ) ? (int?)null : reader.GetInt32( i ); ++i;
                             long? questCategoryID = reader.IsDBNull( i ) ? (long?)null : (long?)((int?)reader.GetInt64( i )); ++i;
                             int? iconID = reader.IsDBNull( i ) ? (int?)null : (int)reader.GetInt64( i ); ++i;
                             bool isImpossibleRec = reader.IsDBNull( i ) ? false : DRUtility.Data.DBIntegerToBool( reader.GetInt32( i ) ); ++i;
-                            string rankingUrl = reader.IsDBNull( i ) ? (string)null : reader.GetString( i ); ++i;
+                            string rankingUrl = reader.IsDBNull( i ) ? null : reader.GetString( i ); ++i;
 
                             // A group with no quests gets whatever DRGetValue returns for a
                             // missing key.

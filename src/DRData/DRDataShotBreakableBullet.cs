@@ -100,7 +100,7 @@ namespace DRData
 				// Worked example: fixed 100, coefficient 1 = 1.5, coefficient 2 = 0.2, level 3.
 				// That gives 150 plus 2*100*0.2 = 40, so 190 after truncation.
 				float? fixedValue		=	(int)this._bulletLifeFixed * _bulletLifeCoefficient1;
-				float? valueAddition	=	(float?)(( enemyLevel - 1 ) * (int?)_bulletLifeFixed) * _bulletLifeCoefficient2;
+				float? valueAddition	=	(float?)(( enemyLevel - 1 ) * _bulletLifeFixed) * _bulletLifeCoefficient2;
 				result	=	(int)( fixedValue + valueAddition );
 			}
 			return result;
