@@ -169,7 +169,7 @@ namespace DRData {
             {
                 // Only special quest type 2 has a point table; for any other type this returns
                 // null without linking.
-                if ( _specialPointTable == null && _specialQuestType.HasValue && _specialQuestType.Value == 2 )
+                if ( _specialPointTable == null && _specialQuestType.HasValue && _specialQuestType.Value == (int)ESpecialQuestType.SpecialPoint )
                 {
                     LinkDataReferences();
                 }
@@ -184,7 +184,7 @@ namespace DRData {
 		public bool IsTimeAttackQuest() {
 			return _specialPointTable == null
 				&& _specialQuestType.HasValue
-				&& _specialQuestType.Value == 3;
+				&& _specialQuestType.Value == (int)ESpecialQuestType.TimeAttack;
 		}
 
         public DRDataQuestCategory QuestCategory
@@ -402,7 +402,7 @@ namespace DRData {
 			else
 			{
 	            _specialPointTable = null;
-	            if ( _specialQuestType.Value == 2 )
+	            if ( _specialQuestType.Value == (int)ESpecialQuestType.SpecialPoint )
 	            {
 	                _specialPointTable = questManager.GetQuestGroupSpecialPointTable( ID );
 	            }
