@@ -381,9 +381,9 @@ namespace DRData
                             
                             // Null when the equipment has no rows in target_equipment_units, which
                             // turns on rule-based checks.
-                            List<long> list = targetUnitIDs.DRGetValue(id, false);
+                            List<long> targetList = targetUnitIDs.DRGetValue(id, false);
                             List<long> killerList = killerUnitIDs.DRGetValue(id, false);
-                            DRDataEquipment equipment = new DRDataEquipment(id, sortOrder, name, rarity, cost, hp, attack, recoveryCapacity, type, targetElement, targetClass, imageIcon, flavor, price, fragmentSoulValue, limitDescription, killerDamageRate, unitRarity, unitRarityOperator, equippingCost, gunSetID, equipmentLimitID, list, killerList);
+                            DRDataEquipment equipment = new DRDataEquipment(id, sortOrder, name, rarity, cost, hp, attack, recoveryCapacity, type, targetElement, targetClass, imageIcon, flavor, price, fragmentSoulValue, limitDescription, killerDamageRate, unitRarity, unitRarityOperator, equippingCost, gunSetID, equipmentLimitID, targetList, killerList);
                             equipmentDict.Add(equipment.ID, equipment);
                         }
                     }
@@ -470,16 +470,16 @@ namespace DRData
         /// Reads a six-character '0'/'1' string; character k (from 0) set adds element k+1. Any
         /// other length or an empty string gives an empty list, so no element matches.
         /// </summary>
-        private static List<EElement> GetElementFlag(string elemnetString)
+        private static List<EElement> GetElementFlag(string elementString)
         {
             List<EElement>  returnList = new List<EElement>();
-            if (!string.IsNullOrEmpty(elemnetString))
+            if (!string.IsNullOrEmpty(elementString))
             {
-                if (elemnetString.Length == 6)
+                if (elementString.Length == 6)
                 {
                     for (int i = 1; i < 7; i++)
                     {
-                        if (elemnetString[i - 1] == '1')
+                        if (elementString[i - 1] == '1')
                         {
                             returnList.Add((EElement)i);
                         }
