@@ -283,7 +283,7 @@ namespace DRData
 
         #region Check and Replace Data Methods
 
-        private List<DRDataUserEquipment> GetMyEquipedList(EEquipmentState equipState)
+        private List<DRDataUserEquipment> GetMyEquippedList(EEquipmentState equipState)
         {
             List<DRDataUserEquipment> retList = new List<DRDataUserEquipment>();
             foreach (DRDataUserEquipment equipment in this._myUserAllEquipmentDict.Values)
@@ -303,7 +303,7 @@ namespace DRData
         public void CheckedUserEquipments(DRDataPlayerUnitBase playerUnitBase)
         {
             // Only unequipped (OFF) items are candidates for the target unit.
-            List<DRDataUserEquipment> checkList = GetMyEquipedList(EEquipmentState.OFF); 
+            List<DRDataUserEquipment> checkList = GetMyEquippedList(EEquipmentState.OFF); 
             // The static NowUnit is set before building entries, since IsCanEquip reads it.
             DREquipData.NowUnit = playerUnitBase;
             this._checkedUserEquipmentList = new List<DREquipData>();
