@@ -280,12 +280,12 @@ namespace DRData
             }
             // The sense is the reverse of GetQuestEventIsNew: true means the group was already
             // viewed in its current period.
-            var isNew = false;
+            var isViewed = false;
             var old = default(string);
             if(this._accessedSpecialQuestGroups.TryGetValue(id, out old) &&
                old == timeConditionGroupSetStart)
-                isNew = true;
-            return isNew;
+                isViewed = true;
+            return isViewed;
         }
 
         /// <summary>
