@@ -114,9 +114,7 @@ namespace DRData
 			// A NULL unit_priority becomes a null ID, meaning the entry has no priority unit.
 			long? priorityUnitID = reader.IsDBNull(idx) ? (long?)null : reader.GetInt64(idx); ++idx;
 
-			DRDataBattleScheduleEntry battleScheduleEntry = new DRDataBattleScheduleEntry( id, row, unitCount, priorityUnitID );
-
-            return battleScheduleEntry;
+			return new DRDataBattleScheduleEntry( id, row, unitCount, priorityUnitID );
         }
     }
 }

@@ -189,9 +189,7 @@ namespace DRData
 			bool[] targetClassFlags					= reader.IsDBNull(colIndex) ? null : DRUtility.Data.BoolListStringToArray(reader.GetString(colIndex));colIndex++;
 			EConditionType type					= (EConditionType)reader.GetInt32(colIndex);colIndex++;
 			
-			DRDataLeaderSkillCondition instance = new DRDataLeaderSkillCondition( id, targetClassFlags, targetElementFlags, type );
-			
-			return instance;
+			return new DRDataLeaderSkillCondition( id, targetClassFlags, targetElementFlags, type );
 		}
 	}
 }

@@ -515,8 +515,7 @@ namespace DRData {
 			get {
 				// A unit with no equipment adds 0, so TotalCost equals the base Cost.
 				var equipCost = UserEquipment == null ? 0 : UserEquipment.MasterEquipMent.Cost;
-				var result = this.PlayerUnitBase.Cost + equipCost;
-				return result;
+				return this.PlayerUnitBase.Cost + equipCost;
 			}
 		}
 

@@ -100,8 +100,7 @@ public class DRDataQuestTip : ADRDatabaseInitializedData
 		long id = reader.GetInt64(columnIndex++);
 		string url = reader.GetString(columnIndex++);
 
-        DRDataQuestTip instance = new DRDataQuestTip(id, url);
-		return instance;
+        return new DRDataQuestTip(id, url);
 	}
 }
 

@@ -115,8 +115,7 @@ public class DRDataQuestTransformation : ADRDatabaseInitializedData
 		columnIndex ++;
 		string name = reader.GetString(columnIndex++);
 
-		DRDataQuestTransformation instance = new DRDataQuestTransformation(id, questID, clearFrom, clearTo, name);
-		return instance;
+		return new DRDataQuestTransformation(id, questID, clearFrom, clearTo, name);
 	}
 }
 

@@ -161,8 +161,7 @@ namespace DRData
 			{
 				return true;
 			}
-			var isOpen = TimeConditionGroupSet.IsConditionMet(time);
-			return isOpen;
+			return TimeConditionGroupSet.IsConditionMet(time);
 		}
 	}
 }

@@ -145,8 +145,7 @@ namespace DRData
         {
             // This passes false, so a missing level returns no entry without a warning, unlike the
             // type-table getters below.
-            DRDataLevelUp data =_tableDictLevelUp.DRGetValue(level, false);
-            return data;
+            return _tableDictLevelUp.DRGetValue(level, false);
         }
 
         /// <summary>
