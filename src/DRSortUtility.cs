@@ -674,12 +674,11 @@ public class DRSortUtility
 		DRSortUtility.NowClassFilterFlagList = GetSaveFilterClassType( listTypeID ).ConvertAll<bool>( ( data ) => bool.Parse( data ) );
 
 		// 全部1（全選択）か0（全解除）なら true を返す。
-		bool flagIsTrue = true;
 		// "Active" is true when every flag is the same, either all on or all off. In both cases
 		// the filter lets every unit through. It is false only for a mixed selection. Precedence
 		// groups the right side as (TrueForAll(false) == true).
-		DRSortUtility.IsElementFilterActive = DRSortUtility.NowElementFilterFlagList.TrueForAll( ( data ) => flagIsTrue == data ) || DRSortUtility.NowElementFilterFlagList.TrueForAll( ( data ) => false == data ) == flagIsTrue;
-		DRSortUtility.IsClassFilterActive = DRSortUtility.NowClassFilterFlagList.TrueForAll( ( data ) => flagIsTrue == data ) || DRSortUtility.NowClassFilterFlagList.TrueForAll( ( data ) => false == data ) == flagIsTrue;
+		DRSortUtility.IsElementFilterActive = DRSortUtility.NowElementFilterFlagList.TrueForAll( ( data ) => true == data ) || DRSortUtility.NowElementFilterFlagList.TrueForAll( ( data ) => false == data ) == true;
+		DRSortUtility.IsClassFilterActive = DRSortUtility.NowClassFilterFlagList.TrueForAll( ( data ) => true == data ) || DRSortUtility.NowClassFilterFlagList.TrueForAll( ( data ) => false == data ) == true;
 	}
 
 	/// <summary>
@@ -869,13 +868,11 @@ public class DRSortUtility
 		// single passing leader is enough.
 		bool data1Filtering = data1.Player.LeaderUnits.Find( ( data ) =>
 		{
-			bool flagIsTrue = true;
-			return FilterActiveUnitDictionary[data.PlayerUnitBase.ID] == flagIsTrue;
+			return FilterActiveUnitDictionary[data.PlayerUnitBase.ID] == true;
 		} ) == null ? false : true;
 		bool data2Filtering = data2.Player.LeaderUnits.Find( ( data ) =>
 		{
-			bool flagIsTrue = true;
-			return FilterActiveUnitDictionary[data.PlayerUnitBase.ID] == flagIsTrue;
+			return FilterActiveUnitDictionary[data.PlayerUnitBase.ID] == true;
 		} ) == null ? false : true;
 		return data2Filtering.CompareTo( data1Filtering );
 	}
@@ -886,9 +883,8 @@ public class DRSortUtility
 	/// <param name="unit">ユニットBASEデータ</param>
 	private static bool FilteringUnit( DRDataPlayerUnitBase unit )
 	{
-		bool flagIsTrue = true;
 		// A null unit counts as passing but is not recorded in the dictionary.
-		if ( unit == null ) return flagIsTrue;
+		if ( unit == null ) return true;
 
 		// 属性or職 すべてが非選択状態（全表示）だったときは全てtrueで返す
 		if ( DRSortUtility.IsElementFilterActive && DRSortUtility.IsClassFilterActive )
@@ -930,7 +926,7 @@ public class DRSortUtility
 		}
 
 		// Evaluated as elementActiveFlag && (classActiveFlag == true), so both axes must pass.
-		bool filterActiveFlag = elementActiveFlag && classActiveFlag == flagIsTrue;
+		bool filterActiveFlag = elementActiveFlag && classActiveFlag == true;
 		if ( !DRSortUtility.FilterActiveUnitDictionary.ContainsKey( unit.ID ) ) DRSortUtility.FilterActiveUnitDictionary.Add( unit.ID, filterActiveFlag );
 		DRSortUtility.FilterActiveUnitDictionary[unit.ID] = filterActiveFlag;
 
@@ -1057,7 +1053,6 @@ public class DRSortUtility
 			case ListTypeID.EquipmentList:
 				DRSortUtility.EquipmentDataList.Sort( ( equipment1, equipment2 ) =>
 				{
-					bool flagIsTrue = true;
 					DRDataEquipmentManager.DREquipData eq1 = DRSortUtility.IsReverseOrder ? equipment2 : equipment1;
 					DRDataEquipmentManager.DREquipData eq2 = DRSortUtility.IsReverseOrder ? equipment1 : equipment2;
 					DateTime eq1Date = eq1.UserEquip.TimeCreated;
@@ -1071,10 +1066,10 @@ public class DRSortUtility
 						compareValue = equipment2.IsCanEquip().CompareTo( equipment1.IsCanEquip() );
 						// Parsed as eq1.IsCanEquip() && (eq2.IsCanEquip() == true): true only when
 						// both can be equipped. Within that group the date key takes over again.
-						bool bothCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flagIsTrue;
+						bool bothCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == true;
 						// Parsed as !eq1.IsCanEquip() && (eq2.IsCanEquip() != true): true only
 						// when neither can be equipped. Within that group, too, the date decides.
-						bool neitherCanEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flagIsTrue;
+						bool neitherCanEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != true;
 						compareValue = bothCanEquip ? eq2Date.CompareTo( eq1Date ) : compareValue;
 						compareValue = neitherCanEquip ? eq2Date.CompareTo( eq1Date ) : compareValue;
 					}
@@ -1339,7 +1334,6 @@ public class DRSortUtility
 			case ListTypeID.EquipmentList:
 				DRSortUtility.EquipmentDataList.Sort( ( equipment1, equipment2 ) =>
 				{
-					bool flagIsTrue = true;
 					DRDataEquipmentManager.DREquipData eq1 = DRSortUtility.IsReverseOrder ? equipment2 : equipment1;
 					DRDataEquipmentManager.DREquipData eq2 = DRSortUtility.IsReverseOrder ? equipment1 : equipment2;
 					// Highest HP first when descending. Ties fall to the master SortOrder, which
@@ -1350,8 +1344,8 @@ public class DRSortUtility
 						// Overwritten by the equippable grouping, as in the date sort. Mixed pairs
 						// keep this grouping result, and same-group pairs go back to HP.
 						compareValue = equipment2.IsCanEquip().CompareTo( equipment1.IsCanEquip() );
-						bool bothCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flagIsTrue;
-						bool neitherCanEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flagIsTrue;
+						bool bothCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == true;
+						bool neitherCanEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != true;
 						compareValue = bothCanEquip ? eq2.UserEquip.MasterEquipMent.Hp.CompareTo( eq1.UserEquip.MasterEquipMent.Hp ) : compareValue;
 						compareValue = neitherCanEquip ? eq2.UserEquip.MasterEquipMent.Hp.CompareTo( eq1.UserEquip.MasterEquipMent.Hp ) : compareValue;
 					}
@@ -1423,15 +1417,14 @@ public class DRSortUtility
 			case ListTypeID.EquipmentList:
 				DRSortUtility.EquipmentDataList.Sort( ( equipment1, equipment2 ) =>
 				{
-					bool flagIsTrue = true;
 					DRDataEquipmentManager.DREquipData eq1 = DRSortUtility.IsReverseOrder ? equipment2 : equipment1;
 					DRDataEquipmentManager.DREquipData eq2 = DRSortUtility.IsReverseOrder ? equipment1 : equipment2;
 					int compareValue = eq2.UserEquip.MasterEquipMent.RecoveryCapacity.CompareTo( eq1.UserEquip.MasterEquipMent.RecoveryCapacity );
 					if ( DRSortUtility.IsEquippableSort )
 					{
 						compareValue = equipment2.IsCanEquip().CompareTo( equipment1.IsCanEquip() );
-						bool bothCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flagIsTrue;
-						bool neitherCanEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flagIsTrue;
+						bool bothCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == true;
+						bool neitherCanEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != true;
 						compareValue = bothCanEquip ? eq2.UserEquip.MasterEquipMent.RecoveryCapacity.CompareTo( eq1.UserEquip.MasterEquipMent.RecoveryCapacity ) : compareValue;
 						compareValue = neitherCanEquip ? eq2.UserEquip.MasterEquipMent.RecoveryCapacity.CompareTo( eq1.UserEquip.MasterEquipMent.RecoveryCapacity ) : compareValue;
 					}
@@ -1503,15 +1496,14 @@ public class DRSortUtility
 			case ListTypeID.EquipmentList:
 				DRSortUtility.EquipmentDataList.Sort( ( equipment1, equipment2 ) =>
 				{
-					bool flagIsTrue = true;
 					DRDataEquipmentManager.DREquipData eq1 = DRSortUtility.IsReverseOrder ? equipment2 : equipment1;
 					DRDataEquipmentManager.DREquipData eq2 = DRSortUtility.IsReverseOrder ? equipment1 : equipment2;
 					int compareValue = eq2.UserEquip.MasterEquipMent.Attack.CompareTo( eq1.UserEquip.MasterEquipMent.Attack );
 					if ( DRSortUtility.IsEquippableSort )
 					{
 						compareValue = equipment2.IsCanEquip().CompareTo( equipment1.IsCanEquip() );
-						bool bothCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flagIsTrue;
-						bool neitherCanEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flagIsTrue;
+						bool bothCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == true;
+						bool neitherCanEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != true;
 						compareValue = bothCanEquip ? eq2.UserEquip.MasterEquipMent.Attack.CompareTo( eq1.UserEquip.MasterEquipMent.Attack ) : compareValue;
 						compareValue = neitherCanEquip ? eq2.UserEquip.MasterEquipMent.Attack.CompareTo( eq1.UserEquip.MasterEquipMent.Attack ) : compareValue;
 					}
@@ -1583,15 +1575,14 @@ public class DRSortUtility
 			case ListTypeID.EquipmentList:
 				DRSortUtility.EquipmentDataList.Sort( ( equipment1, equipment2 ) =>
 				{
-					bool flagIsTrue = true;
 					DRDataEquipmentManager.DREquipData eq1 = DRSortUtility.IsReverseOrder ? equipment2 : equipment1;
 					DRDataEquipmentManager.DREquipData eq2 = DRSortUtility.IsReverseOrder ? equipment1 : equipment2;
 					int compareValue = eq2.UserEquip.MasterEquipMent.Cost.CompareTo( eq1.UserEquip.MasterEquipMent.Cost );
 					if ( DRSortUtility.IsEquippableSort )
 					{
 						compareValue = equipment2.IsCanEquip().CompareTo( equipment1.IsCanEquip() );
-						bool bothCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flagIsTrue;
-						bool neitherCanEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flagIsTrue;
+						bool bothCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == true;
+						bool neitherCanEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != true;
 						compareValue = bothCanEquip ? eq2.UserEquip.MasterEquipMent.Cost.CompareTo( eq1.UserEquip.MasterEquipMent.Cost ) : compareValue;
 						compareValue = neitherCanEquip ? eq2.UserEquip.MasterEquipMent.Cost.CompareTo( eq1.UserEquip.MasterEquipMent.Cost ) : compareValue;
 					}
@@ -1663,15 +1654,14 @@ public class DRSortUtility
 			case ListTypeID.EquipmentList:
 				DRSortUtility.EquipmentDataList.Sort( ( equipment1, equipment2 ) =>
 				{
-					bool flagIsTrue = true;
 					DRDataEquipmentManager.DREquipData eq1 = DRSortUtility.IsReverseOrder ? equipment2 : equipment1;
 					DRDataEquipmentManager.DREquipData eq2 = DRSortUtility.IsReverseOrder ? equipment1 : equipment2;
 					int compareValue = eq2.UserEquip.MasterEquipMent.Rarity.CompareTo( eq1.UserEquip.MasterEquipMent.Rarity );
 					if ( DRSortUtility.IsEquippableSort )
 					{
 						compareValue = equipment2.IsCanEquip().CompareTo( equipment1.IsCanEquip() );
-						bool bothCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flagIsTrue;
-						bool neitherCanEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flagIsTrue;
+						bool bothCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == true;
+						bool neitherCanEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != true;
 						compareValue = bothCanEquip ? eq2.UserEquip.MasterEquipMent.Rarity.CompareTo( eq1.UserEquip.MasterEquipMent.Rarity ) : compareValue;
 						compareValue = neitherCanEquip ? eq2.UserEquip.MasterEquipMent.Rarity.CompareTo( eq1.UserEquip.MasterEquipMent.Rarity ) : compareValue;
 					}
@@ -1843,15 +1833,14 @@ public class DRSortUtility
 			case ListTypeID.EquipmentList:
 				DRSortUtility.EquipmentDataList.Sort( ( equipment1, equipment2 ) =>
 				{
-					bool flagIsTrue = true;
 					DRDataEquipmentManager.DREquipData eq1 = DRSortUtility.IsReverseOrder ? equipment2 : equipment1;
 					DRDataEquipmentManager.DREquipData eq2 = DRSortUtility.IsReverseOrder ? equipment1 : equipment2;
 					int compareValue = eq2.UserEquip.MasterEquipMent.Price.CompareTo( eq1.UserEquip.MasterEquipMent.Price );
 					if ( DRSortUtility.IsEquippableSort )
 					{
 						compareValue = equipment2.IsCanEquip().CompareTo( equipment1.IsCanEquip() );
-						bool bothCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flagIsTrue;
-						bool neitherCanEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flagIsTrue;
+						bool bothCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == true;
+						bool neitherCanEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != true;
 						compareValue = bothCanEquip ? eq2.UserEquip.MasterEquipMent.Price.CompareTo( eq1.UserEquip.MasterEquipMent.Price ) : compareValue;
 						compareValue = neitherCanEquip ? eq2.UserEquip.MasterEquipMent.Price.CompareTo( eq1.UserEquip.MasterEquipMent.Price ) : compareValue;
 					}
@@ -1964,7 +1953,6 @@ public class DRSortUtility
 			case ListTypeID.EquipmentList:
 				DRSortUtility.EquipmentDataList.Sort( ( equipment1, equipment2 ) =>
 				{
-					bool flagIsTrue = true;
 					DRDataEquipmentManager.DREquipData eq1 = DRSortUtility.IsReverseOrder ? equipment2 : equipment1;
 					DRDataEquipmentManager.DREquipData eq2 = DRSortUtility.IsReverseOrder ? equipment1 : equipment2;
 					// Equipment type uses "eq1 against eq2", so descending shows the lowest type
@@ -1973,8 +1961,8 @@ public class DRSortUtility
 					if ( DRSortUtility.IsEquippableSort )
 					{
 						compareValue = equipment2.IsCanEquip().CompareTo( equipment1.IsCanEquip() );
-						bool bothCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == flagIsTrue;
-						bool neitherCanEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != flagIsTrue;
+						bool bothCanEquip = eq1.IsCanEquip() && eq2.IsCanEquip() == true;
+						bool neitherCanEquip = !eq1.IsCanEquip() && eq2.IsCanEquip() != true;
 						compareValue = bothCanEquip ? eq1.UserEquip.MasterEquipMent.EquipmentType.CompareTo( eq2.UserEquip.MasterEquipMent.EquipmentType ) : compareValue;
 						compareValue = neitherCanEquip ? eq1.UserEquip.MasterEquipMent.EquipmentType.CompareTo( eq2.UserEquip.MasterEquipMent.EquipmentType ) : compareValue;
 					}
