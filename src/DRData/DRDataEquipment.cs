@@ -204,7 +204,7 @@ namespace DRData
         private int _equippingCost;
 
         // 簡易キャッシュ
-        private DRDataDictionary<long, bool> cachedUnitList = new DRDataDictionary<long, bool>();
+        private DRDataDictionary<long, bool> cachedCanEquipDict = new DRDataDictionary<long, bool>();
 
         /// <summary>
         /// コンストラクタ
@@ -252,9 +252,9 @@ namespace DRData
             if (CheckPlayerUnitBase == null) return true;
 
             // The cached flag is read again through DRGetValue; cachedCanEquip itself is not used.
-            if (CheckPlayerUnitBase.EquipmentLimitID == null && cachedUnitList.TryGetValue(CheckPlayerUnitBase.UnitBase.ID, out cachedCanEquip)) //ユニットがキャッシュ済みである
+            if (CheckPlayerUnitBase.EquipmentLimitID == null && cachedCanEquipDict.TryGetValue(CheckPlayerUnitBase.UnitBase.ID, out cachedCanEquip)) //ユニットがキャッシュ済みである
             {
-                return cachedUnitList.DRGetValue(CheckPlayerUnitBase.UnitBase.ID, true);
+                return cachedCanEquipDict.DRGetValue(CheckPlayerUnitBase.UnitBase.ID, true);
             }
             // Without an explicit target list the unit must pass element, class, rarity and
             // exclusive-limit checks together.
@@ -306,7 +306,7 @@ namespace DRData
             }
             // Only units without a limit ID are cached, as only then is the result the same for every
             // unit of the base unit ID.
-            if (CheckPlayerUnitBase.EquipmentLimitID == null) cachedUnitList.Add(CheckPlayerUnitBase.UnitBase.ID, check);
+            if (CheckPlayerUnitBase.EquipmentLimitID == null) cachedCanEquipDict.Add(CheckPlayerUnitBase.UnitBase.ID, check);
             return check;
         }
 
