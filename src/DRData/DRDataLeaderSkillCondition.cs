@@ -57,7 +57,7 @@ namespace DRData
 				return false;
 			}
 			
-			bool element = true;
+			bool elementMatches = true;
 			
 			// Only meaningful if we have conditions to compare to ( non-null ).
 			// We also check the count here to catch initialized but empty arrays/lists
@@ -70,10 +70,10 @@ namespace DRData
 					return false;// means we're specifying an element that doesn't exist. we can't match any units!
 				}
 				
-				element = TargetElementFlags[targetElementIndex];
+				elementMatches = TargetElementFlags[targetElementIndex];
 			}
 			
-			bool playerUnitClass = true;
+			bool classMatches = true;
 
 			// Only meaningful if we have conditions to compare to ( non-null ).
 			// We also check the count here to catch initialized but empty arrays/lists
@@ -86,19 +86,19 @@ namespace DRData
 					return false;// means we're specifying an race not found in database! we can't match any units!
 				}
 				
-				playerUnitClass = TargetClassFlags[targetClassIndex];
+				classMatches = TargetClassFlags[targetClassIndex];
 			}
 
 
 			// And is the default, so an unknown Condition value behaves like And.
-			bool met = element && playerUnitClass;
+			bool met = elementMatches && classMatches;
 			switch( Condition )
 			{
 			case EConditionType.And:
-				met = element && playerUnitClass;
+				met = elementMatches && classMatches;
 				break;
 			case EConditionType.Or:
-				met = element || playerUnitClass;
+				met = elementMatches || classMatches;
 				break;
 			default:
 				break;
