@@ -101,7 +101,7 @@ namespace DRData
             DRDatabaseManager databaseManager = DRDatabaseManager.Instance;
             // IDs are collected first and objects built after the reader closes, since each
             // constructor runs its own query.
-            List<long> iDs = new List<long>();
+            List<long> ids = new List<long>();
             try
             {
                 using (Mono.Data.Sqlite.SqliteDataReader reader = databaseManager.ExecuteQuery("SELECT id FROM user_equipments"))
@@ -110,7 +110,7 @@ namespace DRData
                     {
                         while (reader.Read())
                         {
-                            iDs.Add(reader.GetInt64(0));
+                            ids.Add(reader.GetInt64(0));
                         }
                     }
                 }
@@ -120,9 +120,9 @@ namespace DRData
             }
 
             // If the ID query fails midway, only the IDs read so far are loaded.
-            for (int i = 0; i < iDs.Count; i++)
+            for (int i = 0; i < ids.Count; i++)
             {
-                long id = iDs[i];
+                long id = ids[i];
                 userEquipmentDict.Add(id, new DRDataUserEquipment(id));
             }
         }
