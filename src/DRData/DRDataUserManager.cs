@@ -1114,17 +1114,17 @@ namespace DRData
         /// <param name="user_id">データID</param>
         public void DeleteFriendRecord(long user_id)
         {
-            DRDataFriend friendDate = GetFriend(user_id);
-            if (friendDate != null)
+            DRDataFriend friendData = GetFriend(user_id);
+            if (friendData != null)
             {
-                DRDataPlayer playerDate = friendDate.Player;
+                DRDataPlayer playerData = friendData.Player;
                 FriendDict.Remove(user_id);
 
                 // The former friend goes back to OtherPlayerDict so assist lookups and UpdateUser
                 // can still find them.
                 if(OtherPlayerDict.ContainsKey(user_id) == false)
                 {
-                    OtherPlayerDict.Add(user_id, playerDate);
+                    OtherPlayerDict.Add(user_id, playerData);
                 }
             }
         }
