@@ -123,7 +123,7 @@ namespace DRData
             DRDataTalk talkManaged;
             bool isContainsKey = false;
             // This must build keys exactly the way DRDataTalk.LoadFromDB does, or lookups miss.
-            string purposeKey = PurPoseKey(purpose_type, purpose_id);
+            string purposeKey = PurposeKey(purpose_type, purpose_id);
             isContainsKey = _allTalksDict.TryGetValue(purposeKey, out talkManaged);
             if (isContainsKey)
             {
@@ -154,7 +154,7 @@ namespace DRData
         /// </summary>
         public long GetTalkManagedID(ETalkPurposeType purpose_type, long purpose_id)
         {
-            string purposeKey = PurPoseKey(purpose_type, purpose_id);
+            string purposeKey = PurposeKey(purpose_type, purpose_id);
 
             DRDataTalk talkManaged = null;
             // A missing key yields null here, so the next line throws; call HasKey first.
@@ -168,7 +168,7 @@ namespace DRData
         /// </summary>
         public bool HasKey(ETalkPurposeType purpose_type, long purpose_id)
         {
-            string purposeKey = PurPoseKey(purpose_type, purpose_id);
+            string purposeKey = PurposeKey(purpose_type, purpose_id);
 
             DRDataTalk talkManaged = null;
             talkManaged = _allTalksDict.DRGetValue(purposeKey, false);
@@ -191,7 +191,7 @@ namespace DRData
             {
                 // Several purposes can share one managed id, so duplicates are removed before
                 // deleting.
-                if (deleteManagedIDs.FindIndex(_t => _t == talk.TalkManagedID)!=-1)
+                if (deleteManagedIDs.FindIndex(managedID => managedID == talk.TalkManagedID)!=-1)
                 {
                     continue;
                 }
@@ -207,7 +207,7 @@ namespace DRData
         /// <summary>
         /// 検索時につかう会話のKey
         /// </summary>
-        private string PurPoseKey(ETalkPurposeType purpose_type, long purpose_id)
+        private string PurposeKey(ETalkPurposeType purpose_type, long purpose_id)
         {
             // Type and id are concatenated with no separator, matching the key format used at load
             // time.
