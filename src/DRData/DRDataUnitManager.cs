@@ -189,7 +189,7 @@ namespace DRData
 			InitializeFromDBDropSets();
 
 			InitializeFromDBDopedUnits();
-			InitializeFromDBDBattleAbilityTableDict();
+			InitializeFromDBBattleAbilityTableDict();
 			InitializeFromDBBattleAbilitySetDict();
 			InitializeFromDBBattleAbilityDict();
 
@@ -820,7 +820,7 @@ namespace DRData
 
 
 
-		private void InitializeFromDBDBattleAbilityTableDict()
+		private void InitializeFromDBBattleAbilityTableDict()
 		{
 			_battleAbilityTableDict.Clear();
 
