@@ -600,13 +600,13 @@ namespace DRData
             {
                 transformation.LinkDataReferences();
             }
-            foreach(DRDataQuestGroupSpecialPointTable _specialPointTable in this._questGroupSpecialPointTableDict.Values)
+            foreach(DRDataQuestGroupSpecialPointTable specialPointTable in this._questGroupSpecialPointTableDict.Values)
             {
-                _specialPointTable.LinkDataReferences();
+                specialPointTable.LinkDataReferences();
             }
-            foreach(DRDataQuestGroupSpecialPoints _SpecialPoint in this._questGroupSpecialPointsDict.Values)
+            foreach(DRDataQuestGroupSpecialPoints specialPoints in this._questGroupSpecialPointsDict.Values)
             {
-                _SpecialPoint.LinkDataReferences();
+                specialPoints.LinkDataReferences();
             }
             // The battle dictionaries are filled only under PreloadData, so they are linked only
             // in that case.
