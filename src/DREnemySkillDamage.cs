@@ -204,21 +204,21 @@ public class DREnemySkillDamage : DREnemySkillBase
 		for (int i = 0; i < TargetList.Count; ++i)
 		{
 
-			GameObject attribureObject = Create(DRSkillBase.DrawPlace.Draw3D, attributeEffect, ((DRPlayerCtrl)TargetList[i]).PlayerObjTrans, DRSkillBase.Side.Player);
-			if (attribureObject != null)
+			GameObject attributeObject = Create(DRSkillBase.DrawPlace.Draw3D, attributeEffect, ((DRPlayerCtrl)TargetList[i]).PlayerObjTrans, DRSkillBase.Side.Player);
+			if (attributeObject != null)
 			{
-				GameObject.Destroy(attribureObject, 3.0f);
+				GameObject.Destroy(attributeObject, 3.0f);
 			}
-			if ( attribureObject != null )
+			if ( attributeObject != null )
 			{
-				ParticleSystem[] particle = attribureObject.GetComponentsInChildren<ParticleSystem>();
+				ParticleSystem[] particle = attributeObject.GetComponentsInChildren<ParticleSystem>();
 				foreach (ParticleSystem singleParticle in particle)
 				{
 					singleParticle.startSize = singleParticle.startSize * particleScale;
 					singleParticle.gameObject.layer = damageLayer;
 				}
 
-				GameObject.Destroy( attribureObject, 3.0f );
+				GameObject.Destroy( attributeObject, 3.0f );
 			}
 		}
 
