@@ -554,7 +554,7 @@ public class DREnemySpecialShot : DREnemyShotBase
 	//---------------------------------------------------
 	// HP ゲージ表示.
 	//---------------------------------------------------
-	private void ShowHpGauge( bool isShow, bool isAlwaisDisp = false )
+	private void ShowHpGauge( bool isShow, bool isAlwaysDisp = false )
 	{
 		if ( IsDying ) return;
 		if ( HpGaugeObj == null ) return;
@@ -574,7 +574,7 @@ public class DREnemySpecialShot : DREnemyShotBase
 
 		// Unbreakable shots always show a full bar.
 		HpGauge.RefreshHpSlider( _isNotAbleDestroy ? 1.0f : hpRate );
-		HpGauge.AlwaysDisp = isAlwaisDisp;
+		HpGauge.AlwaysDisp = isAlwaysDisp;
 	}
 
 	//---------------------------------------------------
