@@ -606,10 +606,10 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
         // Sacrifice classes C and D track their shadow on the base joint. All other classes track
         // it on the centre-of-gravity joint. The model must have that bone, or FindChild returns
         // null and the access fails.
-        String cogname = EnemyUnitData.Class == DRData.EClass.EvolutionSacrificeC ||
+        String shadowBoneName = EnemyUnitData.Class == DRData.EClass.EvolutionSacrificeC ||
                                 EnemyUnitData.Class == DRData.EClass.EvolutionSacrificeD ?
                                 "sk_root/j_base" : "sk_root/j_cog";
-        ShadowSyncPosition.TargetBone = enemyModelObj.transform.FindChild(cogname).gameObject;
+        ShadowSyncPosition.TargetBone = enemyModelObj.transform.FindChild(shadowBoneName).gameObject;
         ShadowSyncPosition.UnitSize = scaleSize;
     }
 
@@ -2424,8 +2424,8 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
     {
         if (DangerIconCtrl == null)
         {
-            var dengerObj = DRUtility.Instantiate(DREnemyManager.Inst.RefDangerIconPf, DRBattleUtility.Inst.RefTemp2DDefaultObj.transform);
-            DangerIconCtrl = dengerObj.GetComponent<DREnemySpecialActionIconCtrl>();
+            var dangerIconObj = DRUtility.Instantiate(DREnemyManager.Inst.RefDangerIconPf, DRBattleUtility.Inst.RefTemp2DDefaultObj.transform);
+            DangerIconCtrl = dangerIconObj.GetComponent<DREnemySpecialActionIconCtrl>();
             DangerIconCtrl.Setup(this, DREnemySpecialActionIconCtrl.IconType.Danger);
         }
 
@@ -2963,7 +2963,7 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
             DRObjectRecycleManager objRecycleMgr = DRObjectRecycleManager.Inst;
             DREnemyManager enemyMgr = DREnemyManager.Inst;
 
-            int bounsSkillValue = supportSkillCtrl != null ? supportSkillCtrl.GetSkillResourceBonusValue(Element) : 0;
+            int bonusSkillValue = supportSkillCtrl != null ? supportSkillCtrl.GetSkillResourceBonusValue(Element) : 0;
 
             DRDataDrop skillDropItem = null;
 
@@ -2999,7 +2999,7 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
 
             if (skillDropItem != null)
             {
-                for (int idx = 0; idx < bounsSkillValue; idx++)
+                for (int idx = 0; idx < bonusSkillValue; idx++)
                 {
                     DRDataDrop realDropItem = utmostSkillData != null && utmostSkillData.OriginalEnemyDropItem.ID == skillDropItem.ID ? utmostSkillData.ConvertedEnemyDropItem : skillDropItem;
                     enemyMgr.DelayDropItemList.Add(new DREnemyManager.DelayDropItemData(this, realDropItem));
