@@ -20,12 +20,12 @@ public class DRRecycleChargeSkillLabel : DRRecycleTweenObject
 
 	private Color DefaultColor = Color.white;
 
-	public void Play(int value, bool foward = true)
+	public void Play(int value, bool forward = true)
 	{
 		Label.text = value.ToString();
 		Label.color = DefaultColor;
 
-		base.Play(foward);
+		base.Play(forward);
 	}
 
 	public override void Destroy()

@@ -18,7 +18,7 @@ public class DRRecycleEnemyDamage : DRRecycleTweenObject
 
 	private Color DefaultColor = Color.white;
 
-	public void Play(int damage, Color outLineColor, bool foward = true)
+	public void Play(int damage, Color outLineColor, bool forward = true)
 	{
 		// Negative damage is shown as its magnitude in the recover color, e.g. -250 shows "250" in
 		// DRConstant.RecoverColor.
@@ -29,7 +29,7 @@ public class DRRecycleEnemyDamage : DRRecycleTweenObject
 	
 		// The base Play(bool) is called after the text and colors are set, so the tweens start on
 		// the new values.
-		Play(foward);
+		Play(forward);
 	}
 
 	public override void Destroy()
