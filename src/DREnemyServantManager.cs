@@ -349,10 +349,10 @@ public class DREnemyServantManager : MonoBehaviour {
 	private int GetSkillServantIndex(int groupAppearCountRemain) {
 		int result = 1;
 
-		int serventPointListCount = ServantData.ServantAppearancePointList.Count;
+		int servantPointListCount = ServantData.ServantAppearancePointList.Count;
 		int cnt = groupAppearCountRemain;
 
-		result = serventPointListCount - cnt;
+		result = servantPointListCount - cnt;
 
 		return result;
 	}
