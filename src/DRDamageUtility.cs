@@ -572,12 +572,12 @@ public static class DRDamageUtility
         // is then applied to the shielded value.
         int protectionShieldCorrectionResult = CalculateProtectionShieldCorrection(damage, element);
 
-        int skillDamageReduceCorrecionResult =
+        int skillDamageReduceCorrectionResult =
             (int)(protectionShieldCorrectionResult *
             DRLeaderSkillUtility.CalculateSkillDamageReduction(element));
 
         // Enemy skill damage never drops below 1.
-        return skillDamageReduceCorrecionResult <= 0 ? 1 : skillDamageReduceCorrecionResult;
+        return skillDamageReduceCorrectionResult <= 0 ? 1 : skillDamageReduceCorrectionResult;
     }
 
     /// <summary>
@@ -601,10 +601,10 @@ public static class DRDamageUtility
 
         int correctedProtectionShield =
             CalculateProtectionShieldCorrection(damage, skillMaster.Element);
-        int skillDamageReduceCorrecionResult =
+        int skillDamageReduceCorrectionResult =
             (int)(correctedProtectionShield * DRLeaderSkillUtility.CalculateSkillDamageReduction(skillMaster.Element));
 
-        return skillDamageReduceCorrecionResult <= 0 ? 1 : skillDamageReduceCorrecionResult;
+        return skillDamageReduceCorrectionResult <= 0 ? 1 : skillDamageReduceCorrectionResult;
     }
 
     #endregion
