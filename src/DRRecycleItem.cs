@@ -138,15 +138,15 @@ public class DRRecycleItem
 	/// <summary>
 	/// 再生初期化(ドロップ装備品)
 	/// </summary>
-	public void InitSettingEquipment(DREnemyCtrlBase ctrl, DRData.DRDataEquipment equipMentData)
+	public void InitSettingEquipment(DREnemyCtrlBase ctrl, DRData.DRDataEquipment equipmentData)
 	{
 		Play(ctrl);
 
 		// 設定したいドロップアイテムのマスターを各機能へ渡す
-		ItemMove.SettingEquipMaster(equipMentData);
-		ItemCreate.SettingEquipMaster(equipMentData);
-		ItemCollision.SettingEquipMaster(equipMentData);
-		ItemInfluence.SettingEquipMaster(equipMentData);
+		ItemMove.SettingEquipMaster(equipmentData);
+		ItemCreate.SettingEquipMaster(equipmentData);
+		ItemCollision.SettingEquipMaster(equipmentData);
+		ItemInfluence.SettingEquipMaster(equipmentData);
 	}
 
 	/// <summary>
