@@ -204,7 +204,7 @@ public class DRBattlePauseManager : MonoBehaviour
 		DRData.DRDataQuestChain refCurrentQuest = DRDataManager.Instance.QuestManager.PlayerCurrentQuest;
 		// The give-up result is sent before any panel animation; IsMoving stays true until the
 		// success handler's coroutine finishes, so a failed request leaves the buttons blocked.
-		DRPutQuestResultNetworkCtrl refQuestRestultNetworkCtrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutQuestResult) as DRPutQuestResultNetworkCtrl;
+		DRPutQuestResultNetworkCtrl questResultNetworkCtrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutQuestResult) as DRPutQuestResultNetworkCtrl;
 		DRPutQuestResultNetworkCtrl.ResultType	type = DRPutQuestResultNetworkCtrl.ResultType.GiveUp;
 		DRPlayerManager.Inst.GetBattleDrop.SortBattleDropList();
 		// GetBattleDropList gives the current dropped item for this battle
@@ -215,13 +215,13 @@ public class DRBattlePauseManager : MonoBehaviour
 		{
 			DRNetworkEventDefault gateQuestEvents = new DRNetworkEventDefault();
 			gateQuestEvents.OnSuccess += OnGateQuestResultSuccess;
-			refQuestRestultNetworkCtrl.Init(questID, DRPlayerManager.Inst.RefMoney, null, DRBattleUtility.Inst.SpecialClearConditionManager.GetSucceedSpecialClearConditionIDs(), type, DRPlayerManager.Inst.GetBattleDrop.GetBattleDropList, DRBattleItemManager.Inst.GetInformationOfUsedItems(), gateQuestEvents);
+			questResultNetworkCtrl.Init(questID, DRPlayerManager.Inst.RefMoney, null, DRBattleUtility.Inst.SpecialClearConditionManager.GetSucceedSpecialClearConditionIDs(), type, DRPlayerManager.Inst.GetBattleDrop.GetBattleDropList, DRBattleItemManager.Inst.GetInformationOfUsedItems(), gateQuestEvents);
 		}
 		else // Normal Quest
 		{
 			DRNetworkEvent<DRPutQuestResultNetworkData> networkEvents = new DRNetworkEvent<DRPutQuestResultNetworkData>();
 			networkEvents.OnSuccess += OnQuestResultSuccess;
-			refQuestRestultNetworkCtrl.Init(questID, DRPlayerManager.Inst.RefMoney, null, DRBattleUtility.Inst.SpecialClearConditionManager.GetSucceedSpecialClearConditionIDs(), type, DRPlayerManager.Inst.GetBattleDrop.GetBattleDropList, DRBattleItemManager.Inst.GetInformationOfUsedItems(), networkEvents);
+			questResultNetworkCtrl.Init(questID, DRPlayerManager.Inst.RefMoney, null, DRBattleUtility.Inst.SpecialClearConditionManager.GetSucceedSpecialClearConditionIDs(), type, DRPlayerManager.Inst.GetBattleDrop.GetBattleDropList, DRBattleItemManager.Inst.GetInformationOfUsedItems(), networkEvents);
 		}
 	}
 	
