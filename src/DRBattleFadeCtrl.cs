@@ -38,12 +38,12 @@ public class DRBattleFadeCtrl : MonoBehaviour
 	/// <summary>
 	/// フェードをつけた後に行うメソッド
 	/// </summary>
-	/// <param name="eventReciever">フェードをつけた後に処理したいオブジェクト</param>
+	/// <param name="eventReceiver">フェードをつけた後に処理したいオブジェクト</param>
 	/// <param name="callWhenFinished">フェードをつけた後に処理したいスクリプト内のメソッド名</param>
-	public void SetFadeEvent(GameObject eventReciever, string callWhenFinished)
+	public void SetFadeEvent(GameObject eventReceiver, string callWhenFinished)
 	{
 		var tweenAlpha = FadeObj.GetComponent<TweenAlpha>();
-		tweenAlpha.eventReceiver = eventReciever;
+		tweenAlpha.eventReceiver = eventReceiver;
 		// NGUI calls the named method on the receiver through SendMessage when the tween finishes,
 		// so renaming that method breaks the callback without any error.
 		tweenAlpha.callWhenFinished = callWhenFinished;
