@@ -259,9 +259,9 @@ public class DRPlayerActivePhaseAttackCmd : DRPlayerCmdBase {
 			}
 		}
 
-		bool haveControlbleFieldShot = false;
+		bool haveControllableFieldShot = false;
 		List<DRData.DRDataGun> reflectionHomingLaserGunDataList = null;
-		DRShotFieldCtrl controlbleFieldShotCtrl = null;
+		DRShotFieldCtrl controllableFieldShotCtrl = null;
 		int shotIdx = 0;
 		foreach (DRData.DRDataGun gun in gunList)
 		{
@@ -276,7 +276,7 @@ public class DRPlayerActivePhaseAttackCmd : DRPlayerCmdBase {
 			case DRData.EShotType.Field:		newShotCtrl = new DRShotFieldCtrl();		break;
 			// Only the last ControllableField gun receives the reflection homing laser data at the
 			// assignment after the loop.
-			case DRData.EShotType.ControllableField:		haveControlbleFieldShot = true; controlbleFieldShotCtrl = new DRShotFieldCtrl();	newShotCtrl = controlbleFieldShotCtrl;	break;
+			case DRData.EShotType.ControllableField:		haveControllableFieldShot = true; controllableFieldShotCtrl = new DRShotFieldCtrl();	newShotCtrl = controllableFieldShotCtrl;	break;
 			case DRData.EShotType.ReflectionHomingLaser:
 				// ReflectionHomingLaser guns get no controller of their own and do not advance
 				// shotIdx; they are handed to the controllable field controller.
@@ -311,12 +311,12 @@ public class DRPlayerActivePhaseAttackCmd : DRPlayerCmdBase {
 
 		foreach (var shotCtrl in ShotCtrlList)
 		{
-			shotCtrl.HaveControlbleFieldShotCtrl = haveControlbleFieldShot;
+			shotCtrl.HaveControlbleFieldShotCtrl = haveControllableFieldShot;
 		}
 
 
-		if (controlbleFieldShotCtrl != null) {
-			controlbleFieldShotCtrl.ReflectHomingLaserGunDataList = reflectionHomingLaserGunDataList;
+		if (controllableFieldShotCtrl != null) {
+			controllableFieldShotCtrl.ReflectHomingLaserGunDataList = reflectionHomingLaserGunDataList;
 		}
 
 		// Must run after the list is built, since it picks the controller whose first shot is due
