@@ -19,8 +19,8 @@ public class DRComboUIController : MonoBehaviour
     public Transform RefSetCounterParent;
 
 
-    private Transform _setCouterEffect;
-    private Transform _setMaxCouterEffect;
+    private Transform _setCounterEffect;
+    private Transform _setMaxCounterEffect;
 
     private Transform _myTransform;
 
