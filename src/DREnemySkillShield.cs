@@ -285,7 +285,7 @@ public class DREnemySkillShield : DREnemySkillBase
         float viewTime = shieldValue - lag;
 
         //アニメーションの種類
-        var fprDown = DRConstant.AnimType.SkillInfluencePositive;
+        var influenceAnimType = DRConstant.AnimType.SkillInfluencePositive;
 
         var shieldSkillIns = DRShieldSkillManager.Inst;
 
@@ -321,7 +321,7 @@ public class DREnemySkillShield : DREnemySkillBase
             CreateReceiveEffect(i);
 
             //被弾アニメーションの再生
-            PlaySkillTargetAnim(fprDown, false);
+            PlaySkillTargetAnim(influenceAnimType, false);
 
             //攻撃を受けた時の笑顔モーションの状態を上書き
             for (int j = 0; j < TargetList.Count; ++j)
