@@ -229,11 +229,11 @@ public class DRContinuePhaseCtrl : DRPhaseCtrlBase
             _continueUIMg = owner.RefPhaseUIObj.GetComponent<DRContinueUIManager>();
 
             // アニメ再生（再スタートを選択しても走る実装の模様）
-            var atweenArrr = owner.gameObject.GetComponentsInChildren<TweenAlpha>();
-            foreach(var atween in atweenArrr) 
+            var tweenAlphas = owner.gameObject.GetComponentsInChildren<TweenAlpha>();
+            foreach(var tweenAlpha in tweenAlphas) 
             {
-                atween.ResetToBeginning();
-                atween.Play(true);
+                tweenAlpha.ResetToBeginning();
+                tweenAlpha.Play(true);
             }
 
             SysGame.Sound.GameOver();
