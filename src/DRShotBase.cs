@@ -112,15 +112,15 @@ public abstract class DRShotBase : MonoBehaviour
 
 		// An invalid hit uses the invalid effect; every other hit uses the default effect,
 		// whatever its colour.
-		DRRecycleEffect _hitBlustEffect = isInvalid ? DRObjectRecycleManager.Inst.GetCommonShotEffect(DRObjectRecycleManager.CommonShotEffectID.HitEffectInvalid) : DRObjectRecycleManager.Inst.GetCommonShotEffect(DRObjectRecycleManager.CommonShotEffectID.HitDefaultEffect);
-		_hitBlustEffect.Setup(DRTime.Group.Other, _hitParent, effectPosition);
-		_hitBlustEffect.EffectColor = color;
-		_hitBlustEffect.SetParticleStartSize(1f);
-		_hitBlustEffect.Play();
+		DRRecycleEffect hitBlastEffect = isInvalid ? DRObjectRecycleManager.Inst.GetCommonShotEffect(DRObjectRecycleManager.CommonShotEffectID.HitEffectInvalid) : DRObjectRecycleManager.Inst.GetCommonShotEffect(DRObjectRecycleManager.CommonShotEffectID.HitDefaultEffect);
+		hitBlastEffect.Setup(DRTime.Group.Other, _hitParent, effectPosition);
+		hitBlastEffect.EffectColor = color;
+		hitBlastEffect.SetParticleStartSize(1f);
+		hitBlastEffect.Play();
 
 		// This returns the pooled effect's GameObject, or null when the reduction option or the
 		// screen check skipped it.
-		return _hitBlustEffect.Effect;
+		return hitBlastEffect.Effect;
 	}
 
 	/// <summary>
