@@ -352,8 +352,8 @@ public class DREnemySkillStart : DREnemySkillBase
 		this.LabelComponent.RefSkillNameLabel.color = DRUtility.AttributeToSkillStrColor(this.GetSkillElement());
 
 		// カウンター名.
-		string kcounter = (this.IsReactSkill && ! string.IsNullOrEmpty(this.SkillUser.CounterTitleName)) ? this.SkillUser.CounterTitleName : string.Empty;
-		this.LabelComponent.RefCounterNameLabel.text = kcounter;
+		string counterName = (this.IsReactSkill && ! string.IsNullOrEmpty(this.SkillUser.CounterTitleName)) ? this.SkillUser.CounterTitleName : string.Empty;
+		this.LabelComponent.RefCounterNameLabel.text = counterName;
 		this.LabelComponent.RefCounterNameLabel.color = DRUtility.AttributeToSkillStrColor(this.GetSkillElement());
 	}
 
