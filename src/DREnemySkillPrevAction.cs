@@ -300,8 +300,8 @@ public class DREnemySkillPrevAction : DREnemySkillBase
     public void Setting(DRData.DRDataActiveSkillEnemy activeSkill,
                         DRCharacterCtrlBase user)
     {
-        DRData.DRDataActiveSkillActionEnemy ases = activeSkill.Action as DRData.DRDataActiveSkillActionEnemy;
-        base.Setting(ases, user, false);
+        DRData.DRDataActiveSkillActionEnemy skillAction = activeSkill.Action as DRData.DRDataActiveSkillActionEnemy;
+        base.Setting(skillAction, user, false);
     }
 
     /// <summary>
