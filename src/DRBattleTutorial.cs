@@ -682,8 +682,8 @@ public class DRBattleTutorial : DRTutorialStarter
 
 		// 二つ以上あったとしても先頭だけ見ておけばいいでしょう
 		// うん特に問題はありませんね
-		Transform	damagetransform	= RefEnemyManager.RefDamageParentTrans.GetChild(0);
-		UILabel		damageLabel		= damagetransform.GetComponentInChildren<UILabel>();
+		Transform	damageTransform	= RefEnemyManager.RefDamageParentTrans.GetChild(0);
+		UILabel		damageLabel		= damageTransform.GetComponentInChildren<UILabel>();
 		if ( damageLabel )
 		{
 			// Depth 10 and full alpha keep the popup drawn above the tutorial mask and visible
@@ -696,12 +696,12 @@ public class DRBattleTutorial : DRTutorialStarter
 		
 		if	( tutorialData )
 		{
-			Vector3			damage2DCommonUIPosition		= DRPhaseManager.Inst.Ref2DCommonUICamera.WorldToScreenPoint( damagetransform.position );
+			Vector3			damage2DCommonUIPosition		= DRPhaseManager.Inst.Ref2DCommonUICamera.WorldToScreenPoint( damageTransform.position );
 			Vector3			spawnPos						= DRTutorialUtility.GetTutorialCamera().ScreenToWorldPoint( damage2DCommonUIPosition );
 			
 			//スクリーン座標に再変換する
 			damage2DCommonUIPosition			= DRTutorialUtility.GetTutorialCamera().WorldToScreenPoint( spawnPos );
-			tutorialData.ConversationDataList[0].FocusButtonObj				= damagetransform.gameObject;
+			tutorialData.ConversationDataList[0].FocusButtonObj				= damageTransform.gameObject;
 			tutorialData.ConversationDataList[0].FocusArrowPos				= spawnPos;
 			tutorialData.ConversationDataList[0].bArrowWorldPos				= true;
 			tutorialData.ConversationDataList[0].FocusArrowLocalOffset.y	= 100f;
