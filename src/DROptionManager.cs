@@ -111,13 +111,13 @@ public class DROptionManager : MonoBehaviour
   {
     // Requests the opposite of the current server value. The success handler, not this method,
     // changes the checkbox.
-    int num = (DRData.DRDataManager.Instance.MiscManager.PlayerOptionSettingDict[DRData.EOptionSettingType.PushNotification].Value == (int)DRData.EOptionSettingValue.Enable) ? (int)DRCommonUIUtility.EIsPushNoticeData.Disable : (int)DRCommonUIUtility.EIsPushNoticeData.Enable;
+    int requestedValue = (DRData.DRDataManager.Instance.MiscManager.PlayerOptionSettingDict[DRData.EOptionSettingType.PushNotification].Value == (int)DRData.EOptionSettingValue.Enable) ? (int)DRCommonUIUtility.EIsPushNoticeData.Disable : (int)DRCommonUIUtility.EIsPushNoticeData.Enable;
 
     DRPutOptionSettingRegistNetworkCtrl com = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutOptionSettingRegist) as DRPutOptionSettingRegistNetworkCtrl;
     DRNetworkEventFailed ev = new DRNetworkEventFailed();
 
-    // num = 1 の時に成功すれば通知はON、 num = 0 ならOFF
-    if(num == (int)DRData.EOptionSettingValue.Enable)
+    // requestedValue = 1 の時に成功すれば通知はON、 requestedValue = 0 ならOFF
+    if(requestedValue == (int)DRData.EOptionSettingValue.Enable)
     {
       ev.OnSuccess = OnPushNoticeEnableSuccess;
     }
@@ -127,7 +127,7 @@ public class DROptionManager : MonoBehaviour
     }
     ev.OnFailed = null;
 
-    com.Init(DRData.EOptionSettingType.PushNotification, num, ev);
+    com.Init(DRData.EOptionSettingType.PushNotification, requestedValue, ev);
   }
 
   public void OnPreviousVideoButtonClick()
