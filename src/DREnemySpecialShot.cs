@@ -57,7 +57,7 @@ public class DREnemySpecialShot : DREnemyShotBase
 		_isDefaultCollision = _shotData.IsDefaultCollision;
 		// Breakability and size must be known before the effects are created, since both choose
 		// the effect and its scale.
-		SetBreakablle();
+		SetBreakable();
 		SetShotSize();
 		CreateStartEffect();
 
@@ -658,7 +658,7 @@ public class DREnemySpecialShot : DREnemyShotBase
 	//---------------------------------------------------
 	// ボスの破壊可能を設定
 	//---------------------------------------------------
-	private void SetBreakablle()
+	private void SetBreakable()
 	{
 		_isNotAbleDestroy = _shotData.IsUnbreakable;
 	}
