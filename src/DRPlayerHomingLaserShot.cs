@@ -128,21 +128,21 @@ public class DRPlayerHomingLaserShot : DRPlayerShotBase {
 		float delta = DRTime.deltaTime[(int)DRTime.Group.PlayerShot];							// オブジェクトタイムスケールを考慮した、経過時間を取得
 
 		// Re-targeting runs before steering, so a target that died last frame is replaced before
-		// CalclateDirection reads TargetCollisionPosition.
+		// CalculateDirection reads TargetCollisionPosition.
 		UpdateHomingTargetTransform();
 
 		if(TargetEnemy != null && TargetEnemy.InstanceData.Hp > 0) {
 			// ターゲットのエネミー情報が設定されており、生きているなら回転移動方向を算出する
-			CalclateDirection();
+			CalculateDirection();
 		} else if( TargetSpecialShot != null && !TargetSpecialShot.IsDying && TargetSpecialShot.IsCollision) {
 			// ターゲットの敵の弾情報が設定されており、生きていて、当たり判定があるなら回転移動方向を算出する
-			CalclateDirection();
+			CalculateDirection();
 		} else if( TargetBarrier != null && TargetBarrier.IsActive ) {
 			// ターゲットのバリアーが設定されており、有効なら回転移動方向を算出する
-			CalclateDirection();
+			CalculateDirection();
 		} else if( PrevTargetLocalPosition.z > MyTransform.localPosition.z ) {
 			// ターゲットの座標チェックの初回処理
-			CalclateDirection();
+			CalculateDirection();
 		}
 
 		Vector3 moveDistance =  _myTransform.forward * MovementSpeed * delta * AccelSpeed;		// 移動するであろう距離を計算
@@ -466,7 +466,7 @@ public class DRPlayerHomingLaserShot : DRPlayerShotBase {
 	/// <summary>
 	/// ターゲットとの相対座標を計算し、進行方向への回転を行う
 	/// </summary>
-	void CalclateDirection() {
+	void CalculateDirection() {
 		Vector3 vec = PrevTargetLocalPosition;														// 前回のターゲットの座標を取得
 
 		if ( TargetTransform != null ) {															// ターゲットの情報が設定されている
