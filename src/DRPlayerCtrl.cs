@@ -1644,7 +1644,7 @@ public class DRPlayerCtrl : DRCharacterCtrlBase
     /// </summary>
     /// <param name="GunData"></param>
     /// <returns></returns>
-    float CalclationShootingTime(DRData.DRDataGun GunData)
+    float CalculateShootingTime(DRData.DRDataGun GunData)
     {
         float shootingTime = GunData.FirstFireDelay;
         // 全ヒット時間を計算
@@ -1701,7 +1701,7 @@ public class DRPlayerCtrl : DRCharacterCtrlBase
                 continue;
             }
             // ヒット時間を計算
-            float shootingTime = CalclationShootingTime(GunData);
+            float shootingTime = CalculateShootingTime(GunData);
             // 一番ヒット時間がかかるものを記録
             if (activeTimeMax < shootingTime)
             {
@@ -1724,7 +1724,7 @@ public class DRPlayerCtrl : DRCharacterCtrlBase
         foreach (DRData.DRDataGun GunData in GunDataList)
         {
             // ヒット時間を計算
-            float shootingTime = CalclationShootingTime(GunData);
+            float shootingTime = CalculateShootingTime(GunData);
             // 一番ヒット時間がかかるものを記録
             if (activeTimeMax < shootingTime)
             {
