@@ -776,7 +776,7 @@ public static class DRDamageUtility
 
         if (isShotPowerUpDisable == false)
         {
-            damage = CalculateReinforceAttackCorrecion(
+            damage = CalculateReinforceAttackCorrection(
                 damage, playerCtrl.NowSortOrder);
         }
 
@@ -1049,7 +1049,7 @@ public static class DRDamageUtility
     /// <summary>
     /// 攻撃力を割合で上昇させるスキルを発動しているかを確認し、攻撃ダメージへ補正をかける
     /// </summary>
-    private static int CalculateReinforceAttackCorrecion(int damage, int playerIdx)
+    private static int CalculateReinforceAttackCorrection(int damage, int playerIdx)
     {
         // A rate of 0 or below means no reinforcement is active. A rate between 0 and 1 would
         // lower damage, because it is used directly as a multiplier.
