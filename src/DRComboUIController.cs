@@ -72,10 +72,10 @@ public class DRComboUIController : MonoBehaviour
 		    case 60:
 		    case 80:
 		    case 100:
-		        PlaySetCouter(true);
+		        PlaySetCounter(true);
 		        break;
 		    default:
-		        PlaySetCouter(false);
+		        PlaySetCounter(false);
 		        break;
 		}
 
@@ -101,7 +101,7 @@ public class DRComboUIController : MonoBehaviour
 		}
 	}
 
-    private void PlaySetCouter(bool maxEffect)
+    private void PlaySetCounter(bool maxEffect)
     {           
         // 演出オブジェクトを取得し、座標を設定、アニメーション再生スタート
         DRRecycleEffect effectCtrl =
