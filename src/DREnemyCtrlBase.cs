@@ -2664,7 +2664,7 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
 
         int count = 0;
         int divNum = -1;
-        int[] divisionCountIndexs = new int[ListNum];    // 分割数のIndex値
+        int[] divisionCountIndexes = new int[ListNum];    // 分割数のIndex値
         int[] divisionCounts = new int[ListNum];         // 分割されている数
 
         // Consecutive entries with the same Numbering form one division group. Numbering must be
@@ -2675,7 +2675,7 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
             if (divNum != tempDivNum)
             {
                 divNum = tempDivNum;
-                divisionCountIndexs[ count ] = i;
+                divisionCountIndexes[ count ] = i;
                 ++count;
             }
             ++divisionCounts[ tempDivNum ];
@@ -2694,7 +2694,7 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
         for (int i = 0; i < count; ++i)
         {
             HitPointPartitionValueList[i] = (int)tempHit;
-            tempHit += (EnemyUnitData.BattleAbilityTable.HPAbilityDivisionList[ divisionCountIndexs[ i ] ].HPRatio * 100 * hpVal);
+            tempHit += (EnemyUnitData.BattleAbilityTable.HPAbilityDivisionList[ divisionCountIndexes[ i ] ].HPRatio * 100 * hpVal);
 
             if( tempHit  > EnemyBattleInfo.HP )
             {
@@ -2715,7 +2715,7 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
 
         for (int i = 0; i < HpPartitionLine.Length; ++i )
         {
-            lineHp -= (EnemyUnitData.BattleAbilityTable.HPAbilityDivisionList[ divisionCountIndexs[ i ]].HPRatio * 100);
+            lineHp -= (EnemyUnitData.BattleAbilityTable.HPAbilityDivisionList[ divisionCountIndexes[ i ]].HPRatio * 100);
 
             GameObject obj = DRUtility.Instantiate( DREnemyManager.Inst.RefHpPartitionLinePf, RefHpSlider.transform );
             Transform objTran = obj.transform;
