@@ -73,7 +73,7 @@ public class DRBattleItemManager : MonoBehaviour
 		// Inst is assigned here instead of in Awake, so Inst is not valid before OnStartScene
 		// runs.
 		Inst = this;
-		IntiializeBattleItemCtrls();
+		InitializeBattleItemCtrls();
 	
 		IsBattleItemUIHide = false;
 	}
@@ -217,7 +217,7 @@ public class DRBattleItemManager : MonoBehaviour
 	}
 	#endregion
 
-	void IntiializeBattleItemCtrls()
+	void InitializeBattleItemCtrls()
 	{
 		// ここで行ってるのはUIのみなので、プレハブの読み込みはしない
 		DRData.DRDataBattleItemManager.FormationItem[] initItems = DRData.DRDataManager.Instance.BattleItemManager.CurrentFormationItems;
