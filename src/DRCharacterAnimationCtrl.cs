@@ -341,9 +341,7 @@ public class DRCharacterAnimationCtrl
 	{
 		string type = ( animType == DRConstant.AnimType.SkillActionAttack ) ? OwnerCtrl.AttackWeaponType : OwnerCtrl.ShotWeaponType;
 		// E.g. skeleton 5 with weapon string "bsc" and Walk gives "anm_s005_bsc_walk".
-		string anim = "anm_s" + SkeletonID.ToString( "D3" )  + "_" + GetAnimNameWeaponString( animType, ClassType, type, SkeletonID ) + "_" + GetAnimNameSuffix( animType );
-
-		return anim;
+		return "anm_s" + SkeletonID.ToString( "D3" )  + "_" + GetAnimNameWeaponString( animType, ClassType, type, SkeletonID ) + "_" + GetAnimNameSuffix( animType );
 	}
 
 	// 種別アニメーションの再生速度が元の速度に戻る処理
