@@ -742,9 +742,7 @@ public static class DRDamageUtility
         // Only the factor product is truncated as a whole. For example, a factor of 2.5 with 3
         // players gives 7.
         int factoredShield = (int)(skillMaster.AmountChainFactor * coopNum);
-        int shield = baseShield + factoredShield;
-
-        return shield;
+        return baseShield + factoredShield;
     }
     #endregion
 
