@@ -335,7 +335,7 @@ public class DREnemyServantManager : MonoBehaviour {
 		// Zero remaining groups gives the origin instead of reading the appearance list.
 		if (this.GroupAppearCountRemain == 0) return point;
 
-		int servantNumber = (int)this.ServantData.ServantAppearancePointList[servantIndex].AppearancePoint;
+		int servantNumber = this.ServantData.ServantAppearancePointList[servantIndex].AppearancePoint;
 		// FindIndex returns -1 when the point number is not among the effective levels; that value
 		// goes on to GetPlacePosition unchanged.
 		int positionLevel =	Array.FindIndex( this.ServantData.EffectivePattern.PositionEffectiveLevels, element => element == servantNumber );
