@@ -126,14 +126,14 @@ public class DRNextWavePhaseCtrl : DRPhaseCtrlBase {
 			Destroy(Tween);
 		}
 		{
-			var CutInTween		= DRBattleUtility.Inst.RefWaveNumLabel.AddComponent<TweenPosition>() as TweenPosition;
+			var CutInTween		= DRBattleUtility.Inst.RefWaveNumLabel.AddComponent<TweenPosition>();
 			CutInTween.duration	= 0.225f;
 			CutInTween.from		= new Vector3(640f, 100f, 0f);
 			CutInTween.to		= new Vector3(50f, 100f, 0f);
 			CutInTween.ignoreTimeScale	= false;
 		}
 		{
-			var CutInTween		= DRBattleUtility.Inst.RefWaveNumLabel.AddComponent<TweenPosition>() as TweenPosition;
+			var CutInTween		= DRBattleUtility.Inst.RefWaveNumLabel.AddComponent<TweenPosition>();
 			CutInTween.delay	= 0.225f;
 			CutInTween.duration = 1.125f;
 			CutInTween.from		= new Vector3(50f, 100f, 0f);
@@ -141,7 +141,7 @@ public class DRNextWavePhaseCtrl : DRPhaseCtrlBase {
 			CutInTween.ignoreTimeScale	= false;
 		}
 		{
-			var CutInTween		= DRBattleUtility.Inst.RefWaveNumLabel.AddComponent<TweenPosition>() as TweenPosition;
+			var CutInTween		= DRBattleUtility.Inst.RefWaveNumLabel.AddComponent<TweenPosition>();
 			// The three tweens run back to back: 0.225 s slide in, 1.125 s drift, 0.225 s slide
 			// out, finishing at 1.575 s.
 			CutInTween.delay	= 0.225f + 1.125f;
