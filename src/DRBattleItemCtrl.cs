@@ -268,7 +268,7 @@ public class DRBattleItemCtrl : MonoBehaviour
 	{
 		if( IsCanUpdateBattleItemCooldownDuration() )
 		{
-			// Counts down on DRTime.deltaTime[0] only while DRBattleUtility allows active timers,
+			// Counts down on the PlayerUnit delta time only while DRBattleUtility allows active timers,
 			// so the cooldown pauses whenever that flag is off.
 			CooldownDuration -= DRTime.deltaTime[ (int)DRTime.Group.PlayerUnit ];
 			UpdateBattleItemCooldownDurationView();

@@ -39,7 +39,7 @@ public class DREnemyHpSlider : MonoBehaviour
 	{
 		if( AlwaysDisp == false ) 
 		{
-			// DRTime.deltaTime[1] drives the countdown, so the bar only fades while that timer
+			// The EnemyUnit delta time drives the countdown, so the bar only fades while that timer
 			// advances; with AlwaysDisp set the timer holds its value.
 			HpDisplayTimer -= DRTime.deltaTime[ (int)DRTime.Group.EnemyUnit ];
 		} // if

@@ -54,7 +54,7 @@ public class DRPlayerChainSkillCtrl : MonoBehaviour
             return;
         }
 
-        // The wait counts down on Unity's Time.deltaTime. ChainWait uses DRTime.deltaTime[0], so
+        // The wait counts down on Unity's Time.deltaTime. ChainWait uses the PlayerUnit delta, so
         // the two can run at different rates.
         if ( 0 < CameraShakeWaitTime )
         {
