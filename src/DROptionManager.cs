@@ -83,12 +83,12 @@ public class DROptionManager : MonoBehaviour
     ev.OnFailed = null;
 
     // A missing entry counts as disabled.
-    bool gachaWinnerUserName = (DRData.DRDataManager.Instance.MiscManager.PlayerOptionSettingDict.ContainsKey(DRData.EOptionSettingType.GachaWinnerUserName) &&
+    bool isGachaWinnerUserNameEnabled = (DRData.DRDataManager.Instance.MiscManager.PlayerOptionSettingDict.ContainsKey(DRData.EOptionSettingType.GachaWinnerUserName) &&
                                 DRData.DRDataManager.Instance.MiscManager.PlayerOptionSettingDict[DRData.EOptionSettingType.GachaWinnerUserName].Value == (int)DRData.EOptionSettingValue.Enable);
 
     // Sends the opposite state. Convert.ToInt32 turns true into 1 and false into 0. The checkbox
     // changes only in OnDummyUserNameSuccess.
-    com.Init(DRData.EOptionSettingType.GachaWinnerUserName, Convert.ToInt32(!gachaWinnerUserName), ev);
+    com.Init(DRData.EOptionSettingType.GachaWinnerUserName, Convert.ToInt32(!isGachaWinnerUserNameEnabled), ev);
   }
 
   public void OnActivateLobiButtonClick()
