@@ -349,13 +349,13 @@ public class DREnemyBarrierManager : MonoBehaviour
 
         private Quaternion GetEnemyRotation()
         {
-            var ru = User.ModelTrans.rotation.eulerAngles;
+            var modelEulerAngles = User.ModelTrans.rotation.eulerAngles;
             var q = Quaternion.identity;
             // Faces the effect opposite the model: pitch negated and yaw turned 180 degrees.
             q.eulerAngles = new Vector3(
-                -ru.x,
-                (ru.y - 180.0f),
-                ru.z);
+                -modelEulerAngles.x,
+                (modelEulerAngles.y - 180.0f),
+                modelEulerAngles.z);
 
             return q;
         }
