@@ -30,7 +30,7 @@ public class DRPlayerSkillGuage : MonoBehaviour
 	protected int MaxSkillCount;                                            // 現在のスキルポイントの最大値
 
 	// スキルゲージで使われる値
-	private float						NowSkillGuageValue = -1;
+	private float						NowSkillGaugeValue = -1;
 	public float SkillCountMax
 	{
 		get { return MaxSkillCount; }
@@ -68,7 +68,7 @@ public class DRPlayerSkillGuage : MonoBehaviour
 	public void InitializeSkillGuageData(DRPlayerCtrl playerCtrl , int maxSkillCount)
 	{
 		PlayerCtrl = playerCtrl;
-		NowSkillGuageValue = 0;
+		NowSkillGaugeValue = 0;
 		MaxSkillCount = maxSkillCount;
 
 		// 現在のスキルポイントによってMAXポップアップを表示するか決定する
@@ -131,7 +131,7 @@ public class DRPlayerSkillGuage : MonoBehaviour
 		}
 
 		// 数を変化させる必要がなければ
-		if( NowSkillGuageValue < 0 || PlayerCtrl.NowSPValue == NowSkillGuageValue )
+		if( NowSkillGaugeValue < 0 || PlayerCtrl.NowSPValue == NowSkillGaugeValue )
 		{
 			// ゲージに変化はない
 			return false;
@@ -151,7 +151,7 @@ public class DRPlayerSkillGuage : MonoBehaviour
 			SwitchSkillCountMaxUI(true);
 
 			PlayerCtrl.NowSPValue		= MaxSkillCount;
-			NowSkillGuageValue			= MaxSkillCount;
+			NowSkillGaugeValue			= MaxSkillCount;
 		}
 		else
 		{
@@ -160,9 +160,9 @@ public class DRPlayerSkillGuage : MonoBehaviour
 				SwitchSkillCountMaxUI(false);
 			}
 
-			NowSkillGuageValue = PlayerCtrl.NowSPValue;
+			NowSkillGaugeValue = PlayerCtrl.NowSPValue;
 			// InverseLerp(0, 1, x) clamps the ratio to 0..1: 3 of 10 points gives 0.3.
-			RefSkillGuageSlider.value = Mathf.InverseLerp(0, 1, NowSkillGuageValue / PlayerCtrl.PlayerSkillGuage.MaxSkillCount);
+			RefSkillGuageSlider.value = Mathf.InverseLerp(0, 1, NowSkillGaugeValue / PlayerCtrl.PlayerSkillGuage.MaxSkillCount);
 		}
 
 		UpdateSkillCountLabel();
@@ -221,7 +221,7 @@ public class DRPlayerSkillGuage : MonoBehaviour
 	// スキルゲージをゼロに戻す
 	private void ResetSkillGauge()
 	{
-		NowSkillGuageValue = 0;
+		NowSkillGaugeValue = 0;
 		RefSkillGuageSlider.value = 0;
 		SwitchSkillCountMaxUI(false);
 
