@@ -21,7 +21,7 @@ public class DREnemyCmdPlayerKill : DREnemyCmdBase
 		base.OnStartCmd( ctrl );
 
 		// ティータイムアニメーションを再生しておく.
-		int rand = UnityEngine.Random.Range( 38, 40 );
+		int rand = UnityEngine.Random.Range( (int)DRConstant.AnimType.EnemyWinAccentL, (int)DRConstant.AnimType.EnemyWinAccentR + 1 );
 		EnemyCtrl.AnimCtrl.PlayAnim( (DRConstant.AnimType)rand, true );
 
 		// 一定秒数後に待機アニメーションの速度変更.
