@@ -741,7 +741,7 @@ public class DRPlayerSkillDamage : DRPlayerSkillBase
 
         // Effect IDs carry a level in the hundreds, so 305 gives level 3; ID 0 is treated as level
         // 1.
-        float efSize = DRUtility.GetDamageAttributeEffectSize((DRConstant.DamageEffectLevel)(SkillDamageData.EffectID == 0 ? 1 : SkillDamageData.EffectID / 100));
+        float efSize = DRUtility.GetDamageAttributeEffectSize((SkillDamageData.EffectID == 0 ? DRConstant.DamageEffectLevel.L : (DRConstant.DamageEffectLevel)(SkillDamageData.EffectID / 100)));
 
         Vector3 pos = Vector3.zero;
         Transform parent = DRBattleUtility.Inst.RefSkill3DParentObj.transform;
