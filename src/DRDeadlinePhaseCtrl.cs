@@ -245,22 +245,22 @@ public class DRDeadlinePhaseCtrl : DRPhaseCtrlBase
 
             // Each role's share of the 6 slots. Example: 2 Knights, 2 Beasts, 3 Wizards (7 in
             // total) give 1.71, 1.71 and 2.57.
-            float a_num = (appearedEnemyClassNum[(int)DRConstant.EnemyRoll.BalancedAttacker] / totalEnemyNum) * numbers.Length;
-            float b_num = (appearedEnemyClassNum[(int)DRConstant.EnemyRoll.SpeedAttacker] / totalEnemyNum) * numbers.Length;
-            float c_num = (appearedEnemyClassNum[(int)DRConstant.EnemyRoll.MagicAttacker] / totalEnemyNum) * numbers.Length;
+            float balancedNum = (appearedEnemyClassNum[(int)DRConstant.EnemyRoll.BalancedAttacker] / totalEnemyNum) * numbers.Length;
+            float speedNum = (appearedEnemyClassNum[(int)DRConstant.EnemyRoll.SpeedAttacker] / totalEnemyNum) * numbers.Length;
+            float magicNum = (appearedEnemyClassNum[(int)DRConstant.EnemyRoll.MagicAttacker] / totalEnemyNum) * numbers.Length;
 
             // もし0.0～1.0の間なら1を足す
-            if (a_num < 1.0f && a_num > 0.0f)
+            if (balancedNum < 1.0f && balancedNum > 0.0f)
             {
-                a_num += 1.0f;
+                balancedNum += 1.0f;
             }
-            if (b_num < 1.0f && b_num > 0.0f)
+            if (speedNum < 1.0f && speedNum > 0.0f)
             {
-                b_num += 1.0f;
+                speedNum += 1.0f;
             }
-            if (c_num < 1.0f && c_num > 0.0f)
+            if (magicNum < 1.0f && magicNum > 0.0f)
             {
-                c_num += 1.0f;
+                magicNum += 1.0f;
             }
 
             // 一番高い数値を覚えておく
@@ -268,21 +268,21 @@ public class DRDeadlinePhaseCtrl : DRPhaseCtrlBase
             float max_num = 0;
             // Strict comparisons mean that on a tie the earlier role (balanced, then speed) stays
             // the largest.
-            if (max_num < a_num)
+            if (max_num < balancedNum)
             {
-                max_num = a_num;
+                max_num = balancedNum;
                 max_role = 0;
             }
 
-            if (max_num < b_num)
+            if (max_num < speedNum)
             {
-                max_num = b_num;
+                max_num = speedNum;
                 max_role = 1;
             }
 
-            if (max_num < c_num)
+            if (max_num < magicNum)
             {
-                max_num = c_num;
+                max_num = magicNum;
                 max_role = 2;
             }
 
@@ -290,9 +290,9 @@ public class DRDeadlinePhaseCtrl : DRPhaseCtrlBase
             int fill_up = 0;
             // Each share is truncated when summed. The example gives 1 + 1 + 2 = 4, leaving 2
             // slots to hand out.
-            fill_up += (int)a_num;
-            fill_up += (int)b_num;
-            fill_up += (int)c_num;
+            fill_up += (int)balancedNum;
+            fill_up += (int)speedNum;
+            fill_up += (int)magicNum;
 
             // 余りが出た場合、一番高い数値に余った分をすべて乗せる
             if (fill_up < numbers.Length)
@@ -304,15 +304,15 @@ public class DRDeadlinePhaseCtrl : DRPhaseCtrlBase
                     switch (max_role)
                     {
                         case 0:
-                            a_num += 1;
+                            balancedNum += 1;
                             break;
 
                         case 1:
-                            b_num += 1;
+                            speedNum += 1;
                             break;
 
                         case 2:
-                            c_num += 1;
+                            magicNum += 1;
                             break;
                     }
                     fill_up++;
@@ -322,9 +322,9 @@ public class DRDeadlinePhaseCtrl : DRPhaseCtrlBase
             }
 
             // 確定 処理し易くする為にint
-            appearedEnemyClassNum[(int)DRConstant.EnemyRoll.BalancedAttacker] = (int)a_num;
-            appearedEnemyClassNum[(int)DRConstant.EnemyRoll.SpeedAttacker] = (int)b_num;
-            appearedEnemyClassNum[(int)DRConstant.EnemyRoll.MagicAttacker] = (int)c_num;
+            appearedEnemyClassNum[(int)DRConstant.EnemyRoll.BalancedAttacker] = (int)balancedNum;
+            appearedEnemyClassNum[(int)DRConstant.EnemyRoll.SpeedAttacker] = (int)speedNum;
+            appearedEnemyClassNum[(int)DRConstant.EnemyRoll.MagicAttacker] = (int)magicNum;
 
 
             // 攻撃ポーズ
