@@ -264,26 +264,26 @@ public class DRDeadlinePhaseCtrl : DRPhaseCtrlBase
             }
 
             // 一番高い数値を覚えておく
-            int max_role = 0;
+            int max_role = (int)DRConstant.EnemyRoll.BalancedAttacker;
             float max_num = 0;
             // Strict comparisons mean that on a tie the earlier role (balanced, then speed) stays
             // the largest.
             if (max_num < balancedNum)
             {
                 max_num = balancedNum;
-                max_role = 0;
+                max_role = (int)DRConstant.EnemyRoll.BalancedAttacker;
             }
 
             if (max_num < speedNum)
             {
                 max_num = speedNum;
-                max_role = 1;
+                max_role = (int)DRConstant.EnemyRoll.SpeedAttacker;
             }
 
             if (max_num < magicNum)
             {
                 max_num = magicNum;
-                max_role = 2;
+                max_role = (int)DRConstant.EnemyRoll.MagicAttacker;
             }
 
             // キャラクター出現確定数計算
@@ -303,15 +303,15 @@ public class DRDeadlinePhaseCtrl : DRPhaseCtrlBase
                 {
                     switch (max_role)
                     {
-                        case 0:
+                        case (int)DRConstant.EnemyRoll.BalancedAttacker:
                             balancedNum += 1;
                             break;
 
-                        case 1:
+                        case (int)DRConstant.EnemyRoll.SpeedAttacker:
                             speedNum += 1;
                             break;
 
-                        case 2:
+                        case (int)DRConstant.EnemyRoll.MagicAttacker:
                             magicNum += 1;
                             break;
                     }
