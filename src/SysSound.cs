@@ -780,10 +780,9 @@ public class SysSound : MonoBehaviour
 			AudioSource[] components = controlBlock.m_ParentObject.GetComponents<AudioSource>();
 			if (components.Length > 0 && components != null)
 			{
-				AudioSource[] array = components;
-				for (int i = 0; i < array.Length; i++)
+				for (int i = 0; i < components.Length; i++)
 				{
-					AudioSource audioSource = array[i];
+					AudioSource audioSource = components[i];
 					UnityEngine.Object.Destroy(audioSource);
 				}
 			}
@@ -1406,10 +1405,9 @@ public class SysSound : MonoBehaviour
 		AudioSource[] components = controlBlock.m_ParentObject.GetComponents<AudioSource>();
 		if (components.Length > 0 && components != null)
 		{
-			AudioSource[] array = components;
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < components.Length; i++)
 			{
-				AudioSource audioSource = array[i];
+				AudioSource audioSource = components[i];
 				audioSource.volume = 0f;
 			}
 		}
@@ -1560,10 +1558,9 @@ public class SysSound : MonoBehaviour
 				AudioSource[] components = ctrlBlk.m_ParentObject.GetComponents<AudioSource>();
 				if (components.Length > 0 && components != null)
 				{
-					AudioSource[] array = components;
-					for (int i = 0; i < array.Length; i++)
+					for (int i = 0; i < components.Length; i++)
 					{
-						AudioSource audioSource = array[i];
+						AudioSource audioSource = components[i];
 						if (audioSource.loop)
 						{
 							// The stored position is a sample count, so dividing by the clip
@@ -1591,10 +1588,9 @@ public class SysSound : MonoBehaviour
 				AudioSource[] components = ctrlBlk.m_ParentObject.GetComponents<AudioSource>();
 				if (components.Length > 0 && components != null)
 				{
-					AudioSource[] array = components;
-					for (int i = 0; i < array.Length; i++)
+					for (int i = 0; i < components.Length; i++)
 					{
-						AudioSource audioSource = array[i];
+						AudioSource audioSource = components[i];
 						audioSource.Play();
 						SdDebug.Log("resume: " + audioSource.name);
 					}
@@ -1665,10 +1661,9 @@ public class SysSound : MonoBehaviour
 		AudioSource[] components = controlBlock.m_ParentObject.GetComponents<AudioSource>();
 		if (components.Length > 0 && components != null)
 		{
-			AudioSource[] array = components;
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < components.Length; i++)
 			{
-				AudioSource audioSource = array[i];
+				AudioSource audioSource = components[i];
 				if (audioSource.isPlaying)
 				{
 					result = true;
