@@ -2307,26 +2307,26 @@ public class SysSound : MonoBehaviour
 
 	private static void updateLoop(ControlBlock ctrlBlk, AudioSource[] audioSrcs)
 	{
-		int num = 0;
+		int srcIndex = 0;
 		if (ctrlBlk.m_Cue.m_Loop > 0)
 		{
 			// When the last counted loop begins, looping is switched off so the clip ends on its
 			// own. For example, with m_Loop 3 this happens when m_LoopCount reaches 2.
 			if (ctrlBlk.m_LoopCount == ctrlBlk.m_Cue.m_Loop - 1)
 			{
-				audioSrcs[num].loop = false;
+				audioSrcs[srcIndex].loop = false;
 			}
 			// The play position moving backwards means the clip wrapped around, so one more loop
 			// is counted.
-			if (ctrlBlk.m_PlayPosition > audioSrcs[num].timeSamples)
+			if (ctrlBlk.m_PlayPosition > audioSrcs[srcIndex].timeSamples)
 			{
 				ctrlBlk.m_LoopCount++;
 			}
-			ctrlBlk.m_PlayPosition = audioSrcs[num].timeSamples;
+			ctrlBlk.m_PlayPosition = audioSrcs[srcIndex].timeSamples;
 		}
 		else if (ctrlBlk.m_Cue.m_Loop == -1 && ctrlBlk.m_LoopCount == -1)
 		{
-			audioSrcs[num].loop = false;
+			audioSrcs[srcIndex].loop = false;
 		}
 	}
 
@@ -3031,44 +3031,44 @@ public class SysSound : MonoBehaviour
 		}
 		if (bossDirectID_Warning != null)
 		{
-			for (int num = 0; num < bossDirectID_Warning.Length; num++)
+			for (int i = 0; i < bossDirectID_Warning.Length; i++)
 			{
-				list.Add(SysSound.getBossDirectWarningPath(bossDirectID_Warning[num]));
+				list.Add(SysSound.getBossDirectWarningPath(bossDirectID_Warning[i]));
 			}
 		}
 		if (bossDirectID_Appear != null)
 		{
-			for (int num2 = 0; num2 < bossDirectID_Appear.Length; num2++)
+			for (int i = 0; i < bossDirectID_Appear.Length; i++)
 			{
-				list.Add(SysSound.getBossDirectAppearPath(bossDirectID_Appear[num2]));
+				list.Add(SysSound.getBossDirectAppearPath(bossDirectID_Appear[i]));
 			}
 		}
 		if (godSkillID != null)
 		{
-			for (int num3 = 0; num3 < godSkillID.Length; num3++)
+			for (int i = 0; i < godSkillID.Length; i++)
 			{
-				list.Add(SysSound.getGodSkillPath(godSkillID[num3]));
+				list.Add(SysSound.getGodSkillPath(godSkillID[i]));
 			}
 		}
 		if (skillCutinID != null)
 		{
-			for (int num4 = 0; num4 < skillCutinID.Length; num4++)
+			for (int i = 0; i < skillCutinID.Length; i++)
 			{
-				list.Add(SysSound.getUnitVoicePath(skillCutinID[num4]));
+				list.Add(SysSound.getUnitVoicePath(skillCutinID[i]));
 			}
 		}
 		if (skillAttackID != null)
 		{
-			for (int num5 = 0; num5 < skillAttackID.Length; num5++)
+			for (int i = 0; i < skillAttackID.Length; i++)
 			{
-				list.Add(SysSound.getUnitVoicePath(skillAttackID[num5]));
+				list.Add(SysSound.getUnitVoicePath(skillAttackID[i]));
 			}
 		}
 		if (moveWaveID != null)
 		{
-			for (int num6 = 0; num6 < moveWaveID.Length; num6++)
+			for (int i = 0; i < moveWaveID.Length; i++)
 			{
-				list.Add(SysSound.getUnitVoicePath(moveWaveID[num6]));
+				list.Add(SysSound.getUnitVoicePath(moveWaveID[i]));
 			}
 		}
 		// Paths are sorted so the same set of IDs always gives the same list in the same order.
