@@ -350,8 +350,8 @@ public class SysSound : MonoBehaviour
 				{
 					SdDebug.LogError("TryParse Failed. (Bus FX Type)");
 				}
-				sbyte fXID = -1;
-				if (!sbyte.TryParse(columns[column++], out fXID))
+				sbyte fxID = -1;
+				if (!sbyte.TryParse(columns[column++], out fxID))
 				{
 					SdDebug.LogError("TryParse Failed. (Bus FX ID)");
 				}
@@ -365,7 +365,7 @@ public class SysSound : MonoBehaviour
 				{
 					SdDebug.LogError("TryParse Failed. (Bus Object Type)");
 				}
-				this.m_BusParam[i] = new SoundParam.Bus(name, volume, pitch, (SoundParam.FX.Type)fxType, fXID, (SoundParam.Bus.Category)category, isStaticObj);
+				this.m_BusParam[i] = new SoundParam.Bus(name, volume, pitch, (SoundParam.FX.Type)fxType, fxID, (SoundParam.Bus.Category)category, isStaticObj);
 			}
 		}
 		return true;
@@ -475,13 +475,13 @@ public class SysSound : MonoBehaviour
 			{
 				SdDebug.LogError("TryParse Failed. (Reverb ReverbDelay)");
 			}
-			float hFReference = 5000f;
-			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out hFReference))
+			float hfReference = 5000f;
+			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out hfReference))
 			{
 				SdDebug.LogError("TryParse Failed. (Reverb HFReference)");
 			}
-			float lFReference = 250f;
-			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out lFReference))
+			float lfReference = 250f;
+			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out lfReference))
 			{
 				SdDebug.LogError("TryParse Failed. (Reverb LFReference)");
 			}
@@ -495,7 +495,7 @@ public class SysSound : MonoBehaviour
 			{
 				SdDebug.LogError("TryParse Failed. (Reverb Density)");
 			}
-			this.m_Reverb[i] = new SoundParam.FX.Reverb(dryLevel, room, roomHF, roomLF, roomRolloff, decayTime, decayHFRatio, reflectionsLevel, reflectionsDelay, reverbLevel, reverbDelay, hFReference, lFReference, diffusion, density);
+			this.m_Reverb[i] = new SoundParam.FX.Reverb(dryLevel, room, roomHF, roomLF, roomRolloff, decayTime, decayHFRatio, reflectionsLevel, reflectionsDelay, reverbLevel, reverbDelay, hfReference, lfReference, diffusion, density);
 		}
 		return true;
 	}
@@ -520,8 +520,8 @@ public class SysSound : MonoBehaviour
 			{
 				SdDebug.LogError("TryParse Failed. (Chorus DryMix)");
 			}
-			float wetMix = 0.5f;
-			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out wetMix))
+			float wetMix1 = 0.5f;
+			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out wetMix1))
 			{
 				SdDebug.LogError("TryParse Failed. (Chorus WetMix1)");
 			}
@@ -551,7 +551,7 @@ public class SysSound : MonoBehaviour
 				SdDebug.LogError("TryParse Failed. (Chorus Depth)");
 			}
 			float feedback = 0f;
-			this.m_Chorus[i] = new SoundParam.FX.Chorus(dryMix, wetMix, wetMix2, wetMix3, delay, rate, depth, feedback);
+			this.m_Chorus[i] = new SoundParam.FX.Chorus(dryMix, wetMix1, wetMix2, wetMix3, delay, rate, depth, feedback);
 		}
 		return true;
 	}
@@ -637,17 +637,17 @@ public class SysSound : MonoBehaviour
 			{
 				SdDebug.LogError("TryParse Failed. (EQ CutOffFrequency)");
 			}
-			float hPResonaceQ = 1f;
-			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out hPResonaceQ))
+			float hpResonaceQ = 1f;
+			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out hpResonaceQ))
 			{
 				SdDebug.LogError("TryParse Failed. (EQ HPResonaceQ)");
 			}
-			float lPResonaceQ = 1f;
-			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out lPResonaceQ))
+			float lpResonaceQ = 1f;
+			if (!float.TryParse(columns[column++], NumberStyles.Float, CultureInfo.InvariantCulture, out lpResonaceQ))
 			{
 				SdDebug.LogError("TryParse Failed. (EQ LPResonaceQ)");
 			}
-			this.m_EQ[i] = new SoundParam.FX.EQ(cutoffFrequency, hPResonaceQ, lPResonaceQ);
+			this.m_EQ[i] = new SoundParam.FX.EQ(cutoffFrequency, hpResonaceQ, lpResonaceQ);
 		}
 		return true;
 	}
@@ -2807,11 +2807,11 @@ public class SysSound : MonoBehaviour
 		this.Resume();
 	}
 
-	public void SetMusicFilter(bool flag)
+	public void SetMusicFilter(bool isOn)
 	{
 		// Turning the filter on stops the BGM and JINGLE buses from bypassing effects.
-		this.setBusBypassEffect(this.getBusNo("BGM"), !flag);
-		this.setBusBypassEffect(this.getBusNo("JINGLE"), !flag);
+		this.setBusBypassEffect(this.getBusNo("BGM"), !isOn);
+		this.setBusBypassEffect(this.getBusNo("JINGLE"), !isOn);
 	}
 
 	public void MuteLoopSE(float fadeTime = 0.25f)
@@ -3135,11 +3135,11 @@ public class SysSound : MonoBehaviour
 			}
 			else
 			{
-				int bankNum = LoadManager.GetBankNum(SoundBank.Type.Bundle);
-				int bankNum2 = LoadManager.GetBankNum(SoundBank.Type.AssetBundle);
+				int bundleBankNum = LoadManager.GetBankNum(SoundBank.Type.Bundle);
+				int assetBundleBankNum = LoadManager.GetBankNum(SoundBank.Type.AssetBundle);
 				// Bank 0 is skipped, so every bank from 1 up to the total count is loaded. Results
 				// are ORed with a starting true, so the result is always true.
-				for (int i = 1; i < bankNum + bankNum2; i++)
+				for (int i = 1; i < bundleBankNum + assetBundleBankNum; i++)
 				{
 					result |= LoadManager.Load(LoadManager.GetBankName(i));
 				}
@@ -3170,9 +3170,9 @@ public class SysSound : MonoBehaviour
 			{
 				int bankCount = 0;
 				progress = 0f;
-				int bankNum = LoadManager.GetBankNum(SoundBank.Type.Bundle);
-				int bankNum2 = LoadManager.GetBankNum(SoundBank.Type.AssetBundle);
-				for (int i = 1; i < bankNum + bankNum2; i++)
+				int bundleBankNum = LoadManager.GetBankNum(SoundBank.Type.Bundle);
+				int assetBundleBankNum = LoadManager.GetBankNum(SoundBank.Type.AssetBundle);
+				for (int i = 1; i < bundleBankNum + assetBundleBankNum; i++)
 				{
 					progress += LoadManager.GetProgress(LoadManager.GetBankName(i));
 					bankCount++;
