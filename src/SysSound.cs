@@ -2427,7 +2427,7 @@ public class SysSound : MonoBehaviour
 					// The echo tail is estimated by counting repeats until wetMix falls to 0.01 or
 					// below, adding delay/1000 seconds for each repeat. For example, wetMix 1,
 					// decayRatio 0.5 and a 500 ms delay give 7 repeats, which is 3.5 s.
-					while ((double)wetMix > 0.01 && echoFilter.decayRatio < 1f)
+					while (wetMix > 0.01 && echoFilter.decayRatio < 1f)
 					{
 						wetMix *= echoFilter.decayRatio;
 						echoTime += echoFilter.delay / 1000f;
