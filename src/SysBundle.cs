@@ -184,10 +184,10 @@ public class SysBundle : MonoBehaviour
 		// 同じファイルがあるかを調べる
 		// あったら読み込みを後半から追加して、
 		// なければ読み込みを前回から開始する
-		bool isFeirst = ( ContainsFileList (name) == false );
+		bool isFirst = ( ContainsFileList (name) == false );
 
 		// ファイルの登録
-		FileNode node = new FileNode (name, bundle, type, isPriority, isFeirst, loadEnvironment);
+		FileNode node = new FileNode (name, bundle, type, isPriority, isFirst, loadEnvironment);
 		
 		// Priority entries go after existing priority entries, keeping their order among
 		// themselves.

@@ -239,7 +239,7 @@ public class SysDebug : MonoBehaviour
 	//-----------------------------------------------------------------------
 	private void DrawGUI ()
 	{
-		bool FourceCall = false;
+		bool forceCall = false;
 		// Draws in a virtual 640x960 space scaled to fit the screen.
 		GUI.matrix = GetScreenMatrix (640, 960);
 		GUI.color = new Color (1, 1, 1, 1);
@@ -249,7 +249,7 @@ public class SysDebug : MonoBehaviour
 		if (GUI.Button (new Rect (0, 0, 70, 60), "DBG")) {
 			activate = !activate;
 			// Forces a tab change this frame so the current tab gets its Init calls on opening.
-			FourceCall = true;
+			forceCall = true;
 			GestureData.SetActive (!activate);
 		}
 		if (activate == false)
@@ -302,7 +302,7 @@ public class SysDebug : MonoBehaviour
 		// Selection index relative to the visible page, so the toolbar highlights the right tab.
 		int otherSel = sel - menuIdx;
 		int oldSel = GUI.Toolbar (new Rect (60, 70, 520, 70), otherSel, stl.ToArray ());
-		if (oldSel != otherSel || FourceCall) {
+		if (oldSel != otherSel || forceCall) {
 			// The visible index is turned back into an absolute tab index.
 			ChangeTab (menuIdx + oldSel);
 		}

@@ -167,7 +167,7 @@ namespace DRData
 			// 初期化開始
 			//--------------------------
 			DRDatabaseManager dbMgr = DRDatabaseManager.Instance;
-			int[] effecArray = null;				// エフェクト用
+			int[] effectArray = null;				// エフェクト用
 			try
 			{
 				CommandStatementBuilder.Length = 0;
@@ -182,7 +182,7 @@ namespace DRData
 					reader.Read();
 					// Parsed into a local rather than a property so both effects can be assigned
 					// together after the reader is closed.
-					effecArray= DRUtility.Data.StringCSVToIntArray(reader.GetString(columnIndex));
+					effectArray= DRUtility.Data.StringCSVToIntArray(reader.GetString(columnIndex));
 					columnIndex++;
 					CollisionRadiusLaser = DRUtility.Data.DBIntegerToFloat(reader.GetInt32(columnIndex));
 					columnIndex++;
@@ -203,12 +203,12 @@ namespace DRData
 			catch (System.Exception)
 			{
 			}
-			// Skipped when the query failed or returned no row, because effecArray then stays null.
+			// Skipped when the query failed or returned no row, because effectArray then stays null.
 			// Needs at least two CSV entries: lock-on effect first, laser effect second.
-			if (effecArray != null)
+			if (effectArray != null)
 			{
-				this.EffectLockOn = (EShotLockLaserEffect)effecArray[0];
-				this.EffectLaser = (EShotLockLaserEffect)effecArray[1];
+				this.EffectLockOn = (EShotLockLaserEffect)effectArray[0];
+				this.EffectLaser = (EShotLockLaserEffect)effectArray[1];
 			}
 		}
 		public override void LinkDataReferences()
