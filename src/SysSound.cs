@@ -30,7 +30,7 @@ public class SysSound : MonoBehaviour
 		
 		LoadManager.Init(banks, bundleBankNum, assetBundleBankNum);
 		ControlBlockManager.Init();
-		this.m_SoundRootObject = new GameObject("SoundObjects");
+		this.m_SoundRootObject = new GameObject(SoundRootObjectName);
 		if (this.m_SoundRootObject != null)
 		{
 			this.m_SoundRootObject.transform.parent = base.transform;
@@ -39,7 +39,7 @@ public class SysSound : MonoBehaviour
 
 		for (int i = 0; i < StaticObjectMax; i++)
 		{
-			this.m_StaticObject[i] = new GameObject(" * not attached * ");
+			this.m_StaticObject[i] = new GameObject(DefaultStaticObjectName);
 			if (this.m_StaticObject[i] != null)
 			{
 				this.m_StaticObject[i].transform.parent = this.m_SoundRootObject.transform;
@@ -792,7 +792,7 @@ public class SysSound : MonoBehaviour
 			UnityEngine.Object.Destroy(controlBlock.m_ParentObject.GetComponent<AudioDistortionFilter>());
 			UnityEngine.Object.Destroy(controlBlock.m_ParentObject.GetComponent<AudioHighPassFilter>());
 			UnityEngine.Object.Destroy(controlBlock.m_ParentObject.GetComponent<AudioLowPassFilter>());
-			controlBlock.m_ParentObject.name = " * not attached * ";
+			controlBlock.m_ParentObject.name = DefaultStaticObjectName;
 			controlBlock.m_ParentObject = null;
 		}
 		else
@@ -869,7 +869,7 @@ public class SysSound : MonoBehaviour
 			int fileCount = 0;
 			for (int i = 0; i < (int)cue.m_FileNum; i++)
 			{
-				if (cue.m_Files[i] != "_dummy_")
+				if (cue.m_Files[i] != SoundParam.Cue.DummyFile)
 				{
 					fileCount++;
 					AudioSource audioSource = parentObject.AddComponent<AudioSource>();
