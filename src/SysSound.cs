@@ -1441,7 +1441,7 @@ public class SysSound : MonoBehaviour
 				}
 				else if (fadeTime > 0f)
 				{
-					this.setFade(controlBlock.m_ID, 0f, fadeTime, true, 0);
+					this.setFade(controlBlock.m_ID, 0f, fadeTime, true, Fade.TargetCue | Fade.ParamVolume);
 				}
 				else
 				{
@@ -1464,7 +1464,7 @@ public class SysSound : MonoBehaviour
 		}
 		else if (fadeTime > 0f)
 		{
-			this.setFade(controlBlock.m_ID, 0f, fadeTime, true, 0);
+			this.setFade(controlBlock.m_ID, 0f, fadeTime, true, Fade.TargetCue | Fade.ParamVolume);
 		}
 		else
 		{
@@ -1610,7 +1610,7 @@ public class SysSound : MonoBehaviour
 		for (int i = 0; i < controlBlocks.Count; i++)
 		{
 			float targetVolume = controlBlocks[i].m_Cue.m_Volume.m_Value * volume;
-			this.setFade(controlBlocks[i].m_ID, targetVolume, fadeTime, false, 0);
+			this.setFade(controlBlocks[i].m_ID, targetVolume, fadeTime, false, Fade.TargetCue | Fade.ParamVolume);
 		}
 	}
 
@@ -1684,7 +1684,7 @@ public class SysSound : MonoBehaviour
 		{
 			if (fadeTime > 0f)
 			{
-				this.setFade(controlBlock.m_ID, 0f, fadeTime, true, 0);
+				this.setFade(controlBlock.m_ID, 0f, fadeTime, true, Fade.TargetCue | Fade.ParamVolume);
 			}
 			else
 			{
