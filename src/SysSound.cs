@@ -12,7 +12,7 @@ public class SysSound : MonoBehaviour
 		this.FadeTime = new float[] { 0f, 0.5f, 1f, 1.5f };
 		this.m_StaticObject = new GameObject[StaticObjectMax];
 		this.m_SoundParamIndexTable = new Hashtable();
-		this.m_CategoryVolume = new float[3];
+		this.m_CategoryVolume = new float[(int)SoundParam.Bus.Category.Num];
 		this.m_Bus = new List<Bus>();
 		this.m_FadeInfo = new List<Fade>();
 		this.m_DuckingInfo = new List<Ducking>();
@@ -46,7 +46,7 @@ public class SysSound : MonoBehaviour
 				UnityEngine.Object.DontDestroyOnLoad(this.m_StaticObject[i]);
 			}
 		}
-		for (int j = 0; j < 3; j++)
+		for (int j = 0; j < (int)SoundParam.Bus.Category.Num; j++)
 		{
 			this.m_CategoryVolume[j] = 1f;
 		}
