@@ -898,8 +898,8 @@ public class SysSound : MonoBehaviour
 			// Bus 0's effect is always added, then the output bus's effect if it is a different
 			// bus. The two must use different filter types, or applyBusEffect rejects the second
 			// one.
-			this.applyBusEffect(0, parentObject);
-			if (cue.m_OutputBus != 0)
+			this.applyBusEffect(SoundParam.Bus.MASTER, parentObject);
+			if (cue.m_OutputBus != SoundParam.Bus.MASTER)
 			{
 				this.applyBusEffect((int)cue.m_OutputBus, parentObject);
 			}
@@ -1189,8 +1189,8 @@ public class SysSound : MonoBehaviour
 		float volume = parameters[0];
 		// Volume is the random cue volume times bus 0 times the output bus (when it is not 0)
 		// times the category volume, clamped to 0..1. For example, 0.8 × 1 × 0.5 × 0.75 gives 0.3.
-		volume *= this.m_Bus[0].m_Volume;
-		if (cue.m_OutputBus != 0)
+		volume *= this.m_Bus[SoundParam.Bus.MASTER].m_Volume;
+		if (cue.m_OutputBus != SoundParam.Bus.MASTER)
 		{
 			volume *= this.m_Bus[(int)cue.m_OutputBus].m_Volume;
 		}
@@ -2273,9 +2273,9 @@ public class SysSound : MonoBehaviour
 			// The product here matches setPlayParameterForAudioSource but is not clamped. Pitch
 			// also multiplies the output bus pitch with bus 0's pitch.
 			float volume = ctrlBlk.m_Params[0] * this.m_Bus[(int)ctrlBlk.m_Cue.m_OutputBus].m_Volume;
-			if (ctrlBlk.m_Cue.m_OutputBus != 0)
+			if (ctrlBlk.m_Cue.m_OutputBus != SoundParam.Bus.MASTER)
 			{
-				volume *= this.m_Bus[0].m_Volume;
+				volume *= this.m_Bus[SoundParam.Bus.MASTER].m_Volume;
 			}
 			if (this.m_Bus[(int)ctrlBlk.m_Cue.m_OutputBus].m_Category != SoundParam.Bus.Category.None)
 			{
@@ -2284,9 +2284,9 @@ public class SysSound : MonoBehaviour
 			audioSource.volume = volume;
 			audioSource.mute = this.m_Bus[(int)ctrlBlk.m_Cue.m_OutputBus].m_IsMuted;
 			float pitch = ctrlBlk.m_Params[1] * this.m_Bus[(int)ctrlBlk.m_Cue.m_OutputBus].m_Pitch;
-			if (ctrlBlk.m_Cue.m_OutputBus != 0)
+			if (ctrlBlk.m_Cue.m_OutputBus != SoundParam.Bus.MASTER)
 			{
-				pitch *= this.m_Bus[0].m_Pitch;
+				pitch *= this.m_Bus[SoundParam.Bus.MASTER].m_Pitch;
 			}
 			audioSource.pitch = pitch;
 			// Pan is left alone for 3D sources, where position sets the stereo placement.
