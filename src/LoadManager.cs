@@ -115,7 +115,7 @@ public static class LoadManager
     // CueBankのファイル数を取得
     public static int GetBankFileNum(string bankName)
     {
-        int  bankID = -1;
+        int  bankID = SoundBank.InvalidBankID;
         bool isAssetBundle = false;
         if (GetBankInfo(bankName, ref bankID, ref isAssetBundle)) {
             return GetBankFiles(bankID, isAssetBundle).Length;
@@ -203,7 +203,7 @@ public static class LoadManager
             return false;
         }
 
-        int  bankID = -1;
+        int  bankID = SoundBank.InvalidBankID;
         bool isAssetBundle = false;
 
         // Temporary banks skip the lookup because they are not in m_Banks.
@@ -261,7 +261,7 @@ public static class LoadManager
             bankName += fn.Substring(fn.Length - 4, 4);
         }
 
-        m_LoadInfoList.Add(new LoadInfo(bankName, true, State.PrepareLoadAssetBundle, -1, 0, assetBundlePaths.Length, assetBundlePaths));
+        m_LoadInfoList.Add(new LoadInfo(bankName, true, State.PrepareLoadAssetBundle, SoundBank.InvalidBankID, 0, assetBundlePaths.Length, assetBundlePaths));
         return bankName;
     }
 
@@ -297,7 +297,7 @@ public static class LoadManager
             return false;
         }
 
-        int  bankID = -1;
+        int  bankID = SoundBank.InvalidBankID;
         bool isAssetBundle = false;
         if (!GetBankInfo(bankName, ref bankID, ref isAssetBundle)) {
             SdDebug.LogError("[SND] " + bankName + " is not found.");

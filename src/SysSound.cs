@@ -696,7 +696,7 @@ public class SysSound : MonoBehaviour
 				{
 					int column = 0;
 					string name = columns[column++];
-					int id = -1;
+					int id = SoundBank.InvalidBankID;
 					if (!int.TryParse(columns[column++], out id))
 					{
 						SdDebug.LogError("TryParse Failed.(BankID, " + name + ")");
