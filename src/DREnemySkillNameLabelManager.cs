@@ -46,7 +46,7 @@ public class DREnemySkillNameLabelManager
 		return posY;
 	}
 
-	public float GetCenterPosition(GameObject label1)
+	public float GetCenterPosition(GameObject label)
 	{
 		return CenterPosY;
 	}

@@ -368,7 +368,7 @@ public class DREnemySkillPenalty : DREnemySkillBase
 
         // ラベルの位置を区画移動に応じて調整。
         tf.localPosition = new Vector3(x: 0.0f
-                                      , y: DREnemySkillNameLabelManager.Inst.GetCenterPosition(label1: go)
+                                      , y: DREnemySkillNameLabelManager.Inst.GetCenterPosition(label: go)
                                       , z: 0.0f);
 
         // ラベルをセット
