@@ -39,7 +39,7 @@ public class HMACSHA1 {
 		return BitConverter.ToString(hashmessage).ToLower().Replace("-", String.Empty);
 	}
 
-	public static string RamdomHash()
+	public static string RandomHash()
 	{
 		string allChar = "0123456789abcdefghijklmnopqrstuvwxyz";
 		int string_len = 16;
