@@ -1116,7 +1116,7 @@ public class SysSound : MonoBehaviour
 
 	private GameObject getParentObject(string cueName, bool isStaticObject, GameObject sourceObject)
 	{
-		GameObject gameObject = null;
+		GameObject parentObject = null;
 		if (isStaticObject)
 		{
 			for (int i = 0; i < StaticObjectMax; i++)
@@ -1131,33 +1131,33 @@ public class SysSound : MonoBehaviour
 				}
 				if (!isInUse)
 				{
-					gameObject = this.m_StaticObject[i];
+					parentObject = this.m_StaticObject[i];
 					// Layer 1 marks a reused static object. destroySoundObject strips its
 					// components instead of destroying it.
-					gameObject.layer = (int)SysSound.LayerType.StaticObject;
+					parentObject.layer = (int)SysSound.LayerType.StaticObject;
 					break;
 				}
 			}
 		}
 		else
 		{
-			gameObject = new GameObject(string.Empty);
-			gameObject.layer = (int)SysSound.LayerType.DynamicObject;
-			gameObject.transform.parent = this.m_SoundRootObject.transform;
+			parentObject = new GameObject(string.Empty);
+			parentObject.layer = (int)SysSound.LayerType.DynamicObject;
+			parentObject.transform.parent = this.m_SoundRootObject.transform;
 			if (sourceObject != null)
 			{
-				gameObject.transform.position = sourceObject.transform.position;
+				parentObject.transform.position = sourceObject.transform.position;
 			}
-			if (gameObject != null)
+			if (parentObject != null)
 			{
-				UnityEngine.Object.DontDestroyOnLoad(gameObject);
+				UnityEngine.Object.DontDestroyOnLoad(parentObject);
 			}
 		}
-		if (gameObject != null)
+		if (parentObject != null)
 		{
-			gameObject.name = cueName;
+			parentObject.name = cueName;
 		}
-		return gameObject;
+		return parentObject;
 	}
 
 	private void setParameter(AudioSource audioSrc, SoundParam.Cue cue, float[] parameters)
