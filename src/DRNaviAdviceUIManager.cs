@@ -11,14 +11,14 @@ public class DRNaviAdviceUIManager : MonoBehaviour {
 	
 	public UILabel RefAdviceLabel;						// @Editor
 	private bool IsFinishedStartMove;					// true：移動スタート完了
-	private bool IsMoveing;								// true：移動中
+	private bool IsMoving;								// true：移動中
 	
 	public void StartAdviceUI( string adviceText )
 	{
 		this.DarkFadeTween(true);
 		
 		this.IsFinishedStartMove = false;
-		this.IsMoveing = false;
+		this.IsMoving = false;
 		
 		// The collider is enabled while the panel is shown and turned off only after the slide-out
 		// ends.
@@ -32,7 +32,7 @@ public class DRNaviAdviceUIManager : MonoBehaviour {
 	public void OnCloseAdviceUI()
 	{
 		// Ignores close taps until the slide-in ends or while a tween is running.
-		if( this.IsFinishedStartMove == false || this.IsMoveing == true )
+		if( this.IsFinishedStartMove == false || this.IsMoving == true )
 		{
 			return;
 		}
@@ -44,14 +44,14 @@ public class DRNaviAdviceUIManager : MonoBehaviour {
 	{
 		this.DarkFadeTween(false);
 
-		// IsMoveing stays true after closing, since FinishedEndMove does not clear it, so further
+		// IsMoving stays true after closing, since FinishedEndMove does not clear it, so further
 		// close taps are ignored until StartAdviceUI.
 		this.NaviTween( false, "FinishedEndMove" );
 	}
 	
 	private void NaviTween( bool forward, string functionName )
 	{
-		this.IsMoveing = true;
+		this.IsMoving = true;
 		// Slides between x 800 and x 0; forward moves in, backward moves out.
 		this.RefNaviTweenPosition.from = forward ? new Vector3( 800f, 0f, 0f ) : new Vector3( 0f, 0f, 0f );
 		this.RefNaviTweenPosition.to = forward ? new Vector3( 0f, 0f, 0f ) : new Vector3( 800f, 0f, 0f );
@@ -79,7 +79,7 @@ public class DRNaviAdviceUIManager : MonoBehaviour {
 	private void FinishedStartMove()
 	{
 		this.IsFinishedStartMove = true;
-		this.IsMoveing = false;
+		this.IsMoving = false;
 	}
 	
 	private void FinishedEndMove()
