@@ -185,9 +185,9 @@ public class DRPartyListData : MonoBehaviour
                 var releasedCount = PartyData.SupportSlots[i].FindAll(slot => { return slot.IsReleased == true; }).Count;
                 // "Equipped" counts only released slots that hold a unit, so it never exceeds the
                 // released count.
-                var equipedCount = PartyData.SupportSlots[i].FindAll(slot => { return slot.IsReleased && slot.DBData.PlayerUnit != null; }).Count;
+                var equippedCount = PartyData.SupportSlots[i].FindAll(slot => { return slot.IsReleased && slot.DBData.PlayerUnit != null; }).Count;
 
-                RefSupportUnitNumDataList[i].SupportUnitNumLabel.text = string.Format(Localization.Get("Common_Count_Fraction"), equipedCount.ToString(), releasedCount.ToString());
+                RefSupportUnitNumDataList[i].SupportUnitNumLabel.text = string.Format(Localization.Get("Common_Count_Fraction"), equippedCount.ToString(), releasedCount.ToString());
                 DRCommonUIUtility.ChangeButtonGrayOut(true, false, RefSupportUnitNumDataList[i].SupportUnitNumButtonObj);
             }
         }
@@ -196,13 +196,13 @@ public class DRPartyListData : MonoBehaviour
             for(int i=0; i< PartyData.PlayerUnitList.Count; i++)
             {
                 var releasedCount = PartyData.SupportSlots[i].FindAll(slot => { return slot.IsReleased == true; }).Count;
-                var equipedCount = PartyData.SupportSlots[i].FindAll(slot => { return slot.IsReleased && slot.DBData.PlayerUnit != null; }).Count;
+                var equippedCount = PartyData.SupportSlots[i].FindAll(slot => { return slot.IsReleased && slot.DBData.PlayerUnit != null; }).Count;
 
-                RefSupportUnitNumDataList[i].SupportUnitNumLabel.text = string.Format(Localization.Get("Common_Count_Fraction"), equipedCount.ToString(), releasedCount.ToString());
+                RefSupportUnitNumDataList[i].SupportUnitNumLabel.text = string.Format(Localization.Get("Common_Count_Fraction"), equippedCount.ToString(), releasedCount.ToString());
 
                 // The button is greyed out when the slot has no unit or when none of its support
                 // slots is released.
-                if (PartyData.PlayerUnitList[i] == null || (releasedCount == 0 && equipedCount == 0))
+                if (PartyData.PlayerUnitList[i] == null || (releasedCount == 0 && equippedCount == 0))
                 {
                     DRCommonUIUtility.ChangeButtonGrayOut(true, false, RefSupportUnitNumDataList[i].SupportUnitNumButtonObj);
                 }
@@ -210,7 +210,7 @@ public class DRPartyListData : MonoBehaviour
                 {
                     // When all released slots are filled, the count is tinted yellow; otherwise it
                     // is white.
-                    if (releasedCount == equipedCount)
+                    if (releasedCount == equippedCount)
                     {
                         DRCommonUIUtility.ChangeButtonGrayOut(false, true, RefSupportUnitNumDataList[i].SupportUnitNumButtonObj);
                         RefSupportUnitNumDataList[i].SupportUnitNumLabel.color = new Color(1, 1, 0, 1);
