@@ -48,7 +48,7 @@ public class DRFormationTopPartyUnitData : DRSelectableUnitIconBase
 	/// <summary>
 	/// サポートユニットのデータ
 	/// </summary>
-	private List<DRDataSupportSlotInfo>	SupporSlotList = new List<DRDataSupportSlotInfo>();
+	private List<DRDataSupportSlotInfo>	SupportSlotList = new List<DRDataSupportSlotInfo>();
 	
 	/// <summary>
 	/// パーティリスト管理用スクリプト
@@ -133,7 +133,7 @@ public class DRFormationTopPartyUnitData : DRSelectableUnitIconBase
 	{
 		this.PlayerUnitData    = unitData;
 		this.SlideFadeUIData   = slideFadeUIData;
-		this.SupporSlotList    = supportSlotList;
+		this.SupportSlotList   = supportSlotList;
 		this.PartyListManager  = manager;
 		this.PartyListData     = partyListData;
 		this.IsNowPartySortie  = isNowSortie;
@@ -230,7 +230,7 @@ public class DRFormationTopPartyUnitData : DRSelectableUnitIconBase
 		this.SupportUnitPopUp          = createObj.GetComponent<DRSupportUnitPopUp>();
 		this.SupportUnitPopUp.Settings = popupSettings;
 		// The slot list is the one handed in by SetUpUnitData and is passed on as is.
-		this.SupportUnitPopUp.Initialize( this.PlayerUnitData , this.SupporSlotList , false );
+		this.SupportUnitPopUp.Initialize( this.PlayerUnitData , this.SupportSlotList , false );
 
 
 		//ダイアログを生成
