@@ -10,7 +10,7 @@ public class DRBackgroundMapMover : MonoBehaviour
 {
 	protected string NextSceneName;
 	protected Vector3 TargetMapPos;
-	protected bool UseForcusArrow;
+	protected bool UseFocusArrow;
 	protected DRUIMoveSceneStart SlideFadeUIData;
 
 	// 自身のポインター
@@ -18,7 +18,7 @@ public class DRBackgroundMapMover : MonoBehaviour
 
 	void OnFinishedDataSlide()
 	{
-		DRBackgroundUIUtility.EnableMapFocusArrow(UseForcusArrow);
+		DRBackgroundUIUtility.EnableMapFocusArrow(UseFocusArrow);
 		// The pan starts from the current background position and calls OnFinishedMoveMap on this
 		// object when it is done.
 		DRBackgroundUIUtility.MoveBackGroundUI(DRBackgroundUIUtility.GetBackgroundPos(), TargetMapPos, this.gameObject, "OnFinishedMoveMap");
@@ -39,8 +39,8 @@ public class DRBackgroundMapMover : MonoBehaviour
 		DRFadeUtility.SetEnableFadeCollision(true);
 		NextSceneName = changer.NextSceneName;
 		TargetMapPos = targetPos;
-		UseForcusArrow = useArrow;
-		if (!UseForcusArrow)
+		UseFocusArrow = useArrow;
+		if (!UseFocusArrow)
 		{
 			DRBackgroundUIUtility.EnableMapFocusArrow(false);  // 矢印を使わない場合は移動前に非表示にしておく
 		}
