@@ -79,14 +79,14 @@ public class DREquipmentDetailTitleBar : MonoBehaviour
     /// </summary>
     private void InitializeEquipmentDetail()
     {
-        var equipMentData = DRTemporaryGameData.SelectDetailEquipmentData.GetEquipmentDetail();
-        if (equipMentData == null)
+        var equipmentData = DRTemporaryGameData.SelectDetailEquipmentData.GetEquipmentDetail();
+        if (equipmentData == null)
         {
             // 装備ないので何もしない
             return;
         }
         
-        SettingEquipmentData(equipMentData.MasterEquipMent.EquipmentName, equipMentData.MasterEquipMent.Rarity); //装備データを設定
+        SettingEquipmentData(equipmentData.MasterEquipMent.EquipmentName, equipmentData.MasterEquipMent.Rarity); //装備データを設定
     }
 
     /// <summary>
