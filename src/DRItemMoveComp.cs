@@ -475,16 +475,16 @@ using System.Collections.Generic;
 			Vector3			targetVec		= Vector3.Normalize( ActivePlayer.MyTransform.localPosition - owner.MyTransform.localPosition );
 			float		    dot				= Vector3.Dot( DirVec, targetVec );
 			Vector3			cross			= Vector3.Cross( DirVec, targetVec );
-			// dot is rescaled to 1 - cos(angle), so 0 means aligned and 2 means opposite; thita
+			// dot is rescaled to 1 - cos(angle), so 0 means aligned and 2 means opposite; theta
 			// uses the same scale for the largest turn allowed this step.
 			dot								= -1.0f * dot + 1.0f;
 			//方向転換の角度 *Timeで、フレーム毎の回転量を補間
-			float			thita			= Mathf.Cos( 36.0f * deltaTime );
-			thita							= -1.0f * thita + 1.0f;
+			float			theta			= Mathf.Cos( 36.0f * deltaTime );
+			theta							= -1.0f * theta + 1.0f;
 
 			// If the remaining angle is larger than one step's turn, the item rotates by a capped
 			// amount; otherwise it snaps onto the target direction.
-			if ( thita < dot )
+			if ( theta < dot )
 			{
 				// The sign of cross.y picks the turn direction around the y axis.
 				float			turnSign			= ( cross.y < 0 ) ? -1.0f : 1.0f;
