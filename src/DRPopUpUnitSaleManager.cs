@@ -156,10 +156,10 @@ public class DRPopUpUnitSaleManager : DRPopUpWindowBase
 						// from -236 to 236. A single row of 3 gives -118, 0 and 118.
 						calcWidth = -( SaleUnitWidthInterval / 2f ) * ( iLimit - 1 );
 						
-						int tmpColmun = 0;
-						tmpColmun = jj % 5;
+						int column = 0;
+						column = jj % 5;
 
-						resultWidth = calcWidth + SaleUnitWidthInterval * tmpColmun;
+						resultWidth = calcWidth + SaleUnitWidthInterval * column;
 					
 						// 計算した座標を更新
 						SaleUnitDataObjList[jj].transform.localPosition = new Vector3( resultWidth, posHeight, 0f );
