@@ -281,8 +281,8 @@ public class DRPartyListManager : DRSelectPartyListManagerBase
   protected override void CheckDisplayableParty()
   {
     base.CheckDisplayableParty();
-    bool parentArriveState = !(this.RefParentSlideMoveTweenPosition != null) || !this.RefParentSlideMoveTweenPosition.enabled && (double) this.ParentSlideMoveObjTransform.localPosition.x == 0.0;
-    bool arriveState = !this.RefSlideMoveTweenPosition.enabled && (double) this.SlideMoveObjTransform.localPosition.x == 0.0;
+    bool parentArriveState = !(this.RefParentSlideMoveTweenPosition != null) || !this.RefParentSlideMoveTweenPosition.enabled && this.ParentSlideMoveObjTransform.localPosition.x == 0.0;
+    bool arriveState = !this.RefSlideMoveTweenPosition.enabled && this.SlideMoveObjTransform.localPosition.x == 0.0;
     for (int index = 0; index < this.RefPartyList.Count; ++index)
     {
       // The centered item always stays active; the others are shown only after both slide tweens
