@@ -46,8 +46,8 @@ public class DRGiftBoxManager : DRPopUpWindowBase
 		List<DRDataPresent> GiftValueList = new List<DRDataPresent>(DRDataManager.Instance.EconomyManager.PresentBox.Values);
 		// Storage is already full before anything is claimed; this only picks which warning text
 		// to show.
-		bool IsUnitRecieeve = DRDataManager.Instance.UnitManager.PlayerUnitOwnedDict.Count >= DRDataManager.Instance.UnitManager.UnitCountMyMax;
-		bool IsEquipmentRecieeve = DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax.HasValue &&
+		bool isUnitStorageFull = DRDataManager.Instance.UnitManager.PlayerUnitOwnedDict.Count >= DRDataManager.Instance.UnitManager.UnitCountMyMax;
+		bool isEquipmentStorageFull = DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax.HasValue &&
 								(DRDataManager.Instance.EquipmentManager.GetEquipedUnitCount(EEquipmentState.OFF) >=
 								DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax.Value);
 
@@ -64,15 +64,15 @@ public class DRGiftBoxManager : DRPopUpWindowBase
 		if ( DRCommonUIUtility.CheckGetUnitNumOver(unitRewardAmount) || DRCommonUIUtility.CheckGetEquipmentNumOver(equipmentRewardAmount))
 		{
 			var message = string.Empty;
-			if (IsUnitRecieeve && IsEquipmentRecieeve)
+			if (isUnitStorageFull && isEquipmentStorageFull)
 			{
 				message = Localization.Get("GiftBox_Already_UnitAndEquipmentOver_AllRecieve");
 			}
-			else if (IsUnitRecieeve)
+			else if (isUnitStorageFull)
 			{
 				message = Localization.Get("GiftBox_Already_UnitOver_AllRecieve");
 			}
-			else if (IsEquipmentRecieeve)
+			else if (isEquipmentStorageFull)
 			{
 				message = Localization.Get("GiftBox_Already_EquipmentOver_AllRecieve");
 			}
