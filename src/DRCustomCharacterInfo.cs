@@ -250,12 +250,12 @@ public class DRCustomCharacterInfo
 
 	public string BodyMaterialPath
 	{
-		get	{ return BodyModelPath	+ "_" + GetArributeSuffix(Attribute); }
+		get	{ return BodyModelPath	+ "_" + GetAttributeSuffix(Attribute); }
 	}
 
 	public string HeadMaterialPath
 	{
-		get	{ return HeadModelPath	+ "_" + GetArributeSuffix(Attribute); }
+		get	{ return HeadModelPath	+ "_" + GetAttributeSuffix(Attribute); }
 	}
 
 	public string FaceMaterialPath
@@ -269,7 +269,7 @@ public class DRCustomCharacterInfo
 				// the element suffix.
 				int CmnBeastFaceNo = (FaceID < 0) ? 1 : FaceID;
 				return (CmnBeastFaceNo == 1) ?
-					(string.Format(DRCCI_MAT_FORMAT_CMN_FACE, CmnBeastFaceNo) + "_" + GetArributeSuffix(Attribute)) :
+					(string.Format(DRCCI_MAT_FORMAT_CMN_FACE, CmnBeastFaceNo) + "_" + GetAttributeSuffix(Attribute)) :
 					string.Format(DRCCI_MAT_FORMAT_UNIQUE_FACE, (int)Class, Rank, BoneID, CmnBeastFaceNo);
 			 
 			}
@@ -339,7 +339,7 @@ public class DRCustomCharacterInfo
 		}
 	}
 	
-	private static string GetArributeSuffix(DRData.EElement attrib)
+	private static string GetAttributeSuffix(DRData.EElement attrib)
 	{
 		string Suffix = string.Empty;
 		switch(attrib)
