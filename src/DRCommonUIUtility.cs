@@ -1225,12 +1225,8 @@ public class DRCommonUIUtility
     }
     public static int GetSubDataValue( DRDataPlayerUnitBase playerUnitData, DRSortUtility.SortTypeID sortType )
     {
-        int rtnValue = -1;
-
         // This overload has no null check and no quest exception.
-        rtnValue = DRSortUtility.GetSortByUnitData( sortType, playerUnitData );
-
-        return rtnValue;
+        return DRSortUtility.GetSortByUnitData( sortType, playerUnitData );
     }
 
     /// <summary>
@@ -1241,11 +1237,7 @@ public class DRCommonUIUtility
     /// <returns></returns>
     public static int GetEquipmentDataValue( DRDataUserEquipment equipmentData, DRSortUtility.SortTypeID sortType )
     {
-        int rtnValue = -1;
-
-        rtnValue = DRSortUtility.GetSortByEquipmentData( sortType, equipmentData );
-
-        return rtnValue;
+        return DRSortUtility.GetSortByEquipmentData( sortType, equipmentData );
     }
 
     /// <summary>
