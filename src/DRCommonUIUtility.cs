@@ -2390,10 +2390,10 @@ public class DRCommonUIUtility
     /// タイムアタック時のクリアタイムを各文字列に変換する
     /// </summary>
     /// <param name="timeSpan">ゲームのリザルトに格納されているクリアタイム情報</param>
-    /// <param name="outMinitue">分</param>
+    /// <param name="outMinutes">分</param>
     /// <param name="outSeconds">秒</param>
     /// <param name="outPart">秒未満の部分</param>
-    public static void ConvertTimeRecordToString( TimeSpan timeSpan, out string outMinitue, out string outSeconds, out string outPart )
+    public static void ConvertTimeRecordToString( TimeSpan timeSpan, out string outMinutes, out string outSeconds, out string outPart )
     {
         // Only the Minutes component is used, so whole hours are dropped. For example, 1:02:03
         // gives "02" and "03".
@@ -2402,7 +2402,7 @@ public class DRCommonUIUtility
         // クリアタイムの秒未満の部分を取得
         long decimalTicks = DRUtility.Data.GetDecimalTicksFromClearTime( ( timeSpan.Ticks ) );
 
-        outMinitue = minutes.ToString( "D2" );
+        outMinutes = minutes.ToString( "D2" );
         outSeconds = seconds.ToString( "D2" );
         // The part below one second is zero-padded to four digits.
         outPart = decimalTicks.ToString( "D4" );
