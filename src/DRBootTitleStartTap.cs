@@ -132,14 +132,14 @@ public class DRBootTitleStartTap : MonoBehaviour
 			SysGame.Config.RESOURCESERVER[0] = url; 
 			SysGame.Config.MASTERSERVER[0] = url; 
 
-			jalmevioHearthbeatCheckOK();
+			jalmevioHeartbeatCheckOK();
 		}
 		else
 		{
-			jalmevioHearthbeatCheckFailed(url);
+			jalmevioHeartbeatCheckFailed(url);
 		}
 	}
-	private void jalmevioHearthbeatCheckOK()
+	private void jalmevioHeartbeatCheckOK()
 	{
 		// Guards against a second heartbeat success starting another pre-download.
 		if (IsTapped == true)
@@ -165,7 +165,7 @@ public class DRBootTitleStartTap : MonoBehaviour
 	/// becomes "3". After the third failure it puts "1" back, resets the counter and shows an
 	/// error.
 	/// </summary>
-	private void jalmevioHearthbeatCheckFailed(string oldURL)
+	private void jalmevioHeartbeatCheckFailed(string oldURL)
 	{
 		counting++;
 		string tempURL = string.Empty;
