@@ -86,7 +86,7 @@ public class DRLockLaserTarget : MonoBehaviour {
 		// Damage bonus grows with the square of the lock count: a target locked 3 times gets
 		// LockDamageMultiplier * 9, and one locked once gets the plain multiplier.
 		float multi = data.LockDamageMultiplier * DamageBonusLockCount * DamageBonusLockCount;
-		float skillDamageNumer = (shot.IsNormalShot == false) ? shot.Ctrl.ReceivedLeaderSkillEffect.SkillDamageIncrease : 1f;
+		float skillDamageRate = (shot.IsNormalShot == false) ? shot.Ctrl.ReceivedLeaderSkillEffect.SkillDamageIncrease : 1f;
 
 		if(TargetEnemy != null) {
 			DRConstant.AttributeRelativeMeritsType aType = DRUtility.AttributeCheck(data.Element, TargetEnemy.Element);
@@ -95,11 +95,11 @@ public class DRLockLaserTarget : MonoBehaviour {
 			int overKillDamage = 0;
 			bool isMinimumDamage = false;
 			DRDamageUtility.PlayerShotDamage(ref overKillDamage, ref isMinimumDamage, data.Damage, data.Element, data.DamageResistanceKind,
-				data.IsDefenseIgnoring, shot.Ctrl, TargetEnemy, data.MinimumDamage, skillDamageNumer, CleanHit, isDamageAmplifyEnable, multi);
+				data.IsDefenseIgnoring, shot.Ctrl, TargetEnemy, data.MinimumDamage, skillDamageRate, CleanHit, isDamageAmplifyEnable, multi);
 			TargetEnemy.TakeDamage(this, overKillDamage, isMinimumDamage, 0.1f, aType, CleanHit, isDamageAmplifyEnable, DRPlayerShotBase.GetDeathAnimation(TargetEnemy.EnemyUnitData.Size));
 		}
 		else if (TargetBarrier != null) {
-			int overKillDamage = DRDamageUtility.PlayerShotDamageEnemyBarrier(data.Damage, data.IsDefenseIgnoring, shot.Ctrl, data.MinimumDamage, TargetBarrier, skillDamageNumer, CleanHit, multi);
+			int overKillDamage = DRDamageUtility.PlayerShotDamageEnemyBarrier(data.Damage, data.IsDefenseIgnoring, shot.Ctrl, data.MinimumDamage, TargetBarrier, skillDamageRate, CleanHit, multi);
 			TargetBarrier.TakeDamage(shot, overKillDamage);
 		}
 		else if(TargetSpecialShot != null) {
@@ -107,7 +107,7 @@ public class DRLockLaserTarget : MonoBehaviour {
 			int overKillDamage = 0;
 			bool isMinimumDamage = false;
 			DRDamageUtility.PlayerShotDamageEnemySpecialShot(ref overKillDamage, ref isMinimumDamage, data.Damage, data.Element, data.DamageResistanceKind,
-				data.IsDefenseIgnoring, shot.Ctrl, TargetSpecialShot, data.MinimumDamage, skillDamageNumer, CleanHit, isDamageAmplifyEnable, multi);
+				data.IsDefenseIgnoring, shot.Ctrl, TargetSpecialShot, data.MinimumDamage, skillDamageRate, CleanHit, isDamageAmplifyEnable, multi);
 
 			DRConstant.AttributeRelativeMeritsType aType = DRUtility.AttributeCheck(data.Element, TargetSpecialShot.Element);
 
