@@ -68,12 +68,12 @@ public class DRCustomCharacterLoader : MonoBehaviour
             yield return 0;
         }
 		
-		GameObject obj = customChar.Character;
+		GameObject character = customChar.Character;
 		// The finished model is reparented here because, when parts are combined, the base
 		// skeleton is created at the scene root.
-		obj.transform.parent = transform;
+		character.transform.parent = transform;
 		loaded = true;
 		// Receivers get the built model; DontRequireReceiver avoids an error when nothing listens.
-		gameObject.BroadcastMessage(CallWhenGeneratedMethodName, obj, SendMessageOptions.DontRequireReceiver );
+		gameObject.BroadcastMessage(CallWhenGeneratedMethodName, character, SendMessageOptions.DontRequireReceiver );
     }
 }
