@@ -90,8 +90,8 @@ public class DRForceReturnTypeSelectPopUp : DRPopUpWindowBase
 		TimeSpan timeSpan = PartyData.FeedbackScheduledTime.Value - DRServerTime.Time;
 		// Whole remaining time is rebuilt in seconds from days, hours, minutes and seconds; e.g. 1
 		// day 2 h 3 min 4 s gives 26 h, 1563 min, 93784 s. Milliseconds are dropped.
-		long restTime = timeSpan.Days * 24 + timeSpan.Hours;
-		long restMinutes = restTime * 60 + timeSpan.Minutes;
+		long restHours = timeSpan.Days * 24 + timeSpan.Hours;
+		long restMinutes = restHours * 60 + timeSpan.Minutes;
 		long restSeconds = restMinutes * 60 + timeSpan.Seconds;
 		// Ratio of remaining seconds to the parameter's unit of seconds; a zero parameter makes
 		// decimal division throw DivideByZeroException.
