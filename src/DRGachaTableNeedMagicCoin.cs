@@ -17,10 +17,10 @@ public class DRGachaTableNeedMagicCoin : DRObserverSyncComponentBase<UILabel>
 
     void OnModifiedGachaTableData(DRData.DRDataGachaTable data)
 	{
-		bool dis;
+		bool isVariable;
 		int cost;
-		bool dis1;
-		bool disdaily;
+		bool isDiscount;
+		bool isDailyReset;
 
 		if (data.CoinCostPerDraw == null)
 		{
@@ -33,11 +33,11 @@ public class DRGachaTableNeedMagicCoin : DRObserverSyncComponentBase<UILabel>
 			case DrawType.Once:
 				// The cost comes out already adjusted by the economy manager; the other outputs
 				// are not used here.
-				DRData.DRDataManager.Instance.EconomyManager.CalculateGachaConsumptionAmount(data.ID, DRData.EGachaConsumptionAmountConsumeType.MagicCoin, 1, out dis, out cost, out dis1, out disdaily);
+				DRData.DRDataManager.Instance.EconomyManager.CalculateGachaConsumptionAmount(data.ID, DRData.EGachaConsumptionAmountConsumeType.MagicCoin, 1, out isVariable, out cost, out isDiscount, out isDailyReset);
 				refContent.text = Localization.Format("Common_Sheet_Value", cost);
 				break;
 			case DrawType.Continuation:
-				DRData.DRDataManager.Instance.EconomyManager.CalculateGachaConsumptionAmount(data.ID, DRData.EGachaConsumptionAmountConsumeType.MagicCoin, data.MaxDrawCount, out dis, out cost, out dis1, out disdaily);
+				DRData.DRDataManager.Instance.EconomyManager.CalculateGachaConsumptionAmount(data.ID, DRData.EGachaConsumptionAmountConsumeType.MagicCoin, data.MaxDrawCount, out isVariable, out cost, out isDiscount, out isDailyReset);
 				refContent.text = Localization.Format("Common_Sheet_Value", cost);
 				break;
 		}

@@ -16,11 +16,11 @@ public class DRGachaTableNeedMagicStone : DRObserverSyncComponentBase<UILabel>
 
 	void OnModifiedGachaTableData(DRData.DRDataGachaTable data)
 	{
-		bool dis;
+		bool isVariable;
 		int cost;
-		bool dis1, dis2;
-		bool dis3;
-		bool disdaily;
+		bool isOnceDiscount, isContinuationDiscount;
+		bool isContinuationDailyReset;
+		bool isOnceDailyReset;
 
 		if (data.CostPerDraw == null)
 		{
@@ -31,14 +31,14 @@ public class DRGachaTableNeedMagicStone : DRObserverSyncComponentBase<UILabel>
 		switch (type)
 		{
 			case DrawType.Once:
-				DRData.DRDataManager.Instance.EconomyManager.CalculateGachaConsumptionAmount(data.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, 1, out dis, out cost, out dis1, out disdaily);
+				DRData.DRDataManager.Instance.EconomyManager.CalculateGachaConsumptionAmount(data.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, 1, out isVariable, out cost, out isOnceDiscount, out isOnceDailyReset);
 				// Only the single draw uses the daily reset text; the multiple draw always shows
 				// the plain value.
-				string localizeKey = disdaily ? "Gacha_Rare_DailyReset" : "Common_Item_Value";
+				string localizeKey = isOnceDailyReset ? "Gacha_Rare_DailyReset" : "Common_Item_Value";
 				refContent.text = Localization.Format(localizeKey, cost);
 				break;
 			case DrawType.Continuation:
-				DRData.DRDataManager.Instance.EconomyManager.CalculateGachaConsumptionAmount(data.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, data.MaxDrawCount, out dis, out cost, out dis2, out dis3);
+				DRData.DRDataManager.Instance.EconomyManager.CalculateGachaConsumptionAmount(data.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, data.MaxDrawCount, out isVariable, out cost, out isContinuationDiscount, out isContinuationDailyReset);
 				refContent.text = Localization.Format("Common_Item_Value", cost);
 				break;
 		}

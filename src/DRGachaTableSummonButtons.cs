@@ -50,39 +50,39 @@ public class DRGachaTableSummonButtons : MonoBehaviour
 	/// </summary>
 	void OnModifiedGachaTableData(DRData.DRDataGachaTable data)
 	{
-		bool dis1, dis2;
-		int cost1, cost2;
-		bool disStone = false;
-		bool disCoin = false;
-		bool stone = false, coin = false, dStone, dCoin;
-		bool disdaily = false;
+		bool isOnceVariable, isContinuationVariable;
+		int onceCost, continuationCost;
+		bool isOnceStoneDiscount = false;
+		bool isOnceCoinDiscount = false;
+		bool isContinuationStoneDiscount = false, isContinuationCoinDiscount = false, isContinuationStoneDailyReset, isContinuationCoinDailyReset;
+		bool isOnceDailyReset = false;
 
 		if(data.CostPerDraw != null)
 		{ 
-            DRData.DRDataManager.Instance.EconomyManager.CalculateGachaConsumptionAmount(data.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, 1, out dis1, out cost1, out disStone, out disdaily);
+            DRData.DRDataManager.Instance.EconomyManager.CalculateGachaConsumptionAmount(data.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, 1, out isOnceVariable, out onceCost, out isOnceStoneDiscount, out isOnceDailyReset);
 		}
 
 		if (data.CoinCostPerDraw != null)
 		{
-			// When both currencies exist, the coin result overwrites disdaily from the stone
+			// When both currencies exist, the coin result overwrites isOnceDailyReset from the stone
 			// result, so the daily flag follows the coin calculation.
-			DRData.DRDataManager.Instance.EconomyManager.CalculateGachaConsumptionAmount(data.ID, DRData.EGachaConsumptionAmountConsumeType.MagicCoin, 1, out dis1, out cost1, out disCoin, out disdaily);
+			DRData.DRDataManager.Instance.EconomyManager.CalculateGachaConsumptionAmount(data.ID, DRData.EGachaConsumptionAmountConsumeType.MagicCoin, 1, out isOnceVariable, out onceCost, out isOnceCoinDiscount, out isOnceDailyReset);
 		}
 
 		if (data.CostPerDraw != null)
 		{
-			DRData.DRDataManager.Instance.EconomyManager.CalculateGachaConsumptionAmount(data.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, data.MaxDrawCount, out dis2, out cost2, out stone, out dStone);
+			DRData.DRDataManager.Instance.EconomyManager.CalculateGachaConsumptionAmount(data.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, data.MaxDrawCount, out isContinuationVariable, out continuationCost, out isContinuationStoneDiscount, out isContinuationStoneDailyReset);
 		}
 
 		if (data.CoinCostPerDraw != null)
 		{
-			DRData.DRDataManager.Instance.EconomyManager.CalculateGachaConsumptionAmount(data.ID, DRData.EGachaConsumptionAmountConsumeType.MagicCoin, data.MaxDrawCount, out dis2, out cost2, out coin, out dCoin);
+			DRData.DRDataManager.Instance.EconomyManager.CalculateGachaConsumptionAmount(data.ID, DRData.EGachaConsumptionAmountConsumeType.MagicCoin, data.MaxDrawCount, out isContinuationVariable, out continuationCost, out isContinuationCoinDiscount, out isContinuationCoinDailyReset);
 		}
 
-		this.OnceGachaNeedData.MagicStoneDiscountIconTransform.gameObject.SetActive(disStone);
-		this.OnceGachaNeedData.MagicCoinDiscountIconTransform.gameObject.SetActive(disCoin);
-		this.ContinuationGachaNeedData.MagicStoneDiscountIconTransform.gameObject.SetActive(stone);
-		this.ContinuationGachaNeedData.MagicCoinDiscountIconTransform.gameObject.SetActive(coin);
+		this.OnceGachaNeedData.MagicStoneDiscountIconTransform.gameObject.SetActive(isOnceStoneDiscount);
+		this.OnceGachaNeedData.MagicCoinDiscountIconTransform.gameObject.SetActive(isOnceCoinDiscount);
+		this.ContinuationGachaNeedData.MagicStoneDiscountIconTransform.gameObject.SetActive(isContinuationStoneDiscount);
+		this.ContinuationGachaNeedData.MagicCoinDiscountIconTransform.gameObject.SetActive(isContinuationCoinDiscount);
 
 		// The buttons depend on DrawType and whether a stone cost exists; CoinDrawType only picks
 		// the cost panel.
@@ -95,16 +95,16 @@ public class DRGachaTableSummonButtons : MonoBehaviour
 
 		// The coin-only panel is never shown, since isMagicCoin is always false; only the single
 		// draw can show the daily panel.
-		SwitchGachaNeedData(this.OnceGachaNeedData, isOnceBoth, !isOnceBoth, false, disdaily);
+		SwitchGachaNeedData(this.OnceGachaNeedData, isOnceBoth, !isOnceBoth, false, isOnceDailyReset);
 		SwitchGachaNeedData(this.ContinuationGachaNeedData, isContinuationBoth, !isContinuationBoth, false, false);
 
 		// 割引メッセージの小メッセージ追加
 		// マジックストーン消費のみの場合は丸いメッセージが右寄り
-		this.OnceGachaNeedData.MagicStoneDiscountIconTransform.localPosition = (isOnceBoth && !disdaily) ? new Vector3(27f, 50f, -10f) : new Vector3(-53f, 50f, -10f);
+		this.OnceGachaNeedData.MagicStoneDiscountIconTransform.localPosition = (isOnceBoth && !isOnceDailyReset) ? new Vector3(27f, 50f, -10f) : new Vector3(-53f, 50f, -10f);
 		// With both currencies the icons sit apart at x 27 and -110; otherwise both sit at -53.
-		this.OnceGachaNeedData.MagicCoinDiscountIconTransform.localPosition = (isOnceBoth && !disdaily) ? new Vector3(-110f, 50f, -10f) : new Vector3(-53f, 50f, -10f);
+		this.OnceGachaNeedData.MagicCoinDiscountIconTransform.localPosition = (isOnceBoth && !isOnceDailyReset) ? new Vector3(-110f, 50f, -10f) : new Vector3(-53f, 50f, -10f);
 		// Daily reset moves the stone icon to -110, overriding the position set above.
-		if (disdaily) {
+		if (isOnceDailyReset) {
 			this.OnceGachaNeedData.MagicStoneDiscountIconTransform.localPosition = new Vector3(-110f, 50f, -10f);
 		}
 		this.ContinuationGachaNeedData.MagicStoneDiscountIconTransform.localPosition = isContinuationBoth ? new Vector3(27f, 50f, -10f) : new Vector3(-53f, 50f, -10f);

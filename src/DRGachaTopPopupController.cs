@@ -58,21 +58,21 @@ public class DRGachaTopPopupController : DRUIMonoBehaviour
 		}
 		
 		// 回す時に必要な魔法石/魔法石の数を取得.
-		bool missingMasterData = false;
+		bool isVariable = false;
 		int oneConsumeMagicStones = 0;
 		int oneConsumeMagicCoins = 0;
-		bool isInitialCost = false;
-		bool isDailyOrFromRepresentativeUnitCost = false;
+		bool isDiscount = false;
+		bool isDailyReset = false;
 		// Ticket gachas have no CostPerDraw, so the stone cost is only calculated when it is
 		// present; otherwise the amounts stay 0 and the daily flag stays false.
 		if( gachaData.CostPerDraw != null )	// 今選択されているのがチケットガチャじゃないかを判定([0]確定戻り値無い のルールに合わせて分岐する).
 		{
-			data.EconomyManager.CalculateGachaConsumptionAmount(gachaData.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, 1, out missingMasterData, out oneConsumeMagicStones, out isInitialCost, out isDailyOrFromRepresentativeUnitCost);
+			data.EconomyManager.CalculateGachaConsumptionAmount(gachaData.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, 1, out isVariable, out oneConsumeMagicStones, out isDiscount, out isDailyReset);
 		}
 
 		// The daily flag comes from the calculation above and takes priority over the
 		// stone-or-coin choice.
-		if( isDailyOrFromRepresentativeUnitCost )			// デイリー通常ガチャの確認.
+		if( isDailyReset )			// デイリー通常ガチャの確認.
 		{
 			// 必要な魔法石の数を所持魔法石の数で判定.
 			if(oneConsumeMagicStones <= data.EconomyManager.MagicStones)
@@ -105,16 +105,16 @@ public class DRGachaTopPopupController : DRUIMonoBehaviour
 			    ( gachaData.CoinDrawType == DRData.EDrawType.SingleDraw || gachaData.CoinDrawType == DRData.EDrawType.BothDraw ) )
 			{
 				// 魔法石/魔法石で１連召喚をする時に必要な消費数を取得.
-				data.EconomyManager.CalculateGachaConsumptionAmount(gachaData.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, 1, out missingMasterData, out oneConsumeMagicStones, out isInitialCost, out isDailyOrFromRepresentativeUnitCost);
+				data.EconomyManager.CalculateGachaConsumptionAmount(gachaData.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, 1, out isVariable, out oneConsumeMagicStones, out isDiscount, out isDailyReset);
 				// Each call overwrites the shared out flags, so after this line they describe the
 				// coin calculation, not the stone one.
-				data.EconomyManager.CalculateGachaConsumptionAmount(gachaData.ID, DRData.EGachaConsumptionAmountConsumeType.MagicCoin, 1, out missingMasterData, out oneConsumeMagicCoins, out isInitialCost, out isDailyOrFromRepresentativeUnitCost);
+				data.EconomyManager.CalculateGachaConsumptionAmount(gachaData.ID, DRData.EGachaConsumptionAmountConsumeType.MagicCoin, 1, out isVariable, out oneConsumeMagicCoins, out isDiscount, out isDailyReset);
 				CreateUseSelectPopup( gachaData, 1, oneConsumeMagicStones,oneConsumeMagicCoins );
 			}
 			else
 			{
 				// 必要な魔法石の数を所持魔法石の数で判定.
-				data.EconomyManager.CalculateGachaConsumptionAmount(gachaData.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, 1, out missingMasterData, out oneConsumeMagicStones, out isInitialCost, out isDailyOrFromRepresentativeUnitCost);
+				data.EconomyManager.CalculateGachaConsumptionAmount(gachaData.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, 1, out isVariable, out oneConsumeMagicStones, out isDiscount, out isDailyReset);
 				// The consume type is stored only on the stone path; the choice popup is left to
 				// set it for its own path.
 				if(oneConsumeMagicStones <= data.EconomyManager.MagicStones)
@@ -166,25 +166,25 @@ public class DRGachaTopPopupController : DRUIMonoBehaviour
 		}
 
 		// まずは回す時に必要な魔法石/魔法石の数を取得.
-		bool missingMasterData = false;
+		bool isVariable = false;
 		int someDrawConsumeMagicStones = 0;
 		int someDrawConsumeMagicCoins = 0;
-		bool isInitialCost = false;
-		bool isDailyOrFromRepresentativeUnitCost = false;
+		bool isDiscount = false;
+		bool isDailyReset = false;
 		// Same test as the single draw, but coins must allow MultipleDraw or Both.
 		if( gachaData.CostPerDraw != null && gachaData.CoinCostPerDraw != null &&		// 今選択されているのがチケットガチャじゃないかを判定([0]確定戻り値無い のルールに合わせて分岐する).
 		    ( gachaData.CoinDrawType == DRData.EDrawType.MultipleDraw || gachaData.CoinDrawType == DRData.EDrawType.BothDraw ) )
 		{
 			// 魔法石/魔法石で１０連召喚をする時に必要な消費数を取得.
-			data.EconomyManager.CalculateGachaConsumptionAmount(gachaData.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, drawCount, out missingMasterData, out someDrawConsumeMagicStones, out isInitialCost, out isDailyOrFromRepresentativeUnitCost);
-			data.EconomyManager.CalculateGachaConsumptionAmount(gachaData.ID, DRData.EGachaConsumptionAmountConsumeType.MagicCoin, drawCount, out missingMasterData, out someDrawConsumeMagicCoins, out isInitialCost, out isDailyOrFromRepresentativeUnitCost);
+			data.EconomyManager.CalculateGachaConsumptionAmount(gachaData.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, drawCount, out isVariable, out someDrawConsumeMagicStones, out isDiscount, out isDailyReset);
+			data.EconomyManager.CalculateGachaConsumptionAmount(gachaData.ID, DRData.EGachaConsumptionAmountConsumeType.MagicCoin, drawCount, out isVariable, out someDrawConsumeMagicCoins, out isDiscount, out isDailyReset);
 			// The popup is told the same draw count the costs were calculated with.
 			CreateUseSelectPopup( gachaData, drawCount, someDrawConsumeMagicStones, someDrawConsumeMagicCoins );
 		}
 		else
 		{
 			// 必要な魔法石の数を所持魔法石の数で判定.
-			data.EconomyManager.CalculateGachaConsumptionAmount(gachaData.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, drawCount, out missingMasterData, out someDrawConsumeMagicStones, out isInitialCost, out isDailyOrFromRepresentativeUnitCost);
+			data.EconomyManager.CalculateGachaConsumptionAmount(gachaData.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, drawCount, out isVariable, out someDrawConsumeMagicStones, out isDiscount, out isDailyReset);
 			if(someDrawConsumeMagicStones <= data.EconomyManager.MagicStones)
 			{
 				 DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaConsumeType = DRData.EGachaConsumptionAmountConsumeType.MagicStone;
