@@ -40,10 +40,10 @@ public class DRGachaTopPopupController : DRUIMonoBehaviour
 		// In the tutorial the table with ID 99999 is used instead of the player's selection, so
 		// the same flow works before any banner is chosen.
 		DRData.DRDataGachaTable gachaData = null;
-		DRData.DRDataManager data = DRData.DRDataManager.Instance;
+		DRData.DRDataManager dataManager = DRData.DRDataManager.Instance;
 
 		// チュートリアル状態であるかを見て、データを変更する.
-		if ( data.MiscManager.Tutorial.IsFinishedTutorial == true)
+		if ( dataManager.MiscManager.Tutorial.IsFinishedTutorial == true)
 		{
 			// チュートリアル以外の時.
 			gachaData = DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaTableData;
@@ -51,7 +51,7 @@ public class DRGachaTopPopupController : DRUIMonoBehaviour
 		else
 		{
 			// チュートリアルの時.
-			gachaData = data.EconomyManager.GetGachaTable( 99999L );
+			gachaData = dataManager.EconomyManager.GetGachaTable( 99999L );
 
 			// ガチャから来たことを分かるようにする.
 			DRPlayerPrefs.SetString( DRCommonUIUtility.ViewFirstHomeTipsSaveKey, string.Empty);
@@ -67,7 +67,7 @@ public class DRGachaTopPopupController : DRUIMonoBehaviour
 		// present; otherwise the amounts stay 0 and the daily flag stays false.
 		if( gachaData.CostPerDraw != null )	// 今選択されているのがチケットガチャじゃないかを判定([0]確定戻り値無い のルールに合わせて分岐する).
 		{
-			data.EconomyManager.CalculateGachaConsumptionAmount(gachaData.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, 1, out isVariable, out oneConsumeMagicStones, out isDiscount, out isDailyReset);
+			dataManager.EconomyManager.CalculateGachaConsumptionAmount(gachaData.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, 1, out isVariable, out oneConsumeMagicStones, out isDiscount, out isDailyReset);
 		}
 
 		// The daily flag comes from the calculation above and takes priority over the
@@ -75,19 +75,19 @@ public class DRGachaTopPopupController : DRUIMonoBehaviour
 		if( isDailyReset )			// デイリー通常ガチャの確認.
 		{
 			// 必要な魔法石の数を所持魔法石の数で判定.
-			if(oneConsumeMagicStones <= data.EconomyManager.MagicStones)
+			if(oneConsumeMagicStones <= dataManager.EconomyManager.MagicStones)
 			{
 				string titleText = Localization.Get("Gacha_PopUpRare_Title");
 				
 				// 確認メッセージに出すために魔法石を桁変換する.
-				string stones0 = oneConsumeMagicStones.ToString();
+				string consumeStonesText = oneConsumeMagicStones.ToString();
 				
 				// 魔法石所持数を桁変換する.
-				string stones1 = DRCommonUIUtility.CheckValueCountStop(DRCommonUIUtility.CountStopCheckType.MagicStone, DRData.DRDataManager.Instance.EconomyManager.MagicStones).ToString();
+				string ownedStonesText = DRCommonUIUtility.CheckValueCountStop(DRCommonUIUtility.CountStopCheckType.MagicStone, DRData.DRDataManager.Instance.EconomyManager.MagicStones).ToString();
 				
 				string messageText = Localization.Format("Gacha_PopUpRare_Message_Daily", 
-				                                          stones0,
-				                                          stones1 );
+				                                          consumeStonesText,
+				                                          ownedStonesText );
 				CreateGachaCommunicationConfirmPopup(titleText, messageText);
 			}
 			else
@@ -105,19 +105,19 @@ public class DRGachaTopPopupController : DRUIMonoBehaviour
 			    ( gachaData.CoinDrawType == DRData.EDrawType.SingleDraw || gachaData.CoinDrawType == DRData.EDrawType.BothDraw ) )
 			{
 				// 魔法石/魔法石で１連召喚をする時に必要な消費数を取得.
-				data.EconomyManager.CalculateGachaConsumptionAmount(gachaData.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, 1, out isVariable, out oneConsumeMagicStones, out isDiscount, out isDailyReset);
+				dataManager.EconomyManager.CalculateGachaConsumptionAmount(gachaData.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, 1, out isVariable, out oneConsumeMagicStones, out isDiscount, out isDailyReset);
 				// Each call overwrites the shared out flags, so after this line they describe the
 				// coin calculation, not the stone one.
-				data.EconomyManager.CalculateGachaConsumptionAmount(gachaData.ID, DRData.EGachaConsumptionAmountConsumeType.MagicCoin, 1, out isVariable, out oneConsumeMagicCoins, out isDiscount, out isDailyReset);
+				dataManager.EconomyManager.CalculateGachaConsumptionAmount(gachaData.ID, DRData.EGachaConsumptionAmountConsumeType.MagicCoin, 1, out isVariable, out oneConsumeMagicCoins, out isDiscount, out isDailyReset);
 				CreateUseSelectPopup( gachaData, 1, oneConsumeMagicStones,oneConsumeMagicCoins );
 			}
 			else
 			{
 				// 必要な魔法石の数を所持魔法石の数で判定.
-				data.EconomyManager.CalculateGachaConsumptionAmount(gachaData.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, 1, out isVariable, out oneConsumeMagicStones, out isDiscount, out isDailyReset);
+				dataManager.EconomyManager.CalculateGachaConsumptionAmount(gachaData.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, 1, out isVariable, out oneConsumeMagicStones, out isDiscount, out isDailyReset);
 				// The consume type is stored only on the stone path; the choice popup is left to
 				// set it for its own path.
-				if(oneConsumeMagicStones <= data.EconomyManager.MagicStones)
+				if(oneConsumeMagicStones <= dataManager.EconomyManager.MagicStones)
 				{
 					// Read later when the draw request is built, so it must be set before the
 					// confirm popup opens.
@@ -126,14 +126,14 @@ public class DRGachaTopPopupController : DRUIMonoBehaviour
 					string titleText = Localization.Get("Gacha_PopUpRare_Title");
 					
 					// 確認メッセージに出すために魔法石を桁変換する.
-					string stones0 = oneConsumeMagicStones.ToString();
+					string consumeStonesText = oneConsumeMagicStones.ToString();
 					
 					// 魔法石所持数を桁変換する.
-					string stones1 = DRCommonUIUtility.CheckValueCountStop(DRCommonUIUtility.CountStopCheckType.MagicStone, DRData.DRDataManager.Instance.EconomyManager.MagicStones).ToString();
+					string ownedStonesText = DRCommonUIUtility.CheckValueCountStop(DRCommonUIUtility.CountStopCheckType.MagicStone, DRData.DRDataManager.Instance.EconomyManager.MagicStones).ToString();
 					
 					string messageText = Localization.Format("Gacha_PopUpRare_Message", 
-					                                          stones0,
-					                                          stones1 );
+					                                          consumeStonesText,
+					                                          ownedStonesText );
 					CreateGachaCommunicationConfirmPopup(titleText, messageText);
 				}
 				else
@@ -151,10 +151,10 @@ public class DRGachaTopPopupController : DRUIMonoBehaviour
 		int drawCount = DRGachaUtility.RareGachaMaxDrawCount;
 		
 		DRData.DRDataGachaTable gachaData = null;
-		DRData.DRDataManager data = DRData.DRDataManager.Instance;
+		DRData.DRDataManager dataManager = DRData.DRDataManager.Instance;
 
 		// チュートリアル状態であるかを見て、データを変更する.
-		if ( data.MiscManager.Tutorial.IsFinishedTutorial == true)
+		if ( dataManager.MiscManager.Tutorial.IsFinishedTutorial == true)
 		{
 			// チュートリアル以外の時.
 			gachaData = DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaTableData;
@@ -162,7 +162,7 @@ public class DRGachaTopPopupController : DRUIMonoBehaviour
 		else
 		{
 			// チュートリアルの時.
-			gachaData = data.EconomyManager.GetGachaTable( 99999L );
+			gachaData = dataManager.EconomyManager.GetGachaTable( 99999L );
 		}
 
 		// まずは回す時に必要な魔法石/魔法石の数を取得.
@@ -176,16 +176,16 @@ public class DRGachaTopPopupController : DRUIMonoBehaviour
 		    ( gachaData.CoinDrawType == DRData.EDrawType.MultipleDraw || gachaData.CoinDrawType == DRData.EDrawType.BothDraw ) )
 		{
 			// 魔法石/魔法石で１０連召喚をする時に必要な消費数を取得.
-			data.EconomyManager.CalculateGachaConsumptionAmount(gachaData.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, drawCount, out isVariable, out someDrawConsumeMagicStones, out isDiscount, out isDailyReset);
-			data.EconomyManager.CalculateGachaConsumptionAmount(gachaData.ID, DRData.EGachaConsumptionAmountConsumeType.MagicCoin, drawCount, out isVariable, out someDrawConsumeMagicCoins, out isDiscount, out isDailyReset);
+			dataManager.EconomyManager.CalculateGachaConsumptionAmount(gachaData.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, drawCount, out isVariable, out someDrawConsumeMagicStones, out isDiscount, out isDailyReset);
+			dataManager.EconomyManager.CalculateGachaConsumptionAmount(gachaData.ID, DRData.EGachaConsumptionAmountConsumeType.MagicCoin, drawCount, out isVariable, out someDrawConsumeMagicCoins, out isDiscount, out isDailyReset);
 			// The popup is told the same draw count the costs were calculated with.
 			CreateUseSelectPopup( gachaData, drawCount, someDrawConsumeMagicStones, someDrawConsumeMagicCoins );
 		}
 		else
 		{
 			// 必要な魔法石の数を所持魔法石の数で判定.
-			data.EconomyManager.CalculateGachaConsumptionAmount(gachaData.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, drawCount, out isVariable, out someDrawConsumeMagicStones, out isDiscount, out isDailyReset);
-			if(someDrawConsumeMagicStones <= data.EconomyManager.MagicStones)
+			dataManager.EconomyManager.CalculateGachaConsumptionAmount(gachaData.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, drawCount, out isVariable, out someDrawConsumeMagicStones, out isDiscount, out isDailyReset);
+			if(someDrawConsumeMagicStones <= dataManager.EconomyManager.MagicStones)
 			{
 				 DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaConsumeType = DRData.EGachaConsumptionAmountConsumeType.MagicStone;
 
@@ -194,16 +194,16 @@ public class DRGachaTopPopupController : DRUIMonoBehaviour
 				string titleText = Localization.Format("Gacha_RareContinuationGacha", drawCount);
 
 				// 確認メッセージに出すために魔法石を桁変換する.
-				string stones0 = drawCount.ToString();
-				string stones1 = someDrawConsumeMagicStones.ToString();
+				string drawCountText = drawCount.ToString();
+				string consumeStonesText = someDrawConsumeMagicStones.ToString();
 				
 				// 魔法石所持数を桁変換する.
-				string stones2 = DRCommonUIUtility.CheckValueCountStop(DRCommonUIUtility.CountStopCheckType.MagicStone, DRData.DRDataManager.Instance.EconomyManager.MagicStones).ToString();
+				string ownedStonesText = DRCommonUIUtility.CheckValueCountStop(DRCommonUIUtility.CountStopCheckType.MagicStone, DRData.DRDataManager.Instance.EconomyManager.MagicStones).ToString();
 
 				string messageText = Localization.Format("Gacha_PopUpRare_ContinuationMessage", 
-				                                          stones0, 
-				                                          stones1,
-				                                          stones2 );
+				                                          drawCountText, 
+				                                          consumeStonesText,
+				                                          ownedStonesText );
 				CreateGachaCommunicationConfirmPopup(titleText, messageText);
 			}
 			else
@@ -432,13 +432,13 @@ public class DRGachaTopPopupController : DRUIMonoBehaviour
 		// communication starts.
 		settings.OnCloseDelegate += OnHighFriendPointGachaCheckPopUpClose;
 
-		string str = Localization.Format("Gacha_PopUpHighFriend_Message",
+		string messageText = Localization.Format("Gacha_PopUpHighFriend_Message",
 		                                               DRData.DRDataManager.Instance.EconomyManager.ActiveGachaHighFriendPointTable.CostPerDraw.Amount.ToString(),
 		                                                             DRCommonUIUtility.CheckValueCountStop(DRCommonUIUtility.CountStopCheckType.FriendPoint, DRData.DRDataManager.Instance.EconomyManager.FriendPoints).ToString() );
 		
 		HighFriendPointGachaCheckPopUpData = popup.GetComponent<DRGachaTopHighFriendPointGachaCheckPopUp>();
 		HighFriendPointGachaCheckPopUpData.Settings = settings;
-		HighFriendPointGachaCheckPopUpData.Initialize(str);
+		HighFriendPointGachaCheckPopUpData.Initialize(messageText);
 
 		DRPopUpUtility.Add(settings);
 	}
