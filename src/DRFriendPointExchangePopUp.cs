@@ -48,8 +48,6 @@ public class DRFriendPointExchangePopUp : DRPopUpWindowBase {
 	/// 入力値とGoldの値をもとに反映させる
 	/// </summary>
 	public void OnSubmitUseGold() {
-		bool selectionCheck = true;
-
 		// Non-digit characters are removed from the field itself, so a minus sign or separators
 		// never reach the parse. An empty field therefore fails TryParse.
 		RefRequestFriendPointInput.value = Regex.Replace(RefRequestFriendPointInput.value, @"[^\d]", "");
@@ -103,7 +101,7 @@ public class DRFriendPointExchangePopUp : DRPopUpWindowBase {
 
 			// The button is grayed out while gold would go negative or while the input field still
 			// has focus. Exchange is only enabled after editing ends.
-			DRCommonUIUtility.ChangeButtonGrayOut(gold < 0 || RefRequestFriendPointInput.isSelected == selectionCheck, gold >= 0 && !(RefRequestFriendPointInput.isSelected == selectionCheck), RefExchangeButtonObj);
+			DRCommonUIUtility.ChangeButtonGrayOut(gold < 0 || RefRequestFriendPointInput.isSelected, gold >= 0 && !RefRequestFriendPointInput.isSelected, RefExchangeButtonObj);
 		}
 	}
 

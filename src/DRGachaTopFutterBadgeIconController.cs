@@ -77,10 +77,9 @@ public class DRGachaTopFutterBadgeIconController : MonoBehaviour
 	/// </summary>
 	private void CheckBadgeIcon()
 	{
-		bool isTursed = true;
 		// Each badge shows while its check is true.
-		this.RefRareGachaBadgeIconObj.SetActive(DRSharedUIUtility.CheckActiveStartRareGacha() == isTursed);
-		this.RefExchangeRewardBadgeIconObj.SetActive(DRSharedUIUtility.CheckActiveStartExchangeReward() == isTursed);
+		this.RefRareGachaBadgeIconObj.SetActive(DRSharedUIUtility.CheckActiveStartRareGacha());
+		this.RefExchangeRewardBadgeIconObj.SetActive(DRSharedUIUtility.CheckActiveStartExchangeReward());
 		this.RefTicketGachaBadgeIconObj.SetActive(DRPlayerPrefs.HasKey(DRCommonUIUtility.TicketGetCheckSaveKey));
 	}
 }

@@ -129,7 +129,6 @@ public class DRGachaWinnerUserListManager : MonoBehaviour {
 	// 表示リストにあるすべての情報オブジェクトをGetしてそれぞれについて初期化を行い位置を合わせる
 	private void Initialize()
 	{
-		bool isExistSettingDict = true;
 		// With exactly two winners, both entries are added again, making four. This gives the
 		// wrapped list enough items to loop. This changes the list in place, and that list may be
 		// the one EconomyManager holds, so entering the tab again may grow it further.
@@ -168,7 +167,7 @@ public class DRGachaWinnerUserListManager : MonoBehaviour {
 		{
 			// If the setting key is missing, names default to shown. Otherwise a stored value that
 			// is not 0 means shown.
-			bool iswinnerSwitchIsActive = !(DRDataManager.Instance.MiscManager.PlayerOptionSettingDict.ContainsKey(EOptionSettingType.GachaWinnerUserName) == isExistSettingDict ) ? 
+			bool iswinnerSwitchIsActive = !DRDataManager.Instance.MiscManager.PlayerOptionSettingDict.ContainsKey(EOptionSettingType.GachaWinnerUserName) ? 
 												true : 
 												DRDataManager.Instance.MiscManager.PlayerOptionSettingDict.ContainsKey(EOptionSettingType.GachaWinnerUserName) && DRDataManager.Instance.MiscManager.PlayerOptionSettingDict[EOptionSettingType.GachaWinnerUserName].Value != 0;
 

@@ -434,8 +434,6 @@ public class DRPresentItemData : MonoBehaviour
 	/// </summary>
 	private void OnSerialPopUpClose()
 	{
-        const bool AndroidBool = true;
-
         // The link opens only after Yes was pressed, which OnSerialPopUpButtonClick records before
         // closing the popup.
         if (IsJumpLink == false)
@@ -452,7 +450,7 @@ public class DRPresentItemData : MonoBehaviour
         bool checkFlag = false;
         // The app link is used only when both a URL scheme and a package name are set and the app
         // reports as installed; otherwise the store URL is used.
-        checkFlag = (!string.IsNullOrEmpty(SerialCodeData.UrlScheme) && !string.IsNullOrEmpty(SerialCodeData.PackageName)) && DRAppInstalledChecker.IsAppInstalled_Android(SerialCodeData.PackageName) == AndroidBool;
+        checkFlag = (!string.IsNullOrEmpty(SerialCodeData.UrlScheme) && !string.IsNullOrEmpty(SerialCodeData.PackageName)) && DRAppInstalledChecker.IsAppInstalled_Android(SerialCodeData.PackageName);
 
         if (checkFlag)
         {
