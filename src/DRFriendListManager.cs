@@ -185,11 +185,11 @@ public class DRFriendListManager : MonoBehaviour
     {
       // Element objects beyond the friend count are hidden. Only visible ones get a slide-in from
       // x=800.
-      var isValidty = i <= this.FriendListCount - 1;
-      this.RefFriendUserDataElementList[i].gameObject.SetActive(isValidty);
+      var isValid = i <= this.FriendListCount - 1;
+      this.RefFriendUserDataElementList[i].gameObject.SetActive(isValid);
       this.RefFriendUserDataElementList[i].gameObject.transform.localPosition = new Vector3(0, elementHeight, 0);
       // 複製された各要素のフェード設定
-      if (isValidty)
+      if (isValid)
       {
         Transform tweenParentTransform = this.RefFriendUserDataElementList[i].GetTweenParentTransform();
         Vector3 tweenStartPos = new Vector3(800, tweenParentTransform.localPosition.y, 0);

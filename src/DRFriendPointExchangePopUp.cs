@@ -19,7 +19,7 @@ public class DRFriendPointExchangePopUp : DRPopUpWindowBase {
 	public GameObject RefExchangeButtonObj;
 
 	private string InputString = string.Empty;
-	private bool IsFaildInputString = false;
+	private bool IsFailedInputString = false;
 	private int RequestFriendPointValue = 0;
 
 	void Start () {
@@ -56,7 +56,7 @@ public class DRFriendPointExchangePopUp : DRPopUpWindowBase {
 		// Parsing fails on empty input or on digit strings beyond int range. The preview then
 		// resets to current values and the button is grayed out.
 		if(!int.TryParse(InputString, out RequestFriendPointValue)) {
-			IsFaildInputString = true;
+			IsFailedInputString = true;
 
 			RefAfterGoldLabel.text = DRDataManager.Instance.EconomyManager.Gold.ToString();
 			RefAfterFriendPointLabel.text = DRDataManager.Instance.EconomyManager.FriendPoints.ToString();
@@ -68,7 +68,7 @@ public class DRFriendPointExchangePopUp : DRPopUpWindowBase {
 			DRCommonUIUtility.ChangeButtonGrayOut(true, false, RefExchangeButtonObj);
 
 		} else {
-			IsFaildInputString = false;
+			IsFailedInputString = false;
 			// Sets the most friend points that current gold can buy in whole rate steps. For
 			// example, gold 250 with gold rate 100 and point rate 10 gives floor(2) * 10 = 20.
 			int exchangeValue = (Mathf.FloorToInt(DRDataManager.Instance.EconomyManager.Gold / DRDataManager.Instance.ParameterManager.EconomyParameters.FriendPointExchangeGoldRate) * DRDataManager.Instance.ParameterManager.EconomyParameters.FriendPointExchangeRate);
@@ -111,7 +111,7 @@ public class DRFriendPointExchangePopUp : DRPopUpWindowBase {
 	public void OnExchangeButtonClick() {
 		// The flag comes from the most recent per-frame parse, so a request with unparseable input
 		// is never sent.
-		if(IsFaildInputString) {
+		if(IsFailedInputString) {
 			DRPopUpUtility.CreateAlertPopup(string.Empty,
 												Localization.Get("Gacha_Friend_Point_Exchange_Faild_Input"),
 												Localization.Get("Common_Close"),

@@ -84,10 +84,10 @@ public class DRGachaTopTicketGachaListCreator : DRGachaTopListCreatorBase
 		DRRewardTicket reward1 = table1.CostPerDrawAsRewardTicket;
 		DRRewardTicket reward2 = table2.CostPerDrawAsRewardTicket;
 
-		DateTime expiory1 = reward1.Ticket.ExpiryNonNullable;
-		DateTime expiory2 = reward2.Ticket.ExpiryNonNullable;
+		DateTime expiry1 = reward1.Ticket.ExpiryNonNullable;
+		DateTime expiry2 = reward2.Ticket.ExpiryNonNullable;
 
-		int compareExpiryResult = DateTime.Compare( expiory1, expiory2 );
+		int compareExpiryResult = DateTime.Compare( expiry1, expiry2 );
 		return ( compareExpiryResult == 0 ) ? reward1.Ticket.ID.CompareTo( reward2.Ticket.ID ) : compareExpiryResult;
 	}
 }

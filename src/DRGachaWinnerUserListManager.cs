@@ -167,11 +167,11 @@ public class DRGachaWinnerUserListManager : MonoBehaviour {
 		{
 			// If the setting key is missing, names default to shown. Otherwise a stored value that
 			// is not 0 means shown.
-			bool iswinnerSwitchIsActive = !DRDataManager.Instance.MiscManager.PlayerOptionSettingDict.ContainsKey(EOptionSettingType.GachaWinnerUserName) ? 
+			bool isWinnerSwitchActive = !DRDataManager.Instance.MiscManager.PlayerOptionSettingDict.ContainsKey(EOptionSettingType.GachaWinnerUserName) ? 
 												true : 
 												DRDataManager.Instance.MiscManager.PlayerOptionSettingDict.ContainsKey(EOptionSettingType.GachaWinnerUserName) && DRDataManager.Instance.MiscManager.PlayerOptionSettingDict[EOptionSettingType.GachaWinnerUserName].Value != 0;
 
-			this.RefWinnerSwitchButton.Initialize(iswinnerSwitchIsActive, this.OnChangeWinnerSwitch);
+			this.RefWinnerSwitchButton.Initialize(isWinnerSwitchActive, this.OnChangeWinnerSwitch);
 		}
 	}
 
@@ -180,7 +180,7 @@ public class DRGachaWinnerUserListManager : MonoBehaviour {
 	/// </summary>
 	private void InitializeListData()
 	{
-		float xPotision = 0.0f;
+		float xPosition = 0.0f;
 		bool isEmpty = this.WinnerUserDataList.Count <= 0;
 
 		for (int i = 0; i < this.RefGachaWinnerUserDataElementList.Count; i++)
@@ -188,9 +188,9 @@ public class DRGachaWinnerUserListManager : MonoBehaviour {
 			// Element slots beyond the number of winners are hidden. Visible slots are placed
 			// itemSize apart along x.
 			bool isActive = i <= this.WinnerUserDataList.Count - 1;
-			this.RefGachaWinnerUserDataElementList[i].gameObject.transform.localPosition = new Vector3(xPotision, 0f, 0f);				
+			this.RefGachaWinnerUserDataElementList[i].gameObject.transform.localPosition = new Vector3(xPosition, 0f, 0f);				
 			this.RefGachaWinnerUserDataElementList[i].gameObject.SetActive(isActive);
-			xPotision += this.RefScrollListData.WrapContent.itemSize;
+			xPosition += this.RefScrollListData.WrapContent.itemSize;
 		}
 
 		if (!isEmpty)

@@ -168,7 +168,7 @@ public class DRHomeTipsManager : MonoBehaviour
 		TweenTipsWindowAlpha(0.0f, 1.0f, this.gameObject, "FinishedTipsTweenAlpha");
 	}
 
-	private void TweenTipsWindowAlpha(float fromValue, float toValue, GameObject eventRecieverObj, string functionName)
+	private void TweenTipsWindowAlpha(float fromValue, float toValue, GameObject eventReceiverObj, string functionName)
 	{
 		// Notices fade in after 0.7 s, the same delay as the icon shake Invoke; Advice tips react
 		// immediately.
@@ -176,7 +176,7 @@ public class DRHomeTipsManager : MonoBehaviour
 		RefTipsTweenAlpha.delay = delayTime;
 		RefTipsTweenAlpha.from = fromValue;
 		RefTipsTweenAlpha.to = toValue;
-		RefTipsTweenAlpha.eventReceiver = eventRecieverObj;
+		RefTipsTweenAlpha.eventReceiver = eventReceiverObj;
 		RefTipsTweenAlpha.callWhenFinished = functionName;
 		RefTipsTweenAlpha.ResetToBeginning();
 		RefTipsTweenAlpha.enabled = true;

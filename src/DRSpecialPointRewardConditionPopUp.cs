@@ -168,7 +168,7 @@ public class DRSpecialPointRewardConditionPopUp : DRVariablePopUpList
 			DRCountUpRewardItemData itemData = popupItemObj.GetComponent<DRCountUpRewardItemData>();
 
 			bool IsRewardEnable           = false; // 報酬獲得済みフラグ
-			bool IsNextRewardMessageEnble = false; // 次の報酬メッセージ表示
+			bool IsNextRewardMessageEnable = false; // 次の報酬メッセージ表示
 
 			// The first looping reward met before any unearned one is never shown as earned,
 			// whatever the current points are, and its repeat text replaces the navigation
@@ -177,7 +177,7 @@ public class DRSpecialPointRewardConditionPopUp : DRVariablePopUpList
 			{
 				IsRewardEnable        = false;    isAllRewardEnable     = false;
 				IsLoopingReward       = true;     IsNextReward          = true;
-				IsNextRewardMessageEnble     = true;
+				IsNextRewardMessageEnable     = true;
 
 				// ループ報酬の説明文を設定
 				RefNaviMessageLabel.text = string.Format( Localization.Get( "QuestData_SpecialPoint_LoopReward" ), 
@@ -201,7 +201,7 @@ public class DRSpecialPointRewardConditionPopUp : DRVariablePopUpList
 				{
 					isAllRewardEnable     = false;
 					IsNextReward          = true;
-					IsNextRewardMessageEnble    = true;
+					IsNextRewardMessageEnable    = true;
 
 					// 表示対象ではない報酬な場合に、次の報酬の説明文を変更
 					RefNaviMessageLabel.text = string.Format( Localization.Get( "QuestData_SpecialPoint_NextReward" ),
@@ -209,7 +209,7 @@ public class DRSpecialPointRewardConditionPopUp : DRVariablePopUpList
 				}
 			}
 
-			itemData.SettingItemData( SpecialPointRewardList[i], IsRewardEnable, IsNextRewardMessageEnble );
+			itemData.SettingItemData( SpecialPointRewardList[i], IsRewardEnable, IsNextRewardMessageEnable );
 			itemData.SettingLayer( PopUpPriorityLevel );
 
 			SpecialPointRewardItemDataList.Add( itemData );
