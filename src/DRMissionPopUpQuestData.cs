@@ -344,7 +344,7 @@ public class DRMissionPopUpQuestData : DRQuestDataWindow
     private bool StaminaCheck()
     {
         bool isCheckStamina = true;
-        int staminaMpa = 0;
+        int requiredStamina = 0;
 
         // 開催中のクエストグループのイベント処理
         DRData.DRDataQuestEvent availableQuestEvent = QuestData.QuestGroup.GetActiveEvent(DRServerTime.Time);
@@ -354,24 +354,24 @@ public class DRMissionPopUpQuestData : DRQuestDataWindow
             float staminaSub = QuestData.StaminaRequired * (1 - availableQuestEvent.Factor);
             // Only Stamina-type events lower the cost. For example, a cost of 15 with Factor 0.3
             // gives 15 × 0.7 = 10.5, floored to 10; other event types keep the full cost.
-            staminaMpa = (availableQuestEvent.Type == DRData.EQuestEventType.Stamina) ?
+            requiredStamina = (availableQuestEvent.Type == DRData.EQuestEventType.Stamina) ?
                              Mathf.FloorToInt(staminaSub) :
                              QuestData.StaminaRequired;
         }
         else
         {
-            staminaMpa = QuestData.StaminaRequired;
+            requiredStamina = QuestData.StaminaRequired;
         }
 
         // スタミナが足りているか
-        if (DRSharedUIUtility.GetNowUserStamina() >= staminaMpa)
+        if (DRSharedUIUtility.GetNowUserStamina() >= requiredStamina)
         {
             isCheckStamina = true;
         }
         else
         {
             // スタミナ不足ポップアップの設定
-            CheckQuestUseStamina(staminaMpa);
+            CheckQuestUseStamina(requiredStamina);
             isCheckStamina = false;
         }
 

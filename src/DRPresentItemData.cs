@@ -447,12 +447,12 @@ public class DRPresentItemData : MonoBehaviour
 		// 飛ぶURL
 		string jumpUrl = string.Empty;
 
-        bool checkFlag = false;
+        bool canOpenApp = false;
         // The app link is used only when both a URL scheme and a package name are set and the app
         // reports as installed; otherwise the store URL is used.
-        checkFlag = (!string.IsNullOrEmpty(SerialCodeData.UrlScheme) && !string.IsNullOrEmpty(SerialCodeData.PackageName)) && DRAppInstalledChecker.IsAppInstalled_Android(SerialCodeData.PackageName);
+        canOpenApp = (!string.IsNullOrEmpty(SerialCodeData.UrlScheme) && !string.IsNullOrEmpty(SerialCodeData.PackageName)) && DRAppInstalledChecker.IsAppInstalled_Android(SerialCodeData.PackageName);
 
-        if (checkFlag)
+        if (canOpenApp)
         {
             // アプリへのリンクジャンプ処理
             jumpUrl = SerialCodeData.UrlScheme;

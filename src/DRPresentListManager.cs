@@ -387,7 +387,7 @@ public class DRPresentListManager : MonoBehaviour
 		RefNaviObj.SetActive(isNavi);
 		
 		// データの方に入っている	かつ	Elementにも入っている場合でelemNumSetを比較.
-		float nowH = 0.0f;
+		float rowY = 0.0f;
 		// Every pooled row is positioned; only rows with data are shown and slid in. Example:
 		// itemSize 145 puts rows at y=0, -145, -290.
 		for (int i = 0; i < RefPresentItemDataElementList.Count; ++i)
@@ -396,7 +396,7 @@ public class DRPresentListManager : MonoBehaviour
 			bool isSet = (i <= (PresentItemListCount - 1));
 			
 			// Elementの位置を決める.
-			RefPresentItemDataElementList[i].gameObject.transform.localPosition = new Vector3(0.0f, nowH, 0.0f);
+			RefPresentItemDataElementList[i].gameObject.transform.localPosition = new Vector3(0.0f, rowY, 0.0f);
 			RefPresentItemDataElementList[i].gameObject.SetActive(isSet);
 			if (isSet == true)
 			{
@@ -410,10 +410,10 @@ public class DRPresentListManager : MonoBehaviour
 				                             endPos,
 				                             RefPresentItemDataElementList[i].gameObject,
 				                             "OnFinishSlideInMove",
-				                             nowH);
+				                             rowY);
 			}
 			
-			nowH -= RefScrollListData.WrapContent.itemSize;
+			rowY -= RefScrollListData.WrapContent.itemSize;
 		}
 		
 		// スクロールバーの表示調整.
@@ -480,9 +480,9 @@ public class DRPresentListManager : MonoBehaviour
 		// マイナス値は条件分岐に引っかからないので置いておく.
 		realIndex = Mathf.Abs(realIndex);
 
-		DRPresentItemData checkDRPresentItemData = elementObject.GetComponent<DRPresentItemData>();
+		DRPresentItemData presentItemData = elementObject.GetComponent<DRPresentItemData>();
 		// componentの取得ができてない(こんなメソッドが走っているんだからあり得ない.)のはあり得ないかもしれないけどもエラー回避.
-		if (checkDRPresentItemData == null)
+		if (presentItemData == null)
 		{
 			return;
 		}
@@ -498,7 +498,7 @@ public class DRPresentListManager : MonoBehaviour
 					return;
 				}
 				
-				checkDRPresentItemData.SetPresentItemData(PresentItemDataList[realIndex], this);
+				presentItemData.SetPresentItemData(PresentItemDataList[realIndex], this);
 				break;
 			}
 		case ListTypeID.Yell:
@@ -508,7 +508,7 @@ public class DRPresentListManager : MonoBehaviour
 					return;
 				}
 				
-				checkDRPresentItemData.SetPresentItemData(PresentItemDataList[realIndex], this);
+				presentItemData.SetPresentItemData(PresentItemDataList[realIndex], this);
 				break;
 			}
 		case ListTypeID.Serial:
@@ -518,7 +518,7 @@ public class DRPresentListManager : MonoBehaviour
 					return;
 				}
 				
-				checkDRPresentItemData.SetSerialData(SerialCodeDataList[realIndex], this);
+				presentItemData.SetSerialData(SerialCodeDataList[realIndex], this);
 				break;
 			}
 		}
@@ -535,7 +535,7 @@ public class DRPresentListManager : MonoBehaviour
 		const int MAX_NUM = 50;
 		int giftMax = MAX_NUM < PresentItemDataList.Count ? MAX_NUM : PresentItemDataList.Count;
 		
-		int totalTotalYellAmount = 0;
+		int staminaAfterYells = 0;
 		bool isOver = false;
 
 		int stamina = 0;
@@ -555,10 +555,10 @@ public class DRPresentListManager : MonoBehaviour
 					DRDataManager.Instance.ParameterManager.YellParameters.ReceiverStaminaRecoveryValue *
 					this.PresentItemDataList[i].Reward.Amount;
 				// 現在のスタミナとその回復量が現在の最大数を超えた場合はエールのみ全て受け取り不可のポップアップを表示して処理を中断
-				totalTotalYellAmount = DRDataManager.Instance.UserManager.Player.Stamina + stamina;
+				staminaAfterYells = DRDataManager.Instance.UserManager.Player.Stamina + stamina;
 				
 				// 限界を超えているなら受け取らないものを表示.
-				if (totalTotalYellAmount > DRData.DRDataManager.Instance.UserManager.Player.StaminaMax && isMax)
+				if (staminaAfterYells > DRData.DRDataManager.Instance.UserManager.Player.StaminaMax && isMax)
 				{
 					isOver = true;
 					break;

@@ -259,11 +259,11 @@ public class DRStaminaRecoveryPopUpButton : MonoBehaviour
     void CreateUseMagicStoneRecoveryStaminaPopUp()
     {
         //スタミナ回復マジックストーンで回復させるか聴くポップアップの表示
-        int Costmagic20Recovermagic = DRData.DRDataManager.Instance.EconomyManager.CostStaminaRecover;
+        int staminaRecoverCost = DRData.DRDataManager.Instance.EconomyManager.CostStaminaRecover;
         StaminaShortPopupSettings = DRPopUpUtility.GetDefaultPopupMessageBoxSettings();
         StaminaShortPopupSettings.NumberOfButtons = DRCommonPopUpUIBase.EButtonNumber.Two;
         StaminaShortPopupSettings.Title = Localization.Get("Quest_StaminaFullTitle");
-        StaminaShortPopupSettings.Message = string.Format(Localization.Get("Quest_StaminaShortText"), Costmagic20Recovermagic.ToString());
+        StaminaShortPopupSettings.Message = string.Format(Localization.Get("Quest_StaminaShortText"), staminaRecoverCost.ToString());
         StaminaShortPopupSettings.Button1Text = Localization.Get("Quest_StaminaShortYes");
         StaminaShortPopupSettings.Button2Text = Localization.Get("Common_No");
         StaminaShortPopupSettings.BackButtonType = DRCommonPopUpUIBase.EBackKeyButtonType.Button2;
