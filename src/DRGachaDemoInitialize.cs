@@ -110,10 +110,10 @@ public class DRGachaDemoInitialize : MonoBehaviour {
 		// The prefab is loaded from Resources under "UI/Gacha/DRD/"; a missing asset makes
 		// Instantiate fail here.
 		GameObject Prefab = (GameObject)Resources.Load( Path + "DRD/" + ResourcePrefabName );
-		Transform m_trans = DRGachaGetDemoUIUtility.GetDemo2DDefault().transform;
-		GameObject obj = DRUtility.Instantiate( Prefab, m_trans );
+		Transform parent = DRGachaGetDemoUIUtility.GetDemo2DDefault().transform;
+		GameObject icon = DRUtility.Instantiate( Prefab, parent );
 		//アイコンを取得
-		DRGachaDemoIcon iconData = obj.AddComponent<DRGachaDemoIcon>();
+		DRGachaDemoIcon iconData = icon.AddComponent<DRGachaDemoIcon>();
 		//ガチャの種類を更新
 		iconData.GachaType = DRTemporaryGameData.GachaResultData.SelectGachaType;
 		//レアリティを設定(結果がある場合のみ)
@@ -133,36 +133,36 @@ public class DRGachaDemoInitialize : MonoBehaviour {
 			iconData.SetSpriteName();
 		}
 		//アイコン配置とスケール
-		obj.transform.localPosition = new Vector3( 0, 0, 0 );
-		// Icons start at the parent origin at 2% scale; SetTurnedPositon may then overwrite the
+		icon.transform.localPosition = new Vector3( 0, 0, 0 );
+		// Icons start at the parent origin at 2% scale; SetTurnedPosition may then overwrite the
 		// position.
-		obj.transform.localScale = new Vector3( 0.02f, 0.02f, 0.02f );
+		icon.transform.localScale = new Vector3( 0.02f, 0.02f, 0.02f );
 
 		//ずらすか
 		if( IsTurn ) {
-			SetTurnedPositon( obj );
+			SetTurnedPosition( icon );
 		}
 		 
 		//アイコン配列に格納
-		DemoObjArray.Add( obj );
+		DemoObjArray.Add( icon );
 		CreateNum--;
 	}
 	/// <summary>
 	/// 生成位置を回転させる
 	/// </summary>
-	private void SetTurnedPositon(GameObject obj) {
+	private void SetTurnedPosition(GameObject icon) {
 		//Viewの場合
 		//回転させたい向きベクトル
-		Vector3 vector = new Vector3( 0f, 1f, 0f );
+		Vector3 direction = new Vector3( 0f, 1f, 0f );
 		// Example: with TurnAngle 30, the third icon (Count 2) is placed at 1 + 60 = 61 degrees,
 		// clockwise about -Z from straight up, at radius 1. The dot product of up with up always
 		// adds 1 degree.
-		Vector3 distance = vector.normalized;
+		Vector3 distance = direction.normalized;
 		//回転させる量
 		float angle = Vector3.Dot( distance, new Vector3( 0f, 1f, 0f ) ) + TurnAngle * DemoObjArray.Count;
 		//distanceを回転
-		Vector3 rotatedVector = Quaternion.AngleAxis( angle, new Vector3( 0, 0, -1 ) ) * distance * vector.magnitude;
-		obj.transform.localPosition = rotatedVector;
+		Vector3 rotatedVector = Quaternion.AngleAxis( angle, new Vector3( 0, 0, -1 ) ) * distance * direction.magnitude;
+		icon.transform.localPosition = rotatedVector;
 	}
 	/// <summary>
 	/// アイコンに前から出てくる順にレアリティを設定
@@ -198,18 +198,18 @@ public class DRGachaDemoInitialize : MonoBehaviour {
 			}
 		}
 		//生成したアイコンを削除したか
-		bool DeleteTrueFrag = true;
+		bool isAllIconDeleted = true;
 		//生成したオブジェクトが残ってるかどうか
 		foreach( GameObject obj in DemoObjArray ) {
 			// The spawner destroys itself only when every icon it created has been destroyed
 			// elsewhere. It also does so on a frame where no icon exists yet.
 			if( obj != null ) {
-                DeleteTrueFrag = false;
+                isAllIconDeleted = false;
                 break;
 			}
 		}
 		//生成したオブジェクトがないなら
-		if( DeleteTrueFrag ) {
+		if( isAllIconDeleted ) {
 			Destroy( gameObject );
 		}
 	}

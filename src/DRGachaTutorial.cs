@@ -25,20 +25,20 @@ public class DRGachaTutorial : DRTutorialStarter
             .GetComponentInChildren<DRCommonPopUpMessageBox>();
 
         // フォーカスの対象とイベントリスナーセットする.
-        DRTutorialData temp = RefTutorialConversationDatas[TutorialIndex].GetComponent<DRTutorialData>();
+        DRTutorialData tutorialData = RefTutorialConversationDatas[TutorialIndex].GetComponent<DRTutorialData>();
         // Conversation data is optional; without it the popup gets no focus or event.
-        if (temp)
+        if (tutorialData)
         {
             // Focus targets the popup's first button and clicking it also calls OnClickButton1 on
             // the popup.
-            temp.ConversationDataList[0].FocusButtonObj = popupMesBox.RefButton1.gameObject;
+            tutorialData.ConversationDataList[0].FocusButtonObj = popupMesBox.RefButton1.gameObject;
 
             DRTutorialData.TutorialEventFunction eventData = new DRTutorialData.TutorialEventFunction();
             eventData.EventListener = popupMesBox.gameObject;
             eventData.FunctionName = "OnClickButton1";
             eventData.Timing = DRTutorialData.EventType.PushButton;
 
-            temp.ConversationDataList[0].CallEvents.Add(eventData);
+            tutorialData.ConversationDataList[0].CallEvents.Add(eventData);
         }
     }
 
