@@ -83,16 +83,15 @@ public class DRMissionTreasure : MonoBehaviour
         pos.y += ((gameObject.transform.localPosition.y >= 0) ? TreasureHeight / 2 : -(TreasureHeight / 2));
 
         //吹き出し設定
-        float resultRowY = (pos.y);
         if (IsCompletedTreasure == true)
         {
             // A treasure already received shows only its name balloon; an open one shows the quest
             // balloon that can start the quest.
-            CreateGetTeasurePos(pos, ((resultRowY > 0) ? true : false));
+            CreateGetTreasurePos(pos, ((pos.y > 0) ? true : false));
         }
         else
         {
-            CreateTreasureQuestPopUp(pos, ((resultRowY > 0) ? true : false));
+            CreateTreasureQuestPopUp(pos, ((pos.y > 0) ? true : false));
         }
 
         // The selected treasure is recorded after the balloon is built, so code that reads the
@@ -186,7 +185,7 @@ public class DRMissionTreasure : MonoBehaviour
 	/// 吹き出し生成(報酬受け取り)
 	/// </summary>
 	/// <param name="SpawnPos">吹き出し生成位置</param>
-	private void CreateGetTeasurePos (Vector3 SpawnPos, bool isBalloonUp)
+	private void CreateGetTreasurePos (Vector3 SpawnPos, bool isBalloonUp)
 	{
 		// 吹き出し生成
 		GameObject balloonObj = isBalloonUp ? DRUtility.Instantiate(RefGetTreasurePopUpBalloonUp, gameObject.transform) :
