@@ -158,17 +158,17 @@ public class DRFriendUserDataWindow : DRUserDataWindowBase
 		if (LastLoginDateLabelObj)
 		{
 			TimeSpan diffDate = DRServerTime.Time - FriendData.Player.LastAccessDate;
-			UILabel tempLabel = LastLoginDateLabelObj.GetComponent<UILabel>();
+			UILabel lastLoginLabel = LastLoginDateLabelObj.GetComponent<UILabel>();
 			// Only the largest unit is shown. For example 1 day 5 hours shows "1 day" and 3 hours
 			// 40 minutes shows "3 hours". Anything under a minute is raised to 1 minute so the
 			// label never reads 0.
 			if (diffDate.Days > 0)
 			{
-				tempLabel.text = string.Format(Localization.Get("Common_LastLogin_Date"), diffDate.Days.ToString());
+				lastLoginLabel.text = string.Format(Localization.Get("Common_LastLogin_Date"), diffDate.Days.ToString());
 			}
 			else if (diffDate.Hours > 0)
 			{
-				tempLabel.text = string.Format(Localization.Get("Common_LastLogin_Hour"), diffDate.Hours.ToString());
+				lastLoginLabel.text = string.Format(Localization.Get("Common_LastLogin_Hour"), diffDate.Hours.ToString());
 			}
 			else
 			{
@@ -177,7 +177,7 @@ public class DRFriendUserDataWindow : DRUserDataWindowBase
 				{
 					diffDateMinute = 1;
 				}
-				tempLabel.text = string.Format(Localization.Get("Common_LastLogin_Minute"), diffDateMinute.ToString());
+				lastLoginLabel.text = string.Format(Localization.Get("Common_LastLogin_Minute"), diffDateMinute.ToString());
 			}
 		}
 

@@ -224,7 +224,7 @@ public class DRGachaRecommendListManager : MonoBehaviour
     {
         // Captured before the loop so RefreshList is skipped when there are no featured units.
         bool isFirstEmpty = NowRareGachaData.FeaturedUnitList.Count <= 0;
-        float workPosX = 0f;
+        float xPosition = 0f;
 
         // フィーチャーユニット.
         for (int i = 0; i < RefRecommendUnitDataElementList.Count; i++)
@@ -233,17 +233,17 @@ public class DRGachaRecommendListManager : MonoBehaviour
             bool isActive = i <= NowRareGachaData.FeaturedUnitList.Count - 1;
 
             // 位置とActive制御.
-            RefRecommendUnitDataElementList[i].gameObject.transform.localPosition = new Vector3(workPosX, 0f, 0f);
+            RefRecommendUnitDataElementList[i].gameObject.transform.localPosition = new Vector3(xPosition, 0f, 0f);
             RefRecommendUnitDataElementList[i].gameObject.SetActive(isActive);
             // Lays the elements one itemSize apart, e.g. itemSize 200 gives x 0, 200, 400.
-            workPosX += this.RefScrollListData.WrapContent.itemSize;
+            xPosition += this.RefScrollListData.WrapContent.itemSize;
         }
 
         // 最初から一個もなかった場合は、更新できないので、処理を通さない.
         if (isFirstEmpty == false)
         {
             // 注目ユーザー作成.
-            RefScrollListData.RefreshList(DRScrollListData.ListType.Horizontal, NowRareGachaData.FeaturedUnitList.Count, OnWinnerUserElementVisible, false);
+            RefScrollListData.RefreshList(DRScrollListData.ListType.Horizontal, NowRareGachaData.FeaturedUnitList.Count, OnRecommendUnitElementVisible, false);
         }
 
         // 指定数をっ超えたらループ処理.
@@ -260,7 +260,7 @@ public class DRGachaRecommendListManager : MonoBehaviour
 
     //===========================================================================================================
     //===========================================================================================================
-    private void OnWinnerUserElementVisible( GameObject elementObject, int wrapIndex, int realIndex )
+    private void OnRecommendUnitElementVisible( GameObject elementObject, int wrapIndex, int realIndex )
     {
         DRRecommendUnitUIManager elementObjectData = elementObject.GetComponent<DRRecommendUnitUIManager>();
 

@@ -98,10 +98,10 @@ public class DRGachaTopGachaCommunicationController
 		//所持チケット取得
 		long itemId = (int)((DRData.DRRewardTicket)data.CostPerDraw).Ticket.Type;
 		// Owned tickets of the type that this gacha costs per draw.
-		DRData.DRDataTicketOwned model = DRData.DRDataManager.Instance.EconomyManager.GetTicketOwned(itemId, false);
+		DRData.DRDataTicketOwned ownedTicket = DRData.DRDataManager.Instance.EconomyManager.GetTicketOwned(itemId, false);
 
 		//所持枚数から最大何連できるか計算
-		int possibleDrawCnt = model.Amount / data.CostPerDraw.Amount;
+		int possibleDrawCnt = ownedTicket.Amount / data.CostPerDraw.Amount;
 
 		//最大連ガチャ回数を超えていたら、最大連ガチャ回数分ガチャ
 		int maxDrawCnt = data.MaxDrawCount;
