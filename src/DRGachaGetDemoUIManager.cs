@@ -273,11 +273,11 @@ public class DRGachaGetDemoUIManager : MonoBehaviour
         long playerUnitBaseID = DRTemporaryGameData.GachaResultData.GachaGetDetailUnitData.PlayerUnitBase.ID;
 
         // ユニットIDを持っていないリストに含まれてるIDかチェック.
-        bool isHaveCheck = DRTemporaryGameData.GachaResultData.ContainsNotHaveUnitIdList(playerUnitBaseID);
+        bool isNewUnit = DRTemporaryGameData.GachaResultData.ContainsNotHaveUnitIdList(playerUnitBaseID);
 
         // Only units in the not-owned list open their detail, and the ID is removed first so the
         // same unit shows as new once.
-        if (isHaveCheck)
+        if (isNewUnit)
         {
             // IDを削除.
             DRTemporaryGameData.GachaResultData.RemoveNotHaveUnitIdList(playerUnitBaseID);
@@ -311,9 +311,9 @@ public class DRGachaGetDemoUIManager : MonoBehaviour
     private void ItemAcquisitionSceneChangeSceneFromEquipment()
     {
         // 新規装備の場合は装備の詳細に遷移する.
-        bool isHaveCheck = DRTemporaryGameData.GachaResultData.IsNewEquipment;
+        bool isNewEquipment = DRTemporaryGameData.GachaResultData.IsNewEquipment;
 
-        if (isHaveCheck)
+        if (isNewEquipment)
         {
             // 取得した装備の詳細に遷移.
             DRCommonUIUtility.ChangeEquipmentDetailScene("GachaTopScene", DRTemporaryGameData.GachaResultData.Equipment);
