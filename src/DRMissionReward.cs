@@ -80,12 +80,10 @@ public class DRMissionReward : MonoBehaviour
 
 		GameObject balloonObj;
 		// 報酬の表示位置
-		float resultRowY = (pos.y);
-
 		// A button above zero gets a balloon that hangs below it and one at or below zero gets a
 		// balloon above it, so the balloon stays on screen. With ItemHeight 100 the shift is −63
 		// or +37.
-		if (resultRowY > 0)
+		if (pos.y > 0)
 		{
 			balloonObj = DRUtility.Instantiate(RefRewardPopUpBalloonUp, gameObject.transform);
 			pos.y += -(ItemHeight / 2) - 13;
