@@ -399,10 +399,10 @@ public class DRHomeUpsideMenuManager : MonoBehaviour
 			var dateString	= DRPlayerPrefs.GetString(DRCommonUIUtility.LastDataGuerrillaNoticeSaveKey);
 			var nowTime		= DRServerTime.Time;
 			// The saved value is written below in the same yyyyMMdd format.
-			var dt			= DateTime.ParseExact(dateString, "yyyyMMdd", null);
-			var year		= dt.Year;
-			var month		= dt.Month;
-			var day			= dt.Day;
+			var savedDate			= DateTime.ParseExact(dateString, "yyyyMMdd", null);
+			var year		= savedDate.Year;
+			var month		= savedDate.Month;
+			var day			= savedDate.Day;
 			// The fields are compared one at a time, so a new month with a smaller day still
 			// counts as later, e.g. 20240131 then 20240201.
 			if (nowTime.Year > year)
