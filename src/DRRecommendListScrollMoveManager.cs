@@ -85,7 +85,7 @@ public class DRRecommendListScrollMoveManager : MonoBehaviour
     {
         // Polled each frame because a change of centered object is found only by comparing with
         // the last frame.
-        RefleshScrollMoveObj();
+        RefreshScrollMoveObj();
     }
 
     //===========================================================================================================
@@ -158,7 +158,7 @@ public class DRRecommendListScrollMoveManager : MonoBehaviour
     /// スクロールオブジェクトを自分のリコメンドか他の人のリコメンドが見ているのかで切り替える
     /// </summary>
     //===========================================================================================================
-    protected void RefleshScrollMoveObj()
+    protected void RefreshScrollMoveObj()
     {
         GameObject nowSelectObj = RefUICenterOfChil.centeredObject;
         
