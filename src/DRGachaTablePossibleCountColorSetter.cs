@@ -17,7 +17,6 @@ public class DRGachaTablePossibleCountColorSetter : DRObserverSyncComponentBase<
 
 	void OnModifiedGachaTableData(DRData.DRDataGachaTable data)
 	{
-		Color color = (data.PossibleCount > 0) ? this.defaultColor : this.disableColor;
-		refContent.color = color;
+		refContent.color = (data.PossibleCount > 0) ? this.defaultColor : this.disableColor;
 	}
 }
