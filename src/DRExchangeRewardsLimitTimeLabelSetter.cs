@@ -11,10 +11,10 @@ public class DRExchangeRewardsLimitTimeLabelSetter : DRObserverSyncComponentBase
 		// Hidden for always-available exchanges; the text is set only when time conditions exist.
 		refContent.gameObject.SetActive(content.IsAlwaysHolding == false);
 		if (content.TimeConditionGroupSet == null) return;
-		var et = content.EndDateTime;
-		et = GARVONO.JALMEVIOUtilities.LocalOffsetTimeAppend(et);
+		var endDateTime = content.EndDateTime;
+		endDateTime = GARVONO.JALMEVIOUtilities.LocalOffsetTimeAppend(endDateTime);
 		// The end time is shifted to the local offset before being formatted as month/day
 		// hour:minute.
-		refContent.text = Localization.Format("Gacha_FragmentSoul_Limit", et.ToString("MM/dd HH:mm"));
+		refContent.text = Localization.Format("Gacha_FragmentSoul_Limit", endDateTime.ToString("MM/dd HH:mm"));
 	}
 }

@@ -19,10 +19,10 @@ public class DRFriendGachaBatchController : MonoBehaviour
 	}
 	
 	private void SetLabelText() {
-		var result = DRGachaUtility.PossibleFriendGachaCount;
-		result = (result > Max)? Max : result;
+		var possibleCount = DRGachaUtility.PossibleFriendGachaCount;
+		possibleCount = (possibleCount > Max)? Max : possibleCount;
 		// The badge is hidden when no friend draw is affordable.
-		refBatchObject.SetActive(!(result == 0));
-		refCountLabel.text = result.ToString();
+		refBatchObject.SetActive(!(possibleCount == 0));
+		refCountLabel.text = possibleCount.ToString();
 	}
 }
