@@ -48,9 +48,8 @@ public class DREventInfoData : MonoBehaviour
 		DateTime dateTime = EventData.GetEndDate();
 		// Convert the end date to local offset time for display.
 		dateTime = GARVONO.JALMEVIOUtilities.LocalOffsetTimeAppend(dateTime);
-		int second = dateTime.Second;
 		// An end on an exact minute is shown two seconds earlier, so it shows the previous minute.
-		if (second == 0)
+		if (dateTime.Second == 0)
 		{
 			dateTime = dateTime.AddSeconds(-2.0);
 		}
