@@ -36,7 +36,7 @@ public class DRRecommendUnitModelCtrl : DRUnitModelUIViewControlBase {
 	/// <summary>
 	/// モデルの生成と再生するアニメーションリストを作成する
 	/// </summary>
-	public void SettingRecommendModel(DRData.DRDataPlayerUnitBase recomendUnitData) {
+	public void SettingRecommendModel(DRData.DRDataPlayerUnitBase recommendUnitData) {
 		// The animation index is reset and the old model destroyed before loading, so a new unit
 		// never reuses the previous unit's index.
 		AnimationPlayCount = 0;
@@ -44,7 +44,7 @@ public class DRRecommendUnitModelCtrl : DRUnitModelUIViewControlBase {
 		ModelDestroy();
 
 			UnitModelType = DRUnitModelUIViewControlBase.UnitModelTypeID.BaseUnitData;
-			UnitBaseData = recomendUnitData;
+			UnitBaseData = recommendUnitData;
 
 		//摸られたコマンド
 		CmdList = new Stack<DRCharacterCmdBase>();
