@@ -103,15 +103,15 @@ public class DRSelectedEquipmentDataBanner : MonoBehaviour
         var Price = 0;
         // Price and fragment totals are added up again from the whole sale list on every call, so
         // removing an item only needs this method to run again.
-        var UsukuchiSoulValue = 0;
+        var FragmentSoulValue = 0;
         for (var i = 0; i < DRTemporaryGameData.FormationEquipmentData.SaleEquipmentDataList.Count; i++)
         {
             Price += DRTemporaryGameData.FormationEquipmentData.SaleEquipmentDataList[i].MasterEquipMent.Price;
-            UsukuchiSoulValue += DRTemporaryGameData.FormationEquipmentData.SaleEquipmentDataList[i].MasterEquipMent.FragmentSoulValue;
+            FragmentSoulValue += DRTemporaryGameData.FormationEquipmentData.SaleEquipmentDataList[i].MasterEquipMent.FragmentSoulValue;
         }
 
         RefSaleEquipmentDataBannerData.SellingPriceLabel.text = Price.ToString();                                                                       //売却金額
-        RefSaleEquipmentDataBannerData.FragmentNumLabel.text = UsukuchiSoulValue.ToString();                                                            //獲得かけら石数
+        RefSaleEquipmentDataBannerData.FragmentNumLabel.text = FragmentSoulValue.ToString();                                                            //獲得かけら石数
         // Shows as selected/limit, for example 3/20. EquipmentSelectManager is set in Initialize,
         // so Initialize must run before this method.
         RefSaleEquipmentDataBannerData.SelectNumLabel.text = DRTemporaryGameData.FormationEquipmentData.SaleEquipmentDataList.Count.ToString() + "/" + EquipmentSelectManager.PossibleSelectEquipmentNum.ToString(); //売却対象
