@@ -128,7 +128,7 @@ public class DRPopUpRequestFriendUserManager : DRUserDataWindowBase
     private void CreateFriendLimitPopUp()
     {
         // The new popup is parented under this object, so it is destroyed along with it.
-        GameObject NewFriendPopUpObject = DRUtility.Instantiate(this.FriendRequestLimitPopUpObj, this.gameObject.transform) as GameObject;
+        GameObject NewFriendPopUpObject = DRUtility.Instantiate(this.FriendRequestLimitPopUpObj, this.gameObject.transform);
 
         DRPopUpOriginalBox.Settings originalSetting = DRPopUpUtility.GetDefaultOriginalPopupSettings();
         originalSetting.Panel = NewFriendPopUpObject.GetComponent<UIPanel>();
