@@ -64,12 +64,12 @@ public class DRPopUpRequestFriendUserManager : DRUserDataWindowBase
     //登録ボタン押下
     public void OnRegistrationButtonClick()
     {
-        var con = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PostFriendRequest, false) as DRPostFriendRequestNetworkCtrl;
-        DRNetworkEventFriend ev = new DRNetworkEventFriend();
-        ev.OnSuccess = this.OnSuccess;
-        ev.OnFailedOwnFriendMax = this.OnFailedOwnFriendMax;
-        ev.OnCloseFatalPopUp = this.OnCloseFatalErrorPopUp;
-        con.Init(this.PlayerData.ID, ev);
+        var networkCtrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PostFriendRequest, false) as DRPostFriendRequestNetworkCtrl;
+        DRNetworkEventFriend friendEvent = new DRNetworkEventFriend();
+        friendEvent.OnSuccess = this.OnSuccess;
+        friendEvent.OnFailedOwnFriendMax = this.OnFailedOwnFriendMax;
+        friendEvent.OnCloseFatalPopUp = this.OnCloseFatalErrorPopUp;
+        networkCtrl.Init(this.PlayerData.ID, friendEvent);
     }
 
     //キャンセルボタン押下
