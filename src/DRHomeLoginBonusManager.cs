@@ -110,7 +110,7 @@ public class DRHomeLoginBonusManager : MonoBehaviour
         DRHomeLoginBonusItem item = (UnlockedItemNum >= 1 && UnlockedItemNum <= ItemList.Count) ? ItemList[UnlockedItemNum - 1] : null;
 		// The stamp animation starts only when today's index is within the reward set; otherwise
 		// the close button is enabled straight away.
-		if((bool)item && UnlockedItemNum <= economyMgr.ActiveLoginBonusTable.RewardSetDict.Count && item.StartPushStampAnimation(RefPushStampScale, gameObject, "OnFinishStampAnimation"))
+		if(item && UnlockedItemNum <= economyMgr.ActiveLoginBonusTable.RewardSetDict.Count && item.StartPushStampAnimation(RefPushStampScale, gameObject, "OnFinishStampAnimation"))
 		{
 			//効果音
 			SysGame.Sound.PlaySE("SE_UI_LoginBonus_Stamp",null);
