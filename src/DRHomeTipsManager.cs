@@ -172,8 +172,7 @@ public class DRHomeTipsManager : MonoBehaviour
 	{
 		// Notices fade in after 0.7 s, the same delay as the icon shake Invoke; Advice tips react
 		// immediately.
-		float delayTime = TipsType == TipsTypeID.Advice ? 0.0f : 0.7f;
-		RefTipsTweenAlpha.delay = delayTime;
+		RefTipsTweenAlpha.delay = TipsType == TipsTypeID.Advice ? 0.0f : 0.7f;
 		RefTipsTweenAlpha.from = fromValue;
 		RefTipsTweenAlpha.to = toValue;
 		RefTipsTweenAlpha.eventReceiver = eventReceiverObj;
