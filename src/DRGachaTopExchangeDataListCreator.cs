@@ -251,10 +251,10 @@ public class DRGachaTopExchangeDataListCreator : DRGachaTopListCreatorBase
 			(ExchangeData data1, ExchangeData data2) =>
 			{
 				int res = data1.Priority.CompareTo(data2.Priority);
-				int id1 = data1.FragmentSoulData == null ? 0 : 1;
-				int id2 = data2.FragmentSoulData == null ? 0 : 1;
-				// The id comparison is reversed so that a fragment (1) sorts before a ring (0).
-				res = res == 0 ? id2.CompareTo(id1) : res;
+				int kind1 = data1.FragmentSoulData == null ? 0 : 1;
+				int kind2 = data2.FragmentSoulData == null ? 0 : 1;
+				// The kind comparison is reversed so that a fragment (1) sorts before a ring (0).
+				res = res == 0 ? kind2.CompareTo(kind1) : res;
 				return res;
 			}
 		);
