@@ -39,7 +39,7 @@ public class DRGachaResultEquipmentData : MonoBehaviour
     DRUIMoveSceneStart SlideFadeUIData;
 
     // NEWフラグ
-    bool IsNewGetUnit = false;
+    bool IsNewGetEquipment = false;
 
     // 回転終了フラグ
     bool FinishRotate = false;
@@ -58,7 +58,7 @@ public class DRGachaResultEquipmentData : MonoBehaviour
         // SE check runs before the scene check each frame, so the flip sound can start before any
         // scene change.
         PlayUnitOpenSE();
-        ChangeNewGetUnitScene();
+        ChangeNewGetEquipmentScene();
     }
 
     /// <summary>
@@ -101,12 +101,12 @@ public class DRGachaResultEquipmentData : MonoBehaviour
         PlayerEquipmentData = equipmentData;
 
         // NEWフラグ取得
-        IsNewGetUnit = NewGet;
+        IsNewGetEquipment = NewGet;
 
         // UIデータ表示初期化
         GetEquipmentData.EquipmentNewGetIconObj.SetActive(false);
         // Icon stays hidden until the rotation reaches NewGetSceneChangeTiming in
-        // ChangeNewGetUnitScene.
+        // ChangeNewGetEquipmentScene.
         GetEquipmentData.EquipmentIconObj.SetActive(false);
 
         // アイコンにアセットバンドルをセット
@@ -167,7 +167,7 @@ public class DRGachaResultEquipmentData : MonoBehaviour
             DRTemporaryGameData.GachaResultData.FinishRotateUnitIconCount++;
 
             // Only a new item stops the other icons, since it leads to a scene change.
-            if (IsNewGetUnit)
+            if (IsNewGetEquipment)
             {
                 DRTemporaryGameData.GachaResultData.StopUnitIconRotate = true;
             }
@@ -180,7 +180,7 @@ public class DRGachaResultEquipmentData : MonoBehaviour
     /// <param name="NewGet"></param>
     public void EnabeledNewGetIcon(bool NewGet)
     {
-        IsNewGetUnit = NewGet;
+        IsNewGetEquipment = NewGet;
         GetEquipmentData.EquipmentNewGetIconObj.SetActive(NewGet);
     }
 
@@ -268,7 +268,7 @@ public class DRGachaResultEquipmentData : MonoBehaviour
 
     //===========================================================================================================
     //===========================================================================================================
-    private void ChangeNewGetUnitScene()
+    private void ChangeNewGetEquipmentScene()
     {
         if (IsChangingScene)
         {
@@ -280,9 +280,9 @@ public class DRGachaResultEquipmentData : MonoBehaviour
         {
             // 装備アイコンを通常に.
             GetEquipmentData.EquipmentIconObj.SetActive(true);
-            GetEquipmentData.EquipmentNewGetIconObj.SetActive(IsNewGetUnit);
+            GetEquipmentData.EquipmentNewGetIconObj.SetActive(IsNewGetEquipment);
 
-            if (IsNewGetUnit == false)
+            if (IsNewGetEquipment == false)
             {
                 return;
             }
