@@ -137,11 +137,11 @@ public class DRFriendUserDataWindow : DRUserDataWindowBase
 		IsFavorite = FriendData.Favorite;
 
 		//DRDataFriendを親クラスが扱えるようにList型にする
-		List<DRData.DRDataPlayerUnitInstance> listData = new List<DRData.DRDataPlayerUnitInstance>();
-		listData.Add(FriendData.LeaderUnit);
+		List<DRData.DRDataPlayerUnitInstance> leaderUnitList = new List<DRData.DRDataPlayerUnitInstance>();
+		leaderUnitList.Add(FriendData.LeaderUnit);
 
 		//ユニットデータ設定
-		SetUpUnitData(slideFadeUIData, FriendData.Player, listData);
+		SetUpUnitData(slideFadeUIData, FriendData.Player, leaderUnitList);
 
 		//NewIconの表示設定
 		if (RefNewIconSprite != null)

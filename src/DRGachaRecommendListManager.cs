@@ -148,10 +148,10 @@ public class DRGachaRecommendListManager : MonoBehaviour
         }
 
         // 現在座標.
-        int nowPos = RefRecommendUnitDataElementList.IndexOf(RefUICenterOfChild.centeredObject.GetComponent<DRRecommendUnitUIManager>());
+        int centeredIndex = RefRecommendUnitDataElementList.IndexOf(RefUICenterOfChild.centeredObject.GetComponent<DRRecommendUnitUIManager>());
 
         // ラインナップ変更.
-        int newCenterIndex = nowPos + 1;
+        int newCenterIndex = centeredIndex + 1;
 
         // ラインナップのインデックスが指定された数を超えた場合は最初のインデックスに移動する.
         if (newCenterIndex >= RefRecommendUnitDataElementList.Count)
@@ -187,10 +187,10 @@ public class DRGachaRecommendListManager : MonoBehaviour
         }
 
         // 現在座標.
-        int nowPos = RefRecommendUnitDataElementList.IndexOf(RefUICenterOfChild.centeredObject.GetComponent<DRRecommendUnitUIManager>());
+        int centeredIndex = RefRecommendUnitDataElementList.IndexOf(RefUICenterOfChild.centeredObject.GetComponent<DRRecommendUnitUIManager>());
 
         // ラインナップ変更.
-        int newCenterIndex = nowPos - 1;
+        int newCenterIndex = centeredIndex - 1;
 
         // ラインナップのインデックスが0を下回った場合は最後のインデックスに移動する.
         if (newCenterIndex < 0)
@@ -337,10 +337,10 @@ public class DRGachaRecommendListManager : MonoBehaviour
         IsMoving = true;
 
         // 現在座標.
-        int nowPos = RefRecommendUnitDataElementList.IndexOf(RefUICenterOfChild.centeredObject.GetComponent<DRRecommendUnitUIManager>());
+        int centeredIndex = RefRecommendUnitDataElementList.IndexOf(RefUICenterOfChild.centeredObject.GetComponent<DRRecommendUnitUIManager>());
 
         // ラインナップ変更.
-        int newCenterIndex = nowPos + 1;
+        int newCenterIndex = centeredIndex + 1;
 
         // ラインナップのインデックスが指定された数を超えた場合は最初のインデックスに移動する.
         if (newCenterIndex >= RefRecommendUnitDataElementList.Count)

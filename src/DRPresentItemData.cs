@@ -243,7 +243,7 @@ public class DRPresentItemData : MonoBehaviour
                 }
 
                 // キャパシティオーバー確認
-                DRCommonPopUpUIBase.OnCloseDelegateType cb = delegate()
+                DRCommonPopUpUIBase.OnCloseDelegateType closeDelegate = delegate()
                 {
                     // The confirmation callback sends the claim only if the list manager reports
                     // IsStartGetPresent.
@@ -253,7 +253,7 @@ public class DRPresentItemData : MonoBehaviour
                     }
                 };
 
-                PresentListManager.CreateAlertPopUp(Localization.Get("GiftBox_AlertMessage"), cb);
+                PresentListManager.CreateAlertPopUp(Localization.Get("GiftBox_AlertMessage"), closeDelegate);
 
                 return;
             }
@@ -272,7 +272,7 @@ public class DRPresentItemData : MonoBehaviour
                 }
 
                 // キャパシティオーバー確認
-                DRCommonPopUpUIBase.OnCloseDelegateType cb = delegate()
+                DRCommonPopUpUIBase.OnCloseDelegateType closeDelegate = delegate()
                 {
                     if(PresentListManager.IsStartGetPresent)
                     {
@@ -280,7 +280,7 @@ public class DRPresentItemData : MonoBehaviour
                     }
                 };
 
-                PresentListManager.CreateAlertPopUp(Localization.Get("GiftBox_AlertMessage_Equipment"), cb);
+                PresentListManager.CreateAlertPopUp(Localization.Get("GiftBox_AlertMessage_Equipment"), closeDelegate);
 
                 return;
             }
@@ -368,9 +368,9 @@ public class DRPresentItemData : MonoBehaviour
             case DRPresentListManager.ListTypeID.Present:
                 if (PresentItemData.Reward.Type == ERewardType.Item)
                 {
-                    DRRewardItem reward_item = PresentItemData.Reward as DRRewardItem;
+                    DRRewardItem rewardItem = PresentItemData.Reward as DRRewardItem;
                     message = string.IsNullOrEmpty(result.Alert)
-                        ? string.Format(Localization.Get("GiftBox_ItemRecieve_Message_Item"),  reward_item.Name)
+                        ? string.Format(Localization.Get("GiftBox_ItemRecieve_Message_Item"),  rewardItem.Name)
                         : result.Alert;
                 }
                 else
@@ -390,9 +390,9 @@ public class DRPresentItemData : MonoBehaviour
             case DRPresentListManager.ListTypeID.Yell:
                 if (PresentItemData.Reward.Type == ERewardType.Item)
                 {
-                    DRRewardItem reward_item = PresentItemData.Reward as DRRewardItem;
+                    DRRewardItem rewardItem = PresentItemData.Reward as DRRewardItem;
                     message = string.IsNullOrEmpty(result.Alert)
-                        ? string.Format(Localization.Get("GiftBox_YellRecieve_Message"),  reward_item.Name, PresentItemData.Reward.Amount.ToString(), (DRData.DRDataManager.Instance.ParameterManager.YellParameters.ReceiverStaminaRecoveryValue * PresentItemData.Reward.Amount).ToString() )
+                        ? string.Format(Localization.Get("GiftBox_YellRecieve_Message"),  rewardItem.Name, PresentItemData.Reward.Amount.ToString(), (DRData.DRDataManager.Instance.ParameterManager.YellParameters.ReceiverStaminaRecoveryValue * PresentItemData.Reward.Amount).ToString() )
                         : result.Alert;
                 }
                 break;
