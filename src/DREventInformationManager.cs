@@ -82,14 +82,14 @@ public class DREventInformationManager : MonoBehaviour
 	private void CheckEventData()
 	{
 		bool isChanged = false;
-		List<DRDataEvent> model = DRDataManager.Instance.MiscManager.GetActiveEvents();
+		List<DRDataEvent> activeEvents = DRDataManager.Instance.MiscManager.GetActiveEvents();
 		// Detects a change by count or ID order only; edits to an event with the same ID do not
 		// trigger a rebuild.
-		if (this.EventInfoDataList.Count == model.Count)
+		if (this.EventInfoDataList.Count == activeEvents.Count)
 		{
 			for (int i = 0; i < this.EventInfoDataList.Count; ++i)
 			{
-				if (this.EventInfoDataList[i].ID != model[i].ID)
+				if (this.EventInfoDataList[i].ID != activeEvents[i].ID)
 				{
 					isChanged = true;
 					break;
