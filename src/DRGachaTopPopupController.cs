@@ -303,11 +303,11 @@ public class DRGachaTopPopupController : DRUIMonoBehaviour
 		if( requestDrawCount > 0 )
 		{
 			string titleText = Localization.Format("Gacha_PopUpTicket_ContinuationTitle", requestDrawCount);
-			string drawCountStr = (data.CostPerDraw.Amount*requestDrawCount).ToString();
+			string ticketCostText = (data.CostPerDraw.Amount*requestDrawCount).ToString();
 			string messageText = Localization.Format("Gacha_PopUpTicket_Message", 
 			                                         data.Name,
 			                                         data.CostPerDraw.Name,
-			                                         drawCountStr, 
+			                                         ticketCostText, 
 			                                         DRCommonUIUtility.CheckValueCountStop( DRCommonUIUtility.CountStopCheckType.Ticket, DRData.DRDataManager.Instance.EconomyManager.GetTicketOwned(id, false).Amount).ToString());
 			CreateGachaCommunicationConfirmPopup(titleText, messageText);
 		}
