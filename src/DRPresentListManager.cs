@@ -588,10 +588,10 @@ public class DRPresentListManager : MonoBehaviour
 				false, false) as DRPutUserPresentReceiveNetworkCtrl;
 
 		// デリゲートの登録.
-		DRNetworkEvent<DRPutUserPresentReceiveNetworkCtrl.Result> result = new DRNetworkEvent<DRPutUserPresentReceiveNetworkCtrl.Result>();
-		result.OnSuccess = this.OnSuccess;
+		DRNetworkEvent<DRPutUserPresentReceiveNetworkCtrl.Result> networkEvent = new DRNetworkEvent<DRPutUserPresentReceiveNetworkCtrl.Result>();
+		networkEvent.OnSuccess = this.OnSuccess;
 		
-		network.Init(receiveIDList, result);
+		network.Init(receiveIDList, networkEvent);
 	}
 
 	//!< プレゼント受け取りのリザルトを受けて、取得したアイテムポップアップを生成する.
