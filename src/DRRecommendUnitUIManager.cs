@@ -28,7 +28,7 @@ public class DRRecommendUnitUIManager : MonoBehaviour
     /// リコメンドユニットのデータを貼り付ける.
     /// </summary>
     /// <param name="recommendUnit"></param>
-    public void SettingRecommendUnit(DRData.DRDataGachaFeaturedUnit recommendUnit, UICenterOnChild centerOfChil )
+    public void SettingRecommendUnit(DRData.DRDataGachaFeaturedUnit recommendUnit, UICenterOnChild centerOnChild )
     {
         // プロパティへ設定
         refGachaFeaturedUnitObserver.Content = recommendUnit;
