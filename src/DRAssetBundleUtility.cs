@@ -296,7 +296,7 @@ public class DRAssetBundleUtility : MonoBehaviour
         }
         // A value is returned at once, even before loading finishes. For textures it is the
         // Material that the load will fill in later. For prefabs it is the empty parent object.
-        return GetRespons(loadData);
+        return GetResponse(loadData);
     }
 
 
@@ -486,7 +486,7 @@ public class DRAssetBundleUtility : MonoBehaviour
     }
 
 
-    private Object GetRespons(LoadData data)
+    private Object GetResponse(LoadData data)
     {
         switch (data.RoughType)
         {
@@ -495,7 +495,7 @@ public class DRAssetBundleUtility : MonoBehaviour
                 // The last Material in the list is returned. For a new request, that is the one
                 // that was just registered.
                 return (0 < castLoadTextureData.RetMaterialList.Count)
-                         ? castLoadTextureData.RetMaterialList[(data as LoadTextureData).RetMaterialList.Count - 1]
+                         ? castLoadTextureData.RetMaterialList[castLoadTextureData.RetMaterialList.Count - 1]
                          : null;
 
             case DRConstant.RoughAssetBundleType.Prefab:
@@ -735,7 +735,7 @@ public class DRAssetBundleUtility : MonoBehaviour
             // The Material is returned at once. The texture is applied to it only after the
             // download finishes and the load that follows it completes.
             TryDownload(loadData);
-            return GetRespons(loadData) as Material;
+            return GetResponse(loadData) as Material;
         }
         else
         {
@@ -1061,7 +1061,7 @@ public class DRAssetBundleUtility : MonoBehaviour
         else
         {
             // When no Material is given, a new one is created. The caller receives it through
-            // GetRespons.
+            // GetResponse.
             nowMaterial = (nowMaterial != null) ? nowMaterial : new Material(this._materialShader);
             nowMaterial.shader = this._materialShader;
             if (!ignoreLoading) nowMaterial.mainTexture = this.SelectLoadingTexture(detailedType);
