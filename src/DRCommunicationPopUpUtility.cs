@@ -68,7 +68,7 @@ public class DRCommunicationPopUpUtility : MonoBehaviour
 	public void CreateCommunicationWaitPopUp(string titleName)
 	{
 		// インスタンス作成
-		GameObject obj = DRUtility.Instantiate(this.RefCommunicationWaitPopUpObj, base.gameObject.transform);
+		GameObject popUpObj = DRUtility.Instantiate(this.RefCommunicationWaitPopUpObj, base.gameObject.transform);
 
 		// パネル設定
 		DRPopUpAttachmentBox.Settings Settings = DRPopUpUtility.GetDefaultPopupAttachmentBoxSettings();
@@ -77,7 +77,7 @@ public class DRCommunicationPopUpUtility : MonoBehaviour
 		Settings.PriorityLevel = DRCommonPopUpUIBase.EPriorityLevel.Communication;
 		// The prefab must carry a UIPanel on its root, since the popup system is handed this panel
 		// to show and close.
-		Settings.Panel = obj.GetComponent<UIPanel>();
+		Settings.Panel = popUpObj.GetComponent<UIPanel>();
 		// 流動的に位置を変更したいので、このフラグをfalseにしてLocationを設定する
 		Settings.CenterPanel = false;
 		// 中央に配置する
@@ -89,7 +89,7 @@ public class DRCommunicationPopUpUtility : MonoBehaviour
 		Settings.NumberOfButtons = DRCommonPopUpUIBase.EButtonNumber.None;
 
 		// 待機画面設定・初期化
-		DRCommunicationWaitPopUpWindow window = obj.GetComponent<DRCommunicationWaitPopUpWindow>();
+		DRCommunicationWaitPopUpWindow window = popUpObj.GetComponent<DRCommunicationWaitPopUpWindow>();
 		// Settings must be assigned before the popup is added, because the window keeps them and
 		// OnNowPopUpClose later closes the popup through them.
 		window.Settings = Settings;
@@ -104,7 +104,7 @@ public class DRCommunicationPopUpUtility : MonoBehaviour
 	public void CreateCommonErrorPopUp(string errorMessage)
 	{
 		// インスタンス作成
-		GameObject obj = DRUtility.Instantiate(this.RefCommonErrorPopUpObj, base.gameObject.transform);
+		GameObject popUpObj = DRUtility.Instantiate(this.RefCommonErrorPopUpObj, base.gameObject.transform);
 
 		// The settings object is captured by the click handler below, so the handler closes
 		// exactly this popup even when several error popups are open.
@@ -130,7 +130,7 @@ public class DRCommunicationPopUpUtility : MonoBehaviour
 
 		// パネル設定
 		ErrorPopupSettings.PriorityLevel = DRCommonPopUpUIBase.EPriorityLevel.Communication;
-		ErrorPopupSettings.Panel = obj.GetComponent<UIPanel>();
+		ErrorPopupSettings.Panel = popUpObj.GetComponent<UIPanel>();
 		ErrorPopupSettings.PanelPadding = new Vector4(30, 30, 30, 30);
 		// ボタン数
 		ErrorPopupSettings.NumberOfButtons = DRCommonPopUpUIBase.EButtonNumber.One;
@@ -146,7 +146,7 @@ public class DRCommunicationPopUpUtility : MonoBehaviour
 
 
 		// エラー画面設定
-		DRCommonErrorPopUpWindow window = obj.GetComponent<DRCommonErrorPopUpWindow>();
+		DRCommonErrorPopUpWindow window = popUpObj.GetComponent<DRCommonErrorPopUpWindow>();
 		window.Settings = ErrorPopupSettings;
 		// The message is set after the settings so that the window already holds its settings when
 		// it fills in the error text.
@@ -162,7 +162,7 @@ public class DRCommunicationPopUpUtility : MonoBehaviour
 	public void CreateRetryErrorPopUp(string errorMessage, OnClickEvent onClickDelegateNoRetry, OnClickEvent onClickDelegateRetry, DRCommonPopUpUIBase.OnCloseDelegateType onCloseDelegate )
 	{
 		// インスタンス作成
-		GameObject obj = DRUtility.Instantiate(this.RefCommonErrorPopUpObj, base.gameObject.transform);
+		GameObject popUpObj = DRUtility.Instantiate(this.RefCommonErrorPopUpObj, base.gameObject.transform);
 
 		// Same setup as CreateCommonErrorPopUp, but with two buttons: Button1 retries and Button2
 		// gives up.
@@ -199,7 +199,7 @@ public class DRCommunicationPopUpUtility : MonoBehaviour
 
 		// パネル設定
 		ErrorPopupSettings.PriorityLevel = DRCommonPopUpUIBase.EPriorityLevel.Communication;
-		ErrorPopupSettings.Panel = obj.GetComponent<UIPanel>();
+		ErrorPopupSettings.Panel = popUpObj.GetComponent<UIPanel>();
 		ErrorPopupSettings.PanelPadding = new Vector4(30, 30, 30, 30);
 		// ボタン数
 		ErrorPopupSettings.NumberOfButtons = DRCommonPopUpUIBase.EButtonNumber.Two;
@@ -215,7 +215,7 @@ public class DRCommunicationPopUpUtility : MonoBehaviour
 		ErrorPopupSettings.OnCloseDelegate = onCloseDelegate;
 
 		// エラー画面設定
-		DRCommonErrorPopUpWindow window = obj.GetComponent<DRCommonErrorPopUpWindow>();
+		DRCommonErrorPopUpWindow window = popUpObj.GetComponent<DRCommonErrorPopUpWindow>();
 		window.Settings = ErrorPopupSettings;
 		window.SettingErrorData(errorMessage);
 
@@ -231,7 +231,7 @@ public class DRCommunicationPopUpUtility : MonoBehaviour
 	public void CreateValidationErrorPopUp(string errorMessage, OnClickEvent onClickDelegate, DRCommonPopUpUIBase.OnCloseDelegateType onCloseDelegate )
 	{
 		// インスタンス作成
-		GameObject obj = DRUtility.Instantiate(this.RefCommonErrorPopUpObj, base.gameObject.transform);
+		GameObject popUpObj = DRUtility.Instantiate(this.RefCommonErrorPopUpObj, base.gameObject.transform);
 
 		DRPopUpAttachmentBox.Settings ErrorPopupSettings = DRPopUpUtility.GetDefaultPopupAttachmentBoxSettings();
 
@@ -258,7 +258,7 @@ public class DRCommunicationPopUpUtility : MonoBehaviour
 
 		// パネル設定
 		ErrorPopupSettings.PriorityLevel = DRCommonPopUpUIBase.EPriorityLevel.Communication;
-		ErrorPopupSettings.Panel = obj.GetComponent<UIPanel>();
+		ErrorPopupSettings.Panel = popUpObj.GetComponent<UIPanel>();
 		ErrorPopupSettings.PanelPadding = new Vector4(30, 30, 30, 30);
 		// ボタン数
 		ErrorPopupSettings.NumberOfButtons = DRCommonPopUpUIBase.EButtonNumber.One;
@@ -274,7 +274,7 @@ public class DRCommunicationPopUpUtility : MonoBehaviour
 		ErrorPopupSettings.OnCloseDelegate = onCloseDelegate;
 
 		// エラー画面設定
-		DRCommonErrorPopUpWindow window = obj.GetComponent<DRCommonErrorPopUpWindow>();
+		DRCommonErrorPopUpWindow window = popUpObj.GetComponent<DRCommonErrorPopUpWindow>();
 		window.Settings = ErrorPopupSettings;
 		window.SettingErrorData(errorMessage);
 
@@ -290,7 +290,7 @@ public class DRCommunicationPopUpUtility : MonoBehaviour
 	public void CreateFatalErrorPopUp( string errorMessage, OnClickEvent onClickDelegate, DRCommonPopUpUIBase.OnCloseDelegateType onCloseDelegate )
 	{
 		// インスタンス作成
-		GameObject obj = DRUtility.Instantiate(this.RefCommonErrorPopUpObj, base.gameObject.transform);
+		GameObject popUpObj = DRUtility.Instantiate(this.RefCommonErrorPopUpObj, base.gameObject.transform);
 
 		// Same layout as the other error popups, except for a fixed size and a wider single button
 		// that leads to re-login.
@@ -319,7 +319,7 @@ public class DRCommunicationPopUpUtility : MonoBehaviour
 
 		// パネル設定
 		ErrorPopupSettings.PriorityLevel = DRCommonPopUpUIBase.EPriorityLevel.Communication;
-		ErrorPopupSettings.Panel = obj.GetComponent<UIPanel>();
+		ErrorPopupSettings.Panel = popUpObj.GetComponent<UIPanel>();
 		ErrorPopupSettings.PanelPadding = new Vector4(30, 30, 30, 30);
 		// ボタン数
 		ErrorPopupSettings.NumberOfButtons = DRCommonPopUpUIBase.EButtonNumber.One;
@@ -340,7 +340,7 @@ public class DRCommunicationPopUpUtility : MonoBehaviour
 		ErrorPopupSettings.OnCloseDelegate = onCloseDelegate;
 
 		// エラー画面設定
-		DRCommonErrorPopUpWindow window = obj.GetComponent<DRCommonErrorPopUpWindow>();
+		DRCommonErrorPopUpWindow window = popUpObj.GetComponent<DRCommonErrorPopUpWindow>();
 		window.Settings = ErrorPopupSettings;
 		window.SettingErrorData(errorMessage);
 
@@ -354,7 +354,7 @@ public class DRCommunicationPopUpUtility : MonoBehaviour
 	public void CreateConnectionErrorPopUp(string errorMessage, OnClickEvent onClickDelegate, DRCommonPopUpUIBase.OnCloseDelegateType onCloseDelegate )
 	{
 		// インスタンス作成
-		GameObject obj = DRUtility.Instantiate(this.RefCommonErrorPopUpObj, base.gameObject.transform);
+		GameObject popUpObj = DRUtility.Instantiate(this.RefCommonErrorPopUpObj, base.gameObject.transform);
 
 		// A single-button network error whose button invokes the caller's retry callback and then
 		// closes.
@@ -383,7 +383,7 @@ public class DRCommunicationPopUpUtility : MonoBehaviour
 
 		// パネル設定
 		ErrorPopupSettings.PriorityLevel = DRCommonPopUpUIBase.EPriorityLevel.Communication;
-		ErrorPopupSettings.Panel = obj.GetComponent<UIPanel>();
+		ErrorPopupSettings.Panel = popUpObj.GetComponent<UIPanel>();
 		ErrorPopupSettings.PanelPadding = new Vector4(30, 30, 30, 30);
 		// ボタン数
 		ErrorPopupSettings.NumberOfButtons = DRCommonPopUpUIBase.EButtonNumber.One;
@@ -398,7 +398,7 @@ public class DRCommunicationPopUpUtility : MonoBehaviour
 		ErrorPopupSettings.OnCloseDelegate = onCloseDelegate;
 
 		// エラー画面設定
-		DRCommonErrorPopUpWindow window = obj.GetComponent<DRCommonErrorPopUpWindow>();
+		DRCommonErrorPopUpWindow window = popUpObj.GetComponent<DRCommonErrorPopUpWindow>();
 		window.Settings = ErrorPopupSettings;
 		window.SettingErrorData(errorMessage);
 
@@ -412,14 +412,14 @@ public class DRCommunicationPopUpUtility : MonoBehaviour
 	public void CreateMaintenancePopUp( System.DateTime startTime, System.DateTime endTime, string Message, DRCommonPopUpUIBase.OnCloseDelegateType onClose  )
 	{
 		// インスタンス作成
-		GameObject obj = DRUtility.Instantiate( this.RefMaintenancePopUpObj, base.gameObject.transform );
+		GameObject popUpObj = DRUtility.Instantiate( this.RefMaintenancePopUpObj, base.gameObject.transform );
 
 		// パネル設定
 		DRPopUpOriginalBox.Settings Settings = DRPopUpUtility.GetDefaultOriginalPopupSettings();
 		// The original-box popups set no buttons or click handler; their behaviour lives in the
 		// window component of the prefab.
 		Settings.PriorityLevel = DRCommonPopUpUIBase.EPriorityLevel.Communication;
-		Settings.Panel = obj.GetComponent<UIPanel>();
+		Settings.Panel = popUpObj.GetComponent<UIPanel>();
 		// 流動的に位置を変更したいので、このフラグをfalseにしてLocationを設定する
 		Settings.CenterPanel = false;
 		// With CenterPanel false, Location is used instead, and (0, 0) places the popup at the
@@ -430,7 +430,7 @@ public class DRCommunicationPopUpUtility : MonoBehaviour
 		Settings.OnCloseDelegate = onClose;
 
 		// メンテナンス画面設定・初期化
-		DRCommunicationMaintenancePopUpWindow window = obj.GetComponent<DRCommunicationMaintenancePopUpWindow>();
+		DRCommunicationMaintenancePopUpWindow window = popUpObj.GetComponent<DRCommunicationMaintenancePopUpWindow>();
 		window.Settings = Settings;
 		// The start, end and message values are handed to the window unchanged; formatting them is
 		// left to the window.
@@ -446,12 +446,12 @@ public class DRCommunicationPopUpUtility : MonoBehaviour
 	public void CreateAppVersionUpPopUp( string appUrl, DRCommonPopUpUIBase.OnCloseDelegateType onClose )
 	{
 		// インスタンス作成
-		GameObject obj = DRUtility.Instantiate( this.RefAppVersionUpPopUpObj, base.gameObject.transform );
+		GameObject popUpObj = DRUtility.Instantiate( this.RefAppVersionUpPopUpObj, base.gameObject.transform );
 
 		// パネル設定
 		DRPopUpOriginalBox.Settings Settings = DRPopUpUtility.GetDefaultOriginalPopupSettings();
 		Settings.PriorityLevel = DRCommonPopUpUIBase.EPriorityLevel.Communication;
-		Settings.Panel = obj.GetComponent<UIPanel>();
+		Settings.Panel = popUpObj.GetComponent<UIPanel>();
 		// 流動的に位置を変更したいので、このフラグをfalseにしてLocationを設定する
 		Settings.CenterPanel = false;
 		// Placed at the origin, as with the maintenance popup.
@@ -461,7 +461,7 @@ public class DRCommunicationPopUpUtility : MonoBehaviour
 		Settings.OnCloseDelegate = onClose;
 
 		// バージョンアップ画面設定・初期化
-		DRCommunicationVersionUpPopUpWindow window = obj.GetComponent<DRCommunicationVersionUpPopUpWindow>();
+		DRCommunicationVersionUpPopUpWindow window = popUpObj.GetComponent<DRCommunicationVersionUpPopUpWindow>();
 		window.Settings = Settings;
 		// The window keeps this URL and opens it whenever the update button or back key is
 		// pressed.
@@ -476,20 +476,20 @@ public class DRCommunicationPopUpUtility : MonoBehaviour
 	public void CreateConnectionRetryPopUp()
 	{
 		// インスタンス作成
-		GameObject obj = DRUtility.Instantiate( this.RefCommunicationRetryPopUpObj, base.gameObject.transform );
+		GameObject popUpObj = DRUtility.Instantiate( this.RefCommunicationRetryPopUpObj, base.gameObject.transform );
 
 		// パネル設定
 		DRPopUpAttachmentBox.Settings Settings = DRPopUpUtility.GetDefaultPopupAttachmentBoxSettings();
 		// No buttons and no click handler are set, so this popup can only be closed through
 		// CloseConnectionRetryPopUp.
 		Settings.PriorityLevel = DRCommonPopUpUIBase.EPriorityLevel.Communication;
-		Settings.Panel = obj.GetComponent<UIPanel>();
+		Settings.Panel = popUpObj.GetComponent<UIPanel>();
 		Settings.PanelPadding = new Vector4( 30, 30, 30, 30 );
 		// ボタン数
 		Settings.NumberOfButtons = DRCommonPopUpUIBase.EButtonNumber.None;
 
 		// リトライ中画面設定
-		DRCommunicationRetryPopUpWindow window = obj.GetComponent<DRCommunicationRetryPopUpWindow>();
+		DRCommunicationRetryPopUpWindow window = popUpObj.GetComponent<DRCommunicationRetryPopUpWindow>();
 		// Close later reads Settings from this window, so it must be set before the popup is
 		// added.
 		window.Settings = Settings;
