@@ -67,8 +67,8 @@ public class DRDeleteEquipmentNetworkCtrl : DRNetworkCtrl
 	private void Success()
 	{
 		WebApi.DeleteSaleEquipment response = (WebApi.DeleteSaleEquipment)json;
-		DRDataUserManager relationManager = DRDataManager.Instance.UserManager;
-		relationManager.ReplacePlayerRecord(response.users);
+		DRDataUserManager userManager = DRDataManager.Instance.UserManager;
+		userManager.ReplacePlayerRecord(response.users);
 		DRDataManager.Instance.EconomyManager.ResetCurrencyParameters();
 		// Only the ids the server returns are removed locally, which may differ from the list that
 		// was sent.
