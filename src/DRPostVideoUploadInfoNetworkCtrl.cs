@@ -111,10 +111,10 @@ public class DRPostVideoUploadInfoNetworkCtrl : DRNetworkCtrl
 		// set.
 		if (EventData != null)
 		{
-			DRNetworkEventDefault evented = EventData as DRNetworkEventDefault;
-			if (evented != null && evented.OnSuccess != null)
+			DRNetworkEventDefault eventData = EventData as DRNetworkEventDefault;
+			if (eventData != null && eventData.OnSuccess != null)
 			{
-				evented.OnSuccess();
+				eventData.OnSuccess();
 			}
 		}
 	}

@@ -83,10 +83,10 @@ public class DRPostVideoViewInfoNetworkCtrl : DRNetworkCtrl
         // set.
         if (EventData != null)
         {
-            DRNetworkEventDefault evented = EventData as DRNetworkEventDefault;
-            if (evented != null && evented.OnSuccess != null)
+            DRNetworkEventDefault eventData = EventData as DRNetworkEventDefault;
+            if (eventData != null && eventData.OnSuccess != null)
             {
-                evented.OnSuccess();
+                eventData.OnSuccess();
             }
         }
     }
