@@ -312,7 +312,7 @@ public class DRPreResourceDownloadSceneCommunication
 	private void Login()
 	{
 		//	ゲーム開始２　通信クラスのインスタンスを作成
-		var pcNetworkCtrl = DRCommunicationManager.StartCommunication(ECommunicationType.PostLogin) as DRPostLoginNetworkCtrl;
+		var loginNetworkCtrl = DRCommunicationManager.StartCommunication(ECommunicationType.PostLogin) as DRPostLoginNetworkCtrl;
 		//	通信成功時に呼んでもらう処理
 		var loginSuccessEventData = new DRNetworkEventDefault();
 		//	成功したとき「OnSuccess」のイベントロードが始まる
@@ -320,7 +320,7 @@ public class DRPreResourceDownloadSceneCommunication
 		//	情報通信に失敗したときにインジケータとか消すのに使う
 		loginSuccessEventData.OnClickNoticePopUpButton = OnFailed;
 		//	通信開始
-		pcNetworkCtrl.Init(false, loginSuccessEventData);
+		loginNetworkCtrl.Init(false, loginSuccessEventData);
 	}
 
 	//	各種パラメータを各テーブルからユーザー情報をサーバーから取ってくる
@@ -493,16 +493,16 @@ public class DRPreResourceDownloadSceneCommunication
 		if (isMasterUpdate || isNativeUpdate)
 		{
 			//データベースのファイルを削除
-			DRDatabaseManager dRDatabaseManager = DRDatabaseManager.Instance;
+			DRDatabaseManager databaseManager = DRDatabaseManager.Instance;
 			// The database files, the saved download times and the table definitions are reset
 			// together so they stay consistent.
-			dRDatabaseManager.DeleteDatabaseFiles();
+			databaseManager.DeleteDatabaseFiles();
 
 			//マスタダウンロードの更新日時情報を削除
-			dRDatabaseManager.ResetMasterDownloadTimes();
+			databaseManager.ResetMasterDownloadTimes();
 
 			//テーブル定義記憶用ディクショナリ削除
-			dRDatabaseManager.ResetTableDefinitions();
+			databaseManager.ResetTableDefinitions();
 
 			//サーバーのファイルのバージョンを端末に保存しておく
 			if (isMasterUpdate == true)
