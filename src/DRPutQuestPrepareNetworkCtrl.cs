@@ -189,9 +189,9 @@ public class DRPutQuestPrepareNetworkCtrl : DRNetworkCtrl
 				throw new System.NullReferenceException("Helper or LeaderUnit is null");
 			}
 
-			long assistBaseUintId = DRTemporaryGameData.DRHelperSelectData.SelectPlayerUnitData.UnitBase.ID;
+			long assistUnitBaseId = DRTemporaryGameData.DRHelperSelectData.SelectPlayerUnitData.UnitBase.ID;
 
-			Init(eventData, uid, puid, assistBaseUintId, questId, userPartyId, requestSubQuest, specialSallyId);
+			Init(eventData, uid, puid, assistUnitBaseId, questId, userPartyId, requestSubQuest, specialSallyId);
 		}
 		catch (System.Exception e)
 		{
