@@ -72,16 +72,16 @@ public class DRResourceSave : MonoBehaviour
     {
         DRConstant.EDownloadResultType result = DRConstant.EDownloadResultType.Success;
 
-        bool bThread = true;
+        bool isDecompressing = true;
 
         DRMultiThreadUtility.AddAction(() =>
         {
             result = DecompressArchiveFile(saveResourceData);
 
-            bThread = false;
+            isDecompressing = false;
         }, false);
 
-        while (bThread)
+        while (isDecompressing)
         {
             yield return 0;
         }
