@@ -191,11 +191,11 @@ public class DRAssetBundleFileCtrl : MonoBehaviour
                 }
 
                 List<string> createDirectories = new List<string>();
-                string[] tmps = addPath.Split('/');
+                string[] addPathParts = addPath.Split('/');
                 string cPath = dividePath[0] + "/";
                 for (int i = 1; i < dividePath.Length - 1; i++)
                 {
-                    cPath += tmps[i] + "/";
+                    cPath += addPathParts[i] + "/";
 
                     createDirectories.Add(cPath);
                 }
