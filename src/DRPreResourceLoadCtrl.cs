@@ -104,8 +104,7 @@ public class DRPreResourceLoadCtrl : MonoBehaviour
 
         DRSceneTransCtrl ctrl = DRSceneManager.Inst.TransCtrl;
         {
-            DRSceneTransCtrl.OnStartSceneDel tmpDel = new DRSceneTransCtrl.OnStartSceneDel(this.OnStartScene);
-            ctrl.StartDelegateRegistration(tmpDel);
+            ctrl.StartDelegateRegistration(new DRSceneTransCtrl.OnStartSceneDel(this.OnStartScene));
         }
 
        if (SysGame.CommunicationEnabled)
