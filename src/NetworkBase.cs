@@ -123,9 +123,7 @@ public abstract class NetworkBase : MonoBehaviour
 		var subtractDt = dt - LastSessionDate;
 		// Counts as logged in only if the last successful exchange was under one minute ago by
 		// server time, e.g. 00:00:59 is still fresh and 00:01:00 is not.
-		bool check = (subtractDt < new TimeSpan(00, 01, 00));
-
-		return check;
+		return (subtractDt < new TimeSpan(00, 01, 00));
 	}
 
 

@@ -41,8 +41,6 @@ public class UserAgent : ScriptableObject {
 		infoNames = "Android";
 
 		string userAgentFormat = "{0}/{1} ({2}; {3}; {4}; {5})";
-		string userAgent = string.Format(userAgentFormat, appName, appVersion, infoNames, osName, deviceName, deviceId);
-		
-		return userAgent;
+		return string.Format(userAgentFormat, appName, appVersion, infoNames, osName, deviceName, deviceId);
 	}
 }

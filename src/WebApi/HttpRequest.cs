@@ -44,9 +44,7 @@ namespace WebApi
 			}
 
 			Dictionary<string, string> headers = HttpRequest.Header(form, dataEncrypted, endpoint);
-			WWW request = new WWW(serverUrl + endpoint, form.data, headers);
-
-			return request;
+			return new WWW(serverUrl + endpoint, form.data, headers);
 		}
 
 		public static WWW BuildForMaster(RequestMethod method, string endpoint)
