@@ -74,9 +74,9 @@ public class DRPutOptionSettingRegistNetworkCtrl : DRNetworkCtrl
 		Value = value;
 		EventData = eventData;
 
-		// Only turning push notification on (value 1) refreshes the device token first. Any other
+		// Only turning push notification on (Enable) refreshes the device token first. Any other
 		// setting, or push with any other value, goes straight to the request.
-		if (SettingType == DRData.EOptionSettingType.PushNotification && Value == 1)
+		if (SettingType == DRData.EOptionSettingType.PushNotification && Value == (int)DRData.EOptionSettingValue.Enable)
 		{
 			// プッシュ通知が有効になったので、デバイス情報を再度取得します
 			GetDevice();
