@@ -169,7 +169,7 @@ public class DRGetItemDataManager : MonoBehaviour
 				DRCommonUIUtility.ChangeTreasureChestIcon(Icon, dropList[i].DropEquipment);
 				break;
 			case DRBattleDropData.GetBattleDropInfo.BattleDropType.Item:
-				Icon.spriteName = DRCommonUIUtility.GetTreasureChestIconName(3);
+				Icon.spriteName = DRCommonUIUtility.GetTreasureChestIconName((int)DRData.ERarity.R);
 				break;
 			}
 			
