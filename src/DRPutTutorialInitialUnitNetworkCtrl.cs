@@ -129,9 +129,9 @@ public class DRPutTutorialInitialUnitNetworkCtrl : DRNetworkCtrl
 				// Each row needs a "(" before its values; a row without one throws.
 				var csvRow = csvPart[ 1 ].Split( ',' );
 
-				long measures_unit_id = long.Parse( csvRow[ 0 ] );
+				long recordId = long.Parse( csvRow[ 0 ] );
 				// 単体キャラURLで1体を参照するため、指定タイプかどうかだけで判定する
-				if ( ( measures_unit_id / 1000 ) != ( int )this.InitialUnitType && ( measures_unit_id / 1000 ) != 4 )
+				if ( ( recordId / 1000 ) != ( int )this.InitialUnitType && ( recordId / 1000 ) != 4 )
 				{
 					continue;
 				}
@@ -157,8 +157,8 @@ public class DRPutTutorialInitialUnitNetworkCtrl : DRNetworkCtrl
 				var csvPart = csvCells[ i ].Split( '(' );
 				var csvRow = csvPart[ 1 ].Split( ',' );
 
-				long measures_unit_id = long.Parse( csvRow[ 0 ] );
-				if ( ( measures_unit_id / 1000 ) != ( int )this.InitialUnitType && ( measures_unit_id / 1000 ) != 4 )
+				long recordId = long.Parse( csvRow[ 0 ] );
+				if ( ( recordId / 1000 ) != ( int )this.InitialUnitType && ( recordId / 1000 ) != 4 )
 				{
 					continue;
 				}
