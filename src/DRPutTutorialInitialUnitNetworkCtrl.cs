@@ -38,7 +38,7 @@ public class DRPutTutorialInitialUnitNetworkCtrl : DRNetworkCtrl
 	/** Http通信を処理する. */
 	protected override UnityEngine.WWW GetWWW()
 	{
-		return this.template.GetWWW( ( int )this.InitialUnitType, 1 );
+		return this.template.GetWWW( ( int )this.InitialUnitType, ( int )DRData.ETutorialProgress.Progress01 );
 	}
 	/** 通信結果を解析する. */
 	protected override WebApi.HttpResponse DeserializeJSON( UnityEngine.WWW www )
