@@ -484,15 +484,13 @@ public class DRResourceDownloadManager : MonoBehaviour
         int folderCode = 0;
         int assetCode = 0;
 
-        string urlBuff = url;
-
-        if (!string.IsNullOrEmpty(urlBuff))
+        if (!string.IsNullOrEmpty(url))
         {
-            if (urlBuff.Contains("zip/"))
+            if (url.Contains("zip/"))
             {
                 folderCode = 1;
             }
-            else if (urlBuff.Contains("zip_tutorial/"))
+            else if (url.Contains("zip_tutorial/"))
             {
                 folderCode = 2;
             }
@@ -501,23 +499,23 @@ public class DRResourceDownloadManager : MonoBehaviour
                 folderCode = 3;
             }
 
-            if (urlBuff.Contains("animation"))
+            if (url.Contains("animation"))
             {
                 assetCode = 1;
             }
-            else if (urlBuff.Contains("prefab"))
+            else if (url.Contains("prefab"))
             {
                 assetCode = 2;
             }
-            else if (urlBuff.Contains("texture"))
+            else if (url.Contains("texture"))
             {
                 assetCode = 5;
             }
-            else if (urlBuff.Contains("scriptobject"))
+            else if (url.Contains("scriptobject"))
             {
                 assetCode = 3;
             }
-            else if (urlBuff.Contains("sound"))
+            else if (url.Contains("sound"))
             {
                 assetCode = 4;
             }
