@@ -65,23 +65,23 @@ public class DRResourceDownloadUIManager : MonoBehaviour {
 		int i = 0;
 		int step = 0;
 		
-		i = 0;
+		i = (int)ELoadDivision.ResourceDownload;
 		step = (DRTemporaryGameData.DownloadData.DownloadResources != null && DRTemporaryGameData.DownloadData.DownloadResources.Count > 0) ? this.loadWeights[ i ] : 0;
 		this.DownloadGaugeCtrl.TotalStep += step;
 		
-		i = 1;
+		i = (int)ELoadDivision.MasterDownload;
 		step = (DRTemporaryGameData.DownloadData.MasterTableNames != null && DRTemporaryGameData.DownloadData.MasterTableNames.Count > 0) ? this.loadWeights[ i ] : 0;
 		this.DownloadGaugeCtrl.TotalStep += step;
 		
-		i = 2;
+		i = (int)ELoadDivision.SetupDatabase;
 		step = this.loadWeights[ i ];
 		this.DownloadGaugeCtrl.TotalStep += step;
 		
-		i = 3;
+		i = (int)ELoadDivision.DataInitialization;
 		step = this.loadWeights[ i ];
 		this.DownloadGaugeCtrl.TotalStep += step;
 		
-		i = 4;
+		i = (int)ELoadDivision.Sound;
 		step = this.loadWeights[ i ];
 		this.DownloadGaugeCtrl.TotalStep += step;
 		
