@@ -166,20 +166,16 @@ public class DRPutQuestResultNetworkCtrl : DRNetworkCtrl
 	private RequestActionLog GetActionLog(ResultType result)
 	{
 		// GiveUp is logged as a clear, not as a game over.
-		RequestActionLog actionLog =
-			(result == ResultType.Clear || result == ResultType.GiveUp) ? 
+		return (result == ResultType.Clear || result == ResultType.GiveUp) ? 
 				DRTemporaryGameData.DRActionLogData.CreateGameClearActionLog() : 
 				DRTemporaryGameData.DRActionLogData.CreateGameOverActionLog();
-		return actionLog;
 	}
 
 	private List<Dictionary<string, object>> GetUseBattleItemDict()
 	{
-		var usedItems = this.UsedItems;
-
 		// バトルアイテムの数を送る
 		var useBattleItemDict = new List<Dictionary<string, object>>();
-		foreach (DRData.DRDataBattleItemManager.FormationItem item in usedItems)
+		foreach (DRData.DRDataBattleItemManager.FormationItem item in this.UsedItems)
 		{
 			// 使われていないバトルアイテムスロットはnullで来る
 			if (item == null) continue;
