@@ -21,7 +21,7 @@ namespace GARVONO
 		private static extern string GetCarrierNameFromiOS();
 		#endregion
 		#region Attribute
-		private static TimeSpan localOffetTime = TimeSpan.Zero;
+		private static TimeSpan localOffsetTime = TimeSpan.Zero;
 		private static int timeOffset = 0;
 		public static List<string> Logs = new List<string>();
 		public static string CarrierName = string.Empty;
