@@ -221,8 +221,7 @@ namespace GARVONO
 		/// <param name="dictionary">Dictionary.</param>
 		public static int GetLengthOfKeyDictionary (IDictionary dictionary)
 		{
-			ICollection keys = dictionary.Keys;
-			return keys.Count;
+			return dictionary.Keys.Count;
 		}
 
 		#region Concat string
