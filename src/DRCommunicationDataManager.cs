@@ -123,16 +123,16 @@ public class DRCommunicationDataManager
 		string[] values = null;
 		string sqlstr = null;
 
-		DRData.DRDataManager drDataMag = DRData.DRDataManager.Instance;
+		DRData.DRDataManager dataManager = DRData.DRDataManager.Instance;
 		DRDatabaseManager database = DRDatabaseManager.Instance;
 		string playerName = null;
 		// The player's name, element and secret type are read before the users rows are replaced
 		// from bundled data, so they can be written back afterwards and survive the replace.
-		if( drDataMag.UserManager != null ) playerName = drDataMag.UserManager.Player.Name;
+		if( dataManager.UserManager != null ) playerName = dataManager.UserManager.Player.Name;
 		int element = 0;
-		if( drDataMag.UserManager != null ) element = (int)drDataMag.UserManager.Player.Element;
+		if( dataManager.UserManager != null ) element = (int)dataManager.UserManager.Player.Element;
 		int secret = 0;
-		if( drDataMag.UserManager != null ) secret = drDataMag.UserManager.Player.SecretType;
+		if( dataManager.UserManager != null ) secret = dataManager.UserManager.Player.SecretType;
 
 		//テーブル初期化
 		database.ClearTable( "user_quests" );
@@ -151,7 +151,7 @@ public class DRCommunicationDataManager
 			{
 				if( string.IsNullOrEmpty( valstr ) ) continue;
 				sqlstr = DRUtility.Data.TutorialDeleteSQLFormat( valstr );
-				drDataMag.UserManager.ReplacePlayerRecord( sqlstr );
+				dataManager.UserManager.ReplacePlayerRecord( sqlstr );
 			}
 		}
 
@@ -162,7 +162,7 @@ public class DRCommunicationDataManager
 			// Unlike the other files, this one is passed whole rather than split per line, so it
 			// is applied as a single record string.
 			sqlstr = DRUtility.Data.TutorialDeleteSQLFormat( textAsset.text );
-			drDataMag.QuestManager.ReplaceData( "user_quest_group_special_points", sqlstr );
+			dataManager.QuestManager.ReplaceData( "user_quest_group_special_points", sqlstr );
 		}
 
 
@@ -175,7 +175,7 @@ public class DRCommunicationDataManager
 			{
 				if( string.IsNullOrEmpty( valstr ) ) continue;
 				sqlstr = DRUtility.Data.TutorialDeleteSQLFormat( valstr );
-				drDataMag.QuestManager.ReplaceData( "user_quest_groups", sqlstr );
+				dataManager.QuestManager.ReplaceData( "user_quest_groups", sqlstr );
 			}
 		}
 
@@ -188,7 +188,7 @@ public class DRCommunicationDataManager
 			{
 				if( string.IsNullOrEmpty( valstr ) ) continue;
 				sqlstr = DRUtility.Data.TutorialDeleteSQLFormat( valstr );
-				drDataMag.QuestManager.ReplaceData( "user_quests", sqlstr );
+				dataManager.QuestManager.ReplaceData( "user_quests", sqlstr );
 			}
 		}
 
@@ -201,7 +201,7 @@ public class DRCommunicationDataManager
 			{
 				if( string.IsNullOrEmpty( valstr ) ) continue;
 				sqlstr = DRUtility.Data.TutorialDeleteSQLFormat( valstr );
-				drDataMag.UnitManager.ReplaceRecord( "user_unit_records", sqlstr );
+				dataManager.UnitManager.ReplaceRecord( "user_unit_records", sqlstr );
 			}
 		}
 
@@ -223,11 +223,11 @@ public class DRCommunicationDataManager
 				// The thousands part of the master id is compared with the leader unit's element;
 				// rows whose value is the leader's element or 4 are kept and all others skipped.
 				// For example, 2005 / 1000 = 2 is kept only when the leader's element is 2.
-				if( masterId / 1000 != (int)drDataMag.UserManager.Player.LeaderUnit.Element && masterId / 1000 != 4 )
+				if( masterId / 1000 != (int)dataManager.UserManager.Player.LeaderUnit.Element && masterId / 1000 != 4 )
 					continue;
 
 				sqlstr = DRUtility.Data.TutorialDeleteSQLFormat( valstr );
-				drDataMag.UnitManager.ReplacePlayerUnitRecord( sqlstr );
+				dataManager.UnitManager.ReplacePlayerUnitRecord( sqlstr );
 			}
 		}
 
@@ -237,41 +237,41 @@ public class DRCommunicationDataManager
 		valuesUsers.Add( "name", playerName.ToString() );
 		valuesUsers.Add( "trademark", element.ToString() );
 		valuesUsers.Add( "secret_type", secret.ToString() );
-		drDataMag.UserManager.UpdateRecord( "users", DRData.DRDataUserManager.PlayerID, valuesUsers );
+		dataManager.UserManager.UpdateRecord( "users", DRData.DRDataUserManager.PlayerID, valuesUsers );
 
 
 
 		//チュートリアル終了のごほうびゴールド
-		int goldAddCount = result.BeforeUserInfo.Gold + dropGold;
-		DRData.ETutorialProgress currentPg = drDataMag.MiscManager.Tutorial.TutorialProgress;
+		int goldAmount = result.BeforeUserInfo.Gold + dropGold;
+		DRData.ETutorialProgress currentProgress = dataManager.MiscManager.Tutorial.TutorialProgress;
 		// This list matches the stages with bundled data, so the reward is added on the same
 		// stages that load result files.
-		if(	currentPg == DRData.ETutorialProgress.Progress01 || currentPg == DRData.ETutorialProgress.Progress02 ||
-			currentPg == DRData.ETutorialProgress.Progress03 || currentPg == DRData.ETutorialProgress.Progress04 )
+		if(	currentProgress == DRData.ETutorialProgress.Progress01 || currentProgress == DRData.ETutorialProgress.Progress02 ||
+			currentProgress == DRData.ETutorialProgress.Progress03 || currentProgress == DRData.ETutorialProgress.Progress04 )
 		{
-			goldAddCount += TutorialGoldReward;
+			goldAmount += TutorialGoldReward;
 		}
 
 		//ユーザーの値をエクセルから更新
 		DRData.DRDataDictionary<string, string> valuesEco = new DRData.DRDataDictionary<string, string>();
-		valuesEco.Add( "gold_amount", goldAddCount.ToString() );
-		drDataMag.EconomyManager.UpdateData( "users", DRData.DRDataUserManager.PlayerID, valuesEco );
+		valuesEco.Add( "gold_amount", goldAmount.ToString() );
+		dataManager.EconomyManager.UpdateData( "users", DRData.DRDataUserManager.PlayerID, valuesEco );
 
 
 		// Only the final stage 04 writes the extra treasure and treasure group rows, with ids
 		// built from the player's secret type.
-		if( drDataMag.MiscManager.Tutorial.TutorialProgress == DRData.ETutorialProgress.Progress04 )
+		if( dataManager.MiscManager.Tutorial.TutorialProgress == DRData.ETutorialProgress.Progress04 )
 		{
 			//最終進捗だけ剣ゲットさせたる
 			string updateStr = string.Format( "1,1,10010{0}01,1", secret );
-			drDataMag.EconomyManager.ReplaceData( "user_treasures", updateStr );
+			dataManager.EconomyManager.ReplaceData( "user_treasures", updateStr );
 			updateStr = string.Format( "1,1,1000010{0},1", secret );
-			drDataMag.EconomyManager.ReplaceData( "user_treasure_groups", updateStr );
+			dataManager.EconomyManager.ReplaceData( "user_treasure_groups", updateStr );
 		}
 
 		// クエスト情報クラスの初期化
-		drDataMag.QuestManager.TutorialInitializeFromDB();
-		drDataMag.QuestManager.TutorialLinkDataReferences();
+		dataManager.QuestManager.TutorialInitializeFromDB();
+		dataManager.QuestManager.TutorialLinkDataReferences();
 
 		//// ここから結果画面用の処理
 
