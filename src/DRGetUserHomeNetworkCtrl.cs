@@ -78,8 +78,7 @@ public class DRGetUserHomeNetworkCtrl : DRNetworkCtrl {
 		// ---------------
 		// 正常なら結果を渡す
 		// ---------------
-		var eventData = EventData as DRNetworkEventDefault;
-		eventData.OnSuccess();
+		(EventData as DRNetworkEventDefault).OnSuccess();
 	}
 
 	/// <summary>

@@ -83,7 +83,6 @@ public class DRGetUserSearchByInviteCodeNetworkCtrl : DRNetworkCtrl {
 
 		long userId = DRUtility.Data.GetIDFromCsv(data.user);
 		var userData = DRData.DRDataManager.Instance.UserManager.GetOtherPlayer(userId);
-		var eventData = EventData as DRNetworkEvent<DRData.DRDataPlayer>;
-		eventData.OnSuccess(userData);
+		(EventData as DRNetworkEvent<DRData.DRDataPlayer>).OnSuccess(userData);
 	}
 }

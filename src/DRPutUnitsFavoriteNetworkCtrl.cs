@@ -91,7 +91,6 @@ public class DRPutUnitsFavoriteNetworkCtrl : DRNetworkCtrl {
 		// the server says so.
 		DRData.DRDataManager.Instance.UnitManager.UpdateRecord("user_units", data.id, dict);
 
-		var eventData = EventData as DRNetworkEventDefault;
-		eventData.OnSuccess();
+		(EventData as DRNetworkEventDefault).OnSuccess();
 	}
 }

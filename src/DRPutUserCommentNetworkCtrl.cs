@@ -80,7 +80,6 @@ public class DRPutUserCommentNetworkCtrl : DRNetworkCtrl {
 		long userId = DRData.DRDataManager.Instance.UserManager.Player.ID;
 		DRData.DRDataManager.Instance.UserManager.UpdateRecord("users", userId, dict);
 
-		var eventData = EventData as DRNetworkEventDefault;
-		eventData.OnSuccess();
+		(EventData as DRNetworkEventDefault).OnSuccess();
 	}
 }
