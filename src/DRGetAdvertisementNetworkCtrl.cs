@@ -17,7 +17,7 @@ public class DRGetAdvertisementNetworkCtrl : DRNetworkCtrl
 
 	public void Init( DRNetworkEventDefault eventData )
     {
-        this.EventData = eventData as DRNetworkEventDefault;
+        this.EventData = eventData;
 
         // With communication off or no login, the caller's success callback still runs so the flow
         // never stalls waiting on this request.

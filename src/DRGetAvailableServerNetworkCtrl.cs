@@ -25,7 +25,7 @@ public class DRGetAvailableServerNetworkCtrl : DRNetworkCtrl
     public void Init( bool forceSuccess, DRNetworkEventFailed networkEvent, float timeOut = 30f )
     {
 		this.ForceSuccess = forceSuccess;
-        this.EventData = networkEvent as DRNetworkEventFailed;
+        this.EventData = networkEvent;
 		this.RequestTimeOut = timeOut;
 
 		// The static flag survives across instances, so later calls succeed immediately without a

@@ -18,7 +18,7 @@ public class DRGetServerStateNetworkCtrl : DRNetworkCtrl
 	/** 初期化 */
     public void Init( DRNetworkEventFailed eventData )
     {
-        this.EventData = eventData as DRNetworkEventFailed;
+        this.EventData = eventData;
 
 		// リトライによる待機
 		this.ConnectionErrorBefavior = NetworkBase.EConnectionErrorBehavior.Retry;

@@ -17,7 +17,7 @@ public class DRGetUserMissionNetworkCtrl : DRNetworkCtrl
 	/** 初期化 */
 	public void Init( DRNetworkEventDefault eventData )
 	{
-        this.EventData = eventData as DRNetworkEventDefault;
+        this.EventData = eventData;
 		// While master data is updating, no request is sent and the fail path handles the update.
 		if ( this.IsMasterDataUpdate )
 		{
