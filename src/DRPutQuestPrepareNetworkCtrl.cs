@@ -576,7 +576,7 @@ public class DRPutQuestPrepareNetworkCtrl : DRNetworkCtrl
 			// unit drop and no item.
 			foreach (var wave_enemy_id in wave.EnemyBattleInfoDict.Keys)
 			{
-				var enemyInfo = wave.EnemyBattleInfoDict[wave_enemy_id] as DREnemyBattleInfo;
+				var enemyInfo = wave.EnemyBattleInfoDict[wave_enemy_id];
 
 				var enemyInfoDrop = System.Array.Find(dropEnemyGrid.drop_enemies, (e) => e.wave_enemy_id == wave_enemy_id);
 				if (enemyInfoDrop != null)
