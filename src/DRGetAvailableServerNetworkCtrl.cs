@@ -8,7 +8,7 @@ public class DRGetAvailableServerNetworkCtrl : DRNetworkCtrl
 
 	// -- Fields ---------------------------------------
 
-	private static bool AlreadyGotlURL = false;
+	private static bool AlreadyGotURL = false;
 	private bool ForceSuccess;
 	private float RequestTimeOut;
 
@@ -30,7 +30,7 @@ public class DRGetAvailableServerNetworkCtrl : DRNetworkCtrl
 
 		// The static flag survives across instances, so later calls succeed immediately without a
 		// request.
-		if ( AlreadyGotlURL )
+		if ( AlreadyGotURL )
 		{
 			( this.EventData as DRNetworkEventFailed ).OnSuccess.Invoke();
 			DRCommunicationManager.StopCommunication( this );
@@ -93,7 +93,7 @@ public class DRGetAvailableServerNetworkCtrl : DRNetworkCtrl
         WWWTemplete.ChangeMasterServer( this.FormatMasterUrl( result.endpoint_masters_host ) );
 		// Set only after all three servers are switched, so a failed response leaves later calls
 		// free to retry.
-		AlreadyGotlURL = true;
+		AlreadyGotURL = true;
         ( this.EventData as DRNetworkEventFailed ).OnSuccess.Invoke();
     }
 
