@@ -71,7 +71,7 @@ public class DRAssetBundlePrefabStockManager : MonoBehaviour
 	/// </summary>
 	/// <param name="holder"></param>
 	//=========================================================================================
-	IEnumerator LoadSumonPrefab(GameObject holder, OnComplete callBack)
+	IEnumerator LoadSummonPrefab(GameObject holder, OnComplete callBack)
 	{
 		// The loaded content arrives later as a child of the empty holder object, so this waits
 		// one frame at a time until it appears. It never ends if no child comes.
@@ -105,7 +105,7 @@ public class DRAssetBundlePrefabStockManager : MonoBehaviour
 			return;
 		}
 
-		StartCoroutine(LoadSumonPrefab(holder, callBack));
+		StartCoroutine(LoadSummonPrefab(holder, callBack));
 	}
 
 	public GameObject GetSummonPrefab(string fileID)
