@@ -63,7 +63,7 @@ public class DRResourceDownloadManager : MonoBehaviour
     /// Also used as the HTTP connection limit in Awake, so raising it allows parallel transfers on
     /// both sides at once.
     /// </summary>
-    private readonly int MAX_MULTITRHEAD_DOWNLOAD_NUM = 1;
+    private readonly int MAX_MULTITHREAD_DOWNLOAD_NUM = 1;
 
     public string BaseURL
     {
@@ -81,7 +81,7 @@ public class DRResourceDownloadManager : MonoBehaviour
     public void Awake()
     {
         // 동접 수
-        System.Net.ServicePointManager.DefaultConnectionLimit = MAX_MULTITRHEAD_DOWNLOAD_NUM;
+        System.Net.ServicePointManager.DefaultConnectionLimit = MAX_MULTITHREAD_DOWNLOAD_NUM;
 
         HttpDownload = gameObject.AddComponent<DRResourceHttpDownload>();
         ResourceSave = gameObject.AddComponent<DRResourceSave>();
@@ -415,7 +415,7 @@ public class DRResourceDownloadManager : MonoBehaviour
         int count = 0;
         DRDLData dlData = null;
 
-        while (CurrentDLDictionary.Count < MAX_MULTITRHEAD_DOWNLOAD_NUM)
+        while (CurrentDLDictionary.Count < MAX_MULTITHREAD_DOWNLOAD_NUM)
         {
             if (count > WaitDownloads.Count - 1)
             {
