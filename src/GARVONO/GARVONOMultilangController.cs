@@ -36,21 +36,21 @@ namespace GARVONO
 			string[] tableData = text.Split ('\n');
 
 			for (int i = 1; i < tableData.Length; i ++) {
-				string[] spliter = tableData[i].Split ('$');
+				string[] columns = tableData[i].Split ('$');
 				string value = string.Empty;
 				// Any language other than "en" or "th" still adds an empty entry per line, keeping
 				// the count aligned.
 				switch (SDKLang.ToLower ()) {
 				case GARVONOMultilangController.en:
 					try {
-						value = spliter [1];
+						value = columns [1];
 					} catch (System.Exception e) {
 						value = "Multilang unkown index : " + i;
 					}
 					break;
 				case GARVONOMultilangController.th:
 					try {
-						value = spliter [2];
+						value = columns [2];
 					} catch (System.Exception e) {
 						value = "Multilang unkown index : " + i;
 					}
