@@ -880,7 +880,7 @@ public class NetworkTester : MonoBehaviour
 
 		if(GUILayout.Button("user_info")) 
 		{ 
-			StartCoroutine(PutUserInfomationIE());
+			StartCoroutine(PutUserInformationIE());
 		}
 	}
 
@@ -906,7 +906,7 @@ public class NetworkTester : MonoBehaviour
 		}
 	}
 
-	private IEnumerator PutUserInfomationIE() 
+	private IEnumerator PutUserInformationIE() 
 	{
 		var template = new WWWTemplete.PutUserInformation();
 		using(var www = template.GetWWW())
