@@ -34,7 +34,7 @@ public class DRTwitterAndroidUtility{
 	public void GetFollowers(){
 	}
 
-	public void GetUserRelationship( string soureScreenName, string targetScreenName ){
+	public void GetUserRelationship( string sourceScreenName, string targetScreenName ){
 	}
 
 	public void FollowTargetUser( string targetScreenName, bool isFavorite ){
