@@ -295,10 +295,10 @@ public class NetworkTester : MonoBehaviour
 	/// <summary>
 	/// ログインするコルチーン
 	/// </summary>
-	private IEnumerator LoginIE(string uuid, string ipadress)
+	private IEnumerator LoginIE(string uuid, string ipAddress)
 	{
 		var template = new WWWTemplete.Login();
-		using(var www = template.GetWWW(uuid, "SAMPLE_DEVICE_ID", ipadress))
+		using(var www = template.GetWWW(uuid, "SAMPLE_DEVICE_ID", ipAddress))
 		{
 			yield return www;
 			if(www.isDone)
