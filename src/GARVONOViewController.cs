@@ -90,9 +90,9 @@ public class GARVONOViewController : MonoBehaviour, GARVONOInterface, JALMEVIOCo
 		GameObject PopUpObj = DRUtility.Instantiate(this.LoginPopupObj, this.gameObject.transform);
 		this.JALMEVIOLoginPopupSettings = DRPopUpUtility.GetDefaultOriginalPopupSettings ();
 		DRCommonPopUpUIBase.OnCloseDelegateType closePopUpDelegate = delegate() {
-			GARVONOSignupPopup BootTitleModelChangePopUp = PopUpObj.GetComponent<GARVONOSignupPopup>();
-			string userMailAddress = BootTitleModelChangePopUp.GetUserMailAddress ();
-			string password = BootTitleModelChangePopUp.GetPassword ();
+			GARVONOSignupPopup signupPopup = PopUpObj.GetComponent<GARVONOSignupPopup>();
+			string userMailAddress = signupPopup.GetUserMailAddress ();
+			string password = signupPopup.GetPassword ();
 			sdk.Lang = JALMEVIOFullPrinevoUtils.GetLang ();
 			sdk.Login(userMailAddress, password);
 		};
@@ -146,21 +146,21 @@ public class GARVONOViewController : MonoBehaviour, GARVONOInterface, JALMEVIOCo
 		DRPopUpUtility.Add(this.JALMEVIOLoginPopupSettings);
 	}
 	
-	public void OnPressLoginCallback(GARVONOLoginPopup BootTitleModelChangePopUp) {
-		string userMailAddress = BootTitleModelChangePopUp.GetUserMailAddress ();
-		string password = BootTitleModelChangePopUp.GetPassword ();
+	public void OnPressLoginCallback(GARVONOLoginPopup loginPopup) {
+		string userMailAddress = loginPopup.GetUserMailAddress ();
+		string password = loginPopup.GetPassword ();
 		
 		DRCommunicationPopUpUtility.Inst.CreateCommunicationWaitPopUp ("Waiting for conecting...");
 		sdk.Lang = JALMEVIOFullPrinevoUtils.GetLang ();
 		sdk.Login(userMailAddress, password);
 	}
 	
-	public void OnPressSignupCallback(GARVONOSignupPopup BootTitleModelSignupPopUp) {
-		string userMailAddress = BootTitleModelSignupPopUp.GetUserMailAddress ();
-		string password = BootTitleModelSignupPopUp.GetPassword ();
-		string confirmPassword = BootTitleModelSignupPopUp.GetConfirmPassword ();
-		string email = BootTitleModelSignupPopUp.GetEmail ();
-		string confirmEmail = BootTitleModelSignupPopUp.GetConfirmEmail ();
+	public void OnPressSignupCallback(GARVONOSignupPopup signupPopup) {
+		string userMailAddress = signupPopup.GetUserMailAddress ();
+		string password = signupPopup.GetPassword ();
+		string confirmPassword = signupPopup.GetConfirmPassword ();
+		string email = signupPopup.GetEmail ();
+		string confirmEmail = signupPopup.GetConfirmEmail ();
 		
 		DRCommunicationPopUpUtility.Inst.CreateCommunicationWaitPopUp ("Waiting for conecting...");
 		sdk.Lang = JALMEVIOFullPrinevoUtils.GetLang ();
