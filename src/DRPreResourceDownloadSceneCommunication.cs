@@ -434,13 +434,13 @@ public class DRPreResourceDownloadSceneCommunication
 		//	通信クラスのインスタンスを作成
 		DRGetUserHomeNetworkCtrl getUserHomeNetworkCtrl = DRCommunicationManager.StartCommunication(ECommunicationType.GetUserHome) as DRGetUserHomeNetworkCtrl;
 		//	通信成功時に呼んでもらう処理
-		DRNetworkEventDefault getUserHomeData = new DRNetworkEventDefault();
+		DRNetworkEventDefault getUserHomeEventData = new DRNetworkEventDefault();
 		//	成功したとき「OnSuccess」のイベントロードが始まる
-		getUserHomeData.OnSuccess = OnSuccessGetUserHome;
+		getUserHomeEventData.OnSuccess = OnSuccessGetUserHome;
 		//	情報通信に失敗したときにインジケータとか消すのに使う
-		getUserHomeData.OnClickNoticePopUpButton = OnFailed;
+		getUserHomeEventData.OnClickNoticePopUpButton = OnFailed;
 		//	通信開始
-		getUserHomeNetworkCtrl.Init(getUserHomeData, false);
+		getUserHomeNetworkCtrl.Init(getUserHomeEventData, false);
 	}
 
 	//	複数の情報通信処理が終了した時に呼ぶ
