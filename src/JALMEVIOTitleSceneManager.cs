@@ -46,11 +46,11 @@ public class JALMEVIOTitleSceneManager : MonoBehaviour {
         // script.
         if (!JALMEVIONotificationScript.IsSetNextScene)
         {
-            StartCoroutine(delay());
+            StartCoroutine(TapForPushSceneAfterDelay());
         }
 	}
 
-    IEnumerator delay()
+    IEnumerator TapForPushSceneAfterDelay()
     {
         // The half-second wait lets the title scene finish setting up before the tap object is
         // looked up.
