@@ -97,7 +97,7 @@ public class DRShieldSkillManager : MonoBehaviour
     DRPlayerManager.Inst.SetShield(ele, ratio);
     // Slots sit 40 units apart from x = -292: slot 0 at -292, slot 2 at -212, slot 5 at -92, all
     // at y = -350.
-    this.PlayerShieldIcon[index].Icon.MyTransform.localPosition = new Vector3(-292f + PlayerIconSlideValue * (float) index, -350f);
+    this.PlayerShieldIcon[index].Icon.MyTransform.localPosition = new Vector3(-292f + PlayerIconSlideValue * index, -350f);
     // Subtracting zero only refreshes the fill from RemainTime and BaseTime.
     this.PlayerShieldIcon[index].SubTime(0.0f);
   }
@@ -239,7 +239,7 @@ public class DRShieldSkillManager : MonoBehaviour
   public void AmplifyPlayerShieldReduceRatio(int index, float amplificationRatio)
   {
     float shieldReduceRatio = DRPlayerManager.Inst.GetShieldReduceRatio((DRData.EElement) (index + 1));
-    if ((double) shieldReduceRatio <= 0.0)
+    if (shieldReduceRatio <= 0.0)
       return;
     float targetDecimal = shieldReduceRatio * amplificationRatio;
     float ceilPlace = this.CeilDecimalPlace(targetDecimal, 2f);
@@ -337,7 +337,7 @@ public class DRShieldSkillManager : MonoBehaviour
   private float CeilDecimalPlace(float targetDecimal, float place)
   {
     float scale = Mathf.Pow(10f, place);
-    return (double) targetDecimal <= 0.0 ? (float) (Math.Floor((decimal) (targetDecimal * scale)) / (decimal) scale) : (float) (Math.Ceiling((decimal) (targetDecimal * scale)) / (decimal) scale);
+    return targetDecimal <= 0.0 ? (float) (Math.Floor((decimal) (targetDecimal * scale)) / (decimal) scale) : (float) (Math.Ceiling((decimal) (targetDecimal * scale)) / (decimal) scale);
   }
 
   /// <summary>
@@ -405,8 +405,8 @@ public class DRShieldSkillManager : MonoBehaviour
       this.RemainTime -= sub;
       // The fill is the fraction of time left, e.g. 3 s left of 10 s gives 0.3, and it is held at
       // 0 once time runs out.
-      this.Icon.MainSprite.fillAmount = (double) this.RemainTime > 0.0 ? this.RemainTime / this.BaseTime : 0.0f;
-      bool fading = (double) this.RemainTime <= 0.0;
+      this.Icon.MainSprite.fillAmount = this.RemainTime > 0.0 ? this.RemainTime / this.BaseTime : 0.0f;
+      bool fading = this.RemainTime <= 0.0;
       if (fading)
         this.Destroy();
       return fading;
@@ -430,7 +430,7 @@ public class DRShieldSkillManager : MonoBehaviour
     public void UseShield()
     {
       // A hit after the shield has run out plays no pulse.
-      if (this.Icon == null || (double) this.RemainTime <= 0.0)
+      if (this.Icon == null || this.RemainTime <= 0.0)
         return;
       this.Icon.Anim.SetAnimState(DRShieldSkillIconAnim.AnimState.Effect);
     }
