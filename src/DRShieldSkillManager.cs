@@ -157,10 +157,10 @@ public class DRShieldSkillManager : MonoBehaviour
 
   public void SetLayerEnemyIcon(bool isActive)
   {
-    UIPanel ui2DDefaultUiPanel = DRBattleUtility.Inst.Ref2DDefaultUIPanel;
-    UIPanel ui2DforegroundUiPanel = DRBattleUtility.Inst.Ref2DForegroundUIPanel;
-    UIPanel outPanel = isActive ? ui2DDefaultUiPanel : ui2DforegroundUiPanel;
-    UIPanel inPanel = isActive ? ui2DforegroundUiPanel : ui2DDefaultUiPanel;
+    UIPanel defaultPanel = DRBattleUtility.Inst.Ref2DDefaultUIPanel;
+    UIPanel foregroundPanel = DRBattleUtility.Inst.Ref2DForegroundUIPanel;
+    UIPanel outPanel = isActive ? defaultPanel : foregroundPanel;
+    UIPanel inPanel = isActive ? foregroundPanel : defaultPanel;
     for (int index = 0; index < this.EnemyShieldIconList.Count; ++index)
       this.EnemyShieldIconList[index]?.SetLayer(outPanel, inPanel);
   }
