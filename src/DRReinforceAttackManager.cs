@@ -4,7 +4,7 @@ using System;
 
 /// <summary>
 /// Holds up to six attack-up icons, one per party slot by sort order; replaced or expired icons
-/// wait in EndShirldIconList until their out animation ends, then go back to the pool.
+/// wait in EndReinforceAttackIconList until their out animation ends, then go back to the pool.
 /// </summary>
 public class DRReinforceAttackManager : MonoBehaviour
 {
@@ -17,7 +17,7 @@ public class DRReinforceAttackManager : MonoBehaviour
     private DRReinforceAttackIconCtrl[] PlayerReinforceAttackIcon = new DRReinforceAttackIconCtrl[6];
     public UILabel[] RefRateLabel = new UILabel[6];
 
-    private List<DRReinforceAttackIconCtrl> EndShirldIconList = new List<DRReinforceAttackIconCtrl>();
+    private List<DRReinforceAttackIconCtrl> EndReinforceAttackIconList = new List<DRReinforceAttackIconCtrl>();
 
     void Awake()
     {
@@ -33,17 +33,17 @@ public class DRReinforceAttackManager : MonoBehaviour
                 continue;
             }
         }
-        if(EndShirldIconList.Count > 0)
+        if(EndReinforceAttackIconList.Count > 0)
         {
             // Decrementing i after RemoveAt keeps the next entry from being skipped.
-            for(int i = 0; i < EndShirldIconList.Count; ++i)
+            for(int i = 0; i < EndReinforceAttackIconList.Count; ++i)
             {
-                if(!EndShirldIconList[i].EndCheck())
+                if(!EndReinforceAttackIconList[i].EndCheck())
                 {
                     continue;
                 }
-                EndShirldIconList[i].ReinforceAttack.Despawn();
-                EndShirldIconList.RemoveAt(i--);
+                EndReinforceAttackIconList[i].ReinforceAttack.Despawn();
+                EndReinforceAttackIconList.RemoveAt(i--);
             }
         }
     }
@@ -63,7 +63,7 @@ public class DRReinforceAttackManager : MonoBehaviour
         if (PlayerReinforceAttackIcon[idx] != null)
         {
             PlayerReinforceAttackIcon[idx].Destroy();
-            EndShirldIconList.Add(PlayerReinforceAttackIcon[idx]);
+            EndReinforceAttackIconList.Add(PlayerReinforceAttackIcon[idx]);
             PlayerReinforceAttackIcon[idx] = null;
         }
         PlayerReinforceAttackIcon[idx] = new DRReinforceAttackIconCtrl(ele, time, isWeakness);
@@ -117,7 +117,7 @@ public class DRReinforceAttackManager : MonoBehaviour
             {
                 continue;
             }
-            EndShirldIconList.Add(PlayerReinforceAttackIcon[i]);
+            EndReinforceAttackIconList.Add(PlayerReinforceAttackIcon[i]);
             PlayerReinforceAttackIcon[i] = null;
             DRPlayerManager.Inst.SetReinforceAttackRate(ctrl.NowSortOrder, -1);
         }
@@ -129,7 +129,7 @@ public class DRReinforceAttackManager : MonoBehaviour
         if (PlayerReinforceAttackIcon[index] != null)
         {
             PlayerReinforceAttackIcon[index].Destroy();
-            EndShirldIconList.Add(PlayerReinforceAttackIcon[index]);
+            EndReinforceAttackIconList.Add(PlayerReinforceAttackIcon[index]);
             PlayerReinforceAttackIcon[index] = null;
         }
         DRPlayerManager.Inst.SetReinforceAttackRate(index, -1);
@@ -171,10 +171,10 @@ public class DRReinforceAttackManager : MonoBehaviour
             PlayerReinforceAttackIcon[i] = null;
         }
 
-        for (int i = 0; i < EndShirldIconList.Count; ++i)
+        for (int i = 0; i < EndReinforceAttackIconList.Count; ++i)
         {
-            EndShirldIconList[i].ReinforceAttack.Despawn();
-            EndShirldIconList[i] = null;
+            EndReinforceAttackIconList[i].ReinforceAttack.Despawn();
+            EndReinforceAttackIconList[i] = null;
         }
 
         for (int i = 0; i < 6; ++i)
@@ -185,7 +185,7 @@ public class DRReinforceAttackManager : MonoBehaviour
         }
 
 
-        EndShirldIconList.Clear();
+        EndReinforceAttackIconList.Clear();
     }
 
     public void OnFinishScene()
