@@ -252,11 +252,11 @@ public class DRReinforceAttackManager : MonoBehaviour
         float digid = Mathf.Pow(10, place);
         if (targetDecimal > 0)
         {
-            ret = (float)((decimal)(System.Math.Ceiling((decimal)(targetDecimal * digid)) / (decimal)digid));
+            ret = (float)(System.Math.Ceiling((decimal)(targetDecimal * digid)) / (decimal)digid);
         }
         else
         {
-            ret = (float)((decimal)(System.Math.Floor((decimal)(targetDecimal * digid)) / (decimal)digid));
+            ret = (float)(System.Math.Floor((decimal)(targetDecimal * digid)) / (decimal)digid);
         }
         return ret;
     }
