@@ -249,14 +249,14 @@ public class DRReinforceAttackManager : MonoBehaviour
     private float CeilDecimalPlace(float targetDecimal, float place)
     {
         float ret = 0f;
-        float digid = Mathf.Pow(10, place);
+        float scale = Mathf.Pow(10, place);
         if (targetDecimal > 0)
         {
-            ret = (float)(System.Math.Ceiling((decimal)(targetDecimal * digid)) / (decimal)digid);
+            ret = (float)(System.Math.Ceiling((decimal)(targetDecimal * scale)) / (decimal)scale);
         }
         else
         {
-            ret = (float)(System.Math.Floor((decimal)(targetDecimal * digid)) / (decimal)digid);
+            ret = (float)(System.Math.Floor((decimal)(targetDecimal * scale)) / (decimal)scale);
         }
         return ret;
     }
