@@ -19,7 +19,7 @@ public class DRShadow : MonoBehaviour
 	private const float SCALE_RATE = 0.05f;
 	
 	private Transform _transform;
-	private Transform _tartgetBoneTransform;
+	private Transform _targetBoneTransform;
 	
 	private Vector3 _unitSizeVec;
 	
@@ -27,7 +27,7 @@ public class DRShadow : MonoBehaviour
 	{
 		this._transform = this.gameObject.transform;
 		// TargetBone must be set before Start runs, or this throws.
-		this._tartgetBoneTransform = this.TargetBone.transform;
+		this._targetBoneTransform = this.TargetBone.transform;
 		
 		this._unitSizeVec = new Vector3(this.UnitSize, this.UnitSize, this.UnitSize);
 		
@@ -46,7 +46,7 @@ public class DRShadow : MonoBehaviour
 	
 	private void UpdatePosition()
 	{
-		this._transform.position = new Vector3(this._tartgetBoneTransform.position.x, 0, this._tartgetBoneTransform.position.z);
+		this._transform.position = new Vector3(this._targetBoneTransform.position.x, 0, this._targetBoneTransform.position.z);
 		
 		Vector3 tmpVec = this._transform.localPosition;
 		// Forces local y to zero after setting world y, so the shadow sits on its parent's plane.
@@ -59,7 +59,7 @@ public class DRShadow : MonoBehaviour
 		// While falling, world height is used; otherwise the height local to the bone's parent.
 		// Example: height 4 gives rate 0.2 and scale UnitSize × 0.3; height 10 or more gives scale
 		// 0.
-		float heightRate = SCALE_RATE * (this.IsFalling ? this._tartgetBoneTransform.position.y : this._tartgetBoneTransform.localPosition.y);
+		float heightRate = SCALE_RATE * (this.IsFalling ? this._targetBoneTransform.position.y : this._targetBoneTransform.localPosition.y);
 		this._transform.localScale = this._unitSizeVec * (0.5f - (0.5f < heightRate ? 0.5f : heightRate));
 	}
 	
