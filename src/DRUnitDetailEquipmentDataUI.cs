@@ -88,14 +88,14 @@ public class DRUnitDetailEquipmentDataUI : MonoBehaviour
         PlayerUnitData = DRTemporaryGameData.SelectDetailUnitData.GetPlayerUnitDetail();
         PictorialBookUnitData = DRTemporaryGameData.SelectDetailUnitData.GetPictorialBookUnitDetail();
 
-        bool _isPlayerDeatailSortie = false;
+        bool cannotCheckEquipment = false;
         if(PlayerUnitData != null)
         {// 編成中のユニットのステータス表示
             // Gear cannot be checked when the unit has no gear, belongs to a party that has a
             // sortie status, or is a friend's unit.
             if(PlayerUnitData.UserEquipment == null || (PlayerUnitData.PartyList.Count > 0 && PlayerUnitData.PartyList.Find(data => { return data.SortieStatus != null; }) != null) || DRTemporaryGameData.SelectDetailUnitData.IsFriendUnit)
             {
-                _isPlayerDeatailSortie = true;
+                cannotCheckEquipment = true;
             }
         }
 
@@ -103,14 +103,14 @@ public class DRUnitDetailEquipmentDataUI : MonoBehaviour
         // read-only layout.
         if(PictorialBookUnitData != null)
         {// 図鑑ユニットのステータス表示
-            _isPlayerDeatailSortie = true;
+            cannotCheckEquipment = true;
         }
         else if(DRTemporaryGameData.DRSceneNameHistory.PrevSceneName == "ItemAcquisitionScene")
         {// ガチャ時のステータス表示
-            _isPlayerDeatailSortie = true;
+            cannotCheckEquipment = true;
         }
 
-        if(_isPlayerDeatailSortie)
+        if(cannotCheckEquipment)
         {// 編成中など装備しているものを確認できない場合
             RefEquipmentNameLabel.text = string.Empty;
             // Of the notices, only friend units still show the "no equipment" label.
