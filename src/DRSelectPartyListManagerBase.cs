@@ -528,17 +528,17 @@ public class DRSelectPartyListManagerBase : MonoBehaviour
 		UpdatePageDotIcon( index );
 
 		// 画面端の時には操作ボタンを非表示
-		bool IsTarpActivleLeftButton	= index != 0;
+		bool IsLeftButtonActive	= index != 0;
 		// This reads the data manager's list directly, not PartyOrderedList. Both are the same
 		// list once SettingPartyData has run.
-		bool IsTarpActivleRightButton	= index != DRDataManager.Instance.UnitManager.PlayerPartyOrderedList.Count - 1;
+		bool IsRightButtonActive	= index != DRDataManager.Instance.UnitManager.PlayerPartyOrderedList.Count - 1;
 
 		// SetActive is only called on a change, because this runs every frame from Update.
-		if( RefLeftButtonArrowTweenPosition.gameObject.activeSelf != IsTarpActivleLeftButton ) {
-			RefLeftButtonArrowTweenPosition.gameObject.SetActive( IsTarpActivleLeftButton );
+		if( RefLeftButtonArrowTweenPosition.gameObject.activeSelf != IsLeftButtonActive ) {
+			RefLeftButtonArrowTweenPosition.gameObject.SetActive( IsLeftButtonActive );
 		}
-		if( RefRightButtonArrowTweenPosition.gameObject.activeSelf != IsTarpActivleRightButton ) {
-			RefRightButtonArrowTweenPosition.gameObject.SetActive( IsTarpActivleRightButton );
+		if( RefRightButtonArrowTweenPosition.gameObject.activeSelf != IsRightButtonActive ) {
+			RefRightButtonArrowTweenPosition.gameObject.SetActive( IsRightButtonActive );
 		}
 	}
 
