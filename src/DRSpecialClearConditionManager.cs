@@ -370,9 +370,9 @@ public class DRSpecialClearConditionManager
 		}
 
 		// アクティブ状態でないクエストは足切り.
-		foreach (DRDataQuestClearConditionReward crtCondition in clearCondition)
+		foreach (DRDataQuestClearConditionReward conditionReward in clearCondition)
 		{
-			if (crtCondition.Status != DRDataQuest.ESpecialClearConditionStatus.Active)
+			if (conditionReward.Status != DRDataQuest.ESpecialClearConditionStatus.Active)
 			{
 				return;
 			}
@@ -441,9 +441,9 @@ public class DRSpecialClearConditionManager
 
 		// A separate check is made for each reward entry, and the ID of every condition that is
 		// met is returned.
-		foreach (DRDataQuestClearConditionReward crt in clearCondition)
+		foreach (DRDataQuestClearConditionReward conditionReward in clearCondition)
 		{
-			DRDataQuestClearCondition condition = crt.Condition;
+			DRDataQuestClearCondition condition = conditionReward.Condition;
 			if (IsMetCondition(condition))
 			{
 				idList.Add(condition.ID);
