@@ -47,7 +47,7 @@ public class DRTutorialUserCharacterRegist : MonoBehaviour
 	
 	void Update()
 	{
-		RefleshPageUI();
+		RefreshPageUI();
 		UpdatePartyData();
 	}
 	void OnStartScene()
@@ -206,7 +206,7 @@ public class DRTutorialUserCharacterRegist : MonoBehaviour
 	/// <summary>
 	/// ユニットリストの位置に合わせて更新する
 	/// </summary>
-	void RefleshPageUI()
+	void RefreshPageUI()
 	{
 		if(PartyListObjTransform == null)
 		{ 
