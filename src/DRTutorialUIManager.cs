@@ -76,7 +76,7 @@ public class DRTutorialUIManager : MonoBehaviour
     bool isFinishTweenPosition = false;
 
     //! フィーバーアローのオブジェクトを格納
-    GameObject ferverArrowObject;
+    GameObject feverArrowObject;
 
     // ***************************************************************************
             
@@ -411,14 +411,14 @@ public class DRTutorialUIManager : MonoBehaviour
     public void CreateFeverArrow()
     {
         GameObject prefab = Resources.Load<GameObject>(FeverArrowPrefabPath);
-        ferverArrowObject = DRUtility.Instantiate(prefab, RefTutorialUI.transform);
+        feverArrowObject = DRUtility.Instantiate(prefab, RefTutorialUI.transform);
     }
     /// <summary>
     /// チュートリアル矢印を消す
     /// </summary>
     public void RemoveFeverArrow()
     {
-        Destroy(ferverArrowObject);
+        Destroy(feverArrowObject);
     }
 
     #region Private Method群
