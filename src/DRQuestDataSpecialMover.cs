@@ -74,11 +74,11 @@ public class DRQuestDataSpecialMover : MonoBehaviour
     {
         // クエストデータのインデックスを座標化
         //投射点 - 視線
-        float Tranceclip = (Index - RefQuestDataWindow.RefListManager.RefQuestPanel.clipOffset.y / RefQuestDataWindow.RefListManager.ListHeight);
+        float RowDistance = (Index - RefQuestDataWindow.RefListManager.RefQuestPanel.clipOffset.y / RefQuestDataWindow.RefListManager.ListHeight);
         // 負数の場合補正
-        Tranceclip = Tranceclip < 0 ? -Tranceclip : Tranceclip;
+        RowDistance = RowDistance < 0 ? -RowDistance : RowDistance;
         // 現在の座標を算出
-        float CalcPos = -Tranceclip * RefQuestDataWindow.RefListManager.ListHeight;
+        float CalcPos = -RowDistance * RefQuestDataWindow.RefListManager.ListHeight;
         //5パターンのリストに対応する状態で、リストの位置を相対座標として、2倍して正弦にあてはめている。
         //前回のCalcPosとの整合性保つために５走査の係数を考えて、正弦の入り口の値を補正する。
         //これにより、座標系がかかるようになる。
