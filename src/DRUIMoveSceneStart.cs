@@ -149,12 +149,12 @@ public class DRUIMoveSceneStart : MonoBehaviour
     /// <summary>
     /// シーンから外に移動する処理
     /// </summary>
-    public void ReverseMoveUI(GameObject recieveObject, string callWhenFinished)
+    public void ReverseMoveUI(GameObject receiverObject, string callWhenFinished)
     {
         // Each item's tween sends the message to the given object as it finishes sliding out.
         NowDelay = StartDelay;
         MoveFinishedUICount = 0;
-        MovingUIDataList(false, true, recieveObject, callWhenFinished);
+        MovingUIDataList(false, true, receiverObject, callWhenFinished);
     }
 
     //UIを追加する
@@ -311,7 +311,7 @@ public class DRUIMoveSceneStart : MonoBehaviour
         MovingUIDataList(isStart, ignoreAllDelay, gameObject, callWhenFinished);
     }
 
-    private void MovingUIDataList(bool isStart, bool ignoreAllDelay, GameObject recieveObject, string callWhenFinished)
+    private void MovingUIDataList(bool isStart, bool ignoreAllDelay, GameObject receiverObject, string callWhenFinished)
     {
         TweenPosition tween;
 
@@ -377,7 +377,7 @@ public class DRUIMoveSceneStart : MonoBehaviour
                 // The slide out runs the same path back from ToPos to FromPos.
                 tween.from = AdditionalMoveUIDataList[i].ToPos;
                 tween.to = AdditionalMoveUIDataList[i].FromPos;
-                tween.eventReceiver = recieveObject;
+                tween.eventReceiver = receiverObject;
                 tween.callWhenFinished = callWhenFinished;
             }
 
@@ -400,7 +400,7 @@ public class DRUIMoveSceneStart : MonoBehaviour
         MoveFinishedUICount++;
     }
 
-    private void MovingAdditionalMoveUIDataList(bool isStart, bool ignoreAllDelay, GameObject recieveObject, string callWhenFinished = "")
+    private void MovingAdditionalMoveUIDataList(bool isStart, bool ignoreAllDelay, GameObject receiverObject, string callWhenFinished = "")
     {
         TweenPosition tween;
 
@@ -446,7 +446,7 @@ public class DRUIMoveSceneStart : MonoBehaviour
             // move.
             if (i >= TempMoveUIDataList.Count - 1)
             {
-                tween.eventReceiver = recieveObject;
+                tween.eventReceiver = receiverObject;
                 tween.callWhenFinished = callWhenFinished;
             }
             else
