@@ -88,8 +88,8 @@ public class DRSceneTransCtrl : MonoBehaviour
 		// The root object is named scene name + "Root". "RootSceneRoot" is handled on its own,
 		// because removing every "Root" from it would leave "Scene". For example, "HomeSceneRoot"
 		// becomes "HomeScene".
-		string text = (!(sceneRootName == "RootSceneRoot")) ? sceneRootName.Replace("Root", string.Empty) : "RootScene";
-		base.StartCoroutine("CheckAndCallFirstPushScene", text);
+		string sceneName = (!(sceneRootName == "RootSceneRoot")) ? sceneRootName.Replace("Root", string.Empty) : "RootScene";
+		base.StartCoroutine("CheckAndCallFirstPushScene", sceneName);
 	}
 
 	private void Update()
@@ -110,18 +110,18 @@ public class DRSceneTransCtrl : MonoBehaviour
 		DRTemporaryGameData.DRSceneNameHistory.NowSceneName = loadedSceneName;
 		DRPopUpUtility.CloseAll();
 		Handheld.StopActivityIndicator();
-		GameObject gameObject = GameObject.Find(loadedSceneName + "Root");
+		GameObject sceneRootObj = GameObject.Find(loadedSceneName + "Root");
 		// SetNowScene broadcasts OnStartScene to the new root before CacheScene sends
 		// OnFinishScene to the old one. The old root is found by the name still on top of the
 		// stack.
-		this.SetNowScene(loadedSceneName, gameObject);
+		this.SetNowScene(loadedSceneName, sceneRootObj);
 		this.CacheScene();
-		if(gameObject != null)
+		if(sceneRootObj != null)
 		{
-			DRSceneRootComp component = gameObject.GetComponent<DRSceneRootComp>();
+			DRSceneRootComp sceneRootComp = sceneRootObj.GetComponent<DRSceneRootComp>();
 			// A scene root can ask to drop every cached scene. This runs after the old scene has
 			// already been cached above, so that scene is dropped too.
-			if(component != null && component.IsAllCacheDestroy)
+			if(sceneRootComp != null && sceneRootComp.IsAllCacheDestroy)
 			{
 				DRSceneCachesCtrl.Inst.Clear();
 			}
@@ -415,16 +415,16 @@ public class DRSceneTransCtrl : MonoBehaviour
 		this.PendingScenes = new Queue<DRSceneTransCtrl.PendingSceneData>();
 		this.IsWhilePendingCheck = false;
 		this.StackScenes.Push(newSceneName);
-		GameObject gameObject = GameObject.Find(newSceneName + "Root");
+		GameObject sceneRootObj = GameObject.Find(newSceneName + "Root");
 		// The scene-name error flag is set only when the name is null.
 		DRDebug.SceneNameError = (newSceneName == null);
 		if(SysGame.CommunicationEnabled && this._onStartScene != null)
 		{
 			this._onStartScene(newSceneName);
 		}
-		if(gameObject != null)
+		if(sceneRootObj != null)
 		{
-			gameObject.BroadcastMessage("OnStartScene", SendMessageOptions.DontRequireReceiver);
+			sceneRootObj.BroadcastMessage("OnStartScene", SendMessageOptions.DontRequireReceiver);
 			DRBackgroundUIUtility.ChangeBackgroundUI();
 		}
 	}
@@ -526,9 +526,9 @@ public class DRSceneTransCtrl : MonoBehaviour
 		GameObject nowSceneRootObj = this.GetNowSceneRootObj();
 		nowSceneRootObj.BroadcastMessage("OnFinishScene", SendMessageOptions.DontRequireReceiver);
 		nowSceneRootObj.BroadcastMessage("OnFinishSceneAfter", SendMessageOptions.DontRequireReceiver);
-		DRSceneRootComp component = nowSceneRootObj.GetComponent<DRSceneRootComp>();
+		DRSceneRootComp sceneRootComp = nowSceneRootObj.GetComponent<DRSceneRootComp>();
 		// Scenes that are not cached are destroyed, so going back to them must reload them.
-		if(component.IsSceneCache)
+		if(sceneRootComp.IsSceneCache)
 		{
 			DRSceneCachesCtrl inst = DRSceneCachesCtrl.Inst;
 			string key = this.StackScenes.Peek();
@@ -543,14 +543,14 @@ public class DRSceneTransCtrl : MonoBehaviour
 	private GameObject GetNowSceneRootObj()
 	{
 		GameObject result = null;
-		DRSceneManager inst = DRSceneManager.Inst;
-		Transform transform = inst.NowSceneObj.transform;
-		for(int i = 0; i < transform.childCount; i++)
+		DRSceneManager sceneManager = DRSceneManager.Inst;
+		Transform nowSceneTransform = sceneManager.NowSceneObj.transform;
+		for(int i = 0; i < nowSceneTransform.childCount; i++)
 		{
-			GameObject gameObject = inst.NowSceneObj.transform.GetChild(i).gameObject;
-			if(gameObject.name == this.StackScenes.Peek() + "Root")
+			GameObject child = sceneManager.NowSceneObj.transform.GetChild(i).gameObject;
+			if(child.name == this.StackScenes.Peek() + "Root")
 			{
-				result = gameObject;
+				result = child;
 				break;
 			}
 		}
@@ -595,16 +595,16 @@ public class DRSceneTransCtrl : MonoBehaviour
 		{
 			return;
 		}
-		DRSceneRootComp component = rootObj.GetComponent<DRSceneRootComp>();
-		if(component.IsDisposeAssetBundleTexture)
+		DRSceneRootComp sceneRootComp = rootObj.GetComponent<DRSceneRootComp>();
+		if(sceneRootComp.IsDisposeAssetBundleTexture)
 		{
 			DRUtility.DisposeAllTexture(null);
 		}
-		if(component.IsDisposeAssetBundlePrefab)
+		if(sceneRootComp.IsDisposeAssetBundlePrefab)
 		{
 			DRUtility.DisposeAllPrefab(null);
 		}
-		if(component.IsUnloadAssets)
+		if(sceneRootComp.IsUnloadAssets)
 		{
 			DRUtility.UnloadUnusedAssets();
 		}
