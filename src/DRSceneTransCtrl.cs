@@ -489,11 +489,10 @@ public class DRSceneTransCtrl : MonoBehaviour
 			return;
 		}
 		this.TransState = DRSceneTransCtrl.SceneTransState.InPop;
-		DRSceneCachesCtrl inst = DRSceneCachesCtrl.Inst;
 		// ToArray lists a Stack from top to bottom, so index 1 is the scene just below the current
 		// one. The guard above makes sure at least two entries exist. The actual Pop happens
 		// later, in WaitBackgroundTextureLoad.
-		inst.Use(this.StackScenes.ToArray()[1]);
+		DRSceneCachesCtrl.Inst.Use(this.StackScenes.ToArray()[1]);
 	}
 
 	public void StartDelegateRegistration(DRSceneTransCtrl.OnStartSceneDel del)
@@ -530,9 +529,7 @@ public class DRSceneTransCtrl : MonoBehaviour
 		// Scenes that are not cached are destroyed, so going back to them must reload them.
 		if(sceneRootComp.IsSceneCache)
 		{
-			DRSceneCachesCtrl inst = DRSceneCachesCtrl.Inst;
-			string key = this.StackScenes.Peek();
-			inst.Cache(key, nowSceneRootObj);
+			DRSceneCachesCtrl.Inst.Cache(this.StackScenes.Peek(), nowSceneRootObj);
 		}
 		else
 		{
@@ -566,8 +563,7 @@ public class DRSceneTransCtrl : MonoBehaviour
 			yield return new WaitForEndOfFrame();
 		}
 		DRSceneManager.IsSceneInitialize = isInitialize;
-		DRSceneCachesCtrl SceneCacheCtrl = DRSceneCachesCtrl.Inst;
-		SceneCacheCtrl.Use(newSceneName);
+		DRSceneCachesCtrl.Inst.Use(newSceneName);
 	}
 
 	private IEnumerator TryPushPendingScene()
