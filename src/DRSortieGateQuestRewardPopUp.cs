@@ -181,7 +181,7 @@ public class DRSortieGateQuestRewardPopUp : DRPopUpWindowBase
 		// Grid layout with five items per row: x starts at StartWidth and steps by DataWidth, and
 		// each new row drops by DataHeight. With the defaults the sixth item sits at (-208, 0) and
 		// the eleventh at (-208, -104).
-		Transform temp;
+		Transform listItem;
 		float nowWidth = StartWidth;
 		float nowHeight = StartHeight;
 		
@@ -200,10 +200,10 @@ public class DRSortieGateQuestRewardPopUp : DRPopUpWindowBase
 			}
 			
 			// 生成し座標を設定
-			temp = ListItemPoolData.Spawn(RefListItemTransform);
-			temp.localPosition = new Vector3(nowWidth, nowHeight, 0.0f);
-			temp.localScale = Vector3.one;
-			DRRewardItemData rewardData = temp.gameObject.GetComponent<DRRewardItemData>();
+			listItem = ListItemPoolData.Spawn(RefListItemTransform);
+			listItem.localPosition = new Vector3(nowWidth, nowHeight, 0.0f);
+			listItem.localScale = Vector3.one;
+			DRRewardItemData rewardData = listItem.gameObject.GetComponent<DRRewardItemData>();
 			// Index i is in range because ListItemNum was read from PossessionList.Count.
 			rewardData.SettingRewardItemData(PartyData.PossessionList[i].Reward, RefScrollView.panel, dataCount, StartWidth, StartHeight);
 			GateQuestRewardItemDataList.Add(rewardData);
