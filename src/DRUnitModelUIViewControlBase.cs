@@ -214,7 +214,7 @@ public class DRUnitModelUIViewControlBase : MonoBehaviour
         }
 
         // Renderer の属性の色を指定の値に変更
-        SetMeshRenderVirtexColor( DRConstant.CharacterDefaultColor );
+        SetMeshRenderVertexColor( DRConstant.CharacterDefaultColor );
 
         // materialの差し替え
         foreach ( var renderer in RefRenderers )
@@ -232,7 +232,7 @@ public class DRUnitModelUIViewControlBase : MonoBehaviour
     /// Mesh の色を変える
     /// </summary>
     /// <param name="setColor">キャラクターを指定した色に変える . RGBA</param>
-    protected void SetMeshRenderVirtexColor( Color setColor )
+    protected void SetMeshRenderVertexColor( Color setColor )
     {
         foreach( var renderer in RefRenderers )
         {
