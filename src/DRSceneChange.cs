@@ -668,15 +668,15 @@ public class DRSceneChange : MonoBehaviour
     {
         //WebViewのポップアップがある場合は閉じる
         GameObject webViewRoot = null;
-        DRSceneManager popUpManager = DRSceneManager.Inst;
+        DRSceneManager sceneManager = DRSceneManager.Inst;
         // Searches only the direct children of the current scene object for the first one named
         // WebViewSceneRoot.
-        for (int index = 0; index < popUpManager.NowSceneObj.transform.childCount; index++)
+        for (int index = 0; index < sceneManager.NowSceneObj.transform.childCount; index++)
         {
-            var obj = popUpManager.NowSceneObj.transform.GetChild(index).gameObject;
-            if (obj.name == "WebViewSceneRoot")
+            var child = sceneManager.NowSceneObj.transform.GetChild(index).gameObject;
+            if (child.name == "WebViewSceneRoot")
             {
-                webViewRoot = obj;
+                webViewRoot = child;
                 break;
             }
         }
