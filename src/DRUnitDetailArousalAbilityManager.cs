@@ -191,22 +191,22 @@ public class DRUnitDetailArousalAbilityManager : MonoBehaviour {
 		// more abilities than slots, n is negative and the extra abilities are not shown.
 		int n = RefArousalAbilityDataList.Count - ArousalAbilityList.Count;
 		bool isZero = ArousalAbilityList.Count <= 0;
-		int tempCount = 0;
+		int abilityIndex = 0;
 
 		for ( int i = 0 ; i < RefArousalAbilityDataList.Count ; i++ ) {
 			if ( i < n || isZero ) {
 				RefArousalAbilityDataList[i].AbilityIconData.gameObject.SetActive(false);
 			}
-			else if ( tempCount > ArousalAbilityList.Count - 1 ) {
+			else if ( abilityIndex > ArousalAbilityList.Count - 1 ) {
 				RefArousalAbilityDataList[i].AbilityIconData.gameObject.SetActive(false);
 			}
 			else {
 				RefArousalAbilityDataList[i].AbilityIconData.gameObject.SetActive(true);
 				// 限界突破段階が0か、指定している限界突破段階に達していなければロックされている
-				bool isLock = nowUnitOverRank == 0 || nowUnitOverRank < ArousalAbilityList[tempCount].OverRank;
+				bool isLock = nowUnitOverRank == 0 || nowUnitOverRank < ArousalAbilityList[abilityIndex].OverRank;
 				RefArousalAbilityDataList[i].AbilityIconData.Initialize
-					( this, i, ArousalAbilityList[tempCount], isLock );
-				tempCount++;
+					( this, i, ArousalAbilityList[abilityIndex], isLock );
+				abilityIndex++;
 			}
 		}
 	}
