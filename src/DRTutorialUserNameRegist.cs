@@ -45,11 +45,11 @@ public class DRTutorialUserNameRegist : MonoBehaviour
 		// The register button is enabled only when the box is not empty.
 		if(!string.IsNullOrEmpty(InputName.value))
 		{
-			ButtonEnabel(true);
+			ButtonEnable(true);
 		}
 		else
 		{
-			ButtonEnabel(false);
+			ButtonEnable(false);
 		}
 	}
 
@@ -57,11 +57,11 @@ public class DRTutorialUserNameRegist : MonoBehaviour
 	{
 		if(!string.IsNullOrEmpty(InputName.value))
 		{
-			ButtonEnabel(true);
+			ButtonEnable(true);
 		}
 		else
 		{
-			ButtonEnabel(false);
+			ButtonEnable(false);
 		}
 	}
 	
@@ -322,7 +322,7 @@ public class DRTutorialUserNameRegist : MonoBehaviour
 			? DRTemporaryGameData.NewUserRegistData.UserName
 			: randomNameList[Random.Range(0,randomNameList.Count)];
 		// A suggestion is never empty, so the button can be enabled straight away.
-		ButtonEnabel(true);
+		ButtonEnable(true);
 	}
 	
 	public void OnBackButton()
@@ -330,7 +330,7 @@ public class DRTutorialUserNameRegist : MonoBehaviour
 		PushBackButtonTitleBack();
 	}
 	
-	private void ButtonEnabel(bool enable)
+	private void ButtonEnable(bool enable)
 	{
 		Button.isEnabled = enable;
 		
