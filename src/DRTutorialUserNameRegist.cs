@@ -67,15 +67,15 @@ public class DRTutorialUserNameRegist : MonoBehaviour
 	
 	public void OnPushButton()
 	{
-		string s = InputName.value;
+		string userName = InputName.value;
 		// The name is percent-escaped before sending, so spaces and non-ASCII text such as Thai
 		// get through the request.
-		s = System.Uri.EscapeDataString(s);
+		userName = System.Uri.EscapeDataString(userName);
 		DRPutUserNetworkCtrl networkCtrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutUser) as DRPutUserNetworkCtrl;
 		DRNetworkEventDefault Event = new DRNetworkEventDefault();
 		Event.OnSuccess = OnSuccessCommunicate;
 		Event.OnCloseFatalPopUp = OnCloseFatalPopUp;
-		networkCtrl.Init(s, Event);
+		networkCtrl.Init(userName, Event);
 	}
 
 	/// <summary>
