@@ -537,8 +537,7 @@ public class DRUnitMenuManager : MonoBehaviour {
 	private void Tutorial4DictionaryRegist()
 	{
 		// Reads the leader's element to choose which unit ID goes into the second record.
-		DRData.EElement element = (DRData.EElement)0;
-		element = DRData.DRDataManager.Instance.UserManager.Player.LeaderUnit.Element;
+		DRData.EElement element = DRData.DRDataManager.Instance.UserManager.Player.LeaderUnit.Element;
 
 		Dictionary<DRData.EElement, long> unitIdByElement = new Dictionary<DRData.EElement, long>();
 		// Only Fire, Water and Wood have entries. Any other leader element throws
