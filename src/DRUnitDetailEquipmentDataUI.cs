@@ -174,14 +174,14 @@ public class DRUnitDetailEquipmentDataUI : MonoBehaviour
         RefImpossibleEquipLabel.gameObject.SetActive(PlayerUnitData.UserEquipment == null && _isBlankCost == true);
         RefNowSortieLabel.gameObject.SetActive(PlayerUnitData.UserEquipment == null && !_isBlankCost && _isOrganizationMember == true);
 
-        List<DRCommonUIUtility.IconButtonData> _lisIconButton = new List<DRCommonUIUtility.IconButtonData>();
+        List<DRCommonUIUtility.IconButtonData> _iconButtonDataList = new List<DRCommonUIUtility.IconButtonData>();
         if(PlayerUnitData.UserEquipment != null)
         {
             // The detail button is added only when there is gear to show.
-            _lisIconButton.Add(DRCommonUIUtility.SettingButtonMessageData("OnEquipmentDetailButtonClick", UIButtonMessage.Trigger.OnClick));
+            _iconButtonDataList.Add(DRCommonUIUtility.SettingButtonMessageData("OnEquipmentDetailButtonClick", UIButtonMessage.Trigger.OnClick));
         }
 
-        RefEquipmentWindowData.SettingEquipmentData(PlayerUnitData.UserEquipment, _lisIconButton);
+        RefEquipmentWindowData.SettingEquipmentData(PlayerUnitData.UserEquipment, _iconButtonDataList);
         RefEquipmentWindowData.RefreshEquipmentUI();
 
         RefDiscardEquipmentButtonObj.SetActive(PlayerUnitData.UserEquipment != null);
