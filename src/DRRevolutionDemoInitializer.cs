@@ -47,8 +47,8 @@ public class DRRevolutionDemoInitializer : DRSyntheticDemoInitializer
             if (IconObj.activeSelf) { IconObj.SetActive(false); }
             return;
         }
-        MeshRenderer MeR = IconObj.GetComponent<MeshRenderer>();
-        MeR.material = DRSyntheticDirectionMaterialData.MaterialUnitIcons[Num];
+        MeshRenderer IconRenderer = IconObj.GetComponent<MeshRenderer>();
+        IconRenderer.material = DRSyntheticDirectionMaterialData.MaterialUnitIcons[Num];
     }
     
     // マテリアル素材のユニットアイコンがフェードアウトした時に呼ばれる

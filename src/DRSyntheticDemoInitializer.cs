@@ -141,20 +141,20 @@ public abstract class DRSyntheticDemoInitializer : MonoBehaviour
     //ベースユニットアイコンの見た目を設定
     protected void SetBaseUnitIconData(GameObject IconObj)
     {
-        UITexture Texture = IconObj.GetComponentInChildren<UITexture>();
-        if (Texture == null)
+        UITexture IconTexture = IconObj.GetComponentInChildren<UITexture>();
+        if (IconTexture == null)
         {
             // When there is no UITexture, the full image goes onto a MeshRenderer on the icon
             // itself, if one is there.
-            MeshRenderer Mesh = IconObj.GetComponent<MeshRenderer>();
-                    if (Mesh)
+            MeshRenderer IconRenderer = IconObj.GetComponent<MeshRenderer>();
+                    if (IconRenderer)
                     {
-                        Mesh.material = DRSyntheticDirectionMaterialData.BaseUnitFullTex;
+                        IconRenderer.material = DRSyntheticDirectionMaterialData.BaseUnitFullTex;
                     }
         }
         else
         {
-            Texture.material = DRSyntheticDirectionMaterialData.BaseUnitFullTex;
+            IconTexture.material = DRSyntheticDirectionMaterialData.BaseUnitFullTex;
         }
     }
 
@@ -172,7 +172,7 @@ public abstract class DRSyntheticDemoInitializer : MonoBehaviour
             return;
         }
 
-        MeshRenderer Obj = IconObj.GetComponent<MeshRenderer>();
-        Obj.material = DRSyntheticDirectionMaterialData.MaterialUnitIcons[Num];
+        MeshRenderer IconRenderer = IconObj.GetComponent<MeshRenderer>();
+        IconRenderer.material = DRSyntheticDirectionMaterialData.MaterialUnitIcons[Num];
     }
 }
