@@ -294,10 +294,6 @@ public class DRSelectPartyListManager : DRSelectPartyListManagerBase
 	/// </summary>
 	public void ChangeFormationButtonState( )
 	{
-		// The comparisons with IsTrue are plain boolean equality, so "x == IsTrue" is the same as
-		// x.
-		bool IsTrue		= true;
-
 		// パーティー
 		{
 			// Dissolve stays enabled for the first party, or when the focused party has a
@@ -307,7 +303,7 @@ public class DRSelectPartyListManager : DRSelectPartyListManagerBase
 			bool 	IsEnable 	= LastFocusPartyListID != 0 &&
 									( null == DRTemporaryGameData.SelectPartyUnitData.FocusPartyData ||
 									  null == DRTemporaryGameData.SelectPartyUnitData.FocusPartyData.SortieStatus ) ?
-									!PartyUnitDataList.TrueForAll( data => null != data ) == IsTrue :	// 1つでも空き枠がある
+									!PartyUnitDataList.TrueForAll( data => null != data ) == true :	// 1つでも空き枠がある
 									true;
 
 			// 各ボタンの状態を設定
@@ -319,7 +315,7 @@ public class DRSelectPartyListManager : DRSelectPartyListManagerBase
 			
 			List<DRDataPlayerUnitInstance> PartyUnitDataList = DRTemporaryGameData.SelectPartyUnitData.PartyUnitList[ LastFocusPartyListID ];
 			// パーティーに1つでも空き枠がある場合は解除ボタンを押下可能にする
-			bool 	IsEnable 		= !PartyUnitDataList.TrueForAll( data => null != data ) == IsTrue;
+			bool 	IsEnable 		= !PartyUnitDataList.TrueForAll( data => null != data ) == true;
 
 			// 各ボタンの状態を設定
 			DRCommonUIUtility.ChangeButtonGrayOut( IsEnable, !IsEnable, RefSupportDissolveButtonObj );
@@ -513,7 +509,6 @@ public class DRSelectPartyListManager : DRSelectPartyListManagerBase
 	/// </summary>
 	protected override void CheckDisplayableParty( )
 	{
-		bool IsTrue		= true;
 		base.CheckDisplayableParty( );
 
 		// スライド移動が終わっているか
@@ -529,7 +524,7 @@ public class DRSelectPartyListManager : DRSelectPartyListManagerBase
 		// 全パーティの表示確認
 		for( int i = 0 ; i < RefPartyList.Count ; ++i ) {
 			bool IsActive	= RefUICenterOfChild.centeredObject == RefPartyList[i].gameObject 
-								|| ( IsParentSlideEnd && IsSlideEnd == IsTrue );
+								|| ( IsParentSlideEnd && IsSlideEnd == true );
 
 			// GameObjectのアクティブが不一致の場合はアクティブ状態を変更する
 			if( RefPartyList[i].gameObject.activeSelf != IsActive ) {
