@@ -371,9 +371,6 @@ public class DRQuestPartyListManager : DRSelectPartyListManagerBase
 	/// </summary>
 	protected override void CheckDisplayableParty()
 	{
-		// Gives a name to the true value that the own-slide condition is compared against below.
-		const bool YES = true;
-
 		// The base class runs first; this method then decides the final visibility of each item.
 		base.CheckDisplayableParty();
 
@@ -388,7 +385,7 @@ public class DRQuestPartyListManager : DRSelectPartyListManagerBase
 		for ( int i = 0 ; i < RefPartyList.Count ; i++ )
 		{
 			//センターになっている編成データの前後だけ表示する
-			bool RecognizedDisplay = ( RefUICenterOfChild.centeredObject == RefPartyList[i].gameObject ) || ( MovingParentObject && MovingMyObject == YES );
+			bool RecognizedDisplay = ( RefUICenterOfChild.centeredObject == RefPartyList[i].gameObject ) || ( MovingParentObject && MovingMyObject == true );
 
 			//表示状態と条件の状態が同じだったら情報を更新しない
 			if ( RefPartyList[i].gameObject.activeSelf != RecognizedDisplay )

@@ -377,9 +377,8 @@ public class DRSharedUIManager : MonoBehaviour
 
     public void ChangeGachaBadge()
     {
-        bool isCheckTicket = true;
         // A stored ticket key alone is enough to light the badge.
-        bool isEnableBetGachaReward = CheckActiveStartRareGacha() || CheckActiveStartExchangeReward() || DRPlayerPrefs.HasKey(DRCommonUIUtility.TicketGetCheckSaveKey) == isCheckTicket;
+        bool isEnableBetGachaReward = CheckActiveStartRareGacha() || CheckActiveStartExchangeReward() || DRPlayerPrefs.HasKey(DRCommonUIUtility.TicketGetCheckSaveKey) == true;
         BottomBadgeData.GachaBadgeObj.SetActive(isEnableBetGachaReward);
     }
 

@@ -179,8 +179,7 @@ public class DRSupportFormationPartyListData : MonoBehaviour
 			// 開放しているスロット数を取得
 			int releaseSlotNum = DRTemporaryGameData.SelectPartyUnitData.SupportUnitDataList[this.PartyIndex][i].IsReleaseSlotList.FindAll(unlock =>
 				{
-					bool isUnlock = true;
-					return unlock == isUnlock;
+					return unlock == true;
 				}).Count;
 			// 設定しているスロット数を取得
 			int setSlotNum = DRTemporaryGameData.SelectPartyUnitData.SupportUnitDataList[this.PartyIndex][i].SupportUnitList.FindAll(unit =>

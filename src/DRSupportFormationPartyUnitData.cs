@@ -135,9 +135,7 @@ public class DRSupportFormationPartyUnitData : DRSelectableUnitIconBase
                 this.PlayerUnitData.PartyList.Find(
                     data =>
                     {
-                        const bool IN_SORTIE = true;
-
-                        return (data.SortieStatus.HasValue == IN_SORTIE);
+                        return (data.SortieStatus.HasValue == true);
                     }) != null);
         }
 

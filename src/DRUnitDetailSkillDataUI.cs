@@ -87,8 +87,6 @@ public class DRUnitDetailSkillDataUI : MonoBehaviour
 
 	private void SettingActiveSkill(DRDataActiveSkillPlayer skillData, string skillUseGauge, string activeSkillLevel)
 	{
-        bool _isActiveSkillLevelEmpty = true;
-        
 		if(skillData != null)
         {
 			RefActiveSkillNameLabel.text = skillData.Name;
@@ -105,7 +103,7 @@ public class DRUnitDetailSkillDataUI : MonoBehaviour
 
             // Shown only for a non-empty level string, so picture-book units, which pass
             // string.Empty, never show the label.
-            bool _settingActiveSkillLevel = !(string.IsNullOrEmpty(activeSkillLevel) == _isActiveSkillLevelEmpty);
+            bool _settingActiveSkillLevel = !(string.IsNullOrEmpty(activeSkillLevel) == true);
 
             RefActiveSkillLevelLabel.gameObject.SetActive(_settingActiveSkillLevel);
 			RefActiveSkillLevelLabel.text = activeSkillLevel;

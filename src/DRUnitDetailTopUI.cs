@@ -258,8 +258,6 @@ public class DRUnitDetailTopUI : MonoBehaviour
 	/// </summary>
 	private void InitializePlayerUnitDetail()
 	{
-		bool isFinishTutorial = true;
-
 		{
 			// ユニットのデータを取得する
 			DRData.DRDataPlayerUnitInstance TempData = DRTemporaryGameData.SelectDetailUnitData.GetPlayerUnitDetail();
@@ -301,7 +299,7 @@ public class DRUnitDetailTopUI : MonoBehaviour
 
 			if (isSameDataExist)
 			{
-					isSameDataExist = (TempData.Cost > 0) && (DRData.DRDataManager.Instance.MiscManager.Tutorial.IsFinishedTutorial == isFinishTutorial);
+					isSameDataExist = (TempData.Cost > 0) && (DRData.DRDataManager.Instance.MiscManager.Tutorial.IsFinishedTutorial == true);
 			}
 
 			RefFavoriteSwitchButtonObj.gameObject.SetActive(isSameDataExist);
