@@ -176,7 +176,7 @@ public class DRQuestPartyUnitData : DRSelectableUnitIconBase
 		}
 
 		//現在のユニットが出撃しているかどうか判定
-		IsNowUnitSortie = ( IsNowPartySortie == false && PlayerUnitData != null && PlayerUnitData.PartyList.Find( ( data ) => { const bool JUDGE = true; return data.SortieStatus != null == JUDGE; } ) != null );
+		IsNowUnitSortie = ( IsNowPartySortie == false && PlayerUnitData != null && PlayerUnitData.PartyList.Find( ( data ) => { return data.SortieStatus != null == true; } ) != null );
 
 		//出撃中アイコンの設定
 		if ( RefSortieUnitIconSprite != null )
