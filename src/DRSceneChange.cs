@@ -726,7 +726,7 @@ public class DRSceneChange : MonoBehaviour
             return false;
         }
 
-        var useObject = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutUserParty, false) as DRPutUserPartyNetworkCtrl;
+        var partyNetworkCtrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutUserParty, false) as DRPutUserPartyNetworkCtrl;
         var eventObject = new DRNetworkEventDefault();
         eventObject.OnSuccess = OnSuccess;
 
@@ -744,17 +744,17 @@ public class DRSceneChange : MonoBehaviour
                 }
             }
 
-            useObject.SetPartyInfo(DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[listIndex].ID,
+            partyNetworkCtrl.SetPartyInfo(DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[listIndex].ID,
                                    unitIDsList);
         }
 
         //サポートスロット
         if (isEmptySupportSlot == true)
         {
-            useObject.SetSupportSlotInfo(emptySupportSlot);
+            partyNetworkCtrl.SetSupportSlotInfo(emptySupportSlot);
         }
 
-        useObject.Init(DRTemporaryGameData.SelectPartyUnitData.FocusPartyData.ID, eventObject);
+        partyNetworkCtrl.Init(DRTemporaryGameData.SelectPartyUnitData.FocusPartyData.ID, eventObject);
         return true;
     }
 
