@@ -109,7 +109,7 @@ public class DRTestEffectViewer : MonoBehaviour
 
 		for (int i = 0; i < RefEffectPathList.Count ; i++)
 		{
-			var cell = objPool.Spawn(RefPathLabelObj.transform) as Transform;
+			var cell = objPool.Spawn(RefPathLabelObj.transform);
 			cell.transform.parent = RefUICenterOfChild.gameObject.transform;
 			// Rows stack downward by ListHeight: row 0 at y 0, row 2 at y -60.
 			cell.localPosition = new Vector3(0, column - ListHeight * row , 0);
