@@ -260,13 +260,13 @@ public class DRUnitDetailTopUI : MonoBehaviour
 	{
 		{
 			// ユニットのデータを取得する
-			DRData.DRDataPlayerUnitInstance TempData = DRTemporaryGameData.SelectDetailUnitData.GetPlayerUnitDetail();
-			if(null == TempData) 
+			DRData.DRDataPlayerUnitInstance DetailUnitData = DRTemporaryGameData.SelectDetailUnitData.GetPlayerUnitDetail();
+			if(null == DetailUnitData) 
 			{
 				return;
 			}
 			// ユニットのボイスデータを保存する
-			this.RefVoicePlayButtonObj.SetActive(0 < TempData.PlayerUnitBase.GetVoiceList(DRData.EVoiceType.Encyclopedia).Count);
+			this.RefVoicePlayButtonObj.SetActive(0 < DetailUnitData.PlayerUnitBase.GetVoiceList(DRData.EVoiceType.Encyclopedia).Count);
 			
 			// The button stays visible but is grayed out unless the unit has an Owned encyclopedia
 			// entry; when not owned the voice list stays empty, so clicks return early.
@@ -274,12 +274,12 @@ public class DRUnitDetailTopUI : MonoBehaviour
 			{
 				// won flagの確認
 				List<DRDataEncyclopediaEntry> dataList = new List<DRDataEncyclopediaEntry>(DRData.DRDataManager.Instance.UnitManager.EncyclopediaEntryDict.Values);
-				DRDataEncyclopediaEntry findData = dataList.Find(data => data.PlayerUnit.ID == TempData.PlayerUnitBase.ID && data.CollectionStatus == DRData.ECollectionStatus.Owned);
+				DRDataEncyclopediaEntry findData = dataList.Find(data => data.PlayerUnit.ID == DetailUnitData.PlayerUnitBase.ID && data.CollectionStatus == DRData.ECollectionStatus.Owned);
 				bool isPlay = null != findData ? true : false;
 				DRCommonUIUtility.ChangeButtonGrayOut(!isPlay, isPlay, this.RefVoicePlayButtonObj);
 				if(isPlay)
 				{
-					this.UnitVoiceDataList = new List<DRDataVoice>(TempData.PlayerUnitBase.GetVoiceList(DRData.EVoiceType.Encyclopedia));
+					this.UnitVoiceDataList = new List<DRDataVoice>(DetailUnitData.PlayerUnitBase.GetVoiceList(DRData.EVoiceType.Encyclopedia));
 				}
 			}
 
@@ -290,7 +290,7 @@ public class DRUnitDetailTopUI : MonoBehaviour
 			bool isSameDataExist = false;
 			for (int i = 0; i < OwnedPlayerUnitInstance.Count; i++)
 			{
-				if (TempData.ID == OwnedPlayerUnitInstance[i].ID)
+				if (DetailUnitData.ID == OwnedPlayerUnitInstance[i].ID)
 				{
 					isSameDataExist = true;
 					break;
@@ -299,20 +299,20 @@ public class DRUnitDetailTopUI : MonoBehaviour
 
 			if (isSameDataExist)
 			{
-					isSameDataExist = (TempData.Cost > 0) && (DRData.DRDataManager.Instance.MiscManager.Tutorial.IsFinishedTutorial == true);
+					isSameDataExist = (DetailUnitData.Cost > 0) && (DRData.DRDataManager.Instance.MiscManager.Tutorial.IsFinishedTutorial == true);
 			}
 
 			RefFavoriteSwitchButtonObj.gameObject.SetActive(isSameDataExist);
 			if(isSameDataExist)
 			{
-				RefFavoriteSwitchButtonSprite.spriteName = TempData.Favorite ? "Card_Favorite" : "Card_Favorite_Off";
+				RefFavoriteSwitchButtonSprite.spriteName = DetailUnitData.Favorite ? "Card_Favorite" : "Card_Favorite_Off";
 				RefFavoriteSwitchButtonSprite.MakePixelPerfect();
 
 			}
 			
 			// ユニットの究極スキルデータの有無をチェック
-			this.RefExtremeSkillButtonObj.SetActive(null != TempData.PlayerUnitBase.UtmostSkill);
-			this.RefExtremeSkillElementSprite.spriteName = DRCommonUIUtility.GetElementSpriteName(TempData.Element, false, false);
+			this.RefExtremeSkillButtonObj.SetActive(null != DetailUnitData.PlayerUnitBase.UtmostSkill);
+			this.RefExtremeSkillElementSprite.spriteName = DRCommonUIUtility.GetElementSpriteName(DetailUnitData.Element, false, false);
 			
 			// ユニット表示用の座標を調整する
 			this.RefUnitDetailTexture.gameObject.transform.localPosition = new Vector3(0.0f, 0.0f, -10.0f);
@@ -322,23 +322,23 @@ public class DRUnitDetailTopUI : MonoBehaviour
 			// ユニットのアセットバンドルをロードする
 			DRUtility.AsyncLoadAssetBundle(
 				DRConstant.DetailedAssetBundleType.TexUnitFull,
-				TempData.PlayerUnitBase,
+				DetailUnitData.PlayerUnitBase,
 				this.RefUnitDetailTexture,
 				this.OnLoadedAssetBundle
 			);
 
 			// 装備してたら装備アイコンを表示
-			this.RefEquipmentIconSprite.gameObject.SetActive(null != TempData.UserEquipment);
+			this.RefEquipmentIconSprite.gameObject.SetActive(null != DetailUnitData.UserEquipment);
 
 			// クラス名とアイコンを設定する
-			if(0 < TempData.Cost)
+			if(0 < DetailUnitData.Cost)
 			{
-				this.SettingClassData(TempData.Class);
+				this.SettingClassData(DetailUnitData.Class);
 			}
 			else
 			{
 				// 壊れたデータはレアリティ(1000000の桁)から表示するクラス名を取得する
-				long classNumber = (TempData.UnitBase.ID / 1000000);
+				long classNumber = (DetailUnitData.UnitBase.ID / 1000000);
 				// For example, ID 305000123 / 1000000 is 305, and 305 % 100 is 5, giving class
 				// value 5.
 				classNumber %= 100;	// 高桁を切り捨てて下2桁だけ取り出す
@@ -346,7 +346,7 @@ public class DRUnitDetailTopUI : MonoBehaviour
 			}
 			
 			// フレーバーテキストを設定する
-			this.RefFlavorLabel.text = "[c][EEC474]"+TempData.Description.Replace("\\n", "\n")+"[-][/c]";
+			this.RefFlavorLabel.text = "[c][EEC474]"+DetailUnitData.Description.Replace("\\n", "\n")+"[-][/c]";
 		}
 	}
 
@@ -356,30 +356,30 @@ public class DRUnitDetailTopUI : MonoBehaviour
 	private void InitializePictorialBookUnitDetail()
 	{
 		// ユニットのデータを取得する
-		DRData.DRDataPlayerUnitBase TempData = DRTemporaryGameData.SelectDetailUnitData.GetPictorialBookUnitDetail();
-		if(null == TempData) 
+		DRData.DRDataPlayerUnitBase DetailUnitData = DRTemporaryGameData.SelectDetailUnitData.GetPictorialBookUnitDetail();
+		if(null == DetailUnitData) 
 		{
 			return;
 		}
 		// ユニットのボイスデータを保存する
-		this.RefVoicePlayButtonObj.SetActive(0 < TempData.GetVoiceList(DRData.EVoiceType.Encyclopedia).Count);
+		this.RefVoicePlayButtonObj.SetActive(0 < DetailUnitData.GetVoiceList(DRData.EVoiceType.Encyclopedia).Count);
 		if(true == RefVoicePlayButtonObj.activeSelf)
 		{
 			// won flagの確認
 			List<DRDataEncyclopediaEntry> dataList = new List<DRDataEncyclopediaEntry>(DRData.DRDataManager.Instance.UnitManager.EncyclopediaEntryDict.Values);
-			DRDataEncyclopediaEntry findData = dataList.Find(data => data.PlayerUnit.ID == TempData.ID && data.CollectionStatus == DRData.ECollectionStatus.Owned);
+			DRDataEncyclopediaEntry findData = dataList.Find(data => data.PlayerUnit.ID == DetailUnitData.ID && data.CollectionStatus == DRData.ECollectionStatus.Owned);
 			bool isPlay = null != findData ? true : false;
 			DRCommonUIUtility.ChangeButtonGrayOut(!isPlay, isPlay, this.RefVoicePlayButtonObj);
 			if(isPlay)
 			{
-				this.UnitVoiceDataList = new List<DRDataVoice>(TempData.GetVoiceList(DRData.EVoiceType.Encyclopedia));
+				this.UnitVoiceDataList = new List<DRDataVoice>(DetailUnitData.GetVoiceList(DRData.EVoiceType.Encyclopedia));
 			}
 		}
 
 		// ユニットの究極スキルデータの有無をチェック
 		this.RefFavoriteSwitchButtonObj.gameObject.SetActive(false);
-		this.RefExtremeSkillButtonObj.SetActive(null != TempData.UtmostSkill);
-		this.RefExtremeSkillElementSprite.spriteName = DRCommonUIUtility.GetElementSpriteName(TempData.Element, false, false);
+		this.RefExtremeSkillButtonObj.SetActive(null != DetailUnitData.UtmostSkill);
+		this.RefExtremeSkillElementSprite.spriteName = DRCommonUIUtility.GetElementSpriteName(DetailUnitData.Element, false, false);
 
 		// ユニット表示用の座標を調整する
 		this.RefUnitDetailTexture.gameObject.transform.localPosition = new Vector3(0.0f, 0.0f, -10.0f);
@@ -387,20 +387,20 @@ public class DRUnitDetailTopUI : MonoBehaviour
 		// ユニットのアセットバンドルをロードする
 		DRUtility.AsyncLoadAssetBundle(
 			DRConstant.DetailedAssetBundleType.TexUnitFull,
-			TempData,
+			DetailUnitData,
 			this.RefUnitDetailTexture,
 			this.OnLoadedAssetBundle
 		);
 
 		// クラス名とアイコンを設定する
-		if(0 < TempData.Cost)
+		if(0 < DetailUnitData.Cost)
 		{
-			this.SettingClassData(TempData.Class);
+			this.SettingClassData(DetailUnitData.Class);
 		}
 		else
 		{
 			// 壊れたデータはレアリティ(1000000の桁)から表示するクラス名を取得する
-			long classNumber = (TempData.UnitBase.ID / 1000000);
+			long classNumber = (DetailUnitData.UnitBase.ID / 1000000);
 			// Same derivation as the player path: the millions digit pair of the base ID, e.g.
 			// 305000123 gives 5.
 			classNumber %= 100;	// 高桁を切り捨てて下2桁だけ取り出す
@@ -408,7 +408,7 @@ public class DRUnitDetailTopUI : MonoBehaviour
 		}
 
 		// フレーバーテキストを設定する
-		this.RefFlavorLabel.text = TempData.Description.Replace("\\n", "\n");
+		this.RefFlavorLabel.text = DetailUnitData.Description.Replace("\\n", "\n");
 	}
 
 	/// <summary>
