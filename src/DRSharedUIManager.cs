@@ -691,12 +691,12 @@ public class DRSharedUIManager : MonoBehaviour
         if (!StaminaData.StaminaRecoveryLabel.gameObject.activeSelf)
             return;
 
-        TimeSpan remainderTime = DRServerTime.Time - DRDataManager.Instance.UserManager.Player.StaminaLastUpdate;
+        TimeSpan elapsedTime = DRServerTime.Time - DRDataManager.Instance.UserManager.Player.StaminaLastUpdate;
         // Seconds until the next stamina point: the interval minus the time elapsed since the last
         // update, taken modulo the interval. With a 300 s interval and 1000 s elapsed, 1000 % 300
         // = 100 and 300 - 100 = 200 s remain. At an exact multiple the result is the full
         // interval, never zero.
-        int remainedTimeSeconds = DRDataManager.Instance.ParameterManager.UserParameters.StaminaRecoverySecond - (int)(remainderTime.TotalSeconds % DRDataManager.Instance.ParameterManager.UserParameters.StaminaRecoverySecond);
+        int remainedTimeSeconds = DRDataManager.Instance.ParameterManager.UserParameters.StaminaRecoverySecond - (int)(elapsedTime.TotalSeconds % DRDataManager.Instance.ParameterManager.UserParameters.StaminaRecoverySecond);
 
         int remainedTimeMinutes = remainedTimeSeconds / 60;
         // This is the seconds part left after whole minutes are taken out. 200 s gives 3 minutes
