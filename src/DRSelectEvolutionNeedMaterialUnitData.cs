@@ -11,7 +11,7 @@ public class DRSelectEvolutionNeedMaterialUnitData : DRSelectableUnitIconBase
 
     private int Index;      // スクリプトの呼ばれる箇所でまちまちなので作成
     private int HaveUnitCount;
-    private bool IsUndiscoverd;
+    private bool IsUndiscovered;
     private bool IsNormalClassUnit; //通常のクラスのユニットかどうか
 
 
@@ -56,7 +56,7 @@ public class DRSelectEvolutionNeedMaterialUnitData : DRSelectableUnitIconBase
         PlayerUnitBaseData = unitData;
         // Always false here, so the question mark stays hidden and the collider stays enabled in
         // this path.
-        IsUndiscoverd = false;
+        IsUndiscovered = false;
         Index = index;
         HaveUnitCount = haveUnitCount;
         IsNormalClassUnit = isNormalClassUnit;
@@ -65,9 +65,9 @@ public class DRSelectEvolutionNeedMaterialUnitData : DRSelectableUnitIconBase
         UnitData.NoCardDataObj.SetActive(false);
 
         // ユニット情報
-        UnitData.UnitIconTexture.gameObject.SetActive(!IsUndiscoverd);
+        UnitData.UnitIconTexture.gameObject.SetActive(!IsUndiscovered);
 
-        if (!IsUndiscoverd)
+        if (!IsUndiscovered)
         {
             this.SettingUnitAssetBundle(null);
 
@@ -83,13 +83,13 @@ public class DRSelectEvolutionNeedMaterialUnitData : DRSelectableUnitIconBase
         this.SettingUnitDataLabel();
 
         // テクスチャ色フィルター
-        DRCommonUIUtility.SwitchTextureColor(UnitData.UnitIconTexture, (!isUseUnit && !IsUndiscoverd) || !isSetUnitData);
+        DRCommonUIUtility.SwitchTextureColor(UnitData.UnitIconTexture, (!isUseUnit && !IsUndiscovered) || !isSetUnitData);
 
         // ユニットのクエッションマーク
-        UnitData.QuestionIconObj.SetActive(IsUndiscoverd);
+        UnitData.QuestionIconObj.SetActive(IsUndiscovered);
 
         // クエッションマークをタッチした時にできる
-        UnitData.UnitSelectButtonObj.GetComponent<BoxCollider2D>().enabled = IsUndiscoverd ? false : true;
+        UnitData.UnitSelectButtonObj.GetComponent<BoxCollider2D>().enabled = IsUndiscovered ? false : true;
 
         this.SettingIconButton();
     }
@@ -184,7 +184,7 @@ public class DRSelectEvolutionNeedMaterialUnitData : DRSelectableUnitIconBase
         ButtonMessageList.Clear();
 
         // ユニットアイコンボタンの追加
-        if (IsUndiscoverd) // 未発見
+        if (IsUndiscovered) // 未発見
         {
             return;
         }
@@ -226,7 +226,7 @@ public class DRSelectEvolutionNeedMaterialUnitData : DRSelectableUnitIconBase
 
     private void SettingUnitDataLabel()
     {
-        if (!IsUndiscoverd)
+        if (!IsUndiscovered)
         {
             // The localized format receives the owned count as its single argument.
             UnitData.UnitDataLabel.text = string.Format(Localization.Get("Formation_Evolution_NeedUnitHaveCount"), HaveUnitCount.ToString());
