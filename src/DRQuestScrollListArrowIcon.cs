@@ -35,11 +35,11 @@ public class DRQuestScrollListArrowIcon : MonoBehaviour
 
 		// The first arrow shows for a value in (0.01, 1]; the second shows below 1. At 0.5 both
 		// show, at 1 only the first, and at 0 only the second.
-		var left_flag = (value <= 1.0f && value > 0.01f) ? true : false;
-		var right_flag = (value < 1.0f) ? true : false;
+		var showUpArrow = (value <= 1.0f && value > 0.01f) ? true : false;
+		var showDownArrow = (value < 1.0f) ? true : false;
 		
-		RefUpArrowIconObj.SetActive (left_flag);
-		RefDownArrowIconObj.SetActive (right_flag);
+		RefUpArrowIconObj.SetActive (showUpArrow);
+		RefDownArrowIconObj.SetActive (showDownArrow);
 	}
 
 	void OnStartScene()
