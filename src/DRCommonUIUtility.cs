@@ -1564,16 +1564,16 @@ public class DRCommonUIUtility
         switch ( rewardData.Type )
         {
             // Ticket, Item and battle-item rewards have no rarity of their own and always use rank
-            // 3, which is "Cmn_Icon_EquipRarity_R". Any other type returns an empty string.
+            // R (3), which is "Cmn_Icon_EquipRarity_R". Any other type returns an empty string.
             case ERewardType.Unit:
                 DRRewardUnit rewardUnit = rewardData as DRRewardUnit;
                 rewardSpriteName = GetUnitSoulIconName( rewardUnit.Unit.Rank );
                 break;
             case ERewardType.Ticket:
-                rewardSpriteName = GetTreasureChestIconName( 3 );
+                rewardSpriteName = GetTreasureChestIconName( (int)ERarity.R );
                 break;
             case ERewardType.Item:
-                rewardSpriteName = GetTreasureChestIconName( 3 );
+                rewardSpriteName = GetTreasureChestIconName( (int)ERarity.R );
                 break;
             case ERewardType.Equipment:
                 DRRewardEquipment rewardEquipment = rewardData as DRRewardEquipment;
@@ -1582,7 +1582,7 @@ public class DRCommonUIUtility
             case ERewardType.BattleItem:
             case ERewardType.BattleItemMaterial:
             case ERewardType.BattleItemRecipe:
-                rewardSpriteName = GetTreasureChestIconName( 3 );
+                rewardSpriteName = GetTreasureChestIconName( (int)ERarity.R );
                 break;
             default:
                 break;
