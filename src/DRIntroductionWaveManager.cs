@@ -268,7 +268,7 @@ public class DRIntroductionWaveManager : MonoBehaviour
 			}
 			else if(ctrl != null && ctrl.IsTouched == true)
 			{
-				SysGame.Sound.PlaySE("SE_Cmn_Button_Default");
+				SysGame.Sound.PlaySE(SysSound.DefaultButtonSE);
 				owner.NextIntroduceEnemy();
 			}
 		}

@@ -421,7 +421,7 @@ public class DRStandbyPhaseCtrl : DRPhaseCtrlBase
 					{
 						if (owner.IntroductionDemo.IsTouchEnded())
 						{
-							SysGame.Sound.PlaySE("SE_Cmn_Button_Default", null);
+							SysGame.Sound.PlaySE(SysSound.DefaultButtonSE, null);
 						}
 						// 画面タップでスキップ.
 						owner.IntroductionDemo.SkipDemo();
