@@ -208,8 +208,8 @@ namespace DRData
 			int? shotCount			= reader.IsDBNull(index) ? (int?)null : reader.GetInt32(index);		++index;
 			EChargeEffect signEffect = (EChargeEffect)reader.GetInt32(index);++index;
 			// NULL launch coordinates and coordinate types fall back to 0.
-			float launchingCoordinatesX = reader.IsDBNull(index) ? (float)0 : reader.GetInt32(index).DBIntegerToFloat();	++index;
-			float launchingCoordinatesY = reader.IsDBNull(index) ? (float)0 : reader.GetInt32(index).DBIntegerToFloat();	++index;
+			float launchingCoordinatesX = reader.IsDBNull(index) ? 0 : reader.GetInt32(index).DBIntegerToFloat();	++index;
+			float launchingCoordinatesY = reader.IsDBNull(index) ? 0 : reader.GetInt32(index).DBIntegerToFloat();	++index;
 			int coordinateTypeX = reader.IsDBNull(index) ? 0 : reader.GetInt32(index);		++index;
 			int coordinateTypeY = reader.IsDBNull(index) ? 0 : reader.GetInt32(index);		++index;
 

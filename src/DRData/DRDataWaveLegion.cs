@@ -36,8 +36,8 @@ namespace DRData
                     reader.Read();
                     // NULL reinforcement speeds become 0 rather than throwing; non-NULL values go
                     // through the same integer-to-float conversion as the wave speeds.
-                    SupportSpeedHorizontal = reader.IsDBNull( index ) ? (float)0 : reader.GetInt32( index ).DBIntegerToFloat(); ++index;
-                    SupportSpeedVertical   = reader.IsDBNull( index ) ? (float)0 : reader.GetInt32( index ).DBIntegerToFloat(); ++index;
+                    SupportSpeedHorizontal = reader.IsDBNull( index ) ? 0 : reader.GetInt32( index ).DBIntegerToFloat(); ++index;
+                    SupportSpeedVertical   = reader.IsDBNull( index ) ? 0 : reader.GetInt32( index ).DBIntegerToFloat(); ++index;
                 }
                 reader.Dispose();
             } catch( Exception ex ) { Exception e = ex; }
