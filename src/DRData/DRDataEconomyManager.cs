@@ -393,7 +393,7 @@ namespace DRData
 						int sec = (int)diff.TotalSeconds;
 						if( sec <= 0 )
 						{
-							now = (float)paramMgr.EconomyParameters.MaxFriendPoints;
+							now = paramMgr.EconomyParameters.MaxFriendPoints;
 						}else{
 							// For example, with a maximum of 100, 30 seconds per point and 95
 							// seconds left, the result is 100 − 3.17 = 96.83, floored to 96. The
