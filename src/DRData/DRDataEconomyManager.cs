@@ -272,8 +272,7 @@ namespace DRData
 		public List<DRGachaWinner> GetGachaWinnerList {
 			get {
 				// A copy is returned so callers cannot change the stored winner list.
-				List<DRGachaWinner> copiedList = new List<DRGachaWinner> (_gachaWinnerList);
-				return copiedList;
+				return new List<DRGachaWinner> (_gachaWinnerList);
 			}
 		}
 
