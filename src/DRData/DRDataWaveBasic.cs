@@ -13,7 +13,7 @@ namespace DRData
         /// <summary>
         /// Cached references, resolved lazily from the nullable IDs below.
         /// </summary>
-        private DRDataWave _userHelperWave;
+        private DRDataWave _useHelperWave;
         private DRDataActiveSkillEnemy _feverSkill;
         private long? _useHelperWaveID;
         private long? _feverSkillID;
@@ -22,7 +22,7 @@ namespace DRData
         /// Each getter relinks only when its reference is missing and its ID is set. Linking
         /// resolves both references together.
         /// </summary>
-        public DRDataWave UseHelperWave { get { if( _userHelperWave == null && _useHelperWaveID != null ) { LinkDataReferences(); } return _userHelperWave; } }
+        public DRDataWave UseHelperWave { get { if( _useHelperWave == null && _useHelperWaveID != null ) { LinkDataReferences(); } return _useHelperWave; } }
         public DRDataActiveSkillEnemy FeverSkill { get { if( _feverSkill == null && _feverSkillID != null ) { LinkDataReferences(); } return _feverSkill; } }
 
         // DBから情報を取得して初期化
@@ -64,7 +64,7 @@ namespace DRData
             var manager = DRDataManager.Instance;
             if( _feverSkillID != null ) { _feverSkill = manager.SkillManager.GetEnemyActiveSkill( (long)_feverSkillID ); }
             // The helper wave is another wave looked up by ID in the quest manager.
-            if( _useHelperWaveID != null ) { _userHelperWave = manager.QuestManager.GetWave( (long)_useHelperWaveID ); }
+            if( _useHelperWaveID != null ) { _useHelperWave = manager.QuestManager.GetWave( (long)_useHelperWaveID ); }
         }
     }
 }
