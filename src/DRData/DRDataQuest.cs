@@ -153,14 +153,14 @@ namespace DRData
         {
 			get
             {
-				int difficult = _difficulty;
+				int difficulty = _difficulty;
 
 				if ( IsEnemyLevelUp )
                 {
-					difficult += AddLevel;
+					difficulty += AddLevel;
 				}
 
-				return difficult;
+				return difficulty;
 			}
 		}
 		/// <summary>
