@@ -38,7 +38,7 @@ public class DRGetResourceManifestNetworkCtrl : NetworkBase
 		}
 
 		EventData = eventData;
-		ConnectionErrorBefavior = EConnectionErrorBehavior.Retry;
+		ConnectionErrorBehavior = EConnectionErrorBehavior.Retry;
 		
 		// ======================================================================= //
 		// リクエスト

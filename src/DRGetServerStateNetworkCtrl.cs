@@ -21,7 +21,7 @@ public class DRGetServerStateNetworkCtrl : DRNetworkCtrl
         this.EventData = eventData;
 
 		// リトライによる待機
-		this.ConnectionErrorBefavior = NetworkBase.EConnectionErrorBehavior.Retry;
+		this.ConnectionErrorBehavior = NetworkBase.EConnectionErrorBehavior.Retry;
 
 		this.StartCommunication();
     }

@@ -27,7 +27,7 @@ public class DRGetSettingsNetworkCtrl : DRNetworkCtrl
 	{
 		// Connection errors on this request are retried rather than failed.
 		EventData = eventData;
-		ConnectionErrorBefavior = NetworkBase.EConnectionErrorBehavior.Retry;
+		ConnectionErrorBehavior = NetworkBase.EConnectionErrorBehavior.Retry;
 		StartCommunication();
 	}
 

@@ -16,7 +16,7 @@ public class DRGetUserHomeNetworkCtrl : DRNetworkCtrl {
 		EventData = eventData;
 
 		// Connection errors on the home load are retried instead of shown as a plain failure.
-		ConnectionErrorBefavior = EConnectionErrorBehavior.Retry;
+		ConnectionErrorBehavior = EConnectionErrorBehavior.Retry;
 
 		StartCommunication();
 	}

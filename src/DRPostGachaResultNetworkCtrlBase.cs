@@ -27,7 +27,7 @@ public abstract class DRPostGachaResultNetworkCtrlBase : DRNetworkCtrl
 		EventData = eventData;
 		// Connection errors retry instead of failing, so a draw that was already sent can be
 		// resent with IsRetry.
-		ConnectionErrorBefavior = EConnectionErrorBehavior.Retry;
+		ConnectionErrorBehavior = EConnectionErrorBehavior.Retry;
 		StartCheckServerState();
 	}
 	

@@ -14,7 +14,7 @@ public class DRPostUserBattleItemDisposalNetworkCtrl : DRNetworkCtrl
     public void Init(DRNetworkEventDefault eventData)
     {
         // Connection errors retry this request instead of failing.
-        ConnectionErrorBefavior = NetworkBase.EConnectionErrorBehavior.Retry;
+        ConnectionErrorBehavior = NetworkBase.EConnectionErrorBehavior.Retry;
 
         EventData = eventData;
 

@@ -68,7 +68,7 @@ public class DRPutQuestContinueNetworkCtrl : DRNetworkCtrl
 		QuestId = questId;
 		ConsumeMagicStoneAmount = consumeMagicStoneAmount;
 		EventData = eventData;
-		ConnectionErrorBefavior = NetworkBase.EConnectionErrorBehavior.Retry;
+		ConnectionErrorBehavior = NetworkBase.EConnectionErrorBehavior.Retry;
 		// The time is saved once at Init. Retry compares against it, so retries stop after the
 		// window passes.
 		DRNetworkUtility.Transaction.SaveCommunicationTime("QuestContinueTime");

@@ -138,7 +138,7 @@ public class DRPutQuestPrepareNetworkCtrl : DRNetworkCtrl
 		this.QuestKey = DRNetworkUtility.Quest.GetQuestKey().ToString();
 
 		// リトライ
-		ConnectionErrorBefavior = EConnectionErrorBehavior.Retry;
+		ConnectionErrorBehavior = EConnectionErrorBehavior.Retry;
 
 		// ======================================================================= //
 		// リクエスト
@@ -157,7 +157,7 @@ public class DRPutQuestPrepareNetworkCtrl : DRNetworkCtrl
 		this.IsResume = true;
 
 		// リトライ
-		ConnectionErrorBefavior = EConnectionErrorBehavior.Retry;
+		ConnectionErrorBehavior = EConnectionErrorBehavior.Retry;
 
 		try
 		{

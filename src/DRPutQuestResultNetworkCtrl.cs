@@ -61,7 +61,7 @@ public class DRPutQuestResultNetworkCtrl : DRNetworkCtrl
 		DRNetworkEvent<DRPutQuestResultNetworkData>	eventData	)
 	{
 		// リトライ
-		ConnectionErrorBefavior	= EConnectionErrorBehavior.Retry;
+		ConnectionErrorBehavior	= EConnectionErrorBehavior.Retry;
 		
 		// パラメータ設定
 		this.QuestID	= questId;
@@ -116,7 +116,7 @@ public class DRPutQuestResultNetworkCtrl : DRNetworkCtrl
 		DRNetworkEventDefault	eventData	)
 	{
 		// リトライ
-		ConnectionErrorBefavior	= EConnectionErrorBehavior.Retry;
+		ConnectionErrorBehavior	= EConnectionErrorBehavior.Retry;
 		
 		// パラメータ設定
 		this.QuestID    = questId;

@@ -24,7 +24,7 @@ public class DRPutUserFriendPointChargeNetworkCtrl : DRNetworkCtrl
 		EventData = eventData;
 
 		// 通信エラー時の振る舞い
-		ConnectionErrorBefavior = EConnectionErrorBehavior.Retry;
+		ConnectionErrorBehavior = EConnectionErrorBehavior.Retry;
 		
 		// マスターデータが更新が必要
 		if(IsMasterDataUpdate == true){

@@ -56,7 +56,7 @@ public class DRPutUserRingExchangeNetworkCtrl : DRNetworkCtrl
 		EventData = eventData;
 		
 		// 通信エラー時の振る舞い
-		ConnectionErrorBefavior = EConnectionErrorBehavior.Retry;
+		ConnectionErrorBehavior = EConnectionErrorBehavior.Retry;
 		
 		// マスターデータが更新が必要
 		if(IsMasterDataUpdate == true){

@@ -52,8 +52,8 @@ public abstract class NetworkBase : MonoBehaviour
 	/// 通信エラーイベント (FailedEvent : FinishEvent)
 	protected FinishEvent FailedEvent;
 
-	// 通信エラー時の挙動 (ConnectionErrorBefavior : EConnectionErrorBehavior)
-	protected EConnectionErrorBehavior ConnectionErrorBefavior = EConnectionErrorBehavior.RetryOrClose;
+	// 通信エラー時の挙動 (ConnectionErrorBehavior : EConnectionErrorBehavior)
+	protected EConnectionErrorBehavior ConnectionErrorBehavior = EConnectionErrorBehavior.RetryOrClose;
 
 	// WWWから返ってくるエラーメッセージ (connectionErrorMessage : string)
 	protected string connectionErrorMessage = string.Empty;
@@ -417,7 +417,7 @@ public abstract class NetworkBase : MonoBehaviour
 
 		// Each behaviour decides which buttons the popup offers and which close handler runs
 		// afterwards.
-		switch (this.ConnectionErrorBefavior)
+		switch (this.ConnectionErrorBehavior)
 		{
 			case EConnectionErrorBehavior.Retry:
 				DRCommunicationPopUpUtility.Inst.CreateConnectionErrorPopUp(retryDescription, this.OnClickRetryButton, this.OnCloseRetryPopUp);
