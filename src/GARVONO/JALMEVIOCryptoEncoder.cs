@@ -89,12 +89,12 @@ namespace GARVONO
 		}
         
         #region SHA256
-        public string SHA256Encode(string planeStr)
+        public string SHA256Encode(string plainStr)
         {
             string ret = string.Empty;
             UTF8Encoding encoding = new UTF8Encoding();
 
-            byte[] buffer = encoding.GetBytes(planeStr);
+            byte[] buffer = encoding.GetBytes(plainStr);
             SHA256 sha256 = new SHA256Managed();
             byte[] hashBytes = sha256.ComputeHash(buffer);
             
@@ -106,12 +106,12 @@ namespace GARVONO
         #endregion
 
         #region md5 encode
-        public string MD5Encode(string planeStr)
+        public string MD5Encode(string plainStr)
         {
             string ret = string.Empty;
             UTF8Encoding encoding = new UTF8Encoding();
 
-            byte[] buffer = encoding.GetBytes(planeStr);
+            byte[] buffer = encoding.GetBytes(plainStr);
             MD5 md5 = new MD5CryptoServiceProvider();
             byte[] hashBytes = md5.ComputeHash(buffer);
             
