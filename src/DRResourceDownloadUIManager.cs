@@ -865,20 +865,20 @@ public class DRResourceDownloadUIManager : MonoBehaviour {
         DRData.DRDataUserManager userManager = DRData.DRDataManager.Instance.UserManager;
 
 		// ダミーユーザーをリストに入れておいてLoadをtrue
-		DRData.DRDataDictionary<bool, List<long>> assistFriend = new DRData.DRDataDictionary<bool, List<long>>();
-		List<long> dummyFriendId = new List<long>();
-		// Player id 2 matches the helper picked by GetOtherPlayer(2) in ChangeTutorialScene.
-		dummyFriendId.Add( 2 );
-		assistFriend.Add( true, dummyFriendId );
-		assistFriend.Add( false, new List<long>() );
-		
-		// ユーザー0人をリストに入れておいてLoadをtrue
 		DRData.DRDataDictionary<bool, List<long>> assistOther = new DRData.DRDataDictionary<bool, List<long>>();
-		assistOther.Add( true, new List<long>() );
+		List<long> dummyOtherId = new List<long>();
+		// Player id 2 matches the helper picked by GetOtherPlayer(2) in ChangeTutorialScene.
+		dummyOtherId.Add( 2 );
+		assistOther.Add( true, dummyOtherId );
 		assistOther.Add( false, new List<long>() );
 		
+		// ユーザー0人をリストに入れておいてLoadをtrue
+		DRData.DRDataDictionary<bool, List<long>> assistFriend = new DRData.DRDataDictionary<bool, List<long>>();
+		assistFriend.Add( true, new List<long>() );
+		assistFriend.Add( false, new List<long>() );
+		
         // 送信クエリでトランザクションまとめたので助っ人貸しだしユーザーのロードに成功した時だけDBに保存。
-		userManager.SetAssistUser( assistOther, assistFriend );
+		userManager.SetAssistUser( assistFriend, assistOther );
 	}
     
     // ロード開始
