@@ -301,19 +301,19 @@ public class DRCommunicationDataManager
 	{
 		DRData.DRDataUserManager dataMng = DRData.DRDataManager.Instance.UserManager;
 
-		// Dictionary keyed by true and false: party id 2 is under true for replacement, and both
-		// lists of parties to delete are empty.
-		DRData.DRDataDictionary<bool, List<long>> isReplacedPartyIds = new DRData.DRDataDictionary<bool, List<long>>();
-		List<long> replacedPartyIdsAttack = new List<long>();
-		replacedPartyIdsAttack.Add( 2 );
-		isReplacedPartyIds.Add( true, replacedPartyIdsAttack );
-		isReplacedPartyIds.Add( false, new List<long>() );
+		// Dictionary keyed by true and false: other-player id 2 is under true, and both friend
+		// lists are empty.
+		DRData.DRDataDictionary<bool, List<long>> assistOther = new DRData.DRDataDictionary<bool, List<long>>();
+		List<long> dummyOtherId = new List<long>();
+		dummyOtherId.Add( 2 );
+		assistOther.Add( true, dummyOtherId );
+		assistOther.Add( false, new List<long>() );
 
-		DRData.DRDataDictionary<bool, List<long>> isDeleteParties = new DRData.DRDataDictionary<bool, List<long>>();
-		isDeleteParties.Add( true, new List<long>() );
-		isDeleteParties.Add( false, new List<long>() );
+		DRData.DRDataDictionary<bool, List<long>> assistFriend = new DRData.DRDataDictionary<bool, List<long>>();
+		assistFriend.Add( true, new List<long>() );
+		assistFriend.Add( false, new List<long>() );
 
-		dataMng.SetAssistUser( isDeleteParties, isReplacedPartyIds );
+		dataMng.SetAssistUser( assistFriend, assistOther );
 	}
 
 	/// <summary>
