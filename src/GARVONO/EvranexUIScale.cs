@@ -7,7 +7,7 @@ namespace GARVONO
 		private static Matrix4x4 m_sGUIMatrix;
 
 		private static float aspect_rate;
-		private static float aspect_rate2;
+		private static float aspect_inverseRate;
 		private static float aspect_addX;
 		private static float aspect_addY;
 		private static float aspect_rawX;
@@ -27,7 +27,7 @@ namespace GARVONO
 				float addX = (screen_width - width) / 2.0f;
 				m_sGUIMatrix = Matrix4x4.TRS (new Vector3 (addX, 0.0f, 0.0f), Quaternion.identity, new Vector3 ((screen_height / 960.0f), (screen_height / 960.0f), 1.0f));
 				aspect_rate = screen_height / 960.0f;
-				aspect_rate2 = 960.0f / screen_height;
+				aspect_inverseRate = 960.0f / screen_height;
 				aspect_addX = addX;
 				aspect_addY = 0;
 				aspect_rawX = width;
@@ -38,7 +38,7 @@ namespace GARVONO
 			float addY = (screen_height - height) / 2.0f;
 			m_sGUIMatrix = Matrix4x4.TRS (new Vector3 (0.0f, addY, 0.0f), Quaternion.identity, new Vector3 ((screen_width / 640.0f), (screen_width / 640.0f), 1.0f));
 			aspect_rate = screen_width / 640.0f;
-			aspect_rate2 = 640.0f / screen_width;
+			aspect_inverseRate = 640.0f / screen_width;
 			aspect_addX = 0;
 			aspect_addY = addY;
 			aspect_rawX = screen_width;
@@ -62,8 +62,8 @@ namespace GARVONO
 			pos = new Vector2 ();
 			pos.x = Input.mousePosition.x;
 			pos.y = Screen.height - Input.mousePosition.y;
-			pos.x = (pos.x - aspect_addX) * aspect_rate2;
-			pos.y = (pos.y - aspect_addY) * aspect_rate2;
+			pos.x = (pos.x - aspect_addX) * aspect_inverseRate;
+			pos.y = (pos.y - aspect_addY) * aspect_inverseRate;
 			return pos;
 		}
 
