@@ -209,12 +209,12 @@ public abstract class NetworkBase : MonoBehaviour
 	/// </summary>
 	protected System.Collections.IEnumerator ResponceCheckForTimeOutWWW(WWW www, float duration = TIMEOUT_INTERVAL)
 	{
-		var deltaTime = 0.0f;
+		var elapsedTime = 0.0f;
 
 		while (www.isDone == false
-			&& deltaTime < duration)
+			&& elapsedTime < duration)
 		{
-			deltaTime += Time.deltaTime;
+			elapsedTime += Time.deltaTime;
 			yield return 0;
 		}
 
