@@ -12,7 +12,7 @@ namespace WebApi
 	
 		public GetManifest(IDictionary dic) : base(dic)
 		{
-			manifests = (Dictionary<string, object>)Helper.Cast<Dictionary<string, object>>(dic, "data");
+			manifests = Helper.Cast<Dictionary<string, object>>(dic, "data");
 		}
 	}
 }
