@@ -336,7 +336,7 @@ public class DRResourceSave : MonoBehaviour
 
     public Dictionary<string, byte[]> ZipDecompressDictionary(byte[] data)
     {
-        Dictionary<string, byte[]> compressed = new Dictionary<string, byte[]>();
+        Dictionary<string, byte[]> decompressedEntries = new Dictionary<string, byte[]>();
         byte[] decompressed = null;
 
         using (var zipstream = new MemoryStream(data))
@@ -371,10 +371,10 @@ public class DRResourceSave : MonoBehaviour
                     }
 
                     // A duplicate entry name overwrites the earlier data.
-                    compressed[entry.Name] = decompressed;
+                    decompressedEntries[entry.Name] = decompressed;
                 }
 
-                return compressed;
+                return decompressedEntries;
             }
         }
     }
