@@ -81,7 +81,7 @@ public class DRGetResourceManifestNetworkCtrl : NetworkBase
         {
 			// Waits up to 30 seconds; if the request is not done by then, result stays null and
 			// Fail runs.
-			yield return StartCoroutine(ResponceCheckForTimeOutWWW(www, TIMEOUT_INTERVAL));
+			yield return StartCoroutine(ResponseCheckForTimeOutWWW(www, TIMEOUT_INTERVAL));
 			
 			if (www.isDone == true)
 			{

@@ -33,7 +33,7 @@ public abstract class DRNetworkCtrl : NetworkBase
         using (var www = GetWWW()) {
             if (TimeoutDiration != null)
             {
-                yield return StartCoroutine(ResponceCheckForTimeOutWWW(www, TimeoutDiration.Value));
+                yield return StartCoroutine(ResponseCheckForTimeOutWWW(www, TimeoutDiration.Value));
             }
             else
             {

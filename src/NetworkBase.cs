@@ -207,7 +207,7 @@ public abstract class NetworkBase : MonoBehaviour
 	/// Waits until the request finishes or the given number of seconds passes, whichever comes
 	/// first; it never cancels the request itself.
 	/// </summary>
-	protected System.Collections.IEnumerator ResponceCheckForTimeOutWWW(WWW www, float duration = TIMEOUT_INTERVAL)
+	protected System.Collections.IEnumerator ResponseCheckForTimeOutWWW(WWW www, float duration = TIMEOUT_INTERVAL)
 	{
 		var elapsedTime = 0.0f;
 
