@@ -71,7 +71,7 @@ public class DRTotalLoginBonusManager : MonoBehaviour
         setting.Location = new Vector2(0, 5);
 		// Closing the popup moves on to the next scheduled scene, or to the home scene.
 		setting.OnCloseDelegate = new DRCommonPopUpUIBase.OnCloseDelegateType(OnCloseGetRewardViewPopUp);
-		DRGetRewardViewPopUp rewardView = rewardViewPopUp.GetComponent<DRGetRewardViewPopUp>() as DRGetRewardViewPopUp;
+		DRGetRewardViewPopUp rewardView = rewardViewPopUp.GetComponent<DRGetRewardViewPopUp>();
         rewardView.Settings = setting;
         rewardView.Initialize(DRGetRewardViewPopUp.RewardTypeID.VeteranRewards);
         rewardView.SettingGetRewardData(currentRewardList, rewardCount);
