@@ -31,7 +31,7 @@ public class DRMissionReward : MonoBehaviour
 	/// <summary>
 	/// ポップアップ表示設定
 	/// </summary>
-	DRCommonPopUpMessageBox.Settings ItemRecievePopUpSetting;
+	DRCommonPopUpMessageBox.Settings ItemReceivePopUpSetting;
 
 	/// <summary>
 	/// Must be assigned before OnPushReward or OnReceiveButtonClick is called; both read it without
@@ -142,7 +142,7 @@ public class DRMissionReward : MonoBehaviour
 	private void OnPutTreasureGroupCompleteSuccess(List<DRData.DRDataPresent> result)
     {
         // 受け取りポップアップ作成
-        CreateItemRecievePopUp();
+        CreateItemReceivePopUp();
     }
 
     /// <summary>
@@ -203,19 +203,19 @@ public class DRMissionReward : MonoBehaviour
     /// <summary>
     /// 報酬受け取り時のポップアップ表示
     /// </summary>
-    private void CreateItemRecievePopUp()
+    private void CreateItemReceivePopUp()
     {
         // ポップアップ表示
-        ItemRecievePopUpSetting = DRPopUpUtility.GetDefaultPopupMessageBoxSettings();
-        ItemRecievePopUpSetting.NumberOfButtons = DRCommonPopUpUIBase.EButtonNumber.One;
+        ItemReceivePopUpSetting = DRPopUpUtility.GetDefaultPopupMessageBoxSettings();
+        ItemReceivePopUpSetting.NumberOfButtons = DRCommonPopUpUIBase.EButtonNumber.One;
         // ItemName fills the placeholder in the localized message; if the icon was never set up it
         // is still empty.
-        ItemRecievePopUpSetting.Message = string.Format(Localization.Get("Mission_ItemRecieve_Message"), ItemName);
-        ItemRecievePopUpSetting.Button1Text = Localization.Get("Mission_RecievePopUp_Btn");
-        ItemRecievePopUpSetting.Button1Style = DRCommonPopUpFrameBase.EButtonStyle.Green;
-        ItemRecievePopUpSetting.BackButtonType = DRCommonPopUpUIBase.EBackKeyButtonType.Button1;
-        ItemRecievePopUpSetting.PriorityLevel = DRCommonPopUpUIBase.EPriorityLevel.System;
-        ItemRecievePopUpSetting.OnCloseDelegate = OnItemRecievePopUpClose;
-        DRPopUpUtility.Add(ItemRecievePopUpSetting);
+        ItemReceivePopUpSetting.Message = string.Format(Localization.Get("Mission_ItemRecieve_Message"), ItemName);
+        ItemReceivePopUpSetting.Button1Text = Localization.Get("Mission_RecievePopUp_Btn");
+        ItemReceivePopUpSetting.Button1Style = DRCommonPopUpFrameBase.EButtonStyle.Green;
+        ItemReceivePopUpSetting.BackButtonType = DRCommonPopUpUIBase.EBackKeyButtonType.Button1;
+        ItemReceivePopUpSetting.PriorityLevel = DRCommonPopUpUIBase.EPriorityLevel.System;
+        ItemReceivePopUpSetting.OnCloseDelegate = OnItemRecievePopUpClose;
+        DRPopUpUtility.Add(ItemReceivePopUpSetting);
     }
 }

@@ -122,7 +122,7 @@ public class DRPresentItemData : MonoBehaviour
 	/// <summary>
 	/// アイテム受け取りのポップアップ設定
 	/// </summary>
-	private DRCommonPopUpMessageBox.Settings ItemRecievePopUpSetting;
+	private DRCommonPopUpMessageBox.Settings ItemReceivePopUpSetting;
 
 	/// <summary>
 	/// シリアルコードポップアップでリンクに飛ぶのか
@@ -397,17 +397,17 @@ public class DRPresentItemData : MonoBehaviour
                 }
                 break;
         }
-        ItemRecievePopUpSetting = DRPopUpUtility.GetDefaultPopupMessageBoxSettings();
+        ItemReceivePopUpSetting = DRPopUpUtility.GetDefaultPopupMessageBoxSettings();
 
-        ItemRecievePopUpSetting.NumberOfButtons = DRCommonPopUpUIBase.EButtonNumber.One;
-        ItemRecievePopUpSetting.Message = message;
-        ItemRecievePopUpSetting.Button1Text = Localization.Get("GiftBox_RecievePopUp_Btn");
-        ItemRecievePopUpSetting.Button1Style = DRCommonPopUpFrameBase.EButtonStyle.Green;
-        ItemRecievePopUpSetting.BackButtonType = DRCommonPopUpUIBase.EBackKeyButtonType.Button1;
-        ItemRecievePopUpSetting.PriorityLevel = DRCommonPopUpUIBase.EPriorityLevel.System;
+        ItemReceivePopUpSetting.NumberOfButtons = DRCommonPopUpUIBase.EButtonNumber.One;
+        ItemReceivePopUpSetting.Message = message;
+        ItemReceivePopUpSetting.Button1Text = Localization.Get("GiftBox_RecievePopUp_Btn");
+        ItemReceivePopUpSetting.Button1Style = DRCommonPopUpFrameBase.EButtonStyle.Green;
+        ItemReceivePopUpSetting.BackButtonType = DRCommonPopUpUIBase.EBackKeyButtonType.Button1;
+        ItemReceivePopUpSetting.PriorityLevel = DRCommonPopUpUIBase.EPriorityLevel.System;
         // Closing the result popup rebuilds the gift list, so the claimed gift drops out.
-        ItemRecievePopUpSetting.OnCloseDelegate = PresentListManager.ReCreatePresentList;
-        DRPopUpUtility.Add(ItemRecievePopUpSetting);
+        ItemReceivePopUpSetting.OnCloseDelegate = PresentListManager.ReCreatePresentList;
+        DRPopUpUtility.Add(ItemReceivePopUpSetting);
 
         DRSharedUIUtility.ChangeHomeBadge();
         DRSharedUIUtility.ChangeGachaBadge();

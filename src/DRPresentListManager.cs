@@ -55,7 +55,7 @@ public class DRPresentListManager : MonoBehaviour
 	private bool IsListOnlySlideMove;
 	private ListTypeID NowListType;
 
-	private DRCommonPopUpMessageBox.Settings AllRecievePopUpSetting;
+	private DRCommonPopUpMessageBox.Settings AllReceivePopUpSetting;
 	#endregion
 
 	public bool IsStartGetPresent { get; set; }
@@ -638,15 +638,15 @@ public class DRPresentListManager : MonoBehaviour
 		}
 		
 		// ポップアップを表示.
-		AllRecievePopUpSetting = DRPopUpUtility.GetDefaultPopupMessageBoxSettings();
-		AllRecievePopUpSetting.NumberOfButtons = DRCommonPopUpUIBase.EButtonNumber.One;
-		AllRecievePopUpSetting.Message = messageText;
-		AllRecievePopUpSetting.Button1Text = Localization.Get("GiftBox_RecievePopUp_Btn");
-		AllRecievePopUpSetting.Button1Style = DRCommonPopUpFrameBase.EButtonStyle.Green;
-		AllRecievePopUpSetting.BackButtonType = DRCommonPopUpUIBase.EBackKeyButtonType.Button1;
-		AllRecievePopUpSetting.PriorityLevel = DRCommonPopUpUIBase.EPriorityLevel.System;
-		AllRecievePopUpSetting.OnCloseDelegate = this.OnRecievePopUpClose;
-		DRPopUpUtility.Add(AllRecievePopUpSetting);
+		AllReceivePopUpSetting = DRPopUpUtility.GetDefaultPopupMessageBoxSettings();
+		AllReceivePopUpSetting.NumberOfButtons = DRCommonPopUpUIBase.EButtonNumber.One;
+		AllReceivePopUpSetting.Message = messageText;
+		AllReceivePopUpSetting.Button1Text = Localization.Get("GiftBox_RecievePopUp_Btn");
+		AllReceivePopUpSetting.Button1Style = DRCommonPopUpFrameBase.EButtonStyle.Green;
+		AllReceivePopUpSetting.BackButtonType = DRCommonPopUpUIBase.EBackKeyButtonType.Button1;
+		AllReceivePopUpSetting.PriorityLevel = DRCommonPopUpUIBase.EPriorityLevel.System;
+		AllReceivePopUpSetting.OnCloseDelegate = this.OnRecievePopUpClose;
+		DRPopUpUtility.Add(AllReceivePopUpSetting);
 		
 		// 受け取ったらホームのNEWが減る可能性があるかもなので更新する.
 		DRSharedUIUtility.ChangeHomeBadge();
