@@ -99,7 +99,7 @@ public class DRGachaTopExchangeDataListCreator : DRGachaTopListCreatorBase
 		// Stops the per-frame scroll bar nudge once the list has finished moving in.
 		this.isUpdateScrollBar = false;
 		// Lets nodes and tab buttons turn their colliders back on only after the list is in place.
-		BroadcastMessage(this.gameObject, "OnCompleteExchangeDataListVisibleMove", SendMessageOptions.DontRequireReceiver);
+		BroadcastMessage(this.gameObject, DRGachaSceneConstants.CompleteExchangeDataListVisibleMoveMessage, SendMessageOptions.DontRequireReceiver);
 	}
 	
 	/// <summary>

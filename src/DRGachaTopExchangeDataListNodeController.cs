@@ -52,7 +52,7 @@ public class DRGachaTopExchangeDataListNodeController : DRUIMonoBehaviour
 	public void _OnClickExchangeButton()
 	{
 		// Passes the observed data upward, so Initialize must have run before this is clicked.
-		BroadcastMessage(this.gameObject, "OnClickExchangeButton", refObserver.Content, SendMessageOptions.DontRequireReceiver);
+		BroadcastMessage(this.gameObject, DRGachaSceneConstants.ClickExchangeButtonMessage, refObserver.Content, SendMessageOptions.DontRequireReceiver);
 	}
 
 	/// <summary>

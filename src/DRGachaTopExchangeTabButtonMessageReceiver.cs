@@ -41,7 +41,7 @@ public class DRGachaTopExchangeTabButtonMessageReceiver : DRUIMonoBehaviour
 			return;
 		}
 
-		BroadcastMessage(button, "OnModifiedExchangeTabType", type, SendMessageOptions.DontRequireReceiver);
+		BroadcastMessage(button, DRGachaSceneConstants.ModifiedExchangeTabTypeMessage, type, SendMessageOptions.DontRequireReceiver);
 	}
 
 }

@@ -132,7 +132,7 @@ public class DRGachaTopGachaCommunicationController
 		this.gachaCommunication.StartCommunication(this.SuccessCommunication);
 
 		//ガチャの通信開始を送る
-		BroadcastMessage(this.gameObject, "OnStartGachaCommunication", SendMessageOptions.DontRequireReceiver);
+		BroadcastMessage(this.gameObject, DRGachaSceneConstants.StartGachaCommunicationMessage, SendMessageOptions.DontRequireReceiver);
 	}
 
 	/// <summary>
@@ -141,6 +141,6 @@ public class DRGachaTopGachaCommunicationController
 	private void SuccessCommunication()
 	{
 		// Sent when the server result arrives.
-		BroadcastMessage(this.gameObject, "OnSuccessGachaCommunication", SendMessageOptions.DontRequireReceiver);
+		BroadcastMessage(this.gameObject, DRGachaSceneConstants.SuccessGachaCommunicationMessage, SendMessageOptions.DontRequireReceiver);
 	}
 }

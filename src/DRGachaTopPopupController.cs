@@ -573,7 +573,7 @@ public class DRGachaTopPopupController : DRUIMonoBehaviour
 	private void BroadcastOpenAnyPopupMessage()
 	{
 		// Sent through this GameObject's hierarchy; receivers are optional.
-		DRUIMonoBehaviour.BroadcastMessage( gameObject, "OnOpenAnyPopup",SendMessageOptions.DontRequireReceiver );
+		DRUIMonoBehaviour.BroadcastMessage( gameObject, DRGachaSceneConstants.OpenAnyPopupMessage,SendMessageOptions.DontRequireReceiver );
 	}
 
 	/// <summary>
@@ -581,7 +581,7 @@ public class DRGachaTopPopupController : DRUIMonoBehaviour
 	/// </summary>
 	private void BroadcastCloseAnyPopupMessage()
 	{
-		DRUIMonoBehaviour.BroadcastMessage( gameObject,"OnCloseAnyPopup",SendMessageOptions.DontRequireReceiver );
+		DRUIMonoBehaviour.BroadcastMessage( gameObject,DRGachaSceneConstants.CloseAnyPopupMessage,SendMessageOptions.DontRequireReceiver );
 	}
 
 	#endregion

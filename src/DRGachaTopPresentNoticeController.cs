@@ -47,7 +47,7 @@ public class DRGachaTopPresentNoticeController : DRUIMonoBehaviour
 			return;
 		}
 		
-		DRUIMonoBehaviour.BroadcastMessage( this , "OnAcquiredPresent" , new NoticeData(DRTemporaryGameData.GachaResultData.Presents) , SendMessageOptions.DontRequireReceiver );		
+		DRUIMonoBehaviour.BroadcastMessage( this , DRGachaSceneConstants.AcquiredPresentMessage , new NoticeData(DRTemporaryGameData.GachaResultData.Presents) , SendMessageOptions.DontRequireReceiver );		
 		// The presents are cleared after the broadcast so the same notice is not shown twice.
 		DRTemporaryGameData.GachaResultData.RemovePresents();
 	}

@@ -10,13 +10,13 @@ public class DRGachaTopSceneBroadcastMessageSender : DRUIMonoBehaviour
 	/// <summary> スワイプ判定を止める時のイベント呼び出し.</summary>
 	public void _OnStopSwipeCheck( GameObject button )
 	{
-		BroadcastMessage( button , "OnStopSwipeCheck" , SendMessageOptions.DontRequireReceiver );
+		BroadcastMessage( button , DRGachaSceneConstants.StopSwipeCheckMessage , SendMessageOptions.DontRequireReceiver );
 	}
 
 	/// <summary> ガチャボタンを離した時のイベント呼び出し.</summary>
 	public void _OnStartSwipeCheck( GameObject button )
 	{
-		BroadcastMessage( button , "OnStartSwipeCheck" , SendMessageOptions.DontRequireReceiver );
+		BroadcastMessage( button , DRGachaSceneConstants.StartSwipeCheckMessage , SendMessageOptions.DontRequireReceiver );
 	}
 	
 #endregion	

@@ -11,13 +11,13 @@ public class DRGachaTopSlideButtonMessageReceiver : DRUIMonoBehaviour
 	/// <summary> 右ボタン押した時のイベント呼び出し.</summary>
 	private void _OnClickTabSlideRightButton( GameObject button)
 	{
-		BroadcastMessage(button , "OnClickTabSlideRightButton" , SendMessageOptions.DontRequireReceiver);
+		BroadcastMessage(button , DRGachaSceneConstants.ClickTabSlideRightButtonMessage , SendMessageOptions.DontRequireReceiver);
 	}
 
 	/// <summary> 左ボタン押した時のイベント呼び出し.</summary>
 	private void _OnClickTabSlideLeftButton( GameObject button)
 	{
-		BroadcastMessage(button , "OnClickTabSlideLeftButton" , SendMessageOptions.DontRequireReceiver);
+		BroadcastMessage(button , DRGachaSceneConstants.ClickTabSlideLeftButtonMessage , SendMessageOptions.DontRequireReceiver);
 	}
 	
 #endregion

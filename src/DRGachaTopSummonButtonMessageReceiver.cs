@@ -14,7 +14,7 @@ public class DRGachaTopSummonButtonMessageReceiver : DRUIMonoBehaviour
 	{
 		this.BroadcastMessage(delegate()
 		{
-			BroadcastMessage(button, "OnClickOnceRareGachaButton");
+			BroadcastMessage(button, DRGachaSceneConstants.ClickOnceRareGachaButtonMessage);
 		});
 	}
 	
@@ -22,7 +22,7 @@ public class DRGachaTopSummonButtonMessageReceiver : DRUIMonoBehaviour
 	{
 		this.BroadcastMessage(delegate()
 		{
-			BroadcastMessage(button, "OnClickContinuityRareGachaButton");
+			BroadcastMessage(button, DRGachaSceneConstants.ClickContinuityRareGachaButtonMessage);
 		});
 	}
 	
@@ -30,7 +30,7 @@ public class DRGachaTopSummonButtonMessageReceiver : DRUIMonoBehaviour
 	{
 		this.BroadcastMessage(delegate()
 		{
-			BroadcastMessage(button, "OnClickOnceFriendGachaButton");
+			BroadcastMessage(button, DRGachaSceneConstants.ClickOnceFriendGachaButtonMessage);
 		});
 	}
 	
@@ -38,7 +38,7 @@ public class DRGachaTopSummonButtonMessageReceiver : DRUIMonoBehaviour
 	{
 		this.BroadcastMessage(delegate()
 		{
-			BroadcastMessage(button, "OnClickContinuityFriendGachaButton");
+			BroadcastMessage(button, DRGachaSceneConstants.ClickContinuityFriendGachaButtonMessage);
 		});
 	}
 	
@@ -46,7 +46,7 @@ public class DRGachaTopSummonButtonMessageReceiver : DRUIMonoBehaviour
 	{
 		this.BroadcastMessage(delegate()
 		{
-			BroadcastMessage(button, "OnClickHighFriendGachaButton");
+			BroadcastMessage(button, DRGachaSceneConstants.ClickHighFriendGachaButtonMessage);
 		});
 	}
 		
@@ -54,7 +54,7 @@ public class DRGachaTopSummonButtonMessageReceiver : DRUIMonoBehaviour
 	{
 		this.BroadcastMessage(delegate()
 		{
-			BroadcastMessage(button, "OnClickTicketGachaButton", data);
+			BroadcastMessage(button, DRGachaSceneConstants.ClickTicketGachaButtonMessage, data);
 		});
 	}
 	
@@ -62,7 +62,7 @@ public class DRGachaTopSummonButtonMessageReceiver : DRUIMonoBehaviour
 	{
 		this.BroadcastMessage(delegate()
 		{
-			BroadcastMessage(button, "OnClickContinuityTicketGachaButton", data);
+			BroadcastMessage(button, DRGachaSceneConstants.ClickContinuityTicketGachaButtonMessage, data);
 		});
 	}
 		

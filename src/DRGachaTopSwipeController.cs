@@ -72,12 +72,12 @@ public class DRGachaTopSwipeController : DRUIMonoBehaviour
 		
 		if (IsLeftSwipe(sw.angle))
 		{
-			BroadcastMessage(gameObject, "OnLeftSwipe");
+			BroadcastMessage(gameObject, DRGachaSceneConstants.LeftSwipeMessage);
 			Log("Left Swipe!");
 		}
 		else if (IsRightSwipe(sw.angle))
 		{
-			BroadcastMessage(gameObject, "OnRightSwipe");
+			BroadcastMessage(gameObject, DRGachaSceneConstants.RightSwipeMessage);
 			Log("Right Swipe!");
 		}
 	}

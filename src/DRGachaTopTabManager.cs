@@ -183,7 +183,7 @@ public class DRGachaTopTabManager : DRUIMonoBehaviour
 	private void OnCompleteNewTabMove(TweenPosition tab)
 	{
 		// Reopens swiping, which was closed by OnStartTabMove in ChangeTab.
-		BroadcastMessage(gameObject, "OnCompleteTabMove");
+		BroadcastMessage(gameObject, DRGachaSceneConstants.CompleteTabMoveMessage);
 	}
 	
 	//外部からガチャ切り替えのためにスワイプ処理
@@ -216,7 +216,7 @@ public class DRGachaTopTabManager : DRUIMonoBehaviour
 		this.MoveOldTab(oldIndex);
 		this.MoveNewTab(oldIndex);
 		
-		BroadcastMessage(gameObject, "OnStartTabMove");
+		BroadcastMessage(gameObject, DRGachaSceneConstants.StartTabMoveMessage);
 	}
 	
 	//古いタブを移動させる
@@ -281,7 +281,7 @@ public class DRGachaTopTabManager : DRUIMonoBehaviour
 	//今選択されているタブの状態を送信する
 	private void BroadcastModifiedFutterButtonTypeMessage(int oldType, int newType)
 	{
-		BroadcastMessage(gameObject, "OnModifiedFutterButtonType", new DRGachaSceneConstants.ModifiedFutterButtonMessageArgument(
+		BroadcastMessage(gameObject, DRGachaSceneConstants.ModifiedFutterButtonTypeMessage, new DRGachaSceneConstants.ModifiedFutterButtonMessageArgument(
 			(GachaFutterButtonType) oldType,
 			(GachaFutterButtonType) newType));
 	}

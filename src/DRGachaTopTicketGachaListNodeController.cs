@@ -45,12 +45,12 @@ public class DRGachaTopTicketGachaListNodeController : DRUIMonoBehaviour
 	
 	public void _OnStopSwipeCheck(GameObject button)
 	{
-		BroadcastMessage(button, "OnStopSwipeCheck");
+		BroadcastMessage(button, DRGachaSceneConstants.StopSwipeCheckMessage);
 	}
 	
 	public void _OnStartSwipeCheck(GameObject button)
 	{
-		BroadcastMessage(button, "OnStartSwipeCheck");
+		BroadcastMessage(button, DRGachaSceneConstants.StartSwipeCheckMessage);
 	}
 	#endregion
 
