@@ -10,7 +10,7 @@ public class DRFriendPointChargeButtonReceiver : DRUIMonoBehaviour
 		// Nothing to charge means no request and no effect.
 		if (refObserver.Content.ChargedPoint > 0)
 		{
-			BroadcastMessage(button, "OnStartFriendPointChargeCommunication", SendMessageOptions.DontRequireReceiver);
+			BroadcastMessage(button, DRGachaSceneConstants.StartFriendPointChargeCommunicationMessage, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 }

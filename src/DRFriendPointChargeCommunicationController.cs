@@ -22,7 +22,7 @@ public class DRFriendPointChargeCommunicationController : DRUIMonoBehaviour
 	private void OnSuccess()
 	{
 		Log("OnSuccess FP = " + DRData.DRDataManager.Instance.EconomyManager.FriendPoints);
-		BroadcastMessage(base.gameObject, "OnSuccessFriendPointChargeCommunication", SendMessageOptions.DontRequireReceiver);
+		BroadcastMessage(base.gameObject, DRGachaSceneConstants.SuccessFriendPointChargeCommunicationMessage, SendMessageOptions.DontRequireReceiver);
 		StartCoroutine(StartEffectCoroutine());
 	}
 
@@ -30,6 +30,6 @@ public class DRFriendPointChargeCommunicationController : DRUIMonoBehaviour
 	{
 		// Short pause before the effect starts after the success broadcast.
 		yield return new WaitForSeconds(EffectWait);
-		BroadcastMessage(base.gameObject, "OnStartFriendPointChargeEffect", refObserver.Content, SendMessageOptions.DontRequireReceiver);
+		BroadcastMessage(base.gameObject, DRGachaSceneConstants.StartFriendPointChargeEffectMessage, refObserver.Content, SendMessageOptions.DontRequireReceiver);
 	}
 }

@@ -53,6 +53,6 @@ public class DRFriendPointChargeEffectUpdater : DRUIMonoBehaviour
 			yield return new WaitForEndOfFrame();
 		}
 		// Sent even when the loop never runs, so receivers always see the end.
-		BroadcastMessage(base.gameObject, "OnEndFriendPointChargeEffect", SendMessageOptions.DontRequireReceiver);
+		BroadcastMessage(base.gameObject, DRGachaSceneConstants.EndFriendPointChargeEffectMessage, SendMessageOptions.DontRequireReceiver);
 	}
 }
