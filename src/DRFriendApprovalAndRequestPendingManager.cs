@@ -352,8 +352,8 @@ public class DRFriendApprovalAndRequestPendingManager : MonoBehaviour
 
     private void OnFriendRequestPendingUserElementVisible(GameObject elementObject, int wrapIndex, int realIndex) {
         realIndex                                                   = Mathf.Abs(realIndex);
-        DRFriendRequestPendingUserDataWindow    friendApprovalUserData  = elementObject.GetComponent<DRFriendRequestPendingUserDataWindow>();
-        if (friendApprovalUserData == null) {
+        DRFriendRequestPendingUserDataWindow    friendRequestPendingUserData  = elementObject.GetComponent<DRFriendRequestPendingUserDataWindow>();
+        if (friendRequestPendingUserData == null) {
             return;
         }
 
@@ -362,7 +362,7 @@ public class DRFriendApprovalAndRequestPendingManager : MonoBehaviour
         }
 
         // Reads from the snapshot, which the bounds check above covers.
-        friendApprovalUserData.SetUpFriendData(RefSlideFadeUIData, FriendRequestPendingUserDataList[realIndex], this);
+        friendRequestPendingUserData.SetUpFriendData(RefSlideFadeUIData, FriendRequestPendingUserDataList[realIndex], this);
 
         RefSlideFadeUIData.RefreshAdditionalUIDataPosition(elementObject);
     }
