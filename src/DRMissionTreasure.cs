@@ -87,7 +87,7 @@ public class DRMissionTreasure : MonoBehaviour
         {
             // A treasure already received shows only its name balloon; an open one shows the quest
             // balloon that can start the quest.
-            CreateGetTreasurePos(pos, ((pos.y > 0) ? true : false));
+            CreateGetTreasurePopUp(pos, ((pos.y > 0) ? true : false));
         }
         else
         {
@@ -185,7 +185,7 @@ public class DRMissionTreasure : MonoBehaviour
 	/// 吹き出し生成(報酬受け取り)
 	/// </summary>
 	/// <param name="SpawnPos">吹き出し生成位置</param>
-	private void CreateGetTreasurePos (Vector3 SpawnPos, bool isBalloonUp)
+	private void CreateGetTreasurePopUp (Vector3 SpawnPos, bool isBalloonUp)
 	{
 		// 吹き出し生成
 		GameObject balloonObj = isBalloonUp ? DRUtility.Instantiate(RefGetTreasurePopUpBalloonUp, gameObject.transform) :
