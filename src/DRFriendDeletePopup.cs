@@ -46,19 +46,19 @@ public class DRFriendDeletePopup : DRUserDataWindowBase
             // Shows elapsed time in its largest whole unit: 2 days 5 hours shows as 2 days, and 3
             // hours 10 minutes as 3 hours. Anything under a minute is rounded up to 1 minute, so
             // the label never shows 0.
-            TimeSpan LastLoginDate = DRServerTime.Time - FriendData.Player.LastAccessDate;
+            TimeSpan diffDate = DRServerTime.Time - FriendData.Player.LastAccessDate;
             
             UILabel label = LastLoginDateLabelObj.GetComponent<UILabel>();
-            if (LastLoginDate.Days > 0) {
-                label.text = string.Format(Localization.Get("Common_LastLogin_Date"), LastLoginDate.Days.ToString());
-            } else if (LastLoginDate.Hours > 0) {
-                label.text = string.Format(Localization.Get("Common_LastLogin_Hour"), LastLoginDate.Hours.ToString());
+            if (diffDate.Days > 0) {
+                label.text = string.Format(Localization.Get("Common_LastLogin_Date"), diffDate.Days.ToString());
+            } else if (diffDate.Hours > 0) {
+                label.text = string.Format(Localization.Get("Common_LastLogin_Hour"), diffDate.Hours.ToString());
             } else {
-                int LastLoginMinute = LastLoginDate.Minutes;
-                if (LastLoginMinute < 1) {
-                    LastLoginMinute = 1;
+                int diffDateMinute = diffDate.Minutes;
+                if (diffDateMinute < 1) {
+                    diffDateMinute = 1;
                 }
-                label.text = string.Format(Localization.Get("Common_LastLogin_Minute"), LastLoginMinute.ToString());
+                label.text = string.Format(Localization.Get("Common_LastLogin_Minute"), diffDateMinute.ToString());
             }
         }
     }
