@@ -64,6 +64,6 @@ public class DRGachaTutorial : DRTutorialStarter
         DRCommunicationPopUpUtility.Inst.OnNowPopUpClose();
 
         // リソースダウンロード画面へ遷移.
-        DRSceneTransCtrl.Inst.PushScene("ResourceDownloadScene", DRFadeManager.FadeType.DarkFade);
+        DRSceneTransCtrl.Inst.PushScene(DRConstant.DRSceneName.ResourceDownloadScene, DRFadeManager.FadeType.DarkFade);
     }
 }
