@@ -149,15 +149,15 @@ public class DRPartyListManager : DRSelectPartyListManagerBase
     int columnNumber = 0;
     // Every slot is sent, filled or empty, so the server gets the whole support layout for the
     // party.
-    for (int index1 = 0; index1 < DRTemporaryGameData.SelectPartyUnitData.SupportUnitDataList[this.LastFocusPartyListID].Count; ++index1)
+    for (int unitIndex = 0; unitIndex < DRTemporaryGameData.SelectPartyUnitData.SupportUnitDataList[this.LastFocusPartyListID].Count; ++unitIndex)
     {
-      for (int index2 = 0; index2 < DRTemporaryGameData.SelectPartyUnitData.SupportUnitDataList[this.LastFocusPartyListID][index1].SupportUnitList.Count; ++index2)
+      for (int slotIndex = 0; slotIndex < DRTemporaryGameData.SelectPartyUnitData.SupportUnitDataList[this.LastFocusPartyListID][unitIndex].SupportUnitList.Count; ++slotIndex)
       {
-        rowNumber = index2;
-        columnNumber = index1;
+        rowNumber = slotIndex;
+        columnNumber = unitIndex;
         // The constructor gets the inner index first and the outer index second; the dissolve
         // handlers pass the DB row and column numbers in the same positions.
-        slotInfoList.Add(new DRConstant.SupportSlot(DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[this.LastFocusPartyListID].ID, DRTemporaryGameData.SelectPartyUnitData.SupportUnitDataList[this.LastFocusPartyListID][index1].SupportUnitList[index2], rowNumber, columnNumber));
+        slotInfoList.Add(new DRConstant.SupportSlot(DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[this.LastFocusPartyListID].ID, DRTemporaryGameData.SelectPartyUnitData.SupportUnitDataList[this.LastFocusPartyListID][unitIndex].SupportUnitList[slotIndex], rowNumber, columnNumber));
       }
     }
     DRPutUserPartyNetworkCtrl partyNetworkCtrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutUserParty, false, false) as DRPutUserPartyNetworkCtrl;
