@@ -68,14 +68,14 @@ public class DRGiftItemData : MonoBehaviour
 				DRPopUpUtility.CreateAlertPopup(string.Empty, Localization.Get("GiftBox_Already_EquipmentOver"), Localization.Get("Common_Yes"), DRCommonPopUpFrameBase.EButtonStyle.Green, DRCommonPopUpUIBase.EPriorityLevel.System, null);
 				return;
 			}
-			DRCommonPopUpUIBase.OnCloseDelegateType onCloseDelegate2 = delegate
+			DRCommonPopUpUIBase.OnCloseDelegateType onCloseDelegate = delegate
 			{
 				if (GiftBoxManager.IsStartGetPresent)
 				{
 					OnCommunicationGetPresent();
 				}
 			};
-			GiftBoxManager.CreateAlertPopUp(Localization.Get("GiftBox_AlertMessage_Equipment"), onCloseDelegate2);
+			GiftBoxManager.CreateAlertPopUp(Localization.Get("GiftBox_AlertMessage_Equipment"), onCloseDelegate);
 		}
 		else
 		{
