@@ -95,11 +95,11 @@ public class DRBootPurchaseButtonBase : MonoBehaviour
 	protected string GetUILabelText( string GameObjectName )
 	{
 		string find_text = string.Empty;
-		Transform tranceform = transform.Find( GameObjectName );
+		Transform trans = transform.Find( GameObjectName );
 		// A missing child gives an empty string; a child found without a UILabel would throw.
-		if ( tranceform )
+		if ( trans )
 		{
-			UILabel uilabel = tranceform.GetComponent<UILabel>();
+			UILabel uilabel = trans.GetComponent<UILabel>();
 			find_text = uilabel.text;
 		}
 		return find_text;
