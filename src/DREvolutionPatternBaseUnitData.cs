@@ -69,14 +69,14 @@ public class DREvolutionPatternBaseUnitData : DRSelectableUnitIconBase
         ResetUnitButtonMessage();
 
         SettingLevelLabel();
-        // isSetup is true when no unit was passed. In that case the asset bundle load below is
+        // isUnitEmpty is true when no unit was passed. In that case the asset bundle load below is
         // skipped, so a null unit never reaches it.
-        bool isSetup = PlayerUnitData == null;
+        bool isUnitEmpty = PlayerUnitData == null;
 
         SettingButtonMessage("OnUnitSelectButtonClick", UIButtonMessage.Trigger.OnClick);
         SettingIconButton(UnitIconButtonDataList);
 
-        if (isSetup == false)
+        if (isUnitEmpty == false)
         {
             base.SettingUnitAssetBundle(null);
         }
