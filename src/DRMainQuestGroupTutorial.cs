@@ -48,13 +48,12 @@ public class DRMainQuestGroupTutorial : DRTutorialStarter
     }
 
     /// <summary>
-    /// This local hides the RefUIMoveScene field; the scene change goes through the shared slide
-    /// fade button, not the field.
+    /// The scene change goes through the shared slide fade button, not the RefUIMoveScene field.
     /// </summary>
     public void GoToFormationScene()
     {
-        DRSceneChange RefUIMoveScene = DRSharedUIUtility.GetSlideFadeButtonData().FormationSceneButton;
-        RefUIMoveScene.OnSceneChange();
+        DRSceneChange formationSceneButton = DRSharedUIUtility.GetSlideFadeButtonData().FormationSceneButton;
+        formationSceneButton.OnSceneChange();
     }
 
     public void FocusGachaScene()
@@ -81,8 +80,8 @@ public class DRMainQuestGroupTutorial : DRTutorialStarter
 
     public void GoToGachaScene()
     {
-        DRSceneChange RefUIMoveScene = DRSharedUIUtility.GetSlideFadeButtonData().GachaSceneButton;
-        RefUIMoveScene.OnSceneChange();
+        DRSceneChange gachaSceneButton = DRSharedUIUtility.GetSlideFadeButtonData().GachaSceneButton;
+        gachaSceneButton.OnSceneChange();
     }
 
     public void SelectFirstQuestGroup()
