@@ -15,7 +15,7 @@ public class DRPopUpGetEquipmentList : DRPopUpWindowBase
     /// <summary>
     /// プール参照
     /// </summary>
-    private SpawnPool SaleEquipmentDataPool;
+    private SpawnPool GetEquipmentDataPool;
 
     /// <summary>
     /// 装備リスト
@@ -68,7 +68,7 @@ public class DRPopUpGetEquipmentList : DRPopUpWindowBase
 
         for (var i = 0; i < equipmentDataList.Count; i++)
         {
-            Transform newEquipmentInfoObj = SaleEquipmentDataPool.Spawn(RefEquipmentDataObj.transform);
+            Transform newEquipmentInfoObj = GetEquipmentDataPool.Spawn(RefEquipmentDataObj.transform);
             // Rows stack downward from the top, for example 248, 176, 104 for three items, each 72
             // below the last.
             newEquipmentInfoObj.localPosition = new Vector3(0, NowHeight, 0);
@@ -90,7 +90,7 @@ public class DRPopUpGetEquipmentList : DRPopUpWindowBase
 
         for (var i = 0; i < equipmentDataList.Count; i++)
         {
-            Transform newEquipmentInfoObj = SaleEquipmentDataPool.Spawn(RefEquipmentDataObj.transform);
+            Transform newEquipmentInfoObj = GetEquipmentDataPool.Spawn(RefEquipmentDataObj.transform);
             newEquipmentInfoObj.localPosition = new Vector3(0, NowHeight, 0);
 
             //装備データを設定
@@ -117,11 +117,11 @@ public class DRPopUpGetEquipmentList : DRPopUpWindowBase
     {
         // The pool is looked up here rather than in Start, because Initialize can run before
         // Start; it has to exist under this name in PoolManager by then.
-        SaleEquipmentDataPool = PathologicalGames.PoolManager.Pools["GetEquipmentDataPool"];
+        GetEquipmentDataPool = PathologicalGames.PoolManager.Pools["GetEquipmentDataPool"];
         for (var i = 0; i < EquipmentDataList.Count; i++)
         {
             //Discard
-            SaleEquipmentDataPool.Despawn(EquipmentDataList[i].transform);
+            GetEquipmentDataPool.Despawn(EquipmentDataList[i].transform);
         }
         EquipmentDataList.Clear();
         // Spacing values are restored on every rebuild, so changes made to them between calls
