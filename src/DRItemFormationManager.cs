@@ -33,9 +33,8 @@ public class DRItemFormationManager : MonoBehaviour
 		if (FormationItemArray == null || FormationItemArray.Length <= 0)
 		{
 			FormationItemArray = new DRDataBattleItemManager.FormationItem[DRConstant.BattleItemFormationCount];
-			// Only the first three slots are set here, whatever BattleItemFormationCount is; a new
-			// array already holds nulls.
-			for (int i = 0; i < 3; i++)
+			// A new array already holds nulls.
+			for (int i = 0; i < DRConstant.BattleItemFormationCount; i++)
 			{
 				FormationItemArray[i] = null;
 			}

@@ -101,7 +101,7 @@ public class DRItemFormationPopUp : DRPopUpWindowBase
 		if ((FormationItemArray == null) || (FormationItemArray.Length <= 0))
 		{
 			FormationItemArray = new DRDataBattleItemManager.FormationItem[DRConstant.BattleItemFormationCount];
-			for (int i = 0; i < 3; ++i)
+			for (int i = 0; i < DRConstant.BattleItemFormationCount; ++i)
 			{
 				FormationItemArray[i] = null;
 			}
