@@ -105,7 +105,7 @@ public class DRPopUpEquipmentSaleManager : DRPopUpWindowBase
 			totalFragmentValue += DRTemporaryGameData.FormationEquipmentData.SaleEquipmentDataList[i].MasterEquipMent.FragmentSoulValue;
 
 			// レアを含んでいるかどうかの判定.
-			if (DRTemporaryGameData.FormationEquipmentData.SaleEquipmentDataList[i].MasterEquipMent.Rarity >= 3)
+			if (DRTemporaryGameData.FormationEquipmentData.SaleEquipmentDataList[i].MasterEquipMent.Rarity >= (int)DRData.ERarity.R)
 			{
 				isRareEquipment = true;
 			}
