@@ -134,7 +134,6 @@ public class DREquipmentItemData : MonoBehaviour
 	public void SetEquipmentData(DRData.DRDataUserEquipment equipmentData, bool isEquippable, DREquipmentSelectManager equipmentSelectManager, int nowIndex)
 	{
 		bool								isDefault	= true;
-		bool								isEquip		= true;
 
 		EquipmentData							= equipmentData;
 		EquipmentSelectManager					= equipmentSelectManager;
@@ -155,8 +154,8 @@ public class DREquipmentItemData : MonoBehaviour
 		RefEquipmentNameLabel.text				= EquipmentData.MasterEquipMent.EquipmentName;
 
 		// 装備可能により、暗転アイコンを表示するかどうか決定する.
-		RefEquipImpossibleDarkSprite.gameObject.SetActive(IsEquippable != isEquip);
-		RefEquipImpossibleIconSprite.gameObject.SetActive(IsEquippable != isEquip);
+		RefEquipImpossibleDarkSprite.gameObject.SetActive(IsEquippable != true);
+		RefEquipImpossibleIconSprite.gameObject.SetActive(IsEquippable != true);
 
 		RefSelectButton.isEnabled				= IsEquippable;
 
