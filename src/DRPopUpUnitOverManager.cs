@@ -241,7 +241,7 @@ public class DRPopUpUnitOverManager : MonoBehaviour
 		string result = string.Empty;
 
 		Transform trans = transform.Find( GameObjectName );
-		if( (bool)trans )
+		if( trans )
 		{
 			UILabel label = trans.GetComponent<UILabel>();
 			result = label.text;
