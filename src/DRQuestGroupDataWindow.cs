@@ -209,7 +209,7 @@ public class DRQuestGroupDataWindow : DRQuestDataWindowBase
 						// the first shared one, e.g. Factor 0.5 gives 50/100 → 1/2, and 1.5 gives
 						// 150/100 → 3/2.
 						int denominator = 100;
-						int molecule = Mathf.FloorToInt( QuestEventData.Factor * 100 );
+						int numerator = Mathf.FloorToInt( QuestEventData.Factor * 100 );
 						for( int i = denominator; i >= 2; --i )
 						{
 							if( denominator % i != 0 )
@@ -217,13 +217,13 @@ public class DRQuestGroupDataWindow : DRQuestDataWindowBase
 								continue;
 							}
 
-							if( molecule % i != 0 )
+							if( numerator % i != 0 )
 							{
 								continue;
 							}
 
 							denominator /= i;
-							molecule /= i;
+							numerator /= i;
 							break;
 						}
 						// The denominator starts at 100 and is only divided by positive values, so
@@ -231,10 +231,10 @@ public class DRQuestGroupDataWindow : DRQuestDataWindowBase
 						if( denominator < 0 )
 						{
 							denominator = -( denominator );
-							molecule = -( molecule );
+							numerator = -( numerator );
 						}
 
-						this.RefSpecialEffectLabel.text = Localization.Format( "Quest_Event_Stamina", molecule, denominator );
+						this.RefSpecialEffectLabel.text = Localization.Format( "Quest_Event_Stamina", numerator, denominator );
 						break;
 					}
 				case EQuestEventType.Drop:
