@@ -169,12 +169,12 @@ public class DRSortiePartySlotData : DRSelectableUnitIconBase
 	private void SettingSortieStatus()
 	{
 		string changeMainStatusSpriteName = "Card_Add_GateOk";
-		string changeSubStatusStatusSpriteName = "Quest_GateInfo01";
+		string changeSubStatusSpriteName = "Quest_GateInfo01";
 		
 		if (IsNowSortie)
 		{
 			changeMainStatusSpriteName = IsReturnedParty ? "Card_Add_GateReturned" : "Card_Add_GateReturning";
-			changeSubStatusStatusSpriteName = IsReturnedParty ? "Quest_GateInfo03" : "Quest_GateInfo02";
+			changeSubStatusSpriteName = IsReturnedParty ? "Quest_GateInfo03" : "Quest_GateInfo02";
 		}
 
 		// メインアイコン表示の変更
@@ -195,9 +195,9 @@ public class DRSortiePartySlotData : DRSelectableUnitIconBase
 		// サブアイコン表示の変更
 		if (StatusIconSprite != null)
 		{
-			if (StatusIconSprite.spriteName != changeSubStatusStatusSpriteName)
+			if (StatusIconSprite.spriteName != changeSubStatusSpriteName)
 			{
-				StatusIconSprite.spriteName = changeSubStatusStatusSpriteName;
+				StatusIconSprite.spriteName = changeSubStatusSpriteName;
 			}
 		}
 
