@@ -215,9 +215,9 @@ public class DRSortiePartySlotData : DRSelectableUnitIconBase
 		}
 
 		// 出撃ゲージ計算
-		long partySortieTime = PartyData.SortieTime.Value.Ticks / 10000000L;
-		long partyReturnTime = PartyData.FeedbackScheduledTime.Value.Ticks / 10000000L;
-		long nowTime = DRServerTime.Time.Ticks / 10000000L;
+		long partySortieTime = PartyData.SortieTime.Value.Ticks / System.TimeSpan.TicksPerSecond;
+		long partyReturnTime = PartyData.FeedbackScheduledTime.Value.Ticks / System.TimeSpan.TicksPerSecond;
+		long nowTime = DRServerTime.Time.Ticks / System.TimeSpan.TicksPerSecond;
 		OptionUnitData.ReturnTimeSprite.fillAmount = (float)(1.0 - DRCommonUIUtility.InverseLerp(partySortieTime, partyReturnTime, nowTime));
 	}
 	
