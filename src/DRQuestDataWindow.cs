@@ -620,12 +620,12 @@ public class DRQuestDataWindow : DRQuestDataWindowBase
 	private void SettingQuestDetailData()
 	{
 		// クエストの名前
-		string headStr = QuestData.Name;
+		string nameWithoutHead = QuestData.Name;
 		// Name[0] throws on an empty quest name, so QuestData.Name must have at least one
-		// character. frontChara and headStr are computed here, but the name label below is given
+		// character. frontChara and nameWithoutHead are computed here, but the name label below is given
 		// the full Name.
 		string frontChara = QuestData.Name[0].ToString();
-		headStr = headStr.Remove(0, 1);
+		nameWithoutHead = nameWithoutHead.Remove(0, 1);
 
 		// クエスト名を表示する
 		switch (QuestData.RoutineType)
