@@ -362,13 +362,11 @@ public class DRSelectPartyListManagerBase : MonoBehaviour
 	/// </summary>
 	protected void RefreshPartyData( PartyListTypeID partyListType, DRPartyListData partyListData, int partyIndex, DRSelectPartyListManagerBase selectPartyListManager )
 	{
-		DRSelectPartyListManagerBase managerBase = selectPartyListManager;
-
 		// パーティーリストのタイプによってリフレッシュ方法を変える
 		if( partyListType == PartyListTypeID.Formation ) {
 			partyListData.SettingFormationPartyData( PartyOrderedList[partyIndex], SlideFadeUIData, PartyListManager, partyIndex );
 		} else if( partyListType == PartyListTypeID.Quest ) {
-			partyListData.SettingQuestPartyData( PartyOrderedList[partyIndex], SlideFadeUIData, managerBase as DRQuestPartyListManager, partyIndex );
+			partyListData.SettingQuestPartyData( PartyOrderedList[partyIndex], SlideFadeUIData, selectPartyListManager as DRQuestPartyListManager, partyIndex );
 		}
 	}
 
