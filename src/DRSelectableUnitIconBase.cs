@@ -147,7 +147,7 @@ public class DRSelectableUnitIconBase : MonoBehaviour
     }
 
     // ボタンを長押しした時の処理
-    protected bool UnitButtonKeepPress(string backSceneName = "UnitSelectScene")
+    protected bool UnitButtonKeepPress(string backSceneName = DRConstant.SCENE_NAME_UNIT_SELECT)
     {
         // An empty icon never opens details, and the timer stays at zero until a fresh press.
         if (!IsWaitStartButtonPress || CheckEmptyUnitData())
