@@ -724,7 +724,7 @@ public class DRSharedUIManager : MonoBehaviour
 
         // At or above capacity the count is wrapped in NGUI color markup so that it renders red.
         string cardCount = unitNum >= DRDataManager.Instance.UnitManager.UnitCountMyMax ? "[c][FF0000]" + unitNum.ToString() + "[-][/c]" : unitNum.ToString();
-        CardData.CardNumLabel.text = cardCount.ToString() + "/" + DRDataManager.Instance.UnitManager.UnitCountMyMax.ToString();
+        CardData.CardNumLabel.text = cardCount + "/" + DRDataManager.Instance.UnitManager.UnitCountMyMax.ToString();
     }
 
     private void SettingEquipmentNumData(int equipmentNum)
@@ -737,7 +737,7 @@ public class DRSharedUIManager : MonoBehaviour
         cachedHeaderUIData.data.EquipmentMaxNum = DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax.GetValueOrDefault(-1);
 
         string equipmentCount = DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax.HasValue && equipmentNum >= DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax.Value ? "[c][FF0000]" + equipmentNum.ToString() + "[-][/c]" : equipmentNum.ToString();
-        EquipmentData.EquipmentNumLabel.text = equipmentCount.ToString() + "/" + DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax.ToString();
+        EquipmentData.EquipmentNumLabel.text = equipmentCount + "/" + DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax.ToString();
     }
     #endregion
 
