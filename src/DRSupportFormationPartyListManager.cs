@@ -154,9 +154,9 @@ public class DRSupportFormationPartyListManager : DRSelectPartyListManagerBase
 	
 	public void OnSupportDissolveButtonClick()
 	{
-		var msg = DRPopUpUtility.CreateYesNoPopupNotAdd( Localization.Get( "Formation_Party_Support_Dissolve_Title" ), Localization.Get( "Formation_Party_Support_Dissolve_Description" ), new DRCommonPopUpFrameBase.OnClickDelegateType( OnSupportDissolvePopUpButtonClick ), null, DRCommonPopUpUIBase.EBackKeyButtonType.Button2 );
-		msg.MessageSize = 24f;
-		DRPopUpUtility.Add( msg );
+		var settings = DRPopUpUtility.CreateYesNoPopupNotAdd( Localization.Get( "Formation_Party_Support_Dissolve_Title" ), Localization.Get( "Formation_Party_Support_Dissolve_Description" ), new DRCommonPopUpFrameBase.OnClickDelegateType( OnSupportDissolvePopUpButtonClick ), null, DRCommonPopUpUIBase.EBackKeyButtonType.Button2 );
+		settings.MessageSize = 24f;
+		DRPopUpUtility.Add( settings );
 	}
 	
 	public void OnAutoSupportFormationButtonClick()
