@@ -15,7 +15,7 @@ public class DRReleaseNewSortiePartySlotPopUp : DRPopUpWindowBase
     {
         // The required count comes from the server-side user parameters and is inserted into the
         // localized announcement text.
-        var recoveryParam = DRData.DRDataManager.Instance.ParameterManager.UserParameters.SortieNumberUpRequirePartsCount.ToString();
-        this.RefDescriptionLabel.text = Localization.Format("Quest_Release_New_Sortie_Party_Slot", recoveryParam);
+        var requirePartsCount = DRData.DRDataManager.Instance.ParameterManager.UserParameters.SortieNumberUpRequirePartsCount.ToString();
+        this.RefDescriptionLabel.text = Localization.Format("Quest_Release_New_Sortie_Party_Slot", requirePartsCount);
     }
 }
