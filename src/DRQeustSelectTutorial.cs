@@ -43,9 +43,9 @@ public class DRQeustSelectTutorial : DRTutorialStarter
                 clearBoxCol.enabled = false;
             }
             
-            Vector3 QuestWorldPosition = tutorialData.ConversationDataList[0].CalcCamera.WorldToScreenPoint(QuestObject.transform.position);
-            Vector3 ViewPortPos = DRTutorialUtility.GetTutorialCamera().ScreenToWorldPoint(QuestWorldPosition);
-            QuestWorldPosition = DRTutorialUtility.GetTutorialCamera().WorldToScreenPoint(ViewPortPos);
+            Vector3 QuestScreenPosition = tutorialData.ConversationDataList[0].CalcCamera.WorldToScreenPoint(QuestObject.transform.position);
+            Vector3 TutorialWorldPosition = DRTutorialUtility.GetTutorialCamera().ScreenToWorldPoint(QuestScreenPosition);
+            QuestScreenPosition = DRTutorialUtility.GetTutorialCamera().WorldToScreenPoint(TutorialWorldPosition);
             tutorialData.ConversationDataList[0].FocusButtonObj = QuestObject.gameObject;
         }
     }
