@@ -339,10 +339,10 @@ public abstract class DRQuestDataListManagerBase : MonoBehaviour
     /// <summary>
     /// クエストカテゴリーのデータを生成
     /// </summary>
-    /// <param name="questList"></param>
-    private void CreateQuestCategoryDataList(List<DRDataQuestCategory> questList)
+    /// <param name="questCategoryList"></param>
+    private void CreateQuestCategoryDataList(List<DRDataQuestCategory> questCategoryList)
     {
-        if (questList == null)
+        if (questCategoryList == null)
         {
             return;
         }
@@ -352,7 +352,7 @@ public abstract class DRQuestDataListManagerBase : MonoBehaviour
         int idx = 0;
         float questPosY = ListStartHeight;
 
-        for (int ckNo = questList.Count - 1; ckNo >= 0; ckNo--)
+        for (int ckNo = questCategoryList.Count - 1; ckNo >= 0; ckNo--)
         {
             float dataHeight = questPosY - ListHeight * (idx);
 
@@ -361,7 +361,7 @@ public abstract class DRQuestDataListManagerBase : MonoBehaviour
 
             DRQuestCategoryDataWindow questCategoryData = poolItem.gameObject.GetComponent<DRQuestCategoryDataWindow>();
             questCategoryData.SetQuestListParam(this);
-            questCategoryData.SetQuestCategoryData(questList[ckNo]);
+            questCategoryData.SetQuestCategoryData(questCategoryList[ckNo]);
             QuestDataList.Add(poolItem.gameObject);
             float specialMovePosX = questCategoryData.CalculateSpecialMovePosition();
             RefSlideFadeUIData.AddMoveUI(poolItem.gameObject, false, poolItem.localPosition, new Vector3(specialMovePosX, dataHeight, 0), dataHeight);
