@@ -375,17 +375,17 @@ public class DRQuestPartyListManager : DRSelectPartyListManagerBase
 		base.CheckDisplayableParty();
 
 		//移動処理が行われている親が移動中かどうか
-		bool MovingParentObject = ( RefParentSlideMoveTweenPosition != null ) ? ( RefParentSlideMoveTweenPosition.enabled == false && this.ParentSlideMoveObjTransform.localPosition.x == 0.0f ) : true;
+		bool IsParentSlideStopped = ( RefParentSlideMoveTweenPosition != null ) ? ( RefParentSlideMoveTweenPosition.enabled == false && this.ParentSlideMoveObjTransform.localPosition.x == 0.0f ) : true;
 
 		//移動処理が行われているか
-		bool MovingMyObject = ( RefSlideMoveTweenPosition.enabled == false && this.SlideMoveObjTransform.localPosition.x == 0.0f );
+		bool IsSlideStopped = ( RefSlideMoveTweenPosition.enabled == false && this.SlideMoveObjTransform.localPosition.x == 0.0f );
 
 		// The centered item is always shown. The other items are shown only when neither the
 		// parent nor this object is sliding and both sit at local x=0.
 		for ( int i = 0 ; i < RefPartyList.Count ; i++ )
 		{
 			//センターになっている編成データの前後だけ表示する
-			bool RecognizedDisplay = ( RefUICenterOfChild.centeredObject == RefPartyList[i].gameObject ) || ( MovingParentObject && MovingMyObject == true );
+			bool RecognizedDisplay = ( RefUICenterOfChild.centeredObject == RefPartyList[i].gameObject ) || ( IsParentSlideStopped && IsSlideStopped == true );
 
 			//表示状態と条件の状態が同じだったら情報を更新しない
 			if ( RefPartyList[i].gameObject.activeSelf != RecognizedDisplay )
