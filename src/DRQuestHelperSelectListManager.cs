@@ -274,9 +274,9 @@ public class DRQuestHelperSelectListManager : MonoBehaviour
 				Transform _Tran = RefHelperUserDataElementList[i].GetTweenParentTransform();
 				// Each element slides from x = 800 to 0, and each is offset one item size further
 				// down than the previous one.
-				Vector3 goalPos = new Vector3( 800.0f, _Tran.localPosition.y, 0.0f );
-				Vector3 firstPos = new Vector3( 0.0f, _Tran.localPosition.y, 0.0f );
-				this.RefSlideFadeUIData.AddMoveUI( RefHelperUserDataElementList[i].GetTweenParentTransform().gameObject, false, goalPos, firstPos, RefHelperUserDataElementList[i].gameObject, "OnFinishSlideInMove", addY );
+				Vector3 startPos = new Vector3( 800.0f, _Tran.localPosition.y, 0.0f );
+				Vector3 endPos = new Vector3( 0.0f, _Tran.localPosition.y, 0.0f );
+				this.RefSlideFadeUIData.AddMoveUI( RefHelperUserDataElementList[i].GetTweenParentTransform().gameObject, false, startPos, endPos, RefHelperUserDataElementList[i].gameObject, "OnFinishSlideInMove", addY );
 				
 				addY -= RefScrollListData.WrapContent.itemSize;
 			}
