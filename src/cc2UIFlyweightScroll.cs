@@ -608,16 +608,14 @@ public class cc2UIFlyweightScroll : MonoBehaviour
 
         var element_position = SelectVectorComponentByOrientation(position);
         // A row counts as visible if any part of it overlaps the clip range; touching edges count.
-        var result = ((element_position - element_half_size) <= clipping_max) &&
-                     (clipping_min <= (element_position + element_half_size));
-        return result;
+        return ((element_position - element_half_size) <= clipping_max) &&
+               (clipping_min <= (element_position + element_half_size));
     }
 
     private bool IsVisibleElement(int index)
     {
         var element_position = CalculateElementPositionByIndex(index);
-        var result = IsVisibleElement(element_position);
-        return result;
+        return IsVisibleElement(element_position);
     }
 
     private void _AdjustElementCount()
