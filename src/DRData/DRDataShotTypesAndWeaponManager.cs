@@ -624,8 +624,7 @@ namespace DRData
 		{
 			// Unlike guns and shots there is no database fallback here; gun sets are always loaded
 			// in full at initialization, even without preloading.
-			DRDataGunSet data = _gunSetDict.DRGetValue(id, true);
-			return data;
+			return _gunSetDict.DRGetValue(id, true);
 		}
 		/// <summary>
 		/// 砲台データを取得します。
