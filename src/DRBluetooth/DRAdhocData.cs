@@ -132,9 +132,7 @@ namespace DRBluetooth
 
             public override Dictionary<string, object> ToDictionary()
             {
-                var dic = GetParameter();
-                
-                return dic;
+                return GetParameter();
             }
         }
 
@@ -151,9 +149,7 @@ namespace DRBluetooth
 
             public override Dictionary<string, object> ToDictionary()
             {
-                var dic = GetParameter();
-
-                return dic;
+                return GetParameter();
             }
         }
 
@@ -224,8 +220,7 @@ namespace DRBluetooth
 
             public override Dictionary<string, object> ToDictionary()
             {
-                var dic = GetParameter();
-                return dic;
+                return GetParameter();
             }
         }
 
@@ -247,9 +242,7 @@ namespace DRBluetooth
 
             public override Dictionary<string, object> ToDictionary()
             {
-                var dic = GetParameter();
-
-                return dic;
+                return GetParameter();
             }
         }
 
@@ -266,9 +259,7 @@ namespace DRBluetooth
 
             public override Dictionary<string, object> ToDictionary()
             {
-                var dic = GetParameter();
-
-                return dic;
+                return GetParameter();
             }
         }
 
@@ -285,9 +276,7 @@ namespace DRBluetooth
 
             public override Dictionary<string, object> ToDictionary()
             {
-                var dic = GetParameter();
-
-                return dic;
+                return GetParameter();
             }
         }
 
@@ -305,9 +294,7 @@ namespace DRBluetooth
 
             public override Dictionary<string, object> ToDictionary()
             {
-                var dic = GetParameter();
-
-                return dic;
+                return GetParameter();
             }
         }
 
@@ -363,8 +350,7 @@ namespace DRBluetooth
 
             public override Dictionary<string, object> ToDictionary()
             {
-                var dic = GetParameter();
-                return dic;
+                return GetParameter();
             }
         }
 
@@ -412,8 +398,7 @@ namespace DRBluetooth
 
             public override Dictionary<string, object> ToDictionary()
             {
-                var dic = GetParameter();
-                return dic;
+                return GetParameter();
             }
         }
     }
