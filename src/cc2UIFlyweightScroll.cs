@@ -228,9 +228,7 @@ public class cc2UIFlyweightScroll : MonoBehaviour
             var first = SelectVectorComponentByOrientation(_FirstClippingCenter);
             var last = SelectVectorComponentByOrientation(_LastClippingCenter);
             var current = SelectVectorComponentByOrientation(_Clipping.Center);
-            var scroll_value = CalculateFactor(first, last, current);
-
-            return scroll_value;
+            return CalculateFactor(first, last, current);
         }
     }
 
@@ -241,9 +239,7 @@ public class cc2UIFlyweightScroll : MonoBehaviour
             var first = SelectVectorComponentByOrientation(_FirstElementPosition);
             var last = SelectVectorComponentByOrientation(_LastElementPosition);
             var current = SelectVectorComponentByOrientation(_Clipping.Center);
-            var scroll_value = CalculateFactor(first, last, current);
-
-            return scroll_value;
+            return CalculateFactor(first, last, current);
         }
     }
 
@@ -569,8 +565,7 @@ public class cc2UIFlyweightScroll : MonoBehaviour
     {
         // When from equals to, this divides by zero. Clamp01 turns plus or minus infinity into 1
         // or 0, but passes NaN (0/0) through.
-        var factor = Mathf.Clamp01((current - from) / (to - from));
-        return factor;
+        return Mathf.Clamp01((current - from) / (to - from));
     }
 
     private float CalculateScrollValue(Vector3 position)
@@ -584,9 +579,7 @@ public class cc2UIFlyweightScroll : MonoBehaviour
         var first_value = SelectVectorComponentByOrientation(_FirstElementPosition) + offset;
         var last_value = SelectVectorComponentByOrientation(_LastElementPosition) - offset;
         var current_value = SelectVectorComponentByOrientation(position);
-        var result = CalculateFactor(first_value, last_value, current_value);
-
-        return result;
+        return CalculateFactor(first_value, last_value, current_value);
     }
 
     private int CalculateElementIndexByPosition(Vector3 position)
