@@ -136,16 +136,12 @@ public class Crypto : MonoBehaviour {
 		Guid transactionID = Guid.NewGuid();
 
 		// 32 長度
-		string strWithoutDash = transactionID.ToString("N").Substring(0,32);
-
-		return strWithoutDash;
+		return transactionID.ToString("N").Substring(0,32);
 	}
 
 	public static string GetBase64(string str){
 		byte[] data = System.Text.Encoding.UTF8.GetBytes(str);
-		string base64 = System.Convert.ToBase64String(data);
-
-		return base64;
+		return System.Convert.ToBase64String(data);
 	}
 
 	#endregion

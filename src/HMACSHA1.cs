@@ -59,8 +59,6 @@ public class HMACSHA1 {
 			}
 		}
 
-		string hash = createCode (reVal.ToString());
-
-		return hash;
+		return createCode (reVal.ToString());
 	}
 }
