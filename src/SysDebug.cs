@@ -94,7 +94,7 @@ public class SysDebug : MonoBehaviour
 
 	void Update ()
 	{
-		SwichDebugMenu ();
+		SwitchDebugMenu ();
 	}
 	
 	//-----------------------------------------------------------------------
@@ -433,7 +433,7 @@ public class SysDebug : MonoBehaviour
 	//-----------------------------------------------------------------------
 	// デバッグメニュー切り替え
 	//-----------------------------------------------------------------------
-	private void SwichDebugMenu()
+	private void SwitchDebugMenu()
 	{
 		// Shift+V shows or hides the whole debug overlay.
 		if (Input.GetKey (KeyCode.LeftShift) || Input.GetKey (KeyCode.RightShift)) {
