@@ -841,13 +841,13 @@ namespace DRData
                                 factor = (float)correction_drop_treasure_rate;
                             }
 
-                            string[] splitedQuestGroupIds = DRUtility.Data.DBCsvToStringArray(questGroupIds);
+                            string[] splitQuestGroupIds = DRUtility.Data.DBCsvToStringArray(questGroupIds);
                             List<long> questGroups = new List<long>();
-                            for (int cnt = 0; cnt < splitedQuestGroupIds.Length; ++cnt)
+                            for (int cnt = 0; cnt < splitQuestGroupIds.Length; ++cnt)
                             {
                                 // Each quest group id must parse as a long; one bad entry throws
                                 // and stops loading all remaining events.
-                                questGroups.Add(long.Parse(splitedQuestGroupIds[cnt]));
+                                questGroups.Add(long.Parse(splitQuestGroupIds[cnt]));
                             }
 
                             DRDataQuestEvent eventData = new DRDataQuestEvent(id, eventType, factor, timeConditionSetID, questGroups);
