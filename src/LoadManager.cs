@@ -157,9 +157,9 @@ public static class LoadManager
     public static string[] GetBankFiles(int bankID, bool isAssetBundle)
     {
         string[] files = null;
-        for (int cfsIndex = 0; cfsIndex < m_Banks.Length; cfsIndex++)
+        for (int bankNo = 0; bankNo < m_Banks.Length; bankNo++)
         {
-            SoundBank bank = m_Banks[cfsIndex];
+            SoundBank bank = m_Banks[bankNo];
             if (bank.m_ID == bankID)
             {
                 // The bank ID and the type must both match. When several banks match, the last one
