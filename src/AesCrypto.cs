@@ -22,7 +22,7 @@ public class AesCrypto
 			if (i < src.Length) {
 				dst[i] = src[i];
 			} else {
-				dst[i] = (byte)0;
+				dst[i] = 0;
 			}
 		}
 		aes.Key = dst;
