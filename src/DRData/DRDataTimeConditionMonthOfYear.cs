@@ -35,18 +35,18 @@ namespace DRData {
                 int currentMonth = queryTime.Month;
 
                 //find the nearest month on the boundary.
-                int energyMonth;
+                int searchMonth;
                 int i;
                 // Looks at most 11 neighbouring months; if all 12 are allowed, i ends at 11 and
                 // the boundary lands 11 or 12 months away.
                 for (i = 0; i < 11; i++) {
                     // Wraps to the range 1 to 12: with current month 1 and direction -1, (1 - 1 +
                     // 12) % 12 gives 0, which is mapped to 12.
-                    energyMonth = (currentMonth + (searchDirection * (i + 1)) + 12) % 12;
-                    if (energyMonth == 0) {
-                        energyMonth = 12;
+                    searchMonth = (currentMonth + (searchDirection * (i + 1)) + 12) % 12;
+                    if (searchMonth == 0) {
+                        searchMonth = 12;
                     }
-                    if (!MonthList.Contains(energyMonth)) {
+                    if (!MonthList.Contains(searchMonth)) {
                         break;
                     }
                 }
