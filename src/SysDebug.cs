@@ -300,11 +300,11 @@ public class SysDebug : MonoBehaviour
 		}
 	
 		// Selection index relative to the visible page, so the toolbar highlights the right tab.
-		int otherSel = sel - menuIdx;
-		int oldSel = GUI.Toolbar (new Rect (60, 70, 520, 70), otherSel, stl.ToArray ());
-		if (oldSel != otherSel || forceCall) {
+		int pageSel = sel - menuIdx;
+		int newPageSel = GUI.Toolbar (new Rect (60, 70, 520, 70), pageSel, stl.ToArray ());
+		if (newPageSel != pageSel || forceCall) {
 			// The visible index is turned back into an absolute tab index.
-			ChangeTab (menuIdx + oldSel);
+			ChangeTab (menuIdx + newPageSel);
 		}
 	
 		GUI.Label (new Rect (80, 20, 640, 40), nodeList [sel].comment);
