@@ -115,13 +115,13 @@ public class SysBundle : MonoBehaviour
 	
 	public void LoadTexture (string name, FileTexture texture, bool isPriority=false)
 	{
-		LoadBundleFile (name, (A_BundleFile)texture, FileNode.FileNodeTypes.Texture, isPriority);	
+		LoadBundleFile (name, texture, FileNode.FileNodeTypes.Texture, isPriority);	
 	}
 
 	
 	public void LoadPrefab (string name, FilePrefab prefab, bool isPriority=false)
 	{
-		LoadBundleFile(name, (A_BundleFile)prefab, FileNode.FileNodeTypes.Prefab, isPriority );
+		LoadBundleFile(name, prefab, FileNode.FileNodeTypes.Prefab, isPriority );
 	}
 
 	public void LoadScene (string name, bool isPriority=false)
@@ -137,27 +137,27 @@ public class SysBundle : MonoBehaviour
 	
 	public void LoadSound (string name, FileSound sound, bool isPriority=false)
 	{
-		LoadBundleFile(name,(A_BundleFile)sound, FileNode.FileNodeTypes.Sound, isPriority );
+		LoadBundleFile(name,sound, FileNode.FileNodeTypes.Sound, isPriority );
 	}
 	
 	public void LoadScriptableObject (string name, FileScriptableObj scriptobj, bool isPriority=false)
 	{
-		LoadBundleFile (name, (A_BundleFile)scriptobj, FileNode.FileNodeTypes.ScriptableObject, isPriority);
+		LoadBundleFile (name, scriptobj, FileNode.FileNodeTypes.ScriptableObject, isPriority);
 	}
 	
 	public void LoadAnimation (string name, FileAnimation animation, bool isPriority=false)
 	{
-		LoadBundleFile (name, (A_BundleFile)animation, FileNode.FileNodeTypes.Animation, isPriority);
+		LoadBundleFile (name, animation, FileNode.FileNodeTypes.Animation, isPriority);
 	}
 	
 	public void LoadAnimationName(string name, FileAnimationNameSetting animation, bool isPriority=false)
 	{
-		LoadBundleFile (name, (A_BundleFile)animation, FileNode.FileNodeTypes.AnimationName, isPriority);
+		LoadBundleFile (name, animation, FileNode.FileNodeTypes.AnimationName, isPriority);
 	}
 
 	public void LoadAnimationClip (string name, FileAnimationClip animation, bool isPriority=false)
 	{
-		LoadBundleFile (name, (A_BundleFile)animation, FileNode.FileNodeTypes.AnimationClip, isPriority);
+		LoadBundleFile (name, animation, FileNode.FileNodeTypes.AnimationClip, isPriority);
 	}
 
 	private void LoadBundleFile (string name, A_BundleFile bundle, FileNode.FileNodeTypes type, bool isPriority)
