@@ -44,17 +44,17 @@ public class DRPlayerContinuouslyExplosionShot : DRPlayerShotBase
     /// <summary>
     /// 爆発するまでの時間（連鎖する次の爆発まで）
     /// </summary>
-    protected float NextExplotionTime;
+    protected float NextExplosionTime;
 
     /// <summary>
     /// 〇〇メートル進んだら爆発する
     /// </summary>
-    protected float FirstExplotionDistance = 2;
+    protected float FirstExplosionDistance = 2;
 
     /// <summary>
     /// 連鎖爆発する場合の爆発する直前に進む距離
     /// </summary>
-    protected float NextExplotionDistance = 4;
+    protected float NextExplosionDistance = 4;
 
     /// <summary>
     /// 第一派か連鎖の派
@@ -94,9 +94,9 @@ public class DRPlayerContinuouslyExplosionShot : DRPlayerShotBase
 		this.IsCollision = false;
 
 		//設定値を代入
-		FirstExplotionDistance = this.ShotExplosiveData.ExplosionStartRange;
-		NextExplotionDistance = this.ShotExplosiveData.ExplosionRange;
-		NextExplotionTime = this.ShotExplosiveData.ExplosionInterval;
+		FirstExplosionDistance = this.ShotExplosiveData.ExplosionStartRange;
+		NextExplosionDistance = this.ShotExplosiveData.ExplosionRange;
+		NextExplosionTime = this.ShotExplosiveData.ExplosionInterval;
 		//弾のコリジョンの大きさをセット
 		this.ShotRadius = this.ShotExplosiveData.CollisionRadius;
 		// Overwritten with the same value in Explode. Only the radius changes when the shot
@@ -107,12 +107,12 @@ public class DRPlayerContinuouslyExplosionShot : DRPlayerShotBase
 		if (this.IsChildren == true)
 		{
 			//連鎖爆発の位置まで進める
-			this.MyTransform.localPosition += this.MyTransform.forward * NextExplotionDistance;
+			this.MyTransform.localPosition += this.MyTransform.forward * NextExplosionDistance;
 		}
 		else
 		{
 			//最初の爆発の位置まで進める
-			this.MyTransform.localPosition += this.MyTransform.forward * FirstExplotionDistance;
+			this.MyTransform.localPosition += this.MyTransform.forward * FirstExplosionDistance;
 		}
 
 		// Cleared here as well because a child is created and set up through Init before Start
@@ -348,7 +348,7 @@ public class DRPlayerContinuouslyExplosionShot : DRPlayerShotBase
 		child.IsCollision = false;
 		// Each child waits the configured interval before flashing, which spaces the chain out in
 		// time.
-		child.ExplosionTimeMax = NextExplotionTime;
+		child.ExplosionTimeMax = NextExplosionTime;
         DRCollisionManager.Inst.AddPlayerShot(child, this.GunData.Shot.Type);
 	}
 	#endregion
