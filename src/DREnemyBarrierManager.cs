@@ -266,9 +266,8 @@ public class DREnemyBarrierManager : MonoBehaviour
             User = user;
             Radius = radius;
             // Remaining time and base time start equal.
-            var tempTime = baseTime;
-            RemainTime = tempTime;
-            BaseTime = tempTime;
+            RemainTime = baseTime;
+            BaseTime = baseTime;
             BaseHp = RemainHp = baseHp;
             Defense = defense;
             IsInvincible = isInvincible;
