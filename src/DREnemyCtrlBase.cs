@@ -1906,7 +1906,7 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
     protected IEnumerator CoroutineDispDamageVirtexColor()
     {
         //モデルを点滅させる処理
-        bool AddCount = true;
+        bool IsIncreasing = true;
         float CoroutineTime = 0f;
         Color DmgVtxColor = new Color(NowDmgVtxColorScalar, NowDmgVtxColorScalar, NowDmgVtxColorScalar, 1f);
         while (CoroutineTime < 0.2f)
@@ -1917,16 +1917,16 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
             }
 
             float deltaTime = DRTime.deltaTime[(int)DRTime.Group.EnemyUnit];
-            NowDmgVtxColorScalar = AddCount ? NowDmgVtxColorScalar + 6f * deltaTime : NowDmgVtxColorScalar - 6f * deltaTime;
+            NowDmgVtxColorScalar = IsIncreasing ? NowDmgVtxColorScalar + 6f * deltaTime : NowDmgVtxColorScalar - 6f * deltaTime;
             NowDmgVtxColorScalar = Mathf.Clamp(NowDmgVtxColorScalar, 0.5f, 1f);
 
             if (NowDmgVtxColorScalar <= 0.5f)
             {
-                AddCount = true;
+                IsIncreasing = true;
             }
             else if (1f <= NowDmgVtxColorScalar)
             {
-                AddCount = false;
+                IsIncreasing = false;
             }
 
             DmgVtxColor = new Color(NowDmgVtxColorScalar, NowDmgVtxColorScalar, NowDmgVtxColorScalar, 1f);
@@ -1958,7 +1958,7 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
     protected IEnumerator CoroutineSkillWaitVirtexColor()
     {
         //モデルを点滅させる処理
-        bool AddCount = true;
+        bool IsIncreasing = true;
         Color SkillVtxColor =new Color(NowSkillWaitColorScalar, 0.5f, 0.5f, 1f);
         while( UseSkill != null )
         {
@@ -1970,16 +1970,16 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
             if( IsWhileDispDmgVtx == false )
             { 
                 float deltaTime = DRTime.deltaTime[ (int)DRTime.Group.EnemyUnit ];
-                NowSkillWaitColorScalar = AddCount ? NowSkillWaitColorScalar + 6f * deltaTime : NowSkillWaitColorScalar - 6f * deltaTime;
+                NowSkillWaitColorScalar = IsIncreasing ? NowSkillWaitColorScalar + 6f * deltaTime : NowSkillWaitColorScalar - 6f * deltaTime;
                 NowSkillWaitColorScalar = Mathf.Clamp(NowSkillWaitColorScalar, 0.5f, 1f);
 
                 if (NowSkillWaitColorScalar <= 0.5f)
                 {
-                    AddCount = true;
+                    IsIncreasing = true;
                 }
                 else if (1f <= NowSkillWaitColorScalar)
                 {
-                    AddCount = false;
+                    IsIncreasing = false;
                 }
 
                 SkillVtxColor = new Color(NowSkillWaitColorScalar, 0.5f, 0.5f, 1f);
