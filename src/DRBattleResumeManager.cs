@@ -48,7 +48,7 @@ public static class DRBattleResumeManager
 		/// </summary>
 		public const string KeyBattleScheduleLotCount = "wBSLC";
 		/// <summary>
-		/// Matches the literal "wBRT" used in CreateFile, SaveWave and LoadData.
+		/// Used in CreateFile, SaveWave, LoadData and LoadWave.
 		/// </summary>
 		public const string KeyBattleResumeType = "wBRT";
 	}
@@ -910,7 +910,7 @@ public static class DRBattleResumeManager
 		{
 			PlayerPrefs.DeleteFile();
 		}
-		PlayerPrefs.SetInt("wBRT", (int)BattleResumeType);
+		PlayerPrefs.SetInt(WaveResumeData.KeyBattleResumeType, (int)BattleResumeType);
 		SaveBattleResumeKey();
 		PlayerPrefs.Flush();
 	}
@@ -936,14 +936,14 @@ public static class DRBattleResumeManager
 	private static void SaveWave()
 	{
 		DREnemyManager em = DREnemyManager.Inst;
-		PlayerPrefs.SetInt("wBRT", (int)BattleResumeType);
-		PlayerPrefs.SetInt(  "wNT"  , DRPhaseManager.Inst.NowTournament);
-		PlayerPrefs.SetInt(  "WNL"  , DRPhaseManager.Inst.NowPhaseLoopCount);
-		PlayerPrefs.SetFloat("wBST", em.BattleScheduleWaitTime);
-		PlayerPrefs.SetInt(  "wBSLC", em.UsedBattleScheduleMasterIDs.Count);
-		PlayerPrefs.SetLongArray("wBSL", em.UsedBattleScheduleMasterIDs.ToArray());
-		PlayerPrefs.SetBool( "wRHW", em.IsHelperWave);
-		PlayerPrefs.SetBool( "wCHW", em.IsAddHelper);
+		PlayerPrefs.SetInt(WaveResumeData.KeyBattleResumeType, (int)BattleResumeType);
+		PlayerPrefs.SetInt(  WaveResumeData.KeyNowTournament  , DRPhaseManager.Inst.NowTournament);
+		PlayerPrefs.SetInt(  WaveResumeData.KeyNowLoopCount  , DRPhaseManager.Inst.NowPhaseLoopCount);
+		PlayerPrefs.SetFloat(WaveResumeData.KeyWaitBattleScheduleTime, em.BattleScheduleWaitTime);
+		PlayerPrefs.SetInt(  WaveResumeData.KeyBattleScheduleLotCount, em.UsedBattleScheduleMasterIDs.Count);
+		PlayerPrefs.SetLongArray(WaveResumeData.KeyBattleScheduleLotArray, em.UsedBattleScheduleMasterIDs.ToArray());
+		PlayerPrefs.SetBool( WaveResumeData.KeyIsResumeHelperWave, em.IsHelperWave);
+		PlayerPrefs.SetBool( WaveResumeData.KeyIsCreateHelperWave, em.IsAddHelper);
 	}
 
 	// Player保存.
@@ -963,27 +963,27 @@ public static class DRBattleResumeManager
 			
 			skillGau[i] = pm.RefPlayerCtrls[i].NowSPValue;
 		}
-		PlayerPrefs.SetInt(   "pHP" , pm.PlayerHP);	
-		PlayerPrefs.SetFloatArray("pAG", actiTime);	
-		PlayerPrefs.SetBoolArray( "pAF", actiFlag);
-		PlayerPrefs.SetFloatArray("pSG", skillGau);
-		PlayerPrefs.SetFloatArray("pSBT", DRShieldSkillManager.Inst.GetPlayerShieldBaseTime());
-		PlayerPrefs.SetFloatArray("pSRT", DRShieldSkillManager.Inst.GetPlayerShieldRemainTime());
-		PlayerPrefs.SetFloatArray("pSRR", pm.ShieldReduceRatio);
-		PlayerPrefs.SetInt(   "pCC" , DRHitComboUtility.HitComboCount);
-		PlayerPrefs.SetFloat( "pCRT", DRHitComboUtility.HitGauge);
-		PlayerPrefs.SetFloat( "pCDST", DRHitComboManager.Inst.GaugeStayTime);
-		PlayerPrefs.SetBool(  "pIF" , pm.CatchedFever);
-		PlayerPrefs.SetFloat( "pFTG", DRFeverModePhaseCtrl.FeverTime);
+		PlayerPrefs.SetInt(   PlayerResumeData.KeyHp , pm.PlayerHP);	
+		PlayerPrefs.SetFloatArray(PlayerResumeData.KeyActiveGauge, actiTime);	
+		PlayerPrefs.SetBoolArray( PlayerResumeData.KeyActiveFlag, actiFlag);
+		PlayerPrefs.SetFloatArray(PlayerResumeData.KeySkillGauge, skillGau);
+		PlayerPrefs.SetFloatArray(PlayerResumeData.KeyShieldBaseTime, DRShieldSkillManager.Inst.GetPlayerShieldBaseTime());
+		PlayerPrefs.SetFloatArray(PlayerResumeData.KeyShieldRemainTime, DRShieldSkillManager.Inst.GetPlayerShieldRemainTime());
+		PlayerPrefs.SetFloatArray(PlayerResumeData.KeyShieldReduceRatio, pm.ShieldReduceRatio);
+		PlayerPrefs.SetInt(   PlayerResumeData.KeyComboCount , DRHitComboUtility.HitComboCount);
+		PlayerPrefs.SetFloat( PlayerResumeData.KeyComboRemainTime, DRHitComboUtility.HitGauge);
+		PlayerPrefs.SetFloat( PlayerResumeData.KeyComboDecreaseStayTime, DRHitComboManager.Inst.GaugeStayTime);
+		PlayerPrefs.SetBool(  PlayerResumeData.KeyIsFever , pm.CatchedFever);
+		PlayerPrefs.SetFloat( PlayerResumeData.KeyFeverTimeGauge, DRFeverModePhaseCtrl.FeverTime);
 		// 0 is written when there is no active player.
-		PlayerPrefs.SetInt(   "pFID", (pm.ActivePlayerCtrl != null) ? pm.ActivePlayerCtrl.NowSortOrder : 0 );
-		PlayerPrefs.SetFloatArray("pPV", pm.ReinforceAttackRate);
-		PlayerPrefs.SetFloatArray("pPBT", DRReinforceAttackManager.Inst.GetBaseTime());
-		PlayerPrefs.SetBoolArray("pPWN", DRReinforceAttackManager.Inst.GetWeakness());
-		PlayerPrefs.SetFloatArray("pPRT", DRReinforceAttackManager.Inst.GetRemainTime());
-		PlayerPrefs.SetInt(   "pEXP", pm.RefPlayerExp);
-		PlayerPrefs.SetInt(   "pCTN", pm.GetContinueCount);
-		PlayerPrefs.SetLong(  "pET", DRBattleStopwatchManager.Inst.GetPaintedTicks() );
+		PlayerPrefs.SetInt(   PlayerResumeData.KeyFeverActivePlayerID, (pm.ActivePlayerCtrl != null) ? pm.ActivePlayerCtrl.NowSortOrder : 0 );
+		PlayerPrefs.SetFloatArray(PlayerResumeData.KeyPowerUpValue, pm.ReinforceAttackRate);
+		PlayerPrefs.SetFloatArray(PlayerResumeData.KeyPowerUpBaseTime, DRReinforceAttackManager.Inst.GetBaseTime());
+		PlayerPrefs.SetBoolArray(PlayerResumeData.KeyPowerUpWeekness, DRReinforceAttackManager.Inst.GetWeakness());
+		PlayerPrefs.SetFloatArray(PlayerResumeData.KeyPowerUpRemainTime, DRReinforceAttackManager.Inst.GetRemainTime());
+		PlayerPrefs.SetInt(   PlayerResumeData.KeyExp, pm.RefPlayerExp);
+		PlayerPrefs.SetInt(   PlayerResumeData.KeyContinueCount, pm.GetContinueCount);
+		PlayerPrefs.SetLong(  PlayerResumeData.KeyElapsedTicks, DRBattleStopwatchManager.Inst.GetPaintedTicks() );
 	}
 	
 	// Enemy保存.
@@ -1479,7 +1479,7 @@ public static class DRBattleResumeManager
 		PlayerPrefs.DeleteAll();
 		PlayerPrefs.LoadFile();
 		
-		BattleResumeType = (DRConstant.BattleResumeType)PlayerPrefs.GetInt("wBRT");
+		BattleResumeType = (DRConstant.BattleResumeType)PlayerPrefs.GetInt(WaveResumeData.KeyBattleResumeType);
 		// A New save holds only the type and the key. Returning here leaves every IsResume* flag
 		// false, so IsResumeComplete is true and IsResume is false.
 		if (BattleResumeType == DRConstant.BattleResumeType.New)
@@ -1558,8 +1558,8 @@ public static class DRBattleResumeManager
 	private static void LoadWave()
 	{
 		// Re-reads the type stored by SaveWave. This matches the value LoadData has already set.
-		BattleResumeType = (DRConstant.BattleResumeType)PlayerPrefs.GetInt("wBRT");
-		int    bsLotCount = PlayerPrefs.GetInt("wBSLC");
+		BattleResumeType = (DRConstant.BattleResumeType)PlayerPrefs.GetInt(WaveResumeData.KeyBattleResumeType);
+		int    bsLotCount = PlayerPrefs.GetInt(WaveResumeData.KeyBattleScheduleLotCount);
 		long[] bsLotArray = null;
 		// A count of 0 leaves the array null, and WaveResumeData turns that into an empty array.
 		if (bsLotCount > 0)
@@ -1567,16 +1567,16 @@ public static class DRBattleResumeManager
 			bsLotArray = new long[bsLotCount];
 			for (int i = 0; i < bsLotCount; i++)
 			{
-				bsLotArray[i] = PlayerPrefs.GetLong("wBSL" + i.ToString());
+				bsLotArray[i] = PlayerPrefs.GetLong(WaveResumeData.KeyBattleScheduleLotArray + i.ToString());
 			}
 		}
 		
-		WaveData = new WaveResumeData(	PlayerPrefs.GetInt(	  "wNT")
-		                              , PlayerPrefs.GetInt(   "WNL")
-		                              , PlayerPrefs.GetFloat( "wBST")
+		WaveData = new WaveResumeData(	PlayerPrefs.GetInt(	  WaveResumeData.KeyNowTournament)
+		                              , PlayerPrefs.GetInt(   WaveResumeData.KeyNowLoopCount)
+		                              , PlayerPrefs.GetFloat( WaveResumeData.KeyWaitBattleScheduleTime)
 		                              , bsLotArray
-		                              , PlayerPrefs.GetBool(  "wRHW")
-		                              , PlayerPrefs.GetBool(  "wCHW"));
+		                              , PlayerPrefs.GetBool(  WaveResumeData.KeyIsResumeHelperWave)
+		                              , PlayerPrefs.GetBool(  WaveResumeData.KeyIsCreateHelperWave));
 	}
 
 	// Playerロード.
@@ -1598,39 +1598,39 @@ public static class DRBattleResumeManager
 		for (int i = 0; i < 6; i++)
 		{
 			string keyIndex = i.ToString();
-			activeGau[i] = PlayerPrefs.GetFloat("pAG" + keyIndex);
-			activeFlag[i] = PlayerPrefs.GetBool("pAF" + keyIndex);
-			skillGau[i] = PlayerPrefs.GetFloat("pSG" + keyIndex);
-			sBase[i] = PlayerPrefs.GetFloat("pSBT" + keyIndex);
-			sRemain[i] = PlayerPrefs.GetFloat("pSRT" + keyIndex);
-			sRatio[i] = PlayerPrefs.GetFloat("pSRR" + keyIndex);
-			pow[i] = PlayerPrefs.GetFloat("pPV" + keyIndex);
-			bs[i] = PlayerPrefs.GetFloat("pPBT" + keyIndex);
-			weak[i] = PlayerPrefs.GetBool("pPWN" + keyIndex);
-			rmn[i] = PlayerPrefs.GetFloat("pPRT" + keyIndex);
+			activeGau[i] = PlayerPrefs.GetFloat(PlayerResumeData.KeyActiveGauge + keyIndex);
+			activeFlag[i] = PlayerPrefs.GetBool(PlayerResumeData.KeyActiveFlag + keyIndex);
+			skillGau[i] = PlayerPrefs.GetFloat(PlayerResumeData.KeySkillGauge + keyIndex);
+			sBase[i] = PlayerPrefs.GetFloat(PlayerResumeData.KeyShieldBaseTime + keyIndex);
+			sRemain[i] = PlayerPrefs.GetFloat(PlayerResumeData.KeyShieldRemainTime + keyIndex);
+			sRatio[i] = PlayerPrefs.GetFloat(PlayerResumeData.KeyShieldReduceRatio + keyIndex);
+			pow[i] = PlayerPrefs.GetFloat(PlayerResumeData.KeyPowerUpValue + keyIndex);
+			bs[i] = PlayerPrefs.GetFloat(PlayerResumeData.KeyPowerUpBaseTime + keyIndex);
+			weak[i] = PlayerPrefs.GetBool(PlayerResumeData.KeyPowerUpWeekness + keyIndex);
+			rmn[i] = PlayerPrefs.GetFloat(PlayerResumeData.KeyPowerUpRemainTime + keyIndex);
 		}
 		
 		PlayerData = new PlayerResumeData(
-			 PlayerPrefs.GetInt( "pHP")
+			 PlayerPrefs.GetInt( PlayerResumeData.KeyHp)
 			 , activeGau
 			 , activeFlag
 			 , skillGau
 			 , sBase
 			 , sRemain
 			 , sRatio
-			 , PlayerPrefs.GetInt(  "pCC")
-			 , PlayerPrefs.GetFloat("pCRT")
-			 , PlayerPrefs.GetFloat("pCDST")
-			 , PlayerPrefs.GetBool( "pIF")
-			 , PlayerPrefs.GetFloat("pFTG")
-			 , PlayerPrefs.GetInt("pFID")
+			 , PlayerPrefs.GetInt(  PlayerResumeData.KeyComboCount)
+			 , PlayerPrefs.GetFloat(PlayerResumeData.KeyComboRemainTime)
+			 , PlayerPrefs.GetFloat(PlayerResumeData.KeyComboDecreaseStayTime)
+			 , PlayerPrefs.GetBool( PlayerResumeData.KeyIsFever)
+			 , PlayerPrefs.GetFloat(PlayerResumeData.KeyFeverTimeGauge)
+			 , PlayerPrefs.GetInt(PlayerResumeData.KeyFeverActivePlayerID)
 			 , pow
 			 , bs
 			 , weak
 			 , rmn
-			 , PlayerPrefs.GetInt( "pEXP")
-			 , PlayerPrefs.GetInt( "pCTN")
-			 , PlayerPrefs.GetLong( "pET" ));
+			 , PlayerPrefs.GetInt( PlayerResumeData.KeyExp)
+			 , PlayerPrefs.GetInt( PlayerResumeData.KeyContinueCount)
+			 , PlayerPrefs.GetLong( PlayerResumeData.KeyElapsedTicks ));
 	}
 	
 	// Enemyロード.
