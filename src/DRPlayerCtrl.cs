@@ -645,7 +645,7 @@ public class DRPlayerCtrl : DRCharacterCtrlBase
         ChangeActiveTimerMax(true);
         // The gauge is 1.0 at this point, so remaining time equals the shot-change maximum picked
         // above.
-        ConvertActiveGageToTimeRemaining();
+        ConvertActiveGaugeToTimeRemaining();
         if(NowCmdType != DRConstant.PlayerCmdType.ActivePhaseAttack)
         {
             PushCmd(DRConstant.PlayerCmdType.ActivePhaseAttack);
@@ -1737,7 +1737,7 @@ public class DRPlayerCtrl : DRCharacterCtrlBase
     /// <summary>
     /// アクティブタイマー初期化処理
     /// </summary>
-    void ConvertActiveGageToTimeRemaining()
+    void ConvertActiveGaugeToTimeRemaining()
     {
         // This keeps the gauge ratio while switching maxima. For example, a 0.5 gauge under a new
         // 4 s maximum gives 2 s remaining.
@@ -1865,7 +1865,7 @@ public class DRPlayerCtrl : DRCharacterCtrlBase
         _activeTimerState = EActiveTimerState.Pending;
         _activeTimeRecoverState = isAct ? EActiveTimerRecoverState.Stop : EActiveTimerRecoverState.Progress;
         // This overrides the remaining time set two lines above with val times the usual maximum.
-        ConvertActiveGageToTimeRemaining();
+        ConvertActiveGaugeToTimeRemaining();
         if (isAct)
         {
             SetDispSelectableEffect(true);
