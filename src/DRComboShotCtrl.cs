@@ -72,9 +72,9 @@ public class DRComboShotCtrl : DRShotCtrl
 	/// <summary>
 	/// ショットのSE再生
 	/// </summary>
-	private void PlayShotSE(GameObject ShortObj)
+	private void PlayShotSE(GameObject ShotObj)
 	{
-		SysGame.Sound.PlaySE("SE_Btl_ComboShot_Fire", ShortObj);
+		SysGame.Sound.PlaySE("SE_Btl_ComboShot_Fire", ShotObj);
 	}
 
 	/// <summary>
