@@ -198,7 +198,7 @@ public class DRShotCtrl
 		IsInputting = IsInput;
 		if(IsChange)
 		{
-			PlayInputActon(IsInput);
+			PlayInputAction(IsInput);
 		}
     }
 	
@@ -437,7 +437,7 @@ public class DRShotCtrl
 	/// 補助キャラクターが操作可能になった時の挙動
 	/// </summary>
 	/// <param name="IsInput">Is input.</param>
-	protected virtual void PlayInputActon(bool IsInput)
+	protected virtual void PlayInputAction(bool IsInput)
 	{
 	}
 

@@ -192,7 +192,7 @@ public class DRShotFieldCtrl : DRShotCtrl
 	/// 操作可能なビジュアルの描写設定
 	/// </summary>
 	/// <param name="IsInput"></param>
-	protected override void PlayInputActon(bool IsInput)
+	protected override void PlayInputAction(bool IsInput)
 	{
 		// フィールド以外は操作時の設定をしない.
 
@@ -268,7 +268,7 @@ public class DRShotFieldCtrl : DRShotCtrl
 
 		bool IsInputting = DRUtility.IsPlayerInputting();
 		// Otherwise the flag mirrors input: on while idle, off while inputting, matching
-		// PlayInputActon hiding the field on input.
+		// PlayInputAction hiding the field on input.
 		SetFieldShotFlag(!IsInputting);
 	}
 
