@@ -42,7 +42,7 @@ public class DREnemySkillDamage : DREnemySkillBase
 			return;
 		}
 
-		UpdateCamaraShake();
+		UpdateCameraShake();
 		// The camera shake is advanced before ActTime each frame, including in SkillEndState.
 		ActTime += DeltaTime;
 

@@ -36,7 +36,7 @@ public class DREnemySkillEnhancementCancel : DREnemySkillBase
 			return;
 		}
 
-		UpdateCamaraShake();
+		UpdateCameraShake();
 
 		ActTime += DeltaTime;
 

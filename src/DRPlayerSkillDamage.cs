@@ -127,7 +127,7 @@ public class DRPlayerSkillDamage : DRPlayerSkillBase
                 break;
         }
 
-        UpdateCamaraShake();
+        UpdateCameraShake();
     }
 
     /// <summary>

@@ -86,7 +86,7 @@ public class DRPlayerSkillEnemyDefenseDown : DRPlayerSkillBase
 			}
 			break;
 		}
-		UpdateCamaraShake();
+		UpdateCameraShake();
 	}
 
 	/// <summary>

@@ -45,7 +45,7 @@ public abstract class DRSkillBase : MonoBehaviour
 	{
 		/// <summary>
 		/// Starts at 1 so that a zero value matches no named shake type; the switch in
-		/// UpdateCamaraShake sends unknown values to the S clip.
+		/// UpdateCameraShake sends unknown values to the S clip.
 		/// </summary>
 		S = 1,
 		M,
@@ -73,7 +73,7 @@ public abstract class DRSkillBase : MonoBehaviour
 	private float CameraShakeWaitTime;
 	
 	/// <summary>演出用のカメラゆらし更新</summary>
-	protected void UpdateCamaraShake()
+	protected void UpdateCameraShake()
 	{
 		if (!this.IsCameraShake)
 		{
