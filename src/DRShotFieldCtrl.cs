@@ -208,7 +208,7 @@ public class DRShotFieldCtrl : DRShotCtrl
 	/// <summary>
 	/// 操作可能なフィールドの再生成
 	/// </summary>
-	private void RefreshControlbleField()
+	private void RefreshControllableField()
 	{
 		// The flag is cleared before CreateField so the new field's SetVisible and UpdateCollision
 		// calls treat it as live.
@@ -323,7 +323,7 @@ public class DRShotFieldCtrl : DRShotCtrl
 			else
 			{
 				// 復元する.
-				RefreshControlbleField();
+				RefreshControllableField();
 			}
 
 			// 音.
