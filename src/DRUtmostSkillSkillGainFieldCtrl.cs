@@ -62,7 +62,7 @@ public class DRUtmostSkillSkillGainFieldCtrl : MonoBehaviour
 				ExecuteNotHitState(playerCtrl);
 				break;
 			case EActionState.WaitFirstSkillChargeTimimg:
-				ExecuteWaitFirstSkillChargeTimimgState(playerCtrl);
+				ExecuteWaitFirstSkillChargeTimingState(playerCtrl);
 				break;
 			case EActionState.ContinuationSkillCharge:
 				ExecuteContinuationSkillChargeState(playerCtrl);
@@ -198,7 +198,7 @@ public class DRUtmostSkillSkillGainFieldCtrl : MonoBehaviour
 		}
 	}
 
-	private void ExecuteWaitFirstSkillChargeTimimgState(DRPlayerCtrl playerCtrl)
+	private void ExecuteWaitFirstSkillChargeTimingState(DRPlayerCtrl playerCtrl)
 	{
 		// バジーエフェクト生成
 		if (SkillData.FieldEffectType == DRData.ESkillGainFieldEffectType.Dark)
