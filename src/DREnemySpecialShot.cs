@@ -504,7 +504,7 @@ public class DREnemySpecialShot : DREnemyShotBase
 		// A null isMinimumDamage counts as not critical.
 		bool isCritical = ( isMinimumDamage == false );
 		// Larger, outlined labels appear only for clean or amplified hits that are also critical.
-		bool ImProvedDisplay = ( isCleanHit || isDamageAmplifyEnable ) && isCritical;
+		bool isHighlightDamage = ( isCleanHit || isDamageAmplifyEnable ) && isCritical;
 		DRObjectRecycleManager.EnemyDamageID damageID = DRObjectRecycleManager.EnemyDamageID.Normal;
 		
 		switch ( advantage )
@@ -525,12 +525,12 @@ public class DREnemySpecialShot : DREnemyShotBase
 		
 		DRRecycleEnemyDamage dmgObj = DRObjectRecycleManager.Inst.GetEnemyDamageObject( damageID );
 		dmgObj.MyTransform.parent = DREnemyManager.Inst.RefDamageParentTrans;
-		dmgObj.MyTransform.localScale = ImProvedDisplay ? DRConstant.CleanHitDamageObjectSize : Vector3.one;
+		dmgObj.MyTransform.localScale = isHighlightDamage ? DRConstant.CleanHitDamageObjectSize : Vector3.one;
 		dmgObj.MyTransform.localPosition = DRUtility.GetPositionToScreen( DRPhaseManager.Inst.Ref3DCamera, _myTransform.position );
 		
 		Color outlineColor = Color.black;
 		
-		if(ImProvedDisplay)
+		if(isHighlightDamage)
 		{
 			switch ( advantage )
 			{
