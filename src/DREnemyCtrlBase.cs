@@ -437,10 +437,9 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
         // Returns the counter skills that react to this player skill, in list order. An empty list
         // means none react. A player action flagged IsInvalidEnemyReact blocks the Always and
         // Element types entirely.
-        var player = playerSkillData;
         // This cast assumes player skill actions are always DRDataActiveSkillActionPlayer.
         // ActiveSkillList may be null, and that case is handled below.
-        var playerSkillList = (player.Action as DRData.DRDataActiveSkillActionPlayer).ActiveSkillList;
+        var playerSkillList = (playerSkillData.Action as DRData.DRDataActiveSkillActionPlayer).ActiveSkillList;
         var enemyCounterSkill = new List<DRData.DRDataEnemyReactSkill>();
 
         if (EnemyCounterDataList == null)
@@ -454,13 +453,13 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
             switch (EnemyCounterDataList[i].ReactType)
             {
                 case DRData.DRDataEnemyReactSkill.EReactType.Always:
-                    if (!player.Action.IsInvalidEnemyReact)
+                    if (!playerSkillData.Action.IsInvalidEnemyReact)
                     {
                         enemyCounterSkill.Add(EnemyCounterDataList[i]);
                     }
                     break;
                 case DRData.DRDataEnemyReactSkill.EReactType.Element:
-                    if (!player.Action.IsInvalidEnemyReact && playerUnitElement == EnemyCounterDataList[i].PlayerUnitElementType)
+                    if (!playerSkillData.Action.IsInvalidEnemyReact && playerUnitElement == EnemyCounterDataList[i].PlayerUnitElementType)
                     {
                         enemyCounterSkill.Add(EnemyCounterDataList[i]);
                     }
@@ -468,7 +467,7 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
                 // The Skill type matches on the main skill type first. If that fails, it matches
                 // on any sub-skill not flagged IsInvalidEnemyReact.
                 case DRData.DRDataEnemyReactSkill.EReactType.Skill:
-                    if (!player.Action.IsInvalidEnemyReact && player.Type == EnemyCounterDataList[i].ActiveSkillPlayerType)
+                    if (!playerSkillData.Action.IsInvalidEnemyReact && playerSkillData.Type == EnemyCounterDataList[i].ActiveSkillPlayerType)
                     {
                         isExecCounterSkill = true;
                     }
@@ -496,9 +495,9 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
                 // This works the same way as the Skill type, but the unit element must also match
                 // in both the main and the sub-skill checks.
                 case DRData.DRDataEnemyReactSkill.EReactType.SkillAndElement:
-                    if (!player.Action.IsInvalidEnemyReact
+                    if (!playerSkillData.Action.IsInvalidEnemyReact
                     && playerUnitElement == EnemyCounterDataList[i].PlayerUnitElementType
-                    && player.Type == EnemyCounterDataList[i].ActiveSkillPlayerType)
+                    && playerSkillData.Type == EnemyCounterDataList[i].ActiveSkillPlayerType)
                     {
                         isExecCounterSkill = true;
                     }
