@@ -1779,9 +1779,7 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
             return;
         }
 
-        int convertedDamage = damage;
-
-        InstanceData.Hp -= convertedDamage;
+        InstanceData.Hp -= damage;
         if (InstanceData.Hp > MaxHp)
         {
             InstanceData.Hp = MaxHp;
@@ -1796,7 +1794,7 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
         damageObj.MyTransform.parent = damageParentTrans;
         damageObj.MyTransform.localScale = Vector3.one;
         damageObj.MyTransform.localPosition = DRUtility.GetPositionToScreen(DRPhaseManager.Inst.Ref3DCamera, MyTransform.position);
-        damageObj.Play(convertedDamage, Color.black, true);
+        damageObj.Play(damage, Color.black, true);
         damageObj.SetLayer(damageParentTrans, refUsingUIPanel, refUnUsingUIPanel);
 
         if( damage >= 0 )
@@ -1819,7 +1817,7 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
         DRHitComboManager.Inst.ResetGaugeStayTime();
         SpawnHitItem();
 
-        CheckHitPointPartition(null, DRPlayerManager.Inst.ActivePlayerCtrl, false, convertedDamage, isBattleItemSkill);
+        CheckHitPointPartition(null, DRPlayerManager.Inst.ActivePlayerCtrl, false, damage, isBattleItemSkill);
 
         if (this.IsDying)
         {
