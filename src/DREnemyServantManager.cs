@@ -347,14 +347,9 @@ public class DREnemyServantManager : MonoBehaviour {
 	}
 
 	private int GetSkillServantIndex(int groupAppearCountRemain) {
-		int result = 1;
-
 		int servantPointListCount = ServantData.ServantAppearancePointList.Count;
-		int cnt = groupAppearCountRemain;
 
-		result = servantPointListCount - cnt;
-
-		return result;
+		return servantPointListCount - groupAppearCountRemain;
 	}
 
 	/// <summary>
