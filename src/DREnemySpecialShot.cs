@@ -365,10 +365,8 @@ public class DREnemySpecialShot : DREnemyShotBase
 	//---------------------------------------------------
 	public List<DRData.DRDataEnemyResistanceValues> GetResistanceValues()
 	{
-		List<DRData.DRDataEnemyResistanceValues> result = new List<DRData.DRDataEnemyResistanceValues>();
-		// Returns the shot data's own list; the new list made above is discarded.
-		result = _shotData.ResistanceValues;
-		return result;
+		// Returns the shot data's own list.
+		return _shotData.ResistanceValues;
 	}
 
 	//---------------------------------------------------
