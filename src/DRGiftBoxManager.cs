@@ -15,7 +15,7 @@ public class DRGiftBoxManager : DRPopUpWindowBase
 	public float ListHeight = 130.0f;
 	public GameObject RefGiftItemDataObj = null;
 	public UIScrollBar RefScrollBar = null;
-	private DRCommonPopUpMessageBox.Settings AllRecievePopUpSetting = null;
+	private DRCommonPopUpMessageBox.Settings AllReceivePopUpSetting = null;
 
 	private List<GameObject> GiftBoxItemList = new List<GameObject>();
 
@@ -235,17 +235,17 @@ public class DRGiftBoxManager : DRPopUpWindowBase
 
 	private void OnSuccess(DRPutUserPresentReceiveNetworkCtrl.Result result)
 	{
-		AllRecievePopUpSetting							= DRPopUpUtility.GetDefaultPopupMessageBoxSettings();
-		AllRecievePopUpSetting.NumberOfButtons			= DRCommonPopUpUIBase.EButtonNumber.One;
+		AllReceivePopUpSetting							= DRPopUpUtility.GetDefaultPopupMessageBoxSettings();
+		AllReceivePopUpSetting.NumberOfButtons			= DRCommonPopUpUIBase.EButtonNumber.One;
 		// The count comes from the server result, since it can differ from the IDs sent; zero gets
 		// its own message.
-		AllRecievePopUpSetting.Message					= (result.Rewards.Count > 0) ? string.Format(Localization.Get("GiftBox_AllRecieve_Message"), result.Rewards.Count.ToString()) : Localization.Get("GiftBox_Zero_Recieve");
-		AllRecievePopUpSetting.Button1Text				= Localization.Get("GiftBox_RecievePopUp_Btn");
-		AllRecievePopUpSetting.Button1Style				= DRCommonPopUpFrameBase.EButtonStyle.Green;
-		AllRecievePopUpSetting.BackButtonType			= DRCommonPopUpUIBase.EBackKeyButtonType.Button1;
-		AllRecievePopUpSetting.PriorityLevel			= DRCommonPopUpUIBase.EPriorityLevel.System;
-		AllRecievePopUpSetting.OnCloseDelegate			= OnRecievePopUpClose;
-		DRPopUpUtility.Add(AllRecievePopUpSetting);
+		AllReceivePopUpSetting.Message					= (result.Rewards.Count > 0) ? string.Format(Localization.Get("GiftBox_AllRecieve_Message"), result.Rewards.Count.ToString()) : Localization.Get("GiftBox_Zero_Recieve");
+		AllReceivePopUpSetting.Button1Text				= Localization.Get("GiftBox_RecievePopUp_Btn");
+		AllReceivePopUpSetting.Button1Style				= DRCommonPopUpFrameBase.EButtonStyle.Green;
+		AllReceivePopUpSetting.BackButtonType			= DRCommonPopUpUIBase.EBackKeyButtonType.Button1;
+		AllReceivePopUpSetting.PriorityLevel			= DRCommonPopUpUIBase.EPriorityLevel.System;
+		AllReceivePopUpSetting.OnCloseDelegate			= OnRecievePopUpClose;
+		DRPopUpUtility.Add(AllReceivePopUpSetting);
 
 		// Refreshes home badges now that the present count has changed.
 		DRSharedUIUtility.ChangeHomeBadge();

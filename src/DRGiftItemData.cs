@@ -12,7 +12,7 @@ public class DRGiftItemData : MonoBehaviour
 
 	public UITexture ItemIconTexture;
 
-	private DRCommonPopUpMessageBox.Settings ItemRecievePopUpSetting;
+	private DRCommonPopUpMessageBox.Settings ItemReceivePopUpSetting;
 
 	private DRData.DRDataPresent PresentData;
 
@@ -127,18 +127,18 @@ public class DRGiftItemData : MonoBehaviour
 		{
 			message = (string.IsNullOrEmpty(result.Alert) ? string.Format(Localization.Get("GiftBox_ItemRecieve_Message"), PresentData.Reward.Name, PresentData.Reward.Amount) : result.Alert);
 		}
-		ItemRecievePopUpSetting = DRPopUpUtility.GetDefaultPopupMessageBoxSettings();
-		ItemRecievePopUpSetting.NumberOfButtons = DRCommonPopUpUIBase.EButtonNumber.One;
-		ItemRecievePopUpSetting.Message = message;
-		ItemRecievePopUpSetting.Button1Text = Localization.Get("GiftBox_RecievePopUp_Btn");
-		ItemRecievePopUpSetting.Button1Style = DRCommonPopUpFrameBase.EButtonStyle.Green;
-		ItemRecievePopUpSetting.BackButtonType = DRCommonPopUpUIBase.EBackKeyButtonType.Button1;
-		ItemRecievePopUpSetting.PriorityLevel = DRCommonPopUpUIBase.EPriorityLevel.System;
-		ItemRecievePopUpSetting.OnCloseDelegate = delegate
+		ItemReceivePopUpSetting = DRPopUpUtility.GetDefaultPopupMessageBoxSettings();
+		ItemReceivePopUpSetting.NumberOfButtons = DRCommonPopUpUIBase.EButtonNumber.One;
+		ItemReceivePopUpSetting.Message = message;
+		ItemReceivePopUpSetting.Button1Text = Localization.Get("GiftBox_RecievePopUp_Btn");
+		ItemReceivePopUpSetting.Button1Style = DRCommonPopUpFrameBase.EButtonStyle.Green;
+		ItemReceivePopUpSetting.BackButtonType = DRCommonPopUpUIBase.EBackKeyButtonType.Button1;
+		ItemReceivePopUpSetting.PriorityLevel = DRCommonPopUpUIBase.EPriorityLevel.System;
+		ItemReceivePopUpSetting.OnCloseDelegate = delegate
 		{
 			OnItemRecievePopUpClose();
 		};
-		DRPopUpUtility.Add(ItemRecievePopUpSetting);
+		DRPopUpUtility.Add(ItemReceivePopUpSetting);
 		// Refresh the home badge after a present is received.
 		DRSharedUIUtility.ChangeHomeBadge();
 	}
