@@ -103,9 +103,9 @@ public class DRMainQuestGroupTutorial : DRTutorialStarter
         {
             // The screen and world round trip below only computes values that are never used; only
             // the FocusButtonObj assignment takes effect.
-            Vector3 QuestWorldPosition = tutorialData.ConversationDataList[0].CalcCamera.WorldToScreenPoint(QuestGroupObject.transform.position);
-            Vector3 ViewPortPos = DRTutorialUtility.GetTutorialCamera().ScreenToWorldPoint(QuestWorldPosition);
-            QuestWorldPosition = DRTutorialUtility.GetTutorialCamera().WorldToScreenPoint(ViewPortPos);
+            Vector3 QuestScreenPosition = tutorialData.ConversationDataList[0].CalcCamera.WorldToScreenPoint(QuestGroupObject.transform.position);
+            Vector3 TutorialWorldPosition = DRTutorialUtility.GetTutorialCamera().ScreenToWorldPoint(QuestScreenPosition);
+            QuestScreenPosition = DRTutorialUtility.GetTutorialCamera().WorldToScreenPoint(TutorialWorldPosition);
             tutorialData.ConversationDataList[0].FocusButtonObj = QuestGroupObject.gameObject;
         }
     }
