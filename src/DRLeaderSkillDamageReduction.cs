@@ -7,8 +7,7 @@ public class DRLeaderSkillDamageReduction : DRLeaderSkillBase
     
     /// <summary>
     /// Returns a damage multiplier. For example, a minimum of 10 plus a factor of 5 with 4 targets
-    /// gives 30%, so the result is 0.7. A reduction above 100% returns 1.0, meaning no reduction,
-    /// rather than 0.
+    /// gives 30%, so the result is 0.7. A reduction of 100% or more returns 0.
     /// </summary>
     public float CalculationReduction(EElement element)
     {
@@ -20,7 +19,7 @@ public class DRLeaderSkillDamageReduction : DRLeaderSkillBase
 
         float value = data.ReductionMin + (data.ReductionFactor * TargetCount);
         value = (100.0f - value) / 100.0f;
-        value = value < 0.0f ? 1.0f : value;
+        value = value < 0.0f ? 0.0f : value;
 
         return value;
     }

@@ -50,4 +50,21 @@ public class DamageRulesTests
 		Assert.Equal(1, Damage(10, 100, 1f, 0, EElement.Fire, EElement.Fire, out min));
 		Assert.True(min);
 	}
+
+	/// <summary>
+	/// A damage-reduction leader skill (master row, loaded and built as the battle builds it) reduces by its
+	/// minimum plus its factor for each target; past 100% its multiplier is 0, not the 1 of no reduction.
+	/// </summary>
+	[Fact]
+	public void LeaderSkillDamageReductionPastAHundredPercentLeavesNoDamage()
+	{
+		GameHarness.LogIn();
+		DRDatabaseManager.Instance.InsertRecordWithColumnName("unit_leader_skills",
+			"id,and_or,correction_min_sub,correction_sub_factor,correction_reduce_trademark,description,leader_skill_type,name,target_class,target_trademark\n" +
+			"9001,1,90000,20000,\"1,1,1,1,1,1\",\"Guard\",2,\"Guard\",\"1,1,1,1,1,1,1,1,1,1\",\"1,1,1,1,1,1\"");
+		DRDataLeaderSkill data = DRDataLeaderSkill.LoadFromDB(9001);
+		System.Collections.Generic.List<DRDataPlayerUnitInstance> party = DRDataManager.Instance.UnitManager.PlayerMainParty.PlayerUnitList;
+		DRLeaderSkillDamageReduction skill = new DRLeaderSkillDamageReduction(party[0], party, data);
+		Assert.Equal(0f, skill.CalculationReduction(EElement.Fire));
+	}
 }
