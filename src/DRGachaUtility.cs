@@ -9,14 +9,13 @@ public class DRGachaUtility {
 	public const string TimeServiceTimeFormat = "HH:mm";
 
 	/// <summary>
-	/// 現在のレアガチャの選択したデータに対して、魔法石で何連が引けるか
+	/// 現在のレアガチャの選択したデータに対して、選択した魔法石か魔法貨で何連が引けるか
 	/// </summary>
 	public static int PossibleRareGachaCount {
 		get {
 			int costPerDraw = 0;
 
-			// Both the count and the division use magic stones, even when the selected consume
-			// type is coin. Only the per-draw cost changes with the type.
+			// The per-draw cost and the balance it divides both follow the selected consume type.
 			if(DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaTableData != null) {
 				switch(DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaConsumeType) {
 				case DRData.EGachaConsumptionAmountConsumeType.MagicCoin:
@@ -34,12 +33,12 @@ public class DRGachaUtility {
 				return 0;
 			}
 
-			return DRData.DRDataManager.Instance.EconomyManager.MagicStones / costPerDraw;
+			return ((DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaConsumeType == DRData.EGachaConsumptionAmountConsumeType.MagicCoin) ? DRData.DRDataManager.Instance.EconomyManager.MagicCoins : DRData.DRDataManager.Instance.EconomyManager.MagicStones) / costPerDraw;
 		}
 	}
 
 	/// <summary>
-	/// 現在のレアガチャの選択したデータに対して、魔法石で何連が引けるか　アクティブ範囲
+	/// 現在のレアガチャの選択したデータに対して、選択した魔法石か魔法貨で何連が引けるか　アクティブ範囲
 	/// </summary>
 	public static int PossibleActiveRareGachaCount {
 		get {

@@ -446,7 +446,8 @@ public class UnitsShopJobsTests
 		PlayerPrefs.DeleteKey(PostReceiptController.PlayerPrefsKeys.RECEIPT_TRANSACTION_ID_LIST);
 	}
 
-	/// <summary>J33's currency check: a draw costs the gacha's price per draw, the same for ten without a set of its own.</summary>
+	/// <summary>J33's currency check: a draw costs the gacha's price per draw, the same for ten without a set of its own; the draws a
+	/// rare gacha affords follow the chosen currency.</summary>
 	[Fact]
 	public void GachaCostIsThePricePerDraw()
 	{
@@ -457,6 +458,22 @@ public class UnitsShopJobsTests
 		Data.EconomyManager.CalculateGachaConsumptionAmount(2, EGachaConsumptionAmountConsumeType.MagicStone, 10, out variable, out ten, out discount, out daily);
 		Assert.Equal(5, one);
 		Assert.Equal(50, ten);
+
+		// The premium gacha with a magic-coin price too, paid in coins (the use select popup's coin button): the
+		// affordable count divides the coins, not the stones, by the coin price.
+		DRDatabaseManager.Instance.ExecuteNonQuery("UPDATE gachas SET coin_consume_amount_per_draw = 2 WHERE id = 2");
+		DRDataGachaTable premium = new DRDataGachaTable(2);
+		premium.LinkDataReferences();
+		DRDatabaseManager.Instance.ExecuteNonQuery("UPDATE gachas SET coin_consume_amount_per_draw = NULL WHERE id = 2");
+		GameHarness.Me.Set("magic_coin_amount", 7L);
+		Refill();
+		DRDataGachaTable selected = DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaTableData;
+		DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaTableData = premium;
+		DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaConsumeType = EGachaConsumptionAmountConsumeType.MagicCoin;
+		Assert.Equal(3, DRGachaUtility.PossibleRareGachaCount);
+		DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaConsumeType = EGachaConsumptionAmountConsumeType.MagicStone;
+		Assert.Equal(6, DRGachaUtility.PossibleRareGachaCount);
+		DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaTableData = selected;
 	}
 
 	/// <summary>The box-full checks: units may be got up to the box size, one more is over, and a full box diverts.</summary>
