@@ -206,8 +206,6 @@ public class DRFacialAnimation : MonoBehaviour {
 					return;
 				}
 			}
-			// The offset depends on the clip, not on animStep, so every step of one clip shows the
-			// same area.
 			targetMaterial.mainTextureOffset = GetTextureOffset( animStep );
 		}
 	}
@@ -230,9 +228,10 @@ public class DRFacialAnimation : MonoBehaviour {
 	}
 	Vector2 GetTextureOffset( int index )
 	{
-		textureOffset.x = uv.x;
-		// The y offset is negated; for example UV (0.5, 0.5) becomes offset (0.5, -0.5).
-		textureOffset.y = -uv.y;
+		// The step's id over Tiles moves the offset within the clip's area; the y offset is
+		// negated, so for example UV (0.5, 0.5) with id (0, 0) becomes offset (0.5, -0.5).
+		textureOffset.x = uv.x + targetClip.faceAnimArray[ index ].id.x / Tiles.x;
+		textureOffset.y = -( uv.y + targetClip.faceAnimArray[ index ].id.y / Tiles.y );
 		return textureOffset;
 	}
 

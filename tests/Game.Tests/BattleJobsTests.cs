@@ -5,7 +5,7 @@ using Xunit;
 
 /// <summary>
 /// The battle's own logic (J19): the quest's waves and enemies as the battle scene reads and builds them after
-/// the sortie.
+/// the sortie, and a unit model's face.
 /// </summary>
 public class BattleJobsTests
 {
@@ -71,5 +71,38 @@ public class BattleJobsTests
 		UnityEngine.Object.Destroy(DRBattleUtility.Inst.gameObject);
 		UnityEngine.Object.Destroy(battle);
 		typeof(DRPhaseManager).GetProperty("Inst").SetValue(null, null);
+	}
+
+	/// <summary>
+	/// J19: a unit model's face (DRCustomCharacter.AddFacialAnimationComponentWithClips, with the Facial/FacialAnimation
+	/// clips) played as a battle unit plays it (DRFacialAnimationCtrl) moves the face texture to each step's area in turn.
+	/// </summary>
+	[Fact]
+	public void FacialClipStepsMoveTheFaceOffset()
+	{
+		GameHarness.Start();
+		DRFacialAnimationClip blink = ScriptableObject.CreateInstance<DRFacialAnimationClip>();
+		blink.name = "Blink";
+		blink.isLoop = true;
+		blink.faceAnimArray = new[] { new DRFacialAnimationClip.FacialAnimationSplit(), new DRFacialAnimationClip.FacialAnimationSplit() };
+		blink.faceAnimArray[0].time = blink.faceAnimArray[1].time = 0.1f;
+		blink.faceAnimArray[1].id.x = 64;
+		blink.faceAnimArray[1].id.y = 128;
+		Resources.Register("Facial/FacialAnimation00", blink);
+		GameObject face = new GameObject("Face");
+		Material faceMaterial = new Material(Shader.Find("Unlit/Texture")) { name = "face" };
+		faceMaterial.mainTexture = new Texture2D(256, 256);
+		face.AddComponent<SkinnedMeshRenderer>().material = faceMaterial;
+		typeof(DRCustomCharacter).GetMethod("AddFacialAnimationComponentWithClips", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(new DRCustomCharacter(), new object[] { face.transform, faceMaterial });
+		DRFacialAnimationCtrl ctrl = new DRFacialAnimationCtrl();
+		ctrl.Init(face.GetComponentInChildren<DRFacialAnimation>(), DRTime.Group.PlayerUnit);
+		ctrl.PlayAnim(DRConstant.FacialAnimType.Default);
+
+		Material shown = face.GetComponent<Renderer>().material;
+		Assert.Equal(new Vector2(0f, 0f), shown.mainTextureOffset);
+		Assert.True(GameHarness.RunUntil(() => shown.mainTextureOffset != Vector2.zero, 600), "the face kept its first step");
+		Assert.Equal(new Vector2(0.25f, -0.5f), shown.mainTextureOffset);
+		Assert.True(GameHarness.RunUntil(() => shown.mainTextureOffset == Vector2.zero, 600), "the looping clip did not come back to its first step");
+		UnityEngine.Object.Destroy(face);
 	}
 }
