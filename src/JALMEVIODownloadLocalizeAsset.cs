@@ -71,8 +71,8 @@ public class JALMEVIODownloadLocalizeAsset : MonoBehaviour {
 	
 	public void SwitchLanguage()
 	{
-		// Cycles en, th, jp; any other language is left unchanged. The saved preference is not
-		// always the language being set.
+		// Cycles en, th, jp; any other language is left unchanged. The language set is also saved
+		// as the preference.
 		switch(Localization.language)
 		{
 			case "en" :
@@ -82,7 +82,7 @@ public class JALMEVIODownloadLocalizeAsset : MonoBehaviour {
 			
 			case "th" :
 				Localization.language = "jp";
-				PlayerPrefs.SetString("lang", "en");
+				PlayerPrefs.SetString("lang", "jp");
 			break;
 			
 			case "jp":

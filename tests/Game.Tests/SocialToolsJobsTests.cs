@@ -205,7 +205,8 @@ public class SocialToolsJobsTests
 
 	/// <summary>
 	/// J43: the option sliders save their values and set SysSound's category volumes (a sound effect plays at the
-	/// SE volume); the push notice switch goes to the server and its state is saved.
+	/// SE volume); the push notice switch goes to the server and its state is saved; the language switch saves the
+	/// language it sets as the preference the next launch starts in.
 	/// </summary>
 	[Fact]
 	public void OptionsReachSoundAndAreSaved()
@@ -225,6 +226,15 @@ public class SocialToolsJobsTests
 		options.OnActivatePushNoticeButtonClick();
 		Assert.True(GameHarness.RunUntil(() => DRPlayerPrefs.GetString(DRCommonUIUtility.PushNoticeSaveKey) == (!on).ToString(), 600), GameHarness.Log());
 		Assert.Equal(on ? 0L : 1L, Convert.ToInt64(GameHarness.Me["user_options"].FindBy("option_id", (long)EOptionSettingType.PushNotification)["value"]));
+
+		JALMEVIODownloadLocalizeAsset language = SceneObject<JALMEVIODownloadLocalizeAsset>();
+		Localization.language = "en";
+		foreach (string next in new[] { "th", "jp", "en" }) {
+			language.SwitchLanguage();
+			Assert.Equal(next, Localization.language);
+			Assert.Equal(next, PlayerPrefs.GetString("lang"));
+		}
+		UnityEngine.Object.Destroy(language.gameObject);
 	}
 
 	/// <summary>
