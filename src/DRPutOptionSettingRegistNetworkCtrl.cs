@@ -117,11 +117,11 @@ public class DRPutOptionSettingRegistNetworkCtrl : DRNetworkCtrl
 		// missed.
 		DRGetDeviceCtrl.Instance.OnSuccessGetDeviceToken += OnSuccessGetDevice;
 		DRGetDeviceCtrl.Instance.OnFailedGetDeviceToken += OnFailedGetDevice;
-		DRGetDeviceCtrl.Instance.Init();
 		// WaitGetDevice gates both callbacks and the timeout. Whichever of success, failure or
 		// timeout comes first clears it, and any later one returns early.
 		WaitGetDevice = true;
 		WaitGetDeviceTime = 0.0f;
+		DRGetDeviceCtrl.Instance.Init();
 	}
 
 	/// <summary>
