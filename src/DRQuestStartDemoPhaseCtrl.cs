@@ -100,9 +100,6 @@ public class DRQuestStartDemoPhaseCtrl : DRPhaseCtrlBase
 		// 背景を変更.
 		DRBattleUtility.Inst.BroadcastMessageForControllers("ChangeBG", RefQuestStartObj, SendMessageOptions.DontRequireReceiver);
 
-		// コルーチンでStandbyPhaseの初期化が終わるのを待ち、終わり次第演出開始.
-		StartCoroutine(InitializeSettingWait());
-
 		// Creates the introduction component now, because InitializeSettingWait polls its IsLoaded
 		// and would throw if it were missing.
 		DRStandbyPhaseCtrl standbyPhaseCtrl = DRPhaseManager.Inst.GetComponent<DRStandbyPhaseCtrl>();
@@ -110,6 +107,9 @@ public class DRQuestStartDemoPhaseCtrl : DRPhaseCtrlBase
 		{
 			standbyPhaseCtrl.InitEnemyIntroduction();
 		}
+
+		// コルーチンでStandbyPhaseの初期化が終わるのを待ち、終わり次第演出開始.
+		StartCoroutine(InitializeSettingWait());
 	}
 	
 	/// <summary>
