@@ -22,8 +22,8 @@ public class DRPooledEffect : DRPooledObject
 	// Despawn
 	private bool            _autoDespawn = false;       // Despawnを自動判定させるか.
 	/// <summary>
-	/// Looked up from the transform parent at spawn time, so the pooled object must be a direct
-	/// child of its SpawnPool.
+	/// Looked up at spawn time as the SpawnPool that spawned this object, whatever parent it was
+	/// spawned under.
 	/// </summary>
 	private SpawnPool       _mySpawnPool = null;        // SpawnPoolへの参照.
 
@@ -203,7 +203,12 @@ public class DRPooledEffect : DRPooledObject
 				_defaultParticleStartSize[i] = ParticleSystems[i].startSize;
 			}
 		}
-		_mySpawnPool = gameObject.transform.parent.GetComponent<SpawnPool>();
+		_mySpawnPool = null;
+		foreach( SpawnPool pool in PoolManager.Pools.Values ) {
+			if( pool.IsSpawned( gameObject.transform ) ) {
+				_mySpawnPool = pool;
+			}
+		}
 	}
 	
 	protected override void OnDespawned()

@@ -5,7 +5,7 @@ using Xunit;
 
 /// <summary>
 /// The battle's own logic (J19): the quest's waves and enemies as the battle scene reads and builds them after
-/// the sortie, and a unit model's face.
+/// the sortie, a unit model's face, and its pooled effects.
 /// </summary>
 public class BattleJobsTests
 {
@@ -104,5 +104,29 @@ public class BattleJobsTests
 		Assert.Equal(new Vector2(0.25f, -0.5f), shown.mainTextureOffset);
 		Assert.True(GameHarness.RunUntil(() => shown.mainTextureOffset == Vector2.zero, 600), "the looping clip did not come back to its first step");
 		UnityEngine.Object.Destroy(face);
+	}
+
+	/// <summary>
+	/// J19: an effect that the pool helpers spawn under the caller's parent, as the screens spawn their pooled
+	/// objects, goes back to its pool when its life time is over.
+	/// </summary>
+	[Fact]
+	public void PooledEffectSpawnedUnderAParentReturnsToItsPool()
+	{
+		GameHarness.Start();
+		PathologicalGames.SpawnPool pool = new GameObject("EffectPool").AddComponent<PathologicalGames.SpawnPool>();
+		new GameObject("PoolSystemRoot").AddComponent<DRPoolSystemManager>().RefUIDataPoolTransform = pool.transform;
+		GameObject prefab = new GameObject("Effect");
+		prefab.SetActive(false);
+		prefab.AddComponent<DRPooledEffect>();
+		GameObject parent = new GameObject("EffectParent");
+		Transform effect = DRPoolSystemUtility.SpawnObject("EffectPool", prefab.transform, parent.transform);
+		Assert.Same(parent.transform, effect.parent);
+		effect.GetComponent<DRPooledEffect>().LifeTime = 0f;
+		Assert.True(GameHarness.RunUntil(() => !effect.gameObject.activeSelf, 10), "the effect was not despawned");
+		Assert.Same(pool.transform, effect.parent);
+		foreach (GameObject made in new[] { pool.gameObject, GameObject.Find("PoolSystemRoot"), prefab, parent }) {
+			UnityEngine.Object.Destroy(made);
+		}
 	}
 }

@@ -95,6 +95,12 @@ namespace PathologicalGames
 			despawned[prefab].Push(instance);
 		}
 
+		/// <summary>Whether instance is a copy that this pool spawned and has not despawned.</summary>
+		public bool IsSpawned(Transform instance)
+		{
+			return spawned.Contains(instance);
+		}
+
 		public void DespawnAll()
 		{
 			foreach (Transform instance in spawned.ToArray()) {
