@@ -218,6 +218,10 @@ public class DRResourceHttpDownload : MonoBehaviour
 
             return result;
         }
+        catch (Exception)
+        {
+            return result;
+        }
 
         if (response.StatusCode != HttpStatusCode.PartialContent)
         {

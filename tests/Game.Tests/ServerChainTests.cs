@@ -45,7 +45,8 @@ public class ServerChainTests
 	/// J7 as the title chain and the loading screen run it: the resources the manifest lists are downloaded
 	/// (the zip extracted under Contents/a, the bin saved as it is) and Manif.dat written, with the master that
 	/// changed; started again (Manif.dat read back), nothing is downloaded; a file changed on the server is
-	/// listed again, and while it is missing there its download takes the error popup, whose retry fetches it;
+	/// listed again, and while it is missing there its download takes the error popup, whose retry fetches it (so
+	/// does a resource host URL that does not parse);
 	/// after the title's cache clear every file is listed and downloaded again.
 	/// </summary>
 	[Fact]
@@ -109,6 +110,22 @@ public class ServerChainTests
 			Assert.Equal(new byte[] { 0, 0 }, File.ReadAllBytes(contents + bin));
 			UnityEngine.Object.Destroy(screen);
 
+			// Changed again, while the resource host's URL does not parse: the error popup (2: FailDownloadException),
+			// whose retry against the right host fetches the file.
+			string host = WWWTemplete.resourceUrl;
+			File.WriteAllBytes(folder + "/" + bin, new byte[] { 1, 2, 3, 4 });
+			TitleHomeJobsTests.RunTitleChain();
+			WWWTemplete.ChangeResourceServer("https://127.0.0.1:99999/");
+			Assert.True(GameHarness.RunUntil(() => !DRPopUpUtility.IsCreatedPopUp, 600));
+			screen = TutorialRoutingJobsTests.LoadingScreen();
+			Assert.True(GameHarness.RunUntil(() => GameHarness.ErrorPopUp() != null), GameHarness.Log());
+			Assert.Equal(DRNetworkUtility.Error.GetErrorMessageWithErrorCode(Localization.Get("Communication_Error_Retry_Description"), 13502), GameHarness.ErrorPopUp().ErrorMessageLabel.text);
+			WWWTemplete.ChangeResourceServer(host);
+			GameHarness.CloseErrorPopUp();
+			Assert.True(GameHarness.RunUntil(() => DRTemporaryGameData.DownloadData.MasterTableNames == null), GameHarness.Log());
+			Assert.Equal(new byte[] { 1, 2, 3, 4 }, File.ReadAllBytes(contents + bin));
+			UnityEngine.Object.Destroy(screen);
+
 			// The title's cache clear ("Yes", then the notice closed), then the title chain: every file is listed and downloaded again.
 			DRBootTitleCacheClearButton clear = GameHarness.ScreenObject<DRBootTitleCacheClearButton>();
 			clear.RefCacheClearCautionPopUpObj.AddComponent<UIPanel>();
@@ -123,7 +140,7 @@ public class ServerChainTests
 			Assert.True(GameHarness.RunUntil(() => DRTemporaryGameData.DownloadData.MasterTableNames == null), GameHarness.Log());
 			UnityEngine.Object.Destroy(screen);
 			Assert.True(File.Exists(contents + "Manif.dat") && File.Exists(contents + "a/texture/tips/tex_tips_0001.bin") && File.Exists(contents + "a/texture/tips/tex_tips_0002.bin"));
-			Assert.Equal(new byte[] { 0, 0 }, File.ReadAllBytes(contents + bin));
+			Assert.Equal(new byte[] { 1, 2, 3, 4 }, File.ReadAllBytes(contents + bin));
 		} finally {
 			resources.Folder = shipped;
 		}
