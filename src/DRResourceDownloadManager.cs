@@ -214,17 +214,21 @@ public class DRResourceDownloadManager : MonoBehaviour
 
     private void OnFailedSave(DRConstant.EDownloadResultType failType, string savePath)
     {
+        DRDLData dlData = null;
+        if (WaitDecompressDictionary.TryGetValue(savePath, out dlData))
+        {
+            // Back in WaitDownloads, so Next downloads and saves it again.
+            WaitDecompressDictionary.Remove(savePath);
+            WaitDownloads.Add(dlData);
+        }
+
         if (IsInternalDownload)
         {
             Retry();
         }
-        else
+        else if (dlData != null)
         {
-            DRDLData dlData = null;
-            if (WaitDecompressDictionary.TryGetValue(savePath, out dlData))
-            {
-                CreateErrorPopUp(failType, dlData.DLFilePath);
-            }
+            CreateErrorPopUp(failType, dlData.DLFilePath);
         }
     }
 
