@@ -305,7 +305,7 @@ public class DRResourceHttpDownload : MonoBehaviour
                 stream.Close();
             }
         }
-        catch (WebException)
+        catch (Exception e) when (e is WebException || e is System.IO.IOException)
         {
             result = DRConstant.EDownloadResultType.FailDownloadDataReceivingNetClose;
         }

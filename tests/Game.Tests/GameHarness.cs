@@ -319,6 +319,7 @@ public static class GameHarness
 		DRCommunicationPopUpUtility communication = popUps.AddComponent<DRCommunicationPopUpUtility>();
 		communication.RefCommunicationWaitPopUpObj = Prefab<DRCommunicationWaitPopUpWindow>(prefabs).gameObject;
 		communication.RefCommonErrorPopUpObj = Prefab<DRCommonErrorPopUpWindow>(prefabs).gameObject;
+		communication.RefCommunicationRetryPopUpObj = Prefab<DRCommunicationRetryPopUpWindow>(prefabs).gameObject;
 		popUps.SetActive(true);
 	}
 

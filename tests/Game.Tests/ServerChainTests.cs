@@ -2,6 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
 using DRData;
 using UnityEngine;
 using Xunit;
@@ -46,7 +51,7 @@ public class ServerChainTests
 	/// (the zip extracted under Contents/a, the bin saved as it is) and Manif.dat written, with the master that
 	/// changed; started again (Manif.dat read back), nothing is downloaded; a file changed on the server is
 	/// listed again, and while it is missing there its download takes the error popup, whose retry fetches it (so
-	/// does a resource host URL that does not parse);
+	/// do a resource host URL that does not parse and a save that fails; a body broken off resumes);
 	/// after the title's cache clear every file is listed and downloaded again.
 	/// </summary>
 	[Fact]
@@ -126,6 +131,29 @@ public class ServerChainTests
 			Assert.Equal(new byte[] { 1, 2, 3, 4 }, File.ReadAllBytes(contents + bin));
 			UnityEngine.Object.Destroy(screen);
 
+			// Changed again, from a host that breaks off the body (the download resumes where it broke), to a terminal with
+			// a folder at the save path: the save's popup (17: FailSaveCapacity), whose retry once it is gone saves the file.
+			File.WriteAllBytes(folder + "/" + bin, new byte[] { 5, 6, 7, 8 });
+			TitleHomeJobsTests.RunTitleChain();
+			File.Delete(contents + bin);
+			Directory.CreateDirectory(contents + bin);
+			TcpListener breaking = BreakingResourceHost(new byte[] { 5, 6, 7, 8 });
+			try {
+				WWWTemplete.ChangeResourceServer("http://127.0.0.1:" + ((IPEndPoint)breaking.LocalEndpoint).Port + "/");
+				Assert.True(GameHarness.RunUntil(() => !DRPopUpUtility.IsCreatedPopUp, 600));
+				screen = TutorialRoutingJobsTests.LoadingScreen();
+				Assert.True(GameHarness.RunUntil(() => GameHarness.ErrorPopUp() != null), GameHarness.Log());
+				Assert.Equal(DRNetworkUtility.Error.GetErrorMessageWithErrorCode(Localization.Get("Loading_Attention_FreeSpace"), 13517), GameHarness.ErrorPopUp().ErrorMessageLabel.text);
+				Directory.Delete(contents + bin);
+				GameHarness.CloseErrorPopUp();
+				Assert.True(GameHarness.RunUntil(() => DRTemporaryGameData.DownloadData.MasterTableNames == null), GameHarness.Log());
+				Assert.Equal(new byte[] { 5, 6, 7, 8 }, File.ReadAllBytes(contents + bin));
+				UnityEngine.Object.Destroy(screen);
+			} finally {
+				WWWTemplete.ChangeResourceServer(host);
+				breaking.Stop();
+			}
+
 			// The title's cache clear ("Yes", then the notice closed), then the title chain: every file is listed and downloaded again.
 			DRBootTitleCacheClearButton clear = GameHarness.ScreenObject<DRBootTitleCacheClearButton>();
 			clear.RefCacheClearCautionPopUpObj.AddComponent<UIPanel>();
@@ -140,9 +168,43 @@ public class ServerChainTests
 			Assert.True(GameHarness.RunUntil(() => DRTemporaryGameData.DownloadData.MasterTableNames == null), GameHarness.Log());
 			UnityEngine.Object.Destroy(screen);
 			Assert.True(File.Exists(contents + "Manif.dat") && File.Exists(contents + "a/texture/tips/tex_tips_0001.bin") && File.Exists(contents + "a/texture/tips/tex_tips_0002.bin"));
-			Assert.Equal(new byte[] { 1, 2, 3, 4 }, File.ReadAllBytes(contents + bin));
+			Assert.Equal(new byte[] { 5, 6, 7, 8 }, File.ReadAllBytes(contents + bin));
 		} finally {
 			resources.Folder = shipped;
 		}
+	}
+
+	/// <summary>
+	/// A resource host on 127.0.0.1 that answers as the server stand-in does (206 from the Range offset, HEAD
+	/// without a body), but breaks off its first body after half of it.
+	/// </summary>
+	static TcpListener BreakingResourceHost(byte[] content)
+	{
+		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		new Thread(() => {
+			for (int answered = 0; ; answered++) {
+				try {
+					using TcpClient client = listener.AcceptTcpClient();
+					using NetworkStream stream = client.GetStream();
+					StringBuilder head = new StringBuilder();
+					for (int b; !head.ToString().EndsWith("\r\n\r\n") && (b = stream.ReadByte()) >= 0; ) {
+						head.Append((char)b);
+					}
+					Match range = Regex.Match(head.ToString(), @"Range: bytes=(\d+)-");
+					int from = range.Success ? int.Parse(range.Groups[1].Value) : 0;
+					byte[] reply = Encoding.ASCII.GetBytes((range.Success ? "HTTP/1.1 206 Partial Content" : "HTTP/1.1 200 OK") + "\r\nContent-Range: bytes " + from + "-"
+						+ (content.Length - 1) + "/" + content.Length + "\r\nContent-Length: " + (content.Length - from) + "\r\nConnection: close\r\n\r\n");
+					stream.Write(reply, 0, reply.Length);
+					if (head.ToString().StartsWith("GET")) {
+						stream.Write(content, from, answered == 0 ? (content.Length - from) / 2 : content.Length - from);
+					}
+				} catch (IOException) {
+				} catch (Exception) {
+					return;
+				}
+			}
+		}) { IsBackground = true }.Start();
+		return listener;
 	}
 }
