@@ -110,7 +110,7 @@ public class DRResourceHttpDownload : MonoBehaviour
         // Turns the Resume flag into edge events, so disconnect and reconnect fire once per outage
         // and not every frame.
         bool isConnected = true;
-        while (isWorkerRunning)
+        while (isWorkerRunning || !isConnected)
         {
             if (downloadingData.Resume && isConnected)
             {
