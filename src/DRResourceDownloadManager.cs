@@ -321,9 +321,6 @@ public class DRResourceDownloadManager : MonoBehaviour
     /// <param name="onCallWhenFinished"> when the download work is completed, call </param>
     public void StartDownloadForSeparate(string path, System.Action<System.Text.StringBuilder> onCallWhenFinished)
     {
-        OnProgress = null;
-        OnSuccess = null;
-
         //이미 목록에 추가된 경로인지 비교
         if (_downloadForSeparateList.Find((v) => v.SaveFilePath == path) != null)
         {
