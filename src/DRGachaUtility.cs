@@ -14,15 +14,18 @@ public class DRGachaUtility {
 	public static int PossibleRareGachaCount {
 		get {
 			int costPerDraw = 0;
+			int ownedAmount = 0;
 
 			// The per-draw cost and the balance it divides both follow the selected consume type.
 			if(DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaTableData != null) {
 				switch(DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaConsumeType) {
 				case DRData.EGachaConsumptionAmountConsumeType.MagicCoin:
 					costPerDraw = DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaTableData.CoinCostPerDraw != null ? DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaTableData.CoinCostPerDraw.Amount : 0;
+					ownedAmount = DRData.DRDataManager.Instance.EconomyManager.MagicCoins;
 					break;
 				case DRData.EGachaConsumptionAmountConsumeType.MagicStone:
 					costPerDraw = DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaTableData.CostPerDraw != null ? DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaTableData.CostPerDraw.Amount : 0;
+					ownedAmount = DRData.DRDataManager.Instance.EconomyManager.MagicStones;
 					break;
 				}
 			}
@@ -33,7 +36,7 @@ public class DRGachaUtility {
 				return 0;
 			}
 
-			return ((DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaConsumeType == DRData.EGachaConsumptionAmountConsumeType.MagicCoin) ? DRData.DRDataManager.Instance.EconomyManager.MagicCoins : DRData.DRDataManager.Instance.EconomyManager.MagicStones) / costPerDraw;
+			return ownedAmount / costPerDraw;
 		}
 	}
 
